@@ -1,0 +1,5 @@
+internal sealed class HuffmanTables
+{
+    internal HuffmanNode LengthTree;
+    internal HuffmanNode DistanceTree;
+}

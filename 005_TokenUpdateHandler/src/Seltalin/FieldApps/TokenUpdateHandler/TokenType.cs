@@ -1,0 +1,9 @@
+namespace Seltalin.FieldApps.TokenUpdateHandler
+{
+    public enum TokenType
+    {
+        Handsets_PKI_Station = 0,
+        CHSBroadbandDevices_PKI_Station = 1,
+        Undefined = 2,
+    }
+}

@@ -1,0 +1,70 @@
+using System;
+using System.Windows.Forms;
+
+namespace ZendaZa {
+    /// <summary>
+    /// Receives one device value as a name and text pair.
+    /// </summary>
+    public delegate void DataCallback(string dataName, string dataValue);
+
+    /// <summary>
+    /// Every member has an explicit number. New members need unused numbers, the next being 46.
+    /// </summary>
+    public enum DeviceDataType {
+        SerialNumber = 0,
+        ScannedSerialNumber = 1,
+        NewSerialNumber = 2,
+        SwBuildDisplayId = 3,
+        FlexId = 4,
+        Fingerprint = 5,
+        RoCarrier = 6,
+        FsgVersion = 7,
+        Model = 8,
+        Carrier = 9,
+        Imei = 10,
+        Imei2 = 11,
+        Meid = 12,
+        Meid2 = 13,
+        Msn = 14,
+        PEsn = 15,
+        ProgrammedBatteryId = 16,
+        BoardAssy = 17,
+        TrackId = 18,
+        XcvrModel = 19,
+        ActivationDateTime = 20,
+        LifeCalls = 21,
+        LifeData = 22,
+        RefurbishDateTime = 23,
+        RefurbishState = 24,
+        LifetimeTimer = 25,
+        Pri = 26,
+        LogSerial = 27,
+        MemorySize = 28,
+        DeviceFlags = 29,
+        Cid = 30,
+        BootLoader = 31,
+        HwRev = 32,
+        Secure = 33,
+        BatteryLevel = 34,
+        SKU = 35,
+        ModUid = 36,
+        ModType = 37,
+        WarrantySerialNumber = 38,
+        WarrantyCode = 39,
+        WarrantyStatus = 40,
+        DateCode = 41,
+        FirmwareLatest = 42,
+        ReportCode = 43,
+        FlashId = 44,
+        ProductModel = 45
+    }
+
+    /// <summary>
+    /// Bit flags, so each new member needs its own power of two, the next being 2.
+    /// </summary>
+    [Flags]
+    public enum DeviceFlags {
+        None = 0,
+        ProgrammedBoard = 1,
+    }
+}

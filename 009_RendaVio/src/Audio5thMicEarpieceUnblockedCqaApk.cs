@@ -1,0 +1,54 @@
+namespace RendaVio {
+
+  /// <summary>
+  /// 
+  /// CQA 5th mic Ear Piece unblocked
+  /// 
+  /// </summary>
+  public class Audio5thMicEarpieceUnblockedCqaApk : CqaAudioPlaybackTest {
+    // --------------------------------------------------------
+    // Members
+    // --------------------------------------------------------
+
+
+    private string TAG {
+      get {
+        return GetType().FullName;  // Class name including namespace
+      }
+    }
+
+
+    // --------------------------------------------------------
+    // Overrides
+    // --------------------------------------------------------
+
+    protected override string Input {
+      // The input name and the mic named in the prompt must stay in step.
+      get {
+        return "MIC_5";
+      }//Input
+    }//Input
+
+
+    protected override string Output {
+      get {
+        return "EARPIECE";
+      }//Output
+    }//Output
+
+    /// <summary>
+    /// Single unblocked sentence; the question must name the ear piece set by Output.
+    /// </summary>
+    protected override string Prompt {
+      get {
+        var sb = new System.Text.StringBuilder();
+        sb.AppendLine(Moto.Locale.Xlate("1. Press Start to record. Speak following sentence into 5th mic:"));
+        sb.AppendLine(Moto.Locale.Xlate("'Testing unblocked. The play back sound should be loud and clear.'"));
+        sb.AppendLine(Moto.Locale.Xlate("2. Press Stop to record when you finish the sentence."));
+        sb.AppendLine(Moto.Locale.Xlate("3. Press Play back record."));
+        sb.AppendLine(Moto.Locale.Xlate("4. Did your recording play back via ear piece clear without distortion?"));
+        return sb.ToString();
+      }//Prompt
+    }//Prompt
+  }//class Audio5thMicEarpieceUnblockedCqaApk
+}//namespace RendaVio

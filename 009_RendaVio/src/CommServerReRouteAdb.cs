@@ -1,0 +1,43 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using ZendaZa;
+
+namespace RendaVio
+{
+    public class CommServerReRouteAdb : AdbTest
+    {
+        const string apkName = "CitFiles.MicTest";
+        string TAG => GetType().FullName;
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+
+            // Waits up to 30 seconds for the link before forwarding; the result is not checked, so
+            // a failed wait still proceeds.
+            Moto.Thread.Wait(TimeSpan.FromSeconds(30), AdbConnected);
+
+            const int remotePort = 2631;
+
+            int localPort = FindLocalPort();
+
+            Moto.Adb.SendCommand(string.Format("forward tcp:{0} tcp:{1}",
+                localPort, remotePort));
+
+            // Later steps read the forwarded local port back from the cache under this key.
+            cache.Store("adbReRoute", localPort);
+
+            return StepResult.Pass;
+        }
+        private int FindLocalPort()
+        {
+            // Port 0 lets the OS pick a free loopback port; the listener is closed at once, so the
+            // port could be taken before adb binds it.
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            var port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+
+            return port;
+        }
+    }
+}

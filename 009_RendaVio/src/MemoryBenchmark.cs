@@ -1,0 +1,28 @@
+using System;
+using System.Diagnostics;
+using Moto;
+using ZendaZa;
+
+namespace RendaVio
+{
+    public class MemoryBenchmark : CitTest
+    {
+        #region Properties
+        private string TAG { get { return GetType().FullName; } }
+        #endregion
+
+        #region Methods
+
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+            // This measures the available RAM of the station PC, not the phone. Megabytes are
+            // divided by 1000, so 2000 MB gives 2.0.
+            var ramCounter = new PerformanceCounter("Memory", "Available MBytes");
+
+            var availableRamGbs = ((int)ramCounter.NextValue()) / 1000.0;
+
+            return CheckLimits(device, "RAM_GB", availableRamGbs, 1.5, 128);
+        }
+        #endregion
+    }
+}

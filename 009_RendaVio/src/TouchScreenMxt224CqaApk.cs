@@ -1,0 +1,18 @@
+namespace RendaVio
+{
+  using ZendaZa;
+
+  /// <summary>
+  /// Test to verify the touch screen.
+  /// </summary>
+  public class TouchScreenMxt224CqaApk : TouchScreenMxt1386CqaApk
+  {
+    /// <summary>
+    /// TAG is never read in this class.
+    /// </summary>
+    private string TAG { get { return GetType().FullName; } }
+
+    /// <inheritdoc />
+    protected override string ActivityName => "Touch_MXT224";
+  }
+}

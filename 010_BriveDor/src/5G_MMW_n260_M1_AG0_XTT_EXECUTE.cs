@@ -1,0 +1,16 @@
+using ZendaZa;
+using Torlalio;
+using System.Runtime;
+using Pritatro.NexTestEquipment.Positioner;
+
+namespace BriveDor
+{   
+    /// <summary>
+    /// Test and position come from this class name: n260, M1, AG0.
+    /// </summary>
+    public class _5G_MMW_n260_M1_AG0_XTT_EXECUTE : _5G_MMW_n261_M0_AG0_XTT_EXECUTE
+    {
+        
+    }
+    
+}

@@ -1,0 +1,85 @@
+using System;
+using ZendaZa;
+using Torlalio;
+using Pritatro.DraleBex.ModelInfo;
+using Pritatro.NexTestEquipment;
+
+namespace BriveDor
+{
+    /// <summary>
+    /// Passes only if both start commands, the response and the sensor-hub resume all return status
+    /// "00". The status is read from the fifth character on.
+    /// </summary>
+    public class AccelGyroSelfTestAndCalRf : RfTest
+    {
+        private string TAG
+        {
+             get { return this.GetType().FullName; }
+        }
+  #region RfTest methods
+       
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+            // default(StepResult) is returned when a status fails and no exception occurs.
+            StepResult testResult = default(StepResult);
+            StepResult testStart = StepResult.Error;
+            StepResult testStart2 = StepResult.Error;
+            StepResult testResponse = StepResult.Error;
+            StepResult ResumeSensorHubResult = StepResult.Error;
+            string testStartRsp = null;
+            string testStartRsp2 = null;
+            string testResponseRsp = null;
+            string resumeSensorHubResp = null;
+
+            try
+            {
+                testStartRsp = blan.AccelerometerSelfTestStart();
+                Log.Debug(TAG, "Self Test Start status: " + testStartRsp);
+                // A response shorter than 4 characters or a null response throws, and the catch
+                // turns that into Error.
+                if (testStartRsp != "" && testStartRsp.Substring(4).Equals("00"))
+                {
+                    testStart = StepResult.Pass;
+                }
+
+                testStartRsp2 = blan.AccelerometerSelfTestStart();
+                Log.Debug(TAG, "Self Test Start status: " + testStartRsp2);
+                if (testStartRsp2 != "" && testStartRsp2.Substring(4).Equals("00"))
+                {
+                    testStart2 = StepResult.Pass;
+                }
+
+                // Give the self-test 3 s to finish before reading the response.
+                System.Threading.Thread.Sleep(3000);
+
+                testResponseRsp = blan.AccelerometerSelfTestResponse();
+                Log.Debug(TAG, "Self Test Response status: " + testResponseRsp);
+                if (testResponseRsp != "" && testResponseRsp.Substring(4).Equals("00"))
+                {
+                    testResponse = StepResult.Pass;
+                }
+                // Resume Sensor Hub
+                resumeSensorHubResp = blan.AccelerometerResumeSensorHub();
+                Log.Debug(TAG, "Resume Sensor Hub status: " + resumeSensorHubResp);
+                if (resumeSensorHubResp != "" && resumeSensorHubResp.Substring(4).Equals("00"))
+                {
+                    ResumeSensorHubResult = StepResult.Pass;
+                }
+
+                if (testStart == StepResult.Pass && testStart2 == StepResult.Pass
+                    && testResponse == StepResult.Pass && ResumeSensorHubResult == StepResult.Pass)
+                {
+                    testResult = StepResult.Pass;
+                }
+            }
+            catch (Exception e)
+            {
+                Log.Debug(TAG, " Exception found during AccelGyroSelfTestAndCalRf " + e.Message);
+                testResult = StepResult.Error;
+            }
+
+            return testResult;
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,109 @@
+using System;
+using System.Diagnostics;
+using System.Runtime.CompilerServices;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime;
+using System.Text.RegularExpressions;
+
+using System.Windows.Forms;
+using Microsoft;
+using Microsoft.Win32;
+using Microsoft.VisualBasic;
+using Microsoft.VisualBasic.CompilerServices;
+
+using ZendaZa;
+using Moto;
+using Pritatro.PA.UutDriver;
+using Pritatro.PA.CSharpMtkMeta;
+using PnPDeviceManagement;
+using NationalInstruments.NI4882;
+using testapplication;
+using AgilentV2500A;
+using AgilentV3500A;
+using AgilentU2000;
+using AgilentU8903;
+using AgilentN4000;
+using Moto.Synchronous.Stimulus;
+using Moto.Synchronous.Equipment.Instruments.Visa.Agilent.MXG;
+
+
+using BriveDor;
+
+namespace BriveDor
+{
+	/// <summary>
+	/// Dials a number through the call intent. The operator is asked for the number once per
+	/// process.
+	/// </summary>
+	public class AdbShellMakeCall : RfTest
+    {
+        private string TAG
+        {
+            get
+            {
+                return GetType().FullName;
+            }
+        }
+
+        /// <summary>
+        /// This field is static, so the number entered is reused by every later run and every
+        /// instance until the process ends.
+        /// </summary>
+        private static string phoneNumber = "";
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+            StepResult stepResult = StepResult.Aborted;
+            string adb_SN = string.Empty;
+            try
+            {
+                if (String.IsNullOrEmpty(phoneNumber))
+                {
+                    phoneNumber = Interaction.InputBox("Please input the phone number you are going to dial:", "Make Call");
+                    // Accepts an optional leading plus followed by digits, star or hash. Rejected
+                    // input is cleared so that the next run asks again.
+                    if (String.IsNullOrEmpty(phoneNumber) || !Regex.IsMatch(phoneNumber, @"^\+?[0-9*#]+$"))
+                    {
+                        Log.Error(TAG, "Input phone number:" + phoneNumber + " is incorrect.");
+                        phoneNumber = "";
+                        return StepResult.Fail;
+                    }
+                    Log.Info(TAG, "Phone number to be called:"+ phoneNumber);
+                    ((SortedList<string, object>)cache.Table).Add("PhoneNumberToBeCalled", phoneNumber);
+                }
+
+
+                ADB_Test ADB_Test1 = new ADB_Test();
+                ADB_Test1.adbCmd = "shell am start -a android.intent.action.CALL tel:" + phoneNumber;
+                ADB_Test1.adbWaitResponseTimeOutMilliSeconds = 10000;
+
+                Stopwatch sw = new Stopwatch();
+                sw.Reset();
+                sw.Start();
+
+                while (sw.ElapsedMilliseconds <= ADB_Test1.adbWaitResponseTimeOutMilliSeconds)
+                {
+                    ADB_Test1.TestRun(device, cache);
+                    List<string> adbResponseMsgToBeVerified_0 = ADB_Test1.adbStandardResponse.Split("\r\n".ToArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
+
+                    // List.Contains matches whole lines only, so an output line that merely
+                    // includes the word error still counts as success.
+                    if (!adbResponseMsgToBeVerified_0.Contains("error") && !adbResponseMsgToBeVerified_0.Contains("fail"))
+                    {
+                        stepResult = StepResult.Pass;
+                        break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
+                stepResult = StepResult.Fail;
+            }
+
+            return stepResult;
+        }
+    }
+
+}

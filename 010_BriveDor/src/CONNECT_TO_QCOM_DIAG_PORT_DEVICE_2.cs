@@ -1,0 +1,18 @@
+using ZendaZa;
+using MotoCfc;
+using NmpInterface;
+using testapplication;
+using testcommand;
+using testcommandsharp;
+using MPMFileProcessing;
+using QCDMQPST;
+
+namespace BriveDor
+{
+    /// <summary>
+    /// Runs the same connect as device 1, under a second step name.
+    /// </summary>
+    public class CONNECT_TO_QCOM_DIAG_PORT_DEVICE_2 : CONNECT_TO_QCOM_DIAG_PORT_DEVICE_1
+    {
+    }
+}

@@ -1,0 +1,74 @@
+using System;
+using System.Threading;
+using System.Windows.Forms;
+using ZendaZa;
+using RFCalTableProgram;
+using MeasureProcessing;
+using Pritatro.NexTestEquipment.TestSet;
+using Pritatro.RF;
+using Pritatro.RF.RFDevice;
+using Pritatro.RF.RFDevice.DevicePanel;
+using testcommandsharp;
+using qualcommphone;
+using LibGpib;
+using PnPDeviceManagement;
+using testapplication;
+using QSPRScheduler;
+namespace BriveDor
+{
+    /// <summary>
+    /// Initialises the WCDMA UBin setup. It sends the same test as the DeInit step, with
+    /// InitOrDeinit set to Yes.
+    /// </summary>
+    public class Mtk_Meta_Wcdma_UBin_Setup_Init : RfTest
+    {
+        protected Testapplication_NSFT nsft;
+        protected String TAG
+        {
+            get
+            {
+                return this.GetType().FullName;
+            }
+        }
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+            StepResult result = StepResult.Ok;
+            int returnCode;
+
+            Testapplication.UnitTrackId = device.SerialNumber;
+            nsft = new Testapplication_NSFT();
+            nsft.SetCalTable(rfCalTable);
+
+            nsft.SetDevice(device);
+            nsft.SetRfTest(this);
+          
+            MtkMeta_WCDMA_UBin_SetupParameters parameters = new MtkMeta_WCDMA_UBin_SetupParameters();
+            parameters.TestName = TAG;
+
+            // 設定 TestSpec 物件
+            TestSpec testSpec = new TestSpec();
+            testSpec.AddLimits(0.0, 0.0);
+            parameters.StatusSpec = testSpec;
+
+            parameters.InitOrDeinit = YesNoParameter.Yes;
+            parameters.Timeout = 5000; // Default 5000 ms            
+
+            try
+            {
+                returnCode = nsft.MtkMeta_WCDMA_UBin_Setup_TEST(parameters);
+            }
+            catch (Exception e)
+            {
+                Moto.Log.Debug(TAG, " Exception found " + e.Message + System.Environment.NewLine + e.StackTrace);
+                returnCode = -1;
+            }
+
+            if (returnCode != 0)
+            {
+                result = StepResult.Fail;
+            }
+
+            return result;
+        }
+    }
+}

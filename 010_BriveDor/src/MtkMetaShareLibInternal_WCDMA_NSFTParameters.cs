@@ -1,0 +1,105 @@
+namespace BriveDor
+{
+    using System;
+    using System.Runtime.Serialization;
+    using TorlalioCfc;
+    using TorlalioCfc.SchedulerCommon;
+    using TorlalioCfc.TestStep;
+    using TorlalioCfc.TestSteps;
+    using Pritatro.NexTestEquipment.TestSet;
+    using Pritatro.MediaTek.TestSet.MiscHarness;
+    using Pritatro.NexTestEquipment.TestHarness;
+    using BriveDor;
+    /// <summary>
+    /// Parameter set for the WCDMA non-signalling test on one band and downlink channel.
+    /// </summary>
+    [Serializable]
+    public class MtkMetaShareLibInternal_WCDMA_NSFTParameters : TestParameters
+    {
+        [TestParameter("BAND", "", "", false, true, true, "", "", "RF band to perform calibration for.")]
+        public Pritatro.NexTestEquipment.TestSet.RfBand Band
+        {
+            get;
+            set;
+        }
+        /// <summary>
+        /// The value is a channel number, not a frequency in 100 kHz units as in the LTE step, so
+        /// values cannot be copied between the two steps.
+        /// </summary>
+        [TestParameter("DOWNLINK_CHANNEL", "EARFCN", "0", false, true, true, ">0", "", "Downlink channel to perform testing on.")]
+        public int DownlinkChannel
+        {
+            get;
+            set;
+        }
+        [TestParameter("STATUS", "P/F", "", false, true, true, "", "", "Test overall status spec.", SpecGroup.Status)]
+        public TestSpec StatusSpec
+        {
+            get;
+            set;
+        }
+        public MtkMetaShareLibInternal_WCDMA_NSFTParameters()
+        {
+            CustomInitialize();
+        }
+
+        protected override ParametersValid AreAllParameterValuesValid(out String errorMessage)
+        {
+            return base.AreAllParameterValuesValid(out errorMessage);
+        }
+
+        /// <summary>
+        /// Serialization constructor; it calls CustomInitialize to match the default constructor.
+        /// </summary>
+        public MtkMetaShareLibInternal_WCDMA_NSFTParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        {
+            CustomInitialize();
+        }
+
+        protected override void CustomInitialize()
+        {
+        }
+
+
+        public override void UpdateArraySizes()
+        {
+            base.UpdateArraySizes();
+        }
+
+        /// <summary>
+        /// There are no array parameters, so the size check always passes.
+        /// </summary>
+        public override bool ValidateArraySizes(out string errorMessage)
+        {
+            errorMessage = string.Empty;
+            return true;
+        }
+
+        protected override void AutoBuildTestSpecMeasCodes()
+        {
+            base.AutoBuildTestSpecMeasCodes();
+        }
+
+        protected override void AutoBuildTestSpecLimits()
+        {
+            base.AutoBuildTestSpecLimits();
+        }
+
+        protected override void DisableParametersNotBeingUsed()
+        {
+            base.DisableParametersNotBeingUsed();
+        }
+
+        #region HelperMethods
+
+        /// <summary>
+        /// Always true, so this step never skips itself.
+        /// </summary>
+        public override bool CheckIfTestShouldRun()
+        {
+            return true;
+        }
+        #endregion
+
+    }
+}

@@ -1,0 +1,78 @@
+namespace BriveDor
+{
+    using System;
+    using System.Runtime.Serialization;
+    using TorlalioCfc;
+    using TorlalioCfc.SchedulerCommon;
+    using TorlalioCfc.TestStep;
+    using TorlalioCfc.TestSteps;
+    using Pritatro.NexTestEquipment.TestSet;
+    using Pritatro.MediaTek.TestSet.MiscHarness;
+    using Pritatro.NexTestEquipment.TestHarness;
+    using BriveDor;
+    /// <summary>
+    /// Parameters for the step that sets up the shared test library; the only item is the overall
+    /// pass/fail status.
+    /// </summary>
+    [Serializable]
+    public class MtkMetaShareLibraryInitParameters : TestParameters
+    {
+        [TestParameter("STATUS", "P/F", "", false, true, true, "", "", "Test overall status spec.", SpecGroup.Status)]
+        public TestSpec StatusSpec
+        {
+            get;
+            set;
+        }
+        public MtkMetaShareLibraryInitParameters()
+        {
+            CustomInitialize();
+        }
+
+        protected override ParametersValid AreAllParameterValuesValid(out String errorMessage)
+        {
+            return base.AreAllParameterValuesValid(out errorMessage);
+        }
+
+        /// <summary>
+        /// Serialization constructor; it calls CustomInitialize to match the default constructor.
+        /// </summary>
+        public MtkMetaShareLibraryInitParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        {
+            CustomInitialize();
+        }
+
+        protected override void CustomInitialize()
+        {
+        }
+
+
+        public override void UpdateArraySizes()
+        {
+            base.UpdateArraySizes();
+        }
+
+        /// <summary>
+        /// There are no array parameters, so the size check always passes.
+        /// </summary>
+        public override bool ValidateArraySizes(out string errorMessage)
+        {
+            errorMessage = string.Empty;
+            return true;
+        }
+
+        protected override void AutoBuildTestSpecMeasCodes()
+        {
+            base.AutoBuildTestSpecMeasCodes();
+        }
+
+        protected override void AutoBuildTestSpecLimits()
+        {
+            base.AutoBuildTestSpecLimits();
+        }
+
+        protected override void DisableParametersNotBeingUsed()
+        {
+            base.DisableParametersNotBeingUsed();
+        }
+    }
+}

@@ -1,0 +1,72 @@
+using System;
+using System.Windows.Forms;
+using ZendaZa;
+using RFCalTableProgram;
+using MeasureProcessing;
+using Pritatro.NexTestEquipment.TestSet;
+using Pritatro.RF;
+using Pritatro.RF.RFDevice;
+using Pritatro.RF.RFDevice.DevicePanel;
+using testcommandsharp;
+using qualcommphone;
+using LibGpib;
+using PnPDeviceManagement;
+using testapplication;
+using QSPRScheduler;
+namespace BriveDor
+{
+    /// <summary>
+    /// Runs the WCDMA non-signalling check on Band 1 at one fixed downlink channel.
+    /// </summary>
+    public class Mtk_Nsft_Wcdma_2100_Test : RfTest
+    {
+        protected Testapplication_NSFT nsft;
+        protected String TAG
+        {
+            get
+            {
+                return this.GetType().FullName;
+            }
+        }
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+            StepResult result = StepResult.Ok;
+            int returnCode;
+
+            Testapplication.UnitTrackId = device.SerialNumber;
+            nsft = new Testapplication_NSFT();
+            nsft.SetCalTable(rfCalTable);
+
+            nsft.SetDevice(device);
+            nsft.SetRfTest(this);
+         
+            MtkMetaShareLibInternal_WCDMA_NSFTParameters parameters = new MtkMetaShareLibInternal_WCDMA_NSFTParameters();
+            parameters.TestName = TAG;
+
+            // 設定 TestSpec 物件
+            TestSpec testSpec = new TestSpec();
+            testSpec.AddLimits(0.0, 0.0);
+            parameters.StatusSpec = testSpec;
+
+            parameters.Band = RfBand.Wcdma2000Band1;
+            parameters.DownlinkChannel = 10700;
+
+            try
+            {
+                returnCode = nsft.MtkMetaShareLibInternal_WCDMA_NSFT_TEST(parameters);
+            }
+            catch (Exception e)
+            {
+                Moto.Log.Debug(TAG, " Exception found " + e.Message + System.Environment.NewLine + e.StackTrace);
+                returnCode = -1;
+            }
+
+            if (returnCode != 0)
+            {
+                result = StepResult.Fail;
+            }
+
+            return result;
+        }
+    }
+}

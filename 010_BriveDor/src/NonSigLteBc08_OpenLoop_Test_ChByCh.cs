@@ -1,0 +1,28 @@
+using Torlalio;
+using ZendaZa;
+using Pritatro.NexTestEquipment.TestSet;
+using Pritatro.NexTestEquipment.TestSet.Rf;
+
+namespace BriveDor
+{
+    public class NonSigLteBc08_OpenLoop_Test_ChByCh : NonSigLteBc04_OpenLoop_Test_ChByCh
+    {
+        /// <summary>
+        /// Only the band changes; the power steps and limits come from the common settings.
+        /// </summary>
+        protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
+        {
+            // Band
+            parameters.Band = RfBand.BandVIII;
+
+            // SignalType
+            parameters.SignalType = SignalType.DuplexMode;
+
+            // DownlinkARBFile
+            parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
+
+            // TestChannel per band
+            GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
+        }
+    }
+}

@@ -1,0 +1,51 @@
+namespace BriveDor
+{
+   using System;
+   using System.Runtime.Serialization;
+
+   // QualcommLteNonsignalingParameters adds parameters that are only used by the Qualcomm interface.
+   [Serializable]
+   public class QualcommLteNonsignalingParameters : LteNonsignalingParameters // lgtm [cs/missing-equals] lgtm [cs/missing-hashcode]
+   {
+      public QualcommLteNonsignalingParameters()
+      {
+      }
+
+      /// <summary>
+      /// Restores saved settings; only the base class's fields are read.
+      /// </summary>
+      public QualcommLteNonsignalingParameters(
+         SerializationInfo info, StreamingContext text) : base(info, text)
+      {
+      }
+
+      public QualcommCommands.SetRxChain.ChainType RxChain
+      {
+         get
+         {
+            // Any receiver path not matched below leaves the enum's zero value, whichever member
+            // that is.
+            QualcommCommands.SetRxChain.ChainType chainType
+               = default(QualcommCommands.SetRxChain.ChainType);
+
+            if (this.ReceiverPath == ReceiverPath.MainWithNoDiversity)
+            {
+               chainType = QualcommCommands.SetRxChain.ChainType.Main;
+            }
+            else if (this.ReceiverPath == ReceiverPath.Diversity)
+            {
+               chainType = QualcommCommands.SetRxChain.ChainType.Diversity;
+            }
+            else if (this.ReceiverPath == ReceiverPath.Both ||
+               this.ReceiverPath == ReceiverPath.SimultaneousVoice ||
+               this.ReceiverPath == ReceiverPath.NotSet)
+            {
+               // An unset path and simultaneous voice both fall back to using main and diversity
+               // chains together.
+               chainType = QualcommCommands.SetRxChain.ChainType.Both;
+            }
+            return chainType;
+         }
+      }
+   }
+}

@@ -1,0 +1,207 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using ZendaZa;
+using Moto;
+using Pritatro.NexTestEquipment.TestSet;
+using Pritatro.DraleBex.Conversions;
+using MeasureProcessing;
+using testapplication;
+
+namespace BriveDor
+{
+    /// <summary>
+    /// Radiated WLAN 2.4 GHz transmit step. It follows the 5 GHz step but uses its own limit keys
+    /// and a default channel of 6.
+    /// </summary>
+    public class Sam_Rad_Wlan_2_4Ghz_Tx_Test : RfTest
+    {
+        protected ICitUser citUser;
+        protected SamsungRadiatedWlanTxParameters wlanTxTestParameters;
+
+        /// <summary>
+        /// This technology value is used as the key for the cal table lookup.
+        /// </summary>
+        protected SignalType technology = SignalType.WLAN_5GHZ;
+        protected RfBand wlanBand = RfBand.NS_802_11__Band_2_4GHz;
+
+        private string TAG
+        {
+            get
+            {
+                return this.GetType().FullName;
+            }
+        }
+
+        protected override StepResult TestRun(IDevice device, ICache cache)
+        {
+
+            StepResult result = StepResult.Pass;
+
+            Testapplication_NSFT app = new Testapplication_NSFT();
+            app.SetCalTable(this.rfCalTable);
+            app.SetDevice(device);
+            app.SetRfTest(this);
+            app.ClearTestItem_TestResult_Dictionary();
+
+            //In testapplication.dll, log file naming convention uses UnitTrackId to name log file.
+            //Because current Nex test system does not support pass UnitTrackId , we use this work around
+            //to use SerialNumber instead.
+            Testapplication.UnitTrackId = device.SerialNumber;
+
+            //Update a boolean flag.
+            if (app.IsRunningCalibration(cache))
+            {
+                app.RunningCalibration = true;
+            }
+            else
+            {
+                app.RunningCalibration = false;
+            }
+
+            if (!app.IsTestShouldRun(this.TAG, device, cache))
+                return StepResult.Skip;
+
+            string[] testChannels = null;
+            testChannels = GetDefaultString(device, wlanBand.ToString() + "_TestChannels", "6").Trim().Split(',');
+
+            for (int i = 0; i < testChannels.Length; i++)
+            {
+                StepResult subResult = StepResult.Pass;
+                try
+                {
+                    MeasureProcessParameters txPowerMeasureProcessParam = new MeasureProcessParameters();
+                    txPowerMeasureProcessParam.MeasureCriteria = MeasureCriteria.Stable;
+                    txPowerMeasureProcessParam.MeasureReturnType = MeasureReturnType.Average;
+                    txPowerMeasureProcessParam.ProcessName = "TX_POWER";
+                    txPowerMeasureProcessParam.ReadingsToMeetCriteria = 5;
+                    txPowerMeasureProcessParam.Resolution = 0.1;
+                    txPowerMeasureProcessParam.StabilityMaxDeltaAllowed = 0.5;
+                    txPowerMeasureProcessParam.Timeout = 10.0;
+                    txPowerMeasureProcessParam.LoggingHandler = Testapplication.Logger.LogMessage;
+                    txPowerMeasureProcessParam.HighLimit = double.NaN;  //Comming from SamsungRadiatedWlanTx.cs behavior that we want to set limit on RX
+                    txPowerMeasureProcessParam.LowLimit = double.NaN;  //Comming from SamsungRadiatedWlanTx.cs behavior that we want to set limit on RX
+
+
+                    double max = double.NaN;
+                    double min = double.NaN;
+
+                    String idenifier = "WLAN_2.4GHZ";
+                    String minLimKey = String.Format("Limit_{0}_Min", idenifier);
+                    String maxLimKey = String.Format("Limit_{0}_Max", idenifier);
+                    if ((!device.ModelDetails.ContainsKey(minLimKey)) || (!device.ModelDetails.ContainsKey(maxLimKey)))
+                    {
+                        throw new NotSupportedException(String.Format("Limits not found for {0} in model {1} details ({2} & {3})", idenifier, device.Model, minLimKey, maxLimKey));
+                    }
+                    min = Double.Parse(device.ModelDetails[minLimKey]);
+                    max = Double.Parse(device.ModelDetails[maxLimKey]);
+
+
+
+                    TestSpec testLimit = new TestSpec();
+                    testLimit.AddLimits( max,min);
+
+                    this.wlanTxTestParameters = new SamsungRadiatedWlanTxParameters();
+                    this.wlanTxTestParameters.MeasureProcessTxPower = txPowerMeasureProcessParam;
+                    this.wlanTxTestParameters.MeasuredPower = testLimit;
+                    this.wlanTxTestParameters.WlanBand = this.wlanBand;
+                    this.wlanTxTestParameters.WlanChannel = Convert.ToInt32(testChannels[i]);
+                    this.wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
+                    this.wlanTxTestParameters.EnableModule = YesNoParameter.Yes;
+                    this.wlanTxTestParameters.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                    this.wlanTxTestParameters.DelayBetweenWriteAndRead = GetDefault(device, "Delay_Before_Read", 2000);
+
+                    //1st init the at pass thru dll
+                     testcommandsharp.testcommandclass.InitializePNPManager(device.PortNumber, null);
+
+                    SamsungRadiatedWlanTx behavior = new SamsungRadiatedWlanTx(this.wlanTxTestParameters);
+                    behavior.SetPowerMeter(cache.Read<IPowerMeter>("powerMeter"));
+                    behavior.SetCalTable(this.rfCalTable);
+                    behavior.SetModel(device.Model);
+
+                    if (wlanTxTestParameters.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
+                        behavior.SetInterfaceType(PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.MOTO_INTERFACE);
+                    else
+                        behavior.SetInterfaceType(PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.SDB_INTERFACE);
+
+                    this.powerMeter = cache.Read<IPowerMeter>("powerMeter");
+                    GetDefault(device, "WLAN_2.4GHZ_Cal_Initial_Level", "-30");
+
+                    behavior.Execute();
+                    subResult = ProcessReadings(behavior.powerReading, device, app.RunningCalibration);
+
+                    if (subResult != StepResult.Pass)
+                    {
+                        result = subResult;
+                    }
+
+                }
+                catch (Exception e)
+                {
+                    Log.Debug(TAG, " Exception found " + e.Message  + Environment.NewLine + e.StackTrace);
+                    result = StepResult.Error;
+                }
+            }
+
+            return result;
+        }
+
+
+        protected virtual StepResult ProcessReadings(double TxPower, IDevice device)
+        {
+            // The limit check is keyed by Band and Channel, not by WlanBand and WlanChannel, which
+            // are the fields this step sets.
+            StepResult ret = CheckLimits(device, "WLAN_2.4GHZ", wlanTxTestParameters.Band.ToString(), wlanTxTestParameters.Channel.ToString(), TxPower);
+
+            Log.Debug(TAG, "WLAN test TX Power " + TxPower);
+
+            return ret;
+        }
+
+        protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isCalibration)
+        {
+            StepResult ret = StepResult.Pass;
+
+            if (isCalibration == true)
+            {
+                //Calculate target average
+                double target = ((wlanTxTestParameters.MeasuredPower.HighLimit - wlanTxTestParameters.MeasuredPower.LowLimit) / 2) + wlanTxTestParameters.MeasuredPower.LowLimit;
+
+                double calibratedResult = -99.9;
+                double originalWlanRx = -99.9;
+                List<string> calTableData;
+
+                //1.Cal Factor  (MODEL,BAND,DIRECTION,CHANNEL by CAL table, we need distingus uplink vs downlink)
+                calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
+                                                                                                         technology.ToString(),
+                                                                                                         wlanTxTestParameters.WlanBand.ToString(),
+                                                                                                         RfDirection.Up,
+                                                                                                         wlanTxTestParameters.WlanChannel.ToString());
+                originalWlanRx = Convert.ToDouble(calTableData[0].Split(',')[1]);
+
+                //2. Part 1/2 of Calibrated result
+                Log.Debug(TAG, "Calibrate-Original WLAN2_4Ghz CAL Factor = " + originalWlanRx);
+                Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
+                // For example, with a factor of 22, a target of 17 and a measured 18, the result
+                // is 22 - (17 - 18) = 23.
+                calibratedResult = originalWlanRx - (target - TxPower);
+
+                //3. Part 2/2 of Calibrated result
+                Log.Debug(TAG, "Calibrate-Target = " + target);
+                Log.Debug(TAG, "Calibrate-Calculated loss = " + calibratedResult);
+
+                //Check limits
+                ret = CheckLimits(device, "WLAN_2.4GHZ_Cal", wlanTxTestParameters.WlanBand.ToString(), wlanTxTestParameters.WlanChannel.ToString(), calibratedResult);
+                // The factor is stored whatever the limit check returned, and that check result is
+                // still what gets returned.
+                rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + calibratedResult);
+            }
+            else
+            {
+                ret = ProcessReadings(TxPower, device);
+            }
+
+            return ret;
+        }
+    }
+}

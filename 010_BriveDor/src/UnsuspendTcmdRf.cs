@@ -1,0 +1,31 @@
+using Microsoft.Win32;
+using ZendaZa;
+using Moto;
+using Pritatro.NexTestEquipment;
+using Moto.Communication;
+using Pritatro.Tests.Core.Interfaces;
+using Pritatro.Tests.Core.Models;
+using Pritatro.NexTestEquipment.TestSet;
+
+namespace BriveDor
+{
+    /// <summary>
+    /// Step that only records an "unsuspend" entry in cleanupTasks with a null value; it does no
+    /// device work and always passes.
+    /// </summary>
+    public class UnsuspendTcmdRf : RfTest
+    {
+        private string TAG
+        {
+            get { return this.GetType().FullName; }
+        }
+
+        /// <summary>
+        /// main tcmd UnsuspendTcmdRf run
+        /// </summary>
+        protected override StepResult TestRun(IDevice device, ICache cache) {
+            cleanupTasks["unsuspend"] = null;
+            return StepResult.PASS;
+        }
+    } // class UnsuspendTcmdRf
+} // namespace

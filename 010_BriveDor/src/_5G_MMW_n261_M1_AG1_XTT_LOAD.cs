@@ -1,0 +1,19 @@
+using Torlalio;
+using ZendaZa;
+using Parameters = Torlalio.Parameters;
+using System.Data.SqlClient;
+using System.Windows.Forms;
+using System.Security.Cryptography;
+using testapplication;
+using BriveDor;
+using Pritatro.QualcommAstinCore;
+using Pritatro.NexTestEquipment;
+namespace BriveDor
+{
+    /// <summary>
+    /// Empty subclass. The class name picks the Module1_n261_AG1 plan.
+    /// </summary>
+    public class _5G_MMW_n261_M1_AG1_XTT_LOAD : _5G_MMW_n261_M0_AG0_XTT_LOAD
+    {
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+
+namespace DalbeVan
+{
+    /// <summary>
+    /// The message has the form "name : description".
+    /// </summary>
+    public class QSPRException : Exception
+    {
+        public QSPRException(string name, string description)
+            : base(name + " : " + description) { }
+    }
+}
