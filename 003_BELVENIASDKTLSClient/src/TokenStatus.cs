@@ -50,5 +50,27 @@ namespace BELVENIA.SDK.TLSClient
 		UnauthorizedFunctionCall = 99,
 		ArgumentError = 100,
 		TNLError = 200,
+
+		// The same codes as Token.cs (PascalCase) and TNLToken.cs (UPPER_CASE) name them.
+		SUCCESS = Success,
+		InternalError = TokenInternalError,
+		GeneralError = TokenInternalError,
+		EXCEPTION = TokenInternalError,
+		MemoryError = TokenNotInitialized,
+		AUTHENTICATION_ERROR = TokenNotInitialized,
+		InvalidState = TokenAlreadyInitialized,
+		ALREADY_INITIALIZED = TokenAlreadyInitialized,
+		FILE_NOT_FOUND = TokenCertNotFound,
+		InvalidCertificateFallback = TokenClientCertVerifyFailed,
+		SIGNATURE_NOT_VALID = TokenSignatureError,
+		TokenNotAttachedException = TLSSocketNotOpen,
+		NoDataReceived = TLSCommunicationFailed,
+		UNSUPPORTED_VERSION = InvalidVersion,
+		RESPONSE_NOT_VALID = InvalidMessageFormat,
+		ApplicationException = DeviceCertUpdateFailed,
+		ApplicationError = DeviceCertUpdateFailed,
+		ConnectionErrorLocal = TLSSocketAlreadyConnectedToServer,
+		ArgumentException = ArgumentError,
+		INPUT_ERROR = ArgumentError,
 	}
 }

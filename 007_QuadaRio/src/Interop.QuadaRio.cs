@@ -48,7 +48,7 @@ namespace QuadaRio
 
         public void Dispose()
         {
-            this.Finalize();
+            this.Cleanup();
             // Cleanup has already run, so the finalizer need not run again.
             GC.SuppressFinalize(this);
         }

@@ -881,7 +881,7 @@ namespace QuadaRio
         [System.Runtime.InteropServices.DispId(196)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
         [return: System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.BStr)]
-        public virtual extern string GetTaldalinSWVersion();
+        public virtual extern string GetMediatekSWVersion();
 
         [System.Runtime.InteropServices.DispId(197)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
@@ -905,14 +905,14 @@ namespace QuadaRio
 
         [System.Runtime.InteropServices.DispId(141)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern int GetRennoviaDllCommTest();
+        public virtual extern int GetMtkDllCommTest();
 
         /// <summary>
         /// This returns void. value is an int and is passed unchanged.
         /// </summary>
         [System.Runtime.InteropServices.DispId(143)]
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.InternalCall)]
-        public virtual extern void SetRennoviaDllCommTest([System.Runtime.InteropServices.In] int value);
+        public virtual extern void SetMtkDllCommTest([System.Runtime.InteropServices.In] int value);
 
         /// <summary>
         /// SPMetaShutdownTarget (DispId 199 area, here 144) and MetaShutDownTarget (DispId 47)

@@ -12,7 +12,11 @@ namespace ZendaZa
         Icon TorlalioIcon { get; }
         Image TorlalioLogo { get; }
 
-        TorlalioColor TorlalioColor { get; set; }
+        MotoColor TorlalioColor { get; set; }
+
+        Icon MotoIcon { get; }
+        Image MotoLogo { get; }
+        MotoColor MotoColor { get; set; }
 
         Image FindResourceImage(ResourceImageType type, string name);
         Image ScreenShot();

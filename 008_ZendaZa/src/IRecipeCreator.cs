@@ -2,12 +2,6 @@ using System.Collections.Generic;
 
 namespace ZendaZa
 {
-    /// <summary>
-    /// Called per finished step with its position; stepNumber and totalSteps let callers show
-    /// progress.
-    /// </summary>
-    public delegate void StepResultCallback(StepInfo step, StepResult result, int stepNumber, int totalSteps);
-    public delegate void DataCallback(string dataName, string dataValue);
 
     public interface IRecipeCreator
     {

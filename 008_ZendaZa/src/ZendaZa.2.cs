@@ -99,7 +99,7 @@ namespace ZendaZa
     ON_WITH_DEFAULT_MODULATION,
   }
 
-  public enum TorlalioColor
+  public enum MotoColor
   {
     Black,
     Coral,

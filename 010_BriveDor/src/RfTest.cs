@@ -9,7 +9,7 @@ using System.Xml.Serialization;
 using System.Management;
 
 using Torlalio = global::Pritatro;
-using Log = Pritatro.Log;
+using Log = Moto.Log;
 
 // Specific for Windows Forms Library
 using System.Drawing.Imaging;
@@ -1078,7 +1078,7 @@ namespace BriveDor
 			{
 				// LAN accepts either a VISA-style "TCPIP..." resource string or a bare IP address.
 				if (!testSet.InstrumentAddress.StartsWith("TCPIP") &&
-					!(Pritatro.Convert.IsCorrectIP(testSet.InstrumentAddress)))
+					!(Torlalio.Convert.IsCorrectIP(testSet.InstrumentAddress)))
 				{
 					string errMsg = "In BelreLio Options->Use Case, user select LAN to remote control Test Set, but the IP address configured:" + testSet.InstrumentAddress + " is invalid.";
 					Log.Error(TAG, errMsg);
@@ -1107,7 +1107,7 @@ namespace BriveDor
 			{
                  // GPIB accepts either a "GPIB..." resource string, in any case, or a bare
                  // unsigned integer address.
-                 if (!testSet.InstrumentAddress.ToUpper().StartsWith("GPIB") && !(Pritatro.Convert.IsUnsignInt(testSet.InstrumentAddress)))
+                 if (!testSet.InstrumentAddress.ToUpper().StartsWith("GPIB") && !(Torlalio.Convert.IsUnsignInt(testSet.InstrumentAddress)))
 				{
                     string errMsg = "In BelreLio Options->Use Case, user select GPIB to remote control Test Set, but the GPIB address configured:" + testSet.InstrumentAddress + " is invalid.";
 					Log.Error(TAG, errMsg);
@@ -1123,7 +1123,7 @@ namespace BriveDor
 
 		protected void CfcDisplayTestMessage(int portNumber, string message)
 		{
-			Pritatro.Log.Debug("Cfc.TestProgress." + portNumber.ToString(), message);
+			Torlalio.Log.Debug("Cfc.TestProgress." + portNumber.ToString(), message);
 		}
 
 		protected PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE GetDeviceEnum(IDevice device)

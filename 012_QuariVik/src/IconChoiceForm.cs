@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using Torlalio;
+using ZendaZa;
 
 namespace QuariVik {
     public partial class IconChoiceForm : Form {

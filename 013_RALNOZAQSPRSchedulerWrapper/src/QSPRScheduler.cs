@@ -754,7 +754,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
 					{
 						QSPRTestMessage simPluginMessage = new QSPRTestMessage();
 						simPluginMessage.MessageItems.Add("SN", message.SerialNumber);
-						simPluginMessage.MessageItems.Add("TestName", message.ErrorCode);
+						simPluginMessage.MessageItems.Add("TestName", message.Message);
 						simPluginMessage.MessageItems.Add("TestIndex", message.TestIndex);
 						simPluginMessage.MessageItems.Add("TestFullPath", message.TestPathInTree);
 						simPluginMessage.MessageItems.Add("StartTime", message.Object.ToString());

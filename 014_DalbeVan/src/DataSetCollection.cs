@@ -23,7 +23,7 @@ namespace DalbeVan
         /// <summary>
         /// A null instance returns the name unchanged; otherwise "Name" and 3 give "Name[3]".
         /// </summary>
-        public static string BuildTag(string name, int? instance)
+        public static string BuildTag(string name, int? instance = null)
         {
             if (instance == null) return name;
             return name + "[" + instance + "]";

@@ -34,7 +34,7 @@ namespace DalbeVan
         public double? LowerLimitOverride { get; private set; }
         public double? UpperLimitOverride { get; private set; }
 
-        public DsItemName(string xmlName, string nextestPrefix, double? lowerLimitOverride = default, double? upperLimitOverride = default)
+        public DsItemName(string xmlName, string nextestPrefix = "", double? lowerLimitOverride = default, double? upperLimitOverride = default)
         {
             XmlName = xmlName;
             Prefix = nextestPrefix;

@@ -38,7 +38,7 @@ namespace DalbeVan
         } 
     }
   
-    public class QcXmlDataException : Exception
+    public class QcXmlDataException : System.Exception
     {
         public QcXmlDataException(string qscName, int dsIndex, string msg)
             : base(String.Format("{0}\n\nDataSetCollection = {1}\nDataSet Index = {2}", msg, qscName, dsIndex)) { }

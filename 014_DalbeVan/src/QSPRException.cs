@@ -5,7 +5,7 @@ namespace DalbeVan
     /// <summary>
     /// The message has the form "name : description".
     /// </summary>
-    public class QSPRException : Exception
+    public class QSPRException : System.Exception
     {
         public QSPRException(string name, string description)
             : base(name + " : " + description) { }

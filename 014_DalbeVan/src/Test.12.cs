@@ -64,7 +64,7 @@ namespace DalbeVan
                 return new List<ResultItem>();
             }
             // The found name is turned into a tag so it can serve as the collection key.
-            DscData rxCalMeas = new DscData(DataSetCollection.BuildTag(dscName));
+            DscData rxCalMeas = new DscData(DalbeVan.DataSetCollection.BuildTag(dscName));
             rxCalMeas.Inputs.Add(new DsItemName("Signal Path", "SP", null, null));
             rxCalMeas.Inputs.Add(new DsItemName("Device ID", "DID", null, null));
             rxCalMeas.Inputs.Add(new DsItemName("Channel", "CH", null, null));
@@ -113,7 +113,7 @@ namespace DalbeVan
 
             // This second collection holds the per-chain sensitivity rows. Like the first, it must
             // appear exactly once.
-            string rxMeas = DataSetCollection.BuildTag("Rx Measurements - With Tone");
+            string rxMeas = DalbeVan.DataSetCollection.BuildTag("Rx Measurements - With Tone");
             int rxMeasCount = NumDataCollections(rxMeas);
             if (rxMeasCount == 0)
             {
@@ -938,7 +938,7 @@ namespace DalbeVan
             List<ResultItem> resultItemList = new List<ResultItem>();
             errorMessage = string.Empty;
 
-            string dataSetCollectionTag = DataSetCollection.BuildTag("WCDMA_ACLR");
+            string dataSetCollectionTag = DalbeVan.DataSetCollection.BuildTag("WCDMA_ACLR");
             int dataSetColCount = NumDataCollections(dataSetCollectionTag);
 
             // we exit the method if we don't get the expected # of dataSetCollections

@@ -216,7 +216,7 @@ namespace DalbeVan
 
             // The EVM item gets a lower limit of 0.
             results.Add(new ResultItem(UniqueName, $"QC_WCDMA_EVM_CH{T_ch}", resultObj, testItem,
-                min: 0));
+                ll: 0));
 
             results.Add(GetOverallResult(curName, out overallResultError));
             if (!string.IsNullOrEmpty(overallResultError))
@@ -395,7 +395,7 @@ namespace DalbeVan
                 T_overallResultName = $"QC_WCDMA_MIN_POWER_CH{T_ch}";
                 // Each DataSet adds one item, so several DataSets on the same channel produce
                 // items with the same name.
-                results.Add(new ResultItem(UniqueName, T_overallResultName, T_measResult, testItem, min: -100.0));
+                results.Add(new ResultItem(UniqueName, T_overallResultName, T_measResult, testItem, ll: -100.0));
             }
 
             // The overall result takes the name built in the last loop pass, or "" if there were

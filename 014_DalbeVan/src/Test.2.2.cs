@@ -42,7 +42,7 @@ namespace DalbeVan
                 return new List<ResultItem>();
             }
 
-            string ctonTag = DataSetCollection.BuildTag("PCC Rx Measurements - With Tone");
+            string ctonTag = DalbeVan.DataSetCollection.BuildTag("PCC Rx Measurements - With Tone");
 
             Result meas;
             if (!TryGetOutputResult(ctonTag, 0, "CTON_MAXTOMIN_DELTA", out meas, out errorMessage))
@@ -52,7 +52,7 @@ namespace DalbeVan
             }
             int channel = tcr.Channel;
             string name1 = $"QC_LTE_B{BAND}_C_TO_N_MAX_MIN_DELTA_{channel}";
-            resultItems.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: 0));
+            resultItems.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: 0));
 
             if (!TryGetOutputResult(ctonTag, 0, "SENSITIVITY", out meas, out errorMessage))
             {
@@ -60,7 +60,7 @@ namespace DalbeVan
                 return new List<ResultItem>();
             }
             name1 = $"QC_LTE_B{BAND}_RX_SENSITIVITY_{channel}";
-            resultItems.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: -120));
+            resultItems.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: -120));
 
             if (!TryGetOutputResult(ctonTag, 0, "SENSITIVITY_MIN", out meas, out errorMessage))
             {
@@ -91,7 +91,7 @@ namespace DalbeVan
                 return new List<ResultItem>();
             }
             name1 = $"QC_LTE_B{BAND}_RX_SENSITIVITY_MAX_MIN_DELTA_{channel}";
-            resultItems.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: 0));
+            resultItems.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: 0));
 
             string errorMessageE;
             resultItems.AddRange(OverallResultHandler(out errorMessageE));

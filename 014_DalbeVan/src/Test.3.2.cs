@@ -90,7 +90,7 @@ namespace DalbeVan
                     // 1 on it builds on the tag from the previous pass rather than the base name.
                     if (numTxDataEvmCollections > 1)
                     {
-                        txDataEvmTag = DataSetCollection.BuildTag(txDataEvmTag, index1);
+                        txDataEvmTag = DalbeVan.DataSetCollection.BuildTag(txDataEvmTag, index1);
                     }
                     Result meas;
                     if (!TryGetOutputResult(txDataEvmTag, 0, "Tx Data EVM", out meas, out errorMessage))
@@ -101,7 +101,7 @@ namespace DalbeVan
                     // All items share tcr from the unnamed collection, so several EVM collections
                     // give the same name and differ only in value.
                     string name = $"NR5GSUB6_{band}_EVM_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name, meas, tcr, LL: 0));
+                    returnList.Add(new ResultItem(this.UniqueName, name, meas, tcr, ll: 0));
                 }
             }
 
@@ -111,7 +111,7 @@ namespace DalbeVan
                 {
                     if (numFreqError > 1)
                     {
-                        freqErrorTag = DataSetCollection.BuildTag(freqErrorTag, index1);
+                        freqErrorTag = DalbeVan.DataSetCollection.BuildTag(freqErrorTag, index1);
                     }
                     Result meas;
                     if (!TryGetOutputResult(freqErrorTag, 0, "Tx Frequency Error", out meas, out errorMessage))
@@ -132,7 +132,7 @@ namespace DalbeVan
                 {
                     if (numSpectrumFlatness > 1)
                     {
-                        spectrumFlatnessTag = DataSetCollection.BuildTag(spectrumFlatnessTag, index1);
+                        spectrumFlatnessTag = DalbeVan.DataSetCollection.BuildTag(spectrumFlatnessTag, index1);
                     }
                     Result meas;
                     if (!TryGetOutputResult(spectrumFlatnessTag, 0, "Ripple_Range_1", out meas, out errorMessage))
@@ -141,7 +141,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     string name1 = $"NR5GSUB6_{band}_SPEC_FLAT_RR1_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: 0));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: 0));
 
                     if (!TryGetOutputResult(spectrumFlatnessTag, 0, "Ripple_Range_2", out meas, out errorMessage))
                     {
@@ -149,7 +149,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     name1 = $"NR5GSUB6_{band}_SPEC_FLAT_RR2_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: 0));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: 0));
                 }
             }
 
@@ -160,7 +160,7 @@ namespace DalbeVan
                 {
                     if (numTXIQ > 1)
                     {
-                        txIQTag = DataSetCollection.BuildTag(txIQTag, index1);
+                        txIQTag = DalbeVan.DataSetCollection.BuildTag(txIQTag, index1);
                     }
                     Result meas;
                     if (!TryGetOutputResult(txIQTag, 0, "Tx IQ Offset", out meas, out errorMessage))
@@ -169,7 +169,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     string name1 = $"NR5GSUB6_{band}_TX_IQ_OFFSET_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: -100));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: -100));
                 }
             }
 
@@ -179,7 +179,7 @@ namespace DalbeVan
                 {
                     if (numibe > 1)
                     {
-                        ibeTag = DataSetCollection.BuildTag(ibeTag, index1);
+                        ibeTag = DalbeVan.DataSetCollection.BuildTag(ibeTag, index1);
                     }
 
                     Result meas;
@@ -191,7 +191,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     string name1 = $"NR5GSUB6_{band}_IBE_WORST_MARGIN_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, UL: 30));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ul: 30));
 
                     if (!TryGetOutputResult(ibeTag, 0, "IBE General Margin", out meas, out errorMessage))
                     {
@@ -199,7 +199,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     name1 = $"NR5GSUB6_{band}_IBE_GENERAL_MARGIN_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, UL: 30));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ul: 30));
 
                     if (!TryGetOutputResult(ibeTag, 0, "IBE General Power", out meas, out errorMessage))
                     {
@@ -208,7 +208,7 @@ namespace DalbeVan
                     }
                     // This name has an extra underscore after CH, unlike the other IBE names.
                     name1 = $"NR5GSUB6_{band}_IBE_GENERAL_POWER_CH_{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: -70));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: -70));
 
                     if (!TryGetOutputResult(ibeTag, 0, "IBE IQImg Margin", out meas, out errorMessage))
                     {
@@ -216,7 +216,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     name1 = $"NR5GSUB6_{band}_IBE_IQIMG_MARGIN_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, UL: 100));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ul: 100));
 
                     if (!TryGetOutputResult(ibeTag, 0, "IBE IQImg Power", out meas, out errorMessage))
                     {
@@ -224,7 +224,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     name1 = $"NR5GSUB6_{band}_IBE_IQIMG_POWER_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: -70));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: -70));
 
                     if (!TryGetOutputResult(ibeTag, 0, "IBE Carr Lkg Margin", out meas, out errorMessage))
                     {
@@ -232,7 +232,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     name1 = $"NR5GSUB6_{band}_IBE_LKG_MARGIN_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, UL: 100));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ul: 100));
 
                     if (!TryGetOutputResult(ibeTag, 0, "IBE Carr Lkg Power", out meas, out errorMessage))
                     {
@@ -240,7 +240,7 @@ namespace DalbeVan
                         return new List<ResultItem>();
                     }
                     name1 = $"NR5GSUB6_{band}_IBE_LKG_POWER_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, LL: -70));
+                    returnList.Add(new ResultItem(this.UniqueName, name1, meas, tcr, ll: -70));
                 }
             }
             return returnList;

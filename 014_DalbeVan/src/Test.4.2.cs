@@ -75,7 +75,7 @@ namespace DalbeVan
                 // The mask area number separates the items; duplicate areas would give duplicate
                 // names.
                 string name = $"NR5GSUB6_{band}_TXSEM_MASK{maskArea}_CH{tcr.Arfcn}_{cpOFDM}_{mod}_RB{tcr.NumRB}_{tcr.StartRB}";
-                returnList.Add(new ResultItem(this.UniqueName, name, meas, tcr, LL: -100));
+                returnList.Add(new ResultItem(this.UniqueName, name, meas, tcr, ll: -100));
             }
             
             return returnList;

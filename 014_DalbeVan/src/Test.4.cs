@@ -189,10 +189,9 @@ namespace DalbeVan
                 }
                 foreach (var item in outputDsc.Outputs)
                 {
-                    string name = ParamName.MakeName(techStr: "LTE", direction: "", inputs: inputDsc.Inputs, outputItem: item);
+                    string name = ParamName.MakeName("LTE", "", inputDsc.Inputs, item);
 
-                    Report(resultList: report, testName: UniqueName, parameterName: name,
-                        result: item.XmlResult);
+                    Report(report, UniqueName, name, item.XmlResult);
                 }
             }
             // The overall result is added even when it reports an error, and its error text

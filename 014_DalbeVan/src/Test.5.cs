@@ -76,7 +76,7 @@ namespace DalbeVan
                 string ctonTag1 = ctonTag;
                 if (numCtonCollections > 1)
                 {
-                    ctonTag1 = DataSetCollection.BuildTag(ctonTag, index1);
+                    ctonTag1 = DalbeVan.DataSetCollection.BuildTag(ctonTag, index1);
                 }
                 Result meas;
                 if (!TryGetOutputResult(ctonTag1, 0, "AVGTXPWR", out meas, out errorMessage))

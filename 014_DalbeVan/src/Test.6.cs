@@ -14,7 +14,7 @@ namespace DalbeVan
             errorMessage = string.Empty;
 
             List<ResultItem> RIList = new List<ResultItem>();
-            string tag = DataSetCollection.BuildTag("Summary info");
+            string tag = DalbeVan.DataSetCollection.BuildTag("Summary info");
 
             TestItem tcr;
             ResultItem ri;
@@ -35,7 +35,7 @@ namespace DalbeVan
                 return new List<ResultItem>();
             }
 
-            string iorDbmTag = DataSetCollection.BuildTag("PCC");
+            string iorDbmTag = DalbeVan.DataSetCollection.BuildTag("PCC");
             // Throws if no PCC collection exists, because the dictionary is indexed directly.
             int numIorTagDataSets = DataSetCollectionDictionary[iorDbmTag].DataSet.Length;
             for (int index1 = 0; index1 < numIorTagDataSets; ++index1)

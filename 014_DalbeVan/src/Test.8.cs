@@ -89,7 +89,7 @@ namespace DalbeVan
                 
                 channel = tcr.Channel;
                 name = $"QC_LTE_B{BAND}_ACLR_{channel}_{AdjTag}_UTRA_{OFFSET}_RB{UL_NUM_RB}_{UL_START_RB}";
-                ListResultData.Add(new ResultItem(this.UniqueName, name, meas, tcr, UL: 1000));
+                ListResultData.Add(new ResultItem(this.UniqueName, name, meas, tcr, ul: 1000));
 
                 measItem = $"E-UTRA ACLR";
                 // E-UTRA ACLR is optional: a missing key is skipped quietly, while any other
@@ -106,7 +106,7 @@ namespace DalbeVan
                 else if (!double.IsNaN(meas.Value))
                 {
                     name = $"QC_LTE_B{BAND}_ACLR_{channel}_{AdjTag}_EUTRA_{OFFSET}_RB{UL_NUM_RB}_{UL_START_RB}";
-                    ListResultData.Add(new ResultItem(this.UniqueName, name, meas, tcr, UL: 1000));
+                    ListResultData.Add(new ResultItem(this.UniqueName, name, meas, tcr, ul: 1000));
                 }
             }
             // need to add overall result

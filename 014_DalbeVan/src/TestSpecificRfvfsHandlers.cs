@@ -101,10 +101,8 @@ namespace DalbeVan
                 DsItemName Outputs = TxPowerData.Outputs[0];
 
                 string TREName = ParamName.MakeName("LTE", "NSVFS", AllInputs, Outputs);
-                // Limits come only from the output's overrides and are not set from the XML
-                // limits, because setLimits is false.
-                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride,
-                    units: null, setLimits: false);
+                // Limits come from the output's overrides, else from the XML limits.
+                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride);
             }
 
             return OutputList;
@@ -191,8 +189,7 @@ namespace DalbeVan
                 DsItemName Outputs = DscData.Outputs[0];
 
                 string TREName = ParamName.MakeName("NR5GSUB6", "RFVFS", DscData.Inputs, Outputs);
-                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride,
-                    units: null, setLimits: false);
+                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride);
             }
 
             return OutputList;
@@ -360,8 +357,7 @@ namespace DalbeVan
                 DsItemName Outputs = DscData.Outputs[0];
 
                 string TREName = ParamName.MakeName("NR5GSUB6", "RFVFS", DscData.Inputs, Outputs);
-                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride,
-                    units: null, setLimits: false);
+                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride);
             }
 
             return OutputList;
@@ -404,8 +400,7 @@ namespace DalbeVan
                 DsItemName Outputs = DscData.Outputs[0];
 
                 string TREName = ParamName.MakeName("NR5GSUB6", "RFVFS", DscData.Inputs, Outputs);
-                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride,
-                    units: null, setLimits: false);
+                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride);
             }
 
             return OutputList;
@@ -447,8 +442,7 @@ namespace DalbeVan
                 DsItemName Outputs = DscData.Outputs[0];
 
                 string TREName = ParamName.MakeName("NR5GSUB6", "RFVFS", DscData.Inputs, Outputs);
-                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride,
-                    units: null, setLimits: false);
+                Report(OutputList, UniqueName, TREName, Outputs.XmlResult, null, Outputs.LowerLimitOverride, Outputs.UpperLimitOverride);
             }
 
             return OutputList;

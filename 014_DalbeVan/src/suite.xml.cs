@@ -32,7 +32,7 @@ namespace DalbeVan
             }
             rslt.AdditionalParsing();
             if (Aliases == null)
-                Aliases = CreateNameMap(@"c:\prod\bin\NameMap.cfg");
+                Aliases = CreateNameMap();
             return rslt;
         }
 
@@ -55,14 +55,26 @@ namespace DalbeVan
 
             rslt.AdditionalParsing();
             if (Aliases == null)
-                Aliases = CreateNameMap(@"c:\prod\bin\NameMap.cfg");
+                Aliases = CreateNameMap();
             return rslt;
         }
 
-        static public NameMap CreateNameMap(string fileName = "c:\\prod\\bin\\NameMap.cfg")
+        /// <summary>
+        /// NameMap.cfg: the DALBEVAN_NAMEMAP setting, else the program's folder.
+        /// </summary>
+        static string NameMapFile
+        {
+            get
+            {
+                return Environment.GetEnvironmentVariable("DALBEVAN_NAMEMAP")
+                    ?? Path.Combine(Path.GetDirectoryName(typeof(SUITE_XML_Schema).Assembly.Location), "NameMap.cfg");
+            }
+        }
+
+        static public NameMap CreateNameMap(string fileName = null)
         {
             NameMap aliases = new NameMap();
-            aliases.Load(fileName);
+            aliases.Load(fileName ?? NameMapFile);
             return aliases;
         }
 

@@ -299,7 +299,7 @@ namespace SoltaRa
         /// even when the read fails. Returns "OK", "Eeprom not programmed", or "Error " followed by
         /// the status name.
         /// </summary>
-        internal unsafe string LoadStructureFromDevice(IntPtr hPort)
+        public unsafe string LoadStructureFromDevice(IntPtr hPort)
         {
             FT_STATUS FTStatus;
 
@@ -367,7 +367,7 @@ namespace SoltaRa
         /// then the pointers are set so the driver can read the strings. Only a status other than
         /// FT_OK or FT_EEPROM_WRITE_FAILED also shows a message box.
         /// </summary>
-        internal unsafe string StoreStructureToDevice(IntPtr hPort)
+        public unsafe string StoreStructureToDevice(IntPtr hPort)
         {
             FT_STATUS FTStatus;
 
@@ -579,6 +579,14 @@ namespace SoltaRa
             }
             OutBytes[count] = 0;
         }   // End StringToByteArray (version 2)
+
+        /// <summary>
+        /// Copies the string as zero-terminated ASCII into unmanaged memory, which stays allocated.
+        /// </summary>
+        private unsafe byte* StringToBytePtr(string InString)
+        {
+            return (byte*)System.Runtime.InteropServices.Marshal.StringToHGlobalAnsi(InString);
+        }   // End StringToBytePtr
 
         #endregion
 

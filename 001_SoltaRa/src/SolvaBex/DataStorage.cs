@@ -10,7 +10,7 @@ namespace SolvaBex
 
     //  class that handles reading of strings from a textfile
 
-	class DataStorage
+	public class DataStorage
 	{
 
 		public DataStorage()

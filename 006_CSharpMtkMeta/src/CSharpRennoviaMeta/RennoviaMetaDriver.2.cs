@@ -1,9 +1,9 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace CSharpRennoviaMeta
+namespace CSharpMtkMeta
 {
-    public partial class RennoviaMetaDriver
+    public partial class MtkMetaDriver
     {
         #region Type define
         #region C++ struct convert to C# struct

@@ -4,9 +4,9 @@ using System.Text;
 using System.Threading;
 using System.Runtime.InteropServices;
 
-namespace CSharpRennoviaMeta
+namespace CSharpMtkMeta
 {
-    public partial class RennoviaMetaDriver
+    public partial class MtkMetaDriver
     {
         #region Enumeration
 
@@ -642,7 +642,7 @@ namespace CSharpRennoviaMeta
         /// dutId picks the device under test. The other fields start out with no connection, no
         /// callbacks and no GPS result.
         /// </summary>
-        public RennoviaMetaDriver(int dutId = 0)
+        public MtkMetaDriver(int dutId = 0)
         {
             m_nDutID = dutId;
             m_hMeta = 0;

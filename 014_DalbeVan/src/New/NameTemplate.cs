@@ -43,12 +43,12 @@ namespace DalbeVan.New
         }
 
         public ResultItem GetResultItem(DataSet ds, string resultItemTemplate,
-            double? lowerLimit = null, double? upperLimit = null, double? value = null,
+            double? lsl = null, double? usl = null, double? value = null,
             string status = null, string message = "")
         {
             _resultItemTemplate = resultItemTemplate;
-            LowerLimit = lowerLimit == null ? null : lowerLimit.ToString();
-            UpperLimit = upperLimit == null ? null : upperLimit.ToString();
+            LowerLimit = lsl == null ? null : lsl.ToString();
+            UpperLimit = usl == null ? null : usl.ToString();
             Value = value == null ? null : value.ToString();
             Status = status;
             Message = message;

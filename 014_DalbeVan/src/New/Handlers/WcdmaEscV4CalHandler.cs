@@ -1,5 +1,3 @@
-using PowerOutput;
-using PowerOutput.Internal;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -162,7 +160,7 @@ namespace DalbeVan.New.Handlers
 
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(nt.GetResultItem(ds, "_PWR[[AptPower]]", low: -100, high: 40));
+                results.Add(nt.GetResultItem(ds, "_PWR[[AptPower]]", lsl: -100, usl: 40));
                 results.Add(nt.GetResultItem(ds, "_DELTA_PWR[[AptDeltaPwr]]"));
                 
             }

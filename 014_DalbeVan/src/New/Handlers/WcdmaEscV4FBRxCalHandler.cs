@@ -1,4 +1,3 @@
-using PowerOutput;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 

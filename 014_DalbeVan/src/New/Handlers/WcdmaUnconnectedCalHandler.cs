@@ -1,4 +1,3 @@
-using PowerOutput;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 
@@ -112,7 +111,7 @@ namespace DalbeVan.New.Handlers
             foreach (var ds in dsc.DataSet)
             {
                 // The low limit is null, so only the high limit of 40 applies.
-                results.Add(nt.GetResultItem(ds, "_MAX_PWR[[Tx Lin Swp Max Power]]", low: null, high: 40));
+                results.Add(nt.GetResultItem(ds, "_MAX_PWR[[Tx Lin Swp Max Power]]", lsl: null, usl: 40));
             }
             return results;
         }

@@ -57,7 +57,7 @@ namespace DalbeVan.New.Handlers
             {
                 // Only an upper limit is given here, unlike the other sweep results, which all
                 // carry -100 to 40.
-                results.Add(name.GetResultItem(ds, $@"_F{freq}_MAX_PWR[[APT Tx Lin Swp Max Power]]", upperLimit: 40));
+                results.Add(name.GetResultItem(ds, $@"_F{freq}_MAX_PWR[[APT Tx Lin Swp Max Power]]", usl: 40));
             }
             return results;
         }
@@ -70,7 +70,7 @@ namespace DalbeVan.New.Handlers
             name.AddOtherDataSetItems(_runInfoData2);
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(name.GetResultItem(ds, $@"_F{freq}_MIN_PWR[[APT Tx Lin Swp Min Power]]", lowerLimit: -100, upperLimit: 40));
+                results.Add(name.GetResultItem(ds, $@"_F{freq}_MIN_PWR[[APT Tx Lin Swp Min Power]]", lsl: -100, usl: 40));
             }
             return results;
         }
@@ -126,7 +126,7 @@ namespace DalbeVan.New.Handlers
             name.AddOtherDataSetItems(_runInfoData2);
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(name.GetResultItem(ds, $@"_PWR[[Power (dBm) (RgiDelta)]]", lowerLimit: -30, upperLimit: 30));
+                results.Add(name.GetResultItem(ds, $@"_PWR[[Power (dBm) (RgiDelta)]]", lsl: -30, usl: 30));
                 results.Add(name.GetResultItem(ds, $@"_FBRX_GS[[FBRx Gain State]]"));
                 results.Add(name.GetResultItem(ds, $@"_FBRX_HWGAIN[[FBRx HW Gain]]"));
             }
@@ -139,7 +139,7 @@ namespace DalbeVan.New.Handlers
             name.AddOtherDataSetItems(_runInfoData2);
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(name.GetResultItem(ds, $@"_PWR[[AptPower]]", lowerLimit: -100, upperLimit: 40));
+                results.Add(name.GetResultItem(ds, $@"_PWR[[AptPower]]", lsl: -100, usl: 40));
                 results.Add(name.GetResultItem(ds, $@"_RGI_DELTA_PWR[[APT RGI Delta Power]]"));
             }
             return results;
@@ -153,7 +153,7 @@ namespace DalbeVan.New.Handlers
             name.AddOtherDataSetItems(_runInfoData2);
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(name.GetResultItem(ds, $@"_F{freq}_MAX_PWR[[Tx Lin Swp Max Power]]", lowerLimit: -100, upperLimit: 40));
+                results.Add(name.GetResultItem(ds, $@"_F{freq}_MAX_PWR[[Tx Lin Swp Max Power]]", lsl: -100, usl: 40));
             }
             return results;
         }
@@ -166,7 +166,7 @@ namespace DalbeVan.New.Handlers
             name.AddOtherDataSetItems(_runInfoData2);
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(name.GetResultItem(ds, $@"_F{freq}_MIN_PWR[[Tx Lin Swp Min Power]]", lowerLimit: -100, upperLimit: 40));
+                results.Add(name.GetResultItem(ds, $@"_F{freq}_MIN_PWR[[Tx Lin Swp Min Power]]", lsl: -100, usl: 40));
             }
             return results;
         }
@@ -178,7 +178,7 @@ namespace DalbeVan.New.Handlers
             name.AddOtherDataSetItems(_runInfoData2);
             foreach (var ds in dsc.DataSet)
             {
-                results.Add(name.GetResultItem(ds, $@"_PWR[[Power (Full Bias)]]", lowerLimit: -100, upperLimit: 40));
+                results.Add(name.GetResultItem(ds, $@"_PWR[[Power (Full Bias)]]", lsl: -100, usl: 40));
                 results.Add(name.GetResultItem(ds, $@"_RGI_DELTA_PWR[[RGI Delta Power]]"));
             }
             return results;

@@ -22,6 +22,16 @@ namespace BELVENIA.SDK.TLSClient
 		DomainComponent = 15,
 		Email = 16,
 		Street = 17,
-		PostalCode = 18
+		PostalCode = 18,
+
+		// The names NameComponent gives these kinds.
+		Organisation = Organization,
+		OrganisationalUnit = OrganizationalUnit,
+		COmmonName = CommonName,
+		StateProvince = StateOrProvinceName,
+		EMailAddress = Email,
+		DomaninComponent = DomainComponent,
+		Generation = GenerationQualifier,
+		DistinguishedName = DistinguishedNameQualifier
 	}
 }

@@ -80,7 +80,11 @@ namespace BELVENIA.SDK.TLSClient
 		/// <summary>
 		/// there was a timeout
 		/// </summary>
-		APPLICATION_SERVER_TIMEOUT = 0x0043
+		APPLICATION_SERVER_TIMEOUT = 0x0043,
+
+		// The names TNLToken gives these codes.
+		Succeeded = NORMAL,
+		Failed = BINDING_FAILURE
 	}
 
 	/// <summary>
@@ -106,6 +110,11 @@ namespace BELVENIA.SDK.TLSClient
 		/// <summary>
 		/// Token session is closed (no connection, should recreate token session for new connection attempt)
 		/// </summary>
-		Closed
+		Closed,
+
+		// The names Token and TNLToken give these states.
+		Uninitialized = New,
+		Logged = Initialized,
+		Open = Connected
 	}
 }

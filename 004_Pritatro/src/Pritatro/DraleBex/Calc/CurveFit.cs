@@ -177,9 +177,33 @@ namespace Pritatro.DraleBex.Calc
             return;
         }
 
+        /// <summary>
+        /// Natural cubic spline through the sorted points: second derivatives are zero at both
+        /// ends, and outside the data the end pieces are extended. Needs at least two points.
+        /// </summary>
         public static void spline(List<double> measX, List<double> measY, List<double> requestX, out List<double> calcY)
         {
-            calcY = null;
+            calcY = new List<double>();
+            List<double> x, y;
+            sortLists(measX, measY, out x, out y);
+            int n = x.Count;
+            // Second derivatives m from the tridiagonal system h[i-1]m[i-1] + 2(h[i-1]+h[i])m[i] + h[i]m[i+1] = 6(d[i]-d[i-1]).
+            double[] m = new double[n], c = new double[n], r = new double[n];
+            for (int i = 1; i < n - 1; i++)
+            {
+                double h0 = x[i] - x[i - 1], h1 = x[i + 1] - x[i];
+                double diag = 2 * (h0 + h1) - h0 * c[i - 1];
+                c[i] = h1 / diag;
+                r[i] = (6 * ((y[i + 1] - y[i]) / h1 - (y[i] - y[i - 1]) / h0) - h0 * r[i - 1]) / diag;
+            }
+            for (int i = n - 2; i > 0; i--)
+                m[i] = r[i] - c[i] * m[i + 1];
+            foreach (double X in requestX)
+            {
+                int k = findIndex(lh.lower, x, X);
+                double h = x[k + 1] - x[k], a = (x[k + 1] - X) / h, b = (X - x[k]) / h;
+                calcY.Add(a * y[k] + b * y[k + 1] + ((a * a * a - a) * m[k] + (b * b * b - b) * m[k + 1]) * h * h / 6);
+            }
         }
 
         public static void spline(List<double> measX, List<double> measY, double requestX, out double calcY)

@@ -118,25 +118,28 @@ namespace Pritatro.DraleBex.Calc
             //If the data was not sorted yet, sort it.
             if (!dataSorted) { inputData.Sort(); }
 
-            // Both indices are zero-based. With an odd count they coincide, so 5 items give 1 and
-            // 1 after the minus one, wait: 5 gives floor 2 minus 1 = 1 and ceiling 3 minus 1 = 2.
+            // Both indices are zero-based. With an odd count they coincide, so 5 items give 2 and
+            // 2.
             int indexLength = inputData.Count();
             // For 4 items lowerIndex is 1 and upperIndex is 2, so the median averages the two
-            // middle values. For 5 items it gives 1 and 2, the middle pair just below centre.
-            int lowerIndex = (int)Math.Floor((double)indexLength / 2) - 1;
-            int upperIndex = (int)Math.Ceiling((double)indexLength / 2) - 1;
+            // middle values.
+            int lowerIndex = (int)Math.Floor((double)(indexLength + 1) / 2) - 1;
+            int upperIndex = (int)Math.Ceiling((double)(indexLength + 1) / 2) - 1;
 
             // An empty list makes both indices -1 and the indexer throws.
             return (T)((inputData[lowerIndex] + inputData[upperIndex]) / 2);
         }
 
         /// <summary>
-        /// Reserved name for the standard deviation; it currently returns the default value.
+        /// The sample standard deviation: the square root of the summed squared distances from the
+        /// mean over count - 1, worked out in double and converted back to T.
         /// </summary>
         /// <returns></returns>
         public T StDev()
         {
-            return default(T);
+            double mean = inputData.Average(number => ((T)number).ToDouble(null));
+            double squares = inputData.Sum(number => Math.Pow(((T)number).ToDouble(null) - mean, 2));
+            return (T)Convert.ChangeType(Math.Sqrt(squares / (inputData.Count - 1)), typeof(T));
         }
 
         /// <summary>
@@ -152,8 +155,8 @@ namespace Pritatro.DraleBex.Calc
             //First get the median.
             int indexLength = inputData.Count();
             // The same median indices as in Median; for 6 items they are 2 and 3.
-            int lowerIndex = (int)Math.Floor((double)indexLength / 2) - 1;
-            int upperIndex = (int)Math.Ceiling((double)indexLength / 2) - 1;
+            int lowerIndex = (int)Math.Floor((double)(indexLength + 1) / 2) - 1;
+            int upperIndex = (int)Math.Ceiling((double)(indexLength + 1) / 2) - 1;
 
             //We are taking an approach so that we do not recalculate the indices, but also, that we extend the methodology reliably simply.
             int minIndex = 0;
@@ -173,16 +176,16 @@ namespace Pritatro.DraleBex.Calc
                 //We are creating another set of values below the median.
                 indexLength = lowerIndex + 1;
                 // Lower half is indices 0 to lowerIndex; for 6 items that is 3 values, giving
-                // indices 0 and 0 through floor and ceiling of 1.5, minus one.
-                int newLowerIndex = (int)Math.Floor((double)indexLength / 2) - 1;
-                int newUpperIndex = (int)Math.Ceiling((double)indexLength / 2) - 1;
+                // indices 1 and 1 through floor and ceiling of 2, minus one.
+                int newLowerIndex = (int)Math.Floor((double)(indexLength + 1) / 2) - 1;
+                int newUpperIndex = (int)Math.Ceiling((double)(indexLength + 1) / 2) - 1;
 
                 //Create the second set of values above the median.
                 indexLength = inputData.Count() - upperIndex;
-                // Upper half starts at upperIndex; for 6 items indexLength is 3 and the indices
-                // become 3 and 4 offsets from upperIndex.
-                int newLowerIndex2 = upperIndex + (int)Math.Floor((double)indexLength / 2) - 1;
-                int newUpperIndex2 = upperIndex + (int)Math.Ceiling((double)indexLength / 2) - 1;
+                // Upper half starts at upperIndex; for 6 items indexLength is 3 and both indices
+                // become 4.
+                int newLowerIndex2 = upperIndex + (int)Math.Floor((double)(indexLength + 1) / 2) - 1;
+                int newUpperIndex2 = upperIndex + (int)Math.Ceiling((double)(indexLength + 1) / 2) - 1;
 
                 firstQuartile = (T)((inputData[newLowerIndex] + inputData[newUpperIndex]) / 2);
                 thirdQuartile = (T)((inputData[newLowerIndex2] + inputData[newUpperIndex2]) / 2);
@@ -192,14 +195,15 @@ namespace Pritatro.DraleBex.Calc
                 //We are creating another set of values below the median.
                 indexLength = lowerIndex;
                 // Odd-count branch: indexLength is the count of values below the median index.
-                int newLowerIndex = (int)Math.Floor((double)indexLength / 2) - 1;
-                int newUpperIndex = (int)Math.Ceiling((double)indexLength / 2) - 1;
+                int newLowerIndex = (int)Math.Floor((double)(indexLength + 1) / 2) - 1;
+                int newUpperIndex = (int)Math.Ceiling((double)(indexLength + 1) / 2) - 1;
 
                 //Create the second set of values above the median.
                 indexLength = inputData.Count() - upperIndex - 1;
-                // Values above the median, excluding the median element itself.
-                int newLowerIndex2 = upperIndex + (int)Math.Floor((double)indexLength / 2) - 1;
-                int newUpperIndex2 = upperIndex + (int)Math.Ceiling((double)indexLength / 2) - 1;
+                // Values above the median, excluding the median element itself, so they start at
+                // upperIndex + 1.
+                int newLowerIndex2 = upperIndex + 1 + (int)Math.Floor((double)(indexLength + 1) / 2) - 1;
+                int newUpperIndex2 = upperIndex + 1 + (int)Math.Ceiling((double)(indexLength + 1) / 2) - 1;
                 
                 //Depending on the remainder, the value closer to the median or the one further away
                 //is weighted three times for the first and the third quartile.

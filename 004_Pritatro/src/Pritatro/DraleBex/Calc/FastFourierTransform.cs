@@ -90,9 +90,7 @@ namespace Pritatro.DraleBex.Calc
                 SampleList.Add(Convert.ToDouble(temp, CultureInfo.InvariantCulture));
             }
             Frequencies = new List<float>();
-            // The window has to run first: ConvertToFrequencyDomain reads WindowedSampleList,
-            // which stays empty when no window is chosen. An unwindowed run therefore produces
-            // empty spectra.
+            // The window has to run first: ConvertToFrequencyDomain reads WindowedSampleList.
             this.applyTimeDomainFilter(TimeDomainFilter);
             this.ConvertToFrequencyDomain();
         }
@@ -185,6 +183,11 @@ namespace Pritatro.DraleBex.Calc
                     SampleList[i] = (SampleList[i] / scale) * summingterm;
                     WindowedSampleList.Add((float)SampleList[i]);
                 }
+            }
+            else
+            {
+                // No window (NONE): the samples are transformed as they are, as in the DFT class.
+                SampleList.ForEach(sample => WindowedSampleList.Add((float)sample));
             }
         }
 

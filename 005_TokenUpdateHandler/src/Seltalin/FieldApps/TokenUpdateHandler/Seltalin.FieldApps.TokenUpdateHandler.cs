@@ -57,7 +57,7 @@ namespace Seltalin.FieldApps.TokenUpdateHandler
             string serial;
             string subjectName;
             string sAlgorithm;
-            retVal = GetPrivateKeyInfo(out serial, out subjectName, out sAlgorithm);
+            GetPrivateKeyInfo(out serial, out subjectName, out sAlgorithm);
 
             // Validate the cert, if valid then send response back
             status = ProcessCert(retVal, serial, subjectName, sAlgorithm, out privKey);

@@ -12,6 +12,19 @@ namespace Pritatro.DraleBex.Calc.Charts
     public static class ChartXmlSerializer
     {
         /// <summary>
+        /// The default directory: the PRITATRO_CHARTS environment variable where it is set, else
+        /// the charts folder in the program's folder; it always ends with a path separator.
+        /// </summary>
+        private static string DefaultDirectory
+        {
+            get
+            {
+                string directory = System.Environment.GetEnvironmentVariable("PRITATRO_CHARTS") ?? Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, "charts");
+                return directory.TrimEnd('/', '\\') + Path.DirectorySeparatorChar;
+            }
+        }
+
+        /// <summary>
         /// Saves the Chart to an XML File in the default directory.
         /// </summary>
         /// <param name="chartToSerialize">Windows Forms Chart type.</param>
@@ -19,7 +32,7 @@ namespace Pritatro.DraleBex.Calc.Charts
         public static void SerializeChart(Chart chartToSerialize, string chartFileName)
         {
             //Default location.
-            SerializeChart(chartToSerialize, chartFileName, @"C:\prod\charts\");
+            SerializeChart(chartToSerialize, chartFileName, DefaultDirectory);
         }
 
         /// <summary>
@@ -50,7 +63,7 @@ namespace Pritatro.DraleBex.Calc.Charts
         public static void DeserializeChart(ref Chart chartToLoad, string chartXMLFilename)
         {
             //Default location.
-            DeserializeChart(ref chartToLoad, chartXMLFilename, @"C:\prod\charts\");
+            DeserializeChart(ref chartToLoad, chartXMLFilename, DefaultDirectory);
         }
 
         /// <summary>

@@ -18,6 +18,14 @@ namespace Seltalin.FieldApps.TokenUpdateHandler.TokenUpdateWindowService
         CertDeletionFailed = 10,
         Exception = 11,
         WebServiceError = 12,
+        // The same codes as RenewalHandler names them.
+        Success = UpdateCompleted,
+        OtherException = Exception,
+        VerificationFailed = ValidateSignatureFailure,
+        InvalidCertificate = InvalidValidity,
+        LabelChangeFailed = CertReLabelFailed,
+        ReplaceFailed = CertInsertFailed,
+        PartialyFailed = CertDeletionFailed,
     }
 
     [System.CodeDom.Compiler.GeneratedCode("System.Web.Services", "4.0.30319.34209")]

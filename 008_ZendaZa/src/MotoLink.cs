@@ -6,7 +6,7 @@ using ZendaZa;
 /// Base for the shared service hub: each service property resolves its interface through the loader
 /// on first use and keeps that instance for later calls.
 /// </summary>
-abstract class MotoLink: ZendaZa.ZendaZa
+public abstract class MotoLink: ZendaZa.ZendaZa
 {
     protected delegate ObjectType LoadObject<ObjectType>();
 

@@ -1,0 +1,31 @@
+namespace Seltalin.FieldApps.TokenUpdateHandler
+{
+    using System;
+    using System.Security.Cryptography.X509Certificates;
+
+    public partial class RenewalHandler
+    {
+        /// <summary>
+        /// The DER root that a renewed certificate must chain to. The maker's root is not part of the project, so it
+        /// stays empty: IdentityVerification then accepts no certificate.
+        /// </summary>
+        private static readonly byte[] TrustedRootCertificate = new byte[0];
+
+        /// <summary>A certificate is valid from its NotBefore up to its NotAfter.</summary>
+        public bool IsCertValid(X509Certificate2 cert)
+        {
+            DateTime now = DateTime.Now;
+            return (cert != null) && (cert.NotBefore <= now) && (now <= cert.NotAfter);
+        }
+    }
+
+    public class MyEventArgs : EventArgs
+    {
+        public MyEventArgs(string message)
+        {
+            this.Message = message;
+        }
+
+        public string Message { get; private set; }
+    }
+}

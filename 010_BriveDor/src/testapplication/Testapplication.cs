@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Threading;
+
+namespace testapplication
+{
+    /// <summary>
+    /// Base of the test application (Testapplication_NSFT): the logger and the station and unit
+    /// data the steps share while a unit is tested.
+    /// </summary>
+    public class Testapplication
+    {
+        /// <summary>Equipment name written with every log line of the test application.</summary>
+        public const string EQUIP_NAME_FOR_LOGGING = "Testapplication";
+
+        public static CLogger Logger = new CLogger();
+
+        /// <summary>Track id of the unit under test; the steps set it from the device serial number.</summary>
+        public static string UnitTrackId = string.Empty;
+
+        /// <summary>Values shared between the steps of one unit.</summary>
+        public static GlobalDataBank GlobalDataBank = new GlobalDataBank();
+        /// <summary>Values kept for the life of the process, across units.</summary>
+        public static GlobalDataBank GlobalDataBankPreserved = new GlobalDataBank();
+
+        public static string StationNumber = Environment.MachineName;
+        /// <summary>1-based position of this test position at the station.</summary>
+        public static int StationPosition = 1;
+        public static string TestSetEquipmentModel = string.Empty;
+        public static string TestSetSerialNumber = string.Empty;
+        /// <summary>Sequence number of the running step in its recipe.</summary>
+        public static int RecipeTestSequenceNumber = 0;
+    }
+
+    /// <summary>
+    /// Test application logger: every line goes to the station log of the service facade.
+    /// </summary>
+    public class CLogger
+    {
+        public void LogMessage(string equipmentName, string logGroup, string message, TraceEventType eventType)
+        {
+            string tag = string.IsNullOrEmpty(logGroup) ? equipmentName : equipmentName + "." + logGroup;
+            switch (eventType)
+            {
+                case TraceEventType.Critical:
+                case TraceEventType.Error:
+                    ZendaZa.Moto.Log.Error(tag, message);
+                    break;
+                case TraceEventType.Warning:
+                    ZendaZa.Moto.Log.Warning(tag, message);
+                    break;
+                case TraceEventType.Verbose:
+                    ZendaZa.Moto.Log.Debug(tag, message);
+                    break;
+                default:
+                    ZendaZa.Moto.Log.Info(tag, message);
+                    break;
+            }
+        }
+
+        public void LogMessage(string logGroup, string message, TraceEventType eventType)
+        {
+            LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, logGroup, message, eventType);
+        }
+
+        public void LogHeader()
+        {
+            LogMessage("Header", "Test start", TraceEventType.Start);
+        }
+
+        public void LogHeader(IntPtr handle, string equipmentName, string testName)
+        {
+            LogMessage(equipmentName, testName, "Test start", TraceEventType.Start);
+        }
+
+        public void LogFooter(string equipmentName, string testName, string status)
+        {
+            LogMessage(equipmentName, testName, "Test end: " + status, TraceEventType.Stop);
+        }
+    }
+
+    /// <summary>
+    /// Named values kept between steps; Deposit adds or replaces, Withdrawl reads a value back.
+    /// </summary>
+    public class GlobalDataBank : Dictionary<string, object>
+    {
+        public void Deposit(string key, object value)
+        {
+            this[key] = value;
+        }
+
+        public bool Withdrawl<T>(string key, out T value)
+        {
+            return TryGetValue<T>(key, out value);
+        }
+
+        public bool TryGetValue<T>(string key, out T value)
+        {
+            object stored;
+            if (base.TryGetValue(key, out stored) && stored is T)
+            {
+                value = (T)stored;
+                return true;
+            }
+            value = default(T);
+            return false;
+        }
+    }
+
+    /// <summary>
+    /// Waits that the steps make between commands, logged with their reason.
+    /// </summary>
+    public static class WaitMonitor
+    {
+        public static void Wait(int milliseconds, string reason)
+        {
+            Testapplication.Logger.LogMessage("Wait", string.Format("{0} ms: {1}", milliseconds, reason), TraceEventType.Verbose);
+            if (milliseconds > 0)
+            {
+                Thread.Sleep(milliseconds);
+            }
+        }
+    }
+}
