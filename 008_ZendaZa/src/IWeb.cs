@@ -1,3 +1,5 @@
+using System;
+
 namespace ZendaZa
 {
     /// <summary>
@@ -8,5 +10,11 @@ namespace ZendaZa
         Login Login { get; set; }
         ServiceAccessType AccessType { get; set; }
         string TokenIp { get; }
+        /// <summary>
+        /// Reports a finished repair (work order, device identifiers before and after, result) to
+        /// Service Central.
+        /// </summary>
+        void ServiceCentral(string workOrder, string serialNumber, string oldMeid, string newMeid, string oldImei, string newImei,
+            DateTime startTime, DateTime endTime, StepResult result, string resultText);
     }
 }

@@ -53,25 +53,20 @@ namespace ZendaZa
         public static ITimedCache NewTimedCache() { return moto.newtimedcache(); }
         public static IDownloadRequest NewDownloadRequest() { return moto.newdownloadrequest(); }
     }
-
-    /// <summary>
-    /// The facade under the name Torlalio (Torlalio.Log ...).
-    /// </summary>
-    public class Torlalio : Moto
-    {
-    }
 }
 
 namespace Moto
 {
-    /// <summary>
-    /// The namespace that `using Moto;` names. Graphics is the facade's IGraphics as a static class,
-    /// for `using Graphics = Moto.Graphics;`.
-    /// </summary>
-    public static class Graphics
+    // `using Moto;` names this namespace, and the files then call the facade's services by their
+    // bare names (Log.Info ...). Each class forwards the members called that way to ZendaZa.Moto;
+    // Graphics also serves MainForm's `using Graphics = Moto.Graphics;`. Namespace Torlalio below
+    // is the same under its other name.
+
+    public class Graphics
     {
         public static Icon MotoIcon { get { return ZendaZa.Moto.Graphics.MotoIcon; } }
         public static Image MotoLogo { get { return ZendaZa.Moto.Graphics.MotoLogo; } }
+        public static Icon TorlalioIcon { get { return ZendaZa.Moto.Graphics.TorlalioIcon; } }
         public static ZendaZa.MotoColor MotoColor
         {
             get { return ZendaZa.Moto.Graphics.MotoColor; }
@@ -79,5 +74,62 @@ namespace Moto
         }
         public static void TextInvoke(Control control, string text) { ZendaZa.Moto.Graphics.TextInvoke(control, text); }
         public static ZendaZa.ProcessUpdate TextSetter(Control control) { return ZendaZa.Moto.Graphics.TextSetter(control); }
+        public static void CloneControl(Control baseControl, Control newControl) { ZendaZa.Moto.Graphics.CloneControl(baseControl, newControl); }
+        public static Image ResizeImage(Image image, Size newSize) { return ZendaZa.Moto.Graphics.ResizeImage(image, newSize); }
+        public static Image ResizeImage(Image image, PictureBox box, bool maintainAspectRatio) { return ZendaZa.Moto.Graphics.ResizeImage(image, box, maintainAspectRatio); }
+    }
+
+    public class Log
+    {
+        public static void Assert(string tag, bool value, string message) { ZendaZa.Moto.Log.Assert(tag, value, message); }
+        public static void Critical(string tag, string message) { ZendaZa.Moto.Log.Critical(tag, message); }
+        public static void Error(string tag, string message) { ZendaZa.Moto.Log.Error(tag, message); }
+        public static void Warning(string tag, string message) { ZendaZa.Moto.Log.Warning(tag, message); }
+        public static void Info(string tag, string message) { ZendaZa.Moto.Log.Info(tag, message); }
+        public static void Debug(string tag, string message) { ZendaZa.Moto.Log.Debug(tag, message); }
+        public static void Verbose(string tag, string message) { ZendaZa.Moto.Log.Verbose(tag, message); }
+    }
+
+    public class Locale
+    {
+        public static string Xlate(string text) { return ZendaZa.Moto.Locale.Xlate(text); }
+        public static string FriendlyName(string internalName) { return ZendaZa.Moto.Locale.FriendlyName(internalName); }
+        public static void XlateUx(Control control) { ZendaZa.Moto.Locale.XlateUx(control); }
+    }
+
+    public class Rsd
+    {
+        public static ZendaZa.RsdServerType ServerType
+        {
+            get { return ZendaZa.Moto.Rsd.ServerType; }
+            set { ZendaZa.Moto.Rsd.ServerType = value; }
+        }
+        public static void SetMainForm(Form mainForm) { ZendaZa.Moto.Rsd.SetMainForm(mainForm); }
+    }
+
+    public class Web
+    {
+        public static void ServiceCentral(string workOrder, string serialNumber, string oldMeid, string newMeid, string oldImei, string newImei,
+            System.DateTime startTime, System.DateTime endTime, ZendaZa.StepResult result, string resultText)
+        {
+            ZendaZa.Moto.Web.ServiceCentral(workOrder, serialNumber, oldMeid, newMeid, oldImei, newImei, startTime, endTime, result, resultText);
+        }
+    }
+}
+
+namespace Torlalio
+{
+    public class Graphics : Moto.Graphics { }
+    public class Log : Moto.Log { }
+    public class Locale : Moto.Locale { }
+
+    public class Thread
+    {
+        public static bool Wait(System.TimeSpan waitTime, ZendaZa.Checker<bool> returnIfTrue) { return ZendaZa.Moto.Thread.Wait(waitTime, returnIfTrue); }
+    }
+
+    public class AppOptions
+    {
+        public static ZendaZa.ICache Cache { get { return ZendaZa.Moto.AppOptions.Cache; } }
     }
 }

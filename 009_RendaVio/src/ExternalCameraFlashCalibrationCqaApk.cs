@@ -3,7 +3,6 @@ using ZendaZa;
 using Moto;
 using System.Collections.Generic;
 using System.Linq;
-using Moto.DeviceEvents;
 
 
 namespace RendaVio

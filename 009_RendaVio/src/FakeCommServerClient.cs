@@ -7,7 +7,7 @@ namespace RendaVio
 	/// <summary>
 	/// Mock implementation that does not communicate to a remote CommServer.
 	/// </summary>
-	public class FakeCommServerClient : ZendaZa.ICommServerClient, IDisposable
+	public class FakeCommServerClient : ICommServerClient, IDisposable
 	{
 		private ICache cache = Moto.NewCache();
 

@@ -2,7 +2,7 @@ namespace RendaVio
 {
   using System.Linq;
   using ZendaZa;
-  using Moto;
+  using global::Moto;
 
   /// <summary>
   /// MMC card test.

@@ -2,7 +2,7 @@ namespace RendaVio
 {
   using System;
   using System.Collections.Generic;
-  using Moto;
+  using global::Moto;
 
   using ZendaZa;
 

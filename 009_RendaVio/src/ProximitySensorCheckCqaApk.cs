@@ -3,7 +3,7 @@ namespace RendaVio
   using System;
   using System.Text;
 
-  using Moto;
+  using global::Moto;
   using ZendaZa;
 
   /// <summary>

@@ -1,6 +1,6 @@
 namespace RendaVio
 {
-  using Moto;
+  using global::Moto;
 
   /// <summary>
   /// An SIM card test for SIM 1.

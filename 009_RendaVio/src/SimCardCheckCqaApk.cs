@@ -1,6 +1,6 @@
 namespace RendaVio
 {
-  using Moto;
+  using global::Moto;
 
   using ZendaZa;
 

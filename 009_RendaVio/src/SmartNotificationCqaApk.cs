@@ -3,7 +3,6 @@ using System.Text;
 
 using ZendaZa;
 using Moto;
-using Moto.DeviceEvents;
 
 namespace RendaVio
 {

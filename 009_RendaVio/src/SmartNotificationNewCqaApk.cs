@@ -2,7 +2,6 @@ using System;
 
 using ZendaZa;
 using Moto;
-using Moto.DeviceEvents;
 
 namespace RendaVio
 {

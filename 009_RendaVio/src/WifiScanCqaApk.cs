@@ -1,7 +1,7 @@
 namespace RendaVio
 {
   using ZendaZa;
-  using Moto;
+  using global::Moto;
   using System;
   using System.Collections.Generic;
 

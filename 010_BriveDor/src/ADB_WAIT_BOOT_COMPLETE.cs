@@ -1,4 +1,3 @@
-using QualcommPerformance;
 using System;
 using ZendaZa;
 

@@ -1,7 +1,5 @@
 using System;
 using ZendaZa;
-using Torlalio;
-using Pritatro.DraleBex.ModelInfo;
 using Pritatro.NexTestEquipment;
 
 namespace BriveDor

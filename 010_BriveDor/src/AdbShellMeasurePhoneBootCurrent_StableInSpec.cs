@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZendaZa;
-using TorlalioCommonTool;
 using MeasureProcessing;
 using System.Diagnostics;
 using testapplication;

@@ -13,18 +13,8 @@ using Microsoft.VisualBasic.CompilerServices;
 
 using ZendaZa;
 using Moto;
-using Pritatro.PA.UutDriver;
-using Pritatro.PA.CSharpMtkMeta;
 using PnPDeviceManagement;
-using NationalInstruments.NI4882;
 using testapplication;
-using AgilentV2500A;
-using AgilentV3500A;
-using AgilentU2000;
-using AgilentU8903;
-using AgilentN4000;
-using Moto.Synchronous.Stimulus;
-using Moto.Synchronous.Equipment.Instruments.Visa.Agilent.MXG;
 
 
 using BriveDor;

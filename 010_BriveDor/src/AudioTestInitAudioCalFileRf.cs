@@ -1,8 +1,5 @@
 using System.IO;
 using ZendaZa;
-using Torlalio;
-using Pritatro.DraleBex.ModelInfo;
-using Pritatro.NexTestEquipment.AudioTestSet;
 
 namespace BriveDor
 {

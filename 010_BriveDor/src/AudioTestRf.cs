@@ -1,14 +1,9 @@
 using System;
 using System.Collections.Generic;
 using ZendaZa;
-using Torlalio;
-using Pritatro.DraleBex.ModelInfo;
-using NexTestEquipmentProxy;
-using Pritatro.NexTestEquipment.AudioTestSet;
 using System.IO;
 using testapplication.CorrelationData;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.AudioTestSet.PortAudioInterface;
 using System.Threading;
 
 namespace BriveDor {

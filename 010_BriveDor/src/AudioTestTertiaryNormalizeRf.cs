@@ -1,5 +1,4 @@
 using BriveDor;
-using Pritatro.NexTestEquipment.AudioTestSet;
 using testapplication.CorrelationData;
 
 namespace BriveDor {

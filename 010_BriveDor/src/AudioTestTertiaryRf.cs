@@ -1,5 +1,4 @@
 using BriveDor;
-using Pritatro.NexTestEquipment.AudioTestSet;
 
 namespace BriveDor {
     /// <summary>

@@ -7,7 +7,6 @@ using System.Threading;
 
 using ZendaZa;
 using Moto;
-using labelprintermanager;
 using testcommandsharp;
 using PnPDeviceManagement;
 using testapplication;

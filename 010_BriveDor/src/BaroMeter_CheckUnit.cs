@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZendaZa;
-using Ivi.Visa.Interop;
 using Microsoft.VisualBasic;
 using System.Diagnostics;
 

@@ -3,14 +3,6 @@ using System.IO.Ports;
 using System.Linq;
 using System.Threading;
 using ZendaZa;
-using Torlalio.Commands;
-using Torlalio.Common.TCMD;
-using Torlalio.Common.RF.AgilentE50xx;
-using Torlalio.Common.Defs.SW;
-using Torlalio.Common.Defs.RF;
-using Torlalio.Common.Equip;
-using Torlalio.Common.RF;
-using Torlalio.Common.TCMD.Catalog.RF;
 using Pritatro.NexTestEquipment;
 
 namespace BriveDor

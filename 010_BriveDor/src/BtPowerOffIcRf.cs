@@ -4,9 +4,6 @@ using ZendaZa;
 using Moto;
 using Pritatro.NexTestEquipment;
 using Calc;
-using Moto.Communication;
-using Pritatro.Tests.Core.Interfaces;
-using Pritatro.Tests.Core.Models;
 using System.Threading;
 
 namespace BriveDor

@@ -5,9 +5,6 @@ using Moto;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using Calc;
-using Moto.Communication;
-using Pritatro.Tests.Core.Interfaces;
-using Pritatro.Tests.Core.Models;
 using System.Threading;
 
 namespace BriveDor

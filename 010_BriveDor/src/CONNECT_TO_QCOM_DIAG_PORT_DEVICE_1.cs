@@ -1,12 +1,8 @@
 using System;
 using ZendaZa;
 using MotoCfc;
-using NmpInterface;
 using testapplication;
-using testcommand;
 using testcommandsharp;
-using MPMFileProcessing;
-using QCDMQPST;
 
 namespace BriveDor
 {

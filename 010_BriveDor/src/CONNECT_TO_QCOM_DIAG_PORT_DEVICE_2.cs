@@ -1,11 +1,7 @@
 using ZendaZa;
 using MotoCfc;
-using NmpInterface;
 using testapplication;
-using testcommand;
 using testcommandsharp;
-using MPMFileProcessing;
-using QCDMQPST;
 
 namespace BriveDor
 {

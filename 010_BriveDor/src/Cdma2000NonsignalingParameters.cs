@@ -1,9 +1,7 @@
 using System;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestEquipment.Primitives;
 using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor

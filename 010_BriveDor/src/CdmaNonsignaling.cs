@@ -1,5 +1,4 @@
 using ZendaZa;
-using Torlalio;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using System;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using ZendaZa;
-using Ivi.Visa.Interop;
 using Pritatro.Parameters.Test;
 using Moto;
 using BriveDor;

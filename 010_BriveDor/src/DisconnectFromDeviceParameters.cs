@@ -1,7 +1,6 @@
 using System;
 using System.IO.Ports;
 using System.Runtime.InteropServices;
-using BriveDor.AOPortCmdResultAndErrorChecking;
 using BriveDor.PnPDeviceManagement;
 using System.Windows.Forms;
 using BriveDor.PnPDeviceManagement.PnpRemovalHost;

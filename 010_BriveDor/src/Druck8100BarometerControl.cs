@@ -1,5 +1,4 @@
 using Pritatro.NexTestEquipment;
-using NexTestEquipmentProxy;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

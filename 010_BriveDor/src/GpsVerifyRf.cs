@@ -1,16 +1,8 @@
 using System;
 using ZendaZa;
 using Moto;
-using Pritatro.Component.Tcmd;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.Attributes;
-using Pritatro.NexTestEquipment.Descriptors;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Tests.Rf;
-using Pritatro.NexTestEquipment.Tests.Rf.Base;
-using Pritatro.Tests.Core.Interfaces;
-using Pritatro.Tests.Core.Models;
-using AgilentV3500A;
 
 namespace BriveDor
 {

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
-using Json = System.Web.Script.Serialization.JavaScriptSerializer;
 
 
 namespace BriveDor

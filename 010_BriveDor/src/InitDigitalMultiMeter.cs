@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using Torlalio;
 
 namespace BriveDor
 {

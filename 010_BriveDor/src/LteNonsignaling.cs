@@ -2,25 +2,17 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
-using Ivi.Visa.Interop;
 using MeasureProcessing;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.CommandSets;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.MeasurementAlgorithms;
-using Pritatro.CBP.RfATL;
 using testapplication;
 using Calc;
 using ZendaZa;
 using Moto = ZendaZa;
 
 
-using Log = Pritatro.NexTestEquipment.Utilities.Logger;
-using McfTestEquip = Pritatro.NexTestEquipment.EquipAbstractions.McfTestEquip;
-using RfTestSet = Pritatro.NexTestEquipment.EquipAbstractions.RfTestSet;
+using Log = Moto.Log;
 using ReadingsDefs = MeasureProcessing.ReadingsProcessing.ReadingsDefs;
-using TxPowerReading = Pritatro.NexTestEquipment.CommandSets.TxPowerReading;
-using QtmInterface;
 
 namespace BriveDor
 {

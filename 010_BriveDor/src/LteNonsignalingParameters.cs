@@ -4,15 +4,11 @@ using System.Drawing.Design;
 using System.Reflection;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
-using Torlalio;
-using TorlalioDeviceEquipment;
 using MeasureProcessing;
 using Pritatro.Mediatek.UutDriver;
-using ES.DataUI;
 using System.Windows.Forms;
 
 // Added by Systems to allow NUT program to run using compiled code
-using NationalInstruments.NI4882;
 
 
 [assembly: CLSCompliant(false)]

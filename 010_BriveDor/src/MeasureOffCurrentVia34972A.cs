@@ -2,10 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using ZendaZa;
-using Torlalio;
 
-using Pritatro.NexTestEquipment.Dmm;
-using Pritatro.NexTestEquipment.SystemSettingHandler;
 
 
 using Microsoft.VisualBasic;

@@ -1,7 +1,6 @@
 using System.Diagnostics;
 using BriveDor;
 using System;
-using Pritatro.DraleBex;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 

@@ -1,6 +1,5 @@
 using System;
 using MotoCfc;
-using Pritatro.NexTestEquipment.Wireless;
 using testapplication;
 using testcommandsharp;
 using Pritatro.NexTestEquipment.TestSet;

@@ -2,8 +2,6 @@ using System;
 using System.Runtime.Serialization;
 using CSharpMtkMeta;
 using MeasureProcessing;
-using Pritatro.CorModular.Schedulers;
-using Pritatro.TorlalioSets.TestProcess;
 using Pritatro.NexTestEquipment.TestSet;
 
 // This is a generated file.

@@ -1,8 +1,6 @@
 using System;
 using System.Runtime.Serialization;
 using MeasureProcessing;
-using Pritatro.CorModular.Schedulers;
-using Pritatro.TorlalioSets.TestProcess;
 using Pritatro.NexTestEquipment.TestSet;
 
 // This is a generated file.

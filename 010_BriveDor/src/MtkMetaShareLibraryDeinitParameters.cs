@@ -2,13 +2,7 @@ namespace BriveDor
 {
     using System;
     using System.Runtime.Serialization;
-    using TorlalioCfc;
-    using TorlalioCfc.SchedulerCommon;
-    using TorlalioCfc.TestStep;
-    using TorlalioCfc.TestSteps;
     using Pritatro.NexTestEquipment.TestSet;
-    using Pritatro.MediaTek.TestSet.MiscHarness;
-    using Pritatro.NexTestEquipment.TestHarness;
     using BriveDor;
     /// <summary>
     /// Parameters for the step that shuts down the shared test library; the only item is the

@@ -7,13 +7,9 @@ using System.Xml.Serialization;
 using System.Threading;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.ZendaZaDriver;
-using Pritatro.NexTestEquipment.DriverLogger;
 using CSharpMtkMeta;
 using MeasureProcessing;
 using testapplication;
-using waitmonitor;
-using Testapplication_NSFT;
 
 namespace BriveDor
 {
@@ -146,8 +142,8 @@ namespace BriveDor
             try
             {
                 lstCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(),
-                                                                                              band, (Pritatro.NexTestEquipment.TestSet.RfDirection)
-                                                                                              Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                                                                                              band, (ZendaZa.RfDirection)
+                                                                                              Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                                                                                               channel.ToString(), null);
 
             }
@@ -171,7 +167,7 @@ namespace BriveDor
 
             // Get the cal factor..  
             lstCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band,
-                                                                                        (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection),
+                                                                                        (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection),
                                                                                         rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string item in lstCalFactors)

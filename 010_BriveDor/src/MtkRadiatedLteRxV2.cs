@@ -2,14 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using CSharpMtkMeta;
-using IO.Ports;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 using MeasureProcessing;
-using CommonServices;
-using QtmInterface;
-using Pritatro.Extensions;
 using testapplication;
 
 
@@ -53,7 +49,7 @@ namespace BriveDor
                 parameters.Signal.ToString(), 
                 parameters.MtkSelectedBand.ToString(), 
                 parameters.MtkSelectedChannel, 
-                Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, 
+                ZendaZa.RfDirection.Downlink, 
                 out errorStr);
 
             Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Initializing RF Generator", TraceEventType.Information);
@@ -109,7 +105,7 @@ namespace BriveDor
                     strModel, 
                     technology.ToString(),
                     band, 
-                    (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), 
+                    (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), 
                     rfDirection.ToString()), channel.ToString(), null);
             }
             catch (Exception ex)
@@ -135,7 +131,7 @@ namespace BriveDor
                     strModel,
                     technology.ToString(),
                     band,
-                    (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection),
+                    (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection),
                     rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string item in availableBands)
@@ -216,7 +212,7 @@ namespace BriveDor
             }
 
             //Get DL frequency for the selected channel
-            channel = (UInt16)(Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, out errorStr) * 10);
+            channel = (UInt16)(Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, ZendaZa.RfDirection.Downlink, out errorStr) * 10);
 
             // Get Rx Route - Comp route
             MtkMetaDriver.ERfTestCmdCaConfig_V3 rfCaConfig = new MtkMetaDriver.ERfTestCmdCaConfig_V3();

@@ -1,5 +1,4 @@
 using System;
-using Pritatro.NexTestEquipment.ZendaZaDriver;
 using Pritatro.NexTestEquipment.TestSet;
 using System.ComponentModel;
 using System.Windows.Forms;

@@ -3,15 +3,11 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.Serialization;
 using CSharpMtkMeta;
-using IO.Ports;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 using MeasureProcessing;
 using System.Threading;
-using CommonServices;
-using QtmInterface;
-using Pritatro.Extensions;
 using testapplication;
 
 namespace BriveDor
@@ -171,7 +167,7 @@ namespace BriveDor
                 parameters.Signal.ToString(), 
                 parameters.MtkSelectedBand.ToString(), 
                 parameters.MtkSelectedChannel, 
-                Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, 
+                ZendaZa.RfDirection.Uplink, 
                 out errorStr);
 
             Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Initializing RF Generator", TraceEventType.Information);
@@ -216,7 +212,7 @@ namespace BriveDor
 
             try
             {
-                availableBands = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                availableBands = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
             catch (Exception ex)
             {
@@ -234,7 +230,7 @@ namespace BriveDor
 
             availableBands.Clear();
 
-            availableBands = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+            availableBands = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string item in availableBands)
             {
@@ -336,7 +332,7 @@ namespace BriveDor
             channel = (UInt16)(Conversion.ChannelToFrequency(
                 parameters.Signal.ToString(), 
                 parameters.MtkSelectedBand.ToString(), 
-                parameters.MtkSelectedChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out errorStr) * 10);
+                parameters.MtkSelectedChannel, ZendaZa.RfDirection.Uplink, out errorStr) * 10);
 
             //Convert band to LTE number.
             band = (ushort)Convert.ToInt32(parameters.MtkSelectedBand.ToString().Substring(5, parameters.MtkSelectedBand.ToString().Length - 5));

@@ -4,14 +4,11 @@ using System.Diagnostics;
 using System.IO.Ports;
 using System.Linq;
 
-using Comms.Interfaces;
-using Comms.Protocols;
 
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 
 using testapplication;
-using Testapplication.Reporting.Results;
 
 namespace BriveDor
 {
@@ -53,7 +50,7 @@ namespace BriveDor
         public override void InitRfGenerator()
         {
             var errorMessage = string.Empty;
-            double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, out errorMessage);
+            double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, ZendaZa.RfDirection.Downlink, out errorMessage);
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Initializing RF Generator", TraceEventType.Information);
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Signal = " + parameters.Signal.ToString(), TraceEventType.Information);
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Band = " + parameters.MtkSelectedBand.ToString(), TraceEventType.Information);
@@ -100,7 +97,7 @@ namespace BriveDor
             double rfCorrection;
             try
             {
-                allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString());
+                allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             }
             catch (Exception ex)
             {
@@ -115,7 +112,7 @@ namespace BriveDor
             // The lookup always runs again after the try, so a freshly stored default is read back
             // the same way as an existing one.
             allCalFactors.Clear();
-            allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString());
+            allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             foreach (var calFactor in allCalFactors)
             {
                 Moto.Log.Info(TAG, "Loaded cal factors from cal table for " + band + " " + channel + " is " + calFactor);

@@ -2,9 +2,7 @@ using System;
 using System.Linq;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Runtime.Serialization;
-using Ivi.Visa.Interop;
 using MeasureProcessing;
-using MeasureCodes;
 
 namespace BriveDor
 {

@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Reflection;
 using CSharpMtkMeta;
 using ZendaZa;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
@@ -46,14 +45,14 @@ namespace BriveDor
 
 			// The frequency is derived from band and channel for the uplink direction. Any
 			// conversion error message aborts before the meter is touched.
-			newFrequencyKHz = Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.WCDMA.ToString(), parameters.MtkSelectedBand.ToString(),
-			   parameters.MtkSelectedChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out errorMessage);
+			newFrequencyKHz = Conversion.ChannelToFrequency(ZendaZa.SignalType.WCDMA.ToString(), parameters.MtkSelectedBand.ToString(),
+			   parameters.MtkSelectedChannel, ZendaZa.RfDirection.Uplink, out errorMessage);
 
 			if (!string.IsNullOrEmpty(errorMessage))
 			{
 				throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, errorMessage, System.Diagnostics.TraceEventType.Error);
 			}
-			PowerMeter.PowerMeterSetSignalType(Pritatro.NexTestEquipment.TestSet.SignalType.WCDMA_3_4_Spectral_Scan.ToString());
+			PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WCDMA_3_4_Spectral_Scan.ToString());
 
 			double currentCorrectionFactor = double.MinValue;
 			// The cal factor must be loaded, or created, before the band and factor are pushed to
@@ -62,7 +61,7 @@ namespace BriveDor
 			this.PowerMeter.PowerMeterSetBandAndCalFactor(parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel.ToString(), ZendaZa.RfDirection.Uplink, currentCorrectionFactor);
 
 			Logger.LogMessage(this.logEquipName, "Channel parameter = ", parameters.MtkSelectedChannel.ToString(), TraceEventType.Information);
-			Logger.LogMessage(this.logEquipName, "Signal = ", Pritatro.NexTestEquipment.TestSet.SignalType.WCDMA.ToString(), TraceEventType.Information);
+			Logger.LogMessage(this.logEquipName, "Signal = ", ZendaZa.SignalType.WCDMA.ToString(), TraceEventType.Information);
 			Logger.LogMessage(this.logEquipName, "Calculated Freq = ", newFrequencyKHz.ToString(), TraceEventType.Information);
 			PowerMeter.PowerMeterSetFrequency(newFrequencyKHz);
 			Logger.LogMessage(this.logEquipName, "Expected power box setting = ", parameters.MeasuredPower.HighLimit.ToString(), TraceEventType.Information);
@@ -77,7 +76,7 @@ namespace BriveDor
 		/// The channel arrives as a string and is converted back to int. A non-numeric channel
 		/// throws a FormatException. The rf path is always passed as empty.
 		/// </summary>
-		private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band,  string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+		private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band,  string channel, ZendaZa.RfDirection rfDirection, ref double factor)
 		{
 			factor = loadRfCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
 
@@ -92,7 +91,7 @@ namespace BriveDor
 				// A throw here is taken to mean that no cal factor exists for this model, band and
 				// channel. Any other failure in the lookup also falls into the default-building
 				// path.
-				allLoadedCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+				allLoadedCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 			}
 			catch (Exception ex)
 			{
@@ -110,7 +109,7 @@ namespace BriveDor
 			// picked up here. If that second query also throws, the exception leaves this method
 			// uncaught.
 			allLoadedCalFactors.Clear();
-			allLoadedCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+			allLoadedCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 			foreach (string singleResult in allLoadedCalFactors)
 			{
 				

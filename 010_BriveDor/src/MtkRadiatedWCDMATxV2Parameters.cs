@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Runtime.Serialization;
-using Ivi.Visa.Interop;
 
 namespace BriveDor
 {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using ZendaZa;
 using System.Threading;
-using CalibrationData;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Windows.Forms.DataVisualization.Charting;
@@ -32,12 +31,12 @@ namespace BriveDor
         {
             string errMessage = String.Empty;
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "WLAN CW Radiated Init RF Analyzer", "Initializing RF Analyzer", System.Diagnostics.TraceEventType.Information);
-            this.PowerMeter.PowerMeterSetSignalType(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString());
+            this.PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN.ToString());
             double calFactor = Double.MinValue;
             // The cal factor is loaded before the band check below, so a non-WLAN band can still
             // reach the cal table and may get a default row written before the exception is
             // thrown.
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN, parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel.ToString(), ZendaZa.RfDirection.Uplink, ref calFactor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel.ToString(), ZendaZa.RfDirection.Uplink, ref calFactor);
             this.PowerMeter.PowerMeterSetBandAndCalFactor(parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel.ToString(), ZendaZa.RfDirection.Uplink, calFactor);
 
             if (!parameters.MtkSelectedBand.ToString().Contains("WLAN_80211"))
@@ -47,7 +46,7 @@ namespace BriveDor
               
             // ChannelToFrequency reports failure through errMessage instead of throwing, so any
             // non-empty message is turned into an exception here.
-            double frequencyInMHz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out errMessage);
+            double frequencyInMHz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, ZendaZa.RfDirection.Uplink, out errMessage);
             if (!String.IsNullOrEmpty(errMessage))
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, errMessage, System.Diagnostics.TraceEventType.Error);
 
@@ -56,16 +55,16 @@ namespace BriveDor
             this.PowerMeter.PowerMeterSetFrequency(frequencyInMHz + parameters.MtkWlanOffset);
             // The high limit of the power spec is used as the expected power level.
             this.PowerMeter.PowerMeterSetExpectedPower(parameters.MeasuredPower.HighLimit);
-            this.PowerMeter.PowerMeterSetMeasurementCoordination(Pritatro.NexTestEquipment.TestSet.MeasurementCoordinationType.AllTime.ToString());
-            this.PowerMeter.PowerMeterSetModulation(Pritatro.NexTestEquipment.TestSet.Modulation.CW.ToString());
-            this.PowerMeter.PowerMeterSetSignalBurstingState(Pritatro.NexTestEquipment.TestSet.SignalBurstingStateType.Off.ToString());
+            this.PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.AllTime.ToString());
+            this.PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.CW.ToString());
+            this.PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Off.ToString());
         }
 
         /// <summary>
         /// Channel arrives as a string and is parsed with Convert.ToInt32, so a non-numeric channel
         /// throws a FormatException. The RF path is always passed as empty.
         /// </summary>
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             factor = this.loadRfCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
             Moto.Log.Info(TAG, "Loaded cal factor :" + factor);
@@ -82,7 +81,7 @@ namespace BriveDor
             try
             {
                 calFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(
-                    strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                    strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
             catch (Exception ex1)
             {
@@ -98,7 +97,7 @@ namespace BriveDor
             calFactors.Clear();
             // The second lookup is not inside a try block, so a failure here reaches the caller.
             calFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band,
-                   (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                   (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string tempFactor in calFactors)
             {
@@ -272,7 +271,7 @@ namespace BriveDor
          
             // errMessage is not checked here, so an invalid band or channel leaves frequencyInMHz
             // with whatever value the conversion returned.
-            double frequencyInMHz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out errMessage);
+            double frequencyInMHz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, ZendaZa.RfDirection.Uplink, out errMessage);
 
            // The driver takes the frequency in kHz, so 2412 MHz becomes 2412000.
            result = CSharpMtkMeta.MtkMetaDriver.SP_META_WiFi_setChannel_r(Testapplication_NSFT.MtkMetaDrivers.m_hMeta, 1200, (int)(frequencyInMHz * 1000));

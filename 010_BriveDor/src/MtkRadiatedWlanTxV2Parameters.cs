@@ -84,7 +84,7 @@ namespace BriveDor
         /// </summary>
         protected override void CustomInitialize()
         {
-            this.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.WLAN;
+            this.Signal = ZendaZa.SignalType.WLAN;
         }
 
         /// <summary>

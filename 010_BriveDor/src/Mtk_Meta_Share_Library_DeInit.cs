@@ -1,15 +1,9 @@
 using System;
 using System.Windows.Forms;
 using ZendaZa;
-using RFCalTableProgram;
 using MeasureProcessing;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.RF;
-using Pritatro.RF.RFDevice;
-using Pritatro.RF.RFDevice.DevicePanel;
 using testcommandsharp;
-using qualcommphone;
-using LibGpib;
 using PnPDeviceManagement;
 using testapplication;
 using QSPRScheduler;

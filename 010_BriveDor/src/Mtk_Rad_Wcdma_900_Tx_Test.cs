@@ -4,21 +4,13 @@ using System.Linq;
 using Moto;
 using ZendaZa;
 using BriveDor;
-using system.Static;
-using calculations;
-using Pritatro.NexTestEquipment.Instruments;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.PowerMeter;
 using System.Windows.Forms;
 using System.Diagnostics;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 using testcommandsharp;
-using system;
-using GpibUuts;
 using MeasureProcessing;
-using BriveDor.Test_Builders;
-using com.pritatrosolutions.emss.sec.siva;
 using PnPDeviceManagement;
 
 namespace BriveDor

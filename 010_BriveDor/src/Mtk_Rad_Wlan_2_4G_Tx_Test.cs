@@ -1,24 +1,16 @@
 using Moto;
 using ZendaZa;
 using BriveDor;
-using system.Static;
-using calculations;
-using Pritatro.NexTestEquipment.Instruments;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.PowerMeter;
 using Pritatro.NexTestEquipment.TestSet;
-using GpibUuts;
 using testapplication;
 using testcommandsharp;
 using MeasureProcessing;
-using BriveDor.Test_Builders;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using System.Diagnostics;
-using system;
-using com.pritatrosolutions.emss.sec.siva;
 using PnPDeviceManagement;
 
 namespace BriveDor

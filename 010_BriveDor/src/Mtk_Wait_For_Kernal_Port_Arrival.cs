@@ -1,10 +1,8 @@
 using Moto;
 using ZendaZa;
 using BriveDor;
-using system.Static;
 using testapplication;
 using System;
-using com.pritatrosolutions.emss.sec.siva;
 using PnPDeviceManagement;
 
 

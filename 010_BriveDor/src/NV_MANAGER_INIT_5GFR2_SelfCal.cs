@@ -6,7 +6,6 @@ using ZendaZa;
 using Pritatro.Parameters.Test;
 using Moto;
 using BriveDor;
-using Ivi.Visa.Interop;
 using testapplication;
 
 namespace BriveDor

@@ -2,7 +2,6 @@ namespace BriveDor
 {
     using System;
     using System.Diagnostics;
-    using Pritatro.NexTestEquipment.QCat3;
     using Pritatro.NexTestEquipment.TestSet;
     using ZendaZa;
     using MotoCfc;

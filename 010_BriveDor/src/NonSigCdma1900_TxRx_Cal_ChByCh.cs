@@ -1,5 +1,4 @@
 using ZendaZa;
-using MotoSimAn;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 using Calc;

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Web;
-using Pritatro.NexTestEquipment.QualcommXml;
-using Pritatro.NexTestEquipment.QualcommXmlParser;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 

@@ -6,7 +6,6 @@ using System;
 using System.Management;
 using System.Threading;
 using System.IO.Ports;
-using Ivi.Visa.Interop;
 using System.Diagnostics;
 
 namespace BriveDor

@@ -3,9 +3,6 @@ using System.Linq;
 using ZendaZa;
 using System.Windows.Forms;
 using Pritatro.NexTestEquipment.TestSet;
-using AgilentV3500A;
-using AgilentN5243A;
-using AgilentUniversal;
 using MotoCfc;
 namespace BriveDor
 {

@@ -2,17 +2,7 @@ namespace BriveDor
 {
     using System;
     using ZendaZa;
-    using Pritatro.NexTestEquipment.ElectedusUniversal;
     using Pritatro.NexTestEquipment.TestSet;
-    using Pritatro.NexTestEquipment.TestSet.Cdma;
-    using Pritatro.NexTestEquipment.TestSet.Common;
-    using Pritatro.NexTestEquipment.TestSet.Gsm;
-    using Pritatro.NexTestEquipment.TestSet.Interfaces;
-    using Pritatro.NexTestEquipment.TestSet.Lte;
-    using Pritatro.NexTestEquipment.TestSet.Wcdma;
-    using Calc;
-    using NationalInstruments.ModularInstruments.NIRfsg;
-    using Telephony.Common;
     using Testapplication = testapplication.Testapplication;
     /// <summary>
     /// One non-signaling CDMA 800 step that checks RSSI and open-loop transmit power on a single

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZendaZa;
-using MotoSimAn;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 using Calc;

@@ -1,19 +1,14 @@
 using System;
-using AgilentV3500A2_HAL;
 using Pritatro.Mediatek.UutDriver;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.PhoenixTestportal.HardwareAbstraction;
 using testapplication;
-using Ivi.Visa.Interop;
 using ActiveDut = Pritatro.Mediatek.UutDriver.ActiveDut;
-using ErrorCodes = ZendaZa.ErrorCodes;
 using IDevice = ZendaZa.IDevice;
 using MeasureCommon = MeasureProcessing.MeasureCommon;
 using MeasureCriteria = MeasureProcessing.MeasureCriteria;
 using MeasureProcessParameters = MeasureProcessing.MeasureProcessParameters;
 using MeasureReturnType = MeasureProcessing.MeasureReturnType;
 using MeasLoggingHandler = MeasureProcessing.MeasLoggingHandler;
-using AG3308xx = Agilent_3500A_BT_NationalInstruments.AG3308xx;
 
 namespace BriveDor
 {

@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using BaseEquipment;
 using MeasureProcessing;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;

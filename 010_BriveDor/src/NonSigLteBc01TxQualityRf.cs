@@ -1,6 +1,5 @@
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using Moto.CalibrationLib;
 using System;
 using System.Net.Sockets;
 using System.Threading;

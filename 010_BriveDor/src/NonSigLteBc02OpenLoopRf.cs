@@ -1,11 +1,9 @@
 using System;
 using System.Threading;
 
-using Pritatro.CPA.Test.Results;
 
 
 using MotoCfc;
-using Pritatro.CPA.Test.Equipment;
 using MeasureProcessing;
 using ZendaZa;
 
@@ -71,7 +69,7 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.Yes;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.TDD;
+            this.parameters.SignalType = ZendaZa.SignalType.TDD;
             this.parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;

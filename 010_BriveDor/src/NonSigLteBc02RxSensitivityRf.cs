@@ -1,7 +1,5 @@
 using ZendaZa;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.Instruments;
-using Pritatro.NexTestEquipment.Instruments.AnalyzerBase;
 using Pritatro.NexTestEquipment.TestSet;
 using System;
 

@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 
 using testapplication;
-using Pritatro.CPA.Test.Equipment;
 using MeasureProcessing;
 using ZendaZa;
 using BriveDor;
@@ -66,7 +65,7 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.Yes;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.TDD;
+            this.parameters.SignalType = ZendaZa.SignalType.TDD;
             this.parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -1,8 +1,6 @@
 using System;
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestSet.Rf;
 
 namespace BriveDor
 {

@@ -3,14 +3,10 @@ using System.IO;
 using System.Diagnostics;
 using System.Reflection;
 using System.Windows.Forms;
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using MeasureProcessing;
-using TorlalioCfc.RfCalTableNS;
-using TorlalioCfc.TorlalioCfgOptions;
-using TorlalioCfc;
 
 namespace BriveDor
 {

@@ -1,7 +1,5 @@
 using System;
 using ZendaZa;
-using Pritatro.MotoRFEquipment.SiteRack;
-using Pritatro.NexTestEquipment.TestExecution;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 

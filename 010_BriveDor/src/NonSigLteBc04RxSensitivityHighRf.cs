@@ -4,17 +4,8 @@ using System.Windows.Forms;
 
 using ZendaZa;
 using MotoCfc;
-using MotoCfc.Plugins;
-using MotoCfc.Utilities;
-using Pritatro.Nex.Apis.ConfigDotNet;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.Common;
-using Pritatro.NexTestEquipment.Communication.Modem;
-using Pritatro.NexTestEquipment.Utilities;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestSetDrivers.Catalog;
-using Pritatro.NexTestEquipment.TestSetDrivers.MeasureProcessing;
-using MotoCfc.Utilities.LTE;
 
 namespace BriveDor
 {

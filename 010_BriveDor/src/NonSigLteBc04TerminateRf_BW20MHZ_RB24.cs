@@ -1,11 +1,7 @@
 using System;
 using ZendaZa;
 using Microsoft.SqlServer.Server;
-using Pritatro.ApplicationLib;
-using Pritatro.MotoRFEquipment.SiteRack;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.SiteRack;
-using Pritatro.NexTestEquipment.TestExecution;
 using testapplication;
 
 namespace BriveDor

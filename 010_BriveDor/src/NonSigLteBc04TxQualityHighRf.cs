@@ -87,7 +87,7 @@ namespace BriveDor
             parameters.CaSccDownlinkChannel = 65535;
             // Valid cell IDs run from 0 to 503.
             parameters.CellId = 0;				// 0 - 503
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.SDLink;
+            parameters.SignalType = ZendaZa.SignalType.SDLink;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
             parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
             parameters.ReceiverPath = ReceiverPath.Main;

@@ -2,11 +2,7 @@ using System;
 using System.Threading;
 using ZendaZa;
 using Microsoft.SqlServer.Server;
-using Pritatro.ApplicationLib;
-using Pritatro.MotoRFEquipment.SiteRack;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.SiteRack;
-using Pritatro.NexTestEquipment.TestExecution;
 using testapplication;
 using Logger = testapplication.Testapplication.Logger;
 

@@ -1,7 +1,6 @@
 using System;
 using Moto;
 using ZendaZa;
-using Pritatro.TestAutomation;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 

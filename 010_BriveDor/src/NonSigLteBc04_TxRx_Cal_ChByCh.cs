@@ -1,16 +1,6 @@
 using System;
 using ZendaZa;
-using Telephony.Common;
-using Pritatro.NexTestEquipment.ElectedusUniversal;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestSet.Cdma;
-using Pritatro.NexTestEquipment.TestSet.Common;
-using Pritatro.NexTestEquipment.TestSet.Gsm;
-using Pritatro.NexTestEquipment.TestSet.Interfaces;
-using Pritatro.NexTestEquipment.TestSet.Lte;
-using Pritatro.NexTestEquipment.TestSet.Wcdma;
-using Calc;
-using NationalInstruments.ModularInstruments.NIRfsg;
 using Testapplication = testapplication.Testapplication;
 namespace BriveDor
 {
@@ -202,7 +192,7 @@ namespace BriveDor
         protected virtual void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0004;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             // This runs after Band is set, because the channel lookup is keyed by parameters.Band.
@@ -219,7 +209,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0013;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -230,7 +220,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0001;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -241,7 +231,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0002;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -252,7 +242,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0003;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -263,7 +253,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0005;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -274,7 +264,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0007;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -285,7 +275,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0008;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -296,7 +286,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0017;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -307,7 +297,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0020;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -318,7 +308,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0026;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.SignalType = ZendaZa.SignalType.Lte;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -331,7 +321,7 @@ namespace BriveDor
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0038;
             // The TDD bands switch to the LteTdd signal type and a TDD downlink waveform. The TDD
             // uplink/downlink and special subframe configurations come from the common setup.
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.LteTdd;
+            parameters.SignalType = ZendaZa.SignalType.LteTdd;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -342,7 +332,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0039;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.LteTdd;
+            parameters.SignalType = ZendaZa.SignalType.LteTdd;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);

@@ -2,10 +2,8 @@ using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
-using QualcommInterface;
 using MeasureProcessing;
 using testapplication;
-using TestApplicationMath;
 
 namespace BriveDor
 {

@@ -1,7 +1,5 @@
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestSet.Rf;
 
 namespace BriveDor
 {

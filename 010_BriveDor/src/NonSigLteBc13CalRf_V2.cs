@@ -1,5 +1,4 @@
 using System;
-using Torlalio;
 using ZendaZa;
 using System.IO;
 using System.Diagnostics;
@@ -7,9 +6,6 @@ using System.Windows.Forms;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using MeasureProcessing;
-using TorlalioCfc.RfCalTableNS;
-using TorlalioCfc.TorlalioCfgOptions;
-using TorlalioCfc;
 
 namespace BriveDor
 {

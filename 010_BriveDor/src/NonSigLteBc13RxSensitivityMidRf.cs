@@ -2,8 +2,6 @@ namespace BriveDor
 {
     using System;
     using ZendaZa;
-    using Pritatro.NexTestEquipment.Equipment;
-    using Pritatro.NexTestEquipment.QualcommInstrumentAbstractions;
     using Pritatro.NexTestEquipment.TestSet;
 
     /// <summary>

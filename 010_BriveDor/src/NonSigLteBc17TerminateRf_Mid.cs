@@ -6,7 +6,6 @@ using System;
 
 
 
-using Ivi.Visa.Interop;
 
 using ZendaZa;
 
@@ -16,7 +15,6 @@ using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 using testapplication.CLogger;
-using ConfigClass;
 
 namespace BriveDor
 {

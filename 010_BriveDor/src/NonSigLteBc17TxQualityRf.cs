@@ -53,7 +53,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = QTMInterface.YesNoParameter.No;
             parameters.MeasureTxPower = QTMInterface.YesNoParameter.Yes;
             parameters.ReceiverPath = QTMInterface.ReceiverPath.Main;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.TDD;
+            parameters.SignalType = ZendaZa.SignalType.TDD;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
             parameters.TerminateConnection = QTMInterface.YesNoParameter.No;
             parameters.TransmitterPath = QTMInterface.TransmitterPath.Tx0;

@@ -7,7 +7,6 @@ using System;
 using System.Threading;
 
 
-using Ivi.Visa.Interop;
 
 using ZendaZa;
 
@@ -17,7 +16,6 @@ using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 using testapplication.CLogger;
-using ConfigClass;
 
 namespace BriveDor
 {

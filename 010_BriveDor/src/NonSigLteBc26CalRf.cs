@@ -3,9 +3,7 @@ using ZendaZa;
 using System.Threading;
 using MotoCfc;
 using System.Windows.Forms;
-using Pritatro.NexTestEquipment.UtilityTools;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.SignalingLte;
 
 namespace BriveDor
 {

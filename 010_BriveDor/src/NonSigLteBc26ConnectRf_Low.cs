@@ -2,8 +2,6 @@ using System;
 using ZendaZa;
 using MotoCfc;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.SignalingLte;
-using Pritatro.NexTestEquipment.UtilityTools;
 
 
 namespace BriveDor

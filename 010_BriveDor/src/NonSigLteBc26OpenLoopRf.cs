@@ -62,7 +62,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.TddSignal;
+            parameters.SignalType = ZendaZa.SignalType.TddSignal;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Td6_2300_4380_First4CyclicPrefixes;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -1,7 +1,6 @@
 using System;
 
 using Pritatro.NexTestEquipment.TestSet;
-using InstrumentInterfaces;
 
 namespace BriveDor
 {

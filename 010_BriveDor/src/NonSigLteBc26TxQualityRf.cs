@@ -66,7 +66,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = Pritatro.NexTestEquipment.TestSet.SignalType.TddSignal;
+            parameters.SignalType = ZendaZa.SignalType.TddSignal;
             // The subframe and TDD settings are kept as in the base configuration even though the
             // band is LteBand26.
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Td6_2300_4380_First4CyclicPrefixes;

@@ -1,9 +1,7 @@
 using System;
-using Pritatro.NexTestEquipment.TestSetDataModel;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication.Testapplication;
-using Pritatro.NexTestEquipment.DataModel;
 
 namespace BriveDor
 {

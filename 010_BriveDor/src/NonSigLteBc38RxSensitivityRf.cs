@@ -1,9 +1,7 @@
 using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using TorlalioCfc;
 using testapplication;
-using TestAPI;
 using MeasureProcessing;
 
 namespace BriveDor

@@ -1,14 +1,10 @@
 using System;
 using System.Linq;
-using Pritatro.NexTestEquipment.TestSetDataModel;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication.Testapplication;
-using Pritatro.NexTestEquipment.DataModel;
 using MeasureProcessing;
 using System.Xml.Serialization;
-using LimitEngine.LimitDB;
-using Library.HelperExtension;
 
 namespace BriveDor
 {

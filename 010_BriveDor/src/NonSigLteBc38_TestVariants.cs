@@ -1,13 +1,9 @@
 using System;
 using System.Windows.Forms;
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using MeasureProcessing;
-using TorlalioCfc.RfCalTableNS;
-using TorlalioCfc.TorlalioCfgOptions;
-using TorlalioCfc;
 
 namespace BriveDor
 {

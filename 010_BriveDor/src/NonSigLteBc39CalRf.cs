@@ -2,8 +2,6 @@ using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
-using TestAPI;
-using TorlalioCfc;
 using MeasureProcessing;
 
 namespace BriveDor

@@ -1,7 +1,6 @@
 using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using TorlalioCfc;
 
 namespace BriveDor
 {

@@ -1,11 +1,8 @@
 using System;
 using testapplication;
 using ZendaZa;
-using jwMisc;
-using jwTestStand;
 using Pritatro.NexTestEquipment.TestSet;
 using MeasureProcessing;
-using iTAS_ExternalDriverHelp.LTE;
 
 namespace BriveDor
 {

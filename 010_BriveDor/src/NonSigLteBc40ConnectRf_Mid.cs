@@ -1,7 +1,5 @@
 using System;
 using ZendaZa;
-using jwMisc;
-using jwTestStand;
 using Pritatro.NexTestEquipment.TestSet;
 
 

@@ -1,7 +1,5 @@
 using System;
 using BriveDor;
-using BriveDor.QualcommNonSignalling;
-using Pritatro.NexTestEquipment.Agilent;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 using testapplication;
@@ -65,7 +63,7 @@ namespace BriveDor
             parameters.ReceiverPath = ReceiverPath.Main;
             // Enum values are cast from raw numbers, so their meaning depends on the test set enum
             // definitions and must stay matched across the three Bc41 classes.
-            parameters.SignalType = (global::Pritatro.NexTestEquipment.TestSet.SignalType)8;
+            parameters.SignalType = (global::ZendaZa.SignalType)8;
             parameters.SpecialSubframeConfiguration = (global::Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration)4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -1,7 +1,5 @@
 using System;
 using BriveDor;
-using BriveDor.QualcommNonSignalling;
-using Pritatro.NexTestEquipment.Agilent;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 using testapplication;
@@ -58,7 +56,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = (global::Pritatro.NexTestEquipment.TestSet.SignalType)8;
+            parameters.SignalType = (global::ZendaZa.SignalType)8;
             parameters.SpecialSubframeConfiguration = (global::Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration)4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -1,9 +1,7 @@
 using Pritatro.NexTestEquipment.TestSet;
 using System;
 using ZendaZa;
-using TorlalioCfc;
 using BriveDor;
-using static ZendaZa.Parameter;
 
 namespace BriveDor
 {

@@ -1,15 +1,9 @@
 using System;
 using System.Linq;
 using Pritatro.NexTestEquipment.TestSet;
-using Torlalio;
 using ZendaZa;
 using System.Diagnostics;
-using Pritatro.Common;
 using BriveDor;
-using BriveDor.NonSigKeys.Qualcomm;
-using BriveDor.RF;
-using BriveDor.RF.MeasureProcessing;
-using Pritatro.NexTestEquipment.Measurements.Qualcomm;
 
 namespace BriveDor
 {

@@ -1,14 +1,8 @@
 using System;
 using Pritatro.NexTestEquipment.TestSet;
-using Torlalio;
 using ZendaZa;
 using System.Diagnostics;
-using Pritatro.Common;
 using BriveDor;
-using BriveDor.NonSigKeys.Qualcomm;
-using BriveDor.RF;
-using BriveDor.RF.MeasureProcessing;
-using Pritatro.NexTestEquipment.Measurements.Qualcomm;
 
 namespace BriveDor
 {

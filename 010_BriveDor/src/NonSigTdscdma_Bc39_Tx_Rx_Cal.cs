@@ -1,12 +1,6 @@
 using Pritatro.NexTestEquipment.TestSet;
-using Torlalio;
 using ZendaZa;
-using Pritatro.Common;
 using BriveDor;
-using BriveDor.NonSigKeys.Qualcomm;
-using BriveDor.RF;
-using BriveDor.RF.MeasureProcessing;
-using Pritatro.NexTestEquipment.Measurements.Qualcomm;
 
 
 namespace BriveDor

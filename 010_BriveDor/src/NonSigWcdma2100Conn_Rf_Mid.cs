@@ -1,25 +1,12 @@
 using System;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting;
-using Ivi.Visa.Interop;
 using Moto;
-using Pritatro.NexTestEquipment.Generic;
-using Pritatro.NexTestEquipment.ParameterEditor;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestTypes;
 using System.Xml.Serialization;
-using Hst.SinoTrustUSBLib;
 using System.Xml.Schema;
-using Bluetooth;
-using Ftd2xxWrapper;
 using Calc;
 using System.Management;
-using WindowsLogMatch.jwFilter;
-using Pritatro.DeviceAdapter;
-using Pritatro.DeviceAdapter.Common;
-using NationalInstruments.Visa;
-using NationalInstruments.NI4882;
-using jwRelayClAny;
 using QSPRSchedulerWrapper;
 using ZendaZa;
 

@@ -1,8 +1,4 @@
-using Pritatro.MVMG.Automation.Framework.TestSteps;
-using Pritatro.MVMG.Automation.Framework.TestSteps.TestExecution;
-using Pritatro.MVMG.Automation.Framework.Test_Equipment.TestSet;
 using MotoCfc;
-using MotoCfc.Plugins;
 using System;
 using System.Data.OleDb;
 using System.IO;
@@ -11,14 +7,7 @@ using Microsoft.VisualBasic;
 using ZendaZa;
 using Calc;
 using Pritatro.NexTestEquipment.TestSet;
-using AgilentV3500A;
 using System.Threading;
-using Qualcomm.QmiCore.ArgumentHelpers;
-using Qualcomm.QmiCore.ArgumentHelpers.Dms;
-using Qualcomm.QmiCore.ArgumentHelpers.Nas;
-using Qualcomm.QmiCore.ArgumentHelpers.Wda;
-using Qualcomm.QmiCore.ResultHelpers;
-using Qualcomm.QmiCore.ResultHelpers.Dms;
 using testapplication;
 
 namespace BriveDor

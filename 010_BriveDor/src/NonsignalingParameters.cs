@@ -2,11 +2,7 @@ using System;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.AstestInterface;
-using Pritatro.NexTestEquipment.MeasurementConfig;
 using Pritatro.NexTestEquipment.TestSet;
-using Torlalio;
-using Torlalio.Tests;
 
 namespace BriveDor
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
-using Torlalio;
 
 namespace BriveDor
 {

@@ -1,19 +1,14 @@
 using Calc;
 using ZendaZa;
-using ZendaZa.RfDevice;
-using ZendaZa.WiFi;
 using Moto;
-using MotoPDL.cal;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.TestError;
 using Pritatro.NexTestEquipment.TestSet;
 using System;
 using System.Collections.Generic;
 using testapplication;
 using testcommandsharp;
-using testdb;
 using static testapplication.Testapplication;
-using SignalType = Pritatro.NexTestEquipment.TestSet.SignalType;
+using SignalType = ZendaZa.SignalType;
 using RfDirection = ZendaZa.RfDirection;
 
 
@@ -71,7 +66,7 @@ namespace BriveDor
                 SignalType.WiFi_802_11abg.ToString(), 
                 parameters.WlanBand.ToString(), 
                 parameters.WlanChannel, 
-                Pritatro.NexTestEquipment.TestSet.RfDirection.Tx, 
+                ZendaZa.RfDirection.Tx, 
                 out errorMessage);
 
             if (!string.IsNullOrEmpty(errorMessage))
@@ -111,7 +106,7 @@ namespace BriveDor
                     strModel, 
                     technology.ToString(),
                     band,
-                    (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                    (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                     channel.ToString(),
                     null
                 );
@@ -135,7 +130,7 @@ namespace BriveDor
                 strModel, 
                 technology.ToString(),
                 band,
-                (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                 channel.ToString(),
                 null
             );

@@ -1,12 +1,9 @@
 using ZendaZa;
-using ZendaZa.WiFi;
 using Moto;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.TestError;
-using Pritatro.NexTestEquipment.Exceptions;
 using Pritatro.NexTestEquipment.TestSet;
 using System;
-using SignalType = Pritatro.NexTestEquipment.TestSet.SignalType;
+using SignalType = ZendaZa.SignalType;
 
 namespace BriveDor
 {

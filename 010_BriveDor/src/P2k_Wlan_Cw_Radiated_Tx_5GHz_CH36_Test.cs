@@ -1,15 +1,10 @@
 using Calc;
 using ZendaZa;
-using ZendaZa.RfDevice;
-using ZendaZa.WiFi;
 using Moto;
-using MotoPDL;
 using Pritatro.Mediatek.UutDriver;
-using Pritatro.DraleBex.TestError;
 using Pritatro.NexTestEquipment.TestSet;
 using testcommandsharp;
-using testdb;
-using SignalType = Pritatro.NexTestEquipment.TestSet.SignalType;
+using SignalType = ZendaZa.SignalType;
 
 
 namespace BriveDor

@@ -3,7 +3,6 @@ using System.Reflection;
 using Pritatro.NexTestEquipment.Positioner;
 using Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner;
 using ZendaZa;
-using Torlalio;
 using System.Collections.Generic;
 using System.Management;
 

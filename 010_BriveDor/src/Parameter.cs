@@ -13,11 +13,11 @@ namespace BriveDor {
     /// </summary>
     public class UplinkParameter : System.ICloneable {
         #region Fields
-        private global::Pritatro.NexTestEquipment.TestSet.SignalType _signal = global::Pritatro.NexTestEquipment.TestSet.SignalType.NoUplink;
+        private global::ZendaZa.SignalType _signal = global::ZendaZa.SignalType.NoUplink;
         #endregion
 
         #region Properties
-        public global::Pritatro.NexTestEquipment.TestSet.SignalType Signal { 
+        public global::ZendaZa.SignalType Signal { 
             get { return _signal; } 
             set
             {
@@ -35,7 +35,7 @@ namespace BriveDor {
         public double Bandwidth { get; set; }
         public global::Pritatro.NexTestEquipment.TestSet.MeasurementStateControl MeasurementStates { get; private set; }
         public bool ModulationOn { get; set; }
-        public global::Pritatro.NexTestEquipment.TestSet.SignalBurstingStateType SignalBurstingState { get; set; }
+        public global::ZendaZa.SignalBurstingStateType SignalBurstingState { get; set; }
         public global::Pritatro.NexTestEquipment.TestSet.TdscdmaTimeslot TdscdmaFirstActiveUplinkTimeslot { get; set; }
         public global::Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration LteTddUplinkDownlinkConfiguration { get; set; }
         public int MeasurementLength { get; set; }
@@ -101,7 +101,7 @@ namespace BriveDor {
             MeasurementDelay = int.MinValue;
         }
         public UplinkParameter(
-                   global::Pritatro.NexTestEquipment.TestSet.SignalType signalType,
+                   global::ZendaZa.SignalType signalType,
                    global::Pritatro.NexTestEquipment.TestSet.RfBand band,
                    double frequency,
                    double power,
@@ -121,8 +121,8 @@ namespace BriveDor {
 
             // EVDO signals default to a 10 bandwidth; every other signal leaves it NaN, meaning
             // not set.
-            if (Signal == global::Pritatro.NexTestEquipment.TestSet.SignalType.Evdo ||
-                Signal == global::Pritatro.NexTestEquipment.TestSet.SignalType.Td_Evdo)
+            if (Signal == global::ZendaZa.SignalType.Evdo ||
+                Signal == global::ZendaZa.SignalType.Td_Evdo)
                 Bandwidth = 10;
             else
                 Bandwidth = Double.NaN;
@@ -162,11 +162,11 @@ namespace BriveDor {
         /// Factory method to create a list of UplinkParameters
         /// </summary>
         public static List<UplinkParameter> ToList(int count,
-            global::Pritatro.NexTestEquipment.TestSet.SignalType signalType,
+            global::ZendaZa.SignalType signalType,
             global::Pritatro.NexTestEquipment.TestSet.RfBand band,
             double frequency,
             double power,
-            global::Pritatro.NexTestEquipment.TestSet.Modulation modulation,
+            global::ZendaZa.Modulation modulation,
             SignalBurstingStateType signalBurstingState,
             MeasurementStateControl measurementStates,
             double bandwidth,
@@ -176,7 +176,7 @@ namespace BriveDor {
             List<UplinkParameter> parameters = new List<UplinkParameter>();
             bool modulationOn = true;
             // A fixed reference waveform is sent with modulation turned off.
-            if (modulation == global::Pritatro.NexTestEquipment.TestSet.Modulation.FixedReferenceWaveform)
+            if (modulation == global::ZendaZa.Modulation.FixedReferenceWaveform)
             {
                 modulationOn = false;
             }
@@ -223,7 +223,7 @@ namespace BriveDor {
     /// Downlink signal settings. Clone copies every field except RfPath.
     /// </summary>
     public class DownlinkParameter : System.ICloneable {
-        public Pritatro.NexTestEquipment.TestSet.SignalType Signal;
+        public ZendaZa.SignalType Signal;
         public Pritatro.NexTestEquipment.TestSet.RfBand Band;
         public double Frequency;
         public double Power;
@@ -236,7 +236,7 @@ namespace BriveDor {
 
         }
         public DownlinkParameter(
-               global::Pritatro.NexTestEquipment.TestSet.SignalType signalType,
+               global::ZendaZa.SignalType signalType,
                global::Pritatro.NexTestEquipment.TestSet.RfBand band,
                double frequency,
                double power,

@@ -1,7 +1,4 @@
 using System;
-using TorlalioCfc;
-using TorlalioAlgorithms;
-using Torlalio;
 using ZendaZa;
 
 namespace BriveDor

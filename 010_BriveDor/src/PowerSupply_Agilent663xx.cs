@@ -1,10 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.Windows.Forms;
-using Torlalio;
 using ZendaZa;
-using TorlalioAlgorithms;
-using TorlalioCfc;
 using VisaCommInterface;
 using testapplication;
 using static testapplication.Testapplication;

@@ -2,18 +2,15 @@ using System;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting; //make sure System.Windows.Forms.Datavisualization is referencedl
 using ZendaZa;
-using Torlalio;
 
 using Pritatro.Mediatek.UutDriver;
 using Pritatro.NexTestEquipment.QualcommQIA;
 
-using NexTestEquipmentProxy;
 using System.Runtime.CompilerServices;
 
 
 
 using System.Linq;
-using Pritatro.Tools.CsharpMtkMeta;
 using System.IO;
 using System.Collections.Generic;
 using System.Xml;

@@ -6,11 +6,8 @@ using System.Windows.Forms;
 using System.Management;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
-using Pritatro.DraleBex;
-using Pritatro.NexTestEquipment.Visa;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestEquipment.NICard;
 
 namespace BriveDor
 {
@@ -21,7 +18,7 @@ namespace BriveDor
     public class QC_BT_Cw_RadiatedTxPro_CH39_Test : RfTest
     {
         protected string TAG { get { return this.GetType().FullName; } }
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = SignalType.BLUETOOTH;
+        protected ZendaZa.SignalType technology = SignalType.BLUETOOTH;
         protected ICitUser citUser;
         protected QualcommBluetoothCwRadiatedTxProParameters btTxTestParameters;
         protected override StepResult TestRun(IDevice device, ICache cache)

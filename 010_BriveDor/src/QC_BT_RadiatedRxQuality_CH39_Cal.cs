@@ -1,7 +1,6 @@
 using System;
 using ZendaZa;
 using Moto;
-using QualcommCommandQueue;
 using System.Diagnostics;
 using Pritatro.NexTestEquipment.TestSet;
 using PnPDeviceManagement;

@@ -1,9 +1,5 @@
 using ZendaZa;
 using MotoCfc;
-using MotoCfc.Utilities;
-using MotoLog;
-using Pritatro.Mediatek.Utility;
-using Pritatro.MobileData.MobilePhone;
 using Pritatro.NexTestEquipment.TestSet;
 using QualcommCommands;
 using testapplication;
@@ -192,7 +188,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 1949 };
             }
-            parameters.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.Signal = ZendaZa.SignalType.Lte;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand3;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Primary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
@@ -230,7 +226,7 @@ namespace BriveDor
                 // this model, band, downlink, channel and receive chain. It throws when no entry
                 // exists or the field is not numeric; TestRun catches that and marks the step
                 // Error.
-                originalCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, Pritatro.NexTestEquipment.TestSet.SignalType.Lte.ToString(), Convert.ToString(parameters.Band.ToString()), Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, Convert.ToString(parameters.Channel.ToString()), Convert.ToString(parameters.DutReceiverPath.ToString()))[0].Split(',')[1]);
+                originalCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, ZendaZa.SignalType.Lte.ToString(), Convert.ToString(parameters.Band.ToString()), ZendaZa.RfDirection.Downlink, Convert.ToString(parameters.Channel.ToString()), Convert.ToString(parameters.DutReceiverPath.ToString()))[0].Split(',')[1]);
 
 
                 Moto.Log.Debug(TAG, "Original Cal Factor = " + originalCalFactor);
@@ -244,7 +240,7 @@ namespace BriveDor
                 // The path-loss limit result is discarded, so calibration returns Pass even when
                 // the factor falls outside MIN/MAX_ALLOWED_CAL_FACTOR. The factor is stored either
                 // way.
-                this.CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.Band.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink.ToString(), parameters.Channel.ToString()), path_loss, this.rfCalTable.MIN_ALLOWED_CAL_FACTOR, this.rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                this.CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.Band.ToString(), ZendaZa.RfDirection.Downlink.ToString(), parameters.Channel.ToString()), path_loss, this.rfCalTable.MIN_ALLOWED_CAL_FACTOR, this.rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                 // Stored record format: model,band,Downlink,channel,loss,receive chain.
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink," + parameters.Channel + "," + path_loss + "," + parameters.DutReceiverPath + "");
                 stepResult = StepResult.Pass;
@@ -281,7 +277,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 1949 };
             }
-            parameters.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.Signal = ZendaZa.SignalType.Lte;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand3;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Secondary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
@@ -310,7 +306,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 3625 };
             }
-            parameters.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.Signal = ZendaZa.SignalType.Lte;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand8;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Primary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
@@ -340,7 +336,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 3625 };
             }
-            parameters.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.Lte;
+            parameters.Signal = ZendaZa.SignalType.Lte;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand8;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Secondary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";

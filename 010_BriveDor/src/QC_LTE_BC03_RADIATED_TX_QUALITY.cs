@@ -5,8 +5,6 @@ using Pritatro.NexTestEquipment.TestSet;
 using MotoCfc;
 using System.IO.Ports;
 using PnPDeviceManagement;
-using NmpInterface;
-using QCDMQPST;
 using testapplication;
 using QualcommCommands;
 using QualcommCommands.PhoneDirectedRFcal;

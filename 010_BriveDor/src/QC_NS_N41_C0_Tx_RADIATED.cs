@@ -1,9 +1,5 @@
 using ZendaZa;
 using MotoCfc;
-using MotoCfc.Utilities;
-using MotoLog;
-using Pritatro.Mediatek.Utility;
-using Pritatro.MobileData.MobilePhone;
 using Pritatro.NexTestEquipment.TestSet;
 using QualcommCommands;
 using testapplication;
@@ -187,7 +183,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 txTestChannels = new int[] { 508770 };
             }
-            parameters.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.FiveG;
+            parameters.Signal = ZendaZa.SignalType.FiveG;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.OperatingBand41;
             string elementIdExpectedPower = "NR5GFR1_TxTest_ExpectedPower";
             // Expected transmit power string, default "23".
@@ -219,7 +215,7 @@ namespace BriveDor
                 List<string> originalCalFactorlog = new List<string>();
                 // Reads the uplink factor for the default transmit path, taking the second field
                 // of the first entry. Missing data throws, and TestRun catches it as an Error.
-                originalCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, parameters.Signal.ToString(), Convert.ToString(parameters.Band.ToString()), Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, Convert.ToString(parameters.Channel.ToString()), rfCalTable.DefaultDutTxPath)[0].Split(',')[1]);
+                originalCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, parameters.Signal.ToString(), Convert.ToString(parameters.Band.ToString()), ZendaZa.RfDirection.Uplink, Convert.ToString(parameters.Channel.ToString()), rfCalTable.DefaultDutTxPath)[0].Split(',')[1]);
 
 
                 Moto.Log.Debug(TAG, "Original Cal Factor = " + originalCalFactor);
@@ -232,7 +228,7 @@ namespace BriveDor
 
                 // The limit result is ignored here as well; the factor is stored and Pass is
                 // returned.
-                this.CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.Band.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink.ToString(), parameters.Channel.ToString()), path_loss, this.rfCalTable.MIN_ALLOWED_CAL_FACTOR, this.rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                this.CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.Band.ToString(), ZendaZa.RfDirection.Uplink.ToString(), parameters.Channel.ToString()), path_loss, this.rfCalTable.MIN_ALLOWED_CAL_FACTOR, this.rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Uplink," + parameters.Channel + "," + path_loss + "," + rfCalTable.DefaultDutTxPath + "");
                 readingsResult = StepResult.Pass;
 
@@ -271,7 +267,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 txTestChannels = new int[] { 633390 };
             }
-            parameters.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.FiveG;
+            parameters.Signal = ZendaZa.SignalType.FiveG;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.OperatingBand78;
             string elementIdExpectedPower = "NR5GFR1_TxTest_ExpectedPower";
             parameters.ExpectedTxPower = this.GetDefault(device, elementIdExpectedPower, "23");

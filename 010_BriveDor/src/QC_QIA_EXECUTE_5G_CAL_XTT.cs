@@ -2,7 +2,6 @@ using System;
 using System.Diagnostics;
 using System.Windows.Forms;
 using ZendaZa;
-using Ivi.Visa.Interop;
 using Pritatro.Parameters.Test;
 using Moto;
 using BriveDor;

@@ -6,7 +6,6 @@ using Pritatro.Parameters.Test;
 using Moto;
 using BriveDor;
 using System.Reflection;
-using Ivi.Visa.Interop;
 using testapplication;
 
 namespace BriveDor

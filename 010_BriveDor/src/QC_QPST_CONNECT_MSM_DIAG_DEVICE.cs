@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using Ivi.Visa.Interop;
 using System.Reflection;
 using Pritatro.NexTestEquipment;
 

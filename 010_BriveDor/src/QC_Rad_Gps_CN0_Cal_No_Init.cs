@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Management;
 using System.Diagnostics.CodeAnalysis;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Visa;
 
 namespace BriveDor
 {

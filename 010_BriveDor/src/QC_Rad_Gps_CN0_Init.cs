@@ -3,17 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using testapplication;
 using Pritatro.NexTestEquipment.TestSet;
-using Data;
-using QualcommModule;
-using Pritatro.NexTestEquipment.TestSet.Plugins;
-using System.Threading;
 using MeasureProcessing;
-using Pritatro.CorModular.TorlalioSets.Test;
-using Pritatro.TorlalioSets.TestProcess;
-using Pritatro.CorModular.TorlalioSets.Framework.DataStorage;
-using Pritatro.CorModular.Schedulers;
-using Pritatro.CorModular.Framework.Plugins.DataManagement;
-using Torlalio;
 
 namespace BriveDor
 {

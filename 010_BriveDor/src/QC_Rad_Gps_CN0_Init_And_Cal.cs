@@ -6,7 +6,6 @@ using System.Management;
 using System.Diagnostics;
 using System.Diagnostics.CodeAnalysis;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Visa;
 
 namespace BriveDor
 {
@@ -34,7 +33,7 @@ namespace BriveDor
             double newGpsCalFactor = -99.9;
             List<string> calFactorList = new List<string>();
 
-            calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.DOWNLINK, parameters.Channel.ToString());
+            calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), ZendaZa.RfDirection.DOWNLINK, parameters.Channel.ToString());
             // Field 1 of the first stored entry is the current factor; an empty list throws and
             // the retry loop catches it.
             newGpsCalFactor = Convert.ToDouble(calFactorList[0].Split(new char[] { ',' })[1]);

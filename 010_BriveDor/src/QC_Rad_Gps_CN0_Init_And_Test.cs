@@ -6,9 +6,7 @@ using System.Management;
 using System.Diagnostics;
 using System.Threading;
 using System.Diagnostics.CodeAnalysis;
-using Pritatro.DraleBex;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Visa;
 
 namespace BriveDor
 {

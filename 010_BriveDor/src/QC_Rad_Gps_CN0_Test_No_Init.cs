@@ -8,7 +8,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Diagnostics.CodeAnalysis;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Visa;
 
 namespace BriveDor
 {
@@ -160,7 +159,7 @@ namespace BriveDor
                 double newGpsCalFactor = -99.9;
                 List<string> calFactorList = new List<string>();
 
-                calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.DOWNLINK, parameters.Channel.ToString());
+                calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), ZendaZa.RfDirection.DOWNLINK, parameters.Channel.ToString());
                 newGpsCalFactor = Convert.ToDouble(calFactorList[0].Split(new char[] { ',' })[1]);
                 Moto.Log.Debug(TAG, "Calibrate-Original GPS CAL Factor = " + newGpsCalFactor);
                 Moto.Log.Debug(TAG, "Calibrate-CN0 measurement = " + CN0value);

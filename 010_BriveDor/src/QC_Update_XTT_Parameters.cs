@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ZendaZa;
-using Torlalio;
 using System.Runtime;
 using Pritatro.NexTestEquipment.Positioner;
 using Pritatro.NexTestEquipment.QualcommQIA;

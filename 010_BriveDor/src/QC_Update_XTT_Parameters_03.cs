@@ -1,5 +1,4 @@
 using ZendaZa;
-using Torlalio;
 using System.Runtime;
 using Pritatro.NexTestEquipment.Positioner;
 using Pritatro.NexTestEquipment.QualcommQIA;

@@ -1,5 +1,4 @@
 using QualcommCommands;
-using Torlalio;
 using Pritatro.NexTestEquipment.QualcommQIA;
 
 namespace BriveDor

@@ -16,7 +16,7 @@ namespace BriveDor
         {
             get { return this.GetType().FullName; }
         }
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.WLAN;
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN;
         protected ICitUser citUser;
         protected QualcommWlanCwRadiatedTxParameters wlanTxTestParameters;
 

@@ -37,7 +37,7 @@ namespace BriveDor
             double calFactor = -99.9;
             double oldCalFactor = -99.9;
             List<string> cal = new List<string>();
-            oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, wlanTxTestParameters.Channel.ToString(), null)[0].Split(',')[1]);
+            oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), ZendaZa.RfDirection.Downlink, wlanTxTestParameters.Channel.ToString(), null)[0].Split(',')[1]);
             Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + oldCalFactor);
             Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
             // Example: old 40.0, target 19, measured 17 gives 40.0 - 2 = 38.0.

@@ -15,7 +15,7 @@ namespace BriveDor
 {
     public class QC_WlanRadiatedFtm_TxCW_8X26_5GHz_CH36_Test_NoInit : RfTest
     {
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = SignalType.WLAN;
+        protected ZendaZa.SignalType technology = SignalType.WLAN;
         protected ICitUser citUser;
         protected QualcommWlanCwRadiatedTx8X26Parameters wlanTxTestParameters;
         private string TAG { get { return GetType().FullName; } }

@@ -31,7 +31,7 @@ namespace BriveDor
             // Takes the first entry for this model, technology, band, uplink and channel, and
             // parses its second comma field. No entry or a non-numeric field throws, which TestRun
             // reports as eError.
-            wlanCalPower = Convert.ToDouble(this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), this.wlanTxTestParameters.Band.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, this.wlanTxTestParameters.Channel.ToString(), null)[0].Split(new char[] { ',' })[1]);
+            wlanCalPower = Convert.ToDouble(this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), this.wlanTxTestParameters.Band.ToString(), ZendaZa.RfDirection.Uplink, this.wlanTxTestParameters.Channel.ToString(), null)[0].Split(new char[] { ',' })[1]);
             Moto.Log.Debug(this.TAG, "Calibrate-Original WLAN24 CAL Factor = " + wlanCalPower);
             Moto.Log.Debug(this.TAG, "Calibrate-TX measurement = " + TxPower);
             // For example, a stored factor of 30.0, a target of 19 and a measurement of 18.5 give

@@ -92,7 +92,7 @@ namespace BriveDor
         /// The Cal subclass passes this value's string form as the technology key for its
         /// calibration table lookup.
         /// </summary>
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.WLAN; 
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN; 
         
         protected virtual ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device)
         {

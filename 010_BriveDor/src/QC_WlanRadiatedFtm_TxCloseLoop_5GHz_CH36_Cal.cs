@@ -1,10 +1,9 @@
 using ZendaZa;
 using Moto;
-using Pritatro.DraleBex.TestError;
 using Pritatro.NexTestEquipment.TestSet;
 using System;
 using System.Collections.Generic;
-using RfDirection = Pritatro.NexTestEquipment.TestSet.RfDirection;
+using RfDirection = ZendaZa.RfDirection;
 
 
 namespace BriveDor

@@ -1,16 +1,11 @@
 using Calc;
 using ZendaZa;
-using ZendaZa.RfDevice;
-using ZendaZa.WiFi;
 using Moto;
-using MotoPDL;
-using Pritatro.DraleBex.TestError;
 using Pritatro.NexTestEquipment.TestSet;
-using testdb;
 using testcommandsharp;
 using static testcommandsharp.QmscSrlCommands;
 using static testcommandsharp.QualcommCommands;
-using SignalType = Pritatro.NexTestEquipment.TestSet.SignalType;
+using SignalType = ZendaZa.SignalType;
 
 
 namespace BriveDor

@@ -27,7 +27,7 @@ namespace BriveDor
 
             // Parses the second comma field of the first entry for this model, technology, band,
             // uplink and channel. A missing or non-numeric entry throws.
-            wlanCalPower = Convert.ToDouble(this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), this.wlanTxTestParameters.WlanBand.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, this.wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(new char[] { ',' })[1]);
+            wlanCalPower = Convert.ToDouble(this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), this.wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Uplink, this.wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(new char[] { ',' })[1]);
             Moto.Log.Debug(this.TAG, "Calibrate-Original WLAN24 CAL Factor = " + wlanCalPower);
             Moto.Log.Debug(this.TAG, "Calibrate-TX measurement = " + TxPower);
             // For example, a stored factor of 30.0, a target of 15 and a measurement of 16.0 give

@@ -12,7 +12,7 @@ namespace BriveDor
     /// </summary>
     public class QC_WlanRadiatedTcmd_TxOpenLoopRoute_2_4GHz_CH1_Test : RfTest
     {
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.WLAN;
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN;
 
         protected ZendaZa.ICitUser citUser;
         protected QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters wlanTxTestParameters;

@@ -5,7 +5,6 @@ using Moto;
 using ZendaZa;
 using System.IO;
 using System.Threading;
-using Pritatro.NexTestEquipment.DataModels;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;
 using testapplication;
@@ -21,7 +20,7 @@ namespace BriveDor
     /// </summary>
     public class QC_WlanRadiatedTcmd_TxOpenLoopRoute_2_4GHz_CH6_Test : RfTest
     {
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.WLANOFDM;
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLANOFDM;
 
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters wlanTxTestParameters;

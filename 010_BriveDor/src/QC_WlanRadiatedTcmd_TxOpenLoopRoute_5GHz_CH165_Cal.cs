@@ -28,7 +28,7 @@ namespace BriveDor
 
             // Uses the second comma field of the first matching entry. A missing or non-numeric
             // entry throws, and TestRun reports that as eError.
-            wlanCalPower = Convert.ToDouble(this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), this.wlanTxTestParameters.WlanBand.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, this.wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(new char[] { ',' })[1]);
+            wlanCalPower = Convert.ToDouble(this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), this.wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Uplink, this.wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(new char[] { ',' })[1]);
             Moto.Log.Debug(this.TAG, "Calibrate-Original WLAN5 CAL Factor = " + wlanCalPower);
             Moto.Log.Debug(this.TAG, "Calibrate-TX measurement = " + TxPower);
             // For example, a stored factor of 28.0, a target of 15 and a measurement of 13.2 give

@@ -90,7 +90,7 @@ namespace BriveDor
         /// <summary>
         /// Its string form is the technology key for the Cal subclass's cal-table lookup.
         /// </summary>
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.WLAN;
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN;
 
         /// <summary>
         /// Virtual; the Cal subclass replaces this limit check.

@@ -3,7 +3,6 @@ using System.Linq;
 using System.IO;
 using System.Threading;
 
-using Torlalio.CmdQPST;
 using BriveDor;
 
 namespace BriveDor

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using Moto;
 using ZendaZa;
-using Pritatro.NexTestEquipment.DataModels;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
 using PnPDeviceManagement;

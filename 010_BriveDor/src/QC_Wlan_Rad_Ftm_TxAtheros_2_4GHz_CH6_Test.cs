@@ -90,7 +90,7 @@ namespace BriveDor
 
             return retValue;
         }
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.WLAN;
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN;
 
         /// <summary>
         /// Virtual, so a derived step can replace the limit check with its own handling of the

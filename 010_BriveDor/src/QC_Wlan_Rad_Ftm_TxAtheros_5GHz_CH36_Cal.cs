@@ -10,7 +10,6 @@ using PnPDeviceManagement;
 using testcommandsharp;
 using QualcommCommands;
 using System.Timers;
-using NSfT.Testapplication;
 
 namespace BriveDor
 {

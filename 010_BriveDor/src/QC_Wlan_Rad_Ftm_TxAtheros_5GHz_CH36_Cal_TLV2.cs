@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZendaZa;
-using Pritatro.NexTestEquipment.Instruments;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;
 using QualcommCommands;
@@ -28,7 +27,7 @@ namespace BriveDor
             List<string> prevCalData = new List<string>();
 
             //  Get previous Factor
-            prevCalData.AddRange(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString(), null));
+            prevCalData.AddRange(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString(), null));
             // Takes the second comma-separated field of the first stored entry. If no entry
             // exists, indexing the empty list throws, and TestRun's catch reports ERROR without
             // storing anything.

@@ -11,13 +11,12 @@ using PnPDeviceManagement;
 using testcommandsharp; 
 using QualcommCommands;
 using System.Collections.Generic;
-using NSfT.Testapplication;
 
 namespace BriveDor
 {
     public class QC_Wlan_Rad_Ftm_TxAtheros_5GHz_CH36_Test : RfTest
     {
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = SignalType.WLAN;
+        protected ZendaZa.SignalType technology = SignalType.WLAN;
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosParameters wlanTxTestParameters;
         private string TAG { get { return GetType().FullName; } }
@@ -98,7 +97,7 @@ namespace BriveDor
                 // Reads the stored Downlink factor for model, band and channel; the value is the
                 // second comma-separated field of the first entry. An empty result or a
                 // non-numeric field throws.
-                oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(',')[1]);
+                oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Downlink, wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(',')[1]);
                 Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + oldCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
                 // New loss is the old loss minus the shortfall. Example: old 30.0, target 15,

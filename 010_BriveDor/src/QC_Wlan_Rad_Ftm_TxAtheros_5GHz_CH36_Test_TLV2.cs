@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using Pritatro.NexTestEquipment.Instruments;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;
 using QualcommCommands;
@@ -16,7 +15,7 @@ namespace BriveDor
         protected ZendaZa.ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosV2Parameters wlanTxTestParameters;
         private string TAG => GetType().FullName;
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = Pritatro.NexTestEquipment.TestSet.SignalType.Wlan; //Adding this to avoid errors from RFTest.cs functions
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.Wlan; //Adding this to avoid errors from RFTest.cs functions
 
         /// <summary>
         /// Overridden method from Limits_Procedure.cs. This method is called from within the Runtest method in RFTest.cs

@@ -1,6 +1,5 @@
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using TorlalioMeasurementEquipmentTestSet.Qualcomm;
 using QualcommCommands;
 using System;
 using System.Threading;

@@ -7,7 +7,6 @@ using ZendaZa;
 using MotoCfc;
 using Pritatro.NexTestEquipment.TestSet;
 using Moto;
-using Communications;
 using MeasureProcessing;
 using QualcommCommands;
 
@@ -28,7 +27,7 @@ namespace BriveDor
         #region " User defined property"
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = SignalType.WLAN80211;
+        protected ZendaZa.SignalType technology = SignalType.WLAN80211;
 
         protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_2_4G;
 
@@ -256,7 +255,7 @@ namespace BriveDor
         #region " User defined property"
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
-        protected Pritatro.NexTestEquipment.TestSet.SignalType technology = SignalType.WLAN80211;
+        protected ZendaZa.SignalType technology = SignalType.WLAN80211;
 
         protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_5G;
 

@@ -1,6 +1,4 @@
 using ZendaZa;
-using Torlalio;
-using NexTestEquipmentProxy;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.QualcommQIA;
 using System;

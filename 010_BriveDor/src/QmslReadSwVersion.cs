@@ -1,8 +1,6 @@
 using System;
 using System.Linq;
 using ZendaZa;
-using CfcNexTest.DataAccess;
-using CfcNexTest.Tests;
 using testcommandsharp;
 
 namespace BriveDor

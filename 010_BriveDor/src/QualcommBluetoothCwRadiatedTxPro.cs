@@ -5,11 +5,8 @@ using ZendaZa;
 using System.Reflection;
 using System.Management;
 using System.Diagnostics;
-using Pritatro.DraleBex;
-using Pritatro.NexTestEquipment.Visa;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestEquipment.NICard;
 
 namespace BriveDor
 {
@@ -38,7 +35,7 @@ namespace BriveDor
             string strReturnedError = string.Empty;
 
             // Power Measurement Module Configuration
-            const Pritatro.NexTestEquipment.TestSet.SignalType NME_SIGNAL_TYPE = Pritatro.NexTestEquipment.TestSet.SignalType.BLUETOOTH;
+            const ZendaZa.SignalType NME_SIGNAL_TYPE = ZendaZa.SignalType.BLUETOOTH;
             PowerMeter.PowerMeterSetSignalType(NME_SIGNAL_TYPE.ToString());
 
             double calFactor = Double.MinValue;
@@ -48,9 +45,9 @@ namespace BriveDor
             PowerMeter.PowerMeterSetBandAndCalFactor(parameters.Band.ToString(),
                 parameters.BluetoothChannel.ToString(), ZendaZa.RfDirection.UPLINK, calFactor);
 
-            double frequency = Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.BLUETOOTH.ToString(),
+            double frequency = Conversion.ChannelToFrequency(ZendaZa.SignalType.BLUETOOTH.ToString(),
                 parameters.Band.ToString(), Convert.ToInt32(parameters.BluetoothChannel),
-                Pritatro.NexTestEquipment.TestSet.RfDirection.UPLINK, out strReturnedError);
+                ZendaZa.RfDirection.UPLINK, out strReturnedError);
             // ChannelToFrequency reports failure through the out string, not by throwing, so a
             // non-empty string is turned into an exception here.
             if (!string.IsNullOrEmpty(strReturnedError))
@@ -62,13 +59,13 @@ namespace BriveDor
             // The spec's high limit is used as the expected power, so the meter range follows the
             // upper limit of the test.
             PowerMeter.PowerMeterSetExpectedPower(parameters.MeasuredPower.HighLimit);
-            PowerMeter.PowerMeterSetMeasurementCoordination(Pritatro.NexTestEquipment.TestSet.MeasurementCoordinationType.CONTINUOUS.ToString());
+            PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.CONTINUOUS.ToString());
             PowerMeter.PowerMeterSetModulation(Modulation.None.ToString());
 
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for bluetooth power", "Completed InitRfAnalyzer for Blueooth Power.", TraceEventType.Stop);
         }
 
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band,
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band,
             string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             factor = loadRfCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
@@ -86,7 +83,7 @@ namespace BriveDor
             try
             {
                 lstCorrs = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel,
-                    technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString());
+                    technology.ToString(), band, (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             }
             catch (System.Exception e)
             {
@@ -101,7 +98,7 @@ namespace BriveDor
             // if this second lookup throws, the exception goes to the caller.
             lstCorrs.Clear();
             lstCorrs = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel,
-                    technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString());
+                    technology.ToString(), band, (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             foreach (string correction in lstCorrs)
             {
                 Moto.Log.Info(TAG, String.Format("Loaded cal factors from cal table for {0} {1} is {2}", band, channel, correction));

@@ -1,5 +1,4 @@
 using System;
-using Pritatro.NexTestEquipment.Wireless;
 using testcommandsharp;
 
 namespace BriveDor
@@ -104,16 +103,16 @@ namespace BriveDor
             var factor = Double.MinValue;
             // The cal factor must be loaded before the band is set on the generator, because both
             // are set in the same call.
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.BLUETOOTH, parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.RXD, ref factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.BLUETOOTH, parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.RXD, ref factor);
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.RXD, factor);
 
             RfSignalGenerator.IRfSignalGeneratorSetChannel(parameters.Channel);
-            RfSignalGenerator.IRfSignalGeneratorSetWaveform(Pritatro.NexTestEquipment.TestSet.Modulation.UMSK.ToString(), string.Format("Bluetooth_{0}", parameters.PacketType));
+            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.UMSK.ToString(), string.Format("Bluetooth_{0}", parameters.PacketType));
             RfSignalGenerator.IRfSignalGeneratorSetAmplitudeOutputPower(parameters.DownlinkLevel);
             testapplication.Testapplication.Logger.LogMessage(LogEquipName, "Bluetooth", "Initializing the RF signal generator completed successfully.", System.Diagnostics.TraceEventType.Stop);
         }
 
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             // An empty string is passed as the path argument. loadRfCorrections passes it on
             // nowhere.
@@ -133,7 +132,7 @@ namespace BriveDor
             {
                 // The direction is converted between the two RfDirection enums by name, so the
                 // member names must match in both enums.
-                resultSets = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                resultSets = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
             catch (Exception ex)
             {
@@ -154,7 +153,7 @@ namespace BriveDor
 
             // This second read is not guarded. If the default store failed, or the list comes back
             // empty, the exception propagates out.
-            resultSets = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+            resultSets = this.rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 
             foreach (var resultItem in resultSets)
             {

@@ -2,13 +2,9 @@ using System;
 using System.Diagnostics;
 using System.Threading;
 using testapplication;
-using testCommandErrorCodes;
 using QualcommCommands;
-using Pritatro.QualcommHardware.AmssTools;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.DraleBex.Drivers;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.HAL.DriversWrapper;
 
 namespace BriveDor
 {

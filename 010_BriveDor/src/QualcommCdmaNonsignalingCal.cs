@@ -1,8 +1,5 @@
 using System;
 using System.Threading;
-using Pritatro.DraleBex.TestSet;
-using Pritatro.DraleBex.TestSet.Cdma;
-using Pritatro.DraleBex.TestSet.FunctionalApi;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication.Testapplication;

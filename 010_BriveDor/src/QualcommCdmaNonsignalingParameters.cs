@@ -3,12 +3,8 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Xml.Serialization;
-using Pritatro.NexTestEquipment.Framework.ComponentModel;
 using System.ComponentModel;
 using System.Drawing.Design;
-using Pritatro.NexTestEquipment.TestInterface;
-using Pritatro.NexTestEquipment.Utility;
-using CommonUtility;
 using System.Management.Instrumentation;
 
 namespace BriveDor

@@ -1,9 +1,5 @@
 using ZendaZa;
-using Torlalio;
-using Torlalio.QCRPC;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.AstestInterface;
-using Pritatro.NexTestEquipment.MeasurementConfig;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Web.Script.Serialization;
 using System.Runtime.Serialization;
 
 #pragma warning disable 420,1591

@@ -5,7 +5,6 @@ using System.Threading;
 using System.Windows.Forms;
 
 using ZendaZa;
-using Pritatro.Common.Util;
 using Pritatro.NexTestEquipment.TestSet;
 
 using testapplication;

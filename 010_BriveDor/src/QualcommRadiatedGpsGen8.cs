@@ -1,8 +1,4 @@
-using Data;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestSet.Plugins;
-using QualcommModule;
-using System;
 using System.Diagnostics;
 
 namespace BriveDor

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using testapplication;
 using testapplication.QVS_Interfaces;
-using miscapi;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using QTMInterface;

@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
-using Pritatro.DraleBex;
 using System.Globalization;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Runtime.Serialization;
 using System.Diagnostics;
-using qc = Pritatro.NexTestEquipment.Instrument_Qualcomm;
-using dk = Pritatro.NexTestEquipment.Instrument_Dakota;
 using Pritatro.DraleBex.Conversions;
 
 namespace BriveDor

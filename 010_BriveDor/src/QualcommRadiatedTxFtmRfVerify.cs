@@ -1,24 +1,10 @@
 using System;
 using System.Diagnostics;
-using Pritatro.DraleBex.BusinessData;
-using Pritatro.DraleBex.TestApp;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.DraleBex.TestAppLogging;
-using Pritatro.DraleBex.TestApp.Services.TransceiverProvider;
-using Pritatro.NexTestEquipment.Equipment;
-using Pritatro.NexTestSequencerAPI;
 using MeasureProcessing;
-using Pritatro.DraleBex.PlatformTestSequences;
 using QualcommCommands;
-using Pritatro.NexTestHardware.NI;
-using Pritatro.DraleBex.PlatformTestSequences.TestAPI;
 using QualcommCommands.FtmRfTestCommand;
-using Pritatro.NexTestHardware.Agilent;
-using Pritatro.NexTestEquipment.RfEquipment.RFAnalyzer;
-using RfCalTable;
-using ErrorCommand;
-using Torlalio;
 
 
 namespace BriveDor
@@ -133,7 +119,7 @@ namespace BriveDor
 
                 // The allocation request always uses Waveform5GMixedMode for both 5G signal types,
                 // while RadioConfig below is sent as Waveform5G.
-                radioAllocationPropertyCollection.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.Waveform5GMixedMode;
+                radioAllocationPropertyCollection.Signal = ZendaZa.SignalType.Waveform5GMixedMode;
                 radioAllocationPropertyCollection.CarrierIndex = 0;
                 radioAllocationPropertyCollection.Band = parameters.RfBand;
                 // The Rx entry is added first and the Tx entry second; the Rx entry is kept so
@@ -152,7 +138,7 @@ namespace BriveDor
                 radioAllocationPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
                 radioAllocationPropertyCollection.SubscriptionIndex = SubscriptionIdType.Subs0;
 
-                radioAllocationPropertyCollection.Signal = Pritatro.NexTestEquipment.TestSet.SignalType.Waveform5GMixedMode;
+                radioAllocationPropertyCollection.Signal = ZendaZa.SignalType.Waveform5GMixedMode;
                 radioAllocationPropertyCollection.CarrierIndex = 0;
                 radioAllocationPropertyCollection.Band = parameters.RfBand;
                 radioAllocationPropertyCollection.Channel = Convert.ToUInt32(parameters.TxChannel);

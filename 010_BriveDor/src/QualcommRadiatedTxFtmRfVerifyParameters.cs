@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Runtime.Serialization;
 using ZendaZa;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.Exceptions;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.NexTestEquipment;
 

@@ -1,8 +1,5 @@
-using Torlalio;
 using ZendaZa;
-using Torlalio.NPI;
 using System;
-using Parameters = Torlalio.Parameters;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Windows.Forms;

@@ -3,7 +3,6 @@ namespace BriveDor
     using System;
     using System.Diagnostics;
     using ZendaZa;
-    using Pritatro.Mediatek.Technician.Tools.Library.Equipment;
     using Pritatro.NexTestEquipment.TestSet;
     using QualcommCommands;
     using testapplication;

@@ -1,11 +1,7 @@
 using System;
-using Attributes;
 using System.ComponentModel;
-using PritatroDebugMacros;
 using System.Runtime.Serialization;
-using TorlalioInstrumentControl.RemoteCall;
 using System.Linq.Expressions;
-using Extensions;
 
 namespace BriveDor
 {

@@ -1,9 +1,6 @@
-using Torlalio;
 using ZendaZa;
-using Torlalio.NPI;
 using Pritatro.NexTestEquipment.QualcommQIA;
 using System;
-using Parameters = Torlalio.Parameters;
 using System.Linq;
 using System.Data.SqlClient;
 using System.Windows.Forms;

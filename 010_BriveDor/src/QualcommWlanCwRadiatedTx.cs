@@ -3,15 +3,10 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.RsrcManagemente.Instruments;
-using Pritatro.NexTestEquipment.PowerMeter;
 using Pritatro.DraleBex.Conversions;
 using testapplication;
 using testcommandsharp;
-using pnpdevice;
 using PnPDeviceManagement;
-using PowerSupplyRsrc;
-using MotoCal;
 using MotoCfc;
 using MeasureProcessing;
 using QualcommCommands;
@@ -72,7 +67,7 @@ namespace BriveDor
             // Placeholder only; LoadCalFactorForCurrentChannel always overwrites it or throws
             // before it is used.
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
             this.PowerMeter.PowerMeterSetBandAndCalFactor(parameters.Band.ToString(),
                 parameters.Channel.ToString(),
                 ZendaZa.RfDirection.Uplink, factor);
@@ -87,7 +82,7 @@ namespace BriveDor
             double frequency;
             // Channel is turned into a frequency for the WLAN band; any conversion problem comes
             // back in errorString rather than as an exception.
-            frequency = Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out errorString);
+            frequency = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, ZendaZa.RfDirection.Uplink, out errorString);
             if (!string.IsNullOrEmpty(errorString))
             {
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, errorString, TraceEventType.Error);
@@ -103,7 +98,7 @@ namespace BriveDor
         /// Channel arrives as text and is converted with Convert.ToInt32, so a non-numeric channel
         /// throws FormatException here.
         /// </summary>
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             factor = loadRfCorrections(signalType.ToString(), band, string.Empty, rfDirection, Convert.ToInt32(channel));
 
@@ -121,7 +116,7 @@ namespace BriveDor
             {
                 // The RfDirection value is mapped between the two enum types by name, so both
                 // enums must share member names.
-                readings = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)(Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString())), channel.ToString(), null);
+                readings = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)(Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString())), channel.ToString(), null);
             }
             catch (Exception e2)
             {
@@ -137,7 +132,7 @@ namespace BriveDor
             // The lookup is always repeated, whether the first one succeeded or a default entry
             // was just stored.
             readings.Clear();
-            readings = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)(Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString())), channel.ToString(), null);
+            readings = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)(Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString())), channel.ToString(), null);
             foreach (string rec in readings)
             {
                 Moto.Log.Info(TAG, "Loaded cal factors from cal table for " + band + " " + channel + " is " + rec);

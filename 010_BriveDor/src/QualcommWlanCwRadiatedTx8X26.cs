@@ -1,7 +1,5 @@
 using testcommandsharp;
 using PnPDeviceManagement;
-using Pritatro.NexTestEquipment.General;
-using Pritatro.NexTestEquipment.Interface;
 using Pritatro.NexTestEquipment.TestSet;
 using Moto;
 using System.Management.Instrumentation;

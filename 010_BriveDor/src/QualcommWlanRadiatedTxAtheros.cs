@@ -47,7 +47,7 @@ namespace BriveDor
 
             // Placeholder value; LoadCalFactorForCurrentChannel always overwrites it.
             double calFactor = double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN, wlanParameters.WlanBand.ToString(), wlanParameters.WlanChannel.ToString(), ZendaZa.RfDirection.UpLink, ref calFactor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, wlanParameters.WlanBand.ToString(), wlanParameters.WlanChannel.ToString(), ZendaZa.RfDirection.UpLink, ref calFactor);
 
             // Band and channel are passed as their enum and int names, the same strings used for
             // the cal table lookup above.
@@ -62,7 +62,7 @@ namespace BriveDor
         /// <summary>
         /// Loads the cal factor of the current model for the given band and channel.
         /// </summary>
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             // The channel string comes from the int WlanChannel, so Convert.ToInt32 turns it back
             // into the same number.

@@ -3,7 +3,6 @@ using System.Linq;
 
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
-using Torlalio;
 
 using System.Runtime.Serialization;
 

@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using Pritatro.NexTestEquipment.Instruments;
 using Pritatro.NexTestEquipment.TestSet;
 using QualcommCommands;
 using System.Diagnostics;
@@ -52,7 +51,7 @@ namespace BriveDor
             // MinValue is only a starting value; LoadCalFactorForCurrentChannel always overwrites
             // it.
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.Wlan, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.Wlan, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
             PowerMeter.PowerMeterSetBandAndCalFactor(parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, factor);
             PowerMeter.PowerMeterSetFrequency(parameters.TxFrequency);
             PowerMeter.PowerMeterSetExpectedPower(parameters.OutputPower);
@@ -69,7 +68,7 @@ namespace BriveDor
             Testapplication.Logger.LogMessage(LogEquipName, "WLAN", "Setting up the RF analyzer (power meter) has completed successfully.", TraceEventType.Stop);
         }
 
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             // Convert.ToInt32 throws a FormatException if the channel string is not numeric.
             factor = rfCalTable.LoadRfCorrections(strModel, signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel), null);

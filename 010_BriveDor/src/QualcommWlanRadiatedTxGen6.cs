@@ -1,6 +1,5 @@
 using System;
 using System.Linq;
-using Moto = mronly.Tools;
 using System.Diagnostics;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
@@ -59,10 +58,10 @@ namespace BriveDor
             this.WlanStopTxContinousWaveformCmd = new QualcommCommands.WlanStopTxContinousWaveform();
             string errMsg = null;
             //Convert channel to frequency
-            parameters.TxFrequency = Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN_80211.ToString(),
+            parameters.TxFrequency = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN_80211.ToString(),
                                                                    parameters.Band.ToString(),
                                                                    parameters.Channel,
-                                                                   Pritatro.NexTestEquipment.TestSet.RfDirection.Tx,
+                                                                   ZendaZa.RfDirection.Tx,
                                                                    out errMsg);
             // A conversion failure is reported only through errMsg, so a non-empty message turns
             // into an invalid-parameter error and the object is never constructed.
@@ -87,7 +86,7 @@ namespace BriveDor
             this.PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN_80211.ToString());
             // MinValue is a placeholder; LoadCalFactorForCurrentChannel always overwrites it.
             double factor = Double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN_80211,
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN_80211,
                                            parameters.Band.ToString(),
                                            parameters.Channel.ToString(),
                                            ZendaZa.RfDirection.Tx, ref factor);
@@ -113,16 +112,16 @@ namespace BriveDor
             // gives a CW carrier; On gives 802.11g packets.
             if (parameters.ModulationState == testcommandsharp.OnOff.Off)
             {
-                this.PowerMeter.PowerMeterSetModulation(Pritatro.NexTestEquipment.TestSet.Modulation.CW.ToString());
+                this.PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.CW.ToString());
             }
             else
             {
-                this.PowerMeter.PowerMeterSetModulation(Pritatro.NexTestEquipment.TestSet.Modulation.WLAN_80211_11G.ToString());
+                this.PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.WLAN_80211_11G.ToString());
             }
     
             // The meter is set to continuous rather than burst detection for both CW and packet
             // modes.
-            this.PowerMeter.PowerMeterSetSignalBurstingState(Pritatro.NexTestEquipment.TestSet.SignalBurstingStateType.Continuous.ToString());
+            this.PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Continuous.ToString());
 
             testapplication.Testapplication.Logger.LogMessage(this.logEquipName,
                                                               "RfAnalyzerSetup",
@@ -133,7 +132,7 @@ namespace BriveDor
         /// <summary>
         /// Method to load cal factor based on signal, band, channel and direction
         /// </summary>
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel,
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel,
                                                     ZendaZa.RfDirection rfDirection, ref double factor)
         {
             testapplication.Testapplication.Logger.LogMessage(this.logEquipName,

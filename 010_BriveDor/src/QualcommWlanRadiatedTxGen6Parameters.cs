@@ -132,7 +132,7 @@ namespace BriveDor
                 // The frequency is derived from Band and Channel on every read, so it changes as
                 // soon as either is set; the returned bandwidth string is ignored.
                 return Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(SignalType.WLAN.ToString(), Band.ToString(),
-                        Channel, Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, out wlanBw);
+                        Channel, ZendaZa.RfDirection.Downlink, out wlanBw);
             }
             set
             { //empty setter to make the parameter show up in Parameters window

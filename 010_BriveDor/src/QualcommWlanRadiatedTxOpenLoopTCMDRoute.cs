@@ -60,7 +60,7 @@ namespace BriveDor
             double calFactor = double.MinValue;
             // The cal factor is loaded and applied before the band check below, so a band that is
             // not WLAN can still write a default cal entry before the exception is thrown.
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref calFactor);            
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref calFactor);            
             PowerMeter.PowerMeterSetBandAndCalFactor(parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, calFactor);
 
             // Only band names containing "WLAN_80211" are accepted, so a mistyped band is rejected
@@ -72,8 +72,8 @@ namespace BriveDor
             }
 
             double freq_Hz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(
-                Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(),
-            this.parameters.WlanChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out error);
+                ZendaZa.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(),
+            this.parameters.WlanChannel, ZendaZa.RfDirection.Uplink, out error);
 
             if (!String.IsNullOrEmpty(error))
             {
@@ -92,7 +92,7 @@ namespace BriveDor
         /// Converts the channel text to an int with Convert.ToInt32, so a channel string that is
         /// not numeric throws a FormatException here.
         /// </summary>
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, RfDirection rfDirection, ref double factor)
         {
             //factor for RF
             factor = loadRfCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
@@ -110,7 +110,7 @@ namespace BriveDor
             try
             {
                 calFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel,
-                    technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                    technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                     channel.ToString());
             }
             catch (Exception ex)
@@ -128,7 +128,7 @@ namespace BriveDor
             // finds no rows, calFactors[0] throws ArgumentOutOfRangeException.
             calFactors.Clear();
             calFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel,
-                technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                 channel.ToString());
             foreach (var item in calFactors)
             {
@@ -355,10 +355,10 @@ namespace BriveDor
                     case TxRxParams.Frequency:
                         string freq_errorMsg = string.Empty;
                         UInt16 freq_uint16 = Convert.ToUInt16(Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(
-                                                Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString(),
+                                                ZendaZa.SignalType.WLAN.ToString(),
                                                 parameters.WlanBand.ToString(),
                                                 this.parameters.WlanChannel,
-                                                Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out freq_errorMsg));
+                                                ZendaZa.RfDirection.Uplink, out freq_errorMsg));
                                                     
                         if (!String.IsNullOrEmpty(freq_errorMsg))
                         {

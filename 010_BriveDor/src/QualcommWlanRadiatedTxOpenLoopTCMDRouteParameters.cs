@@ -4,7 +4,6 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestTypes;
 
 #endregion
 

@@ -13,9 +13,7 @@ using Hashtable = System.Collections.Hashtable;
 using ZendaZa;
 using Moto;
 using testcommandsharp;
-using supershell;
 using testapplication;
-using language;
 
 namespace BriveDor
 {

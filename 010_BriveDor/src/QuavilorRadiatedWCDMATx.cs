@@ -7,9 +7,7 @@ namespace BriveDor
     using ZendaZa;
     using Pritatro.NexTestEquipment.TestSet;
     using MeasureProcessing;
-    using MsQRhodiumNetDataTransports;  //usb communication
     using testcommandsharp;
-    using waitmonitor;
 
     /// <summary>
     /// This class will be responsable for making acase radiated test in WCDMA band Direct Call
@@ -94,7 +92,7 @@ namespace BriveDor
                 this.parameters.Signal.ToString(),
                 this.parameters.RfBandTestParameter.ToString(),
                 this.parameters.TxChannel,
-                Pritatro.NexTestEquipment.TestSet.RfDirection.UPLINK,
+                ZendaZa.RfDirection.UPLINK,
                 out rfAnalyzerErrorMessage);
 
             Testapplication.Logger.LogMessage(logEquipName, "Channel parameter = ", this.parameters.TxChannel.ToString(), System.Diagnostics.TraceEventType.Information);
@@ -136,7 +134,7 @@ namespace BriveDor
             {
                 // The ZendaZa direction enum is converted to the TestSet enum by name, so both
                 // enums must share member names such as UPLINK and DOWNLINK.
-                calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
             catch(Exception ex)
             {
@@ -154,7 +152,7 @@ namespace BriveDor
             calFactorPairs.Clear();
             // This second read runs on both paths and is not wrapped in a try block. If it still
             // fails or returns nothing, the exception propagates to the caller.
-            calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+            calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string calFactorPair in calFactorPairs)
             {

@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestCsv;
 using Pritatro.NexTestEquipment.TestSet;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using ZendaZa;
 using QualcommCommands;
-using agilentCmd = AgilentCommands;
 
 
 namespace BriveDor
@@ -274,7 +272,7 @@ namespace BriveDor
             {
                 // The enum is mapped across libraries by name, so both RfDirection enums must keep
                 // identical member names.
-                calToken = GetAllCalFactorForSpecifiedTechAndBandAndChannel(model, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), string.Format("{0}", channel), dutTxOrRxPath);
+                calToken = GetAllCalFactorForSpecifiedTechAndBandAndChannel(model, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), string.Format("{0}", channel), dutTxOrRxPath);
             }
             catch (Exception e)
             {
@@ -297,7 +295,7 @@ namespace BriveDor
             calToken.Clear();
             // The second call is not guarded. If the build above did not add a matching row, this
             // exception reaches the caller.
-            calToken = GetAllCalFactorForSpecifiedTechAndBandAndChannel(model, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), string.Format("{0}", channel), dutTxOrRxPath);
+            calToken = GetAllCalFactorForSpecifiedTechAndBandAndChannel(model, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), string.Format("{0}", channel), dutTxOrRxPath);
 
             foreach (string perFreqCal in calToken)
             {
@@ -387,7 +385,7 @@ namespace BriveDor
         /// Returns "frequency,calValue" strings for each row that matches. The table must be
         /// uniform: one row with the wrong column count throws, even a row for another product.
         /// </summary>
-        public List<string> GetAllCalFactorForSpecifiedTechAndBandAndChannel(string product, string technology, string band, Pritatro.NexTestEquipment.TestSet.RfDirection rfDirection, string channel, string dutTxOrRxPath = null)
+        public List<string> GetAllCalFactorForSpecifiedTechAndBandAndChannel(string product, string technology, string band, ZendaZa.RfDirection rfDirection, string channel, string dutTxOrRxPath = null)
         {
             string METHOD_NAME = MethodInfo.GetCurrentMethod().Name;
 
@@ -395,7 +393,7 @@ namespace BriveDor
 
             if ((LossFormat == LossTableFormat.LossTable_5G) && (string.IsNullOrEmpty(dutTxOrRxPath)))
             {
-                if (rfDirection == Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink)
+                if (rfDirection == ZendaZa.RfDirection.Downlink)
                 {
                     dutTxOrRxPath = DefaultDutRxPath;
                 }
@@ -501,11 +499,11 @@ namespace BriveDor
                         // The frequency is multiplied by 1e6, so the conversion result is treated
                         // as MHz and SFR holds Hz. For example, 1950 becomes 1950000000. The
                         // conversion error is ignored.
-                        freq = Conversion.ChannelToFrequency(technology, band, (int)freq, Pritatro.NexTestEquipment.TestSet.RfDirection.Downlink, out error) * 1000000;
+                        freq = Conversion.ChannelToFrequency(technology, band, (int)freq, ZendaZa.RfDirection.Downlink, out error) * 1000000;
                     }
                     else
                     {
-                        freq = Conversion.ChannelToFrequency(technology, band, (int)freq, Pritatro.NexTestEquipment.TestSet.RfDirection.Uplink, out error) * 1000000;
+                        freq = Conversion.ChannelToFrequency(technology, band, (int)freq, ZendaZa.RfDirection.Uplink, out error) * 1000000;
                     }
 
                     //the first loss value addition
@@ -627,7 +625,7 @@ namespace BriveDor
             }
         }
 
-        private List<string> GetDefaultCalFactor(string product, string technology, string band, Pritatro.NexTestEquipment.TestSet.RfDirection rfDirection, string defaultCalFactor)
+        private List<string> GetDefaultCalFactor(string product, string technology, string band, ZendaZa.RfDirection rfDirection, string defaultCalFactor)
         {
             Moto.Log.Info(TAG, String.Format("GetDefaultCalFactor: product {0}, technology {1} ,band {2} and rfDirection {3} with defaultCalFactor {4} ", product, technology, band, rfDirection, defaultCalFactor));
 

@@ -2,7 +2,6 @@ using System;
 
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
-using Torlalio;
 
 namespace BriveDor
 {

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using Pritatro.NexTestEquipment.TestSet;
-using Torlalio;
 
 namespace BriveDor
 {
@@ -56,7 +55,7 @@ namespace BriveDor
         /// The rainier system originating AWGN signal type.
         /// </summary>
         // The downlink signal type; must be named Signal so we can pass these params to the IEquipment functions
-        public Pritatro.NexTestEquipment.TestSet.SignalType Signal = SignalType.Unknown;
+        public ZendaZa.SignalType Signal = SignalType.Unknown;
 
         /// <summary>
         /// The downlink channel of the rainier system.

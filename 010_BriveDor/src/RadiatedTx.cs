@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using ZendaZa;
-using Pritatro.NexTestEquipment.SystemControl;
 
 namespace BriveDor
 {
@@ -49,7 +48,7 @@ namespace BriveDor
                     "Band variable must be set by base class.  Calibration error will follow when running",
                     TraceEventType.Critical);
             }
-            if (this.bg.Signal == (Pritatro.NexTestEquipment.TestSet.SignalType)ushort.MaxValue)
+            if (this.bg.Signal == (ZendaZa.SignalType)ushort.MaxValue)
             {
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue,
                     "Signal variable must be set by base class.  Calibration error will follow when running",

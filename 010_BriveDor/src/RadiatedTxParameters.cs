@@ -22,7 +22,7 @@ namespace BriveDor
         /// class never assigned a real value.
         /// </summary>
         public Pritatro.NexTestEquipment.TestSet.RfBand Band = (RfBand)ushort.MaxValue;
-        public Pritatro.NexTestEquipment.TestSet.SignalType Signal = (SignalType)ushort.MaxValue;
+        public ZendaZa.SignalType Signal = (SignalType)ushort.MaxValue;
         /// <summary>
         /// This comes from the RadiatedXXXTest.
         /// The current readings to use for the measurements.

@@ -1,7 +1,6 @@
 using System;
 using PnPDeviceManagement;
 using ZendaZa;
-using ZendaZa.GenericTestRF;
 using System.Collections.Generic;
 using Moto;
 

@@ -17,36 +17,19 @@ using System.Windows.Forms;
 
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.PowerSupply;
 
-using AGILENT8960 = Pritatro.NexTestEquipment.TestSet.Agilent8960;
-using CMD80 = Pritatro.NexTestEquipment.TestSet.IKanos;
-using CMD39 = Pritatro.NexTestEquipment.TestSet.IKanos;
-using AGILENT8960_OPTIONSET = Pritatro.NexTestEquipment.TestSet.AgilentOptionSet;
-using Pritatro.UutDriver.Qc;
 using testapplication;
-using CMW500 = Pritatro.NexTestEquipment.CMD100.CMW500;
-using AGILENTV3500 = Pritatro.NexTestEquipment.TestSet.Agilent3500;
-using Pritatro.NexTestEquipment.HP;
-using System.Drawing.Drawing2D;
-using mtkMetaInterface;
 
 using Chart = System.Windows.Forms.DataVisualization.Charting.Chart;
-using ChartArea = System.Windows.Forms.DataVisualization.Charting.ChartArea;
-using Series = System.Windows.Forms.DataVisualization.Charting.Series;
 using SeriesChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType;
 using DataPoint = System.Windows.Forms.DataVisualization.Charting.DataPoint;
 using Legend = System.Windows.Forms.DataVisualization.Charting.Legend;
 using LegendStyle = System.Windows.Forms.DataVisualization.Charting.LegendStyle;
-using Pritatro.NexTestEquipment.TestSet.BLAN;
 using System.Collections;
-using Pritatro.Calc;
 using Pritatro.NexTestEquipment.QualcommQIA;
 using System.Threading;
-using Pritatro.NexTestEquipment.TestSet.Anritsu;
 using System.Xml.Linq;
 using testcommandsharp;
-using System.Drawing.Text;
 using System.Runtime.InteropServices;
 
 namespace BriveDor

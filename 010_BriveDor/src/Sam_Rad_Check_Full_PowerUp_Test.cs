@@ -1,21 +1,14 @@
 using System;
 using System.Diagnostics;
-using Ivi.Visa.Interop;
 using tcmd = Pritatro.Mediatek.UutDriver;
 using Pritatro.Mediatek.UutDriver;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.CoreObjects.TestbusMessageService.ActionObjects;
-using Pritatro.DraleBex.Diagnostics;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;
-using Pritatro.DraleBex.TestLogs.MessageClasses;
 using Moto;
-using Moto.Data;
 using PnPDeviceManagement;
 using testcommandsharp;
 using testapplication;
-using Pritatro.DraleBex.TestExecution.TestStep;
-using Moto.Data.RFBand;
 
 namespace BriveDor
 {

@@ -2,7 +2,6 @@ using System;
 using Moto;
 using ZendaZa;
 using testcommandsharp;
-using Testapplication;
 using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor

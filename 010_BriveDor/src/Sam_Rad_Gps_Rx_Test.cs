@@ -3,7 +3,6 @@ using Pritatro.NexTestEquipment.TestSet;
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using TestExecution;
 
 namespace BriveDor
 {

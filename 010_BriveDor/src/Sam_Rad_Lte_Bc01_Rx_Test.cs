@@ -1,16 +1,10 @@
 using ZendaZa;
-using Torlalio;
-using Pritatro.NexTestEquipment.ConnectionManager;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
-using QTMCfc;
-using QTMFramework;
 using System;
 using Calc;
-using QTMCfc;
 using System.IO;
 using Microsoft.VisualBasic;
-using ACPRHelper;
 
 namespace BriveDor
  {

@@ -1,26 +1,12 @@
 using System.Diagnostics;
-using QualcommAux;
-using Ivi.Visa.Interop;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.CoreObjects.TestbusMessageService.ActionObjects;
-using Pritatro.DraleBex.Diagnostics;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;
-using Pritatro.NexTestEquipment.Interface;
-using Pritatro.DraleBex.TestLogs.MessageClasses;
-using Pritatro.DraleBex.TestLogs.Tables;
 using Moto;
-using Pritatro.DraleBex.Services;
-using Pritatro.DraleBex.TestSteps;
 using ZendaZa;
-using Moto.Data;
 using System;
-using Moto.Data.RFBand;
 
-using Pritatro.DraleBex.CoreObjects.TestbusMessageService.QueryObjects;
-using Moto.Data.QualcommDocument;
 using testapplication;
-using vendor.qualcomm.qti.Factory.V1_0;
 
 namespace BriveDor
 {

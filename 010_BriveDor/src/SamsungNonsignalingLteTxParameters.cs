@@ -4,7 +4,6 @@ using BriveDor;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Drawing.Text;
 using Calc;
-using Ivi.Visa.Interop;
 
 namespace BriveDor
 {

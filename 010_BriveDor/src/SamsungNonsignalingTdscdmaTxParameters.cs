@@ -1,12 +1,9 @@
 using System;
 using System.Linq;
 
-using Common.XmlDomWrapper;
 
-using Pritatro.NexTestEquipment.Interface;
 using Pritatro.NexTestEquipment.TestSet;
 
-using Instruments;
 
 namespace BriveDor {
     /// <summary>

@@ -5,13 +5,8 @@ using System.Linq;
 using System.Reflection;
 using ZendaZa;
 using MeasureProcessing;
-using Torlalio;
-using Torlalio.TestApplication;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestDataRetrieval;
 using Pritatro.NexTestEquipment.TestSet;
-using StatusHandler;
-using waitmonitor;
 using DataTransport = testcommandsharp.DataTransport;
 namespace BriveDor
 {
@@ -144,20 +139,20 @@ namespace BriveDor
             double freqAfterOffSet = Conversion.ChannelToFrequency(parameters.Signal.ToString(),
                                                                parameters.Band.ToString(),
                                                                parameters.Channel,
-                                                               Pritatro.NexTestEquipment.TestSet.RfDirection.RX,
+                                                               ZendaZa.RfDirection.RX,
                                                                out freqString) + parameters.FreqOffset;
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "Samsung Cdma Radiated RX", "Frequency being used is " + freqAfterOffSet + " (center freq of channel plus offset, " + parameters.FreqOffset + ")", TraceEventType.Information);
             RfSignalGenerator.IRfSignalGeneratorSetSignalType(ZendaZa.SignalType.CDMA2000.ToString());
             // Placeholder only; LoadCalFactorForCurrentChannel always overwrites it, or throws.
             double calFactor = Double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.CDMA2000,parameters.Band.ToString() ,parameters.Channel.ToString(),ZendaZa.RfDirection.RX,ref calFactor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.CDMA2000,parameters.Band.ToString() ,parameters.Channel.ToString(),ZendaZa.RfDirection.RX,ref calFactor);
             // The cal factor must be applied before the frequency is set, matching the order the
             // generator is configured in here.
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.RX, calFactor);
             RfSignalGenerator.IRfSignalGeneratorSetFrequency(freqAfterOffSet);
         }
         
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType,string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType,string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             // Passes an empty rfPath; LoadRxCorrections does not use it. The channel string must
             // be a valid integer or Convert.ToInt32 throws.
@@ -170,7 +165,7 @@ namespace BriveDor
             List<string> retList = new List<string>();
             try
             {
-                retList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString());
+                retList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             }
             catch (Exception e)
             {
@@ -188,7 +183,7 @@ namespace BriveDor
             // This second lookup runs on both paths. When the first lookup threw and a default row
             // was stored, it should now find that row. If it still fails or returns an empty list,
             // retList[0] throws.
-            retList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), channel.ToString());
+            retList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             foreach (string item in retList)
             {
                 Log.Info(TAG, "Loaded cal factors from cal table for " + band + " " + channel + " is " + item);

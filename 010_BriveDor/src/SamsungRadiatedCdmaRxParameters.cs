@@ -1,24 +1,9 @@
 using System;
-using TorlalioQMSL;
 using System.Runtime.Serialization;
-using Pritatro.NexTestEquipment.BasicMeasurements;
 using Pritatro.NexTestEquipment.TestSet;
-using PritatroRfLibraries.Basic;
-using PritatroRfLibraries.UsbDrivers;
-using TorlalioCommander;
-using CQMSL;
-using Pritatro.NexTestEquipment.Interfaces.Uut;
-using PritatroRfLibraries.Samsung;
-using PritatroRfLibraries.Old.MediaTekBasic;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.IO;
-using PritatroRfLibraries;
-using BriveDor.Other.VisaLock;
-using IntuiveLibrariesWrapper.DiagClient;
-using PritatroRfLibraries.Pritatro;
-using PritatroRfLibraries.UsbDrivers.GenericUsbDriver;
-using Pritatro.NexTestEquipment.TestSpecification;
 
 namespace BriveDor
 {

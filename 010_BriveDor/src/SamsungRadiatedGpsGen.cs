@@ -1,15 +1,11 @@
 using ZendaZa;
 using MeasureProcessing;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestEquipment.RfTest;
 using Pritatro.NexTestEquipment.TestSet;
-using BriveDorInterfaces;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
-using NexTestUtil;
-using waitmonitor;
 using testapplication;
 
 namespace BriveDor
@@ -233,7 +229,7 @@ namespace BriveDor
             RfSignalGenerator.IRfSignalGeneratorSetSignalType(parameters.Signal.ToString());
             // MinValue is only a placeholder. LoadCalFactorForCurrentChannel always overwrites it.
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.GPS, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DOWNLINK, ref factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.GPS, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DOWNLINK, ref factor);
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DOWNLINK, factor);
             RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.NONE.ToString(), "");
             // DownlinkFreqOffset moves the generator away from the nominal GPS frequency. Output
@@ -242,7 +238,7 @@ namespace BriveDor
             RfSignalGenerator.IRfSignalGeneratorSetRfOutputOff();
         }
 
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             // Convert.ToInt32 throws if the channel string is not numeric.
             factor = rfCalTable.LoadRfCorrections(strModel, signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel), null);

@@ -2,17 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Reflection;
-using Ivi.Visa.Interop;
 using Moto;
-using Moto.Data;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.CoreObjects.TestbusMessageService.ActionObjects;
-using Pritatro.DraleBex.Diagnostics;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;
 using testapplication;
 using testcommandsharp;
-using waitmonitor;
 
 namespace BriveDor
 {
@@ -221,7 +216,7 @@ namespace BriveDor
             double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(),
                                                              parameters.Band.ToString(),
                                                              parameters.Channel,
-                                                             Pritatro.NexTestEquipment.TestSet.RfDirection.Rx,
+                                                             ZendaZa.RfDirection.Rx,
                                                              out strUnitUsed)
                                                              +
                                                              parameters.FreqOffset;
@@ -252,7 +247,7 @@ namespace BriveDor
             RfSignalGenerator.IRfSignalGeneratorSetFrequency(frequency);
         }
 
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType,
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType,
                                                     string band,
                                                     string channel,
                                                     ZendaZa.RfDirection rfDirection,
@@ -276,7 +271,7 @@ namespace BriveDor
                 // table is read again below.
                 calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(
                                             strModel, technology, band,
-                                            (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                                            (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                                             channel.ToString());
             }
             catch (Exception e)
@@ -298,7 +293,7 @@ namespace BriveDor
             calFactorList.Clear();
             calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(
                                             strModel, technology, band,
-                                            (Pritatro.NexTestEquipment.TestSet.RfDirection)Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()),
+                                            (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()),
                                             channel.ToString());
             foreach (string calfactor in calFactorList)
             {

@@ -2,8 +2,6 @@ using System;
 using System.IO;
 
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Framework.XmlUtilities;
-using Pritatro.NexTestEquipment.Framework.Settings;
 
 namespace BriveDor
 {
@@ -24,7 +22,7 @@ namespace BriveDor
         /// in the inherited Signal.
         /// </summary>
         [TestParameter(Name = "SIGNAL", SiteParameter = false, Configurable = true, RequiredInDataContainer = true, Description = "desired technology ut use")]
-        new public Pritatro.NexTestEquipment.TestSet.SignalType _signal
+        new public ZendaZa.SignalType _signal
         {
             get
             {

@@ -1,13 +1,9 @@
 using ZendaZa;
 using MeasureProcessing;
-using BriveDorInterfaces;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.NexTestEquipment.RfTest;
 using Pritatro.NexTestEquipment.TestSet;
-using NexTestUtil;
 using System;
 using System.Diagnostics;
-using waitmonitor;
 using testapplication;
 
 namespace BriveDor
@@ -68,10 +64,10 @@ namespace BriveDor
             Testapplication.Logger.LogMessage(logEquipName, "WLAN Radiated Init RF Analyzer", "Initializing RF Analyzer", TraceEventType.Information);
             string retMsg = "";
 
-            PowerMeter.PowerMeterSetSignalType(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString());
+            PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN.ToString());
 
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.UPLINK, ref factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.UPLINK, ref factor);
             PowerMeter.PowerMeterSetBandAndCalFactor(parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.UPLINK, factor);
             // Only bands whose enum name contains "WLAN_80211" are accepted.
             if (!parameters.WlanBand.ToString().Contains("WLAN_80211"))
@@ -79,7 +75,7 @@ namespace BriveDor
                 throw new TestApplicationException(Global.TestAppErrorCode.InvalidParameterValue, parameters.WlanBand + " is an invalid band for WLAN testing", TraceEventType.Error);
             }
             // Any non-empty retMsg is treated as a conversion failure, whatever value freq holds.
-            double freq = Conversion.ChannelToFrequency(Pritatro.NexTestEquipment.TestSet.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, Pritatro.NexTestEquipment.TestSet.RfDirection.UPLINK, out retMsg);
+            double freq = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, ZendaZa.RfDirection.UPLINK, out retMsg);
             if (string.IsNullOrEmpty(retMsg) == false)
             {
                 throw new TestApplicationException(Global.TestAppErrorCode.InvalidParameterValue, retMsg, TraceEventType.Error);
@@ -93,13 +89,13 @@ namespace BriveDor
                 "WLAN CW Radiated Init RF Analyzer", "Initializing RF Analyzer",
                 TraceEventType.Information);
 
-            PowerMeter.PowerMeterSetModulation(Pritatro.NexTestEquipment.TestSet.Modulation.TEST_MODE.ToString());
+            PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.TEST_MODE.ToString());
             Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for bluetooth power",
                 "Completed InitRfAnalyzer for Blueooth Power.", TraceEventType.Stop);
 
 
         }
-        private void LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(ZendaZa.SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
         {
             factor = rfCalTable.LoadRfCorrections(strModel, signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel), null);
             Moto.Log.Info(TAG, "Loaded cal factor :" + factor);

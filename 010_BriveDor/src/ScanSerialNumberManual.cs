@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Torlalio;
 using testapplication;
-using Pritatro.TorlalioSets.TestProcess;
-using Data;
 
 namespace BriveDor
 {

@@ -1,6 +1,5 @@
 using ZendaZa;
 using Pritatro.Parameters.Test;
-using TorlalioCommonTool;
 using System;
 using System.Windows.Forms;
 using System.Xml.Serialization;

@@ -4,7 +4,6 @@ using Moto;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using Calc;
-using vxip;
 
 namespace BriveDor
 {

@@ -5,7 +5,6 @@ namespace BriveDor
 
 	using Pritatro.DraleBex.Conversions;
 	using Pritatro.NexTestEquipment.TestSet; 
-	using Pritatro.NexTestEquipment.Interface;
 
 	/// <summary>
 	/// TDSCDMA specific non-signaling parameters.

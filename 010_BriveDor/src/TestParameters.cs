@@ -11,7 +11,6 @@ using System.Collections.Generic;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Diagnostics;
-using Pritatro.DraleBex.Limits.Base;
 
 namespace BriveDor
 {

@@ -5,11 +5,6 @@ using System.IO;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.FunctionLibrary;
-using Pritatro.DraleBex;
-using Pritatro.DraleBex.FunctionLibrary.Math;
-using Pritatro.DraleBex.IO;
-using Pritatro.DraleBex.FunctionLibrary.Power;
 
 namespace BriveDor
 {

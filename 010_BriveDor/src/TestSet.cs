@@ -7,22 +7,22 @@ using ZendaZa;
 using ZendaZa_WCDMA;
 using Pritatro.NexTestEquipment;
 using NationalInstruments.NI4882;
-using SignalType = Pritatro.NexTestEquipment.TestSet.SignalType;
-using MeasurementCoordinationType = Pritatro.NexTestEquipment.TestSet.MeasurementCoordinationType;
-using Modulation = Pritatro.NexTestEquipment.TestSet.Modulation;
+using SignalType = ZendaZa.SignalType;
+using MeasurementCoordinationType = ZendaZa.MeasurementCoordinationType;
+using Modulation = ZendaZa.Modulation;
 using CdmaRadioConfiguration = Pritatro.NexTestEquipment.TestSet.CdmaRadioConfiguration;
 using RfBand = Pritatro.NexTestEquipment.TestSet.RfBand;
-using SignalBurstingStateType = Pritatro.NexTestEquipment.TestSet.SignalBurstingStateType;
+using SignalBurstingStateType = ZendaZa.SignalBurstingStateType;
 using TdscdmaTimeslot = Pritatro.NexTestEquipment.TestSet.TdscdmaTimeslot;
 using WlanStandardType = Pritatro.NexTestEquipment.TestSet.WlanStandardType;
 using WlanDataRateType = Pritatro.NexTestEquipment.TestSet.WlanDataRateType;
-using RxRfPort = Pritatro.NexTestEquipment.TestSet.RxRfPort;
-using TxRfPort = Pritatro.NexTestEquipment.TestSet.TxRfPort;
-using RfOutputState = Pritatro.NexTestEquipment.TestSet.RfOutputState;
+using RxRfPort = ZendaZa.RxRfPort;
+using TxRfPort = ZendaZa.TxRfPort;
+using RfOutputState = ZendaZa.RfOutputState;
 using LteTddUplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration;
 using LteTddSpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration;
 using GsmEdgeSignalQualityResults = Pritatro.NexTestEquipment.TestSet.GsmEdgeSignalQualityResults;
-using TestSetErrorCode = Pritatro.NexTestEquipment.TestSet.TestSetErrorCode;
+using TestSetErrorCode = ZendaZa.TestSetErrorCode;
 
 namespace BriveDor
 {

@@ -551,7 +551,7 @@ namespace BriveDor
 
             Moto.Log.Debug("MethodStart", String.Format("Start IRfSignalGenerator.IRfSignalGeneratorSetAwgnOutputPower with awgnLevel = {0} dB", awgnLevel));
 
-            if (AwgnRfOutputState == Pritatro.NexTestEquipment.TestSet.RfOutputState.Off)
+            if (AwgnRfOutputState == ZendaZa.RfOutputState.Off)
             {
                 Write("CALL:AWGN:POW:STAT ON");
                 ReadOPC();

@@ -6,12 +6,8 @@ using ZendaZa;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.TestSet.Equipment;
-using Pritatro.NexTestEquipment.TestSet.Resource;
-using Pritatro.NexTestEquipment.TestSet.XHostInterfaces;
-using Pritatro.NexTestEquipment.TestSet.XVisaInterfaces;
-using Modulation = Pritatro.NexTestEquipment.TestSet.Modulation;
-using SignalType = Pritatro.NexTestEquipment.TestSet.SignalType;
+using Modulation = ZendaZa.Modulation;
+using SignalType = ZendaZa.SignalType;
 
 namespace BriveDor
 {

@@ -1,6 +1,4 @@
-using Ivi.Visa.Interop;
 using ZendaZa;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;

@@ -5,7 +5,6 @@ namespace BriveDor
     using System.Threading;
     using System.Collections.Generic;
     using System.Diagnostics;
-    using Ivi.Visa.Interop;
     using Pritatro.NexTestEquipment.TestSet;
     using Pritatro.DraleBex.Conversions;
 

@@ -25,7 +25,7 @@ namespace BriveDor
 
             // The channel has to parse as an int, or this throws. rfDirection is mapped by enum
             // name, so both enums must share member names. The returned status is not checked.
-            double centerFrequency = Conversion.ChannelToFrequency(rfSigAnlzStateSignalType.ToString(), rfBand, System.Convert.ToInt32(channel), (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), out status);
+            double centerFrequency = Conversion.ChannelToFrequency(rfSigAnlzStateSignalType.ToString(), rfBand, System.Convert.ToInt32(channel), (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), out status);
             List<string> loadCorrectionList = new List<string>();    
             // One entry holding the frequency and the cal factor. It is then turned into the form
             // the CMW expects and joined into a single command argument.
@@ -38,7 +38,7 @@ namespace BriveDor
             Torlalio.Log.Info(TAG, "loaded corrections:" + commandLoadCorrection);
             // An empty rfPath string is passed, so the correction is written to the default path
             // for that direction.
-            WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), commandLoadCorrection);
+            WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), commandLoadCorrection);
             
             // The band is recorded only after the corrections were written. If anything above
             // throws, the previous band stays.
@@ -272,7 +272,7 @@ namespace BriveDor
             ToRfBand(rfBand);
             string status = string.Empty;
 
-            double centerFrequency = Conversion.ChannelToFrequency(rfSigGenStateSignalType.ToString(), rfBand, System.Convert.ToInt32(channel),  (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), out status);
+            double centerFrequency = Conversion.ChannelToFrequency(rfSigGenStateSignalType.ToString(), rfBand, System.Convert.ToInt32(channel),  (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), out status);
             List<string> loadCorrectionList = new List<string>();
             loadCorrectionList.Add(centerFrequency.ToString() + "," + calFactorForCurrentChannel.ToString());
 
@@ -281,7 +281,7 @@ namespace BriveDor
             string commandLoadCorrection = string.Join(",", loadCorrectionList.ToArray());
 
             Torlalio.Log.Info(TAG, "loaded corrections:" + commandLoadCorrection);
-            WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), commandLoadCorrection);
+            WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), commandLoadCorrection);
       
             this.rfSigGenStateBand = rfBand;  
             testapplication.Testapplication.Logger.LogMessage("MethodEnd", "End IRfSignalGenerator.SetBand", TraceEventType.Information);
@@ -296,7 +296,7 @@ namespace BriveDor
 
             // Unlike the overload above, the technology is taken from the caller rather than from
             // the stored generator signal type.
-            double centerFrequency = Conversion.ChannelToFrequency(technology, rfBand, System.Convert.ToInt32(channel), (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), out status);
+            double centerFrequency = Conversion.ChannelToFrequency(technology, rfBand, System.Convert.ToInt32(channel), (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), out status);
             List<string> loadCorrectionList = new List<string>();
             loadCorrectionList.Add(centerFrequency.ToString() + "," + calFactorForCurrentChannel.ToString());
 
@@ -305,7 +305,7 @@ namespace BriveDor
             string commandLoadCorrection = string.Join(",", loadCorrectionList.ToArray());
 
             Torlalio.Log.Info(TAG, "loaded corrections:" + commandLoadCorrection);
-            WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (Pritatro.NexTestEquipment.TestSet.RfDirection)System.Enum.Parse(typeof(Pritatro.NexTestEquipment.TestSet.RfDirection), rfDirection.ToString()), commandLoadCorrection);
+            WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), commandLoadCorrection);
 
             this.rfSigGenStateBand = rfBand;
             testapplication.Testapplication.Logger.LogMessage("MethodEnd", "End IRfSignalGenerator.SetBand", TraceEventType.Information);
@@ -588,7 +588,7 @@ namespace BriveDor
             /*
              * Clear old rf path first.  Need to do it using old rf path.
              */
-            this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, (int)this.rfSigGenStatePrimaryRfPort, Pritatro.NexTestEquipment.TestSet.RfDirection.Transmit);
+            this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, (int)this.rfSigGenStatePrimaryRfPort, ZendaZa.RfDirection.Transmit);
 
             /*
              * Stay on current path if parameter is empty string.

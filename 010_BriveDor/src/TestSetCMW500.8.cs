@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Globalization;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using testapplication;

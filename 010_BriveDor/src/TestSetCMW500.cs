@@ -813,7 +813,7 @@ namespace BriveDor
             
             // addTableResponse is never changed, so the error code passed is always -1 cast to
             // TestSetErrorCode.
-            CheckForSystemError("Load RF corrections", (Pritatro.NexTestEquipment.TestSet.TestSetErrorCode)addTableResponse);
+            CheckForSystemError("Load RF corrections", (ZendaZa.TestSetErrorCode)addTableResponse);
         }
 
         /// <summary>

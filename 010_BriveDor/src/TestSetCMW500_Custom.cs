@@ -7,16 +7,11 @@ using System.Diagnostics.CodeAnalysis;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
-using Agilent.CommandExpert.ScpiNet.AgE3500_1_0;
 using ZendaZa;
 using Moto;
-using Pritatro.MetaData;
-using Pritatro.MetaData.ChipSet;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using MotoCfc;
-using Ivi.Visa.Interop;
-using BriveDor.WaveformManagement;
 #endregion
 
 namespace BriveDor

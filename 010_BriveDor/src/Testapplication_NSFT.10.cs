@@ -61,7 +61,7 @@ namespace BriveDor
                     {
                         // Losses are built for the TX channel, but the measurement below is run on
                         // parameters.Channel.
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.Std_EDGE, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.Std_EDGE, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref atten_table);
                         GsmRAT = SMTM_SHARP_DEMO.RAT.EDGE;
                         // A failure to set the attenuation table is only logged and the test goes
                         // on with the losses already in the instrument.
@@ -156,7 +156,7 @@ namespace BriveDor
 
                     if (BandSupported == true)
                     {                   
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.TDSCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.TDSCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, ref atten_table);
                         TdscdmaRAT = SMTM_SHARP_DEMO.RAT.TDSCDMA;
                         if(SamsungRfObject.RF_Set_Atten_Table(TdscdmaRAT, atten_table) == 1)
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Success", System.Diagnostics.TraceEventType.Information);
@@ -254,7 +254,7 @@ namespace BriveDor
 
                     if (BandSupported == true)
                     {                   
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.TDSCDMA, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.TDSCDMA, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref atten_table);
                         TdscdmaRAT = SMTM_SHARP_DEMO.RAT.TDSCDMA;
                         if(SamsungRfObject.RF_Set_Atten_Table(TdscdmaRAT, atten_table) == 1)
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Success", System.Diagnostics.TraceEventType.Information);
@@ -374,7 +374,7 @@ namespace BriveDor
                             // The loss already applied for this band and channel is added back, so
                             // the stored factor is the full path loss. If the current factor is
                             // 1.5 and the loss is 0.7, the factor stored is 2.2.
-                            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.TDSCDMA, parameters.Band.ToString(), parameters.TxChannel.ToString(), ZendaZa.RfDirection.Tx, out TxCalFactor);
+                            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.TDSCDMA, parameters.Band.ToString(), parameters.TxChannel.ToString(), ZendaZa.RfDirection.Tx, out TxCalFactor);
                             TX_LOSS = TX_LOSS + TxCalFactor;
 
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "FINAL TX Cal Factor to be stored= " + TX_LOSS, System.Diagnostics.TraceEventType.Information);
@@ -509,7 +509,7 @@ namespace BriveDor
 
                     if (BandSupported == true)
                     {                   
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.WCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, 
+                        BuildSamsungAttenTable(ZendaZa.SignalType.WCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, 
                                                ref atten_table);
                         if(SamsungRfObject.RF_Set_Atten_Table(HSPA_RAT, atten_table) == 1)
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Success", System.Diagnostics.TraceEventType.Information);

@@ -9,30 +9,10 @@ using System.Reflection;
 using System.IO;
 using System.Runtime.Remoting.Messaging;
 using Moto;
-using Moto.Utilities;
-using Moto.Utilities.Csv;
-using Moto.Utilities.CsvUtility;
 using ZendaZa;
-using Pritatro.Moto4G.Metrics;
-using Pritatro.Moto4G.Messages;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.Common;
-using Pritatro.NexTestEquipment.Equipment;
-using Pritatro.NexTestEquipment.TestExecutive;
-using Pritatro.NexTestEquipment.Exceptions;
-using Pritatro.NexTestEquipment.Communication;
-using Pritatro.NexTestEquipment.DigitalOscilloscope;
 using MotoCfc;
-using Measure = BriveDor.SBUtil.Measure;
-using SBInterfaceCS;
-using BriveDor.TestExecutive;
-using BriveDor.testapplication;
 using GarteRel;
-using NationalInstruments.NI4882;
-using IVIDmmWrapper;
-using Pritatro.NexTestEquipment.TestSet.Interfaces;
-using Pritatro.NexTestEquipment.TestSet.Implementation;
-using SamsungUtilities;
 
 namespace BriveDor
 {

@@ -5,7 +5,6 @@ using Moto;
 
 using ZendaZa;
 using testcommandsharp;
-using DaqDevice;
 using System.IO;
 using System.IO.Ports;
 using System.Diagnostics;
@@ -16,7 +15,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Net.NetworkInformation;
 using GarteRel;
-using GarteRel.SamsungTestObject;
 using testapplication;
 
 namespace BriveDor

@@ -2,25 +2,13 @@ namespace BriveDor
 {
     using Moto;
     using CSharpMtkMeta;
-    using Ivi.Visa.Interop;
     using Pritatro.NexTestEquipment.QualcommQIA;
-    using MscProductionLine;
-    using Pritatro.NextestStationApp.OldSchool;
-    using NationalInstruments.NI4882;
-    using nixloadcmdLine;
-    using QualcommDebugContainer;
-    using QualcommQpstAutomationWrapper;
-    using QualcommQpstAutomationWrapperNs;
-    using QualcommQXDM.Automation;
     using DalbeVan;
-    using QUTS;
-    using QUTS.CalPackageListViewer;
     using System;
     using System.Collections.Generic;
     using System.Data;
     using System.Diagnostics;
     using System.IO;
-    using System.IO.Packaging;
     using System.Linq;
     using System.Management;
     using System.Reflection;
@@ -31,9 +19,7 @@ namespace BriveDor
     using System.Xml.Linq;
     using System.Xml.Serialization;
     using testapplication;
-    using testcommandcommon;
     using testcommandsharp;
-    using WINDOWS_MODEM_SCAN_INFORMATION_ELEMENT;
     using File = System.IO.File;
 
     public partial class Testapplication_NSFT

@@ -1,8 +1,6 @@
 using ZendaZa;
 using System;
-using Pritatro.Utilities;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.MEP.DataLogger;
 using System.Diagnostics;
 using System.IO;
 using System.Reflection;

@@ -1,16 +1,12 @@
 using System;
 using Pritatro.Mediatek.UutDriver;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.Utilities;
-using Pritatro.NexTestEquipment.MtkInterface;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Pritatro.NexTestEquipment.DataHandler;
 using System.Runtime.InteropServices;
 using CSharpMtkMeta;
 using System.Reflection;
-using MCFCLib;
 using testapplication;
 
 namespace BriveDor

@@ -2,13 +2,10 @@ using System;
 using System.Linq;
 using System.Text;
 using System.IO;
-using System.IO.Packaging;
 using System.Xml;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Diagnostics;
-using Pritatro.DraleBex.ModelInfo;
-using TestParametersLib;
 using Pritatro.NexTestEquipment.QualcommQIA;
 
 namespace BriveDor

@@ -7,27 +7,15 @@ using System.Net;
 using System.Threading;
 using ZendaZa;
 using Pritatro.Mediatek.UutDriver;
-using TorlalioCfc;
-using TorlalioCfc.Diagnostic.CSP;
 using Pritatro.NexTestEquipment;
-using Pritatro.NexTestEquipment.Enums.BatteryEmulators;
-using Pritatro.NexTestEquipment.Enums;
-using Pritatro.NexTestEquipment.MtkConntester2;
-using Pritatro.NexTestEquipment.Sp1000Functions;
 using Pritatro.NexTestEquipment.QualcommQIA;
-using QTMLibray;
 using QTMInterface;
-using QSPRLib;
 using DalbeVan;
-using QualcommDM;
-using LoggingLibrary;
 using testapplication;
 using testcommandsharp;
-using SpecificationGenerator;
 using System.Reflection;
 using System.IO.Compression;
 using Thread = System.Threading.Thread;
-using jwClAny;
 
 namespace BriveDor
 {

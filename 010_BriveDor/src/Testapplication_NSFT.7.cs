@@ -6,8 +6,6 @@ using System.IO;
 using testapplication;
 using static testapplication.Testapplication;
 
-using Bit = BriveDor.Bit;
-using Global = BriveDor.Global;
 
 namespace BriveDor
 {

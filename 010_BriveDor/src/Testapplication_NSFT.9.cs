@@ -47,7 +47,7 @@ namespace BriveDor
                     if (!repTestScript)
                     {
 
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.Cdma, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx,ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.Cdma, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx,ref _table);
                         int aiterRet;
                         // A return other than 1 is only logged; the test still runs with whatever
                         // attenuation the library holds.
@@ -204,7 +204,7 @@ namespace BriveDor
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "RX Calibrate-Calculated loss = "
                             + calValue, TraceEventType.Information);
                         double localCalValue;
-                        LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.Cdma, parameters.Band.ToString(),
+                        LoadCalFactorForCurrentChannel(ZendaZa.SignalType.Cdma, parameters.Band.ToString(),
                             parameters.RxChannel.ToString(), ZendaZa.RfDirection.Rx, out localCalValue);
                         // The new factor builds on the one loaded for this band, channel and
                         // direction, so running calibration twice on the same path adds the
@@ -330,7 +330,7 @@ namespace BriveDor
 
                         // The Tx path loss is built from the Tx channel, while the Rx test builds
                         // it from the Rx channel.
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.Cdma, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.Cdma, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref _table);
                         int aiterRet;
                         aiterRet = SamsungRfObject.RF_Set_Atten_Table(_rat, _table);
                         if (aiterRet == 1)
@@ -428,7 +428,7 @@ namespace BriveDor
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "TX Calibrate-Calculated loss = "
                                 + calValue, TraceEventType.Information);
                             double localCalValue;
-                            LoadCalFactorForCurrentChannel(Pritatro.NexTestEquipment.TestSet.SignalType.Cdma, parameters.Band.ToString(),
+                            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.Cdma, parameters.Band.ToString(),
                                 parameters.TxChannel.ToString(), ZendaZa.RfDirection.Tx, out localCalValue);
                             calValue += localCalValue;
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "FINAL TX Cal Factor to be stored= "
@@ -608,7 +608,7 @@ namespace BriveDor
                     if (!repTestScript)
                     {
 
-                        BuildSamsungAttenTable(Pritatro.NexTestEquipment.TestSet.SignalType.GsmGprs, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.GsmGprs, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, ref _table);
                         int aiterRet;
                         aiterRet = SamsungRfObject.RF_Set_Atten_Table(_rat, _table);
 

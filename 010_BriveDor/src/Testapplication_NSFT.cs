@@ -1,24 +1,17 @@
-using AgilentMXG;
 using Calc;
-using CommandSequencerLibrary;
 using CSharpMtkMeta;
-using IDCMobile;
 using ZendaZa;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.QualcommQIA;
-using Pritatro.NexTestEquipment.UEDriver.QualcommUEDriver;
 using Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner;
 using Pritatro.Mediatek.UUT;
-using Pritatro.NexTestEquipment.Utilities;
 using MotoCfc;
 using BriveDor;
 using PnPDeviceManagement;
-using QCATest;
 using QSPRScheduler;
 using QTMInterface;
 using QualcommCommands;
 using DalbeVan;
-using StandBy;
 using System;
 using System.IO;
 using System.Runtime.InteropServices;
@@ -30,8 +23,6 @@ using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
 using static Pritatro.NexTestEquipment.QualcommQIA.QualcommQiaInterface;
-using static Pritatro.NexTestEquipment.UEDriver.QualcommUEDriver.QualcommUeDriverInterface;
-using static BriveDor.Testapplication;
 using static testapplication.Testapplication;
 namespace BriveDor
 {

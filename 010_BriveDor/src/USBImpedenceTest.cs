@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using ZendaZa;
-using Torlalio;
 using System.Diagnostics;
 
 namespace BriveDor

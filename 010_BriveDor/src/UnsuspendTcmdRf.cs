@@ -2,9 +2,6 @@ using Microsoft.Win32;
 using ZendaZa;
 using Moto;
 using Pritatro.NexTestEquipment;
-using Moto.Communication;
-using Pritatro.Tests.Core.Interfaces;
-using Pritatro.Tests.Core.Models;
 using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor

@@ -1,4 +1,3 @@
-using QualcommPerformance;
 using ZendaZa;
 
 namespace BriveDor

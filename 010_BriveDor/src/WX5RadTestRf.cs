@@ -1,5 +1,4 @@
 using System;
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 

@@ -1,4 +1,3 @@
-using MotoDevice;
 using System;
 using System.Runtime.Serialization;
 

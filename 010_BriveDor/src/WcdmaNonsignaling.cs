@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
-using Tracer;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 using ZendaZa_WCDMA;
-using Assembly;
 using testapplication;
 using Moto;
 
@@ -695,7 +692,7 @@ namespace BriveDor
             {
                 // The connection counts as correct only when the active technology is WCDMA. Any
                 // other active connection is reported as the wrong technology.
-                if (ActiveConnectionType == Pritatro.NexTestEquipment.TestSet.SignalType.WCDMA)
+                if (ActiveConnectionType == ZendaZa.SignalType.WCDMA)
                 {
                     return ConnectionState.ConnectedWithCorrectTechnology;
                 }

@@ -3,15 +3,8 @@ using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Conversions;
-using Pritatro.DraleBex.Plugins;
-using Pritatro.DraleBex.Types;
-using Pritatro.NexTestStandardInstruments;
-using Pritatro.NexTestStandardInstruments.TestSet;
 using MeasureProcessing;
-using TestParameters;
-using GoNoGo = Pritatro.NexTestEquipment.TestSet.GoNoGo;
 
 namespace BriveDor
 {

@@ -2,9 +2,7 @@ using System;
 using System.Threading;
 using ZendaZa;
 using Moto;
-using Pritatro.Component.Tcmd;
 using Calc;
-using Pritatro.NexTestEquipment.Calibration;
 using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor

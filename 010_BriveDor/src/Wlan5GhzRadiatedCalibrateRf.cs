@@ -2,7 +2,6 @@ using System;
 using ZendaZa;
 using Moto;
 using Pritatro.NexTestEquipment;
-using Pritatro.Test.Equipment;
 
 
 namespace BriveDor

@@ -3,9 +3,6 @@ using System.Threading;
 using ZendaZa;
 using Moto;
 using BriveDor;
-using Moto.Gpib;
-using Pritatro.Test.Equipment;
-using Pritatro.NexTestEquipment.INSTRUMENTS;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 

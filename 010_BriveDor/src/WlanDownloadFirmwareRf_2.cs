@@ -2,7 +2,6 @@ using System;
 using ZendaZa;
 using Moto;
 using BriveDor;
-using Moto.Gpib;
 
 
 namespace BriveDor

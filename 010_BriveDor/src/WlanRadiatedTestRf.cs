@@ -1,12 +1,9 @@
 using System;
-using Pritatro.Test.Equipment;
 using Pritatro.NexTestEquipment;
 using ZendaZa;
 using Moto;
 using System.Threading;
-using Pritatro.NexTestEquipment.INSTRUMENTS;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.ERROR_CODES;
 
 
 namespace BriveDor

@@ -2,7 +2,6 @@ using Moto;
 using ZendaZa;
 using System;
 using Pritatro.NexTestEquipment.TestSet;
-using Pritatro.NexTestEquipment.DataModels;
 
 
 namespace BriveDor

@@ -3,7 +3,6 @@ using System.Threading;
 using ZendaZa;
 using Moto;
 using BriveDor;
-using Moto.Gpib;
 using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor

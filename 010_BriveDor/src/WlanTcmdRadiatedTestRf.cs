@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 

@@ -1,4 +1,3 @@
-using Torlalio;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 

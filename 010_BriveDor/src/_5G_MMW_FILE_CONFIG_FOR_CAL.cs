@@ -5,7 +5,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Xml;
 using ZendaZa;
-using Torlalio;
 using testapplication;
 
 

@@ -1,7 +1,5 @@
-using Torlalio;
 using ZendaZa;
 using System;
-using Parameters = Torlalio.Parameters;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Security.Cryptography;
@@ -11,7 +9,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.IO;
 using BriveDor;
-using Pritatro.QualcommAstinCore;
 using Pritatro.NexTestEquipment;
 namespace BriveDor
 {

@@ -1,12 +1,9 @@
-using Torlalio;
 using ZendaZa;
-using Parameters = Torlalio.Parameters;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Security.Cryptography;
 using testapplication;
 using BriveDor;
-using Pritatro.QualcommAstinCore;
 using Pritatro.NexTestEquipment;
 namespace BriveDor
 {

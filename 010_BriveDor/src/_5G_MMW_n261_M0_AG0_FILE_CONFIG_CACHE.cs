@@ -1,7 +1,5 @@
-using Torlalio;
 using ZendaZa;
 using System;
-using Parameters = Torlalio.Parameters;
 using System.Data.SqlClient;
 using System.Windows.Forms;
 using System.Security.Cryptography;
@@ -9,7 +7,6 @@ using testapplication;
 using System.Diagnostics;
 using System.IO;
 using BriveDor;
-using Pritatro.QualcommAstinCore;
 using Pritatro.NexTestEquipment;
 namespace BriveDor
 {

@@ -1,7 +1,5 @@
-using Torlalio;
 using ZendaZa;
 using System;
-using Parameters = Torlalio.Parameters;
 using System.Collections.Generic;
 using System.Linq;
 using System.Data.SqlClient;
@@ -13,7 +11,6 @@ using System.Diagnostics;
 using System.Reflection;
 using System.IO;
 using BriveDor;
-using Pritatro.QualcommAstinCore;
 using Pritatro.NexTestEquipment;
 namespace BriveDor
 {

@@ -156,6 +156,13 @@ namespace BelreLio {
                 }
 
                 /// <summary>
+                /// Yes and No are the form's two answers; its Quit button stands for Cancel.
+                /// </summary>
+                public DialogResult YesNoCancel(string prompt, string title) {
+                        return form.Prompt(prompt, title, DialogResult.Yes, DialogResult.No);
+                }
+
+                /// <summary>
                 /// Ok and OkCancel differ only in the second result: Ok pairs Ok with Cancel,
                 /// OkCancel pairs Ok with Quit.
                 /// </summary>

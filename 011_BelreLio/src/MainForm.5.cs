@@ -10,13 +10,8 @@ using System.Security.Cryptography;
 using System.Windows.Forms;
 using System.Linq;
 
-using BelreLio.CITAnalyzers;
-using BelreLio.CITProcess;
-using BelreLio.CITRules;
-using BelreLio.ValidationTest;
 
 using ZendaZa;
-using ZendaZa.CppLike;
 
 namespace BelreLio
 {

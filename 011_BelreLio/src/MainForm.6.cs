@@ -5,8 +5,6 @@ using System.IO.Ports;
 using System.Windows.Forms;
 using System.Xml.Serialization;
 using ZendaZa;
-using Message = ZendaZa.Message;
-using ProductAnalyzer;
 
 
 namespace BelreLio

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using ProductAnalyzer;
 using ZendaZa;
 
 namespace BelreLio

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 
-using ZendaZa;
+using Torlalio;
 
 namespace QuariVik {
     public partial class IconChoiceForm : Form {

@@ -18,6 +18,11 @@ enum { CAL_SUCCESS = 0, CAL_FAILED = 1 };
 
 typedef struct { char imei[16]; unsigned char svn, pad; } IMEISV;
 typedef struct { int hMDHandle; unsigned preloaderPort, kernelPort; } CONN_CNF;
+typedef struct {                         /* the head of METAAPP_CONN_STTING_T, up to the kernel port */
+    unsigned char autoScanPort; int *stopFlag; int connectType, connectMode; unsigned timeoutMs;
+    struct { void *auth, *scert; unsigned char adb; unsigned port; unsigned short mdMode; } boot;
+    int kernelComPort;
+} CONN_SETTING;
 typedef struct { unsigned len; char buff[1024]; } GPS_CMD;
 typedef struct { unsigned len; unsigned char buff[1024]; } GPS_ACK_BUF;
 typedef void (*GPS_CNF_CB)(GPS_ACK_BUF *cnf, short token, void *usr);
@@ -55,16 +60,17 @@ static PHONE *byhandle(int h)
 #define PHONE_OR_FAIL(h) PHONE *p = byhandle(h); if (!p) return META_INVALID_HANDLE
 
 /* ---- MetaApp.dll ---- */
-int METAAPP_ConnectTargetAllInOne_r(int s, void *setting, CONN_CNF *cnf)
+int METAAPP_ConnectTargetAllInOne_r(int s, CONN_SETTING *setting, CONN_CNF *cnf)
 {
     PHONE *p = slot(s);
     if (!p || !setting || !cnf) return HL_FAIL;
+    if (setting->stopFlag && *setting->stopFlag == STOP_VAL) return HL_FAIL;
     if (!p->connected) {
         memset(p, 0, sizeof *p);
         p->rx_level_dbm = -60; p->gps_cnr = 40.5; p->gps_drift = 12.3; p->wifi_channel = 1;
     }
     p->connected = 1; p->modem_mode = 0;
-    cnf->hMDHandle = HANDLE_BASE + s; cnf->preloaderPort = 0; cnf->kernelPort = 10 + s;
+    cnf->hMDHandle = HANDLE_BASE + s; cnf->preloaderPort = 0; cnf->kernelPort = (unsigned)setting->kernelComPort;
     return HL_SUCCESS;
 }
 int METAAPP_DisConnectMeta_r(int s, unsigned char poweroff)

@@ -327,7 +327,7 @@ namespace RALNOZA.QsprTestObjects
 
         public void SetMessageDelegate(MessageDelegate d) { messageDelegate = d; }
 
-        /// <summary>The tester configuration: the global variables as name/value items.</summary>
+        /// <summary>The tester configuration items; this stand-in reads no tester configuration file, so the list is empty.</summary>
         public ArrayList GetTesterConfig()
         {
             return new ArrayList();

@@ -48,9 +48,16 @@ namespace Seltalin.FieldApps.PKCS11
             Session = Slot.OpenSession(SessionType.ReadWrite);
         }
 
+        /// <summary>A token already logged in by another session of this program stays so.</summary>
         public void Login(string pin)
         {
-            Session.Login(CKU.CKU_USER, pin);
+            try
+            {
+                Session.Login(CKU.CKU_USER, pin);
+            }
+            catch (Pkcs11Exception ex) when (ex.RV == CKR.CKR_USER_ALREADY_LOGGED_IN)
+            {
+            }
         }
 
         public TokenPublicInfo GetTokenPublicInfo()

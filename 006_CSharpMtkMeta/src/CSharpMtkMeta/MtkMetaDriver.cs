@@ -145,10 +145,11 @@ namespace CSharpMtkMeta
         private const string METACORE_DLL_PATH = "MetaCore.dll";
         private const string METAAPPLE_DLL_PATH = "MetaAppLe.dll";
         /// <summary>
-        /// Absolute path of the error log file. The folder must exist on the station, or any
-        /// attempt to open the file will fail.
+        /// Folder for the error log and the default META log folder: the MTKMETA_LOG_DIR setting,
+        /// else the program's folder. It must exist, or any attempt to open the file will fail.
         /// </summary>
-        private const string FILE_NAME = @"C:\prod\log\ErroLog.txt";
+        private static readonly string LOG_DIR = Environment.GetEnvironmentVariable("MTKMETA_LOG_DIR") ?? AppDomain.CurrentDomain.BaseDirectory;
+        private static readonly string FILE_NAME = System.IO.Path.Combine(LOG_DIR, "ErroLog.txt");
         /// <summary>
         /// Buffer length for error message text.
         /// </summary>

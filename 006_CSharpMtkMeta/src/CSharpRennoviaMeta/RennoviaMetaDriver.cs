@@ -647,7 +647,7 @@ namespace CSharpMtkMeta
             m_nDutID = dutId;
             m_hMeta = 0;
             m_nStopFlag = 0;
-            m_strLogBaseDir = @"C:\MyMETA_C_Sharp_Log";
+            m_strLogBaseDir = System.IO.Path.Combine(LOG_DIR, "MyMETA_C_Sharp_Log");
             m_bMetaConnected = false;
             AgVisaConnectString = string.Empty;
             strTestSet = string.Empty;

@@ -2,7 +2,7 @@ namespace RendaVio.Tests.TCMD {
 
     using System.Collections.Generic;
     using System.Linq;
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   An ir gesture tcmd. </summary>

@@ -1,6 +1,6 @@
 namespace RendaVio.Tests.TCMD {
 
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   An Lpddr2 tcmd. </summary>

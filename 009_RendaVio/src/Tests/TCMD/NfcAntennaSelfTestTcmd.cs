@@ -2,7 +2,7 @@ namespace RendaVio.Tests.TCMD {
 
     using System.Collections.Generic;
     using System.Linq;
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   A NFC antenna self test tcmd. </summary>

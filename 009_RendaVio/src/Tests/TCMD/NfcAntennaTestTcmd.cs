@@ -1,7 +1,7 @@
 namespace RendaVio.Tests.TCMD {
 
     using System;
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   A NFC antenna SWP line autonomous tcmd. </summary>

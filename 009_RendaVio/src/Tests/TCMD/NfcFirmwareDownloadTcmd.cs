@@ -1,7 +1,7 @@
 namespace RendaVio.Tests.TCMD {
 
     using System;
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   A NFC firmware download tcmd. </summary>

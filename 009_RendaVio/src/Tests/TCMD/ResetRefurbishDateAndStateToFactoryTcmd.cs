@@ -1,5 +1,5 @@
 namespace RendaVio.Tests.TCMD {
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   A reset refurbish date and state to factory tcmd. </summary>

@@ -1,6 +1,6 @@
 namespace RendaVio.Tests.TCMD {
 
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   A touch screen self tcmd. </summary>

@@ -1,7 +1,7 @@
 namespace RendaVio.Tests.TCMD {
 
     using System;
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   Update the refurbish date and state tcmd. </summary>

@@ -2,7 +2,7 @@ namespace RendaVio.Tests.TCMD {
 
     using System;
     using System.Collections.Generic;
-    using Moto;
+    using global::Moto;
 
     ///-------------------------------------------------------------------------------------------------
     /// <summary>   A wlan network scan tcmd. </summary>

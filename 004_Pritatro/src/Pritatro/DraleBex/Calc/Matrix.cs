@@ -79,6 +79,7 @@ namespace Pritatro.DraleBex.Calc
         /// </summary>
         public Matrix ReducedEchelonForm()
         {
+            // A copy: nothing is concatenated to it.
             Matrix result = Concatenate(this, new Matrix(Rows, 0));
             int pivotRow = 0;
             for (int col = 0; col < Columns && pivotRow < Rows; col++)

@@ -1,8 +1,6 @@
 using System;
 using System.Diagnostics;
 using System.Timers;
-using Ivi.Visa.Interop;
-using Pritatro.NexTestEquipment.PlugInManager;
 using VisaCommInterface;
 
 namespace Pritatro.NexTestEquipment.Positioner

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using Pritatro.DraleBex;
 using Pritatro.DraleBex.Calc;
 using System.Xml.Serialization;
 using System.IO;

@@ -7,7 +7,6 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Threading;
 using RALNOZA.QSPRSchedulerWrapper;
-using QC.QTMInterface;
 using System.Linq;
 
 namespace Pritatro.NexTestEquipment.QualcommQIA

@@ -64,10 +64,10 @@ namespace BELVENIA.SDK.TLSClient.Managed
         internal static readonly byte[] ResponseSignatureAlgorithm = new byte[0];
         internal static readonly byte[] RootCertificate = new byte[0];
 
-        internal static readonly byte[] LengthOne = ProtocolHelper.EncodeLength(1);
-        internal static readonly byte[] LengthTwo = ProtocolHelper.EncodeLength(2);
-        internal static readonly byte[] LengthEight = ProtocolHelper.EncodeLength(8);
-        internal static readonly byte[] DigestLength = ProtocolHelper.EncodeLength(32);
+        internal static readonly byte[] LengthOne = { 0, 0, 0, 1 };
+        internal static readonly byte[] LengthTwo = { 0, 0, 0, 2 };
+        internal static readonly byte[] LengthEight = { 0, 0, 0, 8 };
+        internal static readonly byte[] DigestLength = { 0, 0, 0, 32 };
 
         internal static byte[] NonceLength
         {

@@ -1,4 +1,3 @@
-using Pritatro.NexTestEquipment.PlugInManager;
 using System;
 using System.Collections.Generic;
 using System.Data.SqlClient;
@@ -7,7 +6,6 @@ using System.Windows.Forms;
 using System.Xml;
 using System.Xml.Serialization;
 
-using Pritatro.NexTestEquipment.TestPlanTreeInterface;
 
 namespace Pritatro.NexTestEquipment.QualcommQIA.XttSchema
 {

@@ -1,0 +1,5 @@
+namespace Moto
+{
+    internal static class File { }
+    internal static class Convert { }
+}
