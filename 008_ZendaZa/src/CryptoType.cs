@@ -5,6 +5,8 @@ namespace ZendaZa {
     public enum CryptoType {
         TripleDes = 0,
         Arc4 = 1,
-        Aes = 2
+        Aes = 2,
+        // Spellings callers use for the members above.
+        RijndaelCNG = Aes
     }
 }

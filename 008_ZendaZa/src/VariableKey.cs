@@ -8,7 +8,7 @@ namespace ZendaZa {
     public delegate void DataCallback(string dataName, string dataValue);
 
     /// <summary>
-    /// Every member has an explicit number. New members need unused numbers, the next being 46.
+    /// Every member has an explicit number. New members need unused numbers, the next being 62.
     /// </summary>
     public enum DeviceDataType {
         SerialNumber = 0,
@@ -56,7 +56,32 @@ namespace ZendaZa {
         FirmwareLatest = 42,
         ReportCode = 43,
         FlashId = 44,
-        ProductModel = 45
+        ProductModel = 45,
+        // Spellings callers use for the members above.
+        Sn = SerialNumber,
+        MdsSn = ScannedSerialNumber,
+        ReadIMEI = Imei,
+        ReadMEID = Meid,
+        LogSerialNumber = LogSerial,
+        // Data the callers name that had no member.
+        OriginalSerialNumber = 46,
+        FullSerialNumber = 47,
+        FileSerialNumber = 48,
+        Sn2 = 49,
+        MtpSn = 50,
+        ChargerSn = 51,
+        EarbudSn = 52,
+        AssetTag = 53,
+        DeviceId = 54,
+        DLStatus = 55,
+        MMIStatus = 56,
+        HardwareSerialNumber = 57,
+        ModSerialNumber = 58,
+        Test_Fuse = 59,
+        SB_Fuse = 60,
+        BW_Fuse = 61,
+        // Spellings callers use for the members above.
+        ShipTrackId = TrackId, HardwareVersion = HwRev, BatteryId = ProgrammedBatteryId, Mod = ModType
     }
 
     /// <summary>

@@ -38,9 +38,14 @@ namespace Tests.TokenClient
             Set("password", Pin);
         }
 
+        /// <summary>An app setting for this test run (written to the running program's config file).</summary>
         internal static void Set(string key, string value)
         {
-            ConfigurationManager.AppSettings.Set(key, value);
+            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
+            config.AppSettings.Settings.Remove(key);
+            config.AppSettings.Settings.Add(key, value);
+            config.Save(ConfigurationSaveMode.Modified);
+            ConfigurationManager.RefreshSection("appSettings");
         }
 
         /// <summary>An RSA certificate made by openssl, valid from now for the days; self-signed without an issuer.</summary>

@@ -12,7 +12,7 @@ namespace SoltaRa
     [Guid("07A40934-A7DB-4b07-B9B4-2F324065337C")]
     [ClassInterface(ClassInterfaceType.None)]
 
-    public class AgilentV3500A : PMInterface
+    public partial class AgilentV3500A : PMInterface
     {
         /// <summary>
         /// Gets or sets the serial number of the USB device
