@@ -11,6 +11,6 @@ namespace ZendaZa {
         /// </summary>
         string SendCommand(string command);
         string SendCommand(string command, TimeSpan timeout);
-        string SendCommand(string command, TimeSpan timeout, bool ignoreErrors);
+        string SendCommand(string command, TimeSpan timeout, bool suppressErrors);
     }
 }

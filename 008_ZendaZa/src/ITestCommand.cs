@@ -47,7 +47,7 @@ namespace ZendaZa
         string BatchWait(string data);
         string Batch(string data);
         string Fsac(string data);
-        string AmpsLoopBack(string data);
+        string AmpsLoopBack();
         List<string> WlanScan();
         /// <summary>
         /// The FastBoot methods act on a handset in fastboot mode.

@@ -97,16 +97,6 @@ namespace Moto
         public static void XlateUx(Control control) { ZendaZa.Moto.Locale.XlateUx(control); }
     }
 
-    public class Rsd
-    {
-        public static ZendaZa.RsdServerType ServerType
-        {
-            get { return ZendaZa.Moto.Rsd.ServerType; }
-            set { ZendaZa.Moto.Rsd.ServerType = value; }
-        }
-        public static void SetMainForm(Form mainForm) { ZendaZa.Moto.Rsd.SetMainForm(mainForm); }
-    }
-
     public class Web
     {
         public static void ServiceCentral(string workOrder, string serialNumber, string oldMeid, string newMeid, string oldImei, string newImei,
@@ -126,6 +116,14 @@ namespace Torlalio
     public class Thread
     {
         public static bool Wait(System.TimeSpan waitTime, ZendaZa.Checker<bool> returnIfTrue) { return ZendaZa.Moto.Thread.Wait(waitTime, returnIfTrue); }
+    }
+
+    public class File
+    {
+        public static bool Exists(string path) { return ZendaZa.Moto.File.Exists(path); }
+        public static string PathJoin(params string[] parts) { return ZendaZa.Moto.File.PathJoin(parts); }
+        public static void WriteText(string path, string text) { ZendaZa.Moto.File.WriteText(path, text); }
+        public static string ResourceNameToFilePath(string resourceName, string extension) { return ZendaZa.Moto.File.ResourceNameToFilePath(resourceName, extension); }
     }
 
     public class AppOptions

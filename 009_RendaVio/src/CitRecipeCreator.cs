@@ -294,7 +294,7 @@ namespace RendaVio
 				}
 			}
 
-			ZendaZa.UseCaseData useCaseData = ZendaZa.UseCaseData.Empty;
+			UseCaseData useCaseData = UseCaseData.Empty;
 			// Use cases other than CIT take the data of the loaded recipe
 			if (useCase != UseCase.Cit &&
 			    useCase != UseCase.BaselineCit)
@@ -382,7 +382,7 @@ namespace RendaVio
 			LoadImages(options, device, recipe);
 
 			// Update options for use by other steps
-			options.Store<ZendaZa.UseCaseData>("useCaseData", useCaseData);
+			options.Store<UseCaseData>("useCaseData", useCaseData);
 			// Resets the flag for later steps on every new recipe.
 			options.Store<bool>("reReadDevice", false);
 
@@ -500,7 +500,7 @@ namespace RendaVio
 				{
 					throw new NotImplementedException("No tests implemented in recipe " + recipe.Id);
 				}
-				ZendaZa.UseCaseData newData = recipe.UseCaseData;
+				UseCaseData newData = recipe.UseCaseData;
 				newData.UserCarrier = carrier;
 				newData.UserPhoneName = model;
 				string test_fuse = string.Empty;
@@ -548,7 +548,7 @@ namespace RendaVio
 					device.UpdateModel(marketName, selectedCarrier, Moto.Serialize.Load<SortedList<string, string>>("ModelInfo." + marketName));
 					Moto.Log.Info(TAG, string.Format("User manually selected model {0} carrier {1} ({2})", model, selectedCarrier, marketName));
 					dataCallback.Invoke("ManualCit", "UserSelected");
-					ZendaZa.UseCaseData newData = recipe.UseCaseData;
+					UseCaseData newData = recipe.UseCaseData;
 					newData.UserCarrier = selectedCarrier;
 					newData.UserPhoneName = model;
 					newData.MSMarketName = marketName;

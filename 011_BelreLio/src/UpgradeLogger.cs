@@ -4,7 +4,7 @@ namespace BelreLio
 {
     public class UpgradeLogger : ZendaZa.IResultLogger, IDisposable
     {
-        private ZendaZa.UseCase useCase = unchecked((ZendaZa.UseCase)-1);
+        private ZendaZa.UseCase useCase = unchecked((ZendaZa.UseCase)(-1));
         private ZendaZa.IDevice device = null;
         private object upgradeLogHandle = null;
 

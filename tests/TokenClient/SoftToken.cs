@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Security.Cryptography.X509Certificates;
 using System.Text.RegularExpressions;
 using Seltalin.FieldApps.PKCS11;
@@ -46,6 +47,9 @@ namespace Tests.TokenClient
             config.AppSettings.Settings.Add(key, value);
             config.Save(ConfigurationSaveMode.Modified);
             ConfigurationManager.RefreshSection("appSettings");
+            // Mono keeps the loaded configuration; drop it so that the file is read again.
+            object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            system.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(system, null);
         }
 
         /// <summary>An RSA certificate made by openssl, valid from now for the days; self-signed without an issuer.</summary>
@@ -76,12 +80,19 @@ namespace Tests.TokenClient
             }
         }
 
-        /// <summary>Writes the certificate to the token under the label, in place of any there.</summary>
-        internal static void Put(string label, X509Certificate2 cert)
+        /// <summary>Leaves on the token only these certificates, by label.</summary>
+        internal static void Holds(string label, X509Certificate2 cert, string label2 = null, X509Certificate2 cert2 = null)
         {
             var objects = new TokenCertificateRenewer(Provider);
-            objects.DeleteObject(label);
+            foreach (string old in Provider.GetTokenPublicInfo().Certificates.Keys)
+            {
+                objects.DeleteObject(old);
+            }
             objects.LoadCertificate(label, cert.RawData);
+            if (label2 != null)
+            {
+                objects.LoadCertificate(label2, cert2.RawData);
+            }
         }
     }
 }

@@ -1,5 +1,0 @@
-namespace Moto
-{
-    internal static class File { }
-    internal static class Convert { }
-}
