@@ -59,6 +59,7 @@ namespace ZendaZa {
         ProductModel = 45,
         // Spellings callers use for the members above.
         Sn = SerialNumber,
+        ProductVariantSKU = SKU,
         MdsSn = ScannedSerialNumber,
         ReadIMEI = Imei,
         ReadMEID = Meid,

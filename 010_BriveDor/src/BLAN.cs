@@ -1,4 +1,3 @@
-using Pritatro.Mediatek.UutDriver;
 using System;
 using System.Collections.Generic;
 using System.Linq;

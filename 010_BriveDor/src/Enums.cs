@@ -125,7 +125,9 @@ namespace BriveDor
     {
         Refresh,
         NoRefresh,
-        ParametersWereUpdated
+        ParametersWereUpdated,
+        // Spellings callers use for the members above.
+        FullCheck = Refresh
     }
 
     /// <summary>

@@ -48,13 +48,13 @@ namespace BriveDor
 
     public enum InitOrFree { Initialize, Free }
 
-    public enum LookIn { All, ParameterName, ParameterValue, SiteParameterName }
+    public enum LookIn { All, ParameterName, ParameterValue, SiteParameterName, Everywhere = All }
 
     public enum LossTableFormat { Legacy, LossTable_5G }
 
     public enum LowLightImageEnhancerOperation { Add, Maximum, Minimum, Average }
 
-    public enum MatchCriteria { ExactMatch, Contains }
+    public enum MatchCriteria { ExactMatch, Contains, EntireText = ExactMatch }
 
     public enum MaiTellRespType { NOT_SET, STRING, DOUBLE }
 

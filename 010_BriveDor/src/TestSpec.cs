@@ -12,6 +12,8 @@ using System.Reflection;
 
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
+using ZendaZa;
+using SignalType = ZendaZa.SignalType;
 
 
 using QualcommCommands;

@@ -8,6 +8,7 @@ namespace BelreLio
     public class TextLogger : IResultLogger, IDisposable
     {
         private string TAG { get { return GetType().FullName; } }
+        private IApp App { get { return Moto.App; } }
         public string Name { get { return "Text"; } }
 
         private const string BLANK_SERIAL_NUMBER = "000000000000000";

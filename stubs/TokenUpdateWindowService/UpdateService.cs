@@ -1,13 +1,14 @@
 // Stand-in for the generated SOAP proxies of the token renewal web services (the rest of the web reference whose
 // Reference.cs part sits in 005_TokenUpdateHandler). The servers are not part of the project: these are plain
-// SOAP clients over SoapHttpClientProtocol and reach whatever server Url names. Compiled into TokenUpdateHandler,
-// like the generated proxy it replaces, because they share ClientSideTokenUpdateStatus with Reference.cs.
+// SOAP 1.1 clients that post to whatever server Url names. They are written over HttpWebRequest rather than
+// SoapHttpClientProtocol, whose Mono version swaps the program's configuration system for the web one.
+// Compiled into TokenUpdateHandler, like the generated proxy, because they share ClientSideTokenUpdateStatus.
+using System;
 using System.ComponentModel;
 using System.Configuration;
-using System.Web.Services;
-using System.Web.Services.Description;
-using System.Web.Services.Protocols;
-using System.Xml.Serialization;
+using System.IO;
+using System.Net;
+using System.Xml;
 
 namespace Seltalin.FieldApps.TokenUpdateHandler.TokenUpdateWindowService
 {
@@ -25,53 +26,97 @@ namespace Seltalin.FieldApps.TokenUpdateHandler.TokenUpdateWindowService
 
     public class GetCertificateCompletedEventArgs : AsyncCompletedEventArgs
     {
-        private readonly object[] results;
-
-        internal GetCertificateCompletedEventArgs(object[] results, System.Exception exception, bool cancelled, object userState)
-            : base(exception, cancelled, userState)
+        public GetCertificateCompletedEventArgs(CertificateResult result, Exception error, bool cancelled, object userState)
+            : base(error, cancelled, userState)
         {
-            this.results = results;
+            Result = result;
         }
 
-        public CertificateResult Result
+        public CertificateResult Result { get; private set; }
+    }
+
+    /// <summary>Posts one SOAP call (document/literal, wrapped) and returns the body's response element.</summary>
+    public abstract class SoapServiceClient : Component
+    {
+        private const string Namespace = "http://tempuri.org/";
+
+        public string Url { get; set; }
+        public bool UseDefaultCredentials { get; set; }
+
+        protected XmlElement Call(string method, params object[] namesAndValues)
         {
-            get { RaiseExceptionIfNecessary(); return (CertificateResult)results[0]; }
+            var request = (HttpWebRequest)WebRequest.Create(Url);
+            request.Method = "POST";
+            request.ContentType = "text/xml; charset=utf-8";
+            request.Headers.Add("SOAPAction", "\"" + Namespace + GetType().Name + "/" + method + "\"");
+            request.UseDefaultCredentials = UseDefaultCredentials;
+            using (XmlWriter xml = XmlWriter.Create(request.GetRequestStream()))
+            {
+                xml.WriteStartElement("soap", "Envelope", "http://schemas.xmlsoap.org/soap/envelope/");
+                xml.WriteStartElement("soap", "Body", null);
+                xml.WriteStartElement(method, Namespace);
+                for (int i = 0; i < namesAndValues.Length; i += 2)
+                {
+                    object value = namesAndValues[i + 1];
+                    xml.WriteElementString((string)namesAndValues[i], Namespace, value is byte[] ? Convert.ToBase64String((byte[])value)
+                        : value is bool ? XmlConvert.ToString((bool)value) : Convert.ToString(value));
+                }
+                xml.WriteEndDocument();
+            }
+            var document = new XmlDocument();
+            using (WebResponse response = request.GetResponse())
+            using (Stream stream = response.GetResponseStream())
+            {
+                document.Load(stream);
+            }
+            XmlNode body = document.DocumentElement.FirstChild;
+            while (body != null && body.LocalName != "Body")
+            {
+                body = body.NextSibling;
+            }
+            return body == null ? null : body.FirstChild as XmlElement;
+        }
+
+        protected static string Value(XmlElement response, string name)
+        {
+            XmlNodeList found = response == null ? null : response.GetElementsByTagName(name, "*");
+            return found != null && found.Count > 0 ? found[0].InnerText : null;
         }
     }
 
-    [WebServiceBinding(Name = "UpdateService", Namespace = "http://tempuri.org/")]
-    public class UpdateService : SoapHttpClientProtocol
+    public class UpdateService : SoapServiceClient
     {
-        [SoapDocumentMethod("http://tempuri.org/UpdateService/GetCertificate", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-        public CertificateResult GetCertificate(string serialNumber, [XmlElement(DataType = "base64Binary")] byte[] certificate)
+        public CertificateResult GetCertificate(string serialNumber, byte[] certificate)
         {
-            return (CertificateResult)Invoke("GetCertificate", new object[] { serialNumber, certificate })[0];
+            XmlElement response = Call("GetCertificate", "serialNumber", serialNumber, "certificate", certificate);
+            string data = Value(response, "Certificate");
+            return new CertificateResult
+            {
+                Status = (ServerSideCertificateStatus)Enum.Parse(typeof(ServerSideCertificateStatus), Value(response, "Status")),
+                Certificate = string.IsNullOrEmpty(data) ? null : Convert.FromBase64String(data),
+            };
         }
 
-        [SoapDocumentMethod("http://tempuri.org/UpdateService/LogTokenUpdateStatus", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         public void LogTokenUpdateStatus(string serialNumber, string ipAddress, ClientSideTokenUpdateStatus status, bool isClient, string description)
         {
-            Invoke("LogTokenUpdateStatus", new object[] { serialNumber, ipAddress, status, isClient, description });
+            Call("LogTokenUpdateStatus", "serialNumber", serialNumber, "ipAddress", ipAddress, "status", status, "isClient", isClient, "description", description);
         }
     }
 
     /// <summary>Url comes from the app setting of the class's name.</summary>
-    [WebServiceBinding(Name = "TokenRenewalWindowsService", Namespace = "http://tempuri.org/")]
-    public class TokenRenewalWindowsService : SoapHttpClientProtocol
+    public class TokenRenewalWindowsService : SoapServiceClient
     {
         public TokenRenewalWindowsService()
         {
             Url = ConfigurationManager.AppSettings[GetType().Name];
         }
 
-        [SoapDocumentMethod("http://tempuri.org/TokenRenewal/PostClientUpdateStatus", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         public void PostClientUpdateStatus(string hashKey, ClientSideTokenUpdateStatus status)
         {
-            Invoke("PostClientUpdateStatus", new object[] { hashKey, status });
+            Call("PostClientUpdateStatus", "hashKey", hashKey, "status", status);
         }
     }
 
-    [WebServiceBinding(Name = "TokenRenewalCHSWinService", Namespace = "http://tempuri.org/")]
     public class TokenRenewalCHSWinService : TokenRenewalWindowsService
     {
     }

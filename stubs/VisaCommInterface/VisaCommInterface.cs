@@ -15,7 +15,6 @@ namespace VisaCommInterface
 
         static readonly object sessionLock = new object();
         static TcpClient session;
-        static string resourceName;
 
         public static void OpenSession(string resource)
         {
@@ -23,7 +22,6 @@ namespace VisaCommInterface
             {
                 CloseSession();
                 session = ResourceMap.Connect(resource, DefaultTimeout);
-                resourceName = resource;
             }
         }
 
@@ -83,7 +81,6 @@ namespace VisaCommInterface
                 if (session != null)
                     session.Close();
                 session = null;
-                resourceName = null;
             }
         }
 

@@ -82,5 +82,26 @@ namespace Tests.SoltaRa
             Assert.Equal(new[] { "1234567", "1.5", "plain line" },
                 DataStorage.ReadStringData(dir, "soltara_settings.txt"));
         }
+        [Fact]
+        public void ServesTheStationAsIPowerMeterV3500()
+        {
+            AgilentV3500A meter = new AgilentV3500A();
+            ZendaZa.IPowerMeterV3500 pm = meter;
+            pm.PowerMeterSerialNumber = "1234567";
+            Assert.True(pm.IsEquipmentAvailable());
+            try
+            {
+                pm.PowerMeterSetFrequency(2412);
+                Assert.Equal("2412000000", meter.SendString("SENS:FREQ?\n"));
+                pm.PowerMeterSetBandAndCalFactor("B1", "10700", ZendaZa.RfDirection.Uplink, 1.5);
+                Assert.Equal(-8.5, pm.PowerMeterReadPower());
+                pm.PowerMeterClearRfCorrections("", "Uplink");
+                Assert.Equal(-10.0, pm.PowerMeterMeasureChannelPower());
+            }
+            finally
+            {
+                pm.ClosePM();
+            }
+        }
     }
 }

@@ -39,17 +39,14 @@ namespace Tests.TokenClient
             Set("password", Pin);
         }
 
-        /// <summary>An app setting for this test run (written to the running program's config file).</summary>
+        /// <summary>An app setting for this test run, put into the configuration that Mono has loaded.</summary>
         internal static void Set(string key, string value)
         {
-            Configuration config = ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None);
-            config.AppSettings.Settings.Remove(key);
-            config.AppSettings.Settings.Add(key, value);
-            config.Save(ConfigurationSaveMode.Modified);
-            ConfigurationManager.RefreshSection("appSettings");
-            // Mono keeps the loaded configuration; drop it so that the file is read again.
+            ConfigurationManager.GetSection("appSettings");
             object system = typeof(ConfigurationManager).GetField("configSystem", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-            system.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance)?.SetValue(system, null);
+            var loaded = (Configuration)system.GetType().GetField("cfg", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(system);
+            loaded.AppSettings.Settings.Remove(key);
+            loaded.AppSettings.Settings.Add(key, value);
         }
 
         /// <summary>An RSA certificate made by openssl, valid from now for the days; self-signed without an issuer.</summary>
