@@ -37,7 +37,6 @@ namespace Tests.TokenClient
             File.WriteAllBytes(certPath, client.RawData);
             SoftToken.Set("CertPath", certPath);
             SoftToken.Set("ChainCertPath", Path.Combine(SoftToken.Dir, "ca.pem"));
-            System.Diagnostics.Trace.Listeners.Add(new System.Diagnostics.TextWriterTraceListener("/tmp/trace.log")); System.Diagnostics.Trace.AutoFlush = true;
 
             using (var token = new Token())
             {

@@ -126,9 +126,22 @@ namespace BelreLio
             return ToSerialNumberType(serialNumber) != default(SerialNumberType);
         }
 
+        /// <summary>
+        /// 15 digits: IMEI; 14 hex digits: MEID; 10 letters or digits: MSN; 11 (an MSN with its
+        /// check digit): HSN.
+        /// </summary>
         public SerialNumberType ToSerialNumberType(string serialNumber)
         {
-            return SerialNumbers.TypeOf(serialNumber);
+            string sn = (serialNumber ?? string.Empty).Trim();
+            if (sn.Length == 15 && sn.All(char.IsDigit))
+                return SerialNumberType.Imei;
+            if (sn.Length == 14 && sn.All(Uri.IsHexDigit))
+                return SerialNumberType.Meid;
+            if (sn.Length == 10 && sn.All(char.IsLetterOrDigit))
+                return SerialNumberType.Msn;
+            if (sn.Length == 11 && sn.All(char.IsLetterOrDigit) && CalculateCheckDigit(sn.Substring(0, 10)) == sn.ToUpperInvariant())
+                return SerialNumberType.Hsn;
+            return SerialNumberType.Unknown;
         }
 
         private static byte[] ToBytes(long value, int count)

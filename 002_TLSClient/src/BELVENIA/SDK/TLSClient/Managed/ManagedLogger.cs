@@ -22,7 +22,7 @@ namespace BELVENIA.SDK.TLSClient.Managed
 
         public static string FormatErrorMessage(TokenStatus status, string function, int step, string message, string details)
         {
-            return string.Format("{0}[{1}]: {2} ({3}) {4}", function, step, message, status, details).TrimEnd();
+            return string.Format("{0}[{1}]: {2} (status {3}) {4}", function, step, message, (int)status, details).TrimEnd();
         }
 
         public static void LogDebug(string message)
