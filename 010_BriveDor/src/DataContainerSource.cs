@@ -11,6 +11,8 @@ namespace BriveDor
         XmlFile = 0x03,
         BinaryFile = 0x04, // added in Jelly V3.0
         Web = 0x05, // added in Jelly V3.0
-        DataGridView = 0x06 // added in Jelly V3.0
+        DataGridView = 0x06, // added in Jelly V3.0
+        // Indexes of the test UI's DataGridView[] the test parameters are shown in (compared as int).
+        TestParametersGlobal = 0x00, TestParametersTestSpec = 0x01, TestParametersMeasureProcess = 0x02, TestParametersTestLogging = 0x03
     }
 }

@@ -754,6 +754,11 @@ namespace BriveDor
             }
         }
 
+        public void SetParameter(PropertyInfo parameterProperty, object valueToSet)
+        {
+            parameterProperty.SetValue(this, valueToSet, null);
+        }
+
         /// <summary>
         /// Sets the value of a parameter property and allows for setting array parameters by an index.
         /// </summary>

@@ -72,7 +72,7 @@ namespace BriveDor
         public TestParameterDifference(string testName, string testLinkName, DifferenceType difference,
                                string thisParameterValue, string comparingParameterValue,
                                TestSpecParameterType testSpecParameter, TestSpec thisTestSpec, TestSpec comparingTestSpec,
-                               TestSpecLimits thisTestSpecLimits, TestSpecLimits comparingTestSpecLimits)
+                               TestSpecLimits thisTestSpecLimits = null, TestSpecLimits comparingTestSpecLimits = null)
         {
             this.TestName = testName;
             this.ParameterName = testLinkName;

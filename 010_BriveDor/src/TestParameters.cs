@@ -336,7 +336,7 @@ namespace BriveDor
 
             if (testRecipeToImport != null)
             {
-                if (TestRecipes.State == TestRecipesStateValues.None)
+                if (TestRecipes.State == ConnectionState.Closed)
                 {
                     TestRecipes = TestRecipeCollection.CreateEmptyCollection();
                 }
@@ -1172,23 +1172,23 @@ namespace BriveDor
             int breakPointLevel = 0;
             if (this.PauseOnErrorLogEvents == YesNoParameter.Yes)
             {
-                breakPointLevel |= (int)LogLevel.Error;
+                breakPointLevel |= (int)BreakpointType.Error;
             }
             if (this.PauseOnInformationLogEvents == YesNoParameter.Yes)
             {
-                breakPointLevel |= (int)LogLevel.Information;
+                breakPointLevel |= (int)BreakpointType.Information;
             }
             if (this.PauseOnStartLogEvents == YesNoParameter.Yes)
             {
-                breakPointLevel |= (int)LogLevel.Start;
+                breakPointLevel |= (int)BreakpointType.Start;
             }
             if (this.PauseOnStopLogEvents == YesNoParameter.Yes)
             {
-                breakPointLevel |= (int)LogLevel.Stop;
+                breakPointLevel |= (int)BreakpointType.Stop;
             }
             if (this.PauseOnTestSpecFailures == YesNoParameter.Yes)
             {
-                breakPointLevel |= (int)LogLevel.TestSpecFailure;
+                breakPointLevel |= (int)BreakpointType.TestSpecFailures;
             }
             return breakPointLevel;
         }
@@ -2964,6 +2964,348 @@ namespace BriveDor
             }
             return measProcessParameters;
         }
+        #region Members the callers above use
+        private static void Log(string message, TraceEventType eventType)
+        {
+            testapplication.Testapplication.Logger.LogMessage("TestParameters", message, eventType);
+        }
+
+        /// <summary>
+        /// Path of a new temporary database file; the database deletes it again when disposed.
+        /// </summary>
+        private static string CreateDatabaseFilePath(string name)
+        {
+            return Path.Combine(Path.GetTempPath(), string.Format("{0}_{1}.mdb", name, Guid.NewGuid().ToString("N")));
+        }
+
+        /// <summary>
+        /// Converts one parameter to its data container entries: NAME=value, array elements NAME_01.. with the
+        /// END_OF_ARRAY marker after the last, and class parameters through their own IParameter.ToList.
+        /// </summary>
+        private SortedList<string, string> ConvertParameterToStringList(PropertyInfo propInfo)
+        {
+            SortedList<string, string> list = new SortedList<string, string>();
+            ParameterBaseAttribute attribute = GetParameterAttribute(propInfo);
+            object parameter = GetParameter(propInfo);
+            if (attribute == null || parameter == null)
+            {
+                return list;
+            }
+            if (parameter is Array)
+            {
+                Array array = (Array)parameter;
+                for (int i = 0; i < array.Length; i++)
+                {
+                    AddParameterToList(attribute.Name + GetParameterArraySuffixName(i), array.GetValue(i), list);
+                }
+                list.Add(attribute.Name + GetParameterArraySuffixName(array.Length), "END_OF_ARRAY");
+            }
+            else
+            {
+                AddParameterToList(attribute.Name, parameter, list);
+            }
+            return list;
+        }
+
+        private static void AddParameterToList(string name, object value, SortedList<string, string> list)
+        {
+            if (value is TestSpec)
+            {
+                list.Add(name, ((TestSpec)value).MeasCode ?? string.Empty);
+            }
+            else if (value is IParameter)
+            {
+                ((IParameter)value).ToList(name, ref list);
+            }
+            else
+            {
+                list.Add(name, value == null ? string.Empty : value.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Builds a measure process parameter from its NAME.Field entries in the data container (the form ToList writes).
+        /// </summary>
+        private void SetMeasureProcessValues(string parameterName, out object parameter, DataContainerSource dataContainerSource)
+        {
+            object measureProcess = new MeasureProcessing.MeasureProcessParameters(new TestParameterAttribute { Name = parameterName });
+            string errorMessage;
+            foreach (FieldInfo field in typeof(MeasureProcessing.MeasureProcessParameters).GetFields())
+            {
+                string value = null;
+                if (field.Name != "LoggingHandler" &&
+                    GetParameterValueFromDataContainer(parameterName + "." + field.Name, field.FieldType, false, dataContainerSource, null, ref value, out errorMessage) &&
+                    value != null)
+                {
+                    field.SetValue(measureProcess, field.FieldType.IsEnum ? Enum.Parse(field.FieldType, value) : Convert.ChangeType(value, field.FieldType));
+                }
+            }
+            parameter = measureProcess;
+        }
+
+        /// <summary>
+        /// Synchronizes the test spec parameters of this test with a global spec collection (by meas code).
+        /// Returns the number of local specs whose limits differed from the global spec and were replaced.
+        /// </summary>
+        public int SynchronizeTestSpecs(SyncTestSpecsOperation operation, TestSpecs globalTestSpecs, out string warningMessage)
+        {
+            int unsynced = 0;
+            warningMessage = string.Empty;
+            if (globalTestSpecs == null)
+            {
+                return unsynced;
+            }
+            foreach (TestSpec spec in GetTestSpecs())
+            {
+                if (TestSpec.IsNullOrEmpty(spec) || string.IsNullOrEmpty(spec.MeasCode))
+                {
+                    continue;
+                }
+                TestSpec globalSpec = globalTestSpecs.GetTestSpec(spec.MeasCode);
+                if (operation == SyncTestSpecsOperation.TransferLocalSpecToGlobalSpec)
+                {
+                    if (globalSpec == null)
+                    {
+                        globalTestSpecs.AddTestSpec(spec);
+                    }
+                    else if (globalSpec.Merge(spec, null))
+                    {
+                        globalTestSpecs.AddTestSpec(globalSpec);
+                    }
+                }
+                else if (globalSpec == null)
+                {
+                    warningMessage += string.Format("Test '{0}' spec '{1}' is not in the test specs collection.\r\n", TestName, spec.MeasCode);
+                }
+                else if (operation == SyncTestSpecsOperation.TransferLocalAttributesToGlobalSpec)
+                {
+                    globalSpec.Group = spec.Group;
+                    globalSpec.TestUseDescription = spec.TestUseDescription;
+                    globalTestSpecs.AddTestSpec(globalSpec);
+                }
+                else
+                {
+                    TestSpecLimits[] globalLimits = globalSpec.GetAllLimits();
+                    TestSpecLimits[] localLimits = spec.GetAllLimits();
+                    bool same = globalLimits.Length == localLimits.Length;
+                    for (int i = 0; same && i < globalLimits.Length; i++)
+                    {
+                        same = globalLimits[i].CompareTo(localLimits[i]) == 0 && globalLimits[i].HighLimit == localLimits[i].HighLimit &&
+                            globalLimits[i].LowLimit == localLimits[i].LowLimit;
+                    }
+                    if (!same)
+                    {
+                        unsynced++;
+                        spec.RemoveAllLimits();
+                        foreach (TestSpecLimits limits in globalLimits)
+                        {
+                            spec.AddLimits(limits);
+                        }
+                    }
+                    spec.MeasCodeDescription = globalSpec.MeasCodeDescription;
+                }
+            }
+            return unsynced;
+        }
+
+        /// <summary>
+        /// Checks the parameters before the engine runs the test; invalid parameters stop it.
+        /// </summary>
+        public void InitializeForTesting()
+        {
+            string errorMessage;
+            if (AreAllParameterValuesValid(out errorMessage, ValidParmeterCheck.FullCheck) != ParametersValid.Yes)
+            {
+                throw new TestApplicationException(TestAppErrorCode.ErrorGettingTestParametersFromDataSource,
+                    string.Format("Test '{0}' has invalid parameters: {1}", TestName, errorMessage), TraceEventType.Critical);
+            }
+        }
+
+        /// <summary>
+        /// Writes this test's parameters back to the loaded tests configurations database.
+        /// </summary>
+        private void UpdateHistoricalData()
+        {
+            if (Database != null)
+            {
+                ToDatabase(Database);
+            }
+        }
+
+        // Parts of a tests configurations (.tec) file, in order: the format version and the assembly version that saved
+        // it (length-prefixed text), then the test parameters database, the test specs and the test recipes database,
+        // each after its 8-byte length.
+        /// <summary>
+        /// Saves a tests configurations (.tec) file named testsConfigurationsFileName in WorkingDirectory.
+        /// </summary>
+        public static bool Save(string testsConfigurationsFileName, string testRecipeDatabaseFilePath, TestParametersDatabase testParametersDatabase,
+            TestSpecs testSpecsCollection, TestRecipeCollection testRecipes, bool lockFileAfterSaving, bool saveAllTestsInCache, out string errorMessage)
+        {
+            errorMessage = null;
+            string filePath = WorkingDirectory + testsConfigurationsFileName + GetFileExtension(false);
+            // Null collections mean the loaded ones.
+            testParametersDatabase = testParametersDatabase ?? Database;
+            testSpecsCollection = testSpecsCollection ?? TestSpecsCollection;
+            if (testRecipes == null && string.IsNullOrEmpty(testRecipeDatabaseFilePath))
+            {
+                testRecipes = TestRecipes;
+            }
+            try
+            {
+                if (saveAllTestsInCache)
+                {
+                    SaveAllTestsToDatabase();
+                }
+                if (TestsConfigurationsFileStream != null && TestsConfigurationsFileStream.Name == Path.GetFullPath(filePath))
+                {
+                    TestsConfigurationsFileStream.Close();
+                    TestsConfigurationsFileStream = null;
+                }
+                MemoryStream recipes = null;
+                if (testRecipes != null)
+                {
+                    recipes = testRecipes.Save(true, out errorMessage);
+                }
+                else if (!string.IsNullOrEmpty(testRecipeDatabaseFilePath))
+                {
+                    recipes = Conversion.FileToMemoryStream(testRecipeDatabaseFilePath);
+                }
+                if (!string.IsNullOrEmpty(errorMessage))
+                {
+                    return false;
+                }
+                testParametersDatabase.Close();
+                using (FileStream file = new FileStream(filePath, FileMode.Create))
+                {
+                    ulong size = 0;
+                    WriteTextToStream(FileFormatVersion.ToString(), file, ref size);
+                    WriteTextToStream(AssemblyVersionOfExecutingAssembly, file, ref size);
+                    WriteBlock(testParametersDatabase.ToMemoryStream(), file);
+                    testSpecsCollection.FileFormatVersion = FileFormatVersion;
+                    testSpecsCollection.Save(file);
+                    WriteBlock(recipes, file);
+                }
+                testParametersDatabase.Open();
+                if (lockFileAfterSaving)
+                {
+                    TestsConfigurationsFileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                }
+                TestsModifiedButNotSavedList.Clear();
+            }
+            catch (Exception ex)
+            {
+                errorMessage = string.Format("Error saving tests configurations file '{0}': {1}", filePath, ex.Message); System.Console.Error.WriteLine("DBG " + ex);
+            }
+            return string.IsNullOrEmpty(errorMessage);
+        }
+
+        /// <summary>
+        /// Loads the tests configurations (.tec) file named testsConfigurationsFileName in WorkingDirectory.
+        /// </summary>
+        /// <param name="extractTestRecipesDatabaseOnly">Only write its test recipes database to testRecipeDatabaseFilePath.</param>
+        /// <param name="loadTestSpecsOnly">Only load its test specs.</param>
+        /// <param name="updateCache">Make it the loaded tests configurations (cache, working file name, database data container).</param>
+        public static bool Load(string testsConfigurationsFileName, string testRecipeDatabaseFilePath, bool extractTestRecipesDatabaseOnly,
+            bool loadTestSpecsOnly, bool updateCache, bool lockFileAfterLoading, out TestParametersDatabase testParametersDatabase,
+            out TestSpecs testSpecsCollection, out TestRecipeCollection testRecipes, out string errorMessage, out string warningMessage)
+        {
+            testParametersDatabase = null;
+            testSpecsCollection = null;
+            testRecipes = null;
+            errorMessage = null;
+            warningMessage = null;
+            string filePath = WorkingDirectory + testsConfigurationsFileName + GetFileExtension(false);
+            if (!File.Exists(filePath))
+            {
+                errorMessage = string.Format("Tests configurations file '{0}' does not exist.", filePath);
+                return false;
+            }
+            try
+            {
+                using (FileStream file = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read))
+                {
+                    int version = Convert.ToInt32(ReadText(file));
+                    AssemblyVersionUsedToSave = ReadText(file);
+                    MemoryStream database = ReadBlock(file);
+                    TestSpecs specs = new TestSpecs();
+                    specs.FileFormatVersion = version;
+                    specs.Load(file, CreateDatabaseFilePath("TestSpecsCache"), true);
+                    MemoryStream recipes = ReadBlock(file);
+                    if (extractTestRecipesDatabaseOnly)
+                    {
+                        if (recipes == null)
+                        {
+                            errorMessage = string.Format("Tests configurations file '{0}' has no test recipes database.", filePath);
+                        }
+                        else
+                        {
+                            TestRecipeCollection.MemoryStreamToDatabaseFile(recipes, testRecipeDatabaseFilePath);
+                        }
+                        return errorMessage == null;
+                    }
+                    testSpecsCollection = specs;
+                    if (loadTestSpecsOnly)
+                    {
+                        return true;
+                    }
+                    testParametersDatabase = new TestParametersDatabase();
+                    testParametersDatabase.DatabasePath = CreateDatabaseFilePath(testsConfigurationsFileName);
+                    TestParametersDatabase.MemoryStreamToDatabaseFile(database, testParametersDatabase.DatabasePath);
+                    testParametersDatabase.Open();
+                    if (recipes != null)
+                    {
+                        testRecipes = new TestRecipeCollection();
+                        testRecipes.DatabaseFilePath = string.IsNullOrEmpty(testRecipeDatabaseFilePath) ? CreateDatabaseFilePath("TestRecipes") : testRecipeDatabaseFilePath;
+                        TestRecipeCollection.MemoryStreamToDatabaseFile(recipes, testRecipes.DatabaseFilePath);
+                        testRecipes.Load();
+                    }
+                }
+                if (updateCache)
+                {
+                    WorkingFileName = testsConfigurationsFileName;
+                    DataContainerToUse = DataContainerSource.Database;
+                    TestParameterObjects.Clear();
+                    TestsModifiedButNotSavedList.Clear();
+                    AreAllTestParametersLoaded = true;
+                    LoadingTestParametersEvent.Set();
+                }
+                if (lockFileAfterLoading)
+                {
+                    TestsConfigurationsFileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read, FileShare.Read);
+                }
+            }
+            catch (Exception ex)
+            {
+                errorMessage = string.Format("Error loading tests configurations file '{0}': {1}", filePath, ex.Message);
+            }
+            return string.IsNullOrEmpty(errorMessage);
+        }
+
+        private static void WriteBlock(MemoryStream block, Stream stream)
+        {
+            byte[] bytes = block == null ? new byte[0] : block.ToArray();
+            stream.Write(BitConverter.GetBytes((long)bytes.Length), 0, 8);
+            stream.Write(bytes, 0, bytes.Length);
+        }
+
+        private static MemoryStream ReadBlock(Stream stream)
+        {
+            byte[] length = new byte[8];
+            stream.Read(length, 0, 8);
+            byte[] bytes = new byte[BitConverter.ToInt64(length, 0)];
+            stream.Read(bytes, 0, bytes.Length);
+            return bytes.Length == 0 ? null : new MemoryStream(bytes);
+        }
+
+        private static string ReadText(Stream stream)
+        {
+            byte[] length = new byte[4];
+            stream.Read(length, 0, 4);
+            byte[] text = new byte[BitConverter.ToInt32(length, 0)];
+            stream.Read(text, 0, text.Length);
+            return new System.Text.ASCIIEncoding().GetString(text);
+        }
+        #endregion
         #endregion
     }
     #endregion

@@ -1709,9 +1709,41 @@ namespace BriveDor
             return Load(false, false, testRecipeName, ref configPath, null, null);
         }
 
+        /// <summary>
+        /// Loads a test recipe from the test recipes database of a tests configurations (.tec) file, letting the user
+        /// choose the file and/or the recipe when asked. Returns null when the user cancels or the recipe is not there.
+        /// </summary>
         public static TestRecipe Load(bool chooseFile, bool chooseRecipe, String testRecipeName, ref string filePath, String initialDirectory, String reason)
         {
-            throw new Exception("not implemented");
+            if (chooseFile)
+            {
+                OpenFileDialog openFileDialog = new OpenFileDialog();
+                openFileDialog.Title = reason;
+                openFileDialog.InitialDirectory = initialDirectory;
+                openFileDialog.Filter = "Tests configurations files (*.tec)|*.tec|All files (*.*)|*.*";
+                if (openFileDialog.ShowDialog() != DialogResult.OK)
+                {
+                    return null;
+                }
+                filePath = openFileDialog.FileName;
+            }
+
+            string errorMessage;
+            TestRecipeCollection testRecipes = new TestRecipeCollection();
+            testRecipes.DatabaseFilePath = System.IO.Path.Combine(System.IO.Path.GetTempPath(), Guid.NewGuid().ToString("N") + ".mdb");
+            if (!TestParameters.ExtractTestRecipesDatabase(filePath, testRecipes.DatabaseFilePath, out errorMessage))
+            {
+                throw new Exception(errorMessage);
+            }
+            testRecipes.Load();
+            TestRecipe testRecipe = chooseRecipe ? testRecipes.SelectTestRecipe(reason, testRecipeName) : testRecipes.Get(testRecipeName);
+            if (testRecipe != null)
+            {
+                testRecipe = (TestRecipe)testRecipe.Clone();
+                testRecipe.SamplerDataTransport = testRecipes.GetSamplerSchemeParameters(testRecipe.Name);
+            }
+            testRecipes.Close();
+            return testRecipe;
         }
         #endregion
 

@@ -1038,6 +1038,43 @@ namespace BriveDor
         }
 
         /// <summary>
+        /// Lets the user pick one of the loaded test recipes (the initial name preselected); null when cancelled. The
+        /// recipes come from this collection's database, so doesUseLocalFile is left false.
+        /// </summary>
+        public TestRecipe SelectTestRecipe(String title, String initialSelectedTestRecipeName, String filePath, ref Boolean doesUseLocalFile)
+        {
+            using (Form form = new Form())
+            {
+                ListBox recipeNames = new ListBox { Dock = DockStyle.Fill };
+                Button ok = new Button { Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+                form.Text = title;
+                form.Controls.Add(recipeNames);
+                form.Controls.Add(ok);
+                form.AcceptButton = ok;
+                foreach (TestRecipe testRecipe in GetAll())
+                {
+                    recipeNames.Items.Add(testRecipe.Name);
+                }
+                recipeNames.SelectedItem = initialSelectedTestRecipeName;
+                if (form.ShowDialog() != DialogResult.OK || recipeNames.SelectedItem == null)
+                {
+                    return null;
+                }
+                return Get(recipeNames.SelectedItem.ToString());
+            }
+        }
+
+        /// <summary>
+        /// Points this collection at a new temporary database made from the empty test recipes database.
+        /// </summary>
+        private void CreateBlankDatabase()
+        {
+            DatabaseFilePath = Path.Combine(Path.GetTempPath(), string.Format("TestRecipesBlankDatabase_{0}.mdb", Guid.NewGuid().ToString("N")));
+            Pritatro.DraleBex.Conversions.Conversion.ExportResourceToFile(System.Reflection.Assembly.GetExecutingAssembly(),
+                "testapplication.Resources.TestRecipesDatabaseTemplate.mdb.rsc", DatabaseFilePath);
+        }
+
+        /// <summary>
         /// Saves first and copies only when the save succeeded. File.Copy does not overwrite, so an
         /// existing export file makes this throw.
         /// </summary>

@@ -10,7 +10,7 @@ namespace BelreLio
     /// <summary>
     ///     Manage BelreLio Application Options
     /// </summary>
-    public class AppOptions
+    public class AppOptions : IAppOptions
     {
         /// <summary>
         /// The same key is used by Load and Save, so renaming it leaves earlier stored options

@@ -20,7 +20,22 @@ namespace Seltalin.FieldApps.PKCS11
     {
         public string SerialNumber { get; set; }
         /// <summary>Certificates on the token by label; the value is the DER encoding.</summary>
-        public Dictionary<string, byte[]> Certificates { get; set; }
+        public CertificateTable Certificates { get; set; }
+    }
+
+    /// <summary>A label that the token does not hold reads as null, as RenewalHandler tests for.</summary>
+    public class CertificateTable : Dictionary<string, byte[]>
+    {
+        public new byte[] this[string label]
+        {
+            get
+            {
+                byte[] value;
+                TryGetValue(label, out value);
+                return value;
+            }
+            set { base[label] = value; }
+        }
     }
 
     /// <summary>One read-write session on the first token of a PKCS#11 module (or the token with the given label).</summary>
@@ -62,7 +77,7 @@ namespace Seltalin.FieldApps.PKCS11
 
         public TokenPublicInfo GetTokenPublicInfo()
         {
-            var certificates = new Dictionary<string, byte[]>();
+            var certificates = new CertificateTable();
             foreach (IObjectHandle handle in Find(CKO.CKO_CERTIFICATE, null))
             {
                 List<IObjectAttribute> values = Session.GetAttributeValue(handle, new List<CKA> { CKA.CKA_LABEL, CKA.CKA_VALUE });

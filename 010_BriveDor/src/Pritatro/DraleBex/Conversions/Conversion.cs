@@ -10,7 +10,7 @@ namespace Pritatro.DraleBex.Conversions
     /// Conversions the RF steps share: channel numbers to frequencies per band (3GPP, 3GPP2, IEEE
     /// 802.11 and Bluetooth channel rasters), signal type families and version numbers.
     /// </summary>
-    public static class Conversion
+    public static partial class Conversion
     {
         // LTE E-UTRA operating bands (36.101 table 5.7.3-1): F_DL_low, N_Offs-DL, F_UL_low, N_Offs-UL.
         private static readonly Dictionary<int, double[]> LteBands = new Dictionary<int, double[]>
