@@ -50,7 +50,7 @@ namespace BriveDor
 
     public enum LookIn { All, ParameterName, ParameterValue, SiteParameterName, Everywhere = All }
 
-    public enum LossTableFormat { Legacy, LossTable_5G }
+    public enum LossTableFormat { Legacy, LossTable_5G, LossTable_8960 = Legacy }
 
     public enum LowLightImageEnhancerOperation { Add, Maximum, Minimum, Average }
 

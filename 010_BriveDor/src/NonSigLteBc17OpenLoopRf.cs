@@ -1,7 +1,6 @@
 using System;
 using BriveDor;
 using ZendaZa;
-using QTMInterface;
 
 namespace BriveDor
 {
@@ -18,7 +17,7 @@ namespace BriveDor
 
             parameters = new BriveDor.QualcommLteNonsignalingParameters();
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand17;
-            parameters.Bler95PctConfidenceState = QTMInterface.OnOffState.Off;
+            parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
             parameters.CaSccDownlinkChannel = 65535;
@@ -29,24 +28,24 @@ namespace BriveDor
             // Five levels, -70 to -28; each one pairs by index with an expected uplink power in
             // the list below.
             parameters.DownlinkPowersForMeasurements = new double[] {-70,-57,-50,-38,-28};
-            parameters.EnableVfs = QTMInterface.YesNoParameter.No;
-            parameters.EstablishConnection = QTMInterface.YesNoParameter.No;
-            parameters.EvaluateAndLogResults = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureAclr = QTMInterface.YesNoParameter.No;
-            parameters.MeasureBler = QTMInterface.YesNoParameter.No;
-            parameters.MeasureEvm = QTMInterface.YesNoParameter.No;
-            parameters.MeasureFreqError = QTMInterface.YesNoParameter.No;
-            parameters.MeasureIqOriginOffset = QTMInterface.YesNoParameter.No;
-            parameters.MeasureRssi = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureSpectrumFlatness = QTMInterface.YesNoParameter.No;
-            parameters.MeasureThroughput = QTMInterface.YesNoParameter.No;
-            parameters.MeasureTxCurrent = QTMInterface.YesNoParameter.No;
-            parameters.MeasureTxPower = QTMInterface.YesNoParameter.Yes;
-            parameters.ReceiverPath = QTMInterface.ReceiverPath.Main;
+            parameters.EnableVfs = YesNoParameter.No;
+            parameters.EstablishConnection = YesNoParameter.No;
+            parameters.EvaluateAndLogResults = YesNoParameter.Yes;
+            parameters.MeasureAclr = YesNoParameter.No;
+            parameters.MeasureBler = YesNoParameter.No;
+            parameters.MeasureEvm = YesNoParameter.No;
+            parameters.MeasureFreqError = YesNoParameter.No;
+            parameters.MeasureIqOriginOffset = YesNoParameter.No;
+            parameters.MeasureRssi = YesNoParameter.Yes;
+            parameters.MeasureSpectrumFlatness = YesNoParameter.No;
+            parameters.MeasureThroughput = YesNoParameter.No;
+            parameters.MeasureTxCurrent = YesNoParameter.No;
+            parameters.MeasureTxPower = YesNoParameter.Yes;
+            parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = ZendaZa.SignalType.TDD;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
-            parameters.TerminateConnection = QTMInterface.YesNoParameter.No;
-            parameters.TransmitterPath = QTMInterface.TransmitterPath.Tx0;
+            parameters.TerminateConnection = YesNoParameter.No;
+            parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             // Every per-step uplink array holds five entries to match the five downlink levels,
             // but there is only one uplink channel.
@@ -60,10 +59,10 @@ namespace BriveDor
             // alone.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5), Convert.ToDouble(10), Convert.ToDouble(5), Convert.ToDouble(-10), Convert.ToDouble(-20) };
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK, Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK, Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK, Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK, Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
-            parameters.UplinkPowerControlState = QTMInterface.OnOffState.Off;
+            parameters.UplinkPowerControlState = OnOffState.Off;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50), Convert.ToInt32(50), Convert.ToInt32(50), Convert.ToInt32(50), Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";
-            parameters.EnableCalibration = QTMInterface.YesNoParameter.No;
+            parameters.EnableCalibration = YesNoParameter.No;
 
             MeasureProcessing.MeasureProcessParameters measTx = new MeasureProcessing.MeasureProcessParameters();
             MeasureProcessing.MeasureProcessParameters measRssi = new MeasureProcessing.MeasureProcessParameters();

@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using QTMInterface;
 using BriveDor;
 
 namespace BriveDor
@@ -18,7 +17,7 @@ namespace BriveDor
 
             parameters = new BriveDor.QualcommLteNonsignalingParameters();
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand17;
-            parameters.Bler95PctConfidenceState = QTMInterface.OnOffState.Off;
+            parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
             parameters.CaSccDownlinkChannel = 65535;
@@ -29,26 +28,26 @@ namespace BriveDor
             // The level uses a key built from the band's enum name; "-94.0" is used when the
             // device has none, and it lands in the array as a double.
             parameters.DownlinkPowersForMeasurements = new double[] {GetDefault(device, "LTE_" + parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", "-94.0") };
-            parameters.EnableVfs = QTMInterface.YesNoParameter.No;
-            parameters.EstablishConnection = QTMInterface.YesNoParameter.No;
-            parameters.EvaluateAndLogResults = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureAclr = QTMInterface.YesNoParameter.No;
+            parameters.EnableVfs = YesNoParameter.No;
+            parameters.EstablishConnection = YesNoParameter.No;
+            parameters.EvaluateAndLogResults = YesNoParameter.Yes;
+            parameters.MeasureAclr = YesNoParameter.No;
             // Of all the measurements, only BLER is turned on; the transmit, ACLR, EVM and RSSI
             // setups below are filled in but stay inactive.
-            parameters.MeasureBler = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureEvm = QTMInterface.YesNoParameter.No;
-            parameters.MeasureFreqError = QTMInterface.YesNoParameter.No;
-            parameters.MeasureIqOriginOffset = QTMInterface.YesNoParameter.No;
-            parameters.MeasureRssi = QTMInterface.YesNoParameter.No;
-            parameters.MeasureSpectrumFlatness = QTMInterface.YesNoParameter.No;
-            parameters.MeasureThroughput = QTMInterface.YesNoParameter.No;
-            parameters.MeasureTxCurrent = QTMInterface.YesNoParameter.No;
-            parameters.MeasureTxPower = QTMInterface.YesNoParameter.No;
-            parameters.ReceiverPath = QTMInterface.ReceiverPath.Main;
+            parameters.MeasureBler = YesNoParameter.Yes;
+            parameters.MeasureEvm = YesNoParameter.No;
+            parameters.MeasureFreqError = YesNoParameter.No;
+            parameters.MeasureIqOriginOffset = YesNoParameter.No;
+            parameters.MeasureRssi = YesNoParameter.No;
+            parameters.MeasureSpectrumFlatness = YesNoParameter.No;
+            parameters.MeasureThroughput = YesNoParameter.No;
+            parameters.MeasureTxCurrent = YesNoParameter.No;
+            parameters.MeasureTxPower = YesNoParameter.No;
+            parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = ZendaZa.SignalType.TDD;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
-            parameters.TerminateConnection = QTMInterface.YesNoParameter.No;
-            parameters.TransmitterPath = QTMInterface.TransmitterPath.Tx0;
+            parameters.TerminateConnection = YesNoParameter.No;
+            parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
             parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz };
@@ -56,10 +55,10 @@ namespace BriveDor
             parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
-            parameters.UplinkPowerControlState = QTMInterface.OnOffState.On;
+            parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";
-            parameters.EnableCalibration = QTMInterface.YesNoParameter.No;
+            parameters.EnableCalibration = YesNoParameter.No;
 
             MeasureProcessing.MeasureProcessParameters measTx = new MeasureProcessing.MeasureProcessParameters();
             MeasureProcessing.MeasureProcessParameters measAclr = new MeasureProcessing.MeasureProcessParameters();

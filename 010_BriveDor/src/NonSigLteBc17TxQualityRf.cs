@@ -1,6 +1,5 @@
 using System;
 using ZendaZa;
-using QTMInterface;
 using BriveDor;
 
 namespace BriveDor
@@ -24,7 +23,7 @@ namespace BriveDor
 
             parameters = new BriveDor.QualcommLteNonsignalingParameters();
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand17;
-            parameters.Bler95PctConfidenceState = QTMInterface.OnOffState.Off;
+            parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
             parameters.CaSccDownlinkChannel = 65535;
@@ -37,26 +36,26 @@ namespace BriveDor
             // Only one downlink level is given, so transmit quality is measured at a single point,
             // -85.
             parameters.DownlinkPowersForMeasurements = new double[] { -85 };
-            parameters.EnableVfs = QTMInterface.YesNoParameter.No;
+            parameters.EnableVfs = YesNoParameter.No;
             // No connection is set up or torn down here; the phone is driven in non-signaling
             // mode.
-            parameters.EstablishConnection = QTMInterface.YesNoParameter.No;
-            parameters.EvaluateAndLogResults = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureAclr = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureBler = QTMInterface.YesNoParameter.No;
-            parameters.MeasureEvm = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureFreqError = QTMInterface.YesNoParameter.Yes;
-            parameters.MeasureIqOriginOffset = QTMInterface.YesNoParameter.No;
-            parameters.MeasureRssi = QTMInterface.YesNoParameter.No;
-            parameters.MeasureSpectrumFlatness = QTMInterface.YesNoParameter.No;
-            parameters.MeasureThroughput = QTMInterface.YesNoParameter.No;
-            parameters.MeasureTxCurrent = QTMInterface.YesNoParameter.No;
-            parameters.MeasureTxPower = QTMInterface.YesNoParameter.Yes;
-            parameters.ReceiverPath = QTMInterface.ReceiverPath.Main;
+            parameters.EstablishConnection = YesNoParameter.No;
+            parameters.EvaluateAndLogResults = YesNoParameter.Yes;
+            parameters.MeasureAclr = YesNoParameter.Yes;
+            parameters.MeasureBler = YesNoParameter.No;
+            parameters.MeasureEvm = YesNoParameter.Yes;
+            parameters.MeasureFreqError = YesNoParameter.Yes;
+            parameters.MeasureIqOriginOffset = YesNoParameter.No;
+            parameters.MeasureRssi = YesNoParameter.No;
+            parameters.MeasureSpectrumFlatness = YesNoParameter.No;
+            parameters.MeasureThroughput = YesNoParameter.No;
+            parameters.MeasureTxCurrent = YesNoParameter.No;
+            parameters.MeasureTxPower = YesNoParameter.Yes;
+            parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = ZendaZa.SignalType.TDD;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
-            parameters.TerminateConnection = QTMInterface.YesNoParameter.No;
-            parameters.TransmitterPath = QTMInterface.TransmitterPath.Tx0;
+            parameters.TerminateConnection = YesNoParameter.No;
+            parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
             // The uplink arrays line up by index (bandwidth, channel, expected power, modulation,
@@ -67,12 +66,12 @@ namespace BriveDor
             parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
-            parameters.UplinkPowerControlState = QTMInterface.OnOffState.On;
+            parameters.UplinkPowerControlState = OnOffState.On;
             // 50 blocks starting at index 0 fills the whole 10 MHz carrier, which matches the 50RB
             // downlink waveform file.
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";
-            parameters.EnableCalibration = QTMInterface.YesNoParameter.No;
+            parameters.EnableCalibration = YesNoParameter.No;
 
             MeasureProcessing.MeasureProcessParameters measTx = new MeasureProcessing.MeasureProcessParameters();
             MeasureProcessing.MeasureProcessParameters measAclr = new MeasureProcessing.MeasureProcessParameters();

@@ -15,7 +15,6 @@ using ZendaZa;
 ////NonSig Parameters include
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
-using testapplication.CLogger;
 
 namespace BriveDor
 {

@@ -62,7 +62,7 @@ namespace BriveDor
             if (parameters != null)
             {
                 if(parameters.ReceiverPath == ReceiverPath.Diversity)
-                    cdmaAgcFtmLog = new Pritatro.QualcommHardware.AmssTools.QualcommCommands.CdmaAgcDiversityFtmLog();
+                    cdmaAgcFtmLog = new QualcommCommands.CdmaAgcDiversityFtmLog();
                 else
                     cdmaAgcFtmLog = new CdmaAgcFtmLog();
             }
@@ -190,7 +190,7 @@ namespace BriveDor
             {
                 assignReverseFchCmd.ReversePowerControl = AssignCdmaReverseFCH.ReversePowerControlState.Disabled;
             }
-            assignReverseFchCmd.Rate = Pritatro.QualcommHardware.AmssTools.QualcommCommands.FTM_CDMA2000_NS_REV_FCH_Rates_Enum.RATE_SET_1_FULL;
+            assignReverseFchCmd.Rate = QualcommCommands.FTM_CDMA2000_NS_REV_FCH_Rates_Enum.RATE_SET_1_FULL;
             assignReverseFchCmd.Execute(devicePortNumber, deviceInterfaceType);
 
             PollCdmaSearcherState(QualcommCommands.FTM_CDMA2000_SearcherStates_Enum.TRAFFIC_STATE);

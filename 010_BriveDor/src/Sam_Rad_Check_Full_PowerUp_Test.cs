@@ -1,7 +1,5 @@
 using System;
 using System.Diagnostics;
-using tcmd = Pritatro.Mediatek.UutDriver;
-using Pritatro.Mediatek.UutDriver;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using BriveDor;

@@ -3194,7 +3194,7 @@ namespace BriveDor
             }
             catch (Exception ex)
             {
-                errorMessage = string.Format("Error saving tests configurations file '{0}': {1}", filePath, ex.Message); System.Console.Error.WriteLine("DBG " + ex);
+                errorMessage = string.Format("Error saving tests configurations file '{0}': {1}", filePath, ex.Message);
             }
             return string.IsNullOrEmpty(errorMessage);
         }

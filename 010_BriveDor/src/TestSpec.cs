@@ -13,7 +13,6 @@ using System.Reflection;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
 using ZendaZa;
-using SignalType = ZendaZa.SignalType;
 
 
 using QualcommCommands;

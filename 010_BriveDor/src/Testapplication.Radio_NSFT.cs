@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms; //to allow for OK/No popup dialog
 using System.Diagnostics; // to allow for event trace types
 using CSharpMtkMeta;
-using Pritatro.Mediatek.UUT;
+using QuadaRio;
 using Pritatro.DraleBex.Conversions;
 using testapplication;
 using ZendaZa;
@@ -634,7 +634,7 @@ namespace BriveDor
         /// <exception cref="Pritatro.Mediatek.UUT.IMtkUutDriverException">
         ///  When an instance of this class cannot be created
         /// </exception>        
-        public static IMtkUutDriver MtkDriver
+        public static UUT_Driver MtkDriver
         {
             get
             {
@@ -647,7 +647,7 @@ namespace BriveDor
                 {
                     try
                     {
-                        _MtkDriver = new IMtkUutDriver();
+                        _MtkDriver = new UUT_Driver();
                     }
                     catch (System.Runtime.InteropServices.COMException ex)
                     {
@@ -677,7 +677,7 @@ namespace BriveDor
                             Testapplication.Logger.LogMessage("MTK Driver Startup", "", String.Format("Successfully registered all necessary Evritra MTK controller COM DLL '{0}'.", exeName), System.Diagnostics.TraceEventType.Start);
                             // The second creation attempt is not wrapped, so if it still fails
                             // after registration, its COM exception goes to the caller.
-                            _MtkDriver = new IMtkUutDriver();
+                            _MtkDriver = new UUT_Driver();
                         }
                         else
                         {

@@ -167,7 +167,7 @@ namespace BriveDor
 
                         // The library's shared limit-fail flag is reset before each measurement so
                         // a failure from an earlier test does not carry over.
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int TestStatus = 0;
                         TestStatus = SamsungRfObject.NS_TDS_RX_Test(SamsungBand ,parameters.TxChannel, 
                             ref RX_Quality, parameters.b_ber, parameters.b_rssi_loop);
@@ -262,7 +262,7 @@ namespace BriveDor
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Failed", System.Diagnostics.TraceEventType.Information);
      
                         SMTM_SHARP_DEMO.tdscdma_tx_quality TX_Quality = new SMTM_SHARP_DEMO.tdscdma_tx_quality();
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int TestStatus = 0;
                         TestStatus = SamsungRfObject.NS_TDS_TX_Test(SamsungBand, 
                             parameters.TxChannel, ref TX_Quality,
@@ -518,7 +518,7 @@ namespace BriveDor
      
                         SMTM_SHARP_DEMO.hspa_rx_quality RX_Quality = new SMTM_SHARP_DEMO.hspa_rx_quality();
 
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, string.Format("Set Band {0}, Channel {1} to HSPA Rx Test",SamsungBand.ToString(), parameters.Channel), System.Diagnostics.TraceEventType.Information);
                         int nTestStatus = SamsungRfObject.NS_HSPA_RX_Test(SamsungBand ,parameters.Channel, ref RX_Quality,
                                            parameters.b_RSSI1, parameters.b_RSSI2, parameters.b_RSCP1, parameters.b_BER, parameters.b_rssiloop);

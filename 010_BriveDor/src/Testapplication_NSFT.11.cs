@@ -247,7 +247,7 @@ namespace BriveDor
                             System.Diagnostics.TraceEventType.Information);
 
                         //Test
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int iResult = 0;
 
                         // The library's return value is only logged and does not decide pass or
@@ -794,6 +794,33 @@ namespace BriveDor
             // Negates the stored value, so a stored loss of 1.2 comes back as -1.2. This is the
             // sign the calibration sums expect.
             factor = 0 - factor;
+        }
+
+        /// <summary>
+        /// Fills the attenuation table the SMTM library corrects its readings by: the band's cal
+        /// channels (or their defaults) as frequencies in MHz with their losses, on the transmit
+        /// side for the uplink and on the receive side for the downlink.
+        /// </summary>
+        private void BuildSamsungAttenTable(SignalType signalType, RfBand band, int channel, RfDirection rfDirection, ref SMTM_SHARP_DEMO.atten_set_table table)
+        {
+            string strChannels, strLosses, unit;
+            GetChannelArray(strModel, signalType, band, rfDirection, out strChannels, out strLosses);
+            string[] chs = strChannels.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            string[] losses = strLosses.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+            bool uplink = rfDirection == RfDirection.Uplink;
+            float[] freqs = uplink ? table.tx_freqmhz : table.rx_freqmhz;
+            float[] values = uplink ? table.tx_lossvalue : table.rx_lossvalue;
+            int count = Math.Min(Math.Min(chs.Length, losses.Length), freqs.Length);
+            for (int i = 0; i < count; i++)
+            {
+                freqs[i] = (float)Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(signalType.ToString(), band.ToString(), Convert.ToInt32(chs[i]), rfDirection, out unit);
+                values[i] = (float)Convert.ToDouble(losses[i]);
+            }
+            if (uplink)
+                table.num_loss_tx = count;
+            else
+                table.num_loss_rx = count;
+            Log.Info(MethodBase.GetCurrentMethod().Name, string.Format("{0} {1} channel {2}: losses {3} at channels {4}", band, rfDirection, channel, strLosses, strChannels));
         }
         #endregion
     }

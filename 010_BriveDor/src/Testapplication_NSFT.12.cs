@@ -179,7 +179,7 @@ namespace BriveDor
                         myRxQuality = new SMTM_SHARP_DEMO.lte_rx_quality();
                         // The library's static limit-fail flag is reset before each run so that a
                         // previous test cannot carry over into this one.
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int SamsungTestReturnValue = 0;
                         SamsungTestReturnValue = SamsungRfObject.NS_LTE_RX_Test(SamsungBand, parameters.RxFrequence,
                                                      ref myRxQuality,
@@ -470,7 +470,7 @@ namespace BriveDor
 
                         SMTM_SHARP_DEMO.lte_tx_quality myTxQuality;
                         myTxQuality = new SMTM_SHARP_DEMO.lte_tx_quality();
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int SamsungTestReturnValue = 0;
                         SamsungTestReturnValue = SamsungRfObject.NS_LTE_TX_Test(SamsungBand, parameters.TxFrequence,
                                                      ref myTxQuality,

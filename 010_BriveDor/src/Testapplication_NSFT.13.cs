@@ -296,7 +296,7 @@ namespace BriveDor
                 if (SamsungRfObject == null)
                 {
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Create Rf Test Object", TraceEventType.Information);
-                    SamsungRfObject = new SamsungRFLibrary();
+                    SamsungRfObject = new QuavilorRFLibrary();
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Create Rf Test Object Success", TraceEventType.Information);
                 }
                 else

@@ -24,16 +24,12 @@ namespace BriveDor
 
     public partial class Testapplication_NSFT
     {
-        public static MtkMetaDriver MtkMetaDrivers = null;
-
-        public static Pritatro.NexTestEquipment.QualcommQIA.QPSTAutomation QPSTAutomation = null;
-
         /// <summary>
         /// Static and shared by every instance on the station, keyed by name.
         /// </summary>
         public static Dictionary<string, LogZipPackageFileInfo> filesToAddToLog = new Dictionary<string, LogZipPackageFileInfo>();
 
-        public static GarteRel.SamsungRFLibrary SamsungRfObject = null;
+        public static GarteRel.QuavilorRFLibrary SamsungRfObject = null;
 
         private List<string> calInfoCache = new List<string>();
 

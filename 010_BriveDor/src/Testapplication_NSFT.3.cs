@@ -1,5 +1,4 @@
 using System;
-using Pritatro.Mediatek.UutDriver;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using System.Collections.Generic;

@@ -61,7 +61,7 @@ namespace BriveDor
                         SMTM_SHARP_DEMO.cdma_rx_quality result = new SMTM_SHARP_DEMO.cdma_rx_quality(); 
                         // The library's limit-fail flag is cleared before the run so a failure
                         // left from an earlier test is not carried into this one.
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int int_avg_numer = 0;
                         int_avg_numer = SamsungRfObject.NS_CDMA_RX_Test((int)_band, parameters.TxChannel, ref result, parameters.b_rssi1, parameters.b_rssi2, parameters.b_fer, parameters.b_loopRssi);
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "smtmAPI.cTestRXByParam test status:" + int_avg_numer, TraceEventType.Information);
@@ -341,7 +341,7 @@ namespace BriveDor
                         SMTM_SHARP_DEMO.cdma_tx_meas result = new SMTM_SHARP_DEMO.cdma_tx_meas(); 
                         // The library's limit-fail flag is cleared before the run so a failure
                         // left from an earlier test is not carried into this one.
-                        GarteRel.SamsungRFLibrary.bLimitFail = false;
+                        GarteRel.QuavilorRFLibrary.bLimitFail = false;
                         int int_avg_numer = 0;
                         int_avg_numer = SamsungRfObject.NS_CDMA_TX_Test((int)_band, parameters.TxChannel, ref result, parameters.b_TimingErr, parameters.b_minpower, parameters.b_maxpower, parameters.b_evm, parameters.b_rho,
                             parameters.b_FreqErr, parameters.b_SpuriousEmmision, parameters.b_maxpowercurrent, parameters.b_looppower,parameters.b_Splatter);

@@ -4,7 +4,6 @@ using ZendaZa;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.QualcommQIA;
 using Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner;
-using Pritatro.Mediatek.UUT;
 using MotoCfc;
 using BriveDor;
 using PnPDeviceManagement;
@@ -30,7 +29,7 @@ namespace BriveDor
     {
         const string tag_5G_cal = "5G_DEFAULT_CAL_CREATED";
 
-        public static Pritatro.Mediatek.UUT.IMtkUutDriver _MtkDriver;
+        public static QuadaRio.UUT_Driver _MtkDriver;
         public static QualcommQiaInterface QiaInterface = null;
         public static KeysightPavePositioner Positioner = null;
 

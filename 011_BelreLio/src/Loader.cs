@@ -79,19 +79,22 @@ namespace BelreLio
         }
 
         /// <summary>
-        /// One implementation from each named assembly; a name with no part assembly is skipped.
+        /// One implementation from each named assembly; a name with no part assembly, or a part
+        /// with no implementation, is skipped.
         /// </summary>
         public List<InterfaceType> LoadInterfaces<InterfaceType>(List<string> assemblyNames)
         {
             var list = new List<InterfaceType>();
             foreach (string name in assemblyNames)
             {
-                if (!parts.ContainsKey(name))
+                Assembly assembly;
+                var found = parts.TryGetValue(name, out assembly) ? Create<InterfaceType>(assembly) : null;
+                if (found == null)
                 {
-                    Moto.Log.Debug(TAG, "Skipping missing assembly " + name);
+                    Moto.Log.Debug(TAG, "No " + typeof(InterfaceType).Name + " in assembly " + name);
                     continue;
                 }
-                list.Add(LoadInterface<InterfaceType>(name));
+                list.Add((InterfaceType)found);
             }
             return list;
         }

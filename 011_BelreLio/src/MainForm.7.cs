@@ -71,7 +71,7 @@ namespace BelreLio
             List<PageType> pages;
             if (!useCasePages.TryGetValue(useCase, out pages))
             {
-                pages = new List<PageType> { PageType.MultiUpResults, PageType.DeviceResults };
+                pages = new List<PageType> { PageType.Setup };
             }
             uxTabPages.TabPages.Clear();
             foreach (var page in pages)

@@ -6,7 +6,7 @@
 //  - the phone's test command (TCMD) service on phone port 11000, reached through an adb forward:
 //    frames of opcode (2 bytes), data length (4 bytes) and data, answered with opcode, status
 //    (1 byte, 0 = done), length and data. Utag and element writes are kept and read back; other
-//    opcodes answer the tcmd.<opcode> data of the phone's settings.
+//    opcodes answer the tcmd.<opcode> data of the phone's settings (utag.<tag> gives a tag's first value).
 // Run: mono PhoneStandIn.exe [-port N] [settings file ...]   (port default 5037, the
 // ANDROID_ADB_SERVER_PORT the station uses; settings default PhoneStandIn.settings beside the exe).
 using System;
@@ -111,15 +111,20 @@ namespace PhoneStandIn
                 return Done(string.Empty);
             case "0011": // real time clock: seconds since 1970, 8 bytes
                 return Done(DateTimeOffset.UtcNow.ToUnixTimeSeconds().ToString("X16"));
-            case "0017": // utag: 00 tttt reads tag tttt; 01 tttt llll value writes it
+            case "0017": // utag: 00 tttt reads tag tttt (reply: length, value); 01 tttt llll value writes it
                 string tag = data.Substring(2, 4);
-                if (data.StartsWith("00"))
-                    return Done(Utags.TryGetValue(tag, out reply) ? reply : string.Empty);
-                Utags[tag] = data.Substring(10);
-                return Done(string.Empty);
+                if (data.StartsWith("01"))
+                {
+                    Utags[tag] = data.Substring(10);
+                    return Done(string.Empty);
+                }
+                reply = Utags.TryGetValue(tag, out reply) ? reply : string.Empty;
+                return Done((reply.Length / 2).ToString("X4") + reply);
             case "0012": // store element: eeee rrrr length(4) value
                 Elements[data.Substring(0, 8)] = data.Substring(16);
                 return Done(string.Empty);
+            case "0021": // raw FTM/diag packet (PhoneFtm.cs)
+                return PhoneFtm.Answer(this, data);
             case "000F": // read element: eeee rrrr length(4)
                 int length = Convert.ToInt32(data.Substring(8, 8), 16);
                 return Done(Elements.TryGetValue(data.Substring(0, 8), out reply) ? reply : new string('0', length * 2));
@@ -161,6 +166,8 @@ namespace PhoneStandIn
                     phone.Files[key] = value;
                 else if (key.StartsWith("tcmd."))
                     phone.Tcmd[key.Substring(5).ToUpperInvariant()] = value;
+                else if (key.StartsWith("utag."))
+                    phone.Utags[key.Substring(5).ToUpperInvariant()] = value;
                 else
                     phone.Props[key] = value;
             }

@@ -61,5 +61,163 @@ namespace Tests.ParameterDb
             Assert.Equal("LeakageCurrent", ((TestParameters)Assert.Single(found)).TestName);
             Assert.Equal("TxChannel", Assert.Single(foundParameters[0]).Name);
         }
+
+        [Fact]
+        public void CompareTwoDatabases_MergeADifference()
+        {
+            string errorMessage, warningMessage;
+            TestParameters.Add(NewTest("Leakage", 700));
+            Assert.True(TestParameters.Save("comparing", null, null, null, null, false, false, out errorMessage), errorMessage);
+            TestParameters.CreateEmptyTestConfigurationsCollection();
+            TestParameters.Add(NewTest("Leakage", 512));
+
+            TestParameters.Compare(dir + "comparing.tec", null, null, null, null);
+
+            TestParameterDifference difference = Assert.Single(TestParameters.TestParameterDifferences.Differences["Leakage"].DifferencesList);
+            Assert.Equal(TestParameterDifference.DifferenceType.Modified, difference.Difference);
+            Assert.Equal("TX_CHANNEL", difference.ParameterName);
+            Assert.Equal("512", difference.ThisParameterValue);
+            Assert.Equal("700", difference.ComparingParameterValue);
+            difference.IsMarkedForMerging = true;
+            TestParameters.Merge(null);
+            Assert.Equal(700, TestParameters.Get("Leakage").TxChannel);
+        }
+
+        [Fact]
+        public void ImportRecipeFromFile_ExportItAgain()
+        {
+            string errorMessage, message;
+            TestParameters.Add(NewTest("Leakage", 512));
+            TestParameters.TestRecipes.AddTestRecipe("Board", "FT", "board test", "*", "*", "*");
+            TestRecipe recipe = TestParameters.TestRecipes.Get("Board");
+            recipe.AddTestSequences(0, 1);
+            recipe.TestSequences.Rows[0]["TestName"] = "Leakage";
+            recipe.IsModified = true;
+            Assert.True(TestParameters.Save("source", null, null, null, null, false, false, out errorMessage), errorMessage);
+            TestParameters.CreateEmptyTestConfigurationsCollection();
+
+            Assert.Equal("Board", TestParameters.ImportTestRecipe("Board", dir + "source.tec", out message));
+            Assert.Contains("Also imported 1 tests", message);
+            Assert.Equal(new List<string> { "Leakage" }, TestParameters.TestRecipes.Get("Board").GetTestNames());
+
+            string exported;
+            Assert.True(TestParameters.ExportTestRecipe(TestParameters.TestRecipes.Get("Board"), out exported, null), exported);
+            Assert.True(File.Exists(exported));
+            Assert.Equal(new List<string> { "Leakage" }, TestRecipe.Load("Board", exported).GetTestNames());
+        }
+
+        [Fact]
+        public void FillDataGridViewWithSpecs()
+        {
+            TestSpecs specs = TestSpecs.CreateEmptyCollection();
+            TestSpec spec = new TestSpec { MeasCode = "TXPWR0001", MeasCodeDescription = "Tx power" };
+            spec.AddLimits(24.5, 20.0);
+            specs.AddTestSpec(spec);
+            DataGridView grid = new DataGridView();
+            using (Form form = new Form())
+            {
+                form.Controls.Add(grid);
+                form.Show();
+                specs.ToDataGridView(ref grid);
+                Assert.Equal("TXPWR0001", grid.Rows[0].Cells["MeasCode"].Value);
+                Assert.Equal(24.5, grid.Rows[0].Cells["HighLimit"].Value);
+            }
+        }
+
+        [Fact]
+        public void DatabasePathThatDoesNotExist()
+        {
+            TestParametersDatabase database = new TestParametersDatabase { DatabasePath = dir + "missing.mdb" };
+            Assert.Equal(ConnectionState.Broken, database.Open());
+        }
+
+        [Fact]
+        public void SingleTestFiles_XmlAndBinaryForms()
+        {
+            foreach (DataContainerSource form in new[] { DataContainerSource.XmlFile, DataContainerSource.BinaryFile })
+            {
+                Parameters.DataContainerToUse = form;
+                Assert.True(TestParameters.Save(NewTest("Leakage", 512), form));
+                TestParameters loaded = null;
+                string errorMessage;
+                Assert.True(TestParameters.LoadTest("Leakage", null, form, ref loaded, out errorMessage), errorMessage);
+                Assert.Equal(512, loaded.TxChannel);
+                Assert.False(TestParameters.LoadTest("Missing", null, form, ref loaded, out errorMessage));
+                Assert.StartsWith("Error loading test Missing from local file", errorMessage);
+            }
+        }
+
+        [Fact]
+        public void TestSpecsLoadedForViewing_ReadFromTheRandomAccessFile()
+        {
+            TestSpecs specs = TestSpecs.CreateEmptyCollection();
+            TestSpec spec = new TestSpec { MeasCode = "TXPWR0001", MeasCodeDescription = "Tx power" };
+            spec.AddLimits(24.5, 20.0);
+            specs.AddTestSpec(spec);
+            specs.FileFormatVersion = 10;
+            using (FileStream file = File.Create(dir + "specs.bin"))
+            {
+                specs.Save(file);
+            }
+
+            TestSpecs loaded = new TestSpecs { FileFormatVersion = 10 };
+            using (FileStream file = File.OpenRead(dir + "specs.bin"))
+            {
+                loaded.Load(file, dir + "specs.cache", false);
+            }
+            Assert.False(loaded.IsReadyForEditing);
+            Assert.True(File.Exists(dir + "specs.raf"));
+            TestSpec read = loaded.GetTestSpec("TXPWR0001");
+            Assert.Equal(new[] { 24.5, 20.0 }, new[] { read.GetAllLimits()[0].HighLimit, read.GetAllLimits()[0].LowLimit });
+            Assert.Equal("Tx power", read.MeasCodeDescription);
+            Assert.Null(loaded.GetTestSpec("NOSUCHCODE").MeasCode);
+            loaded.Close();
+        }
+
+        [Fact]
+        public void UpdatedTestParameters_ArrayEndDeletesOrphanedIndexes_SiteParametersReplacedByPrefix()
+        {
+            TestParametersDatabase database = TestParameters.CreateEmptyCollection();
+            SortedList<string, string> parameters = new SortedList<string, string> { { "TEST_FUNCTION", "Test" },
+                { "TEST_PARAMETERS_DATE_MODIFIED", "2026-01-01T00:00:00" }, { "TEST_PARAMETERS_VERSION", "1.0" },
+                { "LEVEL_01", "-60" }, { "LEVEL_02", "-70" }, { "LEVEL_03", "-80" }, { "LEVEL_04", "END_OF_ARRAY" } };
+            database.UpdateTestParameters("Sensitivity", -1, parameters, new SortedList<string, string> { { "LEVEL_for_site_1", "-61" }, { "LEVEL_for_site_2", "-62" } });
+            Assert.Equal("-80", Value(database, "Sensitivity", "LEVEL_03"));
+
+            parameters.Remove("LEVEL_03");
+            parameters.Remove("LEVEL_04");
+            parameters["LEVEL_03"] = "END_OF_ARRAY";
+            database.UpdateTestParameters("Sensitivity", -1, parameters, new SortedList<string, string> { { "LEVEL_for_site_1", "-65" } });
+
+            Assert.Equal("-70", Value(database, "Sensitivity", "LEVEL_02"));
+            Assert.Null(Value(database, "Sensitivity", "LEVEL_03"));
+            DataTable site = database.GetTestSiteParameters("Sensitivity", -1, null);
+            Assert.Equal("-65", Assert.Single(site.Select()).Field<string>("TestParameterValue"));
+            database.Dispose();
+            Assert.False(File.Exists(database.DatabasePath));
+        }
+
+        [Fact]
+        public void Compare_FindsAddedAndDeletedTests()
+        {
+            string errorMessage;
+            TestParameters.Add(NewTest("OnlyInComparing", 1));
+            Assert.True(TestParameters.Save("comparing", null, null, null, null, false, false, out errorMessage), errorMessage);
+            TestParameters.CreateEmptyTestConfigurationsCollection();
+            TestParameters.Add(NewTest("OnlyHere", 1));
+
+            TestParameters.Compare(dir + "comparing.tec", null, null, null, null);
+
+            Assert.True(TestParameters.TestParameterDifferences.Differences["OnlyHere"].IsTestAdded);
+            Assert.True(TestParameters.TestParameterDifferences.Differences["OnlyInComparing"].IsTestDeleted);
+        }
+
+        [Fact]
+        public void LoadingATestsConfigurationsFileThatDoesNotExist()
+        {
+            string errorMessage, warningMessage;
+            Assert.False(TestParameters.Load(dir + "missing.tec", null, false, out errorMessage, out warningMessage));
+            Assert.Contains("missing.tec' does not exist", errorMessage);
+        }
     }
 }

@@ -7,7 +7,7 @@ namespace PnPDeviceManagement
     /// Kinds of USB interface a phone shows (diag, ADB, serial, network ...), and how one is told
     /// from its device interface path.
     /// </summary>
-    public class InterfaceDescriptorTypeHelper
+    public partial class InterfaceDescriptorTypeHelper
     {
         public enum INTERFACE_DESCRIPTOR_TYPE
         {
@@ -86,7 +86,7 @@ namespace PnPDeviceManagement
     /// One interface of a connected device, known by its device interface path
     /// (\\?\USB#VID_xxxx&amp;PID_xxxx&amp;MI_nn#instance#{class guid}).
     /// </summary>
-    public class PnPDeviceInterface
+    public partial class PnPDeviceInterface
     {
         public string Path { get; private set; }
         public string InterfaceClass { get; private set; }
@@ -104,7 +104,7 @@ namespace PnPDeviceManagement
     /// <summary>
     /// A connected device at a test position with the types of its interfaces.
     /// </summary>
-    public class PnPDevice
+    public partial class PnPDevice
     {
         public int PortNumber { get; set; }
         public List<InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE> InterfaceDescriptorTypes = new List<InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE>();
@@ -113,7 +113,7 @@ namespace PnPDeviceManagement
     /// <summary>
     /// The devices the program's device manager has connected, looked up by test position.
     /// </summary>
-    public class PnPDeviceManager
+    public partial class PnPDeviceManager
     {
         public PnPDevice GetDevice(int portNumber)
         {

@@ -14,7 +14,7 @@ namespace testapplication
         /// <summary>Equipment name written with every log line of the test application.</summary>
         public const string EQUIP_NAME_FOR_LOGGING = "Testapplication";
 
-        public static CLogger Logger = new CLogger();
+        public static LoggingLibrary.LoggingProxy Logger = new LoggingLibrary.LoggingProxy();
 
         /// <summary>Track id of the unit under test; the steps set it from the device serial number.</summary>
         public static string UnitTrackId = string.Empty;
@@ -33,11 +33,22 @@ namespace testapplication
         public static int RecipeTestSequenceNumber = 0;
     }
 
+}
+
+namespace LoggingLibrary
+{
+    using System;
+    using System.Diagnostics;
+    using testapplication;
+
     /// <summary>
-    /// Test application logger: every line goes to the station log of the service facade.
+    /// Test application logger: every line goes to the station log of the service facade. TestName is
+    /// the running test, set by LogHeader.
     /// </summary>
-    public class CLogger
+    public class LoggingProxy
     {
+        public string TestName = string.Empty;
+
         public void LogMessage(string equipmentName, string logGroup, string message, TraceEventType eventType)
         {
             string tag = string.IsNullOrEmpty(logGroup) ? equipmentName : equipmentName + "." + logGroup;
@@ -71,6 +82,7 @@ namespace testapplication
 
         public void LogHeader(IntPtr handle, string equipmentName, string testName)
         {
+            TestName = testName;
             LogMessage(equipmentName, testName, "Test start", TraceEventType.Start);
         }
 
@@ -80,6 +92,10 @@ namespace testapplication
         }
     }
 
+}
+
+namespace testapplication
+{
     /// <summary>
     /// Named values kept between steps; Deposit adds or replaces, Withdrawl reads a value back.
     /// </summary>

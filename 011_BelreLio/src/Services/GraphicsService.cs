@@ -177,13 +177,14 @@ namespace BelreLio
 
         /// <summary>
         /// Copies the designer properties (and a list view's columns) of baseControl onto
-        /// newControl; child controls and event handlers are not copied.
+        /// newControl; child controls, event handlers and the (template's hidden) visibility are not
+        /// copied.
         /// </summary>
         public void CloneControl(Control baseControl, Control newControl)
         {
             foreach (PropertyDescriptor property in TypeDescriptor.GetProperties(baseControl))
             {
-                if (property.IsReadOnly || !property.IsBrowsable || property.Name == "Parent" ||
+                if (property.IsReadOnly || !property.IsBrowsable || property.Name == "Parent" || property.Name == "Visible" ||
                     property.DesignTimeOnly || property.SerializationVisibility == DesignerSerializationVisibility.Hidden)
                     continue;
                 try
@@ -195,6 +196,9 @@ namespace BelreLio
                     // A property the new control refuses keeps its own value.
                 }
             }
+
+            // Name is not a browsable property; the copies are named after the template.
+            newControl.Name = baseControl.Name;
 
             var baseList = baseControl as ListView;
             var newList = newControl as ListView;

@@ -3,6 +3,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
     using System;
     using System.Diagnostics;
     using Pritatro.NexTestEquipment.TestSet;
+    using BriveDor;
 
     /// <summary>
     /// Exception class for Qualcomm Qia interface errors

@@ -7,6 +7,8 @@ using System.Windows.Forms;
 using System.Diagnostics;
 using System.Threading;
 using RALNOZA.QSPRSchedulerWrapper;
+using RALNOZA.QTMInterface;
+using NexTestEquipmentProxy = Pritatro.NexTestEquipment;
 using System.Linq;
 
 namespace Pritatro.NexTestEquipment.QualcommQIA

@@ -1,0 +1,71 @@
+namespace Pritatro.NexTestEquipment.TestSet
+{
+    /// <summary>WCDMA uplink power control algorithm: closed loop (algorithm 1) or open (algorithm 2).</summary>
+    public enum WcdmaPowerControlAlgorithm
+    {
+        Closed = 0,
+        Open = 1,
+        // Spellings callers use for the members above.
+        StandardAlgorithm = Closed, Algorithm2 = Open,
+    }
+
+    /// <summary>WCDMA uplink TPC step size.</summary>
+    public enum WcdmaPowerControlStepSize
+    {
+        Step1dB = 0,
+        Step2dB = 1,
+        // Spellings callers use for the members above.
+        Db1 = Step1dB, OneDecibel = Step1dB, StepSizeOneDb = Step1dB, TwoDecibels = Step2dB,
+    }
+
+    /// <summary>WCDMA dedicated physical channel: the reference channel and the DPCH slot formats.</summary>
+    public enum WcdmaDpchType
+    {
+        P1A16Ksps = 0,
+        P2N20Ksps = 1,
+        P3N40Ksps = 2,
+        // Spellings callers use for the members above (the 12.2 kbps reference channel).
+        Reference = P1A16Ksps, Dpdch = P1A16Ksps, DpchDpdcch = P1A16Ksps,
+    }
+
+    /// <summary>WCDMA inner loop power test segments (3GPP TS 34.121 TPC types).</summary>
+    public enum WcdmaInnerLoopPowerSegment
+    {
+        TpcType0, TpcType1, TpcType2, TpcType3, TpcType4, TpcType5, TpcType6,
+    }
+
+    /// <summary>Whether a testing-only option is on.</summary>
+    public enum YesNoTestingMode
+    {
+        No,
+        Yes,
+    }
+
+    /// <summary>TD-SCDMA uplink TPC step size.</summary>
+    public enum TdscdmaPowerControlStepSize
+    {
+        OneDb = 0,
+        TwoDb = 1,
+        ThreeDb = 2,
+        // Spellings callers use for the members above.
+        Ps1_db = OneDb, OneAndOneQuarterDb = OneDb,
+    }
+
+    /// <summary>TD-SCDMA dedicated channel: a test loop or a normal channel.</summary>
+    public enum TdscdmaChannelType
+    {
+        Normal,
+        TestLoop1,
+        TestLoop2,
+        Ts6,
+    }
+
+    /// <summary>TD-SCDMA closed loop power test segments.</summary>
+    public enum TdscdmaClosedLoopPowerSegment
+    {
+        Segment1,
+        Segment2,
+        Both,
+        SpecifiedLimit,
+    }
+}
