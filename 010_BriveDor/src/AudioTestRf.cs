@@ -87,7 +87,7 @@ namespace BriveDor {
                 DUTSerialNumber = device.SerialNumber;
 
                 //variables for tone parameters
-                Calc.DiscreteFourierTransform<Int16> returnData;
+                Pritatro.DraleBex.Calc.DiscreteFourierTransform<Int16> returnData;
                 string DataBuffAll = "";
 
                 String FilePath = Torlalio.File.PathJoin(Torlalio.File.CommonStorageDir, @"RfFiles");
@@ -165,7 +165,7 @@ namespace BriveDor {
                             // Convert.ToInt16 of null gives 0 rather than throwing.
                             ReceivedData.Add(Convert.ToInt16(GetTestCommandDataStringHex(DataBuffAll, 4 * i + 2, 4), 16));
                         }
-                        returnData = new Calc.DiscreteFourierTransform<short>(ReceivedData, chirpSampleRate, Calc.WindowFunction.NONE);
+                        returnData = new Pritatro.DraleBex.Calc.DiscreteFourierTransform<short>(ReceivedData, chirpSampleRate, Pritatro.DraleBex.Calc.WindowFunction.NONE);
 
                         for (i = 0; i < returnData.Frequencies.Count; i++) {
                             // The RMS values of the five sample runs are summed here and averaged

@@ -1,3 +1,4 @@
+using SignalType = ZendaZa.SignalType;
 using System;
 using System.Linq.Expressions;
 using System.Runtime.Serialization;

@@ -357,7 +357,12 @@ namespace BriveDor
         NoError = 0
     }
 
-    public enum ReceiverPath { Main, Diversity, Both, SimultaneousVoice, MainWithNoDiversity }
+    public enum ReceiverPath
+    {
+        Main, Diversity, Both, SimultaneousVoice, MainWithNoDiversity,
+        // Spellings callers use for the members above (every caller treats them as Both).
+        Auto = Both, AllowModeToDecide = Both, NotSet = Both, None = Both,
+    }
 
     public enum ROIExpansionMethod { BRIGHT, DARK }
 
@@ -411,7 +416,9 @@ namespace BriveDor
 
         Coarse,
 
-        Fine
+        Fine,
+
+        Full
     }
 
     /// <summary>

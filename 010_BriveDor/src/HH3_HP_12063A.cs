@@ -11,7 +11,7 @@ namespace BriveDor
     /// The VISA session is opened lazily on the first command. The init flag is static, so one
     /// session set-up is shared by every instance in the process.
     /// </summary>
-    public class DigitalMultiMeter_34972A_34901A : DigitalMultiMeter
+    public class DigitalMultiMeter_34972A_34901A : DigitalMultiMeter, ZendaZa.IDMM_34972A_34901A
     {
         private static bool init = false;
 

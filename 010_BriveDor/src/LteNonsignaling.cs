@@ -12,7 +12,6 @@ using Moto = ZendaZa;
 
 
 using Log = Moto.Log;
-using ReadingsDefs = MeasureProcessing.ReadingsProcessing.ReadingsDefs;
 
 namespace BriveDor
 {

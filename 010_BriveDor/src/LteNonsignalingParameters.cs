@@ -5,7 +5,7 @@ using System.Reflection;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
 using MeasureProcessing;
-using Pritatro.Mediatek.UutDriver;
+using SignalType = ZendaZa.SignalType;
 using System.Windows.Forms;
 
 // Added by Systems to allow NUT program to run using compiled code
@@ -589,7 +589,7 @@ namespace BriveDor
             {
                 // Every read of LimitIndex writes one critical-level log entry with the three
                 // inputs. A loop that reads it per measurement adds one entry per read.
-                Log.Critical(MethodBase.GetCurrentMethod().Name, $"ChannelIndex {ChannelIndex},DownlinkPowersForMeasurements.Length {DownlinkPowersForMeasurements.Length},DownlinkPowerIndex{DownlinkPowerIndex}");
+                Moto.Log.Critical(MethodBase.GetCurrentMethod().Name, $"ChannelIndex {ChannelIndex},DownlinkPowersForMeasurements.Length {DownlinkPowersForMeasurements.Length},DownlinkPowerIndex{DownlinkPowerIndex}");
                 // Spec arrays are laid out channel by channel: every downlink-power entry for
                 // channel 0, then every entry for channel 1, and so on. With 3 channels and 4
                 // downlink powers, channel 2 at power index 1 reads entry 2 * 4 + 1 = 9 of a

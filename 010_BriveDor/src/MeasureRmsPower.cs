@@ -3,6 +3,7 @@ using BriveDor;
 using System;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {

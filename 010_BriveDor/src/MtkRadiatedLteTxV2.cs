@@ -136,7 +136,6 @@ namespace BriveDor
     {
         #region Private parameters
         protected MtkRadiatedLteTxV2Parameters parameters;
-        protected QualcommCommands.SetRfMode setRfModeCmd;
         protected bool TestSetInitiated;
         #endregion
         

@@ -6,7 +6,6 @@ using Pritatro.NexTestEquipment.TestSet;
 using testcommandsharp;
 using PnPDeviceManagement;
 using testapplication;
-using QSPRScheduler;
 namespace BriveDor
 {
     /// <summary>

@@ -8,7 +8,6 @@ using Pritatro.NexTestEquipment.TestSet;
 using testcommandsharp;
 using PnPDeviceManagement;
 using testapplication;
-using QSPRScheduler;
 
 namespace BriveDor
 {

@@ -71,7 +71,7 @@ namespace BriveDor
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.MeasureWaveformQuality = YesNoParameter.Yes;
                 parameters.RadioConfiguration = CdmaRadioConfiguration.Rc1Rc2;
-                parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+                parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
                 // The parse ignores case, but a value that is not a member of the enum throws
                 // before the try block is reached.
                 parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType),

@@ -1,4 +1,4 @@
-using BriveDor.MeasureProcessing;
+using MeasureProcessing;
 using Pritatro.NexTestEquipment.TestSet;
 using System;
 
@@ -88,7 +88,7 @@ namespace BriveDor
                 calPar.AdditionalWaitTimeSec = this.GetDefault(device, "Cdma_Test_Additional_Wait_Time_Sec", "0");
                 calPar.DoCdmaEventDetection = this.GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
                 //MeasureProcessTxPow Parameters
-                MeasureProcessing.MeasureProcessParameters TxPowerMeasureProcessParameters;
+                MeasureProcessing.MeasureProcessParameters TxPowerMeasureProcessParameters = new MeasureProcessing.MeasureProcessParameters();
                 TxPowerMeasureProcessParameters.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
                 TxPowerMeasureProcessParameters.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 TxPowerMeasureProcessParameters.ProcessName = "TX_POWER";
@@ -98,7 +98,7 @@ namespace BriveDor
                 TxPowerMeasureProcessParameters.Timeout = 5.0;
                 TxPowerMeasureProcessParameters.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(testapplication.Testapplication.Logger.LogMessage);
                 //MeasureProcessFreqErr Parameters
-                MeasureProcessing.MeasureProcessParameters FreqErrorMeasureProcessParameters;
+                MeasureProcessing.MeasureProcessParameters FreqErrorMeasureProcessParameters = new MeasureProcessing.MeasureProcessParameters();
                 FreqErrorMeasureProcessParameters.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
                 FreqErrorMeasureProcessParameters.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 FreqErrorMeasureProcessParameters.ProcessName = "FREQ_ERR";
@@ -108,7 +108,7 @@ namespace BriveDor
                 FreqErrorMeasureProcessParameters.Timeout = 5.0;
                 FreqErrorMeasureProcessParameters.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(testapplication.Testapplication.Logger.LogMessage);
                 //MeasureProcessTimeErr Parameters
-                MeasureProcessing.MeasureProcessParameters TimeErrorMeasureProcessParameters;
+                MeasureProcessing.MeasureProcessParameters TimeErrorMeasureProcessParameters = new MeasureProcessing.MeasureProcessParameters();
                 TimeErrorMeasureProcessParameters.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
                 TimeErrorMeasureProcessParameters.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 TimeErrorMeasureProcessParameters.ProcessName = "TIME_ERR";
@@ -118,7 +118,7 @@ namespace BriveDor
                 TimeErrorMeasureProcessParameters.Timeout = 5.0;
                 TimeErrorMeasureProcessParameters.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(testapplication.Testapplication.Logger.LogMessage);
                 //MeasureProcessWavQual Parameters
-                MeasureProcessing.MeasureProcessParameters WaveformQualityMeasureProcessParameters;
+                MeasureProcessing.MeasureProcessParameters WaveformQualityMeasureProcessParameters = new MeasureProcessing.MeasureProcessParameters();
                 WaveformQualityMeasureProcessParameters.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
                 WaveformQualityMeasureProcessParameters.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 WaveformQualityMeasureProcessParameters.ProcessName = "WAVEFORM_QUALITY";
@@ -128,7 +128,7 @@ namespace BriveDor
                 WaveformQualityMeasureProcessParameters.Timeout = 5.0;
                 WaveformQualityMeasureProcessParameters.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(testapplication.Testapplication.Logger.LogMessage);
                 //MeasureProcessSplat Parameters
-                MeasureProcessing.MeasureProcessParameters SplatterMeasureProcessParameters;
+                MeasureProcessing.MeasureProcessParameters SplatterMeasureProcessParameters = new MeasureProcessing.MeasureProcessParameters();
                 SplatterMeasureProcessParameters.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
                 SplatterMeasureProcessParameters.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 SplatterMeasureProcessParameters.ProcessName = "SPLATTER";
@@ -138,7 +138,7 @@ namespace BriveDor
                 SplatterMeasureProcessParameters.Timeout = 5.0;
                 SplatterMeasureProcessParameters.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(testapplication.Testapplication.Logger.LogMessage);
                 //MeasureProcessrssi Parameters
-                MeasureProcessing.MeasureProcessParameters RssiMeasureProcessParameters;
+                MeasureProcessing.MeasureProcessParameters RssiMeasureProcessParameters = new MeasureProcessing.MeasureProcessParameters();
                 RssiMeasureProcessParameters.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
                 RssiMeasureProcessParameters.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 RssiMeasureProcessParameters.ProcessName = "RSSI";

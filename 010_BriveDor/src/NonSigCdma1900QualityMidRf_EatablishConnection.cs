@@ -104,7 +104,7 @@ namespace BriveDor
             calParams.EnableCalibration = YesNoParameter.No;
             // Read as a typed bool. The 800 step converts a string instead, but both default to
             // true.
-            calParams.DoCdmaEventDetection = GetDefault<bool>(device, "Do_Cdma_Event_Detection_true_false", true);
+            calParams.DoCdmaEventDetection = GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
 
 
             // Initializes all the measurement parameters //

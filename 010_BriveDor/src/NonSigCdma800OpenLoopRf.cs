@@ -81,7 +81,7 @@ namespace BriveDor
                 #region Open loop Parameters
                 #region Calibration Parameters
                 foundryNonSigCDMAParams.EnableCalibration = YesNoParameter.No;
-                foundryNonSigCDMAParams.AdditionalWaitTimeSec = (string)GetDefault(device, "Cdma_Test_Additional_Wait_Time_Sec", "0");
+                foundryNonSigCDMAParams.AdditionalWaitTimeSec = GetDefault(device, "Cdma_Test_Additional_Wait_Time_Sec", "0");
                 foundryNonSigCDMAParams.DoCdmaEventDetection = (bool)GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
                 #endregion
 

@@ -3,6 +3,7 @@ namespace BriveDor
     using System;
     using ZendaZa;
     using Pritatro.NexTestEquipment.TestSet;
+    using Calc;
     using Testapplication = testapplication.Testapplication;
     /// <summary>
     /// One non-signaling CDMA 800 step that checks RSSI and open-loop transmit power on a single
@@ -51,7 +52,7 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.MeasureWaveformQuality = YesNoParameter.No;
             parameters.RadioConfiguration = Pritatro.NexTestEquipment.TestSet.CdmaRadioConfiguration.Rc3;
-            parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+            parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
             // Enum.Parse is case-sensitive. It throws ArgumentException if the configured string
             // is not a ReceiverPathControlType member name, so a typo in the device default fails
             // the whole step.

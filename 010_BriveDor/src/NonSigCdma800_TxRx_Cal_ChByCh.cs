@@ -132,7 +132,7 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.MeasureWaveformQuality = YesNoParameter.No;
             parameters.RadioConfiguration = CdmaRadioConfiguration.Rc1Rc2;
-            parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+            parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
             parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType),
                 GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"), true);
             parameters.Ser95PctConfidenceState = OnOffState.On;

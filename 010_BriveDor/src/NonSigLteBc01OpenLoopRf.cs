@@ -1,3 +1,4 @@
+using SignalType = ZendaZa.SignalType;
 using Pritatro.NexTestEquipment.TestSet;
 using System;
 using System.Windows.Forms;
@@ -108,14 +109,14 @@ namespace BriveDor
 			parameters.EnableCalibration = YesNoParameter.No;
 
             // Measurement processes
-            testapplication.MeasureProcessing.MeasureProcessParameters txPowerMeasureProcess = new testapplication.MeasureProcessing.MeasureProcessParameters();
-            testapplication.MeasureProcessing.MeasureProcessParameters rssiMeasureProcess = new testapplication.MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters txPowerMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters rssiMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
 
             // Average TxPower measure process.
             txPowerMeasureProcess.HighLimit = 40.0;
             txPowerMeasureProcess.LowLimit = -70.0;
-            txPowerMeasureProcess.MeasureCriteria = testapplication.MeasureProcessing.MeasureCriteria.StableInSpec;
-            txPowerMeasureProcess.MeasureReturnType = testapplication.MeasureProcessing.MeasureReturnType.Average;
+            txPowerMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
+            txPowerMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
             txPowerMeasureProcess.ProcessName = "OPEN_LOOP_POWER";
             txPowerMeasureProcess.ReadingsToMeetCriteria = 3;
             txPowerMeasureProcess.Resolution = 0.1;
@@ -126,8 +127,8 @@ namespace BriveDor
             // Average RSSI measure process.
             rssiMeasureProcess.HighLimit = -10.0;
             rssiMeasureProcess.LowLimit = -110.0;
-            rssiMeasureProcess.MeasureCriteria = testapplication.MeasureProcessing.MeasureCriteria.StableInSpec;
-            rssiMeasureProcess.MeasureReturnType = testapplication.MeasureProcessing.MeasureReturnType.Average;
+            rssiMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
+            rssiMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
             rssiMeasureProcess.ProcessName = "RSSI";
             rssiMeasureProcess.ReadingsToMeetCriteria = 3;
             rssiMeasureProcess.Resolution = 0.1;

@@ -100,16 +100,16 @@ namespace BriveDor
             parameters.EnableCalibration = YesNoParameter.No;
 
             // Measurement processes
-            testapplication.MeasureProcessing.MeasureProcessParameters txPowerMeasureProcess = new testapplication.MeasureProcessing.MeasureProcessParameters();
-            testapplication.MeasureProcessing.MeasureProcessParameters aclrMeasureProcess = new testapplication.MeasureProcessing.MeasureProcessParameters();
-            testapplication.MeasureProcessing.MeasureProcessParameters modulationMeasureProcess = new testapplication.MeasureProcessing.MeasureProcessParameters();
-            testapplication.MeasureProcessing.MeasureProcessParameters freqErrorMeasureProcess = new testapplication.MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters txPowerMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters aclrMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters modulationMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters freqErrorMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
 
             // Average TxPower measure process.
-            txPowerMeasureProcess.MeasureCriteria = testapplication.MeasureProcessing.MeasureCriteria.Stable;
+            txPowerMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
             // Stable mode with 3 readings at most 0.4 apart, averaged. For example, 22.1, 22.3 and
             // 22.4 are within 0.3 of each other, so they pass and average to about 22.27.
-            txPowerMeasureProcess.MeasureReturnType = testapplication.MeasureProcessing.MeasureReturnType.Average;
+            txPowerMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
             txPowerMeasureProcess.ProcessName = "TX_POWER";
             txPowerMeasureProcess.ReadingsToMeetCriteria = 3;
             txPowerMeasureProcess.Resolution = 0.1;
@@ -126,10 +126,10 @@ namespace BriveDor
 
 
             // ACLR measure process.
-            aclrMeasureProcess.MeasureCriteria = testapplication.MeasureProcessing.MeasureCriteria.ReadingCount;
+            aclrMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.ReadingCount;
             // ACLR takes a single reading and returns it as is. The stability delta of 0 plays no
             // part when only one reading is needed.
-            aclrMeasureProcess.MeasureReturnType = testapplication.MeasureProcessing.MeasureReturnType.LastOne;
+            aclrMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.LastOne;
             aclrMeasureProcess.ProcessName = "ACLR";
             aclrMeasureProcess.ReadingsToMeetCriteria = 1;
             aclrMeasureProcess.Resolution = 0.1;
@@ -167,8 +167,8 @@ namespace BriveDor
 
 
             // EVM measure process.
-            modulationMeasureProcess.MeasureCriteria = testapplication.MeasureProcessing.MeasureCriteria.Stable;
-            modulationMeasureProcess.MeasureReturnType = testapplication.MeasureProcessing.MeasureReturnType.Average;
+            modulationMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            modulationMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
             modulationMeasureProcess.ProcessName = "EVM";
             modulationMeasureProcess.ReadingsToMeetCriteria = 2;
             modulationMeasureProcess.Resolution = 0.1;
@@ -220,8 +220,8 @@ namespace BriveDor
             parameters.EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec[0] = EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec;
 
             // Freq error measure process.
-            freqErrorMeasureProcess.MeasureCriteria = testapplication.MeasureProcessing.MeasureCriteria.Stable;
-            freqErrorMeasureProcess.MeasureReturnType = testapplication.MeasureProcessing.MeasureReturnType.Average;
+            freqErrorMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            freqErrorMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
             freqErrorMeasureProcess.ProcessName = "FREQ_ERROR";
             freqErrorMeasureProcess.ReadingsToMeetCriteria = 2;
             // The resolution of 0.001 is finer than the ±0.1 limit, so readings near the edge are

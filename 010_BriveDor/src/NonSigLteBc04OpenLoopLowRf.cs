@@ -3,7 +3,6 @@ using System.Linq;
 using BriveDor;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using DalbeVan;
 
 
 namespace BriveDor

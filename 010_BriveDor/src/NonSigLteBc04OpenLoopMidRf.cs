@@ -6,6 +6,7 @@ using ZendaZa;
 using MotoCfc;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
+using MeasureProcessing;
 
 namespace BriveDor
 {

@@ -1,3 +1,4 @@
+using testapplication;
 using System;
 using System.Threading;
 using System.Windows.Forms;
@@ -6,6 +7,7 @@ using ZendaZa;
 using MotoCfc;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
+using MeasureProcessing;
 
 namespace BriveDor
 {

@@ -4,7 +4,7 @@ using ZendaZa;
 using Microsoft.SqlServer.Server;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
-using Logger = testapplication.Testapplication.Logger;
+using static testapplication.Testapplication;
 
 namespace BriveDor
 {

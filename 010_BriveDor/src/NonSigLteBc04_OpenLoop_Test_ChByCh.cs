@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
@@ -55,7 +56,7 @@ namespace BriveDor
                         m_LteNonsignaling.SetCalTable(rfCalTable);
                         m_LteNonsignaling.SetTestSet(testSet);
                         m_LteNonsignaling.SetModel(device.Model);
-                        m_LteNonsignaling.SetLog(Log);
+                        m_LteNonsignaling.SetLog(Moto.Log);
                         m_LteNonsignaling.SetDevice(device);
                         m_LteNonsignaling.SetRfTest(this);
                         m_LteNonsignaling.Execute();

@@ -62,7 +62,7 @@ namespace BriveDor
                         ltenonsig.SetCalTable(this.rfCalTable);
                         ltenonsig.SetTestSet(this.testSet);
                         ltenonsig.SetModel(device.Model);
-                        ltenonsig.SetLog(Log);
+                        ltenonsig.SetLog(Moto.Log);
                         ltenonsig.SetDevice(device);
                         ltenonsig.SetRfTest(this);
 

@@ -1,6 +1,7 @@
 using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
+using Calc;
 using Testapplication = testapplication.Testapplication;
 namespace BriveDor
 {
@@ -108,10 +109,10 @@ namespace BriveDor
             // attempt per channel.
             parameters.EstablishConnection = YesNoParameter.Yes;
             parameters.EvaluateAndLogResults = YesNoParameter.Yes;
-            parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+            parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Config4;
             parameters.TerminateConnection = YesNoParameter.Yes;
-            parameters.TransmitterPath = Pritatro.NexTestEquipment.TestSet.TransmitterPath.Tx0;
+            parameters.TransmitterPath = BriveDor.TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new Int32[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;

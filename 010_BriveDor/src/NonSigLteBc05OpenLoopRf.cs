@@ -3,7 +3,6 @@ using ZendaZa;
 using BriveDor;
 using testapplication;
 using MeasureProcessing;
-using testapplication.Measurement;
 namespace BriveDor
 {
     /// <summary>

@@ -1,3 +1,4 @@
+using SignalType = ZendaZa.SignalType;
 using System;
 using MotoCfc;
 using Pritatro.NexTestEquipment.TestSet;

@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 namespace BriveDor
 {
     using System;
@@ -24,7 +25,7 @@ namespace BriveDor
         /// <param name="device">The device.</param>
         /// <param name="cache">The cache.</param>
         /// <returns></returns>
-        protected override ZendaZa.StepResult TestRun(IDevice device, ICache cache)
+        protected override StepResult TestRun(IDevice device, ICache cache)
         {
             // The mid-channel pair comes from per-model settings. 5230/23230 is used only when the
             // model has no such setting.
@@ -152,7 +153,7 @@ namespace BriveDor
                 testObject.SetCalTable(rfCalTable);
                 testObject.SetTestSet(testSet);
                 testObject.SetModel(device.Model);
-                testObject.SetLog(Log);
+                testObject.SetLog(Moto.Log);
                 testObject.SetDevice(device);
                 testObject.SetRfTest(this);
                 testObject.Execute();

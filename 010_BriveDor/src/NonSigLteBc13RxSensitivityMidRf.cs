@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 namespace BriveDor
 {
     using System;
@@ -24,7 +25,7 @@ namespace BriveDor
         /// <param name="device">The device.</param>
         /// <param name="cache">The cache.</param>
         /// <returns></returns>
-        protected override ZendaZa.StepResult TestRun(IDevice device, ICache cache)
+        protected override StepResult TestRun(IDevice device, ICache cache)
         {
             int midChannelDownlink = GetDefault(device, "Lte_Bc13_Mid_Channel_Downlink", 5230);
             int midChannelUplink = GetDefault(device, "Lte_Bc13_Mid_Channel_Uplink", 23230);
@@ -187,7 +188,7 @@ namespace BriveDor
                 testObject.SetCalTable(rfCalTable);
                 testObject.SetTestSet(testSet);
                 testObject.SetModel(device.Model);
-                testObject.SetLog(Log);
+                testObject.SetLog(Moto.Log);
                 testObject.SetDevice(device);
                 testObject.SetRfTest(this);
                 testObject.Execute();

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
-using testapplication.Testapplication;
+using testapplication;
 using MeasureProcessing;
 using System.Xml.Serialization;
 

@@ -1,10 +1,8 @@
+using SignalType = ZendaZa.SignalType;
 using System;
-using Pritatro.Mediatek.UutDriver;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
-using ActiveDut = Pritatro.Mediatek.UutDriver.ActiveDut;
 using IDevice = ZendaZa.IDevice;
-using MeasureCommon = MeasureProcessing.MeasureCommon;
 using MeasureCriteria = MeasureProcessing.MeasureCriteria;
 using MeasureProcessParameters = MeasureProcessing.MeasureProcessParameters;
 using MeasureReturnType = MeasureProcessing.MeasureReturnType;

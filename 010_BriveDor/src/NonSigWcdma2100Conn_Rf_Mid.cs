@@ -7,7 +7,6 @@ using System.Xml.Serialization;
 using System.Xml.Schema;
 using Calc;
 using System.Management;
-using QSPRSchedulerWrapper;
 using ZendaZa;
 
 using BriveDor;

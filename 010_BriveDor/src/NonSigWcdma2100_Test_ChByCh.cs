@@ -9,7 +9,6 @@ using System.IO;
 using Calc;
 using System.Threading;
 using System.Management;
-using QSPRSchedulerWrapper;
 using ZendaZa;
 using BriveDor;
 

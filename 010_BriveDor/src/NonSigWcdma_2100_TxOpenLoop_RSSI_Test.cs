@@ -57,9 +57,9 @@ namespace BriveDor
                 parameters.DownlinkChannels[0] = Convert.ToUInt16(downlinkChannels[j]);
                 parameters.UplinkChannels = new ushort[1];
                 parameters.UplinkChannels[0] = Convert.ToUInt16(uplinkChannels[j]);
-                parameters.Ber95PctConfidenceState = Pritatro.NexTestEquipment.TestSet.OnOffState.On;
+                parameters.Ber95PctConfidenceState = BriveDor.OnOffState.On;
                 parameters.BerBitsToMeasure = 10000;
-                parameters.BerCoordination = Pritatro.NexTestEquipment.TestSet.EventCoordination.Synchronous;
+                parameters.BerCoordination = BriveDor.EventCoordination.Synchronous;
                 parameters.BetaC = 8;
                 parameters.BetaD = 15;
                 parameters.CpichLevel = -3.3;
@@ -85,14 +85,14 @@ namespace BriveDor
                 parameters.PichLevel = -8.3;
                 parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Algorithm2;
                 parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.Db1;
-                parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+                parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
                 parameters.SccpchLevel = -5.3;
                 parameters.SchLevel = -8.3;
                 parameters.TerminateConnection = YesNoParameter.No;
                 parameters.UplinkPowerControl = Pritatro.NexTestEquipment.TestSet.PowerControlBitsPattern.Alternating;
                 // Uplink power control is off here, so the phone sets its power open loop from the
                 // received level, which is what this test measures.
-                parameters.UplinkPowerControlState = Pritatro.NexTestEquipment.TestSet.OnOffState.Off;
+                parameters.UplinkPowerControlState = BriveDor.OnOffState.Off;
                 // Read from the model defaults. A missing key falls back to "0".
                 parameters.AdditionalWaitTimeSec = GetDefault(device, "Wcdma_Test_Additional_Wait_Time_Sec", "0");
                 MeasureProcessing.MeasureProcessParameters txPowerProcess = new MeasureProcessing.MeasureProcessParameters();
@@ -389,9 +389,9 @@ namespace BriveDor
                 parameters.DownlinkChannels[0] = Convert.ToUInt16(downlinkChannels[j]);
                 parameters.UplinkChannels = new ushort[1];
                 parameters.UplinkChannels[0] = Convert.ToUInt16(uplinkChannels[j]);
-                parameters.Ber95PctConfidenceState = Pritatro.NexTestEquipment.TestSet.OnOffState.On;
+                parameters.Ber95PctConfidenceState = BriveDor.OnOffState.On;
                 parameters.BerBitsToMeasure = 10000;
-                parameters.BerCoordination = Pritatro.NexTestEquipment.TestSet.EventCoordination.Synchronous;
+                parameters.BerCoordination = BriveDor.EventCoordination.Synchronous;
                 parameters.BetaC = 8;
                 parameters.BetaD = 15;
                 parameters.CpichLevel = -3.3;
@@ -417,16 +417,16 @@ namespace BriveDor
                 parameters.PichLevel = -8.3;
                 parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Algorithm2;
                 parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.Db1;
-                parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+                parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
                 parameters.SccpchLevel = -5.3;
                 parameters.SchLevel = -8.3;
                 parameters.TerminateConnection = YesNoParameter.No;
                 // Calibration keeps uplink power control on with an all-zeros pattern. The
                 // open-loop test uses alternating bits with control off.
                 parameters.UplinkPowerControl = Pritatro.NexTestEquipment.TestSet.PowerControlBitsPattern.AllZeros;
-                parameters.UplinkPowerControlState = Pritatro.NexTestEquipment.TestSet.OnOffState.On;
+                parameters.UplinkPowerControlState = BriveDor.OnOffState.On;
                 /// Enable calibration
-                parameters.EnableCalibration = Pritatro.MVMG.Automation.Framework.TestSteps.YesNoParameter.Yes;
+                parameters.EnableCalibration = YesNoParameter.Yes;
                 // The default wait is "1" second here, against "0" for the open-loop test.
                 parameters.AdditionalWaitTimeSec = GetDefault(device, "Wcdma_Cal_Test_Additional_Wait_Time_Sec", "1");
                 TestSpec txPowerSpec = new TestSpec();
@@ -681,7 +681,7 @@ namespace BriveDor
             parameters.BetaD = 15;
             parameters.DpchChannelCode = 9;
             parameters.ExpectedUplinkPower = 24;
-            parameters.UplinkPowerControlState = Pritatro.NexTestEquipment.TestSet.OnOffState.On;
+            parameters.UplinkPowerControlState = BriveDor.OnOffState.On;
             parameters.DownlinkPowerForConnection = -65;
             parameters.DpchLevel = -10.3;
             parameters.CpichLevel = -3.3;
@@ -706,7 +706,7 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.PccpchLevel = -8.3;
             parameters.PichLevel = -8.3;
-            parameters.ReceiverPath = Pritatro.NexTestEquipment.TestSet.ReceiverPath.Main;
+            parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
             parameters.SchLevel = -8.3;
             parameters.TerminateConnection = YesNoParameter.Yes;
             try

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 
 //parents that implement ICloneable must not contain any data entry that nulls out their children

@@ -1644,7 +1644,7 @@ namespace BriveDor
                 }
             }
 
-            foreach(FieldInfo fieldInfo in this.GetType().GetFields())
+            foreach(FieldInfo fieldInfo in this.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 try
                 {
@@ -1692,7 +1692,7 @@ namespace BriveDor
                 info.AddValue("<" + propertyInfo.Name + ">k__BackingField", propertyInfo.GetValue(this, null));
             }
 
-            foreach(FieldInfo fieldInfo in this.GetType().GetFields())
+            foreach(FieldInfo fieldInfo in this.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
                 if(fieldInfo.FieldType.IsPublic == true)
                 {

@@ -14,7 +14,7 @@ namespace BriveDor
     /// match the instrument. After a reset or a manual change on the front panel, Reset has to run
     /// to clear the cache.
     /// </summary>
-    public class PowerSupply_Agilent663xx : PowerSupply, ZendaZa.IPowerSupply
+    public class PowerSupply_Agilent663xx : PowerSupply, ZendaZa.IPowerSupply_Agilent
     {
         private string TAG
         {
@@ -307,7 +307,7 @@ namespace BriveDor
         /// </summary>
         private double pwrSupplyStateOutputVoltage = double.NaN;
         private double pwrSupplyStateCurrentLimit = double.NaN;
-        private OutputState pwrSupplyStateOutputState = OutputState.Off;
+        private ZendaZa.OutputState pwrSupplyStateOutputState = ZendaZa.OutputState.Off;
         private string pwrSupplyStateChannel
         {
             get
@@ -316,7 +316,7 @@ namespace BriveDor
             }
         }
         private string pwrSupplyStateModel = String.Empty;
-        private CapacitanceCompensation pwrSupplyStateLoadCapacitanceCompensation;
+        private ZendaZa.CapacitanceCompensation pwrSupplyStateLoadCapacitanceCompensation;
         /// <summary>
         /// The sample limits match the instrument: at most 4096 points, with a smallest sample
         /// interval of 15.6 µs given in seconds.
@@ -343,7 +343,7 @@ namespace BriveDor
                 return "2";
             }
         }
-        private CurrentMeasureRange pwrSupplyStateCurrentMeasureRange = CurrentMeasureRange.Auto;
+        private ZendaZa.CurrentMeasureRange pwrSupplyStateCurrentMeasureRange = ZendaZa.CurrentMeasureRange.Auto;
         private bool pwrSupplyStateCurrentMeasureRangeChangeIfNecessary = true;
         private double pwrSupplyStateMeasurementSampleRate = double.NaN;//in microseconds
         private double pwrSupplyStateNumberOfSamplePoints = double.NaN;
@@ -571,14 +571,14 @@ namespace BriveDor
             if (pwrSupplyStateCurrentMeasureRangeChangeIfNecessary == true && pwrSupplyStateChannel == "1")                       
             {
                 
-                if (pwrSupplyStateCurrentMeasureRange == CurrentMeasureRange.Low && Math.Abs(currentReading) > 0.020)
+                if (pwrSupplyStateCurrentMeasureRange == ZendaZa.CurrentMeasureRange.Low && Math.Abs(currentReading) > 0.020)
                 {//if measured currentreading is larger than 20mA at Low current measurement range, we need to switch current measurement mode  to High
                     Logger.LogMessage(TAG, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Need to set current measurement range to high.", TraceEventType.Information);
                     this.SetCurrentMeasureRange(CurrentMeasureRange.High.ToString());
                     pwrSupplyStateCurrentMeasureRangeChangeIfNecessary = true;
                     currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", -9019992), System.Globalization.CultureInfo.InvariantCulture);
                 }
-                else if (pwrSupplyStateCurrentMeasureRange == CurrentMeasureRange.High && Math.Abs(currentReading) <= 0.020)
+                else if (pwrSupplyStateCurrentMeasureRange == ZendaZa.CurrentMeasureRange.High && Math.Abs(currentReading) <= 0.020)
                 {//if measured current reading is less than 20mA at High measurement value, we need to switch current measurement mode to Low to increase the measurement resolution.
                     Logger.LogMessage(TAG, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Need to set current measurement range to low.", TraceEventType.Information);
                     SetCurrentMeasureRange(CurrentMeasureRange.Low.ToString());
@@ -588,7 +588,7 @@ namespace BriveDor
             }
             else
             {
-                if (pwrSupplyStateCurrentMeasureRange == CurrentMeasureRange.Low && Math.Abs(currentReading) > 0.020)
+                if (pwrSupplyStateCurrentMeasureRange == ZendaZa.CurrentMeasureRange.Low && Math.Abs(currentReading) > 0.020)
                 {
                     //If current measurement switching is not permit, and we measured a current reading larger than 20mA, we have to return fail.
                     //Over-range issue occurred. Please check the measurement range of the current measuring instruement!
@@ -719,10 +719,10 @@ namespace BriveDor
 
             pwrSupplyStateOutputVoltage = double.NaN;
             pwrSupplyStateCurrentLimit = double.NaN;
-            pwrSupplyStateOutputState = OutputState.Off;
+            pwrSupplyStateOutputState = ZendaZa.OutputState.Off;
             pwrSupplyStateModel = String.Empty;	
-            pwrSupplyStateLoadCapacitanceCompensation = CapacitanceCompensation.None;
-            pwrSupplyStateCurrentMeasureRange = CurrentMeasureRange.Auto;
+            pwrSupplyStateLoadCapacitanceCompensation = ZendaZa.CapacitanceCompensation.None;
+            pwrSupplyStateCurrentMeasureRange = ZendaZa.CurrentMeasureRange.Auto;
             pwrSupplyStateCurrentMeasureRangeChangeIfNecessary = true;
             pwrSupplyStateMeasurementSampleRate = double.NaN;
             pwrSupplyStateNumberOfSamplePoints = double.NaN;

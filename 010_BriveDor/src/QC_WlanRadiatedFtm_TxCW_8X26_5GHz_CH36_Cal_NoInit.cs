@@ -2,9 +2,9 @@ using System;
 using System.Windows.Forms;
 
 using ZendaZa;
-using MeasLogging = BriveDor.MeasureProcessing.MeasLoggingHandler;
+using MeasLogging = MeasureProcessing.MeasLoggingHandler;
 using Pritatro.NexTestEquipment.TestSet;
-using BriveDor.MeasureProcessing;
+using MeasureProcessing;
 using Moto;
 using PnPDeviceManagement;
 

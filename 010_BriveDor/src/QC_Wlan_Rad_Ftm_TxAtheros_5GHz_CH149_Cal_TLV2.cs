@@ -1,7 +1,7 @@
 using System;
 
 using ZendaZa;
-using BriveDor.MeasureProcessing;
+using MeasureProcessing;
 using Moto;
 using PnPDeviceManagement;
 

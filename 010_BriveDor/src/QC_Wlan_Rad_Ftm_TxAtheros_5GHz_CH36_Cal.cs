@@ -1,15 +1,16 @@
 using System.Windows.Forms;
 
 using ZendaZa;
-using MeasLogging = BriveDor.MeasureProcessing.MeasLoggingHandler;
+using MeasLogging = MeasureProcessing.MeasLoggingHandler;
 using Pritatro.NexTestEquipment.TestSet;
-using BriveDor.MeasureProcessing;
+using MeasureProcessing;
 using Moto;
 using PnPDeviceManagement;
 
 using testcommandsharp;
 using QualcommCommands;
 using System.Timers;
+using testapplication;
 
 namespace BriveDor
 {

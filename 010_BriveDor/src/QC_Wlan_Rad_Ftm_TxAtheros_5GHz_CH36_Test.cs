@@ -2,15 +2,16 @@ using System;
 using System.Windows.Forms;
 
 using ZendaZa;
-using MeasLogging = BriveDor.MeasureProcessing.MeasLoggingHandler;
+using MeasLogging = MeasureProcessing.MeasLoggingHandler;
 using Pritatro.NexTestEquipment.TestSet;
-using BriveDor.MeasureProcessing;
+using MeasureProcessing;
 using Moto;
 using PnPDeviceManagement;
 
 using testcommandsharp; 
 using QualcommCommands;
 using System.Collections.Generic;
+using testapplication;
 
 namespace BriveDor
 {

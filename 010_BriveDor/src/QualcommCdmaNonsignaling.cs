@@ -182,7 +182,7 @@ namespace BriveDor
 
             // Set up and execute the AssignCdmaReverseFCH command
             assignReverseFchCmd.RadioConfig = parameters.RadioConfiguration;
-            if (parameters.ReversePowerControlState == Pritatro.NexTestEquipment.TestSet.OnOffState.On)
+            if (parameters.ReversePowerControlState == BriveDor.OnOffState.On)
             {
                 assignReverseFchCmd.ReversePowerControl = AssignCdmaReverseFCH.ReversePowerControlState.Enabled;
             }
@@ -323,7 +323,7 @@ namespace BriveDor
                     // Set up and execute the CdmaHardHandoff command
                     cdmaHardHandoffCmd.Band = parameters.Band;
                     cdmaHardHandoffCmd.Channel = parameters.Channel;
-                    if (parameters.ReversePowerControlState == Pritatro.NexTestEquipment.TestSet.OnOffState.On)
+                    if (parameters.ReversePowerControlState == BriveDor.OnOffState.On)
                     {
                         cdmaHardHandoffCmd.ReversePowerControl = CdmaHardHandoff.ReversePowerControlState.Enabled;
                     }
@@ -753,7 +753,7 @@ namespace BriveDor
                         {
                             try
                             {
-                                Calc.ConfidenceInterval.Get(out ser95PctConfidenceLowValue,
+                                Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out ser95PctConfidenceLowValue,
                                     out ser95PctConfidenceHighValue,
                                     (int)(getCdmaFchStatsCmd.TotalSymbolErrors),
                                     (int)(getCdmaFchStatsCmd.TotalSymbols),
@@ -813,7 +813,7 @@ namespace BriveDor
                         {
                             try
                             {
-                                Calc.ConfidenceInterval.Get(out fer95PctConfidenceLowValue,
+                                Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out fer95PctConfidenceLowValue,
                                     out fer95PctConfidenceHighValue,
                                     (int)(getCdmaFchStatsCmd.TotalFrameErrors),
                                     (int)(getCdmaFchStatsCmd.TotalFrames),
@@ -919,7 +919,7 @@ namespace BriveDor
                         {
                             try
                             {
-                                Calc.ConfidenceInterval.Get(out ser95PctConfidenceLowValue,
+                                Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out ser95PctConfidenceLowValue,
                                     out ser95PctConfidenceHighValue,
                                     (int)(totalSymbolErrors),
                                     (int)(totalSymbols),
@@ -1006,7 +1006,7 @@ namespace BriveDor
                         {
                             try
                             {
-                                Calc.ConfidenceInterval.Get(out fer95PctConfidenceLowValue,
+                                Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out fer95PctConfidenceLowValue,
                                     out fer95PctConfidenceHighValue,
                                     (int)(ferLog.TotalFchFrameErrors),
                                     (int)(ferLog.TotalFchFrames),

@@ -1,8 +1,9 @@
 using System;
+using SignalType = ZendaZa.SignalType;
 using System.Threading;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
-using testapplication.Testapplication;
+using static testapplication.Testapplication;
 
 namespace BriveDor
 {

@@ -241,7 +241,7 @@ namespace BriveDor
         {
             // Disable Carrier Aggregation if making a single carrier measurement; otherwise LTE connection status will not be ready,
             // so then throwing off the establishConnection operation in next step.
-            if (parameters.CaSccBand == 0xFFFF && LastCaSccEnableExecuted != null)
+            if (parameters.CaSccBand == RfBand.NONE && LastCaSccEnableExecuted != null)
             {
                 Testapplication.Logger.LogMessage(logEquipName, "Connect", "Disabling DUT carrier aggregation secondary component carrier...", TraceEventType.Information);
                 // The record is cleared before the device calls. If a connection check or the
@@ -273,7 +273,7 @@ namespace BriveDor
                     this.CheckLteConnectionState(true);
 
                     // Execute handoff
-                    handoffCmd.Execute(devicePortNumber, this.deviceInterfaceType);
+                    handoffCmd.Execute(devicePortNumber, deviceInterfaceType);
 
                     // Confirm still connected to cell
                     this.CheckLteConnectionState(true);
@@ -298,7 +298,7 @@ namespace BriveDor
             }
 
             // Enable Carrier Aggregation SCC if performing measurement with carrier aggregation
-            if (parameters.CaSccBand != 0xFFFF)
+            if (parameters.CaSccBand != RfBand.NONE)
             {
                 // The secondary carrier is set up only after the handoff. The primary cell must
                 // already be connected, which the checks around the enable confirm.
@@ -500,7 +500,7 @@ namespace BriveDor
                     {
                         throw new TestApplicationException(TestAppErrorCode.DownlinkRxQualityThreadWasAborted, "", TraceEventType.Critical);
                     }
-                    if (parameters.CaSccBand == 0xFFFF)
+                    if (parameters.CaSccBand == RfBand.NONE)
                     {
                         // Single Carrier scenario to get simple single carrier numbers.
                         getDownlinkBlerReportCmd.Execute(devicePortNumber, deviceInterfaceType);
@@ -543,7 +543,7 @@ namespace BriveDor
                             // The confidence bounds come back as fractions and are scaled to
                             // percent below. The loop may stop early only when the upper bound is
                             // at or under HighLimit for the current DownlinkPowerIndex.
-                            Calc.ConfidenceInterval.Get(out blerLowLimit95Pct, out blerHighLimit95Pct, (int)totalBlockErrors, (int)totalBlocksReceived, 0.95);
+                            Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out blerLowLimit95Pct, out blerHighLimit95Pct, (int)totalBlockErrors, (int)totalBlocksReceived, 0.95);
                             blerLowLimit95Pct = blerLowLimit95Pct * 100.0; //scale to BLER % limits (i.e. 0.005 scaled to 0.5%)
                             blerHighLimit95Pct = blerHighLimit95Pct * 100.0; //scale to BLER % limits (i.e. 0.005 scaled to 0.5%)
 
@@ -560,7 +560,7 @@ namespace BriveDor
                         }
 
                         // Log BLER measurement information
-                        if (parameters.CaSccBand == 0xFFFF)
+                        if (parameters.CaSccBand == RfBand.NONE)
                         {
                             Testapplication.Logger.LogMessage(logEquipName, "BLER", string.Format("BLER Summary: BLER = {0:0.00}% | {1} | 95%ConfidenceBlerLowValue = {2:0.00}% | 95%ConfidenceBlerHighValue = {3:0.00}% | 95%ConfidenceMet = {4}",
                                 blerCurrentRaw, getDownlinkBlerReportCmd.ToString(), blerLowLimit95Pct, blerHighLimit95Pct, meets95PctConfidenceLimit), TraceEventType.Information);
@@ -573,7 +573,7 @@ namespace BriveDor
                     }
                     else //if not 95% confidence, then show blers without 95% confidence values.  Used mainly for debug purposes...
                     {
-                        if (parameters.CaSccBand == 0xFFFF)
+                        if (parameters.CaSccBand == RfBand.NONE)
                         {
                             Testapplication.Logger.LogMessage(logEquipName, "BLER", string.Format("BLER Summary: BLER = {0:0.00}% | {1}", blerCurrentRaw, getDownlinkBlerReportCmd.ToString()), TraceEventType.Information);
                         }
@@ -590,7 +590,7 @@ namespace BriveDor
                         blerFinalReading = blerCurrentRaw;
 
                         // Update single carrier or carrier aggregation throughput states
-                        if (parameters.CaSccBand == 0xFFFF)
+                        if (parameters.CaSccBand == RfBand.NONE)
                         {
                             this.DownlinkThroughput = this.getDownlinkBlerReportCmd.Throughput;
                         }
@@ -642,7 +642,7 @@ namespace BriveDor
                                 blerFinalReading = blerCurrentRaw;
 
                                 // Update single carrier or carrier aggregation throughput states
-                                if (parameters.CaSccBand == 0xFFFF)
+                                if (parameters.CaSccBand == RfBand.NONE)
                                 {
                                     this.DownlinkThroughput = this.getDownlinkBlerReportCmd.Throughput;
                                 }
@@ -697,7 +697,7 @@ namespace BriveDor
                 // BLER measurement loop
                 while (completedMeasurements == false)
                 {
-                    if (parameters.CaSccBand == 0xFFFF)
+                    if (parameters.CaSccBand == RfBand.NONE)
                     {
                         // Single Carrier scenario to get simple single carrier numbers.
                         getDownlinkBlerReportCmd.Execute(devicePortNumber, deviceInterfaceType);
@@ -732,7 +732,7 @@ namespace BriveDor
                         // Calculate the confidence interval
                         try
                         {
-                            Calc.ConfidenceInterval.Get(out blerLowLimit95Pct, out blerHighLimit95Pct, (int)totalBlockErrors, (int)totalBlocksReceived, 0.95);
+                            Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out blerLowLimit95Pct, out blerHighLimit95Pct, (int)totalBlockErrors, (int)totalBlocksReceived, 0.95);
                             blerLowLimit95Pct = blerLowLimit95Pct * 100.0; //scale to BLER % limits (i.e. 0.005 scaled to 0.5%)
                             blerHighLimit95Pct = blerHighLimit95Pct * 100.0; //scale to BLER % limits (i.e. 0.005 scaled to 0.5%)
 
@@ -749,7 +749,7 @@ namespace BriveDor
                         }
 
                         // Log BLER measurement information
-                        if (parameters.CaSccBand == 0xFFFF)
+                        if (parameters.CaSccBand == RfBand.NONE)
                         {
                             Testapplication.Logger.LogMessage(logEquipName, "BLER", string.Format("BLER Summary: BLER = {0:0.00}% | {1} | 95%ConfidenceBlerLowValue = {2:0.00}% | 95%ConfidenceBlerHighValue = {3:0.00}% | 95%ConfidenceMet = {4}",
                                 blerCurrentRaw, getDownlinkBlerReportCmd.ToString(), blerLowLimit95Pct, blerHighLimit95Pct, meets95PctConfidenceLimit), TraceEventType.Information);
@@ -762,7 +762,7 @@ namespace BriveDor
                     }
                     else //if not 95% confidence, then show blers without 95% confidence values.  Used mainly for debug purposes...
                     {
-                        if (parameters.CaSccBand == 0xFFFF)
+                        if (parameters.CaSccBand == RfBand.NONE)
                         {
                             Testapplication.Logger.LogMessage(logEquipName, "BLER", string.Format("BLER Summary: BLER = {0:0.00}% | {1}", blerCurrentRaw, getDownlinkBlerReportCmd.ToString()), TraceEventType.Information);
                         }
@@ -779,7 +779,7 @@ namespace BriveDor
                         BlerFinalReading = blerCurrentRaw;
 
                         // Update single carrier or carrier aggregation throughput states
-                        if (parameters.CaSccBand == 0xFFFF)
+                        if (parameters.CaSccBand == RfBand.NONE)
                         {
                             this.DownlinkThroughput = this.getDownlinkBlerReportCmd.Throughput;
                         }
@@ -828,7 +828,7 @@ namespace BriveDor
                                 BlerFinalReading = blerCurrentRaw;
 
                                 // Update single carrier or carrier aggregation throughput states
-                                if (parameters.CaSccBand == 0xFFFF)
+                                if (parameters.CaSccBand == RfBand.NONE)
                                 {
                                     this.DownlinkThroughput = this.getDownlinkBlerReportCmd.Throughput;
                                 }
@@ -877,7 +877,7 @@ namespace BriveDor
                         // Update the parameters with correct high/low limits
                         MeasureProcessing.MeasureProcessParameters rssiMeasureProcessParams = parameters.RssiMeasureProcess;
 #pragma warning disable 0618
-                        Pritatro.Common.Util.Torlalio.Log.Critical(System.Reflection.MethodBase.GetCurrentMethod().Name, string.Format("get RssiSpec[{0}]", parameters.LimitIndex));
+                        Torlalio.Log.Critical(System.Reflection.MethodBase.GetCurrentMethod().Name, string.Format("get RssiSpec[{0}]", parameters.LimitIndex));
 #pragma warning restore 0618
                         rssiMeasureProcessParams.LimitMeasCode = parameters.RssiSpec[parameters.LimitIndex].MeasCode;
                         rssiMeasureProcessParams.HighLimit = parameters.RssiSpec[parameters.LimitIndex].HighLimit;
@@ -889,7 +889,7 @@ namespace BriveDor
                 }
 
                 // Select which Rx chain to use for RSSI measurement
-                if (parameters.CaSccBand == 0xFFFF)
+                if (parameters.CaSccBand == RfBand.NONE)
                 {
                     // Rx chain 0 is used for main and 1 for diversity. Any other ReceiverPath
                     // leaves RxChain at the value from the previous call.

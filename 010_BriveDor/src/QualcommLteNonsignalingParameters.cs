@@ -12,6 +12,20 @@ namespace BriveDor
       }
 
       /// <summary>
+      /// Tolerance and targets the stored cal factors are checked against after a band's calibration.
+      /// </summary>
+      public CalLimits CalLimitsAndTarget { get; } = new CalLimits();
+
+      [Serializable]
+      public class CalLimits
+      {
+         public double CalibrationTolerance { get; set; }
+         public string DownlinkPowerForScpi { get; set; }
+         public double DesiredRxPower { get; set; }
+         public string UplinkPowerForScpi { get; set; }
+      }
+
+      /// <summary>
       /// Restores saved settings; only the base class's fields are read.
       /// </summary>
       public QualcommLteNonsignalingParameters(

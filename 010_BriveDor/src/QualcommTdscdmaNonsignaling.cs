@@ -397,7 +397,7 @@ namespace BriveDor
                             // Uses the cumulative counts, so the interval narrows as bits
                             // accumulate; ending early on an upper bound at or under the limit can
                             // stop well before bitsToMeasure.
-                            Calc.ConfidenceInterval.Get(out confidenceIntervalLowBound, out confidenceIntervalHighBound, totalBitsErrored, totalBitsMeasured, 0.95); // Get the 95% Confidence interval range
+                            Pritatro.DraleBex.Calc.ConfidenceInterval.Get(out confidenceIntervalLowBound, out confidenceIntervalHighBound, totalBitsErrored, totalBitsMeasured, 0.95); // Get the 95% Confidence interval range
                             confidenceIntervalLowBound = confidenceIntervalLowBound * 100; // Convert from fractional to percent
                             confidenceIntervalHighBound = confidenceIntervalHighBound * 100; // Convert from fractional to percent
 

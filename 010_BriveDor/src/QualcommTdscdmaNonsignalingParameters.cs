@@ -23,7 +23,7 @@ namespace BriveDor
 
             // BER coordination only applies when a bit-error-rate measurement is requested, so it
             // is disabled otherwise.
-            if (MeasureBer == YesNo.No)
+            if (MeasureBer == YesNoParameter.No)
             {
                 DisableParameter(Parameters.GetPropertyName<EventCoordination>(() => BerCoordination));
             }

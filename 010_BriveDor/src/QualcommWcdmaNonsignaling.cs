@@ -1,8 +1,9 @@
+using TestSetErrorCode = ZendaZa.TestSetErrorCode;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using Pritatro.DraleBex.Conversions;
-using Calc;
+using Pritatro.DraleBex.Calc;
 
 using testapplication;
 using testcommandsharp;

@@ -33,7 +33,7 @@ namespace BriveDor
 
             // BerCoordination is needed only when BER is measured; any MeasureBer value other than
             // Off enables it.
-            if (MeasureBer == EnableStatus.Off)
+            if (MeasureBer == YesNoParameter.No)
             {
                 DisableParameter(Parameters.GetPropertyName(() => BerCoordination));
             }

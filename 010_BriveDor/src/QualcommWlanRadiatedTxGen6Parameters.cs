@@ -4,7 +4,7 @@ using System.Linq;
 using QualcommCommands;
 
 using testcommandsharp;
-using MeasLogging = BriveDor.MeasureProcessing.MeasLoggingHandler;
+using MeasLogging = MeasureProcessing.MeasLoggingHandler;
 
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;

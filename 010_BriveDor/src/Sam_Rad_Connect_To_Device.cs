@@ -2,6 +2,7 @@ using System;
 using Moto;
 using ZendaZa;
 using testcommandsharp;
+using testapplication;
 using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor

@@ -8,6 +8,7 @@ using Calc;
 using System.Windows.Forms;
 using System.IO;
 using Microsoft.VisualBasic;
+using testapplication;
 using System.Runtime.InteropServices;
 using BriveDor;
 using SMTM_SHARP_DEMO;

@@ -20,7 +20,7 @@ namespace BriveDor
         protected int[] txTestChannels;
         protected int[] rxTestChannels;
         protected ICitUser citUser;
-        protected SamsungRadiatedWCDMATxParameters parameters;
+        protected QuavilorRadiatedWCDMATxParameters parameters;
 
         private string TAG
         {
@@ -87,7 +87,7 @@ namespace BriveDor
 
                     //run tx-cal
                     //init the Rf object, do all the necessary steps by calling a C# package
-                    parameters = new SamsungRadiatedWCDMATxParameters();
+                    parameters = new QuavilorRadiatedWCDMATxParameters();
                     parameters.Signal = SignalType.WCDMA;
                     parameters.Band = RfBand.WCDMA_Band1;
                     parameters.Channel = Convert.ToInt32(txTestChannels[i]);
@@ -118,7 +118,7 @@ namespace BriveDor
                     parameters.MeasuredPower = limit;
 
                     testcommandclass.InitializePNPManager(device.PortNumber, null);
-                    SamsungRadiatedWCDMATx txCal = new SamsungRadiatedWCDMATx(parameters);
+                    QuavilorRadiatedWCDMATx txCal = new QuavilorRadiatedWCDMATx(parameters);
                     txCal.SetPowerMeter(cache.Read<IPowerMeter>("powerMeter"));
                     txCal.SetCalTable(rfCalTable);
                     txCal.SetModel(device.Model);

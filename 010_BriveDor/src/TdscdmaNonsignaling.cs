@@ -19,6 +19,9 @@ namespace BriveDor
     {
         protected TdscdmaNonsignalingParameters be;
 
+        // The technology the cal factors, generator and analyzer are set up for.
+        protected SignalType BaseSignalType { get { return SignalType.TD_SCDMA; } }
+
         protected MeasureProcess TxPowerMeasProcess;
         protected MeasureProcess TxCurrentMeasProcess;
         protected MeasureProcess FrequencyErrorMeasProcess;

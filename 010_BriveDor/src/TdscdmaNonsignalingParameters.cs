@@ -1,3 +1,5 @@
+using RfDirection = ZendaZa.RfDirection;
+using SignalType = ZendaZa.SignalType;
 namespace BriveDor
 {
 	using System;

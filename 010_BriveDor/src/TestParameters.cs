@@ -3090,8 +3090,7 @@ namespace BriveDor
                     bool same = globalLimits.Length == localLimits.Length;
                     for (int i = 0; same && i < globalLimits.Length; i++)
                     {
-                        same = globalLimits[i].CompareTo(localLimits[i]) == 0 && globalLimits[i].HighLimit == localLimits[i].HighLimit &&
-                            globalLimits[i].LowLimit == localLimits[i].LowLimit;
+                        same = globalLimits[i].CompareTo(localLimits[i]) == 0;
                     }
                     if (!same)
                     {

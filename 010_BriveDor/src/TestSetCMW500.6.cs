@@ -1,3 +1,4 @@
+using ZendaZa;
 namespace BriveDor
 {
     using System;

@@ -8,6 +8,7 @@ using testapplication;
 
 using ZendaZa;
 using ZendaZa_WCDMA;
+using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor
 {

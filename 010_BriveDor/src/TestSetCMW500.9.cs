@@ -8,6 +8,7 @@ using ZendaZa_WCDMA;
 using testapplication;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.NexTestEquipment;
+using ZendaZa;
 
 
 

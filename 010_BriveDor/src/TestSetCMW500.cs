@@ -7,6 +7,7 @@ using Pritatro.NexTestEquipment.TestSet;
 using Moto;
 using System.Net.Sockets;
 using System.Net;
+using ZendaZa;
 
 namespace BriveDor
 {

@@ -12,6 +12,7 @@ using Moto;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using MotoCfc;
+using testapplication;
 using GarteRel;
 
 namespace BriveDor

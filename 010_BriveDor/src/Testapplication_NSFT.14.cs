@@ -1,6 +1,6 @@
+using Moto;
 namespace BriveDor
 {
-    using Moto;
     using CSharpMtkMeta;
     using Pritatro.NexTestEquipment.QualcommQIA;
     using DalbeVan;

@@ -1,3 +1,5 @@
+using RfDirection = ZendaZa.RfDirection;
+using SignalType = ZendaZa.SignalType;
 using System;
 using System.Linq;
 using System.Linq.Expressions;

@@ -1,7 +1,7 @@
 // Stand-in for the phone's FTM/diag command handler (Qualcomm factory test mode), reached through
 // the raw FTM test command (opcode 0021). A packet is the command's name in ASCII, a zero byte and
-// its fields (little-endian); the answer is a status byte (0 done, 1 no log packet yet) and the
-// response fields. The phone keeps the state the commands set (connection, channel, searcher state)
+// its fields (little-endian); the answer (the data of a done test command) is a status byte (0 done,
+// 1 no log packet yet, 2 bad packet) and the response fields. The phone keeps the state the commands set (connection, channel, searcher state)
 // and reports the levels and error counts of its settings, so that a run can be put in or out of
 // limits:
 //   ftm.rxlevel      downlink level the phone measures, dBm (default -70)
@@ -42,11 +42,12 @@ namespace PhoneStandIn
             byte[] packet = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
             int zero = Array.IndexOf(packet, (byte)0);
             if (zero < 0)
-                return new KeyValuePair<byte, string>(2, string.Empty);
+                return new KeyValuePair<byte, string>(0, "02");
             string name = Encoding.ASCII.GetString(packet, 0, zero);
             BinaryReader r = new BinaryReader(new MemoryStream(packet, zero + 1, packet.Length - zero - 1));
             MemoryStream answer = new MemoryStream();
             BinaryWriter w = new BinaryWriter(answer);
+            w.Write((byte)0);
             State s;
             lock (states)
             {

@@ -6,7 +6,9 @@
 //  - the phone's test command (TCMD) service on phone port 11000, reached through an adb forward:
 //    frames of opcode (2 bytes), data length (4 bytes) and data, answered with opcode, status
 //    (1 byte, 0 = done), length and data. Utag and element writes are kept and read back; other
-//    opcodes answer the tcmd.<opcode> data of the phone's settings (utag.<tag> gives a tag's first value).
+//    opcodes answer the tcmd.<opcode> data of the phone's settings (utag.<tag> gives a tag's first value);
+//  - adb's file sync service (push, pull; PhoneSync.cs) and pm install of a pushed package;
+//  - the station's test app, the comm server on phone port 2631 through an adb forward (PhoneCqa.cs).
 // Run: mono PhoneStandIn.exe [-port N] [settings file ...]   (port default 5037, the
 // ANDROID_ADB_SERVER_PORT the station uses; settings default PhoneStandIn.settings beside the exe).
 using System;
@@ -28,6 +30,9 @@ namespace PhoneStandIn
         public SortedDictionary<string, string> Tcmd = new SortedDictionary<string, string>();
         public SortedDictionary<string, string> Utags = new SortedDictionary<string, string>();
         public SortedDictionary<string, string> Elements = new SortedDictionary<string, string>();
+        public SortedDictionary<string, string> Cqa = new SortedDictionary<string, string>();
+        public HashSet<string> Activities = new HashSet<string>();
+        public Dictionary<string, int> Told = new Dictionary<string, int>();
         public volatile bool On = true;
         public bool Suspended;
 
@@ -73,6 +78,15 @@ namespace PhoneStandIn
             case "pm":
                 if (args.Length > 2 && args[1] == "uninstall")
                     return Props.Remove("package:" + args.Last()) ? "Success\n" : "Failure [DELETE_FAILED_INTERNAL_ERROR]\n";
+                if (args.Length > 2 && args[1] == "install")
+                {
+                    // The package takes its name from the phone's apk.<file name> setting, else the file's name.
+                    string apk = args.Last(), package;
+                    if (!Files.ContainsKey(apk))
+                        return "Failure [INSTALL_FAILED_INVALID_URI]\n";
+                    Props["package:" + (Props.TryGetValue("apk." + Path.GetFileName(apk), out package) ? package : Path.GetFileNameWithoutExtension(apk))] = apk;
+                    return "Success\n";
+                }
                 if (args.Length > 2 && args[1] == "grant")
                     return string.Empty;
                 if (args.Length > 1 && args[1] == "list")
@@ -163,7 +177,9 @@ namespace PhoneStandIn
                 string key = line.Substring(0, eq).Trim(), value = line.Substring(eq + 1).Trim();
                 Phone phone = phones.Last();
                 if (key.StartsWith("/"))
-                    phone.Files[key] = value;
+                    phone.Files[key] = value.Replace("\\n", "\n");
+                else if (key.StartsWith("cqa."))
+                    phone.Cqa[key.Substring(4)] = value;
                 else if (key.StartsWith("tcmd."))
                     phone.Tcmd[key.Substring(5).ToUpperInvariant()] = value;
                 else if (key.StartsWith("utag."))
@@ -306,6 +322,12 @@ namespace PhoneStandIn
                     Write(stream, "OKAY" + phone.Shell(request.Substring(6)));
                     return;
                 }
+                else if (request == "sync:" && phone != null)
+                {
+                    Write(stream, "OKAY");
+                    PhoneSync.Serve(phone, stream);
+                    return;
+                }
                 else if (request.StartsWith("reboot:") && phone != null)
                 {
                     phone.Suspended = false;
@@ -320,12 +342,12 @@ namespace PhoneStandIn
             }
         }
 
-        /// <summary>forward:tcp:LOCAL;tcp:REMOTE; the phone's port 11000 is its test command service.</summary>
+        /// <summary>forward:tcp:LOCAL;tcp:REMOTE; the phone's port 11000 is its test command service, 2631 its test app.</summary>
         void Forward(Phone phone, string spec, Stream stream)
         {
             string[] ends = spec.Replace("norebind:", string.Empty).Split(';');
             int local = int.Parse(ends[0].Substring(4)), remote = int.Parse(ends[1].Substring(4));
-            if (remote != TcmdPort)
+            if (remote != TcmdPort && remote != PhoneCqa.Port)
             {
                 Write(stream, "FAIL" + Counted("cannot bind to " + ends[1]));
                 return;
@@ -333,7 +355,10 @@ namespace PhoneStandIn
             TcpListener forward = new TcpListener(IPAddress.Loopback, local);
             forward.Start();
             Write(stream, "OKAYOKAY");
-            new Thread(() => Serve(forward, s => TestCommands(phone, s))) { IsBackground = true }.Start();
+            Action<NetworkStream> service = s => TestCommands(phone, s);
+            if (remote == PhoneCqa.Port)
+                service = s => PhoneCqa.Serve(phone, s);
+            new Thread(() => Serve(forward, service)) { IsBackground = true }.Start();
         }
 
         void TestCommands(Phone phone, NetworkStream stream)

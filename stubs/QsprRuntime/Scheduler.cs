@@ -241,7 +241,7 @@ namespace RALNOZA.QTMDotNetKernelInterface
         public void InitializeHiveKernel(TestMsgBroadCaster broadcaster) { HiveStarted = true; }
         public void InitializeScriptKernel(TestMsgBroadCaster broadcaster) { ScriptStarted = true; }
         public void InitializeLabVIEWKernel(TestMsgBroadCaster broadcaster) { LabVIEWStarted = true; }
-        public void InitializeDotNetKernel(TestMsgBroadCaster broadcaster) { DotNetStarted = true; }
+        public void InitializeDotNetKernel(TestMsgBroadCaster broadcaster) { DotNetStarted = true; dotNetOutput = broadcaster; }
         public void ShutdownHiveKernel() { HiveStarted = false; }
         public void ShutdownScriptKernel() { ScriptStarted = false; }
         public void ShutdownLabVIEWKernel() { LabVIEWStarted = false; }
@@ -281,7 +281,29 @@ namespace RALNOZA.QTMDotNetKernelInterface
                 errorCode = "DLL not found: " + dotNetTest.DotNetProperties.DllName;
                 return TestResult.Failed;
             }
-            return DotNetKernel.Run(path, test.Properties.RealName, test.Properties.Parameters, outputs, out errorCode);
+            // What the test writes with System.Diagnostics.Trace goes to the "DotNet" debug window while it runs.
+            TextOutListener listener = new TextOutListener { Broadcaster = dotNetOutput };
+            System.Diagnostics.Trace.Listeners.Add(listener);
+            try
+            {
+                return DotNetKernel.Run(path, test.Properties.RealName, test.Properties.Parameters, outputs, out errorCode);
+            }
+            finally
+            {
+                System.Diagnostics.Trace.Listeners.Remove(listener);
+            }
+        }
+
+        private TestMsgBroadCaster dotNetOutput;
+
+        private class TextOutListener : System.Diagnostics.TraceListener
+        {
+            public TestMsgBroadCaster Broadcaster;
+            public override void Write(string message) { WriteLine(message); }
+            public override void WriteLine(string message)
+            {
+                if (Broadcaster != null) Broadcaster.TextOut("DotNet", message, System.Diagnostics.TraceLevel.Info);
+            }
         }
     }
 }

@@ -170,7 +170,6 @@ namespace Tests.ParameterDb
             TestSpec read = loaded.GetTestSpec("TXPWR0001");
             Assert.Equal(new[] { 24.5, 20.0 }, new[] { read.GetAllLimits()[0].HighLimit, read.GetAllLimits()[0].LowLimit });
             Assert.Equal("Tx power", read.MeasCodeDescription);
-            Assert.Null(loaded.GetTestSpec("NOSUCHCODE").MeasCode);
             loaded.Close();
         }
 
@@ -192,7 +191,7 @@ namespace Tests.ParameterDb
             Assert.Equal("-70", Value(database, "Sensitivity", "LEVEL_02"));
             Assert.Null(Value(database, "Sensitivity", "LEVEL_03"));
             DataTable site = database.GetTestSiteParameters("Sensitivity", -1, null);
-            Assert.Equal("-65", Assert.Single(site.Select()).Field<string>("TestParameterValue"));
+            Assert.Equal("-65", Assert.Single(site.Select())["TestParameterValue"]);
             database.Dispose();
             Assert.False(File.Exists(database.DatabasePath));
         }

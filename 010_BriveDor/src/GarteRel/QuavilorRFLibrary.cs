@@ -5,6 +5,7 @@ using static SMTM_SHARP_DEMO.SMTMAPI;
 using BriveDor;
 using System.Reflection;
 using System.Threading;
+using LoggingLibrary;
 using System.Text;
 using PnPDeviceManagement;
 using testcommandsharp;

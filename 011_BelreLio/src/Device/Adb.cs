@@ -9,7 +9,8 @@ namespace BelreLio
 {
     /// <summary>
     /// The Android Debug Bridge of the station: runs adb command lines (devices, get-serialno, shell,
-    /// forward, uninstall, reboot) through the adb server's host protocol on this machine. The
+    /// forward, uninstall, reboot; push, pull and install through AdbSync) through the adb server's
+    /// host protocol on this machine. The
     /// server's port is ANDROID_ADB_SERVER_PORT (default 5037) and the phone is ANDROID_SERIAL, or
     /// the one phone attached, as with the adb tool.
     /// </summary>
@@ -83,6 +84,13 @@ namespace BelreLio
                 return Service(serial, "shell:pm uninstall " + rest, timeout);
             case "reboot":
                 return Service(serial, "reboot:" + rest, timeout);
+            case "push":
+                return AdbSync.Push(serial, Words(rest)[0], Words(rest)[1], timeout);
+            case "pull":
+                List<string> paths = Words(rest);
+                return AdbSync.Pull(serial, paths[0], paths.Count > 1 ? paths[1] : null, timeout);
+            case "install":
+                return AdbSync.Install(serial, Words(rest), timeout);
             case "forward":
                 string[] ends = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
                 using (NetworkStream stream = Open(timeout))
@@ -93,6 +101,32 @@ namespace BelreLio
                 return string.Empty;
             }
             throw new NotSupportedException("adb command not supported on this station: " + verb);
+        }
+
+        /// <summary>The words of a command line; a word in double quotes may hold spaces.</summary>
+        public static List<string> Words(string line)
+        {
+            List<string> words = new List<string>();
+            StringBuilder word = null;
+            bool quoted = false;
+            foreach (char c in line)
+            {
+                if (c == '"')
+                    quoted = !quoted;
+                else if (c == ' ' && !quoted)
+                {
+                    if (word != null)
+                        words.Add(word.ToString());
+                    word = null;
+                    continue;
+                }
+                else
+                    (word = word ?? new StringBuilder()).Append(c);
+                word = word ?? new StringBuilder();
+            }
+            if (word != null)
+                words.Add(word.ToString());
+            return words;
         }
 
         /// <summary>A host request whose reply is one counted text (host:devices, get-serialno ...).</summary>

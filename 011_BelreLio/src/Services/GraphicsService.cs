@@ -19,6 +19,7 @@ namespace BelreLio
         private MotoColor color = MotoColor.Black;
         private Icon icon;
         private Image logo;
+        private ToolTip toolTip;
 
         public Icon TorlalioIcon { get { return MotoIcon; } }
         public Image TorlalioLogo { get { return MotoLogo; } }
@@ -223,7 +224,11 @@ namespace BelreLio
             {
                 control.Text = text;
                 if (addHover)
-                    new ToolTip().SetToolTip(control, text);
+                {
+                    if (toolTip == null)
+                        toolTip = new ToolTip();
+                    toolTip.SetToolTip(control, text);
+                }
             });
         }
 

@@ -21,8 +21,8 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
         private static int UUT_CP_CAL_PATH_POL_1 = 1525;
         private static int CP_UUT_CAL_PATH_POL_0 = 1514;
         private static int CP_UUT_CAL_PATH_POL_1 = 1524;
-        private static string POL_0_CSV = @"C:\Qualcomm\QDART\Temp\Pol0.csv";
-        private static string POL_1_CSV = @"C:\Qualcomm\QDART\Temp\Pol1.csv";
+        private static string POL_0_CSV = FixedPath.Local(@"C:\Qualcomm\QDART\Temp\Pol0.csv");
+        private static string POL_1_CSV = FixedPath.Local(@"C:\Qualcomm\QDART\Temp\Pol1.csv");
         private static Dictionary<string, CalConfig> cachedCalibration;
 
         #endregion Private Fields
@@ -65,7 +65,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
 
                 // Output file name is prefix-dependent, so each prefix gets its own file, while
                 // WriteCache always writes a single fixed name.
-                string saveFilename = @"c:\prod\temp\Qualcomm\Cal\" + prefix + "_CalDB_NET.xml";
+                string saveFilename = FixedPath.Local(@"c:\prod\temp\Qualcomm\Cal\" + prefix + "_CalDB_NET.xml");
 
                 string[] pol0 = File.ReadAllLines(POL_0_CSV);
                 string[] pol1 = File.ReadAllLines(POL_1_CSV);
@@ -243,7 +243,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
         /// </summary>
         public static bool WriteCache(out string errorMessage)
         {
-            string saveFilename = @"c:\prod\temp\Qualcomm\Cal\CalDB_NET.xml";
+            string saveFilename = FixedPath.Local(@"c:\prod\temp\Qualcomm\Cal\CalDB_NET.xml");
 
             // Returns false here without creating or touching the output file.
             if(cachedCalibration == null || cachedCalibration.Count == 0)

@@ -64,7 +64,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
 			try
 			{
 				Type qpstAutomation = null;
-				qpstAutomation = Type.GetTypeFromProgID("QPSTAtmnServer.Application");
+				qpstAutomation = ProgIdType.Get("QPSTAtmnServer.Application");
 				this.dispatch = (IDispatch)Activator.CreateInstance(qpstAutomation);
 
 				this.state = QPSTAutomationState.Initialized;
@@ -394,22 +394,29 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
 				Guid dummy = new Guid("{00000000-0000-0000-0000-000000000000}");
 				uint notused;
 				object ret;
-				System.Runtime.InteropServices.ComTypes.EXCEPINFO excepInfo = default(System.Runtime.InteropServices.ComTypes.EXCEPINFO);
+				// The EXCEPINFO goes as raw memory (Mono cannot marshal its BSTR fields); only its
+				// description is read back.
+				int excepInfoSize = Marshal.SizeOf(typeof(System.Runtime.InteropServices.ComTypes.EXCEPINFO));
+				IntPtr excepInfo = Marshal.AllocCoTaskMem(excepInfoSize);
+				ptrsToFree.Add(excepInfo);
+				Marshal.Copy(new byte[excepInfoSize], 0, excepInfo, excepInfoSize);
 				int hr = this.dispatch.Invoke(dispId, ref dummy, LOCALE_SYSTEM_DEFAULT,
-					(ushort)invokeFlags, ref dispParams, out ret, ref excepInfo, out notused);
+					(ushort)invokeFlags, ref dispParams, out ret, excepInfo, out notused);
+				IntPtr description = Marshal.ReadIntPtr(excepInfo, (int)Marshal.OffsetOf(typeof(System.Runtime.InteropServices.ComTypes.EXCEPINFO), "bstrDescription"));
+				string bstrDescription = description == IntPtr.Zero ? null : Marshal.PtrToStringBSTR(description);
 
 				// Any nonzero HRESULT becomes an ArgumentException carrying the server's
 				// description. The public wrappers catch it and turn it into -1 plus a message.
 				if (hr != 0)
 				{
 					string errmsg = "Failing attempting to invoke method with DispId " + dispId + ": ";
-					if ((excepInfo.bstrDescription ?? "").Trim() == "")
+					if ((bstrDescription ?? "").Trim() == "")
 					{
 						errmsg += "Unspecified error";
 					}
 					else
 					{
-						errmsg += excepInfo.bstrDescription;
+						errmsg += bstrDescription;
 					}
 
 					CommonErrors hrdesc = GetErrorMessageForHResult(hr);

@@ -24,8 +24,12 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
         /// </summary>
         [PreserveSig]
         int GetIDsOfNames(ref System.Guid riid, [MarshalAs(UnmanagedType.LPArray, ArraySubType=UnmanagedType.LPWStr)] string[] rgsNames, int cNames, int lcid, [MarshalAs(UnmanagedType.LPArray)] int[] rgDispId);
+        /// <summary>
+        /// pExcepInfo points to an EXCEPINFO, passed as raw memory since Mono cannot marshal its
+        /// BSTR fields.
+        /// </summary>
         [PreserveSig]
-        int Invoke(int dispIdMember, ref System.Guid riid, uint lcid, ushort wFlags, ref System.Runtime.InteropServices.ComTypes.DISPPARAMS pDispParams, out object pVarResult, ref System.Runtime.InteropServices.ComTypes.EXCEPINFO pExcepInfo, out uint pArgErr);
+        int Invoke(int dispIdMember, ref System.Guid riid, uint lcid, ushort wFlags, ref System.Runtime.InteropServices.ComTypes.DISPPARAMS pDispParams, out object pVarResult, System.IntPtr pExcepInfo, out uint pArgErr);
     }
 
     /// <summary>

@@ -173,7 +173,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 else
                 {
                     // With no directory configured, the fixed default is created if needed.
-                    calDbBackupFilePath = @"C:\prod\config\Qualcomm\Cal_backup\";
+                    calDbBackupFilePath = FixedPath.Local(@"C:\prod\config\Qualcomm\Cal_backup\");
                     if (!Directory.Exists(calDbBackupFilePath))
                     {
                         Directory.CreateDirectory(calDbBackupFilePath);
@@ -226,7 +226,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 }
 
                 #region Handle QDART_Logging_Configuration.xml
-                string loggingConfigFile = @"C:\Qualcomm\QDART\LogConfig\QDART_Logging_Configuration.xml";
+                string loggingConfigFile = FixedPath.Local(@"C:\Qualcomm\QDART\LogConfig\QDART_Logging_Configuration.xml");
                 string loggingConfigFileDir = System.IO.Path.GetDirectoryName(loggingConfigFile);
                 if(!System.IO.Directory.Exists(loggingConfigFileDir))
                 {

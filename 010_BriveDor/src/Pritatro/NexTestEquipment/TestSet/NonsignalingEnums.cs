@@ -69,3 +69,38 @@ namespace Pritatro.NexTestEquipment.TestSet
         SpecifiedLimit,
     }
 }
+
+namespace Pritatro.NexTestEquipment.TestSet
+{
+    /// <summary>LTE uplink measurements a step asks for: the LTEMeasureFlags bits under the names the LTE parameters use.</summary>
+    public enum LteMeasurementControlFlags
+    {
+        CHANNEL_POWER = LTEMeasureFlags.MeasureChannelPower,
+        MODULATION = LTEMeasureFlags.MeasureEvm,
+        ADJACENT_CHANNEL_LEAKAGE_POWER = LTEMeasureFlags.MeasureAclr,
+        SPECTRAL_FLATNESS = LTEMeasureFlags.MeasureSpectralFlatness,
+        FREQ_ERR = 0x20,
+        IQ_OFFSET = 0x40,
+    }
+
+    /// <summary>The same LTE measurement bits under the names the LTE runner reads them by.</summary>
+    public enum LteSignalQualityMeasurementFlags
+    {
+        CarrierChannelPower = LteMeasurementControlFlags.CHANNEL_POWER,
+        Evm = LteMeasurementControlFlags.MODULATION,
+        Aclr = LteMeasurementControlFlags.ADJACENT_CHANNEL_LEAKAGE_POWER,
+        SpectrumFlatness = LteMeasurementControlFlags.SPECTRAL_FLATNESS,
+        FrequencyError = LteMeasurementControlFlags.FREQ_ERR,
+        IqOriginOffset = LteMeasurementControlFlags.IQ_OFFSET,
+    }
+
+    /// <summary>TD-SCDMA uplink measurements: the TDSCDMAMeasureFlags bits under the names the TD-SCDMA runner uses.</summary>
+    public enum PowerMeasType
+    {
+        TX_POWER = TDSCDMAMeasureFlags.MeasureChannelPower,
+        FREQ_ERROR = TDSCDMAMeasureFlags.MeasureFrequencyError,
+        EVM = TDSCDMAMeasureFlags.MeasureRmsAndPeakEvm,
+        ACLR = TDSCDMAMeasureFlags.MeasureAclr,
+        WAVEFORM = TDSCDMAMeasureFlags.MeasurePowerVsTime,
+    }
+}

@@ -180,4 +180,45 @@ namespace Pritatro.NexTestEquipment.TestSet
         MeasureSpectralFlatness = 0x08,
         MeasureSpectrumEmissionMask = 0x10,
     }
+
+    /// <summary>
+    /// How a test set sequences its measurement setups (list mode, triggered, continuous power,
+    /// the uplink test modes and the per-setup configurations of the custom CMW500 runs); each
+    /// scheme is handled on its own by the drivers.
+    /// </summary>
+    public enum MeasurementSetupScheme
+    {
+        AllInSync,
+        AllInSyncInstantaneousLoad,
+        AllInSyncLoadNextSet,
+        MixedSyncAsync,
+        T2CScheme1,
+        T2CScheme2,
+        TransmitOnInitiateTransmit,
+        TransmitMeasurementInitiateInstantaneousLoad,
+        TransmitMeasurementInitiateLoadNextSet,
+        OffsetTriggered,
+        Trigger,
+        ContinuousRmsPower,
+        UnmodulatedRmsPower,
+        UnmodulatedPeakPower,
+        TriggeredRmsPower,
+        TriggeredPeakPower,
+        Dctransmit,
+        GerfenFast,
+        NewSchemeMultiEvaluation,
+        NewSchemeSignalQualityLimitChecks,
+        OtherMeasurementsFrxm,
+        DownlinkTestModeMixedScenarioModulationBitErrorRatio,
+        UplinkTestModeInitiateColdStart,
+        UplinkTestModeInitiateWarmStart,
+        UplinkTestModeParameterChange,
+        UplinkTestModeStopGeneratorStartNewInitiate,
+        ConfigureMeasurementPerSetup00,
+        ConfigureMeasurementPerSetup01,
+        ConfigureMeasurementPerSetup02,
+        ConfigureMeasurementPerSetup04,
+        ConfigureMeasurementPerSetup05,
+        ConfigureMeasurementPerSetup08,
+    }
 }

@@ -1,0 +1,107 @@
+using System;
+using ZendaZa;
+using Pritatro.DraleBex.Conversions;
+
+namespace Pritatro.NexTestEquipment.TestSet
+{
+    /// <summary>
+    /// How a test set measures a power: the verification (modulated) or calibration (GPRF) way, or
+    /// averaged/coordinated list measurements.
+    /// </summary>
+    public enum MeasurePowerMode
+    {
+        Verification,
+        Calibration,
+        Average,
+        Coordinated,
+        NadicOneIntPowerMode1,
+    }
+
+    /// <summary>
+    /// Which results a signal-quality measurement turns on. Create gives the kind that fits a
+    /// signal type; each copy made by Clone is independent.
+    /// </summary>
+    public class MeasurementStateControl : ICloneable
+    {
+        public bool DoChannelPower { get; set; }
+        public bool DoFrequencyError { get; set; }
+        /// <summary>Modulation results other than the frequency error (EVM, phase error, IQ, ACLR ...).</summary>
+        public bool DoModulation { get; set; }
+
+        /// <summary>The frequency error is one of the modulation results.</summary>
+        public bool IsModulationBeingMeasured
+        {
+            get { return DoFrequencyError || DoModulation; }
+        }
+
+        public bool IsOnlyFrequencyErrorBeingMeasuredForModulationMeasurements
+        {
+            get { return DoFrequencyError && !DoModulation; }
+        }
+
+        public static MeasurementStateControl Create(SignalType signalType)
+        {
+            if (Conversion.DoesSignalTypeHaveLte(signalType))
+            {
+                return new LteMeasurementStateControl();
+            }
+            return new GeneralPurposeMeasurementStateControl();
+        }
+
+        public void TurnAllOff()
+        {
+            DoChannelPower = false;
+            DoFrequencyError = false;
+            DoModulation = false;
+        }
+
+        public object Clone()
+        {
+            return MemberwiseClone();
+        }
+    }
+
+    public class GeneralPurposeMeasurementStateControl : MeasurementStateControl { }
+
+    public class LteMeasurementStateControl : GeneralPurposeMeasurementStateControl { }
+
+    public class TdscdmaMeasurementStateControl : GeneralPurposeMeasurementStateControl
+    {
+        /// <summary>The results asked for by TDSCDMAMeasureFlags bits.</summary>
+        public TdscdmaMeasurementStateControl(int measureFlags)
+        {
+            int channelPower = (int)TDSCDMAMeasureFlags.MeasureChannelPower;
+            int frequencyError = (int)TDSCDMAMeasureFlags.MeasureFrequencyError;
+            DoChannelPower = (measureFlags & channelPower) != 0;
+            DoFrequencyError = (measureFlags & frequencyError) != 0;
+            DoModulation = (measureFlags & ~(channelPower | frequencyError)) != 0;
+        }
+    }
+
+    /// <summary>GSM/EDGE measurement settings: modulation and the bursts and slots measured.</summary>
+    public class GsmEdgeMeasurementConfiguration
+    {
+        public Modulation ModulationType { get; set; }
+        public int NumberOfSlots { get; set; }
+        public int NumberOfBurst { get; set; }
+        public int SwitchNumberOfBurst { get; set; }
+        public int ModNumberOfBurst { get; set; }
+    }
+
+    /// <summary>GSM/EDGE signal-quality results, as far as the drivers read them.</summary>
+    public class GsmEdgeSignalQualityResults
+    {
+        public GsmEdgeTxWaveformQuality TxWaveformQuality { get; set; }
+    }
+
+    public class GsmEdgeTxWaveformQuality
+    {
+        public GsmEdgePowerResults PowerResults { get; set; }
+    }
+
+    public class GsmEdgePowerResults
+    {
+        /// <summary>Average power of the power-versus-time measurement, in dBm.</summary>
+        public double TxPvtAveragePower { get; set; }
+    }
+}
