@@ -57,7 +57,18 @@ namespace BriveDor
         {
             // The supply is read from the cache on each run, so the step uses whatever instrument
             // is stored under "powerSupply" at that time.
-            powerSupply = cache.Read<IPowerSupply>("powerSupply");
+            powerSupply = cache.Read<IPowerSupply>("powerSupply", null);
+            if (powerSupply == null)
+            {
+                // Nothing else sets the supply up: the first configuration takes the Agilent supply
+                // at the configured address and resets it, as InitDigitalMultiMeter does for the DMM.
+                powerSupply = Moto.PowerSupplyAgilent;
+                powerSupply.psAddress = cache.Read<string>("PowerSupplyAddress", string.Empty);
+                powerSupply.psControlInterfaceType = (TestSetControlInterfaceType)Enum.Parse(typeof(TestSetControlInterfaceType),
+                    cache.Read<string>("PowerSupplyControlInterface", TestSetControlInterfaceType.GPIB.ToString()));
+                powerSupply.Reset();
+                cache.Store<IPowerSupply>("powerSupply", powerSupply);
+            }
             int status = 1;
             try
             {

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Reflection;
 using System.Windows.Forms;
+using Json = System.Web.Script.Serialization.JavaScriptSerializer;
 
 
 namespace BriveDor

@@ -3,6 +3,7 @@ using System.Linq;
 using BriveDor;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
+using DalbeVan;
 
 
 namespace BriveDor

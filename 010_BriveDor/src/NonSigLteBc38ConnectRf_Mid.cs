@@ -1,6 +1,7 @@
 using System;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
+using static testapplication.Testapplication;
 using testapplication;
 
 namespace BriveDor

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
+using static testapplication.Testapplication;
 using testapplication;
 using MeasureProcessing;
 using System.Xml.Serialization;

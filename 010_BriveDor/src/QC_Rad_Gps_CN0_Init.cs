@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.Linq;
 using testapplication;
 using Pritatro.NexTestEquipment.TestSet;
+using System.Threading;
 using MeasureProcessing;
 
 namespace BriveDor

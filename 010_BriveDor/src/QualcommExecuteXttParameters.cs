@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Web.Script.Serialization;
 using System.Runtime.Serialization;
 
 #pragma warning disable 420,1591

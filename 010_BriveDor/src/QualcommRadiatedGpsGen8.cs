@@ -1,4 +1,5 @@
 using Pritatro.NexTestEquipment.TestSet;
+using System;
 using System.Diagnostics;
 
 namespace BriveDor

@@ -19,8 +19,11 @@ using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 
 using testapplication;
+using System.Drawing.Drawing2D;
 
 using Chart = System.Windows.Forms.DataVisualization.Charting.Chart;
+using Series = System.Windows.Forms.DataVisualization.Charting.Series;
+using ChartArea = System.Windows.Forms.DataVisualization.Charting.ChartArea;
 using SeriesChartType = System.Windows.Forms.DataVisualization.Charting.SeriesChartType;
 using DataPoint = System.Windows.Forms.DataVisualization.Charting.DataPoint;
 using Legend = System.Windows.Forms.DataVisualization.Charting.Legend;
@@ -30,6 +33,7 @@ using Pritatro.NexTestEquipment.QualcommQIA;
 using System.Threading;
 using System.Xml.Linq;
 using testcommandsharp;
+using System.Drawing.Text;
 using System.Runtime.InteropServices;
 
 namespace BriveDor

@@ -9,6 +9,7 @@ namespace BriveDor
     using System.Data;
     using System.Diagnostics;
     using System.IO;
+    using System.IO.Packaging;
     using System.Linq;
     using System.Management;
     using System.Reflection;

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using System.IO;
+using System.IO.Packaging;
 using System.Xml;
 using System.Windows.Forms;
 using System.Xml.Serialization;

@@ -24,6 +24,7 @@ namespace PhoneStandIn
         class State
         {
             public byte LteState, SearcherState;
+            public bool TdscdmaRunning;
             public ushort Band, Channel;
             public long Blocks, Bits, Frames;
         }
@@ -99,6 +100,14 @@ namespace PhoneStandIn
             case "TdscdmaNonSignalingGetDownlinkLevel":
             case "CdmaGetRxLevel":
                 w.Write(rxLevel);
+                break;
+            case "TdscdmaNonSignalingStart": // refused while layer 1 already runs
+                if (s.TdscdmaRunning)
+                    return new KeyValuePair<byte, string>(0, "94");
+                s.TdscdmaRunning = true;
+                break;
+            case "TdscdmaNonSignalingStop":
+                s.TdscdmaRunning = false;
                 break;
             case "AcquireWcdmaCell":
             case "TdscdmaNonSignalingAcquireCell":

@@ -102,6 +102,7 @@ namespace QPSTAtmnServer
         delegate int InvokeFn(IntPtr self, int dispId, ref Guid riid, uint lcid, ushort flags, IntPtr dispParams, IntPtr result, IntPtr excepInfo, IntPtr argErr);
 
         static readonly List<Delegate> keepAlive = new List<Delegate>();
+        static readonly Dictionary<IntPtr, Server> objects = new Dictionary<IntPtr, Server>();
         static IntPtr vtable;
 
         /// <summary>Runs when the assembly is loaded: the server registers its class.</summary>
@@ -120,7 +121,7 @@ namespace QPSTAtmnServer
 
         static Server Of(IntPtr self)
         {
-            return (Server)GCHandle.FromIntPtr(Marshal.ReadIntPtr(self, IntPtr.Size)).Target;
+            lock (objects) return objects[self];
         }
 
         // The object lives as long as the process, so AddRef and Release keep no count; it answers
@@ -185,9 +186,9 @@ namespace QPSTAtmnServer
                         Marshal.WriteIntPtr(vtable, i * IntPtr.Size, slots[i]);
                 }
             }
-            IntPtr obj = Marshal.AllocHGlobal(2 * IntPtr.Size);
+            IntPtr obj = Marshal.AllocHGlobal(IntPtr.Size);
             Marshal.WriteIntPtr(obj, vtable);
-            Marshal.WriteIntPtr(obj, IntPtr.Size, GCHandle.ToIntPtr(GCHandle.Alloc(new Server())));
+            lock (objects) objects[obj] = new Server();
             return obj;
         }
 

@@ -33,6 +33,8 @@ namespace QualcommCommands
         /// <summary>Commands go through the QPST command router, which reports no events or logs.</summary>
         public static bool UsinQPSTCommandRouter;
 
+        /// <summary>The sequencer keeps the responses of this many commands at most (the newest).</summary>
+        private const int SequencerQueueSize = 1024;
         private static readonly List<QualcommCommand> pending = new List<QualcommCommand>();
         private static List<QualcommCommand> sequencerResponses = new List<QualcommCommand>();
         private static int nextStepIndex;
@@ -94,6 +96,8 @@ namespace QualcommCommands
             lock (pending)
             {
                 FtmSequencerStepIndex = nextStepIndex++;
+                if (pending.Count == SequencerQueueSize)
+                    pending.RemoveAt(0);
                 pending.Add((QualcommCommand)Clone());
             }
         }

@@ -28,7 +28,10 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
             {
                 return null;
             }
-            return Assembly.LoadFrom(library).GetTypes().FirstOrDefault(t =>
+            // Loading the library starts its server, as COM would before handing out the class.
+            Assembly assembly = Assembly.LoadFrom(library);
+            System.Runtime.CompilerServices.RuntimeHelpers.RunModuleConstructor(assembly.ManifestModule.ModuleHandle);
+            return assembly.GetTypes().FirstOrDefault(t =>
                 t.GetCustomAttributes(typeof(ProgIdAttribute), false).Cast<ProgIdAttribute>().Any(a => a.Value == progId));
         }
     }
