@@ -142,7 +142,7 @@ namespace BriveDor
         /// Infinite or NaN results are replaced with fixed negative codes before evaluation, so the
         /// recorded value stays finite and fails any limits that exclude it.
         /// </summary>
-        public int EvalAndLogResults(string testName, Pritatro.Parameters.Test.TestSpec spec, double result, out int status,
+        public int EvalAndLogResults(string testName, TestSpec spec, double result, out int status,
                 string szTestTime, string message1, string message2)
         {
             int globalErrorCode = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;

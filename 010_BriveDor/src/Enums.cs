@@ -41,6 +41,8 @@ namespace BriveDor
     {
         TcmdName,
         OpCode,
+        // Spellings callers use for the members above (the command given by its name).
+        String = TcmdName,
     }
 
     /// <summary>

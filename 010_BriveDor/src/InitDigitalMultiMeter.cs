@@ -1,5 +1,6 @@
 using System;
 using ZendaZa;
+using Moto;
 
 namespace BriveDor
 {

@@ -260,7 +260,7 @@ namespace BriveDor
         // Race-track signals take their timing from the signal type that corresponds to the band.
         // If the band maps back to a race-track type, the race-track branch below supplies the
         // defaults.
-        uplinkSignal = RfCorrectionGroup.ConvertRfBandToSignalType(uplinkParameter.Band.ToString());
+        uplinkSignal = TestSetCMW500.ConvertRfBandToSignalType(uplinkParameter.Band.ToString());
       }
 
       // Continuous (in-sync) schemes use per-signal defaults. Any negative value means "not set".

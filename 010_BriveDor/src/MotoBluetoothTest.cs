@@ -3,6 +3,7 @@ using MotoCfc;
 using testapplication;
 using testcommandsharp;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {

@@ -11,6 +11,7 @@ using CSharpMtkMeta;
 using MeasureProcessing;
 using testapplication;
 
+using static BriveDor.Testapplication_NSFT;
 namespace BriveDor
 {
     public class MtkRadiatedGpsGenV2 : RadiatedRx

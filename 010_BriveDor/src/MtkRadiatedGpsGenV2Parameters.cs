@@ -1,5 +1,6 @@
 using System;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.IO.Ports;

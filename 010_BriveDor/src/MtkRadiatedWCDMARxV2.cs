@@ -50,7 +50,7 @@ namespace BriveDor
         public override void InitRfGenerator()
         {
             var errorMessage = string.Empty;
-            double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, ZendaZa.RfDirection.Downlink, out errorMessage);
+            double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.MtkSelectedBand.ToString(), parameters.MtkSelectedChannel, global::ZendaZa.RfDirection.Downlink, out errorMessage);
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Initializing RF Generator", TraceEventType.Information);
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Signal = " + parameters.Signal.ToString(), TraceEventType.Information);
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Band = " + parameters.MtkSelectedBand.ToString(), TraceEventType.Information);
@@ -64,8 +64,8 @@ namespace BriveDor
                 double loadedCalFactor = Double.MinValue;
                 // The value starts at Double.MinValue and is always replaced, or the lookup
                 // throws.
-                LoadCalFactorForCurrentChannel(SignalType.WCDMA, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, ref loadedCalFactor);
-                RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, loadedCalFactor);
+                LoadCalFactorForCurrentChannel(SignalType.WCDMA, parameters.Band.ToString(), parameters.Channel.ToString(), global::ZendaZa.RfDirection.Downlink, ref loadedCalFactor);
+                RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), global::ZendaZa.RfDirection.Downlink, loadedCalFactor);
                 // The offset is in MHz and is added to the channel's downlink frequency, for
                 // example 2140.0 + 0.5 = 2140.5.
                 RfSignalGenerator.IRfSignalGeneratorSetFrequency(frequency + parameters.DownlinkFreqOffset);
@@ -82,7 +82,7 @@ namespace BriveDor
             }
         }
 
-        private void LoadCalFactorForCurrentChannel(SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(SignalType signalType, string band, string channel, global::ZendaZa.RfDirection rfDirection, ref double factor)
         {
             factor = loadRfCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
             Moto.Log.Info(TAG, "Loaded cal factor :" + factor);
@@ -97,7 +97,7 @@ namespace BriveDor
             double rfCorrection;
             try
             {
-                allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
+                allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             }
             catch (Exception ex)
             {
@@ -112,7 +112,7 @@ namespace BriveDor
             // The lookup always runs again after the try, so a freshly stored default is read back
             // the same way as an existing one.
             allCalFactors.Clear();
-            allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
+            allCalFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             foreach (var calFactor in allCalFactors)
             {
                 Moto.Log.Info(TAG, "Loaded cal factors from cal table for " + band + " " + channel + " is " + calFactor);

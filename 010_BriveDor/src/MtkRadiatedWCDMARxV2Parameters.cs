@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.Runtime.Serialization;
 using MeasureProcessing;
 

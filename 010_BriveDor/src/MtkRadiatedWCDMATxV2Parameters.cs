@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.Runtime.Serialization;
 
 namespace BriveDor
@@ -19,6 +20,8 @@ namespace BriveDor
             SimultaneousVoice = 2,
             SimultaneousVoiceDiversity = 3,
             SimultaneousVoiceForCall = 99,
+            // Spelling callers use for the member above.
+            Primary = Main,
         }
 
         #region Non-configurable properties

@@ -186,7 +186,7 @@ namespace BriveDor
                 double Target = 78;
                 double calLoss = -99.9;
                 double originalDouble = -99.9;
-                string[] originalFactor;
+                List<string> originalFactor;
                 List<string> calFactorList = new List<string>();
 
                 // Getting the calibration factor and build up the loss

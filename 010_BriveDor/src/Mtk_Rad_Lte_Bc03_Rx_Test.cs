@@ -144,7 +144,7 @@ namespace BriveDor
                 double target = minCalFactor + ((maxCalFactor - minCalFactor) / 2);
                 double calLoss = -99.9;
                 double originalDouble = -99.9;
-                string[] originalFactor;
+                List<string> originalFactor;
                 List<string> calFactorList = new List<string>();
 
                 // Getting the calibration factor and build up the loss

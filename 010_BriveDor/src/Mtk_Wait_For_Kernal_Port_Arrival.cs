@@ -54,7 +54,7 @@ namespace BriveDor
                 WaitForDeviceArrivalParameters parameters = new WaitForDeviceArrivalParameters();
                 // Enum.Parse throws if the setting is not an exact YesNoParameter name. That
                 // exception is caught below and the step Fails.
-                parameters.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), this.GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                parameters.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), this.GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
                 parameters.DeviceAssignedUsbPortNumber = device.PortNumber;
                 parameters.Retries = 6;
                 parameters.Timeout = 15;

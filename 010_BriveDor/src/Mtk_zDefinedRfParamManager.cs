@@ -101,7 +101,7 @@ namespace BriveDor
         /// <summary>
         /// Adds no checks of its own beyond those in the base class.
         /// </summary>
-        protected override TestParameters.ParametersValid AreAllParameterValuesValid(out string errorMessage)
+        protected override ParametersValid AreAllParameterValuesValid(out string errorMessage)
         {
             return base.AreAllParameterValuesValid(out errorMessage);
         }

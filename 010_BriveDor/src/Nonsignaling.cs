@@ -267,7 +267,7 @@ namespace BriveDor
             {
                 return false;
             }
-            if ( failureException2.Status != TestStatus.Fail )
+            if ( failureException2.Status != TestStatusType.Failed )
             {
                 return false;
             }

@@ -6,7 +6,7 @@ namespace BriveDor
     /// <summary>
     /// The phone's Qualcomm FTM/diag commands, sent through the test command link of the device.
     /// </summary>
-    public class QCOM
+    public partial class QCOM
     {
         private readonly ITestCommand tcmd;
 

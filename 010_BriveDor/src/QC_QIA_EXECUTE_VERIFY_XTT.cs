@@ -11,7 +11,6 @@ using ZendaZa;
 using MotoCfc;
 using testapplication;
 using testcommandsharp;
-using QSPRSchedulerWrapper;
 using static BriveDor.Testapplication_NSFT;
 
 #pragma warning disable 420,1591

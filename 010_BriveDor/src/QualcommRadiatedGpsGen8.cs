@@ -1,4 +1,5 @@
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System;
 using System.Diagnostics;
 

@@ -5,6 +5,7 @@ using testapplication;
 using testapplication.QVS_Interfaces;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using QTMInterface;
 using QualcommCommands;
 

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Globalization;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.Runtime.Serialization;
 using System.Diagnostics;
 using Pritatro.DraleBex.Conversions;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using MeasureProcessing;
 using QualcommCommands;
 using QualcommCommands.FtmRfTestCommand;

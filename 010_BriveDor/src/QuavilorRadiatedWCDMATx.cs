@@ -83,8 +83,8 @@ namespace BriveDor
             double calfactor = double.MinValue;
             // The calibration table is keyed by WCDMA_817 and not by the configured signal. Band
             // and channel are passed as strings and parsed back to an int further down.
-            this.LoadCalFactorForCurrentChannel(SignalType.WCDMA_817, this.parameters.Band.ToString(), this.parameters.Channel.ToString(), ZendaZa.RfDirection.UPLINK, ref calfactor);
-            this.PowerMeter.PowerMeterSetBandAndCalFactor(this.parameters.Band.ToString(), this.parameters.Channel.ToString(), ZendaZa.RfDirection.UPLINK, calfactor);
+            this.LoadCalFactorForCurrentChannel(SignalType.WCDMA_817, this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.UPLINK, ref calfactor);
+            this.PowerMeter.PowerMeterSetBandAndCalFactor(this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.UPLINK, calfactor);
             // The frequency uses the configured signal and band, whereas the cal factor above uses
             // the fixed WCDMA_817 key. Errors are reported through the out string instead of an
             // exception.
@@ -92,7 +92,7 @@ namespace BriveDor
                 this.parameters.Signal.ToString(),
                 this.parameters.RfBandTestParameter.ToString(),
                 this.parameters.TxChannel,
-                ZendaZa.RfDirection.UPLINK,
+                global::ZendaZa.RfDirection.UPLINK,
                 out rfAnalyzerErrorMessage);
 
             Testapplication.Logger.LogMessage(logEquipName, "Channel parameter = ", this.parameters.TxChannel.ToString(), System.Diagnostics.TraceEventType.Information);
@@ -120,13 +120,13 @@ namespace BriveDor
         /// The channel string must parse as an int, otherwise Convert.ToInt32 throws. The RF path
         /// passed to the lookup is always empty.
         /// </summary>
-        private void LoadCalFactorForCurrentChannel(SignalType signalType, string band, string channel, ZendaZa.RfDirection rfDirection, ref double factor)
+        private void LoadCalFactorForCurrentChannel(SignalType signalType, string band, string channel, global::ZendaZa.RfDirection rfDirection, ref double factor)
         {
             factor = loadRfCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
             Torlalio.Log.Info(TAG, "Loaded cal factor :" + factor);
         }
 
-        private double loadRfCorrections(string technology, string band, string rfPath, ZendaZa.RfDirection rfDirection, int channel)
+        private double loadRfCorrections(string technology, string band, string rfPath, global::ZendaZa.RfDirection rfDirection, int channel)
         {
             List<String> calFactorPairs = new List<string>();
             double calFactor;
@@ -134,7 +134,7 @@ namespace BriveDor
             {
                 // The ZendaZa direction enum is converted to the TestSet enum by name, so both
                 // enums must share member names such as UPLINK and DOWNLINK.
-                calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
             catch(Exception ex)
             {
@@ -152,7 +152,7 @@ namespace BriveDor
             calFactorPairs.Clear();
             // This second read runs on both paths and is not wrapped in a try block. If it still
             // fails or returns nothing, the exception propagates to the caller.
-            calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+            calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string calFactorPair in calFactorPairs)
             {
@@ -167,12 +167,12 @@ namespace BriveDor
             return calFactor;
         }
 
-        private void BuildInitCalFactorForCurrentChannelAndSaveToCalFile(string strModel, string technology, string band, int channel, ZendaZa.RfDirection rfDirection, double defaultTxCalFactor, double defaultRxCalFactor)
+        private void BuildInitCalFactorForCurrentChannelAndSaveToCalFile(string strModel, string technology, string band, int channel, global::ZendaZa.RfDirection rfDirection, double defaultTxCalFactor, double defaultRxCalFactor)
         {
             Torlalio.Log.Info(TAG, "In method " + System.Reflection.MethodBase.GetCurrentMethod().Name);
            // An uplink record is written with the literal "Uplink" instead of the enum name, so
            // its casing differs from downlink records. Any other direction stores nothing.
-           if (rfDirection == ZendaZa.RfDirection.DOWNLINK)
+           if (rfDirection == global::ZendaZa.RfDirection.DOWNLINK)
            {
                Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band
                                         + "," + rfDirection.ToString()
@@ -185,7 +185,7 @@ namespace BriveDor
                                         + "," + channel + ","
                                         + string.Format("{0:0.00}", defaultRxCalFactor));
             }
-            else if (rfDirection == ZendaZa.RfDirection.UPLINK)
+            else if (rfDirection == global::ZendaZa.RfDirection.UPLINK)
             {
                 Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band
                                         + ",Uplink,"

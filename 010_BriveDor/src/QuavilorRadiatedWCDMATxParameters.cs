@@ -2,6 +2,7 @@ namespace BriveDor
 {
     using System.Runtime.Serialization;
     using Pritatro.NexTestEquipment.TestSet;
+    using ZendaZa;
     using System;
 
     /// <summary>
@@ -109,7 +110,7 @@ namespace BriveDor
         /// Gets or sets cache parameter.
         /// </summary>
         [TestParameter(Name = "CACHE", Units = "", DefaultValue = "", SiteParameter = false, Configurable = true, RequiredInDataContainer = true, Description = "Cache to store device information.", SpecGroup = SpecGroup.Status)]
-        public ZendaZa.ICache Cache { get; set; }
+        public global::ZendaZa.ICache Cache { get; set; }
 
         /// <summary>
         /// Gets or sets state of "use pritatro usb network interface to communicate with phone" indicator.

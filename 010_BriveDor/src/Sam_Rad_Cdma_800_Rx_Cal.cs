@@ -107,7 +107,7 @@ namespace BriveDor
                     // The downlink level default is "-90" when the model does not set it.
                     parameters.DownlinkLevel = GetDefault(device, "Sam_Cdma_Rx_Cal_DL_Level", "-90");
 
-                    parameters.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                    parameters.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
 
                     // The PnP manager is set up again for the device port before each channel's
                     // receive object is made.
@@ -120,7 +120,7 @@ namespace BriveDor
                     rxCal.SetPortNumber(device.PortNumber);
 
                     // The interface type follows the same model flag that the parameters carry.
-                    if (parameters.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
+                    if (parameters.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
                     {
                         rxCal.SetInterfaceType(InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.Samsung_CDC_ECM);
                     }

@@ -39,9 +39,9 @@ namespace BriveDor
                 dfdParams.Retries = 3;
                 // The setting must exactly match a YesNoParameter name, otherwise Enum.Parse
                 // throws and the step fails.
-                dfdParams.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                dfdParams.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
                 // The interface type must match the one used to connect, network port or serial.
-                if (dfdParams.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
+                if (dfdParams.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
                 {
                     dfdParams.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_USB_USBIF_SYS;
                 }

@@ -116,7 +116,7 @@ namespace BriveDor
 
                     // Enum.Parse throws if the value is not a YesNoParameter name, and the channel
                     // then ends in Error.
-                    parameters.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter),
+                    parameters.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter),
                         GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
 
                     testcommandsharp.testcommandclass.InitializePNPManager(device.PortNumber, null);
@@ -128,7 +128,7 @@ namespace BriveDor
                     RfConnectionRxTest.SetPortNumber(device.PortNumber);
                     // Yes selects the Pritatro USB descriptor, and anything else selects no
                     // interface descriptor.
-                    if (parameters.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
+                    if (parameters.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
                     {
                         RfConnectionRxTest.SetInterfaceType(PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_MTCUSB_DESCRIPTOR);
                     }

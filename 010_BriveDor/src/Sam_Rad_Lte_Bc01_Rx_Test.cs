@@ -5,6 +5,8 @@ using System;
 using Calc;
 using System.IO;
 using Microsoft.VisualBasic;
+using Conversion = Pritatro.DraleBex.Conversions.Conversion;
+using Log = Moto.Log;
 
 namespace BriveDor
  {

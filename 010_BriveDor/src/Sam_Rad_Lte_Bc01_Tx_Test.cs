@@ -12,6 +12,8 @@ using testapplication;
 using System.Runtime.InteropServices;
 using BriveDor;
 using SMTM_SHARP_DEMO;
+using Conversion = Pritatro.DraleBex.Conversions.Conversion;
+using Log = Moto.Log;
 
 
 

@@ -41,14 +41,14 @@ namespace BriveDor
                 WaitForDeviceArrivalParameters wfdaParams = new WaitForDeviceArrivalParameters();
                 // The setting must exactly match a YesNoParameter name, otherwise Enum.Parse
                 // throws and the step fails.
-                wfdaParams.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                wfdaParams.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
                 wfdaParams.DeviceAssignedUsbPortNumber = device.PortNumber;
                 // Six retries with a timeout of 15 each; the unit of the timeout is set by the
                 // called code.
                 wfdaParams.Retries = 6;
                 wfdaParams.Timeout = 15;
 
-                if (wfdaParams.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
+                if (wfdaParams.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
                 {
                     wfdaParams.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_USB_USBIF_SYS;
                 }

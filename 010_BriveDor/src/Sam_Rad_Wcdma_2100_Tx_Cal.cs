@@ -95,7 +95,7 @@ namespace BriveDor
                     parameters.MeasureProcessTxPower = p;
                     parameters.DisableModule = YesNoParameter.Yes;
 
-                    parameters.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                    parameters.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
 
 
                     string beforeLimitName = "Limit_WCDMA_MAX_POWER_Min";
@@ -124,7 +124,7 @@ namespace BriveDor
                     txCal.SetModel(device.Model);
                     txCal.SetPortNumber(device.PortNumber);
 
-                    if (parameters.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
+                    if (parameters.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
                     {
                         txCal.SetInterfaceType(InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.Samsung_CDC_ECM);
                     }

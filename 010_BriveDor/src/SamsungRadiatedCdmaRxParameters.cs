@@ -1,6 +1,7 @@
 using System;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.Windows.Forms;
 using System.Net.Sockets;
 using System.IO;

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Runtime.Serialization;
 
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {

@@ -6,7 +6,8 @@ namespace BriveDor
     /// Marks a property of a *Parameters class as a test parameter. The positional forms follow
     /// the order of ParameterBaseAttribute: name, units, default value, site parameter,
     /// configurable, required in data container, valid range list, dependent parameters,
-    /// description, and for specs the group they belong to.
+    /// description, and for specs the group they belong to. A default value may be given as text or
+    /// as the enum member itself.
     /// </summary>
     [AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
     public class TestParameterAttribute : ParameterBaseAttribute
@@ -27,25 +28,25 @@ namespace BriveDor
             Name = name;
         }
 
-        public TestParameterAttribute(string name, string units, string defaultValue, bool siteParameter, bool configurable,
+        public TestParameterAttribute(string name, string units, object defaultValue, bool siteParameter, bool configurable,
             bool requiredInDataContainer, string description) : this(name)
         {
             Units = units;
-            DefaultValue = defaultValue;
+            DefaultValue = defaultValue == null ? string.Empty : defaultValue.ToString();
             SiteParameter = siteParameter;
             Configurable = configurable;
             RequiredInDataContainer = requiredInDataContainer;
             Description = description;
         }
 
-        public TestParameterAttribute(string name, string units, string defaultValue, bool siteParameter, bool configurable,
+        public TestParameterAttribute(string name, string units, object defaultValue, bool siteParameter, bool configurable,
             bool requiredInDataContainer, string description, SpecGroup specGroup)
             : this(name, units, defaultValue, siteParameter, configurable, requiredInDataContainer, description)
         {
             SpecGroup = specGroup;
         }
 
-        public TestParameterAttribute(string name, string units, string defaultValue, bool siteParameter, bool configurable,
+        public TestParameterAttribute(string name, string units, object defaultValue, bool siteParameter, bool configurable,
             bool requiredInDataContainer, string validRangeList, string dependentParameters, string description)
             : this(name, units, defaultValue, siteParameter, configurable, requiredInDataContainer, description)
         {
@@ -53,7 +54,7 @@ namespace BriveDor
             DependentParameters = dependentParameters;
         }
 
-        public TestParameterAttribute(string name, string units, string defaultValue, bool siteParameter, bool configurable,
+        public TestParameterAttribute(string name, string units, object defaultValue, bool siteParameter, bool configurable,
             bool requiredInDataContainer, string validRangeList, string dependentParameters, string description, SpecGroup specGroup)
             : this(name, units, defaultValue, siteParameter, configurable, requiredInDataContainer, validRangeList, dependentParameters, description)
         {

@@ -7,6 +7,7 @@ using Pritatro.NexTestEquipment;
 using Pritatro.DraleBex.Conversions;
 using ZendaZa;
 using ZendaZa_WCDMA;
+using Pritatro.NexTestEquipment.TestSet;
 
 namespace BriveDor
 {
@@ -15,7 +16,7 @@ namespace BriveDor
     /// repeated settings can be skipped, and retries measurements with adjusted expected power on
     /// over/under drive.
     /// </summary>
-    public class TestSetAgilent8960 : TestSet, IPowerMeter
+    public class TestSetAgilent8960 : TestSet, ZendaZa.ITestSetAgilent8960, IPowerMeter
     {
         /// <summary>
         /// Step size in dB applied to expected power on each over/under drive retry after the first

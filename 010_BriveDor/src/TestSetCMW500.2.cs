@@ -135,12 +135,12 @@ namespace BriveDor
             {
                 // The int port is cast to the direction's own enum, so the same number maps to
                 // different ports for Rx and Tx.
-                text = base.ToCommandString((RxRfPort)rfPort);
+                text = ToCommandString((RxRfPort)rfPort);
                 result = "Rx_" + text + "_instr" + this.GetInstrumentNumber();
             }
             else if (rfDirection == RfDirection.RF_TX)
             {
-                text = base.ToCommandString((TxRfPort)rfPort);
+                text = ToCommandString((TxRfPort)rfPort);
                 result = "Tx_" + text + "_instr" + this.GetInstrumentNumber();
             }
             return result;
@@ -440,12 +440,12 @@ namespace BriveDor
                 // The type is set before the bandwidth calls, because
                 // IRfSignalAnalyzerSetBandwidth reads rfSigAnlzStateSignalType.
                 this.rfSigAnlzStateSignalType = signalType;
-                if (signalType == SignalType.ST_LTE_FDD && base.IsTestingSupported(SignalType.ST_LTE_FDD))
+                if (signalType == SignalType.ST_LTE_FDD && IsTestingSupported(SignalType.ST_LTE_FDD))
                 {
                     this.Write("CONF:LTE:MEAS:MEV:DMOD FDD");
                     this.ReadOPC();
                 }
-                else if (signalType == SignalType.ST_LTE_TDD && base.IsTestingSupported(SignalType.ST_LTE_TDD))
+                else if (signalType == SignalType.ST_LTE_TDD && IsTestingSupported(SignalType.ST_LTE_TDD))
                 {
                     this.Write("CONF:LTE:MEAS:MEV:DMOD TDD");
                     this.ReadOPC();
@@ -477,7 +477,7 @@ namespace BriveDor
                 else if (signalType == SignalType.ST_TDSCDMA)
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
-                    if (base.IsTestingSupported(SignalType.ST_TDSCDMA))
+                    if (IsTestingSupported(SignalType.ST_TDSCDMA))
                     {
                         // Requires the TD-SCDMA measurement module at v3.2.70 or later before the
                         // TD-SCDMA settings are sent. It throws otherwise.
@@ -541,7 +541,7 @@ namespace BriveDor
             SignalType signalType2 = signalType;
             if (signalType == SignalType.ST_WIDEBAND_CW || signalType == SignalType.ST_CW)
             {
-                signalType2 = this.ConvertRfBandToSignalType(this.rfSigAnlzStateBand);
+                signalType2 = ConvertRfBandToSignalType(this.rfSigAnlzStateBand);
             }
             if (signalType2 == SignalType.ST_LTE_FDD || signalType2 == SignalType.ST_LTE_TDD)
             {
@@ -658,7 +658,7 @@ namespace BriveDor
                 }
                 this.Write("CONF:GPRF:MEAS:POW:FILT:TYPE " + TestSetCMW500.FilterType.BANDpass.ToString());
                 this.Write("CONF:GPRF:MEAS:POW:FILT:BAND:BWID " + filterBand);
-                if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (base.IsTestingSupported(SignalType.ST_LTE_FDD) || base.IsTestingSupported(SignalType.ST_LTE_TDD)))
+                if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.ST_LTE_FDD) || IsTestingSupported(SignalType.ST_LTE_TDD)))
                 {
                     // This produces the LTE channel bandwidth code in tenths of MHz. For example,
                     // 1.4 gives B014 and 20 gives B200.
@@ -681,34 +681,34 @@ namespace BriveDor
             correctionList = this.BuldRfCorrectionList(RfDirection.RF_TX, SFR, SGA);
             this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigAnlzStatePrimaryRfPath, RfDirection.RF_TX, correctionList);
             Torlalio.Log.Critical(this.TAG, "rfSigAnlzStateSignalType:" + this.rfSigAnlzStateSignalType);
-            if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (base.IsTestingSupported(SignalType.ST_LTE_FDD) || base.IsTestingSupported(SignalType.ST_LTE_TDD)))
+            if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.ST_LTE_FDD) || IsTestingSupported(SignalType.ST_LTE_TDD)))
             {
-                this.Write(string.Format("CONF:LTE:MEAS:BAND {0}", base.ToCommandString(rfBand2)));
+                this.Write(string.Format("CONF:LTE:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveCdma(this.rfSigAnlzStateSignalType) && base.IsTestingSupported(SignalType.ST_CDMA))
+            else if (base.DoesSignalTypeHaveCdma(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_CDMA))
             {
-                this.Write(string.Format("CONF:CDMA:MEAS:RFS:BCL {0}", base.ToCommandString(rfBand2)));
+                this.Write(string.Format("CONF:CDMA:MEAS:RFS:BCL {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveWcdma(this.rfSigAnlzStateSignalType) && base.IsTestingSupported(SignalType.ST_WCDMA))
+            else if (base.DoesSignalTypeHaveWcdma(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_WCDMA))
             {
-                this.Write(string.Format("CONF:WCDM:MEAS:BAND {0}", base.ToCommandString(rfBand2)));
+                this.Write(string.Format("CONF:WCDM:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveGsm(this.rfSigAnlzStateSignalType) && base.IsTestingSupported(SignalType.ST_GSM))
+            else if (base.DoesSignalTypeHaveGsm(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_GSM))
             {
-                this.Write(string.Format("CONF:GSM:MEAS:BAND {0}", base.ToCommandString(rfBand2)));
+                this.Write(string.Format("CONF:GSM:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveEdge(this.rfSigAnlzStateSignalType) && base.IsTestingSupported(SignalType.ST_EDGE))
+            else if (base.DoesSignalTypeHaveEdge(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_EDGE))
             {
-                this.Write(string.Format("CONF:GSM:MEAS:BAND {0}", base.ToCommandString(rfBand2)));
+                this.Write(string.Format("CONF:GSM:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (this.rfSigAnlzStateSignalType == SignalType.ST_TDSCDMA && base.IsTestingSupported(SignalType.ST_TDSCDMA))
+            else if (this.rfSigAnlzStateSignalType == SignalType.ST_TDSCDMA && IsTestingSupported(SignalType.ST_TDSCDMA))
             {
-                this.Write(string.Format("CONF:TDSC:MEAS:RFS:BAND {0}", base.ToCommandString(rfBand2)));
+                this.Write(string.Format("CONF:TDSC:MEAS:RFS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
             this.rfSigAnlzStateBand = rfBand;

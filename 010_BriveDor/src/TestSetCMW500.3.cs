@@ -7,6 +7,7 @@ using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using Pritatro.DraleBex.Conversions;
 using testapplication;
+using ZendaZa;
 
 namespace BriveDor
 {

@@ -5,6 +5,7 @@ using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
 using testapplication;
+using ZendaZa;
 
 namespace BriveDor
 {
@@ -450,7 +451,7 @@ namespace BriveDor
             }
             else if (signalType == SignalType.WLAN)
             {
-                if (this.rfSigGenStateWlanStandard != WlanStandard.Unknown && this.rfSigGenStateWlanDataRate != WlanDataRate.Unknown)
+                if (this.rfSigGenStateWlanStandard != WlanStandardType.Unknown && this.rfSigGenStateWlanDataRate != WlanDataRateType.Unknown)
                 {
                     // The file name is built from the enum names, in the form "WLAN" + standard +
                     // data rate.

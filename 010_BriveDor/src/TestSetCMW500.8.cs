@@ -448,11 +448,11 @@ namespace BriveDor
 						// default value.
 						if (sPvtStatusCurrent == "PASS\n")
 						{
-							signalQualityResults.PowerVsTimeStatus = MeasurementStatus.Pass;
+							signalQualityResults.PowerVsTimeStatus = ZendaZa.MeasurementStatus.Pass;
 						}
 						else if (sPvtStatusCurrent == "FAIL\n")
 						{
-							signalQualityResults.PowerVsTimeStatus = MeasurementStatus.Fail;
+							signalQualityResults.PowerVsTimeStatus = ZendaZa.MeasurementStatus.Fail;
 						}
 
 						// PVT CUR - <0> No Errors
@@ -517,7 +517,7 @@ namespace BriveDor
 						}
 
 						//if PASS, then skip over saving file to decrease latency
-						if (signalQualityResults.PowerVsTimeStatus == MeasurementStatus.Fail)
+						if (signalQualityResults.PowerVsTimeStatus == ZendaZa.MeasurementStatus.Fail)
 						{
 							//get current results
 							powerVsTimeResultsCurrentString = Query("FETC:TDSC:MEAS:MEV:TRAC:PVT:CURR?", (int)WirelessTestErrorCode.InvalidParameter);
@@ -722,7 +722,7 @@ namespace BriveDor
 				// target set errorcode
 				testSetErrCode = TestSetErrorCode.RfTesterCdmaConfigureFailed;
 
-				if (measureFlags == (int)MeasurementFlags.MeasureChannelPower)
+				if (measureFlags == (int)UMTSMeasureFlags.MeasureChannelPower)
 				{
 					multiEvalSetupScheme = MeasurementSetupScheme.NewSchemeMultiEvaluation;
 				}
@@ -743,7 +743,7 @@ namespace BriveDor
 
 				commandStack.Add(trigger.ToCommandStack());
 
-				if ((measureFlags & (int)MeasurementFlags.MeasureAclr) == (int)MeasurementFlags.MeasureAclr)
+				if ((measureFlags & (int)UMTSMeasureFlags.MeasureAclr) == (int)UMTSMeasureFlags.MeasureAclr)
 				{
 					// Value param list:  2
 					// Unit    param list: dB
@@ -779,7 +779,7 @@ namespace BriveDor
 				// target set errorcode
 				testSetErrCode = TestSetErrorCode.RfTesterWcdmaConfigureFailed;
 
-				if (measureFlags == (int)MeasurementFlags.MeasureChannelPower)
+				if (measureFlags == (int)UMTSMeasureFlags.MeasureChannelPower)
 				{
 					multiEvalSetupScheme = MeasurementSetupScheme.NewSchemeMultiEvaluation;
 				}

@@ -706,7 +706,7 @@ namespace BriveDor
                         IRfSignalAnalyzerSetPrimaryRfPort(txRfPort);
                     }
                     
-                    IRfSignalAnalyzerSetSignalType(RfCorrectionGroup.ConvertRfBandToSignalType(pair.Key.ToString()).ToString());
+                    IRfSignalAnalyzerSetSignalType(TestSetCMW500.ConvertRfBandToSignalType(pair.Key.ToString()).ToString());
                     rfSignalAnalyzerSetBand(pair.Key.ToString());
 
                 }
@@ -724,7 +724,7 @@ namespace BriveDor
                             IRfSignalGeneratorSetPrimaryRfPort(rxRfPort);
                         }
 
-                        IRfSignalGeneratorSetSignalType(RfCorrectionGroup.ConvertRfBandToSignalType(pair.Key.ToString()).ToString());
+                        IRfSignalGeneratorSetSignalType(TestSetCMW500.ConvertRfBandToSignalType(pair.Key.ToString()).ToString());
                         IRfSignalGeneratorSetBand(pair.Key.ToString());
                         // set power and frequency of initial setting on signal generator.
                         if (null != firstDownlinkParameters)     

@@ -11,7 +11,7 @@ using ZendaZa;
 
 namespace BriveDor
 {
-    public partial class TestSetCMW500 : TestSet, ZendaZa.IPowerMeter, ZendaZa.IRfSignalGenerator, ZendaZa.IRfSignalAnalyzer
+    public partial class TestSetCMW500 : TestSet, ZendaZa.ITestSetCMW500, ZendaZa.IPowerMeter, ZendaZa.IRfSignalGenerator, ZendaZa.IRfSignalAnalyzer
     {
         private string TAG
         {
@@ -328,8 +328,7 @@ namespace BriveDor
                 // be a literal IPv4 address, not a host name.
                 int port = 5025;
                 IPEndPoint testSetIpEndPoint = new IPEndPoint(IPAddress.Parse(InstrumentAddress), port);
-                // The socket is created and connected only once per object; later Init calls reuse
-                // it.
+                // The socket is created and connected once per object; later Init calls reuse it.
                 if (tcpSocket == null)
                 {
                     tcpSocket = new System.Net.Sockets.Socket(System.Net.Sockets.AddressFamily.InterNetwork,
@@ -343,6 +342,7 @@ namespace BriveDor
                     catch (System.Net.Sockets.SocketException)
                     {
                         Console.WriteLine("Unable to connect to server.");
+                        tcpSocket = null; // so that the next Init, which CheckInit retries, connects again
                         throw new System.ApplicationException("Instrument at " + InstrumentAddress + ":" + port + " is not connected");
                     }
                 }

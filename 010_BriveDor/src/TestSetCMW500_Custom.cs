@@ -519,8 +519,8 @@ namespace BriveDor
         /// cached one. NaN arguments mean "use the default" in the production schemes. In scheme 00
         /// the caller's values are overwritten for most technologies.
         /// </summary>
-        private void ConfigureGprfMeasurement(MeasurementSetupScheme measSetupScheme, double stepLength,
-            double measureLength, double triggerOffset, double triggerThreshold)
+        private void ConfigureGprfMeasurement(MeasurementSetupScheme measSetupScheme, double stepLength = double.NaN,
+            double measureLength = double.NaN, double triggerOffset = double.NaN, double triggerThreshold = double.NaN)
         {
             FilterType filterType = FilterType.BANDpass;
             string measureTriggerSource = "Free Run";
@@ -547,7 +547,7 @@ namespace BriveDor
             else if (rfSigAnlzStateSignalType == SignalType.Unknown)
             {
                 //Default to the currently selected signal type
-                signalType = RfCorrectionGroup.ConvertRfBandToSignalType(rfSigAnlzStateBand);
+                signalType = TestSetCMW500.ConvertRfBandToSignalType(rfSigAnlzStateBand);
             }
             else
                 signalType = SignalType.Unknown;

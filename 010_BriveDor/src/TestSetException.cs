@@ -12,6 +12,13 @@ namespace BriveDor
     public class TestSetException : Exception
     {
         public TestSetErrorCode ErrorCode { get; private set; }
+
+        /// <summary>The error codes of the test set under the names the steps compare them by.</summary>
+        public static class TestSetExceptionErrorCode
+        {
+            // The uplink signal is too weak for the analyzer's level control to lock on.
+            public const TestSetErrorCode UnableToTurnOnUplinkTxPowerDueToALPCInputUnderrange = TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven;
+        }
         public TraceEventType EventType { get; private set; }
 
         public TestSetException(TestSetErrorCode errorCode, string message, TraceEventType eventType)

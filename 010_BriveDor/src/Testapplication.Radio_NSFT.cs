@@ -469,7 +469,7 @@ namespace BriveDor
                 MtkRadiatedLteTxV2 radiatedLteTxV2 = new MtkRadiatedLteTxV2(parameters);
                 // Only Test mode is accepted. Any other mode throws InvalidParameterValue, so this
                 // test cannot be asked for init-only or disable.
-                if (parameters.OperatingMode == RadiatedRxParameters.operatingMode.Test)
+                if (parameters.OperatingMode == RadiatedTxParameters.operatingMode.Test)
                 {
                     radiatedLteTxV2.Execute();
                 }
@@ -528,7 +528,7 @@ namespace BriveDor
                 MtkRadiatedWCDMATxV2 radiatedWCDMATxV2 = new MtkRadiatedWCDMATxV2(parameters);
                 // Modes other than Test do nothing here and pass, unlike the LTE and WLAN transmit
                 // tests, which throw for them.
-                if (parameters.OperatingMode == RadiatedRxParameters.operatingMode.Test)
+                if (parameters.OperatingMode == RadiatedTxParameters.operatingMode.Test)
                 {
                     radiatedWCDMATxV2.Execute();
                 }
@@ -587,7 +587,7 @@ namespace BriveDor
                 MtkRadiatedWlanTxV2 radiatedWlanTxV2 = new MtkRadiatedWlanTxV2(parameters);
                 // Only Test mode is accepted. Other modes throw so that the catch still turns the
                 // WLAN transmitter off.
-                if (parameters.OperatingMode == RadiatedRxParameters.operatingMode.Test)
+                if (parameters.OperatingMode == RadiatedTxParameters.operatingMode.Test)
                 {
                     radiatedWlanTxV2.Execute();
                 }

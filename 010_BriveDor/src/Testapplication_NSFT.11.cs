@@ -710,7 +710,7 @@ namespace BriveDor
         /// <param name="message2"></param>
         /// <returns></returns>
         public static int EvalAndLogResults(string testName, TestSpec spec, double result, out int status,
-            string szTestTime, string message1, string message2)
+            string szTestTime = null, string message1 = null, string message2 = null)
         {
             // The method always returns 0. The graded outcome is in status, which is 0 inside the
             // limits and 1 outside.

@@ -25,6 +25,16 @@ namespace BriveDor
             }
         }
 
+        /// <summary>
+        /// The first entry is the key word; the others, up to four, are the fields to remove.
+        /// </summary>
+        private static Dictionary<string, double> GetLimitNameAndValue(Dictionary<string, double> testItem_TestResult, string[] keyWordsAndFieldsToRemove)
+        {
+            string[] fields = new string[5];
+            Array.Copy(keyWordsAndFieldsToRemove, fields, Math.Min(keyWordsAndFieldsToRemove.Length, fields.Length));
+            return GetLimitNameAndValue(testItem_TestResult, fields[0], fields[1], fields[2], fields[3], fields[4]);
+        }
+
         private static Dictionary<string, double> GetLimitNameAndValue(Dictionary<string, double> testItem_TestResult, string keyWords, string unecessaryFiledToBeRemoved, string secondUnecessaryFiledToBeRemoved)
         {
             // Unused removal fields are passed as null, and the full overload skips null fields.

@@ -3,7 +3,6 @@ namespace BriveDor
 {
     using CSharpMtkMeta;
     using Pritatro.NexTestEquipment.QualcommQIA;
-    using DalbeVan;
     using System;
     using System.Collections.Generic;
     using System.Data;

@@ -1,6 +1,7 @@
 using System;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Runtime.InteropServices;

@@ -15,6 +15,7 @@ using QcDefPackageContents;
 using testapplication;
 using IDevice = ZendaZa.IDevice;
 using File = System.IO.File;
+using Log = Moto.Log;
 
 namespace BriveDor
 {

@@ -15,6 +15,7 @@ using testcommandsharp;
 using System.Reflection;
 using System.IO.Compression;
 using Thread = System.Threading.Thread;
+using Exception = System.Exception;
 
 namespace BriveDor
 {

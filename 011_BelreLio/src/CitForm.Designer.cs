@@ -20,6 +20,9 @@ namespace BelreLio {
             uxFailButton.Visible = false;
 
             uxQuitButton.Text = Torlalio.Locale.Xlate("Quit");
+            // The window belongs to the thread that makes the form (the main window's); the steps
+            // call it from their own thread, so the calls that touch it are run on that thread.
+            CreateHandle();
         }
 
         /// <summary>How long to wait for operator to respond</summary>
@@ -36,8 +39,10 @@ namespace BelreLio {
 
         /// <summary>Disable the Quit button, for options that cannot be interrupted without causing failure...</summary>
         public void DisableQuit() {
+            this.ControlInvoke(() => {
             uxQuitButton.Enabled = false;
             uxQuitButton.Visible = false;
+            });
         }
 
         protected override bool ProcessCmdKey(ref System.Windows.Forms.Message msg, System.Windows.Forms.Keys keyData) {
@@ -82,6 +87,7 @@ namespace BelreLio {
         }
 
         public void ShowInfo(string prompt, string title, string passButtonText, string failButtonText) {
+            this.ControlInvoke(() => {
             this.Text = title;
             uxInsturctionsLabel.Text = prompt;
 
@@ -103,13 +109,16 @@ namespace BelreLio {
                 this.Show();
                 shown = true;
             }
+            });
         }
 
         public void ShowDevice(string deviceIndex, string model, string serialNumber, System.Drawing.Image deviceImage) {
+            this.ControlInvoke(() => {
             this.uxDeviceIndexLabel.Text = deviceIndex;
             this.uxModelLabel.Text = model;
             this.uxSerialNumberLabel.Text = serialNumber;
             this.uxPhoneImageBox.Image = Torlalio.Graphics.ResizeImage(deviceImage, this.uxPhoneImageBox.Size);
+            });
         }
 
         SortedList<string, System.Windows.Forms.PictureBox> currentPictureBoxes = new SortedList<string, System.Windows.Forms.PictureBox>();
@@ -159,22 +168,24 @@ namespace BelreLio {
         }
 
         public void ShowInstructionImage(System.Drawing.Image instructionImage) {
+            this.ControlInvoke(() => {
             System.Windows.Forms.PictureBox img = ShowImage(instructionImage, uxVisualInstructionBox);           
 
             if (img != null) {
                 var newLeft = (int) ((uxVisualInstructionBox.Width - img.Width) / 2.0);
                 img.Left = newLeft;
             }
+            });
         }
 
         public void ShowAuditImage(System.Drawing.Image auditImage) {
-            var _ = ShowImage(auditImage, uxAuditImageBox);
+            this.ControlInvoke(() => { var _ = ShowImage(auditImage, uxAuditImageBox); });
         }
 
         public void ShowAuditPercentage(int percentage) {
             string auditText = Torlalio.Locale.Xlate("Audit");
             string auditPercentage = string.Format("{0}: {1}%", auditText, percentage / 10.0);
-            uxAuditLabel.Text = auditPercentage;
+            this.ControlInvoke(() => uxAuditLabel.Text = auditPercentage);
         }
 
         private bool WaitForResult(Checker<bool> passCheck) {

@@ -244,7 +244,7 @@ namespace BelreLio {
                 public void Dispose() {
 
                         if (form != null) {
-                                form.Dispose();
+                                form.ControlInvoke(form.Dispose);
                         }
 
                 }

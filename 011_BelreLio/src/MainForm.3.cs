@@ -863,6 +863,7 @@ namespace BelreLio
             }
 
             selectedDevicePort = portNumber;
+            ShowDeviceResultsPanel(portNumber);
 
             StepResultCallback stepResultCallback = (step, result) => { ShowResult(portNumber, useCase, step, result); };
             DataCallback dataCallback = (dataName, dataValue) => { ShowData(portNumber, dataName, dataValue); };
@@ -926,6 +927,18 @@ namespace BelreLio
         private void DeviceClick(object sender, EventArgs e, int portNumber)
         {
             selectedDevicePort = portNumber;
+            ShowDeviceResultsPanel(portNumber);
+        }
+
+        /// <summary>
+        /// The Device Results page shows the results panel of the selected port only.
+        /// </summary>
+        private void ShowDeviceResultsPanel(int portNumber)
+        {
+            foreach (var pair in deviceResultsPanels)
+            {
+                pair.Value.Visible = pair.Key == portNumber;
+            }
         }
 
         private void DeviceDoubleClick(object sender, EventArgs e, int portNumber)

@@ -69,9 +69,13 @@ namespace BelreLio
             Icon = Moto.Graphics.MotoIcon;
 
             List<PageType> pages;
+            // A use case with no list shows the pages ShowMultiUpSettings fills for it.
             if (!useCasePages.TryGetValue(useCase, out pages))
             {
-                pages = new List<PageType> { PageType.Setup };
+                pages = useCase == UseCase.None ? new List<PageType> { PageType.Setup }
+                    : useCase == UseCase.ConfigurationMake || useCase == UseCase.ConfigurationCheck ? new List<PageType> { PageType.CitAnalyzer, PageType.DeviceResults }
+                    : useCase == UseCase.ValidationStatus ? new List<PageType> { PageType.Validation, PageType.MultiUpResults, PageType.DeviceResults }
+                    : new List<PageType> { PageType.MultiUpResults, PageType.DeviceResults };
             }
             uxTabPages.TabPages.Clear();
             foreach (var page in pages)
@@ -261,7 +265,14 @@ namespace BelreLio
                     }
                     e.HasMorePages = lines.Count > 0;
                 };
-                document.Print();
+                try
+                {
+                    document.Print();
+                }
+                catch (InvalidPrinterException e)
+                {
+                    User.Ok(e.Message, Moto.Locale.Xlate("Print"));
+                }
             }
         }
 
@@ -442,12 +453,18 @@ namespace BelreLio
             User.Ok(Moto.Web.Login.UserName + " " + Moto.Web.AccessType + " " + Moto.Web.TokenIp, "Web");
         }
 
+        /// <summary>
+        /// The CIT prompt waits for its answer, so it runs off the window's thread.
+        /// </summary>
         private void uxTestCitButton_Click(object sender, EventArgs e)
         {
-            using (var citUser = Moto.NewCitUser() as IDisposable)
+            Thread.Run(() =>
             {
-                ((ICitUser)citUser).PassFail(Moto.Locale.Xlate("CIT test prompt"), "CIT");
-            }
+                using (var citUser = Moto.NewCitUser() as IDisposable)
+                {
+                    ((ICitUser)citUser).PassFail(Moto.Locale.Xlate("CIT test prompt"), "CIT");
+                }
+            });
         }
     }
 }

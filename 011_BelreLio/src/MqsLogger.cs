@@ -94,9 +94,14 @@ namespace BelreLio
             log.Header.Add(new KeyValuePair<string, string>("MODEL", device.Model));
             log.Header.Add(new KeyValuePair<string, string>("RESULT", result.ToString()));
             Directory.CreateDirectory(directory);
-            string path = Path.Combine(directory, string.Format("{0}-{1:yyyyMMddHHmmss}.mqs", device.SerialNumber, DateTime.Now));
+            string fileName = string.Format("{0}-{1:yyyyMMddHHmmss}.mqs", device.SerialNumber, DateTime.Now);
+            string path = Path.Combine(directory, fileName);
             Moto.File.WriteText(path, log.ToString());
             Moto.Log.Info(TAG, "MQS log written to " + path);
+            if (!Moto.Rsd.UploadMQSLog(directory, fileName))
+            {
+                Moto.Log.Warning(TAG, "MQS log not uploaded: " + path);
+            }
         }
 
         public void LogData(string dataName, string dataValue)

@@ -286,8 +286,8 @@ namespace BelreLio
 
         private void uxDoneButton_Click(object sender, EventArgs e)
         {
-            // Hiding a modal form ends ShowDialog.
-            Hide();
+            // Closing a modal form ends ShowDialog (Mono leaves the owner disabled after a Hide).
+            Close();
         }
 
         private void uxClearButton_Click(object sender, EventArgs e)

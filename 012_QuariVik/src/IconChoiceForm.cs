@@ -178,12 +178,12 @@ namespace QuariVik {
         }
 
         private void uxOkButton_Click(object sender, EventArgs e) {
-            this.Hide();
+            this.Close();
         }
 
         private void uxCancelButton_Click(object sender, EventArgs e) {
             ResetChoices();
-            this.Hide();
+            this.Close();
         }
 
         private void MultiCheckForm_FormClosing(object sender, FormClosingEventArgs e) {

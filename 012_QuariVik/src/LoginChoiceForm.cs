@@ -77,9 +77,9 @@ namespace QuariVik
 		{
 			Login = new ZendaZa.Login(uxUserNameBox.Text, uxPasswordBox.Text);
 			DefaultChoice = defaultChoice;
-			// Hiding a modal form ends ShowDialog without disposing it, so ShowLogin can still
-			// read the results.
-			Hide();
+			// Closing a modal form ends ShowDialog without disposing it, so ShowLogin can still
+			// read the results (Mono leaves the owner disabled after a Hide).
+			Close();
 		}
 
 		#endregion
@@ -99,7 +99,7 @@ namespace QuariVik
 		private void uxCancelButton_Click(object sender, EventArgs e)
 		{
 			Login = ZendaZa.Login.BlankLogin;
-			Hide();
+			Close();
 		}
 
 		#endregion

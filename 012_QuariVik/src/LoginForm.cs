@@ -66,14 +66,15 @@ namespace QuariVik
 		private void uxOkButton_Click(object sender, EventArgs e)
 		{
 			Login = new ZendaZa.Login(uxUserNameBox.Text, uxPasswordBox.Text);
-			// Hiding ends the modal ShowDialog loop without disposing the form.
-			Hide();
+			// Closing ends the modal ShowDialog loop without disposing the form (Mono leaves the
+			// owner disabled after a Hide).
+			Close();
 		}
 
 		private void uxCancelButton_Click(object sender, EventArgs e)
 		{
 			Login = ZendaZa.Login.BlankLogin;
-			Hide();
+			Close();
 		}
 
 		#endregion

@@ -10,6 +10,8 @@
 //   ftm.fer          CDMA frame error rate, % (default 0)
 //   ftm.ser          CDMA symbol error rate, % (default 0)
 //   ftm.connect      0 = the LTE cell is never reached (default 1)
+//   ftm.gpscn0       GPS carrier to noise, dB-Hz (default 40)
+// A packet that does not start with a name (a raw diag packet) is echoed, as the phone's diag does.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -42,8 +44,8 @@ namespace PhoneStandIn
         {
             byte[] packet = Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
             int zero = Array.IndexOf(packet, (byte)0);
-            if (zero < 0)
-                return new KeyValuePair<byte, string>(0, "02");
+            if (zero < 2 || packet.Take(zero).Any(b => !char.IsLetterOrDigit((char)b) && b != '_'))
+                return new KeyValuePair<byte, string>(0, hex); // a raw diag packet: the phone echoes it
             string name = Encoding.ASCII.GetString(packet, 0, zero);
             BinaryReader r = new BinaryReader(new MemoryStream(packet, zero + 1, packet.Length - zero - 1));
             MemoryStream answer = new MemoryStream();
@@ -192,6 +194,19 @@ namespace PhoneStandIn
                 s.Frames += 100;
                 w.Write((uint)s.Frames);
                 w.Write((uint)Math.Round(s.Frames * Setting(phone, "ftm.fer", 0) / 100));
+                break;
+            case "EfsSyncNoWait":
+                w.Write(1u);
+                break;
+            case "EfsSyncGetStatus":
+                w.Write((byte)1);
+                break;
+            case "GpsCarrierToNoiseLog":
+                w.Write((int)Math.Round(Setting(phone, "ftm.gpscn0", 40) * 10));
+                w.Write(0);
+                break;
+            case "DiagnosticLog":
+                w.Write(new byte[32]);
                 break;
             case "WcdmaAgcEnhancedFtmLog":
             case "TdscdmaAgcFtmLog":

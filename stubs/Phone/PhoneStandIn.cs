@@ -120,6 +120,8 @@ namespace PhoneStandIn
             case "000E": // restart
                 Suspended = false;
                 return Done(string.Empty);
+            case "0097": // enable adb (0001): the phone's adb is on already
+                return Done(string.Empty);
             case "0036": // suspend
                 Suspended = true;
                 return Done(string.Empty);

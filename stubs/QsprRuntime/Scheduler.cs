@@ -1,6 +1,7 @@
 // Stand-in for the QSPR runtime SDK (outside code): the scheduler that runs a test tree in order
 // and raises its test messages, its shared data and status, the kernel manager and the .NET
-// kernel. The .NET kernel runs a test method for real through reflection; the Hive, Script and
+// kernel. The .NET kernel runs a test method for real through reflection (what the test writes
+// with Trace goes to the debug window); the Hive, Script and
 // LabVIEW kernels are plain stand-ins (they start and stop, and their tests end Failed).
 using System;
 using System.Collections;

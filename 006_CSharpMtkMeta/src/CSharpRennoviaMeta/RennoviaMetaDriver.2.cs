@@ -723,7 +723,9 @@ namespace CSharpMtkMeta
             /// Evaluates to 3 and equals MAIN | DIVERSITY, so a bit test against either path
             /// matches BOTH.
             /// </summary>
-            RX_PATH_BOTH = (RX_PATH_MAIN + RX_PATH_DIVERSITY)
+            RX_PATH_BOTH = (RX_PATH_MAIN + RX_PATH_DIVERSITY),
+            // Spelling callers use for the member above (the phone uses either path).
+            RF_RX_PATH_AUTO = RX_PATH_BOTH,
         }
 
         #endregion

@@ -525,6 +525,9 @@ namespace MeasureProcessing
     /// </summary>
     public class MeasureProcess
     {
+        /// <summary>Process names the runners look a measure process up by.</summary>
+        public enum MeasureProcessNameType { TX_POWER }
+
         #region Fields
 
         #region Static

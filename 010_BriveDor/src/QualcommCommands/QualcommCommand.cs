@@ -157,6 +157,13 @@ namespace QualcommCommands
             ExecuteAsynchronousRead(5000);
         }
 
+        /// <summary>Reads the log from the phone on the given port.</summary>
+        public void ExecuteAsynchronousRead(int portNumber, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE interfaceType, int timeoutMs)
+        {
+            lastPortNumber = portNumber;
+            ExecuteAsynchronousRead(timeoutMs);
+        }
+
         public void ExecuteAsynchronousRead(int timeoutMs)
         {
             System.Diagnostics.Stopwatch watch = System.Diagnostics.Stopwatch.StartNew();

@@ -3,7 +3,7 @@ namespace QualcommCommands
     /// <summary>
     /// The radio allocation of a Qualcomm FTM test: which RF chain of the phone a command uses.
     /// </summary>
-    public class RecommendedRadioAllocation
+    public partial class RecommendedRadioAllocation
     {
         public enum RfChainType
         {

@@ -37,6 +37,9 @@ namespace SMTM_SHARP_DEMO
 
         /* Modifiable */
         NONSIG,
+
+        // Spelling callers use for the calibration pattern.
+        PCUT = RFCAL,
     };
 
     /*

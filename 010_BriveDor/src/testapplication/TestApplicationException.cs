@@ -99,6 +99,8 @@ namespace BriveDor
         public TestAppErrorCode ErrorCode { get; private set; }
         public int ErrorNumber { get; private set; }
         public TraceEventType EventType { get; private set; }
+        /// <summary>The test ends as failed when the application raises this.</summary>
+        public TestStatusType Status { get { return TestStatusType.Failed; } }
 
         public TestApplicationException(TestAppErrorCode errorCode)
             : this(errorCode, errorCode.ToString(), TraceEventType.Error) { }

@@ -137,5 +137,11 @@ namespace testapplication
                 Thread.Sleep(milliseconds);
             }
         }
+
+        /// <summary>The callers' other form: a wait in seconds (1.5, AdditionalWaitTimeSec ...).</summary>
+        public static void Wait(double seconds, string reason)
+        {
+            Wait((int)Math.Round(seconds * 1000), reason);
+        }
     }
 }

@@ -6,7 +6,7 @@ namespace testcommandsharp
     /// Test commands to the phone: the device manager they find the phone's interfaces with, and the
     /// interface type the next commands go through.
     /// </summary>
-    public class testcommandclass
+    public partial class testcommandclass
     {
         public static PnPDeviceManager MyManager = new PnPDeviceManager();
 

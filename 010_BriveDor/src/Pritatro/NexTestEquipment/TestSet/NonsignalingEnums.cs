@@ -72,15 +72,16 @@ namespace Pritatro.NexTestEquipment.TestSet
 
 namespace Pritatro.NexTestEquipment.TestSet
 {
-    /// <summary>LTE uplink measurements a step asks for: the LTEMeasureFlags bits under the names the LTE parameters use.</summary>
+    /// <summary>LTE uplink measurements a step asks for: the bits the testers' LTE measurement takes
+    /// (EVM 1, IQ origin offset 4, carrier channel power 8, frequency error 16, ACLR 32, spectrum flatness 64).</summary>
     public enum LteMeasurementControlFlags
     {
-        CHANNEL_POWER = LTEMeasureFlags.MeasureChannelPower,
-        MODULATION = LTEMeasureFlags.MeasureEvm,
-        ADJACENT_CHANNEL_LEAKAGE_POWER = LTEMeasureFlags.MeasureAclr,
-        SPECTRAL_FLATNESS = LTEMeasureFlags.MeasureSpectralFlatness,
-        FREQ_ERR = 0x20,
-        IQ_OFFSET = 0x40,
+        MODULATION = 1,
+        IQ_OFFSET = 4,
+        CHANNEL_POWER = 8,
+        FREQ_ERR = 16,
+        ADJACENT_CHANNEL_LEAKAGE_POWER = 32,
+        SPECTRAL_FLATNESS = 64,
     }
 
     /// <summary>The same LTE measurement bits under the names the LTE runner reads them by.</summary>
@@ -102,5 +103,22 @@ namespace Pritatro.NexTestEquipment.TestSet
         EVM = TDSCDMAMeasureFlags.MeasureRmsAndPeakEvm,
         ACLR = TDSCDMAMeasureFlags.MeasureAclr,
         WAVEFORM = TDSCDMAMeasureFlags.MeasurePowerVsTime,
+    }
+}
+
+namespace Pritatro.NexTestEquipment.TestSet
+{
+    /// <summary>
+    /// Uplink power control bit patterns the generator sends. Each name is its own member: the name
+    /// goes to the testers as text (IRfSignalGeneratorSetPowerControlBits(pattern.ToString())) and into
+    /// ARB file names, so no name may stand for another.
+    /// </summary>
+    public enum PowerControlBitsPattern
+    {
+        None,
+        AllUp, AllUp1s, AllUpCommands, AllBitsUp, AllOnes, All1, UP, Upper, UpArrowsCommand, AllUpExceptLast,
+        AllDown, AllDown0s, AllDownCommands, AllBitsDown, AllZeros, All0, ReducePower,
+        Alternating, OneZero, _11_0, Bit0, Bit2, e10on, Equal, Equal1PCbitValueOtherBits0, Pattern1, PulseAndSteps,
+        DynamicPcuch6Bits, Normal, Open, Off, Abort,
     }
 }

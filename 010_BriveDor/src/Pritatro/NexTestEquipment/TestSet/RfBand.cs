@@ -159,6 +159,7 @@ namespace Pritatro.NexTestEquipment.TestSet
         ForwardOnly = 231,
         NONE = 0xFFFF,
         // Spellings callers use for the members above.
+        Band_Qty = NONE,
         BT_CH39 = BLUETOOTH, Bluetooth = BLUETOOTH, BC0 = CELLULAR_BC0, BC1X = CELLULAR_BC0,
         BandClass0Cellular = CELLULAR_BC0, Bc0 = CELLULAR_BC0, CDMA800 = CELLULAR_BC0, CDMA_Band0 = CELLULAR_BC0,
         Cdma800 = CELLULAR_BC0, Cdma_800 = CELLULAR_BC0, Cdma_BC0 = CELLULAR_BC0, Cdma_Bc0 = CELLULAR_BC0,

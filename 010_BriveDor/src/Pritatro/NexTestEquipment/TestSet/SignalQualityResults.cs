@@ -1,3 +1,4 @@
+using ZendaZa;
 using System;
 using System.Text;
 

@@ -5,6 +5,31 @@ using Pritatro.DraleBex.Conversions;
 namespace Pritatro.NexTestEquipment.TestSet
 {
     /// <summary>
+    /// WLAN data rate of a generated or measured signal. The names go into instrument waveform
+    /// names (WLAN{standard}{rate}), so each stays a value of its own; Unknown is "not set".
+    /// </summary>
+    public enum WlanDataRateType
+    {
+        Unknown = -1,
+        Off,
+        DATA_RATE_6MBPS,
+        _5p5Mbps_S,
+        EIGHTZEROTWOONEONA_24MBPS,
+        Mbps54,
+        _54M,
+        MCS0_20,
+        HT20_MCS12R1C1IREP,
+        VHT_MCS0,
+    }
+
+    /// <summary>How an RF path reaches the test set: not at all, or over a port of its own.</summary>
+    public enum RfPathType
+    {
+        None,
+        Dedicated,
+    }
+
+    /// <summary>
     /// How a test set measures a power: the verification (modulated) or calibration (GPRF) way, or
     /// averaged/coordinated list measurements.
     /// </summary>
@@ -103,5 +128,40 @@ namespace Pritatro.NexTestEquipment.TestSet
     {
         /// <summary>Average power of the power-versus-time measurement, in dBm.</summary>
         public double TxPvtAveragePower { get; set; }
+    }
+    /// <summary>
+    /// Error codes of the wireless measurements, given as test-set error codes
+    /// ((TestSetErrorCode)WirelessTestErrorCode.X is the test-set code it stands for).
+    /// </summary>
+    public enum WirelessTestErrorCode
+    {
+        InvalidParameter = TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing,
+        InvalidFrequency = TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed,
+        MeasureFailed = TestSetErrorCode.MeasureTdscdmaSignalQualityFailed,
+        RfTesterMeasureFailed = TestSetErrorCode.MeasureChannelPowerFailed,
+        RfTesterOutOfRange = TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven,
+        RfTesterInvalidSignalIntegrity = TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue,
+    }
+
+    /// <summary>
+    /// Results of a CMW multi-evaluation measurement, as bits of measureFlags (the bits the
+    /// result switches of BuildConfigureMultiEvaluationMeasureStatesCommand follow).
+    /// </summary>
+    [Flags]
+    public enum MultiEvaluationMeasurementType
+    {
+        Modulation = 0x01,
+        Ccdf = 0x02,
+        Power = 0x08,
+        Spectrum = 0x10,
+        Aclr = 0x20,
+        SpectrumFlatness = 0x40,
+        HsdpaLinearALignment = 0x100,
+    }
+
+    /// <summary>Reliability indicator of a GPRF spectrum result: 0 is a valid measurement.</summary>
+    public enum SpectralResult
+    {
+        MeasurementValid = 0,
     }
 }

@@ -1,0 +1,231 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using Newtonsoft.Json;
+using Xunit;
+using ZendaZa;
+
+namespace Tests.Window
+{
+    /// <summary>
+    /// The main window's jobs as an operator runs them: the program's loader and app, the
+    /// back-office stand-in's files, the window driven through its own controls.
+    /// </summary>
+    [Collection("Station")]
+    public class WindowTests
+    {
+        const string PortsKey = "Software\\Pritatro\\NexTest\\CUsbCSequencer";
+
+        [Fact]
+        public void LoginRefusesWrongPasswordAndCodeThenOnlineAndOfflineAndMenusWork()
+        {
+            string reports = null;
+            string[] statuses = new string[3], tiles = null, carriers = null, models = null, recipes = null;
+            Run(DateTime.Now.AddHours(-1), storage =>
+            {
+                reports = Path.Combine(storage, "reports");
+                return new { ErrorReportPath = reports };
+            }, () =>
+            {
+                var main = MainWindow();
+                var login = Choice(null, "code", "20991231-00000000", true);
+                Dismiss("Invalid Code");
+                login = Choice(login, "alice", "wrong", true);
+                login = Choice(login, "alice", "secret1", true);
+                statuses[0] = Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
+                tiles = On(main, () => Find(main, "uxUseCasesPanel").Controls.Cast<Control>().Select(c => c.Name).ToArray());
+
+                // Multi-Up settings of a use case come from the back office's matrix.
+                Tile(main, "uxConfigurationExportPanel");
+                On(main, () =>
+                {
+                    var carrier = (ComboBox)Find(main, "uxCarrierBox");
+                    carriers = carrier.Items.Cast<string>().ToArray();
+                    carrier.SelectedItem = "Retail";
+                    var model = (ComboBox)Find(main, "uxModelBox");
+                    models = model.Items.Cast<string>().ToArray();
+                    model.SelectedItem = "XT2001";
+                    recipes = ((ComboBox)Find(main, "uxRecipeBox")).Items.Cast<string>().ToArray();
+                    return 0;
+                });
+
+                Tile(main, "uxNonePanel");
+                On(main, () => { ((Button)Find(main, "uxLoginButton")).PerformClick(); return 0; });
+                Choice(login, "alice", "secret1", false);
+                statuses[1] = Text(main, "uxLoginStatus", s => s.Contains("offline"));
+
+                On(main, () => { ((MenuStrip)Find(main, "uxMenuBar")).Items["uxErrorReportMenu"].PerformClick(); return 0; });
+                statuses[2] = Dismiss("Error Report");
+            });
+
+            Assert.Equal("Logged in as alice", statuses[0]);
+            Assert.Equal(new[] { "uxNonePanel", "uxSWDLPanel", "uxConfigurationExportPanel" }, tiles);
+            Assert.Equal(new[] { string.Empty, "Retail" }, carriers);
+            Assert.Equal(new[] { string.Empty, "XT2001" }, models);
+            Assert.Equal(new[] { string.Empty, "ConfigurationExport", "CALCHECK" }, recipes);
+            Assert.Equal("Logged in offline as alice", statuses[1]);
+            Assert.Single(Directory.GetFiles(reports, "*.zip"));
+        }
+
+        [Fact]
+        public void OfflineLimitLocksStationUntilLogin()
+        {
+            string locked = null;
+            Run(DateTime.Now.AddDays(-9), storage => null, () =>
+            {
+                locked = Dismiss("Station Locked");
+                var login = Until(() => Application.OpenForms.Cast<Form>().OfType<QuariVik.LoginChoiceForm>().FirstOrDefault(f => f.Visible));
+                On(login, () => { ((Button)Find(login, "uxCancelButton")).PerformClick(); return 0; });
+                Dismiss("BelreLio Closing");
+            });
+
+            Assert.Contains("limit for running offline", locked);
+        }
+
+        /// <summary>
+        /// Runs the program on a station set up with its ports, last online login (alice's hash)
+        /// at lastLogin and the options options(storage) gives, and a back office that knows
+        /// alice; driver runs on its own thread and ends with the window closed.
+        /// </summary>
+        static void Run(DateTime lastLogin, Func<string, object> options, Action driver)
+        {
+            string storage = Path.Combine(Path.GetTempPath(), "window-" + Guid.NewGuid());
+            string backOffice = Path.Combine(storage, "BackOfficeServer");
+            Directory.CreateDirectory(backOffice);
+            File.WriteAllText(Path.Combine(backOffice, "users.json"), "{ \"alice\": { \"Password\": \"secret1\", \"UseCases\": [\"SWDL\", \"ConfigurationExport\"] } }");
+            File.WriteAllText(Path.Combine(backOffice, "station.json"), "{ \"RegionId\": \"EU\", \"ShopId\": \"S01\", \"StationId\": \"ST7\", \"StationName\": \"Bench 7\" }");
+            File.WriteAllText(Path.Combine(backOffice, "profiles.json"), "[ { \"Carrier\": \"Retail\", \"PhoneModel\": \"XT2001\", \"PhoneName\": \"phone one\", "
+                + "\"CfcRecipes\": { \"ConfigurationExport\": { \"Name\": \"export\", \"RecipeFile\": \"export.xml\", \"FirmwareFile\": \"fw.zip\", \"BootloaderFile\": \"\" } }, "
+                + "\"CitRecipes\": { \"CALCHECK\": { \"Id\": \"R1\", \"Tests\": [ { \"Name\": \"Display\", \"Frontend\": true, \"ComplaintTypes\": [\"Screen\"] } ] } } } ]");
+            var settings = Newtonsoft.Json.Linq.JObject.FromObject(new
+            {
+                StationFinishedSetup = true,
+                StationAssignedPorts = true,
+                StationLastLoginSuccess = lastLogin,
+                StationLastLoginInfo = new BelreLio.SecurityService().Hash("alicesecret1"),
+                StationMascInfo = "EU|S01",
+                StationTranslationFile = string.Empty,
+            });
+            var extra = options(storage);
+            if (extra != null)
+                settings.Merge(Newtonsoft.Json.Linq.JObject.FromObject(extra));
+            File.WriteAllText(Path.Combine(storage, "BelreLioOptions.json"), settings.ToString());
+            Environment.SetEnvironmentVariable("STATION_STORAGE", storage);
+            Environment.SetEnvironmentVariable("BACKOFFICE_DATA", backOffice);
+            using (RegistryKey ports = Registry.LocalMachine.CreateSubKey(PortsKey))
+                ports.SetValue("TestsWindow", "1");
+
+            Exception driverError = null;
+            var thread = new Thread(() =>
+            {
+                try
+                {
+                    driver();
+                    var main = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is BelreLio.MainForm);
+                    if (main != null)
+                        On(main, () => { main.Close(); return 0; });
+                }
+                catch (Exception e)
+                {
+                    driverError = e;
+                    ZendaZa.Moto.App.Exit();
+                }
+            }) { IsBackground = true };
+            try
+            {
+                using (var loader = new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory))
+                {
+                    loader.SetStatics();
+                    thread.Start();
+                    ZendaZa.Moto.App.Run();
+                }
+                Assert.True(thread.Join(TimeSpan.FromSeconds(10)));
+                Assert.Null(driverError);
+            }
+            finally
+            {
+                using (RegistryKey ports = Registry.LocalMachine.CreateSubKey(PortsKey))
+                    ports.DeleteValue("TestsWindow", false);
+                Environment.SetEnvironmentVariable("STATION_STORAGE", null);
+                Environment.SetEnvironmentVariable("BACKOFFICE_DATA", null);
+            }
+        }
+
+        /// <summary>
+        /// Fills in the next login choice (not previous) and presses Online or Offline Login.
+        /// </summary>
+        static Form Choice(Form previous, string user, string password, bool online)
+        {
+            var form = Until(() => Application.OpenForms.Cast<Form>().OfType<QuariVik.LoginChoiceForm>().FirstOrDefault(f => f != previous && f.Visible));
+            On(form, () =>
+            {
+                Find(form, "uxUserNameBox").Text = user;
+                Find(form, "uxPasswordBox").Text = password;
+                ((Button)Find(form, online ? "uxDefaultChoiceButton" : "uxAlternateChoiceButton")).PerformClick();
+                return 0;
+            });
+            return form;
+        }
+
+        /// <summary>
+        /// Closes the next message box (titled title, when given) and returns its text.
+        /// </summary>
+        static string Dismiss(string title)
+        {
+            var box = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && (title == null || f.Text == title)));
+            return On(box, () =>
+            {
+                string text = string.Join("\n", box.Controls.Cast<Control>().Select(c => c.Text).Concat(new[] { box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(box) as string }));
+                box.Close();
+                return text;
+            });
+        }
+
+        static string Text(Form form, string name, Func<string, bool> done)
+        {
+            string text = null;
+            Until(() => done(text = On(form, () => Find(form, name).Text)) ? text : null);
+            return text;
+        }
+
+        /// <summary>
+        /// Clicks a use-case tile.
+        /// </summary>
+        static void Tile(Form main, string name)
+        {
+            On(main, () => typeof(Control).GetMethod("OnClick", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(Find(main, name), new object[] { EventArgs.Empty }));
+        }
+
+        static Form MainWindow()
+        {
+            return Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is BelreLio.MainForm && f.Visible));
+        }
+
+        static Control Find(Control parent, string name)
+        {
+            var found = parent.Controls.Find(name, true);
+            if (found.Length == 0)
+                throw new InvalidOperationException("No control " + name + " in " + parent.Name);
+            return found[0];
+        }
+
+        static T On<T>(Control control, Func<T> action)
+        {
+            return (T)control.Invoke(action);
+        }
+
+        static T Until<T>(Func<T> find) where T : class
+        {
+            DateTime end = DateTime.Now.AddSeconds(60);
+            T found;
+            while ((found = find()) == null && DateTime.Now < end)
+                Thread.Sleep(200);
+            if (found == null)
+                throw new TimeoutException("Not shown: " + typeof(T).Name);
+            return found;
+        }
+    }
+}
