@@ -6,7 +6,5 @@ namespace ZendaZa {
         TripleDes = 0,
         Arc4 = 1,
         Aes = 2,
-        // Spellings callers use for the members above.
-        RijndaelCNG = Aes
     }
 }

@@ -13,15 +13,7 @@ namespace ZendaZa {
         No = 6,
         Pass = 7,
         Fail = 8,
-        // Spellings callers use for the members above.
-        Ok = OK,
-        ok = OK,
-        yes = Yes,
-        pass = Pass,
-        fail = Fail,
         // Repair: the operator sends the phone to repair.
-        REPAIR = 9,
-        // Spellings callers use for the members above.
-        YES = Yes, NO = No, TIMEOUT_YES = Pass, TIMEOUT_NO = Fail, ABORT = Quit, RETEST = Retry, Unknown = None
+        REPAIR = 9
     }
 }

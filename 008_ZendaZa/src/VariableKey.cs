@@ -57,13 +57,6 @@ namespace ZendaZa {
         ReportCode = 43,
         FlashId = 44,
         ProductModel = 45,
-        // Spellings callers use for the members above.
-        Sn = SerialNumber,
-        ProductVariantSKU = SKU,
-        MdsSn = ScannedSerialNumber,
-        ReadIMEI = Imei,
-        ReadMEID = Meid,
-        LogSerialNumber = LogSerial,
         // Data the callers name that had no member.
         OriginalSerialNumber = 46,
         FullSerialNumber = 47,
@@ -80,9 +73,7 @@ namespace ZendaZa {
         ModSerialNumber = 58,
         Test_Fuse = 59,
         SB_Fuse = 60,
-        BW_Fuse = 61,
-        // Spellings callers use for the members above.
-        ShipTrackId = TrackId, HardwareVersion = HwRev, BatteryId = ProgrammedBatteryId, Mod = ModType
+        BW_Fuse = 61
     }
 
     /// <summary>

@@ -97,26 +97,6 @@ namespace ZendaZa
     GPS_NAV_ON,
     GPS_NAV_OFF,
     ON_WITH_DEFAULT_MODULATION,
-    // Spellings 010 (BriveDor) uses for the members above.
-    Cw = CW,
-    GPSK = GMSK,
-    FixedReferenceWaveform = ARB,
-    MOD_CW = CW,
-    ModulationTypeContinuousWave = CW,
-    ContinuousWave = CW,
-    Unmodulated = CW,
-    Gmsk = GMSK,
-    ModulationTypeGsm = GMSK,
-    ModulationTypeArb = ARB,
-    Arb = ARB,
-    MOD_ARB = ARB,
-    SixteenQAM = _16QAM,
-    SixtyFourQAM = _64QAM,
-    EightPSK = _8PSK,
-    MOD_8PSK = _8PSK,
-    ModulationTypeEdge = _8PSK,
-    ModulationOn = ON_WITH_DEFAULT_MODULATION,
-    MOD_MODULATED = ON_WITH_DEFAULT_MODULATION,
   }
 
   public enum MotoColor
@@ -186,34 +166,12 @@ namespace ZendaZa
     TestInstruction,
     UseCase,
     Audit,
-    // Spellings callers use for the members above.
-    Test = CustomerComplaint,
-    Instruction = TestInstruction,
-    Level = Audit,
   }
 
   public enum RfDirection
   {
     Downlink,
     Uplink,
-    // Spellings 010 (BriveDor) uses for the members above.
-    UPLINK = Uplink,
-    UpLink = Uplink,
-    Up = Uplink,
-    Tx = Uplink,
-    TX = Uplink,
-    RF_TX = Uplink,
-    Transmit = Uplink,
-    DutTx = Uplink,
-    TXD = Uplink,
-    DOWNLINK = Downlink,
-    Down = Downlink,
-    Rx = Downlink,
-    RX = Downlink,
-    RF_RX = Downlink,
-    Receive = Downlink,
-    RXD = Downlink,
-    Forward = Downlink,
   }
 
   /// <summary>
@@ -229,8 +187,6 @@ namespace ZendaZa
   {
     Production,
     Trg,
-    // Spelling callers use for Trg.
-    TRG = Trg,
   }
 
   /// <summary>
@@ -334,54 +290,6 @@ namespace ZendaZa
     Galileo,
     BeiDou,
     DO_NOT_CARE = 65535,
-    // Spellings 010 (BriveDor) uses for the members above.
-    Evdo = EVDO_REV0,
-    Cdma1xEvdo = EVDO_REV0,
-    Td_Evdo = EVDO_REVA,
-    Cdma1xRtt = CDMA2000,
-    Cdma1xAdvanced = CDMA2000,
-    CdmaAdvancedCdmaMode = CDMA,
-    NoUplink = DO_NOT_CARE,
-    LteFdd = LTE_FDD,
-    FddLte = LTE_FDD,
-    LTEFDD = LTE_FDD,
-    FDD_LTE = LTE_FDD,
-    ST_LTE_FDD = LTE_FDD,
-    LTE_FDD_CAL = LTE_FDD,
-    LteTdd = LTE_TDD,
-    TddLte = LTE_TDD,
-    LTETDD = LTE_TDD,
-    TDD_LTE = LTE_TDD,
-    TDDLTE = LTE_TDD,
-    ST_LTE_TDD = LTE_TDD,
-    E_UTRA_TDD = LTE_TDD,
-    RF_SIGNAL_LTE_TDD = LTE_TDD,
-    Gsm = GSM,
-    ST_GSM = GSM,
-    Edge = EDGE,
-    ST_EDGE = EDGE,
-    Wcdma = WCDMA,
-    WCdma = WCDMA,
-    ST_WCDMA = WCDMA,
-    TDSCDMA = TD_SCDMA,
-    TdScdma = TD_SCDMA,
-    Tdscdma = TD_SCDMA,
-    ST_TDSCDMA = TD_SCDMA,
-    TdscdmaRel4 = TD_SCDMA,
-    Cdma = CDMA,
-    ST_CDMA = CDMA,
-    CDMA2000_1X = CDMA2000,
-    Cdma1X = CDMA2000,
-    C2K = CDMA2000,
-    Wlan = WLAN,
-    WLAN80211 = WLAN,
-    WLAN_80211 = WLAN,
-    Wifi = WLAN,
-    Bluetooth = BLUETOOTH,
-    Gps = GPS,
-    ContinuousWave = CW,
-    ST_CW = CW,
-    Tech_CW = CW,
   }
 
   /// <summary>
@@ -394,8 +302,6 @@ namespace ZendaZa
     Error,
     Critical,
     Unknown,
-    // Spelling callers use for OK.
-    Information = OK,
   }
 
   public enum StepResult
@@ -409,61 +315,6 @@ namespace ZendaZa
     Retried,
     Failed,
     Passed,
-    // Spellings callers use for the members above.
-    Pass = Passed,
-    PASS = Passed,
-    PASSED = Passed,
-    Fail = Failed,
-    FAIL = Failed,
-    FAILED = Failed,
-    REJECTED = Failed,
-    RETEST_REQUESTED = Retried,
-    NOT_TESTED = Unknown,
-    Audit = AuditFailed,
-    AUDIT_FAILURE = AuditFailed,
-    CANCELED = Canceled,
-    ABORTED = Aborted,
-    Skip = Skipped,
-    Retry = Retried,
-    None = Unknown,
-    // A step that threw (ERROR), a bad reply (Error, Feedback) and a repair answer (REPAIR): nothing treats them apart from a fail.
-    ERROR = Failed,
-    Error = Failed,
-    Feedback = Failed,
-    REPAIR = Failed,
-    // Spellings 010 (BriveDor) uses for the members above.
-    Success = Passed,
-    Ok = Passed,
-    OK = Passed,
-    Okay = Passed,
-    pass = Passed,
-    ePass = Passed,
-    SR_Pass = Passed,
-    Done = Passed,
-    Continue = Passed,
-    SR_Continue = Passed,
-    Failure = Failed,
-    fail = Failed,
-    FailTestLimit = Failed,
-    FailStop = Failed,
-    TestError = Failed,
-    eError = Failed,
-    Exception = Failed,
-    SR_Error = Failed,
-    ProblemSeverityHigh = Failed,
-    ABORT = Aborted,
-    Abort = Aborted,
-    NotRun = Skipped,
-    NotApplicable = Skipped,
-    UserSkip = Skipped,
-    eNone = Unknown,
-    NONE = Unknown,
-    UNKNOWN = Unknown,
-    StepUndefined = Unknown,
-    Start = Unknown,
-    Retest = Retried,
-    ErrorRetry = Retried,
-    RETRY_OR_STOP = Retried,
   }
 
   /// <summary>
@@ -488,11 +339,6 @@ namespace ZendaZa
     LAN,
     USB,
     GPIB,
-    // Spellings 010 (BriveDor) uses for the members above.
-    TCPIP = LAN,
-    TestSetControlInterface_TCPIP = LAN,
-    TestSetControlInterface_USB = USB,
-    TestSetControlInterface_GPIB = GPIB,
   }
 
   /// <summary>
@@ -841,8 +687,6 @@ namespace ZendaZa
     ItemCode,
     IntelControlKey,
     Truffle,
-    // Spellings callers use for the members above.
-    HSN = Hsn,
   }
 
   /// <summary>
@@ -904,26 +748,6 @@ namespace ZendaZa
     mmWave_Radiation_Test = 177,
     Barometer_Sensor_Calib = 178,
     MmWave_Rad_Calib = 181,
-    // Spellings callers use for the members above.
-    Cit = CITTest,
-    MicSeal = MicSealTest,
-    GpsWifi = GPS_Wifi,
-    CalRadiated = Cal_Radiated,
-    BatteryLink = Battery_Link,
-    CameraBklEd = CameraBKLED_Cal,
-    LteTest = LTE_Test,
-    LteCal = LTE_Calibration,
-    CameraFtLed = CameraFTLED_Cal,
-    ModTest = Mod_Test,
-    TouchScreenCal = TouchScreen_Cal,
-    ModConnectorTest = Mod_Connector_Test,
-    OffCurrentTest = Off_Current_Test,
-    UsbImpedanceTest = USB_Impedance_Test,
-    MmWaveSelfCalib = MmWave_Selfcalib,
-    PhoneCurrentTest = Phone_Current_Test,
-    MmWaveRadiationTest = mmWave_Radiation_Test,
-    BarometerSensorCalib = Barometer_Sensor_Calib,
-    MmWaveRadCalib = MmWave_Rad_Calib,
     // Use cases the callers name that had no member; numbers go on from the highest.
     Dcit = 182,
     CustomizationRequest = 183,

@@ -22,7 +22,7 @@ namespace RendaVio
             // Response bytes are hex pairs. Characters 4-5 hold the status and 6-7 the value.
             if (readResult.Substring(4, 2) != "00")
             {
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
             // The value is taken before the threshold is restored, because it must reflect the 6 g
             // setting.

@@ -15,7 +15,7 @@ namespace RendaVio
             string readResult = tcmd.Send("0063", "0103003900030500060002");
             if (readResult.Substring(4, 2) != "00")
             {
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
 
             // expect value of 0x74

@@ -42,7 +42,7 @@ namespace RendaVio
                                             "MAX_ACCELEROMETER_X", "MAX_ACCELEROMETER_Y", "MAX_ACCELEROMETER_Z",
                                             "TOTAL_ACCELERATION" };
 
-            return (CheckLimits(device, checkValues, results) == StepResult.PASS);
+            return (CheckLimits(device, checkValues, results) == StepResult.Passed);
         }
         #endregion
     }

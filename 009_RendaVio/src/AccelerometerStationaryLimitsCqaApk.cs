@@ -48,7 +48,7 @@ namespace RendaVio {
       // All four limit names must exist in the station limits and in the reading results.
       string [] limitsNames = { "ACCELEROMETER_X", "ACCELEROMETER_Y", "ACCELEROMETER_Z", "TOTAL_ACCELERATION" };
 
-      return CheckLimits( device, limitsNames, results ) == ZendaZa.StepResult.PASS;
+      return CheckLimits( device, limitsNames, results ) == ZendaZa.StepResult.Passed;
 
     }//CheckResult
 

@@ -17,7 +17,7 @@ namespace RendaVio
             Moto.Log.Assert(TAG, (response.Trim() == "00"), "Response should be 00");
 
             // No validation needed, rely on CommSpec to retry this CIT
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -36,7 +36,7 @@ namespace RendaVio
             while (DateTime.Now.Subtract(start).TotalMilliseconds < timeout.TotalMilliseconds)
             {
                 var reading = Tell("GET_READING");
-                bool passes = CheckLimits(device, "ATMOSPHERIC_PRESSURE", reading) == StepResult.Pass;
+                bool passes = CheckLimits(device, "ATMOSPHERIC_PRESSURE", reading) == StepResult.Passed;
                 if (passes)
                 {
                     return passes;

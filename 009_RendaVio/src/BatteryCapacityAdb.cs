@@ -15,7 +15,7 @@ namespace RendaVio
             if (value == 0)
             {
                 Moto.Log.Debug(TAG, "0 value found, passing test without limit check");
-                return StepResult.Pass;
+                return StepResult.Passed;
             }
             return CheckLimits(device, "BATTERY_CAPACITY", value);
         }

@@ -30,7 +30,7 @@ namespace RendaVio
             if (battData == 0)
             {
                 Moto.Log.Info(TAG, "Unit returned zero for BaterryCapacity");
-                return StepResult.Pass;
+                return StepResult.Passed;
             }
 
             return CheckLimits(device, "BATTERY_CAPACITY", battData);

@@ -21,7 +21,7 @@ namespace RendaVio
             string fgRestData = "0F";
             // Command 0085 with the one-byte payload 0F, as the comment above describes.
             tcmd.Send("0085", fgRestData);
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

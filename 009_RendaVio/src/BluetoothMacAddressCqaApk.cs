@@ -18,7 +18,7 @@ namespace RendaVio
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             Tell("GET_MAC_ADDRESS");
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace RendaVio {
       // A missing key fails the same as any status other than pass, compared case-insensitively.
       if ( !GetCameraParaResults.ContainsKey( "get-calibrationstatus" ) || GetCameraParaResults [ "get-calibrationstatus" ].ToLowerInvariant() != "pass".ToLowerInvariant() ) {
         Moto.Log.Debug( TAG, "Incorrect external camera calibrationstatus" );
-        return ZendaZa.StepResult.FAIL;
+        return ZendaZa.StepResult.Failed;
       }
       // Release before opening the front camera, as only one camera is opened at a time.
       Tell( "RELEASE_CAMERA" );
@@ -55,11 +55,11 @@ namespace RendaVio {
       // The front camera needs the same pass status; either camera failing fails the step.
       if ( !GetCameraParaResults.ContainsKey( "get-calibrationstatus" ) || GetCameraParaResults [ "get-calibrationstatus" ].ToLowerInvariant() != "pass".ToLowerInvariant() ) {
         Moto.Log.Debug( TAG, "Incorrect internal camera calibrationstatus" );
-        return ZendaZa.StepResult.FAIL;
+        return ZendaZa.StepResult.Failed;
       }
 
       Tell( "RELEASE_CAMERA" );
-      return ZendaZa.StepResult.PASS;
+      return ZendaZa.StepResult.Passed;
 
     }//TestRun
 

@@ -23,7 +23,7 @@ namespace RendaVio
 		/// </summary>
 		private UseCase[] supportedUseCases =
 		{
-			UseCase.Cit,
+			UseCase.CITTest,
 			UseCase.Dcit,
 			UseCase.CustomizationRequest,
 			UseCase.Moto360,
@@ -35,7 +35,7 @@ namespace RendaVio
 			UseCase.OneHourBurnIn,
 			UseCase.ValidationCitPart1,
 			UseCase.ValidationCitPart2,
-			UseCase.MicSeal,
+			UseCase.MicSealTest,
 			UseCase.MicSealAdbPart1,
 			UseCase.MicSealAdbPart2,
 			UseCase.PowerAdb,
@@ -107,7 +107,7 @@ namespace RendaVio
 			}
 
 			// These use cases always run the back end tests.
-			if (useCase == UseCase.MicSeal ||
+			if (useCase == UseCase.MicSealTest ||
 			    useCase == UseCase.PowerAdb ||
 			    useCase == UseCase.MotoActivateManual ||
 			    useCase == UseCase.CustomizationRequest ||
@@ -200,7 +200,7 @@ namespace RendaVio
 			// for Cit or BaselineCit without a user-selected recipe type, and the work order and
 			// quit logic below depend on it.
 			UseCase fixedUseCase = UseCase.DriversNotInstalled;
-			if (useCase != UseCase.Cit && useCase != UseCase.BaselineCit)
+			if (useCase != UseCase.CITTest && useCase != UseCase.BaselineCit)
 			{
 				recipe = LoadCitTests(deviceManager, useCase, options, isBackend, isFrontend, device, testNames, tests, extraTests, dataCallback);
 				fixedUseCase = useCase;
@@ -296,7 +296,7 @@ namespace RendaVio
 
 			UseCaseData useCaseData = UseCaseData.Empty;
 			// Use cases other than CIT take the data of the loaded recipe
-			if (useCase != UseCase.Cit &&
+			if (useCase != UseCase.CITTest &&
 			    useCase != UseCase.BaselineCit)
 			{
 				useCaseData = recipe.UseCaseData;
@@ -356,12 +356,12 @@ namespace RendaVio
 
 			// Require the details for the model of the device,
 			// except for use cases that may not be able to detect the model correctly
-			if (useCase != UseCase.Cit &&
+			if (useCase != UseCase.CITTest &&
 				useCase != UseCase.PowerAdb &&
 				useCase != UseCase.CustomizationRequest && // May not be able to detect model correctly
 				useCase != UseCase.Moto360 && // May not be able to detect model correctly
 				useCase != UseCase.ValidationCqaApk && // CQA APK can detect model, but user might prefer to manually enter model after CM switch, also already in validation
-				useCase != UseCase.MicSeal &&
+				useCase != UseCase.MicSealTest &&
 				useCase != UseCase.BaselineCit &&
 				useCase != UseCase.CompassManualWithImage)
 			{
@@ -430,7 +430,7 @@ namespace RendaVio
 		{
 			DeviceProfile profile = Moto.Rsd.LookupDeviceProfile(device);
 			DeviceProfile.CitRecipe recipe = DeviceProfile.CitRecipe.BlankRecipe;
-			if (useCase == UseCase.MicSeal)
+			if (useCase == UseCase.MicSealTest)
 			{
 				Moto.Log.Debug(TAG, "Adding MicSeal tests");
 				recipe.Tests.Add(new DeviceProfile.CitRecipe.Test("TcmdConnect", true, true, new List<string>()));
@@ -512,7 +512,7 @@ namespace RendaVio
 				string bw_fuse = string.Empty;
 				device.Data.TryGetValue(DeviceDataType.BW_Fuse, out bw_fuse);
 				string hw_version = string.Empty;
-				device.Data.TryGetValue(DeviceDataType.HardwareVersion, out hw_version);
+				device.Data.TryGetValue(DeviceDataType.HwRev, out hw_version);
 				newData.DetectedModel = Moto.Rsd.GetMarketName(test_fuse, sb_fuse, bw_fuse, hw_version);
 				newData.MSMarketName = marketName;
 				recipe.UseCaseData = newData;
@@ -619,7 +619,7 @@ namespace RendaVio
 					SortedList<string, Image> testImages = new SortedList<string,Image>();
 					foreach (string testName in complaintTypes)
 					{
-						Image testImage = Moto.Graphics.FindResourceImage(ResourceImageType.Test, testName);
+						Image testImage = Moto.Graphics.FindResourceImage(ResourceImageType.CustomerComplaint, testName);
 						if (testImage != null)
 						{
 							testImages[testName] = testImage;
@@ -767,7 +767,7 @@ namespace RendaVio
 						testImageResourceName += testImageIndex;
 						testImageTestName += testImageIndex;
 					}
-					Image testImage = Moto.Graphics.FindResourceImage(ResourceImageType.Instruction, testImageResourceName);
+					Image testImage = Moto.Graphics.FindResourceImage(ResourceImageType.TestInstruction, testImageResourceName);
 					testImageExists = testImage != null;
 					// Keep adding test image names until they end
 					if (testImageExists)
@@ -788,7 +788,7 @@ namespace RendaVio
 			do
 			{
 				string resourceName = "Level" + level;
-				Image auditImage = Moto.Graphics.FindResourceImage(ResourceImageType.Level, resourceName);
+				Image auditImage = Moto.Graphics.FindResourceImage(ResourceImageType.Audit, resourceName);
 				imageExists = auditImage != null;
 				if (imageExists)
 				{

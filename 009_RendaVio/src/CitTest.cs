@@ -62,7 +62,7 @@ namespace RendaVio
 
         public string Name { get { return GetType().Name; } }
 
-        private StepResult result = StepResult.ERROR;
+        private StepResult result = StepResult.Failed;
         private DateTime timestamp = DateTime.Now;
         protected List<KeyValuePair<string, string>> data = new List<KeyValuePair<string, string>>();
         /// <summary>
@@ -117,7 +117,7 @@ namespace RendaVio
         /// </summary>
         public virtual StepResult Run(IDevice device, ICache cache)
         {
-            var returnResult = StepResult.ERROR;
+            var returnResult = StepResult.Failed;
 
             try
             {
@@ -131,7 +131,7 @@ namespace RendaVio
                 citUser.Info(startTestPrompt + Locale.FriendlyName(Name), PromptTitle);
 
                 if(citUser != null && citUser.QuitTesting == true)
-                    return StepResult.ABORTED;
+                    return StepResult.Aborted;
 
                 // With no positive Timeout_<Name> model detail, the 14-day default acts as no
                 // limit.
@@ -165,10 +165,10 @@ namespace RendaVio
                 returnResult = TestRun(device, cache);
 
                 // Allows one retest only, and the retest result replaces the first.
-                if(returnResult != StepResult.PASS && allowRetest)
+                if(returnResult != StepResult.Passed && allowRetest)
                 {
                     var retestPrompt = Locale.Xlate("Test failed. Do you want to re-test?");
-                    if(citUser.YesNo(retestPrompt, PromptTitle) == DialogResult.YES)
+                    if(citUser.YesNo(retestPrompt, PromptTitle) == DialogResult.Yes)
                     {
                         returnResult = TestRun(device, cache);
                     }
@@ -247,7 +247,7 @@ namespace RendaVio
             // An identical name and value pair is stored only once.
             if(data.Contains(result) == false)
                 data.Add(result);
-            RecordSubResult(name, 0.0, 0.0, 0.0, value, StepResult.PASS);
+            RecordSubResult(name, 0.0, 0.0, 0.0, value, StepResult.Passed);
         }
 
         protected void RecordSubResult(string name, double highLimit, double lowLimit, double testValue, string textValue, StepResult result)
@@ -290,21 +290,21 @@ namespace RendaVio
         protected StepResult ToTestResult(bool success)
         {
             if(success)
-                return StepResult.PASS;
-            return StepResult.FAIL;
+                return StepResult.Passed;
+            return StepResult.Failed;
         }
 
         protected StepResult ToTestResult(DialogResult result)
         {
-            if(result == DialogResult.OK || result == DialogResult.YES || result == DialogResult.TIMEOUT_YES)
-                return StepResult.PASS;
-            if(result == DialogResult.NO || result == DialogResult.TIMEOUT_NO)
-                return StepResult.FAIL;
+            if(result == DialogResult.OK || result == DialogResult.Yes || result == DialogResult.Pass)
+                return StepResult.Passed;
+            if(result == DialogResult.No || result == DialogResult.Fail)
+                return StepResult.Failed;
             // Both ABORT and RETEST map to ABORTED.
-            if(result == DialogResult.ABORT || result == DialogResult.RETEST)
-                return StepResult.ABORTED;
+            if(result == DialogResult.Quit || result == DialogResult.Retry)
+                return StepResult.Aborted;
             if(result == DialogResult.REPAIR)
-                return StepResult.REPAIR;
+                return StepResult.Failed;
             throw new NotSupportedException("Dialog result not supported: " + result.ToString());
         }
 
@@ -333,15 +333,15 @@ namespace RendaVio
                     Log.Info(TAG, "Setting up audit");
                     auditSetup();
                 }
-                if(citUser.YesNo(prompt, PromptTitle) == DialogResult.YES)
+                if(citUser.YesNo(prompt, PromptTitle) == DialogResult.Yes)
                 {
-                    RecordSubResult("Audit", 0.0, 0.0, 0.0, string.Empty, StepResult.FAIL);
+                    RecordSubResult("Audit", 0.0, 0.0, 0.0, string.Empty, StepResult.Failed);
                     Log.Error(TAG, "Audit Failed for " + Name);
                     throw new InvalidProgramException("Audit Failure");
                 }
                 else
                 {
-                    RecordSubResult("Audit", 0.0, 0.0, 0.0, string.Empty, StepResult.PASS);
+                    RecordSubResult("Audit", 0.0, 0.0, 0.0, string.Empty, StepResult.Passed);
                     prompt = Locale.Xlate("Please Re-Check: ") + prompt;
                     if(auditTeardown != null)
                     {
@@ -390,14 +390,14 @@ namespace RendaVio
         /// </summary>
         protected StepResult CheckLimits(IDevice device, String[] valuesToCheck, SortedList<string, string> results, bool failAllZeros)
         {
-            var returnResult = StepResult.PASS;
+            var returnResult = StepResult.Passed;
 
             bool allZeros = true;
 
             foreach(var valueToCheck in valuesToCheck)
             {
                 if(results.ContainsKey(valueToCheck) == false)
-                    return StepResult.FAIL;
+                    return StepResult.Failed;
 
                 double value = double.Parse(results[valueToCheck]);
 
@@ -405,14 +405,14 @@ namespace RendaVio
                     allZeros = false;
 
                 var tempResult = CheckLimits(device, valueToCheck, value);
-                if(tempResult == StepResult.FAIL)
+                if(tempResult == StepResult.Failed)
                     returnResult = tempResult;
             }
 
             if (failAllZeros && allZeros)
             {
                 Log.Debug(TAG, "All readings were 0, failing limit check");
-                returnResult = StepResult.FAIL;
+                returnResult = StepResult.Failed;
             }
 
             return returnResult;
@@ -448,9 +448,9 @@ namespace RendaVio
 
         protected StepResult CheckLimits(IDevice device, string name, double value, double min, double max)
         {
-            StepResult result = StepResult.FAIL;
+            StepResult result = StepResult.Failed;
             if(value >= min && value <= max)
-                result = StepResult.PASS;
+                result = StepResult.Passed;
 
             var logValues = new string[] { name, min.ToString(), value.ToString(), max.ToString(), result.ToString() };
             var logName = "LimitCheck" + name;

@@ -26,7 +26,7 @@ namespace RendaVio
             // Later steps read the forwarded local port back from the cache under this key.
             cache.Store("adbReRoute", localPort);
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
         private int FindLocalPort()
         {

@@ -74,14 +74,14 @@ namespace RendaVio
                 ShowTestInstructionImage(2);
                 citUser.Ok(message, heading);
 
-                return StepResult.Retry;
+                return StepResult.Retried;
             }
 
             // Registered only after success, so cleanup never disposes a client that failed to
             // connect.
             cleanupTasks["commServer"] = CleanUpCommServer;
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
 

@@ -15,7 +15,7 @@ namespace RendaVio
             ICommServerClient commServer = cache.Read<ICommServerClient>("commServer");
             commServer.Dispose();
             cleanupTasks["commServer"] = null;
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

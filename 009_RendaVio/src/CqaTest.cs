@@ -57,7 +57,7 @@ namespace RendaVio
             // Checked before starting the activity so a quit request leaves nothing running on the
             // phone.
             if(citUser != null && citUser.QuitTesting == true)
-                return StepResult.ABORTED;
+                return StepResult.Aborted;
 
             StartActivity();
             var result = base.Run(device, cache);
@@ -200,11 +200,11 @@ namespace RendaVio
             var keyCodeList = new List<string>(keyCodes.Split(','));
 
             if(results.ContainsKey("KEYS") == false)
-                return StepResult.FAIL;
+                return StepResult.Failed;
 
             var keyActions = results["KEYS"].Split(',');
 
-            var overallResult = StepResult.PASS;
+            var overallResult = StepResult.Passed;
 
             foreach(var keyAction in keyActions)
             {
@@ -242,18 +242,18 @@ namespace RendaVio
             foreach(var keyCode in keyCodeList)
             {
                 var keyResult = KeyAction.Unknown;
-                var testResult = StepResult.FAIL;
+                var testResult = StepResult.Failed;
                 if(keysPressed.ContainsKey(keyCode))
                 {
                     keyResult = keysPressed[keyCode];
                 }
                 if(keyResult == KeyAction.PressedAndReleased)
                 {
-                    testResult = StepResult.PASS;
+                    testResult = StepResult.Passed;
                 }
                 else
                 {
-                    overallResult = StepResult.FAIL;
+                    overallResult = StepResult.Failed;
                 }
                 var logName = "KeyCheck" + keyCode + keyResult;
                 logInfoList[logName] = string.Format("Key check {0} - {1}: {2}", keyCode, keyResult, testResult);

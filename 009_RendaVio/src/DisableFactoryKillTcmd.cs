@@ -12,7 +12,7 @@ namespace RendaVio
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             tcmd.Send("0C25", "01008001");
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

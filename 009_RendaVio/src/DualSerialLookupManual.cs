@@ -37,7 +37,7 @@ namespace RendaVio
                 cache.Store<string>("dualSerialNumber", dualSerial);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
     }

@@ -13,7 +13,7 @@ namespace RendaVio
         {
             // "USB Debugging Test Command"
             tcmd.Send("0097", "0001");
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

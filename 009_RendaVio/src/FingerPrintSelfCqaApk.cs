@@ -17,17 +17,17 @@ namespace RendaVio
 
             if (!readings["TEST_RESULT"].EndsWith("_PASSED"))
             {
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
 
             readings = Tell("START_FPS_CHECKERBOARDTEST");
 
             if (!readings["TEST_RESULT"].EndsWith("_PASSED"))
             {
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 	}
 }

@@ -35,7 +35,7 @@ namespace RendaVio
                 string colorMessageAscii = Moto.Convert.BytesToAscii(byteColorMessage);
                 Moto.Log.Warning(TAG, "Unrecognized color type text: " + colorMessageAscii);
 
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
 
             string message;
@@ -69,8 +69,8 @@ namespace RendaVio
             StepResult finalResult = ToTestResult(result);
 
             // Passes when the answer is right: yes for the stored colour, or no for the other one.
-            bool capColor = ((finalResult == StepResult.Pass) && (currentColorHex == askColor)) ||
-                ((finalResult == StepResult.Fail) && (currentColorHex != askColor));
+            bool capColor = ((finalResult == StepResult.Passed) && (currentColorHex == askColor)) ||
+                ((finalResult == StepResult.Failed) && (currentColorHex != askColor));
             return ToTestResult(capColor);
         }
 

@@ -62,7 +62,7 @@ namespace RendaVio
             DialogResult result = citUser.YesNo(messageAsk, PromptTitle);
             StepResult finalResult = ToTestResult(result);
             // A "no" means the housing is the other colour, so that colour is written instead.
-            if (finalResult != StepResult.Pass)
+            if (finalResult != StepResult.Passed)
             {
                 if (askColor == hexblack)
                 {
@@ -75,12 +75,12 @@ namespace RendaVio
             }
 
             // Finally, back to the original intention of just writing the color, and not verify it.
-            if ((finalResult != StepResult.Pass) || ((currentColorHex != hexblack) && (currentColorHex != hexwhite)))
+            if ((finalResult != StepResult.Passed) || ((currentColorHex != hexblack) && (currentColorHex != hexwhite)))
             {
                 Moto.Log.Debug(TAG, "Color is incorrect, re-writing color");
                 tcmd.Utag("010011" + colorTag + askColor);  // Write back the new color.
             }
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -19,7 +19,7 @@ namespace RendaVio
             Moto.Adb.SendCommand("shell pm grant com.pritatro.rendavio android.permission.BODY_SENSORS").Trim();
             Moto.Adb.SendCommand("shell pm grant com.pritatro.rendavio android.permission.CAMERA").Trim();
             // Always passes; a thrown SendCommand error is the only way to fail.
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

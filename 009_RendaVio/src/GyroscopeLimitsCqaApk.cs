@@ -34,7 +34,7 @@ namespace RendaVio
       SortedList<string, string> response = Tell("GET_READING");
       var limits = new[] { "ANGULAR_SPEED_X", "MAX_ANGULAR_SPEED_X", "MIN_ANGULAR_SPEED_X", "ANGULAR_SPEED_Y", "MAX_ANGULAR_SPEED_Y", "MIN_ANGULAR_SPEED_Y", "ANGULAR_SPEED_Z", "MAX_ANGULAR_SPEED_Z", "MIN_ANGULAR_SPEED_Z" };
       // All nine current, max and min values must be within limits.
-      return CheckLimits(device, limits, response) == StepResult.Pass;
+      return CheckLimits(device, limits, response) == StepResult.Passed;
     }
   }
 }

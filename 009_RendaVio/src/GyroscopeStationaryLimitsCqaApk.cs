@@ -25,7 +25,7 @@ namespace RendaVio
 		{
 			var readings = Tell("GET_READING");
 			string[] keys = new string[] { "ANGULAR_SPEED_X", "ANGULAR_SPEED_Y", "ANGULAR_SPEED_Z" };
-            return CheckLimits(device, keys, readings) == StepResult.Pass;
+            return CheckLimits(device, keys, readings) == StepResult.Passed;
 		}
 	}
 }

@@ -13,7 +13,7 @@ namespace RendaVio
         {
             // Passes whenever the request returns, and the contents of info are never checked.
             var info = Tell("GET_SENSOR_INFO");
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

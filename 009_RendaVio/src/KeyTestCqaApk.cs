@@ -40,7 +40,7 @@ namespace RendaVio
     {
       SortedList<string, string> response = Tell("GET_KEYS_FOR_TEST");
       // The recorded keys are compared against the set named by CodeSet.
-      return CheckKeys(device, response, CodeSet) == StepResult.Pass;
+      return CheckKeys(device, response, CodeSet) == StepResult.Passed;
     }
   }
 }

@@ -49,7 +49,7 @@ namespace RendaVio
       SortedList<string, string> response = Tell("GET_READING");
       // LUX is renamed so the bright and dark readings use separate limits.
       ResultRename(response, "LUX", "LUX_BRIGHT");
-      return CheckLimits(device, "LUX_BRIGHT", response) == StepResult.Pass;
+      return CheckLimits(device, "LUX_BRIGHT", response) == StepResult.Passed;
     }
 
     private bool CheckDarkResult(IDevice device)
@@ -57,7 +57,7 @@ namespace RendaVio
       SortedList<string, string> response = Tell("GET_READING");
       // Same reading, checked against the dark limits.
       ResultRename(response, "LUX", "LUX_DARK");
-      return CheckLimits(device, "LUX_DARK", response) == StepResult.Pass;
+      return CheckLimits(device, "LUX_DARK", response) == StepResult.Passed;
     }
   }
 }

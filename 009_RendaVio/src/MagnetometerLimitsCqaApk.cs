@@ -32,7 +32,7 @@ namespace RendaVio
       SortedList<string, string> response = Tell("GET_READING");
       var limits = new[] { "MAGNETIC_FIELD_X", "MAGNETIC_FIELD_Y", "MAGNETIC_FIELD_Z" };
       // All three axes must be within limits; the trailing true is passed on to CheckLimits.
-      return CheckLimits(device, limits, response, true) == StepResult.Pass;
+      return CheckLimits(device, limits, response, true) == StepResult.Passed;
     }
   }
 }

@@ -36,7 +36,7 @@ namespace RendaVio
 			if (!detected)
 			{
 				OutputData("Main memory detection", "Not detected");
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 			else
 			{

@@ -150,25 +150,25 @@ namespace RendaVio
                             continue;
                         }
 
-                        StepResult lineResult = StepResult.Pass;
-                        if (CheckLimits(device, testLabelName, value, lowLimit, highLimit) != StepResult.Pass)
-                            lineResult = StepResult.Fail;
+                        StepResult lineResult = StepResult.Passed;
+                        if (CheckLimits(device, testLabelName, value, lowLimit, highLimit) != StepResult.Passed)
+                            lineResult = StepResult.Failed;
 
                         // The CIT script fails to fail a limit for some reason
                         // Let's at least check for that
                         if (row[4].Trim().ToLowerInvariant() != "pass"
-                            && lineResult == StepResult.Pass)
+                            && lineResult == StepResult.Passed)
                         {
                             Moto.Log.Warning(TAG, string.Format(
                                 "Limit result is pass, should be fail: {0} ({1}/{2})",
                                 value, lowLimit, highLimit));
                             CheckLimits(device, testLabelName + "_FROM_LOG", 0, 1, 1);
-                            lineResult = StepResult.Fail;
+                            lineResult = StepResult.Failed;
                         }
 
                         // The first scored row sets the result; after that only a Fail can change
                         // it, so one failure sticks. With no scored rows the result stays Unknown.
-                        if (overallResult == StepResult.Unknown || lineResult == StepResult.Fail)
+                        if (overallResult == StepResult.Unknown || lineResult == StepResult.Failed)
                             overallResult = lineResult;
                     }
                     else if (

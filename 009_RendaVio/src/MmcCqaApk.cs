@@ -42,7 +42,7 @@ namespace RendaVio
       if (!attached)
       {
         OutputData("SD card detection", "Not detected");
-        return StepResult.Fail;
+        return StepResult.Failed;
       }
       OutputData("SD card detection", "Detected");
 
@@ -69,11 +69,11 @@ namespace RendaVio
       if (!removed)
       {
         OutputData("SD card removal", "Not removed");
-        return StepResult.Fail;
+        return StepResult.Failed;
       }
       OutputData("SD card removal", "Removed");
 
-      return StepResult.Pass;
+      return StepResult.Passed;
     }
   }
 }

@@ -110,7 +110,7 @@ namespace RendaVio
             {
                 //Both MSN and HSN are already correct, no need to update.
                 Moto.Log.Info(TAG, "No new MSN or HSN, skipping update");
-                return StepResult.Pass;
+                return StepResult.Passed;
             }
 
 
@@ -121,14 +121,14 @@ namespace RendaVio
             // MSN as HSN. A Truffle entry is added when the HSN differs too.
             string identifier = msnScanned;
 
-            updParams[UpdDataType.HSN] = msnDevice;
+            updParams[UpdDataType.Hsn] = msnDevice;
 
             // Only the HSN differs, so the update is keyed on the existing HSN and carries the
             // scanned HSN.
             if (msnProgramming == false)
             {
                 identifier = hsnExisting;
-                updParams[UpdDataType.HSN] = hsnScanned;
+                updParams[UpdDataType.Hsn] = hsnScanned;
             }
             else if (hsnProgramming == true)
             {
@@ -137,7 +137,7 @@ namespace RendaVio
 
             // Attempt to perform the Web service call
             Moto.Web.UpdUpdate(identifier, updParams);
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -64,7 +64,7 @@ namespace RendaVio
       {
         // A tag not seen within 30 seconds is a failure, not an exception.
         OutputData("NFC tag detection", "Not detected");
-        return StepResult.Fail;
+        return StepResult.Failed;
       }
       OutputData("NFC tag detection", "Detected");
 

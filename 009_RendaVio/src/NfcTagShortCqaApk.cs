@@ -24,7 +24,7 @@ namespace RendaVio
             }) != DialogResult.Pass)
             {
 				OutputData("NFC tag detection", "Not detected");
-				return StepResult.Fail;
+				return StepResult.Failed;
             }
 			else
             {

@@ -11,7 +11,7 @@ namespace RendaVio
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
     }

@@ -30,7 +30,7 @@ namespace RendaVio
             string resp;
             
             bool ReadingOnly = true;
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             try
             {
@@ -71,7 +71,7 @@ namespace RendaVio
                     string apkPath = Path.Combine(File.CommonStorageDir, "CitFiles");
                     string apkName = GetApkName("PowerTest", shopId, APK_CONFIG_FILE);
                     string apkFilePath = Path.Combine(apkPath, apkName);
-                    string trackId = device.Data[DeviceDataType.ShipTrackId];
+                    string trackId = device.Data[DeviceDataType.TrackId];
 
                     // Installed before the PowerTest package. Both installs are always attempted,
                     // and their results are checked only after the settings navigation.
@@ -106,9 +106,9 @@ namespace RendaVio
                     // Pass needs both installs to succeed. The navigation steps above have no
                     // effect on the result.
                     if (res & res2)
-                        return StepResult.Pass;
+                        return StepResult.Passed;
 
-                    return StepResult.Fail;
+                    return StepResult.Failed;
                 }
                 else
                 {
@@ -173,7 +173,7 @@ namespace RendaVio
                             string Serial = record[6];
                             //Assign Serial number
                             if (GetSerialNumber(Serial, device) == false)
-                                return StepResult.Fail;
+                                return StepResult.Failed;
                         }
                         catch (Exception ex)
                         {
@@ -182,12 +182,12 @@ namespace RendaVio
                         }
 
                         // Initially assume that limits are good
-                        StepResult LimitsOk = StepResult.Pass;
+                        StepResult LimitsOk = StepResult.Passed;
 
                         // Check limits
-                        if (CheckLimits(device, Scenario, Samples, Power, Duration) != StepResult.Pass)
+                        if (CheckLimits(device, Scenario, Samples, Power, Duration) != StepResult.Passed)
                         {
-                            LimitsOk = StepResult.Fail;
+                            LimitsOk = StepResult.Failed;
                             if (!Limits_Off)
                             {
                                 //Add error to error description
@@ -198,15 +198,15 @@ namespace RendaVio
                         }
 
                         //Check if logs say that limits are failed while the database says otherwise
-                        if ((record[5].ToLowerInvariant() != "pass") && (LimitsOk == StepResult.Pass))
+                        if ((record[5].ToLowerInvariant() != "pass") && (LimitsOk == StepResult.Passed))
                         {
                             Log.Warning(TAG, $"Limit result is pass, should be fail: {Samples} ({Power}/{Duration})");
                             CheckLimits(device, Scenario + "_FROM_LOG", 0, 1, 1);
-                            LimitsOk = StepResult.Fail;
+                            LimitsOk = StepResult.Failed;
                         }
 
                         // Fail overall test if any limit check fails
-                        if (LimitsOk == StepResult.Fail)
+                        if (LimitsOk == StepResult.Failed)
                             result = LimitsOk;
                     }
 
@@ -241,7 +241,7 @@ namespace RendaVio
                 // If total result is Fail then don't clean up - keep logs on phone for debugging and further testing
                 try
                 {
-                    if (ReadingOnly == false && result == StepResult.Pass)
+                    if (ReadingOnly == false && result == StepResult.Passed)
                     {
                         //cleanup after ourselves
                         Log.Info(TAG, "Cleaning up...");
@@ -291,7 +291,7 @@ namespace RendaVio
                 using (MemoryStream output = new MemoryStream())
                 {
                     //hard to decrypt a string, so use a MemoryStream
-                    Security.Decrypt(KEY, CryptoType.RijndaelCNG, input, output);
+                    Security.Decrypt(KEY, CryptoType.Aes, input, output);
                     byte[] decryptedData = output.ToArray();
                     content = Encoding.UTF8.GetString(decryptedData);
                 }
@@ -375,7 +375,7 @@ namespace RendaVio
         {
             string serialNumber = String.Empty;
 
-            string shipTrackId = device.GetData(DeviceDataType.ShipTrackId);
+            string shipTrackId = device.GetData(DeviceDataType.TrackId);
             if (shipTrackId == string.Empty)
             {
                 shipTrackId = Adb.SendCommand("shell getprop ro.serialno", TimeSpan.FromSeconds(10), true);

@@ -13,7 +13,7 @@ namespace RendaVio
         {
             tcmd.PwrOff(string.Empty);
             cleanupTasks["unsuspend"] = null;
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -108,7 +108,7 @@ namespace RendaVio
                             if (batteryId == batteryIdFinal)
                             {
                                 //Write battery serial number to MES file
-                                device.AddData(DeviceDataType.BatteryId, batteryIdFinal);
+                                device.AddData(DeviceDataType.ProgrammedBatteryId, batteryIdFinal);
                                 Moto.Log.Info(TAG, string.Format("Write battery ID {0} to UTAG of device #{1} successfully", batteryIdFinal, device.DeviceIndex));
                             }
                             else

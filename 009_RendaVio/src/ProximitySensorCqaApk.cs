@@ -46,7 +46,7 @@ namespace RendaVio
       SortedList<string, string> response = Tell("GET_READING");
       // The distance is renamed so covered and uncovered readings use separate limits.
       ResultRename(response, "PROXIMITY_DISTANCE", "PROXIMITY_COVERED");
-      return CheckLimits(device, "PROXIMITY_COVERED", response) == StepResult.Pass;
+      return CheckLimits(device, "PROXIMITY_COVERED", response) == StepResult.Passed;
     }
 
     private bool CheckUncoveredResult(IDevice device)
@@ -54,7 +54,7 @@ namespace RendaVio
       SortedList<string, string> response = Tell("GET_READING");
       // Same reading, checked against the uncovered limits.
       ResultRename(response, "PROXIMITY_DISTANCE", "PROXIMITY_UNCOVERED");
-      return CheckLimits(device, "PROXIMITY_UNCOVERED", response) == StepResult.Pass;
+      return CheckLimits(device, "PROXIMITY_UNCOVERED", response) == StepResult.Passed;
     }
   }
 }

@@ -21,7 +21,7 @@ namespace RendaVio
     {
       // The version is only queried and recorded; the test always passes.
       Tell("GET_VERSION");
-      return StepResult.Pass;
+      return StepResult.Passed;
     }
   }
 }

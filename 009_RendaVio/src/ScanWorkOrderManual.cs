@@ -50,7 +50,7 @@ namespace RendaVio
             cache.Store("scannedWorkOrder", workOrder);
             this.data.Add(new KeyValuePair<string, string>("ScannedWorkOrder", workOrder));
 
-            return StepResult.Pass;
+            return StepResult.Passed;
 
         }
 

@@ -62,12 +62,12 @@ namespace RendaVio
                     cache.Store("fetchedDualSerialNumber", fetchedDualSerialNumber);
                     data.Add(new KeyValuePair<string, string>("FetchedSerialNumber", fetchedSerialNumber));
                     data.Add(new KeyValuePair<string, string>("FetchedDualSerialNumber", fetchedDualSerialNumber));
-                    return StepResult.Pass;
+                    return StepResult.Passed;
                 }
             }
 
             Moto.Log.Error(TAG, "Failed to get fetched serial number for " + sn);
-            return StepResult.Fail;
+            return StepResult.Failed;
         }
 
     }

@@ -16,7 +16,7 @@ namespace RendaVio
 
             // Set TEST_UID_SMART_NOTIFICATION flag
             tcmd.TstDisp("1601");
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -14,7 +14,7 @@ namespace RendaVio
         {
             tcmd.Suspend("00");
             cleanupTasks["unsuspend"] = Unsuspend;
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
         private static void Unsuspend(ICache cache)

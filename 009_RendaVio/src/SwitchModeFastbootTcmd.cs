@@ -14,7 +14,7 @@ namespace RendaVio
         {
             tcmd.Send("000D", "01");
             cleanupTasks["unsuspend"] = null;
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -17,10 +17,10 @@ namespace RendaVio
             if (!Moto.Thread.Wait(TimeSpan.FromSeconds(30), tcmd.CheckConnection))
             {
                 Moto.Log.Error(TAG, "Test command link to device " + device.SerialNumber + " not answering");
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
             cache.Store<ITestCommand>("tcmd", tcmd);
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace RendaVio
                 citUser.Ok(prompt, PromptTitle);
                 Moto.Log.Info(TAG, string.Format("Non-{0} device processed", manufacturer));
                 OutputData(string.Format("{0} Status", manufacturer), string.Format("Non-{0}", manufacturer));
-                return StepResult.Pass;
+                return StepResult.Passed;
             }
 
             string message2 = Moto.Locale.Xlate("Set 'DISPLAY SLEEP TIME' to '10mins' and 'SLEEP LOCK' to 'NONE'");

@@ -34,18 +34,18 @@ namespace RendaVio
     /// </summary>
     private bool CheckResult(IDevice device) {
       SortedList<string, string> response = Tell("GET_TOUCH_RESULT");
-      StepResult stepResult = StepResult.None;
+      StepResult stepResult = StepResult.Unknown;
       foreach (string r in response.Values)
       {
-        if (stepResult == StepResult.None) {
-          stepResult = StepResult.Pass;
+        if (stepResult == StepResult.Unknown) {
+          stepResult = StepResult.Passed;
         }
         if (r != "PASS")
         {
-          stepResult = StepResult.Fail;
+          stepResult = StepResult.Failed;
         }
       }
-      return stepResult == StepResult.Pass;
+      return stepResult == StepResult.Passed;
     }
   }
 }

@@ -42,7 +42,7 @@ namespace RendaVio
 						}
 
 						int signalLevel = int.Parse(readings[levelKey]);
-						if (CheckLimits(device, "WIFI_LEVEL", signalLevel) == StepResult.Pass)
+						if (CheckLimits(device, "WIFI_LEVEL", signalLevel) == StepResult.Passed)
 						{
 							return true;
 						}

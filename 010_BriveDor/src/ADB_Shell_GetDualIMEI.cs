@@ -78,7 +78,7 @@ namespace BriveDor
 							// characters throws here and the step fails.
 							device.AddData(DeviceDataType.SerialNumber2, IMEI.Substring(0, 14));
 							Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei is " + IMEI, TraceEventType.Information);
-							stepResult = StepResult.Pass;
+							stepResult = StepResult.Passed;
 							break;
 						}
 					}
@@ -105,7 +105,7 @@ namespace BriveDor
 						{
 							device.AddData(DeviceDataType.IdentificationNumber2, IMEI2);
 							Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei2 is " + IMEI2, TraceEventType.Information);
-							stepResult = StepResult.Pass;
+							stepResult = StepResult.Passed;
 							break;
 						}
 					}
@@ -115,7 +115,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

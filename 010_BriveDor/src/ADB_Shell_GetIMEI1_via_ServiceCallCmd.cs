@@ -90,7 +90,7 @@ namespace BriveDor
 							// The first 14 characters go to SerialNumber2.
 							device.AddData(DeviceDataType.SerialNumber2, IMEI2.Substring(0, 14));
 							Log.Info(TAG, "Phone imei is " + IMEI2);
-							stepResult = StepResult.Pass;
+							stepResult = StepResult.Passed;
 							break;
 						}
 						else
@@ -108,7 +108,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Log.Error(TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

@@ -67,7 +67,7 @@ namespace BriveDor
                         {
                             device.AddData(DeviceDataType.SoftwareVersion, fingerPrint);
                             Testapplication.Logger.LogMessage(TAG, TAG, "Phone fingerprint is " + fingerPrint, TraceEventType.Information);
-                            stepResult = StepResult.Pass;
+                            stepResult = StepResult.Passed;
                             break;
                         }
                     }
@@ -76,7 +76,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

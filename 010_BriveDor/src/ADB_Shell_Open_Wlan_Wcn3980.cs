@@ -38,7 +38,7 @@ namespace BriveDor
 		{
 			// The result starts at Pass and only an exception changes it, so command output never
 			// fails this step.
-			StepResult stepResult = StepResult.Pass;
+			StepResult stepResult = StepResult.Passed;
 
 			try
 			{
@@ -85,7 +85,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

@@ -65,14 +65,14 @@ namespace BriveDor
 							// is exact and case-sensitive.
 							if (adbResponse[0].Trim() == adbResponseMsgToBeVerified)
 							{
-								stepResult = StepResult.Pass;
+								stepResult = StepResult.Passed;
 								break;
 							}
 						}
 					}
 					else
 					{
-						stepResult = StepResult.Pass;
+						stepResult = StepResult.Passed;
 						break;
 					}
 				}
@@ -80,7 +80,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

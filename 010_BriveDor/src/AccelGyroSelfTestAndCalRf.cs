@@ -20,10 +20,10 @@ namespace BriveDor
         {
             // default(StepResult) is returned when a status fails and no exception occurs.
             StepResult testResult = default(StepResult);
-            StepResult testStart = StepResult.Error;
-            StepResult testStart2 = StepResult.Error;
-            StepResult testResponse = StepResult.Error;
-            StepResult ResumeSensorHubResult = StepResult.Error;
+            StepResult testStart = StepResult.Failed;
+            StepResult testStart2 = StepResult.Failed;
+            StepResult testResponse = StepResult.Failed;
+            StepResult ResumeSensorHubResult = StepResult.Failed;
             string testStartRsp = null;
             string testStartRsp2 = null;
             string testResponseRsp = null;
@@ -37,14 +37,14 @@ namespace BriveDor
                 // turns that into Error.
                 if (testStartRsp != "" && testStartRsp.Substring(4).Equals("00"))
                 {
-                    testStart = StepResult.Pass;
+                    testStart = StepResult.Passed;
                 }
 
                 testStartRsp2 = blan.AccelerometerSelfTestStart();
                 Log.Debug(TAG, "Self Test Start status: " + testStartRsp2);
                 if (testStartRsp2 != "" && testStartRsp2.Substring(4).Equals("00"))
                 {
-                    testStart2 = StepResult.Pass;
+                    testStart2 = StepResult.Passed;
                 }
 
                 // Give the self-test 3 s to finish before reading the response.
@@ -54,26 +54,26 @@ namespace BriveDor
                 Log.Debug(TAG, "Self Test Response status: " + testResponseRsp);
                 if (testResponseRsp != "" && testResponseRsp.Substring(4).Equals("00"))
                 {
-                    testResponse = StepResult.Pass;
+                    testResponse = StepResult.Passed;
                 }
                 // Resume Sensor Hub
                 resumeSensorHubResp = blan.AccelerometerResumeSensorHub();
                 Log.Debug(TAG, "Resume Sensor Hub status: " + resumeSensorHubResp);
                 if (resumeSensorHubResp != "" && resumeSensorHubResp.Substring(4).Equals("00"))
                 {
-                    ResumeSensorHubResult = StepResult.Pass;
+                    ResumeSensorHubResult = StepResult.Passed;
                 }
 
-                if (testStart == StepResult.Pass && testStart2 == StepResult.Pass
-                    && testResponse == StepResult.Pass && ResumeSensorHubResult == StepResult.Pass)
+                if (testStart == StepResult.Passed && testStart2 == StepResult.Passed
+                    && testResponse == StepResult.Passed && ResumeSensorHubResult == StepResult.Passed)
                 {
-                    testResult = StepResult.Pass;
+                    testResult = StepResult.Passed;
                 }
             }
             catch (Exception e)
             {
                 Log.Debug(TAG, " Exception found during AccelGyroSelfTestAndCalRf " + e.Message);
-                testResult = StepResult.Error;
+                testResult = StepResult.Failed;
             }
 
             return testResult;

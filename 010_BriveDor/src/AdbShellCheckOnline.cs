@@ -81,13 +81,13 @@ namespace BriveDor
 							if (adb_SN.Length > 0)
                             {
                                 Testapplication.UnitTrackId = adb_SN;
-                                stepResult = StepResult.Pass;
+                                stepResult = StepResult.Passed;
                                 break;
                             }
                         }
                     }
 
-                    if (stepResult == StepResult.Pass)
+                    if (stepResult == StepResult.Passed)
                     {
                         break;
                     }
@@ -103,7 +103,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-                stepResult = StepResult.Fail;
+                stepResult = StepResult.Failed;
             }
 
             return stepResult;

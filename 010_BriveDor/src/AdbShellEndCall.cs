@@ -58,7 +58,7 @@ namespace BriveDor
                     // that has neither passes at once.
                     if (!adbResponseMsgToBeVerified_0.Contains("error") && !adbResponseMsgToBeVerified_0.Contains("fail"))
                     {
-                        stepResult = StepResult.Pass;
+                        stepResult = StepResult.Passed;
                         break;
                     }
                 }
@@ -66,7 +66,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-                stepResult = StepResult.Fail;
+                stepResult = StepResult.Failed;
             }
 
             return stepResult;

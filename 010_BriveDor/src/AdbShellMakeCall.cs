@@ -57,7 +57,7 @@ namespace BriveDor
                     {
                         Log.Error(TAG, "Input phone number:" + phoneNumber + " is incorrect.");
                         phoneNumber = "";
-                        return StepResult.Fail;
+                        return StepResult.Failed;
                     }
                     Log.Info(TAG, "Phone number to be called:"+ phoneNumber);
                     ((SortedList<string, object>)cache.Table).Add("PhoneNumberToBeCalled", phoneNumber);
@@ -81,7 +81,7 @@ namespace BriveDor
                     // includes the word error still counts as success.
                     if (!adbResponseMsgToBeVerified_0.Contains("error") && !adbResponseMsgToBeVerified_0.Contains("fail"))
                     {
-                        stepResult = StepResult.Pass;
+                        stepResult = StepResult.Passed;
                         break;
                     }
                 }
@@ -89,7 +89,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-                stepResult = StepResult.Fail;
+                stepResult = StepResult.Failed;
             }
 
             return stepResult;

@@ -80,11 +80,11 @@ namespace BriveDor
                     {
                         // marked as fail if any one measurement is out of range
                         result = -1;
-                        base.RecordSubResult((i + 1).ToString(),USL,LSL,currentReadings[i],string.Empty,ZendaZa.StepResult.FAIL);
+                        base.RecordSubResult((i + 1).ToString(),USL,LSL,currentReadings[i],string.Empty,ZendaZa.StepResult.Failed);
                     }
                     else
                     {
-                        base.RecordSubResult((i + 1).ToString(), USL, LSL, currentReadings[i],string.Empty,ZendaZa.StepResult.PASS);
+                        base.RecordSubResult((i + 1).ToString(), USL, LSL, currentReadings[i],string.Empty,ZendaZa.StepResult.Passed);
                     }
                 }
             }
@@ -98,11 +98,11 @@ namespace BriveDor
             }
 
             if (result == 0)
-                return ZendaZa.StepResult.PASS;
+                return ZendaZa.StepResult.Passed;
             else if (result == -1)
-                return ZendaZa.StepResult.FAIL;
+                return ZendaZa.StepResult.Failed;
             else
-                return ZendaZa.StepResult.ERROR;
+                return ZendaZa.StepResult.Failed;
         }
 
         /// <summary>

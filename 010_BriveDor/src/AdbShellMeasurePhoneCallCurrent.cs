@@ -47,7 +47,7 @@ namespace BriveDor
                 AdbShellMakeCall adbShellMakeCall = new AdbShellMakeCall();
                 
                 // Current is measured only while the call set up by AdbShellMakeCall is active.
-                if (adbShellMakeCall.Run(device, cache) == ZendaZa.StepResult.PASS)
+                if (adbShellMakeCall.Run(device, cache) == ZendaZa.StepResult.Passed)
                 {
                     Torlalio.Log.Debug(TAG, "AdbShellMakeCall pass.");
 
@@ -95,11 +95,11 @@ namespace BriveDor
                         {
                             // marked as fail if any one measurement is out of range
                             result = -1;
-                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.FAIL);
+                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.Failed);
                         }
                         else
                         {
-                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.PASS);
+                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.Passed);
                         }
                     }
                 }
@@ -116,7 +116,7 @@ namespace BriveDor
                 // There is no finally block here, so if anything above throws, the call is not
                 // ended by this step.
                 AdbShellEndCall adbShellEndCall = new AdbShellEndCall();
-                if (adbShellEndCall.Run(device, cache) != ZendaZa.StepResult.PASS)
+                if (adbShellEndCall.Run(device, cache) != ZendaZa.StepResult.Passed)
                 {
                     result = -1;
                 }
@@ -131,11 +131,11 @@ namespace BriveDor
             }
 
             if (result == 0)
-                return ZendaZa.StepResult.PASS;
+                return ZendaZa.StepResult.Passed;
             else if (result == -1)
-                return ZendaZa.StepResult.FAIL;
+                return ZendaZa.StepResult.Failed;
             else
-                return ZendaZa.StepResult.ERROR;
+                return ZendaZa.StepResult.Failed;
 
         }
         

@@ -62,7 +62,7 @@ namespace BriveDor
                 AdbShellForceIdle adbShellForceIdle = new AdbShellForceIdle();
                 // When forcing idle fails, no current is measured and no sub-results are recorded,
                 // yet result stays 0, so the step can still pass.
-                if (adbShellForceIdle.Run(device, cache) == ZendaZa.StepResult.PASS)
+                if (adbShellForceIdle.Run(device, cache) == ZendaZa.StepResult.Passed)
                 {
                     int powerSupplyChannel = GetDefault(device, suffix + "_PowerSupplyChannel_1_2", 1);
                     int numOfReadings = GetDefault(device, suffix + "_" + this.TAG + "_Num_Of_Readings_For_Current_Measure", 30);
@@ -114,11 +114,11 @@ namespace BriveDor
                             result = -1;
                             // The sub-result name is the rank, 1 to 5, of the reading among the
                             // highest.
-                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.FAIL);
+                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.Failed);
                         }
                         else
                         {
-                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.PASS);
+                            base.RecordSubResult((i + 1).ToString(), USL, LSL, allCurrentReadingsInMA[i], string.Empty, ZendaZa.StepResult.Passed);
                         }
                     }
                 }
@@ -138,7 +138,7 @@ namespace BriveDor
                 // set airplane mode off
                 Torlalio.Log.Debug(TAG, "Start AdbShellSetAirplanMode...");
                 adbShellSetAirplanMode.airplanMode_On_Off = "Off";
-                if (adbShellSetAirplanMode.Run(device, cache) != ZendaZa.StepResult.PASS)
+                if (adbShellSetAirplanMode.Run(device, cache) != ZendaZa.StepResult.Passed)
                 {
                     result = -1;
                 }
@@ -167,11 +167,11 @@ namespace BriveDor
             }
             
             if (result == 0)
-                return ZendaZa.StepResult.PASS;
+                return ZendaZa.StepResult.Passed;
             else if (result == -1)
-                return ZendaZa.StepResult.FAIL;
+                return ZendaZa.StepResult.Failed;
             else
-                return ZendaZa.StepResult.ERROR;
+                return ZendaZa.StepResult.Failed;
 
         }
         

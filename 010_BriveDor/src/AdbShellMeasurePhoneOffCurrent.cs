@@ -57,7 +57,7 @@ namespace BriveDor
                 Thread.Sleep(GetDefault(device, strUseCase + "_" + TAG + "_Delay_Before_Measure_Phone_Off_Current_Second", 1) * 1000);
               
 
-                if (s_retAdbShellPowerOff == StepResult.Pass)
+                if (s_retAdbShellPowerOff == StepResult.Passed)
                 {
                     int powerSupplyChannel = GetDefault(device, strUseCase + "_PowerSupplyChannel_1_2", 1);
                     int numOfReadings = GetDefault(device, strUseCase + "_" + TAG + "_Num_Of_Readings_For_Current_Measure", 30);
@@ -124,13 +124,13 @@ namespace BriveDor
                             if (currentValues[i] < lsl || currentValues[i] > usl)
                             {
                                 iTestStatusCode = -1;
-                                RecordSubResult((i + 1).ToString(), usl, lsl, currentValues[i], String.Empty, StepResult.Fail);
+                                RecordSubResult((i + 1).ToString(), usl, lsl, currentValues[i], String.Empty, StepResult.Failed);
 
                                
                          }
                             else
                             {
-                                RecordSubResult((i + 1).ToString(), usl, lsl, currentValues[i], String.Empty, StepResult.Pass);
+                                RecordSubResult((i + 1).ToString(), usl, lsl, currentValues[i], String.Empty, StepResult.Passed);
 
                             }
          
@@ -161,11 +161,11 @@ namespace BriveDor
 
             //deciding the test status.
             if (iTestStatusCode == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else if (iTestStatusCode == -1)
-                return StepResult.Fail;
+                return StepResult.Failed;
             else
-                return StepResult.Error;
+                return StepResult.Failed;
         }
     }
 }

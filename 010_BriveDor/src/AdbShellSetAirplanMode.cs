@@ -109,7 +109,7 @@ namespace BriveDor
                         // that never happens, the result stays Aborted.
                         if (responseIntergervalue == airplanModeOnOff_index)
                         {
-                            stepResult = StepResult.Pass;
+                            stepResult = StepResult.Passed;
                             break;
                         }
                     }
@@ -118,7 +118,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace, TraceEventType.Error);
-                stepResult = StepResult.Fail;
+                stepResult = StepResult.Failed;
             }
 
             return stepResult;

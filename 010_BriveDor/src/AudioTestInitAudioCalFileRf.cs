@@ -20,7 +20,7 @@ namespace BriveDor
             string fileCachFilePath = Torlalio.File.ResourceNameToFilePath("RfFiles.nextest2010audiocal_Default", ".cfg");
             string fileDestinationFilePath = Torlalio.File.ResourceNameToFilePath("RfFiles.nextest2010audiocal", ".cfg");
             Torlalio.File.FileCopy(fileCachFilePath, fileDestinationFilePath, true);
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
        #endregion
     }

@@ -222,14 +222,14 @@ namespace BriveDor {
                 if (CorrelationMode == CorrelationMode.Correlate) {
                     audioGenerator.NormalizeFrequencyResponse(audioCorrelation, PhoneMicSelect, returnData.Frequencies, ref CalibrationResultList);
                 }
-                TestResult = StepResult.Pass;
+                TestResult = StepResult.Passed;
                 for (i = 0; i < returnData.Frequencies.Count; i++) {
                     // Only bins from 300 to 3400 Hz are checked against the limits, and a single
                     // failing bin fails the whole step.
                     if (returnData.Frequencies[i] >= Convert.ToInt32(lowRegion) && returnData.Frequencies[i] <= Convert.ToInt32(hiRegion)) {
                         string tempF = returnData.Frequencies[i].ToString();
-                        if (CheckLimits(device, "Audio_Primary_Mic", Convert.ToDouble(tempF), CalibrationResultList[i]) != StepResult.Pass) {
-                            TestResult = StepResult.Fail;
+                        if (CheckLimits(device, "Audio_Primary_Mic", Convert.ToDouble(tempF), CalibrationResultList[i]) != StepResult.Passed) {
+                            TestResult = StepResult.Failed;
                         }
                     }
                 }
@@ -247,7 +247,7 @@ namespace BriveDor {
             catch (Exception e) {
                 Torlalio.Log.Debug(TAG, "Exception found while executing AudioTestRf->RunAudioTest");
                 Torlalio.Log.Debug(TAG, "Ex " + e.Message);
-                TestResult = StepResult.Error;
+                TestResult = StepResult.Failed;
             }
             // The chirp is stopped even after an exception.
             audioGenerator.StopChirpOutput();

@@ -58,9 +58,9 @@ namespace BriveDor
             }
 
             if (nRetVal == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.ErrorRetry;
+                return StepResult.Retried;
         }
     }
 
@@ -116,9 +116,9 @@ namespace BriveDor
             }
 
             if (nRetVal == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.ErrorRetry;
+                return StepResult.Retried;
         }
     }
 
@@ -179,9 +179,9 @@ namespace BriveDor
             }
 
             if (nRetVal == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.ErrorRetry;
+                return StepResult.Retried;
         }
     }
 
@@ -234,9 +234,9 @@ namespace BriveDor
             }
 
             if (nRetVal == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.ErrorRetry;
+                return StepResult.Retried;
         }
     }
 
@@ -293,9 +293,9 @@ namespace BriveDor
             }
 
             if (nRetVal == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.ErrorRetry;
+                return StepResult.Retried;
         }
     }
 
@@ -351,9 +351,9 @@ namespace BriveDor
             }
 
             if (nRetVal == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.ErrorRetry;
+                return StepResult.Retried;
         }
     }
 
@@ -383,7 +383,7 @@ namespace BriveDor
         public StepResult TestRun(IDevice device, ICache cache)
         {
             
-            StepResult uResult = StepResult.Pass;//inital the result as pass
+            StepResult uResult = StepResult.Passed;//inital the result as pass
 
             try
             {
@@ -407,7 +407,7 @@ namespace BriveDor
                 testapplication.Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace, TraceEventType.Error);
                 // A failed launch yields Skip, and the response fields keep the values from the
                 // previous run.
-                uResult = StepResult.Skip;
+                uResult = StepResult.Skipped;
             }
            
             return uResult;
@@ -432,7 +432,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             
-            StepResult uResult = StepResult.ErrorRetry;//inital the result as retry
+            StepResult uResult = StepResult.Retried;//inital the result as retry
             string dutSn = string.Empty;
 
             try
@@ -483,7 +483,7 @@ namespace BriveDor
                        {
                            Testapplication.UnitTrackId = dutSn;
                            device.AddData(DeviceDataType.DEVICE_SERIAL_NUMBER, dutSn);
-                           uResult = StepResult.Pass;
+                           uResult = StepResult.Passed;
                            break;
                        }
                     }
@@ -494,7 +494,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 testapplication.Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace, TraceEventType.Error);
-                uResult = StepResult.Skip;
+                uResult = StepResult.Skipped;
             }
 
             return uResult;
@@ -522,7 +522,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             
-            StepResult uResult = StepResult.ErrorRetry;//inital the result as retry
+            StepResult uResult = StepResult.Retried;//inital the result as retry
             string dutTrackId = string.Empty;
 
             try
@@ -564,7 +564,7 @@ namespace BriveDor
                         {
                             Testapplication.UnitTrackId = dutTrackId;
                             device.AddData(DeviceDataType.DEVICE_SERIAL_NUMBER, dutTrackId);
-                            uResult = StepResult.Pass;
+                            uResult = StepResult.Passed;
                             break;
                         }
                     }
@@ -575,7 +575,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 testapplication.Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace, TraceEventType.Error);
-                uResult = StepResult.Skip;
+                uResult = StepResult.Skipped;
             }
 
             return uResult;
@@ -601,7 +601,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
            
-            StepResult uResult = StepResult.ErrorRetry;//inital the result as retry
+            StepResult uResult = StepResult.Retried;//inital the result as retry
            
 
             try
@@ -626,7 +626,7 @@ namespace BriveDor
                     // polling.
                     if (BootCompleteStrList.Count > 0 && BootCompleteStrList[0].Contains(lookForStr))
                     {
-                        uResult = StepResult.Pass;
+                        uResult = StepResult.Passed;
                         break;
                     }
 
@@ -637,7 +637,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 testapplication.Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace, TraceEventType.Error);
-                uResult = StepResult.Skip;
+                uResult = StepResult.Skipped;
             }
 
             return uResult;
@@ -663,7 +663,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             
-            StepResult uResult = StepResult.ErrorRetry;//inital the result as retry
+            StepResult uResult = StepResult.Retried;//inital the result as retry
             
            
             try
@@ -700,7 +700,7 @@ namespace BriveDor
                         // already been stored.
                         device.AddData(DeviceDataType.MEID, phoneimei.Substring(0, 14));
                         testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei is " + phoneimei, TraceEventType.Information);
-                        uResult = StepResult.Pass;
+                        uResult = StepResult.Passed;
                         break;
                     }
 
@@ -712,7 +712,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 testapplication.Testapplication.Logger.LogMessage(TAG, TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace, TraceEventType.Error);
-                uResult = StepResult.Skip;
+                uResult = StepResult.Skipped;
             }
 
             return uResult;

@@ -83,12 +83,12 @@ namespace BriveDor
 			if (BarometerCal == 0)
 			{
 				cache.Store(GetType().Name+"_passfail", "P");
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			else
 			{
 				cache.Store(GetType().Name+"_passfail", "F");
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 			
 		}
@@ -108,7 +108,7 @@ namespace BriveDor
 			cache.Store(GetType().Name + "_highlimit", this.GetUSL(device, measResult).ToString());
 			cache.Store(GetType().Name + "_lowlimit", this.GetLSL(device, measResult).ToString());
 
-			if (result == StepResult.Pass)
+			if (result == StepResult.Passed)
 			{
 				return 0;
 			}

@@ -20,7 +20,7 @@ namespace BriveDor
             // A named system mutex shared across processes, so only one holder at a time talks
             // over the serial port while this step reads the barometer.
             System.Threading.Mutex Mutex = new System.Threading.Mutex(false, "OperateComPort"); 
-            int ReturnVal = (int)StepResult.Fail;
+            int ReturnVal = (int)StepResult.Failed;
 
             try
             {
@@ -67,7 +67,7 @@ namespace BriveDor
                     else
                     {
                         Torlalio.Log.Info(System.Reflection.MethodInfo.GetCurrentMethod().Name, "Unit returned from test equipment is " + index);
-                        ReturnVal = (int)StepResult.Pass;
+                        ReturnVal = (int)StepResult.Passed;
                         break;
                     }
                 }
@@ -75,17 +75,17 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Torlalio.Log.Debug(TAG, " Exception found " + ex.Message + System.Environment.NewLine + ex.StackTrace);
-                ReturnVal = (int)StepResult.Fail;
+                ReturnVal = (int)StepResult.Failed;
             }
 
             // Every failure, including a bad port or an exception, shows a modal message box and
             // waits for the operator before returning.
-            if (ReturnVal == (int)StepResult.Pass)
-                return StepResult.Pass;
+            if (ReturnVal == (int)StepResult.Passed)
+                return StepResult.Passed;
             else
             {
                 Interaction.MsgBox("You may need to disconnect and reconnect Barometer to make the new unit work.", MsgBoxStyle.OkOnly, "Warning");
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
         }
     }

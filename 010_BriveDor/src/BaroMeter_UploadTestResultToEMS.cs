@@ -34,7 +34,7 @@ namespace BriveDor
 			}
 			else
 			{
-				return StepResult.Skip;
+				return StepResult.Skipped;
 			}
 			int UploadPassed = -1;
 			try
@@ -173,11 +173,11 @@ namespace BriveDor
 			}
 			if (UploadPassed == 0)
 			{
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			else
 			{
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 		}
 

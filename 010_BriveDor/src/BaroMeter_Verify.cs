@@ -100,10 +100,10 @@ namespace BriveDor
 
 			if (BarometerVerify == 0)
 			{
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 
-			return StepResult.Fail;
+			return StepResult.Failed;
 		}
 
 		/// <summary>
@@ -122,7 +122,7 @@ namespace BriveDor
 
 			Torlalio.Log.Debug(TAG, "Barometer_Value_Difference_PhoneVsReference:" + _MeasurementResult);
 
-			if (CheckLimits(device, measResult, _MeasurementResult) == StepResult.Pass)
+			if (CheckLimits(device, measResult, _MeasurementResult) == StepResult.Passed)
 			{
 				return 0;
 			}

@@ -46,7 +46,7 @@ namespace BriveDor
         public StepResult bluetoothCommonInit_TEST(bluetoothCommonInitParameters parameters)
         {
             // Initialize step result of this function
-            StepResult retVal = StepResult.Pass;
+            StepResult retVal = StepResult.Passed;
 
             // Create tcl command
             testcommandsharp.BT tcmd = new testcommandsharp.BT();
@@ -141,7 +141,7 @@ namespace BriveDor
             {
                 // Failures from any command or from the parameter check all end here as a Fail
                 // result rather than an Error.
-                retVal = StepResult.Fail;
+                retVal = StepResult.Failed;
                 Log.Error(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
             }
 

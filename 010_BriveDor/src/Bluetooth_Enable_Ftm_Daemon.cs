@@ -44,7 +44,7 @@ namespace BriveDor
         public StepResult bluetoothCommonInit_TEST(bluetoothCommonInitParameters parameters)
         {
             // Initialize step result of this function
-            StepResult retVal = StepResult.Pass;
+            StepResult retVal = StepResult.Passed;
 
             // Create tcl command
             testcommandsharp.BT tcmd = new testcommandsharp.BT();
@@ -138,7 +138,7 @@ namespace BriveDor
             {
                 // Every exception, including the invalid-parameter one above, yields Fail instead
                 // of propagating.
-                retVal = StepResult.Fail;
+                retVal = StepResult.Failed;
                 Log.Error(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
             }
 

@@ -21,7 +21,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             var NsftApplication = new Testapplication_NSFT();
 
@@ -34,7 +34,7 @@ namespace BriveDor
 
             for (int i = 0; i < WlanTestChannels.Length; i++)
             {
-                StepResult tempResult = StepResult.PASS;
+                StepResult tempResult = StepResult.Passed;
 
                 // This is read again for each channel, so every channel gets its own full set of
                 // attempts.
@@ -131,12 +131,12 @@ namespace BriveDor
                         catch (Exception ex)
                         {
                             Log.Debug(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
-                            tempResult = StepResult.ERROR;
+                            tempResult = StepResult.Failed;
                         }
 
                         // An attempt counts as done only on PASS. Both FAIL and a thrown exception
                         // move on to the module reset and another attempt.
-                        if (tempResult == StepResult.PASS)
+                        if (tempResult == StepResult.Passed)
                             break;
                         else
                         {
@@ -159,13 +159,13 @@ namespace BriveDor
                     // A channel that fails overwrites the overall result, so the last failing
                     // channel decides whether the step reports FAIL or ERROR. Later passing
                     // channels do not clear it.
-                    if (tempResult != StepResult.PASS)
+                    if (tempResult != StepResult.Passed)
                         result = tempResult;
                 }
                 catch (Exception ex)
                 {
                     Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                    result = StepResult.ERROR;
+                    result = StepResult.Failed;
                 }
 
             }
@@ -175,7 +175,7 @@ namespace BriveDor
 
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             if (isRunningCalibration)
             {
@@ -238,7 +238,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             var NsftApplication = new Testapplication_NSFT();
 
@@ -250,7 +250,7 @@ namespace BriveDor
 
             for (int i = 0; i < WlanTestChannels.Length; i++)
             {
-                StepResult tempResult = StepResult.PASS;
+                StepResult tempResult = StepResult.Passed;
 
                 var RetryTimesOnWlanFailure = GetDefault(device, "RetryTimes_On_Wlan_Failure", 2);
 
@@ -339,10 +339,10 @@ namespace BriveDor
                         catch (Exception ex)
                         {
                             Log.Debug(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
-                            tempResult = StepResult.ERROR;
+                            tempResult = StepResult.Failed;
                         }
 
-                        if (tempResult == StepResult.PASS)
+                        if (tempResult == StepResult.Passed)
                             break;
                         else
                         {
@@ -360,13 +360,13 @@ namespace BriveDor
                     }
 
                     // The last failing channel decides the overall result.
-                    if (tempResult != StepResult.PASS)
+                    if (tempResult != StepResult.Passed)
                         result = tempResult;
                 }
                 catch (Exception ex)
                 {
                     Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                    result = StepResult.ERROR;
+                    result = StepResult.Failed;
                 }
 
             }
@@ -376,7 +376,7 @@ namespace BriveDor
 
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             if (isRunningCalibration)
             {
@@ -435,7 +435,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             var NsftApplication = new Testapplication_NSFT();
 
@@ -447,7 +447,7 @@ namespace BriveDor
             {
                 // If the retry count is zero or less, this FAIL stands, so the channel fails
                 // instead of passing by default.
-                StepResult tempResult = StepResult.FAIL;
+                StepResult tempResult = StepResult.Failed;
 
                 try
                 {
@@ -567,7 +567,7 @@ namespace BriveDor
 
                             // In test mode the loop stops at the first PASS, so no pause is added
                             // after a good reading.
-                            if (tempResult == StepResult.PASS)
+                            if (tempResult == StepResult.Passed)
                                 break;
 
                             Thread.Sleep(2000);
@@ -575,13 +575,13 @@ namespace BriveDor
                     }
 
 
-                    if (tempResult != StepResult.PASS)
+                    if (tempResult != StepResult.Passed)
                         result = tempResult;
                 }
                 catch (Exception ex)
                 {
                     Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message + Environment.NewLine + ex.StackTrace);
-                    result = StepResult.ERROR;
+                    result = StepResult.Failed;
                 }
 
             }
@@ -591,7 +591,7 @@ namespace BriveDor
 
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             if (isRunningCalibration)
             {
@@ -652,7 +652,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             try
             {
@@ -679,14 +679,14 @@ namespace BriveDor
                 // A return value of zero means PASS, and anything else means FAIL. Only an
                 // exception gives ERROR.
                 if (Testapplication_NSFT.sendTestCommand_TEST(stcp) == 0)
-                    return StepResult.PASS;
+                    return StepResult.Passed;
                 else
-                    return StepResult.FAIL;
+                    return StepResult.Failed;
             }
             catch (Exception ex)
             {
                 Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message + Environment.NewLine + ex.StackTrace);
-                result = StepResult.ERROR;
+                result = StepResult.Failed;
             }
 
             return result;

@@ -30,7 +30,7 @@ namespace BriveDor
             Log.Debug(TAG, "Download status: " + download_status);
             if (download_status.Equals("9400"))
             {
-                result = StepResult.PASS;
+                result = StepResult.Passed;
             }
 
             return result;

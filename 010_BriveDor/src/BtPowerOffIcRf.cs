@@ -28,7 +28,7 @@ namespace BriveDor
             Log.Debug(TAG, "Power Off IC status: " + status_report);
             if (status_report.Equals("9600"))
             {
-                result = StepResult.PASS;
+                result = StepResult.Passed;
             }
             // The wait runs after the check, whatever the status.
             Thread.Sleep(1000);

@@ -22,7 +22,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult ret = StepResult.PASS;
+            StepResult ret = StepResult.Passed;
             try
             {
                 double TxPower_dBm = -99.9;

@@ -63,7 +63,7 @@ namespace BriveDor
                 // throwing.
                 result = -1;
             }
-            return result == 0 ? StepResult.Success : StepResult.Failure;
+            return result == 0 ? StepResult.Passed : StepResult.Failed;
         }
     }
 }

@@ -38,7 +38,7 @@ namespace BriveDor
             }
 
             cache.Store("rfCalTable", rfCalTable);
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -45,7 +45,7 @@ namespace BriveDor
             // The result of this run is discarded, and this step always returns Pass.
             writeLossToCalinfoTest.Run(device, cache);
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -30,7 +30,7 @@ namespace BriveDor
 
             
             cache.Store("rfCalTable", rfCalTable);
-            return StepResult.Pass;
+            return StepResult.Passed;
         } 
     }
 }

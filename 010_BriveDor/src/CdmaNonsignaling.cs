@@ -52,15 +52,15 @@ namespace BriveDor
                     bl.ChannelIndex++;
                 }
 
-                rfCalTable.GetWCDMACalFactor(strModel, SignalType.CDMA2000_1X.ToString(), bl.Band.ToString(), ref SFR, ref SGA);
+                rfCalTable.GetWCDMACalFactor(strModel, SignalType.CDMA2000.ToString(), bl.Band.ToString(), ref SFR, ref SGA);
             }
             catch (Exception)
             {
                 bl.ChannelIndex = 0;
                 while (bl.ChannelIndex < bl.TotalChannels)
                 {
-                    var f1 = Conversion.ChannelToFrequency(SignalType.CDMA2000_1X.ToString(), bl.Band.ToString(), (int)bl.Channel, RfDirection.Receive, out BandWidth) * 1000000;
-                    var f2 = Conversion.ChannelToFrequency(SignalType.CDMA2000_1X.ToString(), bl.Band.ToString(), (int)bl.Channel, RfDirection.Transmit, out BandWidth) * 1000000;
+                    var f1 = Conversion.ChannelToFrequency(SignalType.CDMA2000.ToString(), bl.Band.ToString(), (int)bl.Channel, RfDirection.Downlink, out BandWidth) * 1000000;
+                    var f2 = Conversion.ChannelToFrequency(SignalType.CDMA2000.ToString(), bl.Band.ToString(), (int)bl.Channel, RfDirection.Uplink, out BandWidth) * 1000000;
                     CalFactor = defaultCalFactor;
                     if (bl.ChannelIndex == 0)
                     {
@@ -112,7 +112,7 @@ namespace BriveDor
                 try
                 {
                     //obtain the receive(SFR) and transmit values(SGA), these values will be given to the set up the 8960
-                    rfCalTable.GetWCDMACalFactor(strModel, SignalType.CDMA2000_1X.ToString(), bl.Band.ToString(), ref SFR, ref SGA);
+                    rfCalTable.GetWCDMACalFactor(strModel, SignalType.CDMA2000.ToString(), bl.Band.ToString(), ref SFR, ref SGA);
                     Testapplication.Logger.LogMessage(MethodInfo.GetCurrentMethod().Name, string.Format("CalFactor for set up connection:SFR:{0}, SGA:{1}", SFR, SGA), TraceEventType.Information);
                 }
                 catch (Exception ex)
@@ -127,7 +127,7 @@ namespace BriveDor
             }
 
             //obtain the receive(SFR) and transmit values(SGA), these values will be given to the set up the 8960
-            rfCalTable.GetWCDMACalFactor(strModel, SignalType.CDMA2000_1X.ToString(), bl.Band.ToString(), ref SFR, ref SGA);
+            rfCalTable.GetWCDMACalFactor(strModel, SignalType.CDMA2000.ToString(), bl.Band.ToString(), ref SFR, ref SGA);
             Testapplication.Logger.LogMessage(MethodInfo.GetCurrentMethod().Name, string.Format("Cal factor to be used for test:SFR:{0}, SGA:{1}", SFR, SGA), TraceEventType.Information);
             //Awg state is switched by OFF state here, since the file with AWGN only used for testing under AWGN ON state.
             string ArbFileName = BuildArbVirtualFileName(PowerControlBitsPattern._11_0, OnOffState.Off);
@@ -136,11 +136,11 @@ namespace BriveDor
             //Signal Generator
 
             //1)set signal type, call ZendaZa interface
-            testSet.IRfSignalGeneratorSetSignalType(SignalType.CDMA2000_1X.ToString());
+            testSet.IRfSignalGeneratorSetSignalType(SignalType.CDMA2000.ToString());
             //2)set band
             testSet.IRfSignalGeneratorSetBand(bl.Band.ToString(), SFR, SGA);
             //3)set arb file
-            testSet.IRfSignalGeneratorSetWaveform(Modulation.Arb.ToString(), ArbFileName);
+            testSet.IRfSignalGeneratorSetWaveform(Modulation.ARB.ToString(), ArbFileName);
             //4)set RF channel with type of int32(range 0-65535), convert from uint32
             testSet.IRfSignalGeneratorSetChannel((int)bl.Channel);
             //5)set radio configuration 
@@ -179,7 +179,7 @@ namespace BriveDor
             //set measurement coordination
 
             //13)set signal type
-            testSet.IRfSignalAnalyzerSetSignalType(SignalType.CDMA2000_1X.ToString());
+            testSet.IRfSignalAnalyzerSetSignalType(SignalType.CDMA2000.ToString());
             //14)set band with SFR,SGA
             testSet.IRfSignalAnalyzerSetBand(bl.Band.ToString(), SFR, SGA);
             testSet.IRfSignalAnalyzerSetCdmaRadioConfiguration(this.bl.RadioConfiguration.ToString());
@@ -219,7 +219,7 @@ namespace BriveDor
 
             //Updated to only use one arb file based on the setting of the power control setting.
             string ArbFileName = BuildArbVirtualFileName(bl.UplinkPowerControl, bl.AwgnState);   
-            testSet.IRfSignalGeneratorSetWaveform(Modulation.Arb.ToString(), ArbFileName);
+            testSet.IRfSignalGeneratorSetWaveform(Modulation.ARB.ToString(), ArbFileName);
 
             if (bl.ReversePowerControlState == OnOffState.On)
             {
@@ -237,7 +237,7 @@ namespace BriveDor
         {
             get
             {
-                if (ActiveConnectionType == SignalType.CDMA2000 || ActiveConnectionType == SignalType.CDMA2000_1X)
+                if (ActiveConnectionType == SignalType.CDMA2000 || ActiveConnectionType == SignalType.CDMA2000)
                 {
                     return ConnectionState.ConnectedWithCorrectTechnology;
                 }

@@ -84,9 +84,9 @@ namespace BriveDor
                 throw ex;
             }
             if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.Fail;
+                return StepResult.Failed;
         }
 
 
@@ -169,11 +169,11 @@ namespace BriveDor
 
             if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
             {
-                this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Pass);
+                this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Passed);
                 return globalErrorCode;
             }
 
-            this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Fail);
+            this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Failed);
             return globalErrorCode;
 
         }

@@ -31,13 +31,13 @@ namespace BriveDor
 			else
 			{
 				Moto.Log.Error(TAG, "tcmd is null");
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 
 			// The device enumeration is switched to the modem network adapter only after the
 			// connect call returns, so a throwing connect leaves it unchanged.
 			SetDeviceEnum(device, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.NDTF_MODEM_NETWORK_ADAPTER);
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 

@@ -20,7 +20,7 @@ public class AdbShellSetDisplayOnOff : RfTest
     protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
     {
         // Stays Retest if every attempt inside the time window reports an error line.
-        ZendaZa.StepResult results = ZendaZa.StepResult.Retest;
+        ZendaZa.StepResult results = ZendaZa.StepResult.Retried;
         var message = string.Empty;
 
         try
@@ -48,7 +48,7 @@ public class AdbShellSetDisplayOnOff : RfTest
                 // exactly. A line that only contains one of those words counts as a clean reply.
                 if (responseList.Contains("error") || responseList.Contains("fail"))
                 {
-                    results = ZendaZa.StepResult.Retest;
+                    results = ZendaZa.StepResult.Retried;
                 }
                 else
                 {
@@ -103,11 +103,11 @@ public class AdbShellSetDisplayOnOff : RfTest
                         .ToList();
                     if (responseList.Contains("error") || responseList.Contains("fail"))
                     {
-                        results = ZendaZa.StepResult.Retest;
+                        results = ZendaZa.StepResult.Retried;
                     }
                     else
                     {
-                        results = ZendaZa.StepResult.Pass;
+                        results = ZendaZa.StepResult.Passed;
                         break;
                     }
                 }
@@ -131,7 +131,7 @@ public class AdbShellSetDisplayOnOff : RfTest
                         .ToList();
                     if (responseList.Contains("error") || responseList.Contains("fail"))
                     {
-                        results = ZendaZa.StepResult.Retest;
+                        results = ZendaZa.StepResult.Retried;
                     }
                     else
                     {
@@ -167,11 +167,11 @@ public class AdbShellSetDisplayOnOff : RfTest
                 // A second miss gives Retest, not Error, so the step can be tried again.
                 if (ExpectedMatchFound == false)
                 {
-                    results = ZendaZa.StepResult.Retest;
+                    results = ZendaZa.StepResult.Retried;
                 }
                 else
                 {
-                    results = ZendaZa.StepResult.Pass;
+                    results = ZendaZa.StepResult.Passed;
                 }
             }
         }
@@ -180,7 +180,7 @@ public class AdbShellSetDisplayOnOff : RfTest
             // Any exception, including an empty reply, is logged with its stack trace and reported
             // as Error rather than Retest.
             testapplication.Testapplication.Logger.LogMessage(TAG, TAG, $" Exception found {e.Message}" + Environment.NewLine + e.StackTrace, System.Diagnostics.TraceEventType.Error);
-            results = ZendaZa.StepResult.Error;
+            results = ZendaZa.StepResult.Failed;
         }
         return results;
     }
@@ -196,7 +196,7 @@ public class AdbShellForceIdle : RfTest
 
     protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
     {
-        ZendaZa.StepResult results = ZendaZa.StepResult.Retest;
+        ZendaZa.StepResult results = ZendaZa.StepResult.Retried;
         var message = string.Empty;
 
         try
@@ -219,11 +219,11 @@ public class AdbShellForceIdle : RfTest
                 // Only whole lines equal to "error" or "fail" count as failure.
                 if (responseList.Contains("error") || responseList.Contains("fail"))
                 {
-                    results = ZendaZa.StepResult.Retest;
+                    results = ZendaZa.StepResult.Retried;
                 }
                 else
                 {
-                    results = ZendaZa.StepResult.Pass;
+                    results = ZendaZa.StepResult.Passed;
                     break;
                 }
             }
@@ -232,7 +232,7 @@ public class AdbShellForceIdle : RfTest
         catch (Exception e)
         {
             testapplication.Testapplication.Logger.LogMessage(TAG, TAG, $" Exception found {e.Message}" + Environment.NewLine + e.StackTrace, System.Diagnostics.TraceEventType.Error);
-            results = ZendaZa.StepResult.Error;
+            results = ZendaZa.StepResult.Failed;
         }
         return results;
     }
@@ -248,7 +248,7 @@ public class AdbShellUnforceIdle : RfTest
 
     protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
     {
-        ZendaZa.StepResult results = ZendaZa.StepResult.Retest;
+        ZendaZa.StepResult results = ZendaZa.StepResult.Retried;
         var message = string.Empty;
 
         try
@@ -269,11 +269,11 @@ public class AdbShellUnforceIdle : RfTest
                     .ToList();
                 if (responseList.Contains("error") || responseList.Contains("fail"))
                 {
-                    results = ZendaZa.StepResult.Retest;
+                    results = ZendaZa.StepResult.Retried;
                 }
                 else
                 {
-                    results = ZendaZa.StepResult.Pass;
+                    results = ZendaZa.StepResult.Passed;
                     break;
                 }
             }
@@ -282,7 +282,7 @@ public class AdbShellUnforceIdle : RfTest
         catch (Exception e)
         {
             testapplication.Testapplication.Logger.LogMessage(TAG, TAG, $" Exception found {e.Message}" + Environment.NewLine + e.StackTrace, System.Diagnostics.TraceEventType.Error);
-            results = ZendaZa.StepResult.Error;
+            results = ZendaZa.StepResult.Failed;
         }
         return results;
     }
@@ -298,7 +298,7 @@ public class AdbShellReboot : RfTest
 
     protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
     {
-        ZendaZa.StepResult results = ZendaZa.StepResult.Retest;
+        ZendaZa.StepResult results = ZendaZa.StepResult.Retried;
         var message = string.Empty;
 
         try
@@ -320,11 +320,11 @@ public class AdbShellReboot : RfTest
                     .ToList();
                 if (responseList.Contains("error") || responseList.Contains("fail"))
                 {
-                    results = ZendaZa.StepResult.Retest;
+                    results = ZendaZa.StepResult.Retried;
                 }
                 else
                 {
-                    results = ZendaZa.StepResult.Pass;
+                    results = ZendaZa.StepResult.Passed;
                     break;
                 }
             }
@@ -333,7 +333,7 @@ public class AdbShellReboot : RfTest
         catch (Exception e)
         {
             testapplication.Testapplication.Logger.LogMessage(TAG, TAG, $" Exception found {e.Message}" + Environment.NewLine + e.StackTrace, System.Diagnostics.TraceEventType.Error);
-            results = ZendaZa.StepResult.Error;
+            results = ZendaZa.StepResult.Failed;
         }
         return results;
     }
@@ -358,7 +358,7 @@ public class AdbShellPowerOff : RfTest
 
     protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
     {
-        ZendaZa.StepResult results = ZendaZa.StepResult.Retest;
+        ZendaZa.StepResult results = ZendaZa.StepResult.Retried;
         var message = string.Empty;
 
         try
@@ -379,11 +379,11 @@ public class AdbShellPowerOff : RfTest
                     .ToList();
                 if (responseList.Contains("error") || responseList.Contains("fail"))
                 {
-                    results = ZendaZa.StepResult.Retest;
+                    results = ZendaZa.StepResult.Retried;
                 }
                 else
                 {
-                    results = ZendaZa.StepResult.Pass;
+                    results = ZendaZa.StepResult.Passed;
                     break;
                 }
             }
@@ -392,7 +392,7 @@ public class AdbShellPowerOff : RfTest
         catch (Exception e)
         {
             testapplication.Testapplication.Logger.LogMessage(TAG, TAG, $" Exception found {e.Message}" + Environment.NewLine + e.StackTrace, System.Diagnostics.TraceEventType.Error);
-            results = ZendaZa.StepResult.Error;
+            results = ZendaZa.StepResult.Failed;
         }
         return results;
     }
@@ -430,11 +430,11 @@ public class ADB_ENABLE : RfTest
 
         if (status == 0)
         {
-            return ZendaZa.StepResult.Pass;
+            return ZendaZa.StepResult.Passed;
         }
         else
         {
-            return ZendaZa.StepResult.Retest;
+            return ZendaZa.StepResult.Retried;
         }
     }
 }
@@ -1154,11 +1154,11 @@ public class DISCONNECT_FROM_QCOM_DIAG_MDM_PORT_DEVICE_1 : RfTest
 
         if (status == 0)
         {
-            return ZendaZa.StepResult.Pass;
+            return ZendaZa.StepResult.Passed;
         }
         else
         {
-            return ZendaZa.StepResult.Retest;
+            return ZendaZa.StepResult.Retried;
         }
     }
 }

@@ -20,7 +20,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
 
-            StepResult ret = StepResult.PASS;
+            StepResult ret = StepResult.Passed;
             try
             {
                 String enter_gps_rsp = null;
@@ -89,7 +89,7 @@ namespace BriveDor
                 Log.Debug(TAG, "Exception found while executing GpsVerifyRf");
                 Log.Debug(TAG, "Ex " + ex.Message);
                 // Any exception, including the "00" check above, gives ABORT.
-                ret = StepResult.ABORT;
+                ret = StepResult.Aborted;
             }
 
             return ret;
@@ -101,9 +101,9 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(int CN0, double FreqOffset, int Jitter, IDevice device)
         {
-            StepResult ret = StepResult.PASS;
-            StepResult resultPass = StepResult.PASS;
-            StepResult resultFail = StepResult.FAIL;
+            StepResult ret = StepResult.Passed;
+            StepResult resultPass = StepResult.Passed;
+            StepResult resultFail = StepResult.Failed;
             
             double CN0_dc;
             double FreqOffset_dc;
@@ -140,13 +140,13 @@ namespace BriveDor
             // resultFail holds the jitter limit result and may be PASS.
             resultFail = CheckLimits(device, "GPS_TCXO_PASE_JITTER", Jitter_dc);
 
-            if (gpsCNResult == StepResult.PASS && ret == StepResult.PASS && resultFail == StepResult.PASS)
+            if (gpsCNResult == StepResult.Passed && ret == StepResult.Passed && resultFail == StepResult.Passed)
             {
-                resultPass = StepResult.PASS;
+                resultPass = StepResult.Passed;
             }
             else
             {
-                resultPass = StepResult.FAIL;
+                resultPass = StepResult.Failed;
             }
 
             return resultPass;

@@ -34,7 +34,7 @@ namespace BriveDor
 
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
-			StepResult stepResult = StepResult.Pass;
+			StepResult stepResult = StepResult.Passed;
 			sendTestCommandParameters sendTestCommandParameters = new sendTestCommandParameters();
 			TestSpec testSpec = new TestSpec();
 			int resultToBeReturned = -1;
@@ -58,7 +58,7 @@ namespace BriveDor
 				// A non-zero return gives Aborted; only an exception gives Fail.
 				if (resultToBeReturned == 0)
 				{
-					stepResult = StepResult.Pass;
+					stepResult = StepResult.Passed;
 				}
 				else
 				{
@@ -68,7 +68,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Log.Debug(TAG, " Exception found during test:" + ex.Message + Environment.NewLine + ex.StackTrace);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

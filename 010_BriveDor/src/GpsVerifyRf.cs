@@ -20,7 +20,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
 
-            StepResult ret = StepResult.PASS;
+            StepResult ret = StepResult.Passed;
             try
             {
 
@@ -76,7 +76,7 @@ namespace BriveDor
             {
                 Log.Debug(TAG, "Exception found while executing GpsVerifyRf");
                 Log.Debug(TAG, "Ex " + ex.Message);
-                ret = StepResult.ABORT;
+                ret = StepResult.Aborted;
             }
 
             return ret;
@@ -88,8 +88,8 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(int CN0, int FreqOffset, IDevice device)
         {
-            StepResult ret = StepResult.PASS;
-            StepResult resultPass = StepResult.PASS;
+            StepResult ret = StepResult.Passed;
+            StepResult resultPass = StepResult.Passed;
             
             double CN0_dc;
             double FreqOffset_dc;
@@ -115,13 +115,13 @@ namespace BriveDor
             // Despite its name, ret holds the frequency offset limit result.
             ret = CheckLimits(device, "GPS_FREQ_OFFSET", FreqOffset_dc);
 
-            if (gpsCN0 == StepResult.PASS && ret == StepResult.PASS)
+            if (gpsCN0 == StepResult.Passed && ret == StepResult.Passed)
             {
-                resultPass = StepResult.PASS;
+                resultPass = StepResult.Passed;
             }
             else
             {
-                resultPass = StepResult.FAIL;
+                resultPass = StepResult.Failed;
             }
 
             return resultPass;

@@ -166,7 +166,7 @@ namespace BriveDor
                 throw new Exception(errMsg);
             }
 
-            if (testSetControlInterface == TestSetControlInterfaceType.TestSetControlInterface_TCPIP)
+            if (testSetControlInterface == TestSetControlInterfaceType.LAN)
             {
                 string IpStr = string.Empty;
 
@@ -234,7 +234,7 @@ namespace BriveDor
                     instrumentResourceDescriptor = string.Empty;
                 }
             }
-            else if (testSetControlInterface == TestSetControlInterfaceType.TestSetControlInterface_USB)
+            else if (testSetControlInterface == TestSetControlInterfaceType.USB)
             {
                 // A USB address must be a full resource string that starts with USB and contains
                 // INSTR.
@@ -250,7 +250,7 @@ namespace BriveDor
                     instrumentResourceDescriptor = string.Empty;
                 }
             }
-            else if (testSetControlInterface == TestSetControlInterfaceType.TestSetControlInterface_GPIB)
+            else if (testSetControlInterface == TestSetControlInterfaceType.GPIB)
             {
                 if (instrumentAddress.ToUpper().StartsWith("GPIB") && instrumentAddress.ToUpper().Contains("INSTR"))
                 {

@@ -29,7 +29,7 @@ namespace BriveDor
         /// <returns>Test result</returns>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult res = StepResult.Fail;
+            StepResult res = StepResult.Failed;
 
             try
             {
@@ -62,7 +62,7 @@ namespace BriveDor
                 dmm.Preset();
 
 
-                res = StepResult.Pass;
+                res = StepResult.Passed;
             }
             catch (Exception ex)
             {
@@ -72,7 +72,7 @@ namespace BriveDor
                              + Environment.NewLine + ex.Message
                              + Environment.NewLine + ex.StackTrace);
 
-                res = StepResult.TestError;
+                res = StepResult.Failed;
             }
 
             return res;

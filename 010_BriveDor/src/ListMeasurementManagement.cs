@@ -315,11 +315,11 @@ namespace BriveDor
           }
         }
         // TT 1360724 / added for LTE
-        else if (uplinkSignal == SignalType.FddLte)
+        else if (uplinkSignal == SignalType.LTE_FDD)
         {
           if (measurementDelay < 0)
           {
-            measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.FddLte);
+            measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.LTE_FDD);
           }
           if (stepLength < 0)
           {
@@ -342,14 +342,14 @@ namespace BriveDor
             }
           }
         }
-        else if (uplinkSignal == SignalType.TddLte)
+        else if (uplinkSignal == SignalType.LTE_TDD)
         {
           if (measurementDelay < 0)
           {
             // The delay is 2000 us plus the transition period, and the window is 1000 us minus
             // twice the transition period. Example: with a transition period of 50, the delay is
             // 2050 and the length is 900.
-            measurementDelay = 2000 + Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.TddLte);
+            measurementDelay = 2000 + Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.LTE_TDD);
           }
           if (stepLength < 0)
           {
@@ -358,7 +358,7 @@ namespace BriveDor
           if (measurementLength < 0)
           {
             measurementLength = 1000 -
-              Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.TddLte) * 2;
+              Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.LTE_TDD) * 2;
           }
         }
         else if (uplinkSignal == SignalType.GsmFrame ||
@@ -551,7 +551,7 @@ namespace BriveDor
       // either, the sentinel signal type itself reaches the Trigger.
       SignalType signalType = (SignalType)0xFFFF;
       SignalBurstingStateType signalBurstingState = (SignalBurstingStateType)(-1);
-      Modulation modulation = Modulation.ModulationOn;
+      Modulation modulation = Modulation.ON_WITH_DEFAULT_MODULATION;
       // BuildSetupCommands assumes at least one step; Steps[0] throws on an empty list.
       if (Steps[0].Uplink != null)
       {
@@ -712,8 +712,8 @@ namespace BriveDor
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'CDMA2000 Meas1: Multi Evaluation'");
             }
             // TT 1360724 / LTE Support added in list mode for U2_COMF_3_2_x_x and greater.
-            else if (Steps[0].Uplink.Signal == SignalType.FddLte ||
-                      Steps[0].Uplink.Signal == SignalType.TddLte)
+            else if (Steps[0].Uplink.Signal == SignalType.LTE_FDD ||
+                      Steps[0].Uplink.Signal == SignalType.LTE_TDD)
             {
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'LTE Meas1: Multi Evaluation'");
             }

@@ -463,8 +463,8 @@ namespace BriveDor
             Moto.Log.Info("EvaluateAndLogResults", "In Method " + MethodBase.GetCurrentMethod().Name);
 
             /// Evaluate limits and get a result
-            StepResult finalStepResults = StepResult.Pass;
-            StepResult stepResult = StepResult.Pass;
+            StepResult finalStepResults = StepResult.Passed;
+            StepResult stepResult = StepResult.Passed;
             /// Index to limits must include power level, because each power level have different limits
             int iLimitIndex = (bm.ChannelIndex * bm.DownlinkPowersForMeasurements.Length) + bm.DownlinkPowerIndex;
 
@@ -478,14 +478,14 @@ namespace BriveDor
                     double powerLevel = bm.UplinkExpectedPower;
                     Moto.Log.Debug("EvaluateAndLogResults", bm.Band.ToString() + "_OPEN_LOOP_POWER_AT_" + powerLevel.ToString() + "dBm_CH" + bm.UplinkChannel.ToString() + " Measurement: " + TxPowerMeasProcess.FinalMeasurement.ToString() + " LowLimit: " + bm.TxPowerSpec[iLimitIndex].LowLimit.ToString() + " HighLimit: " + bm.TxPowerSpec[iLimitIndex].HighLimit.ToString());
                     stepResult = rfTest.CheckLimits(device,bm.Band.ToString() + "_OPEN_LOOP_POWER_AT_" + powerLevel.ToString() + "dBm_CH" + bm.UplinkChannel.ToString(), TxPowerMeasProcess.FinalMeasurement, (double)bm.TxPowerSpec[iLimitIndex].LowLimit, (double)bm.TxPowerSpec[iLimitIndex].HighLimit);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                 }
                 else if (bm.TxPowerMeasureProcess.ProcessName == @"TX_POWER")
                 {
                     Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for TX_POWER");
                     stepResult = rfTest.CheckLimits(device,"LTE_TX_POWER", bm.Band.ToString(), bm.UplinkChannel.ToString(), TxPowerMeasProcess.FinalMeasurement);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                 }
             }
@@ -496,7 +496,7 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for LTE_FREQ_ERROR");
                 stepResult = rfTest.CheckLimits(device,"LTE_FREQ_ERROR", bm.Band.ToString(), bm.UplinkChannel.ToString(), FreqErrorMeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
 
@@ -504,7 +504,7 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for LTE_IQ_OFFSET");
                 stepResult = rfTest.CheckLimits(device,"LTE_IQ_OFFSET", bm.Band.ToString(), bm.UplinkChannel.ToString(), IqOriginOffsetMeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
 
@@ -512,29 +512,29 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for LTE_EVM");
                 stepResult = rfTest.CheckLimits(device,"LTE_EVM", bm.Band.ToString(), bm.UplinkChannel.ToString(), EvmMeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
             if (bm.MeasureAclr == YesNoParameter.Yes)
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for ACLR");
                 stepResult = rfTest.CheckLimits(device,"LTE_ACLR_UPPER_UTRA_1", bm.Band.ToString(), bm.UplinkChannel.ToString(), AclrUpperUtra1MeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device, "LTE_ACLR_UPPER_UTRA_2", bm.Band.ToString(), bm.UplinkChannel.ToString(), AclrUpperUtra2MeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device,"LTE_ACLR_UPPER_EUTRA_1", bm.Band.ToString(), bm.UplinkChannel.ToString(), AclrUpperEutra1MeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device,"LTE_ACLR_LOWER_UTRA_1", bm.Band.ToString(), bm.UplinkChannel.ToString(), AclrLowerUtra1MeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device,"LTE_ACLR_LOWER_UTRA_2", bm.Band.ToString(), bm.UplinkChannel.ToString(), AclrLowerUtra2MeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device,"LTE_ACLR_LOWER_EUTRA_1", bm.Band.ToString(), bm.UplinkChannel.ToString(), AclrLowerEutra1MeasProcess.FinalMeasurement);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
 
@@ -542,31 +542,31 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for SpectrumFlatness");
                 stepResult = rfTest.CheckLimits(device,"LTE_SF_R1_RIPPLE", bm.Band.ToString(), bm.UplinkChannel.ToString(), SpectrumFlatnessResults.EvmSpectrumFlatnessRange1SubcarrierPowerRipple);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device,"LTE_SF_R1MAX_SUBCARRIER", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange1MaxPowerSubcarrier);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 stepResult = rfTest.CheckLimits(device,"LTE_SF_R1MIN_SUBCARRIER", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange1MinPowerSubcarrier);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
                 // The range 2 checks run only when the instrument reports a second flatness range.
                 if (SpectrumFlatnessResults.EvmSpectrumFlatnessRange2Available)
                 {
                     stepResult = rfTest.CheckLimits(device,"LTE_SF_R2_RIPPLE", bm.Band.ToString(), bm.UplinkChannel.ToString(), SpectrumFlatnessResults.EvmSpectrumFlatnessRange2SubcarrierPowerRipple);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                     stepResult = rfTest.CheckLimits(device, "LTE_SF_R2MAX_SUBCARRIER", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange2MaxPowerSubcarrier);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                     stepResult = rfTest.CheckLimits(device,"LTE_SF_R2MIN_SUBCARRIER", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange2MinPowerSubcarrier);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                     stepResult = rfTest.CheckLimits(device,"LTE_SF_R1MAX_R2MIN_DIFF", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange1MaxPowerRange2MinPowerDifference);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                     stepResult = rfTest.CheckLimits(device,"LTE_SF_R2MAX_R1MIN_DIFF", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange2MaxPowerRange1MinPowerDifference);
-                    if (stepResult != StepResult.Pass)
+                    if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                 }
             }
@@ -579,7 +579,7 @@ namespace BriveDor
                 double powerLevel = bm.DownlinkPowerForMeasurements;
                 Moto.Log.Debug("EvaluateAndLogResults", bm.Band.ToString() + "_RSSI_AT_" + powerLevel.ToString() + "dBm_CH" + bm.DownlinkChannel.ToString() + " Measurement: " + RssiMeasureProcess.FinalMeasurement.ToString() + " LowLimit: " + bm.RssiSpec[iLimitIndex].LowLimit.ToString() + " HighLimit: " + bm.RssiSpec[iLimitIndex].HighLimit.ToString());
                 stepResult = rfTest.CheckLimits(device,bm.Band.ToString() + "_RSSI_AT_" + powerLevel.ToString() + "dBm_CH" + bm.DownlinkChannel.ToString(), RssiMeasureProcess.FinalMeasurement, (double)bm.RssiSpec[iLimitIndex].LowLimit, (double)bm.RssiSpec[iLimitIndex].HighLimit);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
 
@@ -587,7 +587,7 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for LTE_BLER");
                 stepResult = rfTest.CheckLimits(device,"LTE_BLER", bm.Band.ToString(), bm.DownlinkChannel.ToString(), BlerFinalReading);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
 
@@ -595,14 +595,14 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for DL_TRHOUGHPUT");
                 stepResult = rfTest.CheckLimits(device,"DL_TRHOUGHPUT", bm.Band.ToString(), bm.DownlinkChannel.ToString(), DownlinkThroughput);
-                if (stepResult != StepResult.Pass)
+                if (stepResult != StepResult.Passed)
                     finalStepResults = stepResult;
             }
 
             // The step fails by throwing, so a caller sees a non-pass result only as an exception.
             Moto.Log.Debug("EvaluateAndLogResults", "All limit check done. OverallStatus:" + finalStepResults.ToString());
             // If limits are out of spec, throw TestApplicationException
-            if (finalStepResults != StepResult.Pass)
+            if (finalStepResults != StepResult.Passed)
             {
                 string exceptionMessage = "Test overallStatus:" + finalStepResults.ToString();
                 throw new TestApplicationException(TestAppErrorCode.UnhandledExceptionError, exceptionMessage, TraceEventType.Error);

@@ -25,7 +25,7 @@ namespace BriveDor
         }
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Ok;
+            StepResult result = StepResult.Passed;
             int returnCode;
 
             Testapplication.UnitTrackId = device.SerialNumber;
@@ -58,7 +58,7 @@ namespace BriveDor
 
             if (returnCode != 0)
             {
-                result = StepResult.Fail;
+                result = StepResult.Failed;
             }
 
             return result;

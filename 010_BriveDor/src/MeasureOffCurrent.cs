@@ -179,14 +179,14 @@ namespace BriveDor
                     {
                         RecordSubResult((loop + 1).ToString(),
                   objSpec.HighLimit, objSpec.LowLimit, current, string.Empty,
-                  StepResult.Fail);
+                  StepResult.Failed);
                         status = -1;
                     }
                     else
                     {
                         RecordSubResult((loop + 1).ToString(),
                             objSpec.HighLimit, objSpec.LowLimit, current, string.Empty,
-                            StepResult.Pass);
+                            StepResult.Passed);
                     }
 
                     #endregion
@@ -208,11 +208,11 @@ namespace BriveDor
             }
 
             if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else if (status == -1)
-                return StepResult.Fail;
+                return StepResult.Failed;
             else
-                return StepResult.Error;
+                return StepResult.Failed;
         }
 
         #region Measurement Methods
@@ -479,11 +479,11 @@ namespace BriveDor
 
             if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
             {
-                this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Pass);
+                this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Passed);
                 return globalErrorCode;
             }
 
-            this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Fail);
+            this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Failed);
             return globalErrorCode;
 
         }

@@ -283,14 +283,14 @@ namespace BriveDor
                 {
                     Log.Error(TAG, "Returned data from test set is invalid:" + returnedValues);
 
-                    return StepResult.TestError;
+                    return StepResult.Failed;
                 }
                 #endregion
             }
             else//cannot get test data
             {
                 Log.Error(TAG, "Failed to get data from test set or operation is time out." + "\r\n" + dmm.QueryCmd("STATus:OPERation:CONDition?"));
-                return StepResult.TestError;
+                return StepResult.Failed;
             }
 
             return res;
@@ -304,15 +304,15 @@ namespace BriveDor
         /// <returns>Overall test result</returns>
         private StepResult ProcessReadings(double[] measurementValues, IDevice device)
         {
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             // Every channel is checked against the same limit; any single failure fails the step,
             // but checking continues so all channels get logged.
             for (int i = 0; i < measurementValues.Length; i++)
             {
-                if (CheckLimits(device, "PCB_Off_Current_uA", measurementValues[i]) != StepResult.Pass)
+                if (CheckLimits(device, "PCB_Off_Current_uA", measurementValues[i]) != StepResult.Passed)
                 {
-                    res = StepResult.Fail;
+                    res = StepResult.Failed;
                 }
             }
 

@@ -140,7 +140,7 @@ namespace BriveDor
             MeasurementLength = step.MeasurementLength;
             switch (uplinkParameter.Signal)
             {
-                case SignalType.WCdma:
+                case SignalType.WCDMA:
                 case SignalType.WCdmaDc:
                 case SignalType.WcdmaDlIqCal:
                     // Only the Dctransmit scheme uses the WCDMA filter; every other WCDMA scheme
@@ -156,14 +156,14 @@ namespace BriveDor
                     }
                     BandpassFilterBandwidth = BandpassFilterBandwidthValue._5MHz;
                     break;
-                case SignalType.Cdma:
+                case SignalType.CDMA:
                 case SignalType.CdmaH1:
                 case SignalType.CdmaTl58:
                 case SignalType.Cdma1xEvdov:
                     Filter = FilterType.CDMA;
                     break;
                 case SignalType.Lte:
-                case SignalType.LteTdd:
+                case SignalType.LTE_TDD:
                     Filter = FilterType.BANDpass;
                     // Bandwidth is in MHz here and the filter table is in Hz; for example 10 MHz
                     // gives 10,000,000 Hz, which is then rounded up to the next listed filter. A
@@ -173,7 +173,7 @@ namespace BriveDor
                 case SignalType.Td:
                     Filter = FilterType.TDSCdma;
                     break;
-                case SignalType.Gsm:
+                case SignalType.GSM:
                 case SignalType.EdgeM1S1Pattern:
                     Filter = FilterType.GAUSs;
                     GaussianFilterBandwidth = GaussianFilterBandwidthValue._1MHz;
@@ -390,7 +390,7 @@ namespace BriveDor
             Mode = ModeType.PRES;
             // Band and frequencies are NaN because only the signal type and bursting state are
             // read here, to decide the source.
-            SignalParameters = new UplinkParameter(signal, RfBand.Undefined, double.NaN, double.NaN, modulation != Modulation.Unmodulated, signalBurstingState, null);
+            SignalParameters = new UplinkParameter(signal, RfBand.Undefined, double.NaN, double.NaN, modulation != Modulation.CW, signalBurstingState, null);
             switch (measurementSetupScheme)
             {
                 case MeasurementSetupScheme.UnmodulatedRmsPower:
@@ -400,7 +400,7 @@ namespace BriveDor
                     Source = SourceType.IfPower;
                     // Only unmodulated RMS power on GSM or EDGE uses single-shot mode; the other
                     // IF-power schemes keep PRES.
-                    if ((signal == SignalType.Gsm || signal == SignalType.EdgeM1S1Pattern) && measurementSetupScheme == MeasurementSetupScheme.UnmodulatedRmsPower)
+                    if ((signal == SignalType.GSM || signal == SignalType.EdgeM1S1Pattern) && measurementSetupScheme == MeasurementSetupScheme.UnmodulatedRmsPower)
                     {
                         Mode = ModeType.ONCE;
                     }
@@ -417,15 +417,15 @@ namespace BriveDor
                         {
                             Application = CommandApplication.LTE;
                         }
-                        else if (signal == SignalType.LteTdd && TestSetCMW500.IsLteTddTestingSupported)
+                        else if (signal == SignalType.LTE_TDD && TestSetCMW500.IsLteTddTestingSupported)
                         {
                             Application = CommandApplication.LTE;
                         }
-                        else if ((signal == SignalType.Cdma1xEvdov || signal == SignalType.CdmaH1 || signal == SignalType.CdmaTl58 || signal == SignalType.Cdma) && TestSetCMW500.IsCdmaTestingSupported)
+                        else if ((signal == SignalType.Cdma1xEvdov || signal == SignalType.CdmaH1 || signal == SignalType.CdmaTl58 || signal == SignalType.CDMA) && TestSetCMW500.IsCdmaTestingSupported)
                         {
                             Application = CommandApplication.CDMA;
                         }
-                        else if ((signal == SignalType.WCdma || signal == SignalType.WcdmaDlIqCal || signal == SignalType.WCdmaDc || signal == SignalType.Hsupa) && TestSetCMW500.IsWcdmaTestingSupported)
+                        else if ((signal == SignalType.WCDMA || signal == SignalType.WcdmaDlIqCal || signal == SignalType.WCdmaDc || signal == SignalType.Hsupa) && TestSetCMW500.IsWcdmaTestingSupported)
                         {
                             Application = CommandApplication.WCDM;
                         }
@@ -433,7 +433,7 @@ namespace BriveDor
                         {
                             Application = CommandApplication.TDSC;
                         }
-                        else if ((signal == SignalType.Gsm || signal == SignalType.EdgeM1S1Pattern) && TestSetCMW500.IsGsmTestingSupported)
+                        else if ((signal == SignalType.GSM || signal == SignalType.EdgeM1S1Pattern) && TestSetCMW500.IsGsmTestingSupported)
                         {
                             Application = CommandApplication.GSM;
                         }
@@ -477,7 +477,7 @@ namespace BriveDor
                                     Source = SourceType.FreeRun;
                                 }
                             }
-                            else if (signal == SignalType.LteTdd)
+                            else if (signal == SignalType.LTE_TDD)
                             {
                                 Source = SourceType.GprfGen1WaveformMarker2;
                             }

@@ -22,7 +22,7 @@ namespace BriveDor
 
 		protected override ZendaZa.StepResult TestRun (ZendaZa.IDevice device, ZendaZa.ICache cache) 
 		{
-			ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.PASSED;
+			ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.Passed;
             // Created and discarded. Only the constructor's effects, if any, matter here.
             new testcommandsharp.BT();
 			try {
@@ -81,7 +81,7 @@ namespace BriveDor
 
 			} catch (System.Exception e) {
 				Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message);
-				rtrnVal = ZendaZa.StepResult.FAILED;
+				rtrnVal = ZendaZa.StepResult.Failed;
 			}
 			return rtrnVal;
 		}
@@ -105,7 +105,7 @@ namespace BriveDor
 	{
 		protected override ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device) 
 		{
-				ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.PASSED;
+				ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.Passed;
 				// determine the LSL and USL, use the midpoint as the target power level
 				double targetPower;
 				double LSL = GetLSL(device, "BT_TX_PWR");
@@ -119,7 +119,7 @@ namespace BriveDor
 
 				// An existing Tx factor must already be stored. An empty list throws on [0] and
 				// the step reports FAILED.
-				existingBtCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), btTxTestParameters.Band.ToString(), (RfDirection)ZendaZa.RfDirection.TXD, Convert.ToString(btTxTestParameters.BluetoothChannel), null);
+				existingBtCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), btTxTestParameters.Band.ToString(), (RfDirection)ZendaZa.RfDirection.Uplink, Convert.ToString(btTxTestParameters.BluetoothChannel), null);
 
 				OriginalCalAdjust = Convert.ToDouble(existingBtCal[0].Split(',')[1]);
 
@@ -157,7 +157,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.PASSED;
+            ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.Passed;
             new testcommandsharp.BT();
             try
             {
@@ -211,7 +211,7 @@ namespace BriveDor
             catch (System.Exception e)
             {
                 Moto.Log.Debug(TAG, " Exception found during QC_BT_Cw_RadiatedTxPro_CH1_Test " + e.Message);
-                rtrnVal = ZendaZa.StepResult.FAILED;
+                rtrnVal = ZendaZa.StepResult.Failed;
             }
             return rtrnVal;
         }
@@ -234,7 +234,7 @@ namespace BriveDor
     {
         protected override ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device)
         {
-            ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.PASSED;
+            ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.Passed;
             // determine the LSL and USL, use the midpoint as the target power level
             double targetPower;
             double LSL = GetLSL(device, "BT_TX_PWR");
@@ -245,7 +245,7 @@ namespace BriveDor
 
             System.Collections.Generic.List<string> existingBtCal = new System.Collections.Generic.List<string>();
 
-            existingBtCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), btTxTestParameters.Band.ToString(), (RfDirection)ZendaZa.RfDirection.TXD, Convert.ToString(btTxTestParameters.BluetoothChannel), null);
+            existingBtCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), btTxTestParameters.Band.ToString(), (RfDirection)ZendaZa.RfDirection.Uplink, Convert.ToString(btTxTestParameters.BluetoothChannel), null);
 
             OriginalCalAdjust = Convert.ToDouble(existingBtCal[0].Split(',')[1]);
 
@@ -273,7 +273,7 @@ namespace BriveDor
     {
         protected override ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device)
         {
-            ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.PASSED;
+            ZendaZa.StepResult rtrnVal = ZendaZa.StepResult.Passed;
             // determine the LSL and USL, use the midpoint as the target power level
             double targetPower;
             double LSL = GetLSL(device, "BT_TX_PWR");
@@ -284,7 +284,7 @@ namespace BriveDor
 
             System.Collections.Generic.List<string> existingBtCal = new System.Collections.Generic.List<string>();
 
-            existingBtCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), btTxTestParameters.Band.ToString(), (RfDirection)ZendaZa.RfDirection.TXD, Convert.ToString(btTxTestParameters.BluetoothChannel), null);
+            existingBtCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, this.technology.ToString(), btTxTestParameters.Band.ToString(), (RfDirection)ZendaZa.RfDirection.Uplink, Convert.ToString(btTxTestParameters.BluetoothChannel), null);
 
             OriginalCalAdjust = Convert.ToDouble(existingBtCal[0].Split(',')[1]);
 

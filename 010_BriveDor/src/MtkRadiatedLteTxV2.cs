@@ -155,7 +155,7 @@ namespace BriveDor
             double calculatedFrequency = double.MinValue;
             Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated tx.", "Initializing RF Analyzer", TraceEventType.Information);
             // The meter measures a CW tone, which matches the single tone that TxOn starts.
-            PowerMeter.PowerMeterSetSignalType(SignalType.Tech_CW.ToString());
+            PowerMeter.PowerMeterSetSignalType(SignalType.CW.ToString());
             double factor = double.MinValue;
             // The uplink cal factor must be loaded before the meter's band and factor are set. A
             // missing entry is first written as -30.

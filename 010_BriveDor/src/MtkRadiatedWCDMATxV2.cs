@@ -152,7 +152,7 @@ namespace BriveDor
 
 			// The following configuration is optional and meant to measure in GSM.            
 			GsmEdgeMeasurementConfiguration conf = new GsmEdgeMeasurementConfiguration();
-			conf.ModulationType = Modulation.Gmsk;
+			conf.ModulationType = Modulation.GMSK;
 			conf.NumberOfSlots = 1;
 
 			conf.NumberOfBurst = 50;

@@ -19,7 +19,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult retValue = StepResult.Success;
+            StepResult retValue = StepResult.Passed;
             int retString = 0;
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
 
@@ -72,7 +72,7 @@ namespace BriveDor
 
             if (retString != 0)
             {
-                retValue = StepResult.FailTestLimit;
+                retValue = StepResult.Failed;
             }
 
             return retValue;

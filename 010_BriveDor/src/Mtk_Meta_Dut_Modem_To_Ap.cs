@@ -26,7 +26,7 @@ namespace BriveDor
         }
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Ok;
+            StepResult result = StepResult.Passed;
             int returnCode;
 
             // The unit track id is static on Testapplication, so it has to be set to this device's
@@ -62,7 +62,7 @@ namespace BriveDor
 
             if (returnCode != 0)
             {
-                result = StepResult.Fail;
+                result = StepResult.Failed;
             }
 
             return result;

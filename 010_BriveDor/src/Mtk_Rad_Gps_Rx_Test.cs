@@ -28,7 +28,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Ok;
+            StepResult result = StepResult.Passed;
             Testapplication.UnitTrackId = device.SerialNumber;
 
             Testapplication_NSFT nsft = new Testapplication_NSFT();
@@ -60,7 +60,7 @@ namespace BriveDor
             {
                 // Each channel gets its own result. A failure on one channel marks the whole step
                 // Fail, but the remaining channels still run.
-                StepResult stepResult = StepResult.Ok;            
+                StepResult stepResult = StepResult.Passed;            
                 try
                 {
                     MeasureProcessParameters measProcessParamsRxSignal = new MeasureProcessParameters();
@@ -157,7 +157,7 @@ namespace BriveDor
                         stepResult = ProcessReadings(test.SignalLevelReading, device, 
                                                                                 nsft.RunningCalibration, parameters); //CN0
 
-                        if (stepResult != StepResult.Ok)
+                        if (stepResult != StepResult.Passed)
                         {
                             result = stepResult;
                         }                        
@@ -165,7 +165,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Moto.Log.Debug(TAG, " Exception found " + e.Message + System.Environment.NewLine + e.StackTrace);
-                    result = StepResult.Fail;
+                    result = StepResult.Failed;
                 }
             }
             return (result);
@@ -180,7 +180,7 @@ namespace BriveDor
         private StepResult ProcessReadings(double CN0value, IDevice device,
                                            bool isCalibration, MtkRadiatedGpsGenV2Parameters parameters)
         {
-            StepResult result = StepResult.Fail;
+            StepResult result = StepResult.Failed;
             if (isCalibration)
             {
                 double Target = 78;
@@ -191,7 +191,7 @@ namespace BriveDor
 
                 // Getting the calibration factor and build up the loss
                 originalFactor = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(
-                    device.Model, SignalType.Gps.ToString(),
+                    device.Model, SignalType.GPS.ToString(),
                     parameters.Band.ToString(), RfDirection.Downlink,
                     parameters.Channel.ToString(), null);
 
@@ -235,7 +235,7 @@ namespace BriveDor
                 }
                 // A calibration pass always returns Ok, even when the limit check threw and
                 // nothing was stored.
-                result = StepResult.Ok;               
+                result = StepResult.Passed;               
             }
             else
             {
@@ -250,17 +250,17 @@ namespace BriveDor
         /// </summary>
         private StepResult ProcessReadings(double cN0value, IDevice device)
         {
-            StepResult result = StepResult.Ok;
-            StepResult innerResult = StepResult.Fail;
+            StepResult result = StepResult.Passed;
+            StepResult innerResult = StepResult.Failed;
 
-            if (CheckLimits(device, "GPS_CN0", cN0value) == StepResult.Ok 
-                && result == StepResult.Ok)
+            if (CheckLimits(device, "GPS_CN0", cN0value) == StepResult.Passed 
+                && result == StepResult.Passed)
             {
-                innerResult = StepResult.Ok;
+                innerResult = StepResult.Passed;
             }
             else
             {
-                innerResult = StepResult.Fail;
+                innerResult = StepResult.Failed;
             }
 
             return innerResult;

@@ -27,7 +27,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Ok;
+            StepResult result = StepResult.Passed;
             Testapplication.UnitTrackId = device.SerialNumber;
 
             Testapplication_NSFT nsft = new Testapplication_NSFT();
@@ -54,7 +54,7 @@ namespace BriveDor
 
             for (int i = 0; i < channelList.Length; i++)
             {
-                StepResult stepResult = StepResult.Ok;            
+                StepResult stepResult = StepResult.Passed;            
                 try
                 {
                     MeasureProcessParameters measProcessParamsRxSignal = new MeasureProcessParameters();
@@ -112,7 +112,7 @@ namespace BriveDor
                     stepResult = ProcessReadings(test.SignalLevelReading, device, 
                                                                             nsft.RunningCalibration, parameters); 
 
-                    if (stepResult != StepResult.Ok)
+                    if (stepResult != StepResult.Passed)
                     {
                         result = stepResult;
                     }                        
@@ -120,7 +120,7 @@ namespace BriveDor
                catch (Exception e)
                {
                    Moto.Log.Error(TAG, e.Message + System.Environment.NewLine + e.StackTrace);
-                   result = StepResult.Fail;
+                   result = StepResult.Failed;
                }
             }
             return (result);
@@ -135,7 +135,7 @@ namespace BriveDor
         private StepResult ProcessReadings(double rxLevelTestValue, IDevice device,
                                            bool isCalibration, MtkRadiatedLteRxV2Parameters parameters)
         {
-            StepResult result = StepResult.Fail;
+            StepResult result = StepResult.Failed;
             if(isCalibration)
             {
                 string testItem = "LTE_RSSI_" + parameters.DownlinkLevel ;
@@ -171,7 +171,7 @@ namespace BriveDor
                                    rfCalTable.MAX_ALLOWED_CAL_FACTOR);
 
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink" + "," + parameters.Channel + "," + calLoss);
-                result = StepResult.Ok;               
+                result = StepResult.Passed;               
             }
             else
             {
@@ -187,15 +187,15 @@ namespace BriveDor
         private StepResult ProcessReadings(double rxLevelTestValue, IDevice device, 
                                            MtkRadiatedLteRxV2Parameters parameters)
         {
-            StepResult result = StepResult.Ok;
+            StepResult result = StepResult.Passed;
             string testItem = "LTE_RSSI_" + parameters.DownlinkLevel;
-            if(CheckLimits(device, testItem, rxLevelTestValue) == StepResult.Ok)
+            if(CheckLimits(device, testItem, rxLevelTestValue) == StepResult.Passed)
             {
-                result = StepResult.Ok;
+                result = StepResult.Passed;
             }
             else
             {
-                result = StepResult.Fail;
+                result = StepResult.Failed;
             }
             return result;
         }

@@ -39,7 +39,7 @@ namespace BriveDor
         {
             // Starts as Pass and only ever moves away from it, so one failing or erroring channel
             // decides the step result even if later channels pass.
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
 
@@ -71,7 +71,7 @@ namespace BriveDor
 
             // Each channel gets its own try block, so an exception on one channel still lets the
             // remaining channels run.
-            StepResult sr = StepResult.Pass;
+            StepResult sr = StepResult.Passed;
                 try
                 {
                     #region Tx Power Measurement Parameter Setup
@@ -137,7 +137,7 @@ namespace BriveDor
                     parameters.MtkSelectedBand = RfBand.LTE_BC03;
                     parameters.MtkSelectedChannel = Convert.ToInt32(channelValues[i]);
                     parameters.MtkPcl = 22;
-                    parameters.MtkLteTechnology = SignalType.LTE_FDD_CAL;
+                    parameters.MtkLteTechnology = SignalType.LTE_FDD;
                     parameters.MtkTimeOut = 5000;
                     parameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
                     parameters.UplinkFreqOffset = 0.09;
@@ -155,7 +155,7 @@ namespace BriveDor
                     Lte900_TxTest.Execute();
 
                     sr = ProcessReadings(Lte900_TxTest.powerReading, device, nsft.RunningCalibration, parameters);
-                    if (sr != StepResult.Pass)
+                    if (sr != StepResult.Passed)
                     {
                         res = sr;
                     }
@@ -165,7 +165,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    res = StepResult.Error;
+                    res = StepResult.Failed;
                 }
                 #endregion test run
             }
@@ -189,7 +189,7 @@ namespace BriveDor
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device,bool isCalibration,
            MtkRadiatedLteTxV2Parameters parameters)
         {
-            StepResult ret = StepResult.Start;
+            StepResult ret = StepResult.Unknown;
             if (isCalibration)
             {
 
@@ -204,7 +204,7 @@ namespace BriveDor
                 // Takes the first matching cal-table row and reads its second comma field as the
                 // current factor. If no row is found, or the row has no second field, the code
                 // throws and the caller logs Error.
-                previousCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.LTE_FDD_CAL.ToString(), parameters.MtkSelectedBand.ToString(), RfDirection.Uplink, parameters.MtkSelectedChannel.ToString())[0].Split(',')[1]);
+                previousCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.LTE_FDD.ToString(), parameters.MtkSelectedBand.ToString(), RfDirection.Uplink, parameters.MtkSelectedChannel.ToString())[0].Split(',')[1]);
                 Log.Debug(TAG, "Calibrate-Original CAL Factor = " + previousCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
                 // Shifts the stored factor by how far the reading missed the target. For example,
@@ -222,7 +222,7 @@ namespace BriveDor
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.MtkSelectedBand + ",Uplink," + parameters.MtkSelectedChannel + "," + calFactorToStore);
 
                 
-                ret = StepResult.Pass;
+                ret = StepResult.Passed;
             }
             else
             {

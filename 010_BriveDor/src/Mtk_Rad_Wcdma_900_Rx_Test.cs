@@ -38,7 +38,7 @@ namespace BriveDor
         {
             // Starts as Pass and is overwritten by any failing or erroring channel, so the worst
             // outcome across channels becomes the step result.
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
 
@@ -65,7 +65,7 @@ namespace BriveDor
 
             for (int i = 0; i < channelValues.Length; i++)
             {
-                StepResult sr = StepResult.Pass;
+                StepResult sr = StepResult.Passed;
                 try
                 {
                     #region Tx Power Measurement Parameter Setup
@@ -127,7 +127,7 @@ namespace BriveDor
 
                     // The received signal level is passed in through the parameter named TxPower.
                     sr = ProcessReadings(Gsm850_RxTest.SignalLevelReading, device, nsft.RunningCalibration, parameters);
-                    if (sr != StepResult.Pass)
+                    if (sr != StepResult.Passed)
                     {
                         res = sr;
                     }
@@ -135,7 +135,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    res = StepResult.Error;
+                    res = StepResult.Failed;
                 }
             }
             #endregion
@@ -162,7 +162,7 @@ namespace BriveDor
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isCalibration,
            MtkRadiatedWCDMARxV2Parameters parameters)
         {
-            StepResult ret = StepResult.Start;
+            StepResult ret = StepResult.Unknown;
 
             if (isCalibration)
             {
@@ -192,7 +192,7 @@ namespace BriveDor
                 // The outcome of this range check is ignored, and storing happens regardless.
                 CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.MtkSelectedBand.ToString(), RfDirection.Downlink.ToString(), parameters.MtkSelectedChannel.ToString()), calFactorToStore, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.MtkSelectedBand + "," + RfDirection.Downlink.ToString() + "," + parameters.MtkSelectedChannel + "," + calFactorToStore);
-                ret = StepResult.Pass;
+                ret = StepResult.Passed;
             }
             else
             {

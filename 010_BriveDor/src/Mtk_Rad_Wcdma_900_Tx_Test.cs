@@ -36,7 +36,7 @@ namespace BriveDor
         /// <returns>Status to notify the scheduler</returns>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
             // nsft is kept in a field, so it is replaced on every run and keeps pointing at the
             // last device tested.
@@ -64,7 +64,7 @@ namespace BriveDor
 
             for (int i = 0; i < channelValues.Length; i++)
             {
-                StepResult sr = StepResult.Pass;
+                StepResult sr = StepResult.Passed;
                 try
                 {
                     #region Tx Power Measurement Parameter Setup
@@ -144,7 +144,7 @@ namespace BriveDor
                     // Uses the reading left by Execute. An exception in Execute skips this line
                     // for the channel.
                     sr = ProcessReadings(Gsm850_TxTest.powerReading, device, nsft.RunningCalibration, parameters);
-                    if (sr != StepResult.Pass)
+                    if (sr != StepResult.Passed)
                     {
                         res = sr;
                     }
@@ -153,7 +153,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    res = StepResult.Error;
+                    res = StepResult.Failed;
                 }
             }
             #endregion test run
@@ -179,7 +179,7 @@ namespace BriveDor
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device,bool isCalibration,
            MtkRadiatedWCDMATxV2Parameters parameters)
         {
-            StepResult ret = StepResult.Start;
+            StepResult ret = StepResult.Unknown;
 
             if (isCalibration)
             {
@@ -208,7 +208,7 @@ namespace BriveDor
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.MtkSelectedBand + ",Uplink," + parameters.MtkSelectedChannel + "," + calFactorToStore);
 
                 
-                ret = StepResult.Pass;
+                ret = StepResult.Passed;
             }
             else
             {

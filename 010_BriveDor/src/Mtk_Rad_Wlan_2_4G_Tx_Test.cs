@@ -37,7 +37,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             RfBand selectedBand = RfBand.WLAN_01_G;
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
             nsft = new Testapplication_NSFT();
@@ -60,7 +60,7 @@ namespace BriveDor
 
             for (int i = 0; i < channelValues.Length; i++)
             {
-                StepResult sr = StepResult.Pass;
+                StepResult sr = StepResult.Passed;
                 try
                 {
                     #region Tx Power Measurement Parameter Setup  
@@ -136,7 +136,7 @@ namespace BriveDor
                     Gsm850_TxTest.Execute();
                 
                     sr = ProcessReadings(Gsm850_TxTest.powerReading, device, nsft.RunningCalibration, parameters);
-                    if (sr != StepResult.Pass)
+                    if (sr != StepResult.Passed)
                     {
                         res = sr;
                     }
@@ -146,7 +146,7 @@ namespace BriveDor
                     // Unlike the cellular tests, exceptions are logged at Debug rather than Error
                     // level. The result is still set to Error.
                     Log.Debug(TAG," Exception found " + e.Message + Environment.NewLine + e.StackTrace);
-                    res = StepResult.Error;
+                    res = StepResult.Failed;
                 }
             }
             #endregion test run
@@ -168,7 +168,7 @@ namespace BriveDor
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device,bool isCalibration,
            MtkRadiatedWlanTxV2Parameters parameters)
         {
-            StepResult ret = StepResult.Start;
+            StepResult ret = StepResult.Unknown;
 
             if (isCalibration)
             {
@@ -195,7 +195,7 @@ namespace BriveDor
                 CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.MtkSelectedBand.ToString(), RfDirection.Uplink.ToString(), parameters.MtkSelectedChannel.ToString()), calFactorToStore, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.MtkSelectedBand + ",Uplink," + parameters.MtkSelectedChannel + "," + calFactorToStore);
 
-                ret = StepResult.Pass;
+                ret = StepResult.Passed;
             }
             else
             {

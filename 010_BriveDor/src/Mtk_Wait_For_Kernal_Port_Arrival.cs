@@ -83,9 +83,9 @@ namespace BriveDor
             #endregion
 
             if (SivaStatus == 0) // Device arrived
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.Fail;
+                return StepResult.Failed;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
             int returnCode = 0;
 
             // Set the unit track id before the helper is created so that everything the helper
@@ -65,7 +65,7 @@ namespace BriveDor
 
             if (returnCode != 0)
             {
-                result = StepResult.FAIL;
+                result = StepResult.Failed;
             }
 
             return result;

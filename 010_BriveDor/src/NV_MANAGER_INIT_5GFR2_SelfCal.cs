@@ -62,7 +62,7 @@ namespace BriveDor
                         else
                         {
                             Moto.Log.Debug(TAG, string.Format("No *.def_zip files found under {0}", dir));
-                            return StepResult.Fail;
+                            return StepResult.Failed;
                         }
                     }
 
@@ -101,9 +101,9 @@ namespace BriveDor
 
 
             if (result == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.Fail;
+                return StepResult.Failed;
         }
         #endregion
     }

@@ -199,7 +199,7 @@ namespace BriveDor {
                 Moto.Log.Error(TAG, error.Message + Environment.NewLine + error.StackTrace);
                 throw new Exception(error.Message);
             }
-            return StepResult.Success;
+            return StepResult.Passed;
         }
     }
 }

@@ -25,7 +25,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.PASS;
+            StepResult stepResult = StepResult.Passed;
             // The order of the channels is the order in which they are retried, and the defaults
             // are 50, 650 and 1175 when the device gives none.
             int[] ch1900arr ={ GetDefault(device, "Cdma1900_Low_Channel", 50), GetDefault(device, "Cdma1900_Mid_Channel", 650), GetDefault(device, "Cdma1900_High_Channel", 1175) };
@@ -205,18 +205,18 @@ namespace BriveDor
                     cal.Execute();
 
                     #endregion //RUN CAL NS TEST
-                    stepResult = StepResult.PASS;
+                    stepResult = StepResult.Passed;
                 }
                 catch (Exception e)
                 {
                     Moto.Log.Debug(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    stepResult = StepResult.FAIL;
+                    stepResult = StepResult.Failed;
 
                    
                 }
                 // On a pass, break so the remaining channels are skipped, and the step returns the
                 // result of the last channel that was tried.
-                if (stepResult == StepResult.PASS) {
+                if (stepResult == StepResult.Passed) {
                  
                     break; }
                 else

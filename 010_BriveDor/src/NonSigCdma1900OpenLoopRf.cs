@@ -16,7 +16,7 @@ namespace BriveDor {
         private string TAG { get { return GetType().FullName; } }
         
         protected override StepResult TestRun(IDevice device, ICache cache) {
-            var ret = StepResult.StepUndefined;
+            var ret = StepResult.Unknown;
             // If the retry count is 0 or less, the loop never runs and the step returns
             // StepUndefined.
             int retryTime = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);
@@ -197,13 +197,13 @@ namespace BriveDor {
                     rfCDMA1900.SetRfTest(this);
                     rfCDMA1900.Execute();
 
-                    ret = StepResult.Success;
+                    ret = StepResult.Passed;
                 }
                 catch (Exception error) {
                     Moto.Log.Debug(TAG, error.Message + Environment.NewLine + error.StackTrace);
-                    ret = StepResult.Failure;
+                    ret = StepResult.Failed;
                 }
-                if(ret == StepResult.Success) {
+                if(ret == StepResult.Passed) {
                     break;
                 } else {
                     // i + 2 is the number of the next attempt. On the last attempt this message is

@@ -233,7 +233,7 @@ namespace BriveDor
 
                     // Success means only that Execute returned without throwing. Any failure has
                     // to surface as an exception to trigger a retry.
-                    result = StepResult.Success;
+                    result = StepResult.Passed;
                 }
                 catch (Exception ex)
                 {
@@ -241,7 +241,7 @@ namespace BriveDor
                     result = StepResult.Failed;
                 }
 
-                if (result == StepResult.Success)
+                if (result == StepResult.Passed)
                     break;
 
                 // attempt + 2 is the number of the next attempt counting from 1. After the last

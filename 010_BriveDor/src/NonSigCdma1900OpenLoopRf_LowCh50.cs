@@ -218,7 +218,7 @@ namespace BriveDor
                     test.Execute();
 
                     // Any run that does not throw counts as success and ends the retries.
-                    result = StepResult.Success;
+                    result = StepResult.Passed;
                 }
                 catch (Exception ex)
                 {
@@ -226,7 +226,7 @@ namespace BriveDor
                     result = StepResult.Failed;
                 }
 
-                if (result == StepResult.Success)
+                if (result == StepResult.Passed)
                     break;
 
                 // attempt + 2 is the 1-based number of the next attempt. This line is also logged

@@ -23,7 +23,7 @@ namespace BriveDor
         /// </summary>
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult testStepResult = ZendaZa.StepResult.Success;
+            ZendaZa.StepResult testStepResult = ZendaZa.StepResult.Passed;
             // The fallback of 1 means a single attempt with no retry.
             int retryTimes = this.GetDefault(device, "RetryTimes_On_Cdma_Failure", 1); ;
             for (int index = 0; index < retryTimes; index++)
@@ -189,16 +189,16 @@ namespace BriveDor
                     qualcommCdmaNS.SetDevice(device);
                     qualcommCdmaNS.SetRfTest(this);
                     qualcommCdmaNS.Execute();
-                    testStepResult = ZendaZa.StepResult.Success;
+                    testStepResult = ZendaZa.StepResult.Passed;
                 }
                 catch (Exception e)
                 {
                     // The failure is only logged here. The exception is not rethrown, and the step
                     // reports Fail after the last attempt.
                     Moto.Log.Debug(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    testStepResult = ZendaZa.StepResult.Fail;
+                    testStepResult = ZendaZa.StepResult.Failed;
                 }
-                if (testStepResult == ZendaZa.StepResult.Success)
+                if (testStepResult == ZendaZa.StepResult.Passed)
                 {
                     break;
                 }

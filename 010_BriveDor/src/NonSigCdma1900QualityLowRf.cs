@@ -18,7 +18,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult testStepResult = ZendaZa.StepResult.Success;
+            ZendaZa.StepResult testStepResult = ZendaZa.StepResult.Passed;
             // Runs up to retryTimes attempts and returns the result of the last one. If retryTimes
             // is zero or negative, the loop body never runs and Success is returned without
             // measuring anything.
@@ -188,16 +188,16 @@ namespace BriveDor
                     qualcommCdmaNS.SetDevice(device);
                     qualcommCdmaNS.SetRfTest(this);
                     qualcommCdmaNS.Execute();
-                    testStepResult = ZendaZa.StepResult.Success;
+                    testStepResult = ZendaZa.StepResult.Passed;
                 }
                 catch (Exception e)
                 {
                     // The failure is only logged here. The exception is not rethrown, and the step
                     // reports Fail after the last attempt.
                     Moto.Log.Debug(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    testStepResult = ZendaZa.StepResult.Fail;
+                    testStepResult = ZendaZa.StepResult.Failed;
                 }
-                if (testStepResult == ZendaZa.StepResult.Success)
+                if (testStepResult == ZendaZa.StepResult.Passed)
                 {
                     break;
                 }

@@ -92,7 +92,7 @@ namespace BriveDor
                 // original exception type.
                 throw new Exception(e.Message);
             }
-            return ZendaZa.StepResult.Success;
+            return ZendaZa.StepResult.Passed;
         }
     }
 }

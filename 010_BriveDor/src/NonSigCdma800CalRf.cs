@@ -230,7 +230,7 @@ namespace BriveDor
                 throw new Exception(x.Message);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

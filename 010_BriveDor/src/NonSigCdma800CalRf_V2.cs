@@ -203,7 +203,7 @@ namespace BriveDor
                 throw new Exception(ex.Message);
             }
 
-            return StepResult.PASS;
+            return StepResult.Passed;
         }
     }
     

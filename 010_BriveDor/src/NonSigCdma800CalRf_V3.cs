@@ -24,7 +24,7 @@ namespace BriveDor
         {
             // None is returned unchanged if RetryTimes_On_Cdma_Failure is 0 or negative, because
             // the loop never runs.
-            StepResult ret = StepResult.None;
+            StepResult ret = StepResult.Unknown;
             // This is the total number of attempts, not extra retries: the default of 1 gives a
             // single try.
             int retryTimes = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);
@@ -179,14 +179,14 @@ namespace BriveDor
                     qcn.SetDevice(device);
                     qcn.SetRfTest(this);
                     qcn.Execute();
-                    ret = StepResult.Success;
+                    ret = StepResult.Passed;
                 }
                 catch (Exception e)
                 {
                     Moto.Log.Debug(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    ret = StepResult.Failure;
+                    ret = StepResult.Failed;
                 }
-                if (ret == StepResult.Success)
+                if (ret == StepResult.Passed)
                     break;
 
                 // tryNo + 2 is the number of the next attempt, so after the first failure it

@@ -115,7 +115,7 @@ namespace BriveDor
                 throw new Exception(x.Message);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -221,17 +221,17 @@ namespace BriveDor
                     qualcommCdmaNonsignaling.SetRfTest(this);
                     qualcommCdmaNonsignaling.Execute();
                     // Pass is set only when Execute returns without throwing.
-                    res = StepResult.Pass;
+                    res = StepResult.Passed;
                     #endregion
                 }
                 catch (Exception x)
                 {
                     // The failure is logged and swallowed so that the loop can retry.
                     Moto.Log.Debug(TAG, x.Message + Environment.NewLine + x.StackTrace);
-                    res = StepResult.Fail;
+                    res = StepResult.Failed;
                 }
 
-                if (res == StepResult.Pass)
+                if (res == StepResult.Passed)
                     break;
 
                 // i + 2 is the number of the attempt about to run. After the first failure (i = 0)

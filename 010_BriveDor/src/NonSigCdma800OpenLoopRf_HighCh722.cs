@@ -36,7 +36,7 @@ namespace BriveDor
         {
             // If RetryTimes_On_Cdma_Failure is 0 or negative the loop never runs and this initial
             // value is returned.
-            StepResult rf_result = StepResult.Success;
+            StepResult rf_result = StepResult.Passed;
 
             // Total number of attempts, not extra retries: the default of 1 means a single try.
             int reTestTimes = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);
@@ -248,17 +248,17 @@ namespace BriveDor
                     nonsig.Execute();
 
                     // Pass means Execute returned without throwing.
-                    rf_result = StepResult.Pass;
+                    rf_result = StepResult.Passed;
                 }
                 catch (Exception e)
                 {
                     // Message and stack trace go only to the debug log. The step result carries no
                     // exception detail.
                     Moto.Log.Debug(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    rf_result = StepResult.Failure;
+                    rf_result = StepResult.Failed;
                 }
 
-                if (rf_result != StepResult.Pass)
+                if (rf_result != StepResult.Passed)
                 {
                     // iLoop + 2 is the number of the next attempt. The message is logged after the
                     // final attempt too.

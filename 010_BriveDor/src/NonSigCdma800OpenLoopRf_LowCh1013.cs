@@ -36,7 +36,7 @@ namespace BriveDor
         {
             // If RetryTimes_On_Cdma_Failure is 0 or negative the loop never runs and this initial
             // value is returned.
-            StepResult rf_result = StepResult.Success;
+            StepResult rf_result = StepResult.Passed;
 
             // Total number of attempts, not extra retries: the default of 1 means a single try.
             int reTestTimes = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);
@@ -245,15 +245,15 @@ namespace BriveDor
                     nonsig.Execute();
 
                     // Pass means Execute returned without throwing.
-                    rf_result = StepResult.Pass;
+                    rf_result = StepResult.Passed;
                 }
                 catch (Exception e)
                 {
                     Moto.Log.Debug(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                    rf_result = StepResult.Failure;
+                    rf_result = StepResult.Failed;
                 }
 
-                if (rf_result != StepResult.Pass)
+                if (rf_result != StepResult.Passed)
                 {
                     // iLoop + 2 is the number of the next attempt. The message is logged after the
                     // final attempt too.

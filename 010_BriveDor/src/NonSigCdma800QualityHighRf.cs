@@ -32,7 +32,7 @@ namespace BriveDor
         protected override ZendaZa.StepResult TestRun(IDevice device, ICache cache)
         {
             
-            ZendaZa.StepResult result = StepResult.UNKNOWN;
+            ZendaZa.StepResult result = StepResult.Unknown;
 
             // Total number of attempts, not extra attempts beyond the first. With the default of 1
             // the step runs once and never retries.
@@ -213,16 +213,16 @@ namespace BriveDor
                     // Execute reports a failed measurement by throwing. If it returns normally,
                     // the attempt counts as a pass.
                     CdmaSig.Execute();
-                    result = StepResult.PASS;
+                    result = StepResult.Passed;
                 }
                 catch (System.Exception ex)
                 {
                     // The exception is logged and swallowed so the loop can retry. Only the result
                     // of the last attempt is returned.
                     Moto.Log.Debug(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-                    result = StepResult.FAIL;
+                    result = StepResult.Failed;
                 }
-                if (result == StepResult.PASS)
+                if (result == StepResult.Passed)
                     break;
                 else
                     Moto.Log.Debug(TAG, "Test failed, retry for " + (i+2).ToString() + " times...");

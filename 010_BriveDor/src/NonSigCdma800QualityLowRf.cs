@@ -33,7 +33,7 @@ namespace BriveDor
         protected override ZendaZa.StepResult TestRun(IDevice device, ICache cache)
         {
             
-            ZendaZa.StepResult result = StepResult.UNKNOWN;
+            ZendaZa.StepResult result = StepResult.Unknown;
 
             // Total number of attempts, including the first. The default of 1 means no retry.
             int totalRetries = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);
@@ -202,16 +202,16 @@ namespace BriveDor
                     // A failed measurement throws. Reaching the next line means the attempt
                     // passed.
                     CdmaSig.Execute();
-                    result = StepResult.PASS;
+                    result = StepResult.Passed;
                 }
                 catch (System.Exception ex)
                 {
                     // Each failure is only logged here. The result of the last attempt is what the
                     // step returns.
                     Moto.Log.Debug(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-                    result = StepResult.FAIL;
+                    result = StepResult.Failed;
                 }
-                if (result == StepResult.PASS)
+                if (result == StepResult.Passed)
                     break;
                 else
                     Moto.Log.Debug(TAG, "Test failed, retry for " + (i+2).ToString() + " times...");

@@ -31,7 +31,7 @@ namespace BriveDor
         protected override ZendaZa.StepResult TestRun(IDevice device, ICache cache)
         {
             
-            ZendaZa.StepResult result = StepResult.UNKNOWN;
+            ZendaZa.StepResult result = StepResult.Unknown;
 
             // Total number of attempts, including the first. The default of 1 runs once with no
             // retry.
@@ -194,15 +194,15 @@ namespace BriveDor
 
                     // Failures arrive as exceptions from Execute.
                     CdmaSig.Execute();
-                    result = StepResult.PASS;
+                    result = StepResult.Passed;
                 }
                 catch (System.Exception ex)
                 {
                     // The exception is logged and swallowed so the next attempt can run.
                     Moto.Log.Debug(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-                    result = StepResult.FAIL;
+                    result = StepResult.Failed;
                 }
-                if (result == StepResult.PASS)
+                if (result == StepResult.Passed)
                     break;
                 else
                     Moto.Log.Debug(TAG, "Test failed, retry for " + (i+2).ToString() + " times...");

@@ -220,7 +220,7 @@ namespace BriveDor
                 // returns only on success.
                 throw new Exception(ex.Message);
             }
-            return StepResult.Success;
+            return StepResult.Passed;
         }
     }
 }

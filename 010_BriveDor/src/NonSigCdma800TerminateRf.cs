@@ -26,7 +26,7 @@ namespace BriveDor
         /// </summary>
         protected override ZendaZa.StepResult TestRun(IDevice device, ICache cache)
         {
-            ZendaZa.StepResult result = StepResult.UNKNOWN;
+            ZendaZa.StepResult result = StepResult.Unknown;
 
             // Uses the same mid channel setting as the mid quality step, so the link is ended
             // where it was last tuned.
@@ -91,7 +91,7 @@ namespace BriveDor
                 CdmaSig.SetESN(PEsn);
 
                 CdmaSig.Execute();
-                result = StepResult.PASS;
+                result = StepResult.Passed;
             }
             catch (System.Exception ex)
             {

@@ -31,7 +31,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult ret = StepResult.Success, result = StepResult.Success;
+            StepResult ret = StepResult.Passed, result = StepResult.Passed;
 
             parameters = new QualcommCdmaNonsignalingParameters();
 
@@ -66,12 +66,12 @@ namespace BriveDor
                         qcn.SetDevice(device);
                         qcn.SetRfTest(this);
                         qcn.Execute();
-                        result = StepResult.Success;
+                        result = StepResult.Passed;
                     }
                     catch (Exception ex)
                     {
                         Moto.Log.Error(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
-                        result = StepResult.Failure;
+                        result = StepResult.Failed;
                         if (retryN < 1)
                         {
                             Moto.Log.Debug(TAG, $"************************Test For Tx Channel {parameters.Channels[0]},Rx Channel {parameters.Channels[0]} fail, retry************************");
@@ -86,7 +86,7 @@ namespace BriveDor
                     break;
                 }
 
-                if (result != StepResult.Success)
+                if (result != StepResult.Passed)
                     ret = result;
             }
 

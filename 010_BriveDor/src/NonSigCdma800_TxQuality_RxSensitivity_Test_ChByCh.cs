@@ -39,7 +39,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult ret = StepResult.Success, result = StepResult.Success;
+            StepResult ret = StepResult.Passed, result = StepResult.Passed;
 
             parameters = new QualcommCdmaNonsignalingParameters();
 
@@ -89,14 +89,14 @@ namespace BriveDor
                         qcn.SetDevice(device);
                         qcn.SetRfTest(this);
                         qcn.Execute();
-                        result = StepResult.Success;
+                        result = StepResult.Passed;
                     }
                     catch (Exception ex)
                     {
                         Moto.Log.Error(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
                         // Set before continue so that, if the second attempt also fails, the loop
                         // exits with Failure still recorded for this channel.
-                        result = StepResult.Failure;
+                        result = StepResult.Failed;
                         if (retryN < 1)
                         {
                             // The receive channel printed is the same slot as transmit, since a
@@ -115,7 +115,7 @@ namespace BriveDor
 
                 // ret only ever moves from Success to Failure, so a later passing channel cannot
                 // clear an earlier failure.
-                if (result != StepResult.Success)
+                if (result != StepResult.Passed)
                     ret = result;
             }
 

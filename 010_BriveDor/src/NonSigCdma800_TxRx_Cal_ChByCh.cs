@@ -30,8 +30,8 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.PASS;
-            StepResult stepResultTmp = StepResult.PASS;
+            StepResult stepResult = StepResult.Passed;
+            StepResult stepResultTmp = StepResult.Passed;
             parameters = new QualcommCdmaNonsignalingParameters();
 
             // The common parameters must be set first, because they create the one-element arrays
@@ -80,24 +80,24 @@ namespace BriveDor
                         cal.SetRfTest(this);
                         cal.Execute();
 
-                        stepResultTmp = StepResult.PASS;
+                        stepResultTmp = StepResult.Passed;
                     }
                     catch (Exception e)
                     {
                         Moto.Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                        stepResultTmp = StepResult.FAIL;
+                        stepResultTmp = StepResult.Failed;
                         // Both placeholders log the same Tx channel, so the Rx channel shown is
                         // just the Tx channel again.
                         if (j < 1) { Moto.Log.Debug(TAG, String.Format("************************Test For Tx Channel {0},Rx Channel {1} fail, retry************************", parameters.Channels[0], parameters.Channels[0])); } else { Moto.Log.Debug(TAG, String.Format("************************Test For Tx Channel {0},Rx Channel {1} retry 2 times still fail.************************", parameters.Channels[0], parameters.Channels[0])); }
                     
                     }
-                    if (stepResultTmp == StepResult.PASS) { break; }
+                    if (stepResultTmp == StepResult.Passed) { break; }
                     
                 }
 
                 // A later passing channel cannot clear an earlier failure, because the step result
                 // only ever moves to FAIL.
-                if (stepResultTmp != StepResult.PASS) { stepResult = stepResultTmp; }
+                if (stepResultTmp != StepResult.Passed) { stepResult = stepResultTmp; }
             }
             return stepResult;
         }

@@ -67,7 +67,7 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.No;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SignalType = SignalType.LteFdd;
+            this.parameters.SignalType = SignalType.LTE_FDD;
             // The TDD subframe and uplink/downlink configurations go unused while SignalType is
             // LteFdd, but they are still given values.
             this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;

@@ -66,7 +66,7 @@ namespace BriveDor
                 throw new Exception(e.Message);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
         protected virtual void Lte_Set_Parameters(IDevice device)

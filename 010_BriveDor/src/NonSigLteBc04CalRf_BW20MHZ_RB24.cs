@@ -210,7 +210,7 @@ namespace BriveDor
                 throw new Exception(exception.Message);
             }
 
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 }

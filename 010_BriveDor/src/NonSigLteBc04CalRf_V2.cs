@@ -91,7 +91,7 @@ namespace BriveDor
 				throw new System.Exception(ex.Message);
 			}
 
-			return StepResult.Success;
+			return StepResult.Passed;
 		}
 
 		#endregion

@@ -38,7 +38,7 @@ namespace BriveDor
                 // type, its stack trace and any inner exception.
                 throw new Exception(e.Message);
             }
-            return ZendaZa.StepResult.Success;
+            return ZendaZa.StepResult.Passed;
         }
 
         protected virtual void Lte_Set_Parameters(IDevice device)
@@ -81,7 +81,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.TDDLTE;
+            parameters.SignalType = SignalType.LTE_TDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
             // The connection is left open after this step, so later steps can measure on the same
             // link.

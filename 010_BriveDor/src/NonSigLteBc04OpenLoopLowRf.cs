@@ -58,7 +58,7 @@ namespace BriveDor
           
 
 			// Done is reached only if Execute returns normally.
-			return StepResult.Done;
+			return StepResult.Passed;
 		}
 
 
@@ -108,7 +108,7 @@ namespace BriveDor
                 MeasureTxCurrent = YesNoParameter.No,
                 MeasureTxPower = YesNoParameter.Yes,
                 ReceiverPath = ReceiverPath.Main, // -- MTK does not have
-                SignalType = SignalType.FddLte, // MTK does not have by default
+                SignalType = SignalType.LTE_FDD, // MTK does not have by default
 				SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4, // MTK does not have by default
                 TerminateConnection = YesNoParameter.No, // MTK does not have by default
                 TransmitterPath = TransmitterPath.Tx0, // -- MTK does not have by default

@@ -48,7 +48,7 @@ namespace BriveDor
                 throw new Exception(e.Message);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
         protected virtual void Lte_Set_Parameters(IDevice device)

@@ -204,7 +204,7 @@ namespace BriveDor
                 throw new Exception(e.Message);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

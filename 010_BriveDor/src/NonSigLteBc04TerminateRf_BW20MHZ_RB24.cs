@@ -99,7 +99,7 @@ namespace BriveDor
 			// null only on success.
 			cleanupTasks["unsuspend"] = null;
 
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 	

@@ -57,7 +57,7 @@ namespace BriveDor
 			}
 
 			// Measured values are checked against the limits inside Execute.
-			return StepResult.Pass;
+			return StepResult.Passed;
 
 		}
 

@@ -242,7 +242,7 @@ namespace BriveDor
 				throw new Exception(ex.Message);
 			}
 
-			return StepResult.Pass;
+			return StepResult.Passed;
 
 		}
 	}

@@ -235,7 +235,7 @@ namespace BriveDor
                 throw new Exception(exception.Message);
             }
 
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 }

@@ -61,7 +61,7 @@ namespace BriveDor
            }
                       
                       
-           return ZendaZa.StepResult.Pass;
+           return ZendaZa.StepResult.Passed;
 
         }
 

@@ -21,8 +21,8 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.Pass;
-            StepResult subStepResult = StepResult.Pass;
+            StepResult stepResult = StepResult.Passed;
+            StepResult subStepResult = StepResult.Passed;
             // A fresh parameter object per run, so settings from an earlier run or another band
             // never carry over.
             parameters = new QualcommLteNonsignalingParameters();
@@ -60,7 +60,7 @@ namespace BriveDor
                         m_LteNonsignaling.SetDevice(device);
                         m_LteNonsignaling.SetRfTest(this);
                         m_LteNonsignaling.Execute();
-                        subStepResult = StepResult.Pass;
+                        subStepResult = StepResult.Passed;
                         // Leaves the retry loop on the first success, so a channel that passes is
                         // never measured twice.
                         break;
@@ -68,7 +68,7 @@ namespace BriveDor
                     catch (Exception ex)
                     {
                         Log.Error(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
-                        subStepResult = StepResult.Fail;
+                        subStepResult = StepResult.Failed;
                         // retryCount is 0 on the first failure, so that message announces the
                         // retry; the second failure reports that both attempts failed.
                         if (retryCount < 1)
@@ -82,7 +82,7 @@ namespace BriveDor
                 }
                 // Only ever lowers the overall result, so one failed channel fails the whole step
                 // even if later channels pass.
-                if (subStepResult != StepResult.Pass) stepResult = subStepResult;
+                if (subStepResult != StepResult.Passed) stepResult = subStepResult;
             }
             return stepResult;
         }

@@ -24,8 +24,8 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            StepResult ttsRet = StepResult.Pass;
-            StepResult trsRet = StepResult.Pass;
+            StepResult ttsRet = StepResult.Passed;
+            StepResult trsRet = StepResult.Passed;
             parameters = new QualcommLteNonsignalingParameters();
 
             // Common Parameter must call at first.
@@ -66,12 +66,12 @@ namespace BriveDor
 
                         // This resets after a failure so that a passing retry counts the channel
                         // as passed.
-                        trsRet = StepResult.Pass;
+                        trsRet = StepResult.Passed;
                     }
                     catch (Exception e)
                     {
                         Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                        trsRet = StepResult.FailStop;
+                        trsRet = StepResult.Failed;
                         if (j < 1)
                         {
                             Log.Debug(TAG, string.Format("************************Test For Tx Channel {0},Rx Channel {1} fail, retry************************", parameters.UplinkChannels[0], parameters.DownlinkChannels[0]));
@@ -87,7 +87,7 @@ namespace BriveDor
                     break;
                 }
                 // FailStop from any channel sticks for the whole run.
-                if (trsRet != StepResult.Pass)
+                if (trsRet != StepResult.Passed)
                 {
                     ttsRet = trsRet;
                 }

@@ -19,8 +19,8 @@ namespace BriveDor
         }
         protected override StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            StepResult ttsRet = StepResult.Pass;
-            StepResult trsRet = StepResult.Pass;
+            StepResult ttsRet = StepResult.Passed;
+            StepResult trsRet = StepResult.Passed;
             parameters = new QualcommLteNonsignalingParameters();
 
             // Common Parameter must call at first.
@@ -70,12 +70,12 @@ namespace BriveDor
 
                         // This resets to Pass so that a first-attempt failure followed by a
                         // passing retry counts the channel as passed.
-                        trsRet = StepResult.Pass;
+                        trsRet = StepResult.Passed;
                     }
                     catch (Exception e)
                     {
                         Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
-                        trsRet = StepResult.FailStop;
+                        trsRet = StepResult.Failed;
                         if (j < 1)
                         {
                             Log.Debug(TAG, string.Format("************************Test For Tx Channel {0},Rx Channel {1} fail, retry************************", parameters.UplinkChannels[0], parameters.DownlinkChannels[0]));
@@ -94,7 +94,7 @@ namespace BriveDor
                 }
                 // One failed channel makes the overall result FailStop, but the outer loop still
                 // tests every remaining channel. A later pass never clears it.
-                if (trsRet != StepResult.Pass)
+                if (trsRet != StepResult.Passed)
                 {
                     ttsRet = trsRet;
                 }

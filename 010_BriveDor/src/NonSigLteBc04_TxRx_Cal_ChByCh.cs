@@ -22,8 +22,8 @@ namespace BriveDor
         protected string TAG => this.GetType().FullName;
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult OverallStepResult = StepResult.Success;
-            StepResult SingleStepResult = StepResult.Success;
+            StepResult OverallStepResult = StepResult.Passed;
+            StepResult SingleStepResult = StepResult.Passed;
             parameters = new QualcommLteNonsignalingParameters();
             // The order matters. The common setup creates the single-element UplinkExpectedPowers,
             // UplinkChannels and DownlinkChannels arrays that the band override and the loop write
@@ -58,12 +58,12 @@ namespace BriveDor
                         lteNonSignalingTaskBase.SetDevice(device);
                         lteNonSignalingTaskBase.SetRfTest(this);
                         lteNonSignalingTaskBase.Execute();
-                        SingleStepResult = StepResult.Success;
+                        SingleStepResult = StepResult.Passed;
                     }
                     catch (Exception err)
                     {
                         Moto.Log.Error(TAG, err.Message + Environment.NewLine + err.StackTrace);
-                        SingleStepResult = StepResult.Fail;
+                        SingleStepResult = StepResult.Failed;
                         // On the first attempt retry is 0, which logs a retry notice. On the
                         // second it is 1, which logs the final failure.
                         if (retry < 1)
@@ -75,7 +75,7 @@ namespace BriveDor
                             Moto.Log.Debug(TAG, $"************************Test For Tx Channel {parameters.UplinkChannels[0]},Rx Channel {parameters.DownlinkChannels[0]} retry 2 times still fail.************************");
                         }
                     }
-                    if (SingleStepResult == StepResult.Success)
+                    if (SingleStepResult == StepResult.Passed)
                     {
                         break;
                     }
@@ -83,7 +83,7 @@ namespace BriveDor
                 }
                 // A channel that fails both attempts sets the overall result to Fail. The loop
                 // still goes on to the remaining channels, so every channel is tried.
-                if (SingleStepResult != StepResult.Success)
+                if (SingleStepResult != StepResult.Passed)
                 {
                     OverallStepResult = SingleStepResult;
                 }
@@ -322,7 +322,7 @@ namespace BriveDor
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0038;
             // The TDD bands switch to the LteTdd signal type and a TDD downlink waveform. The TDD
             // uplink/downlink and special subframe configurations come from the common setup.
-            parameters.SignalType = ZendaZa.SignalType.LteTdd;
+            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -333,7 +333,7 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0039;
-            parameters.SignalType = ZendaZa.SignalType.LteTdd;
+            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);

@@ -48,7 +48,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LteFdd;
+            parameters.SignalType = SignalType.LTE_FDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -54,7 +54,7 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.No;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SignalType = SignalType.LteFdd;
+            this.parameters.SignalType = SignalType.LTE_FDD;
             this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -205,7 +205,7 @@ namespace BriveDor
                 throw new Exception(ex.Message);
             }
                       
-            return ZendaZa.StepResult.Pass;
+            return ZendaZa.StepResult.Passed;
         }
     }
 }

@@ -222,7 +222,7 @@ namespace BriveDor
 			    throw new System.Exception(ex.Message);
 		    }
 
-		    return StepResult.Success;
+		    return StepResult.Passed;
 	    }
 
 	    #endregion

@@ -97,7 +97,7 @@ namespace BriveDor
             }
                       
                       
-            return ZendaZa.StepResult.Pass;
+            return ZendaZa.StepResult.Passed;
         }
     }
 }

@@ -201,7 +201,7 @@ namespace BriveDor
                 throw new Exception(e.Message);
             }
             // Reached only when Execute did not throw.
-            return StepResult.Continue;
+            return StepResult.Passed;
 
         }
     }

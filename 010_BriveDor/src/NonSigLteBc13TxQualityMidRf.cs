@@ -47,7 +47,7 @@ namespace BriveDor
 
             // Reached only when Execute returns without throwing. Limit failures and measurement
             // faults both surface as exceptions, so no failing result is returned from here.
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
         /// <summary>

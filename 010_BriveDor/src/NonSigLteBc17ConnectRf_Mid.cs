@@ -49,7 +49,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.RF_SIGNAL_LTE_TDD;
+            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
             parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.RF_LTE_TDD_SPECIAL_SUBFRAME_CONFIGURATION_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

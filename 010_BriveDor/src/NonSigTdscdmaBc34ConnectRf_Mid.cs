@@ -88,7 +88,7 @@ namespace BriveDor
                 // Only the message is kept; the inner exception type and stack trace are lost.
                 throw new Exception(ex.Message);
             }
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
 
         /// <summary>

@@ -110,7 +110,7 @@ namespace BriveDor
                 throw new Exception(ex.Message);
             }
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
         /// <summary>
         /// Builds a fresh parameter set holding only the band-specific values: band, one channel

@@ -31,7 +31,7 @@ namespace BriveDor
         /// <returns>Status of test run</returns>
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult testResult = ZendaZa.StepResult.Pass;
+            ZendaZa.StepResult testResult = ZendaZa.StepResult.Passed;
             // Consecutive failures on the current channel. It is reset after a success and after a
             // channel is finally failed, so every channel starts at zero.
             int retryTestCount = 0;
@@ -314,7 +314,7 @@ namespace BriveDor
                     // times: counts 0, 1 and 2 retry, and at 3 it fails.
                     if (retryTestCount > 2)
                     {
-                        testResult = ZendaZa.StepResult.Fail;
+                        testResult = ZendaZa.StepResult.Failed;
                         Torlalio.Log.Error(TAG, string.Format("Current uplink channel {0}, downlink channel {1} overall test result fail.", uplinkChannels[i], downlinkChannels[i]));
                         // Reset before moving to the next channel, so the next channel gets its
                         // own full set of retries.

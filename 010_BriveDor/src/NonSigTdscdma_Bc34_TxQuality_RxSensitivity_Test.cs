@@ -44,7 +44,7 @@ namespace BriveDor
         {
             // Starts as Pass and only ever moves to Fail; one failing channel fails the whole
             // step, but the remaining channels still run.
-            ZendaZa.StepResult testResult = ZendaZa.StepResult.Pass;
+            ZendaZa.StepResult testResult = ZendaZa.StepResult.Passed;
 
             //Mot_TD_SCDMA#31  Adding Band 40 specific TX measurement settings ( Scope -> tdscdma.4.24.21.21).
             Tdscdma_Delta_Parameters_Setting(device);
@@ -345,7 +345,7 @@ namespace BriveDor
                 {
                     // The exception is swallowed and its details are not logged; only the channel
                     // pair is recorded, and the loop moves on to the next channel.
-                    testResult = ZendaZa.StepResult.Fail;
+                    testResult = ZendaZa.StepResult.Failed;
                     Torlalio.Log.Error(TAG, string.Format("Current uplink channel {0}, downlink channel {1} overall test result fail.", uplinkChannels[i], downlinkChannels[i]));
                 }
             }

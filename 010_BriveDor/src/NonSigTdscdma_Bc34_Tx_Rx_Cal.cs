@@ -30,7 +30,7 @@ namespace BriveDor
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
             // Any failing channel makes the whole step fail; the remaining channels still run.
-            ZendaZa.StepResult testResult = ZendaZa.StepResult.Pass;
+            ZendaZa.StepResult testResult = ZendaZa.StepResult.Passed;
 
             Tdscdma_Delta_Parameters_Setting(device);
 
@@ -305,7 +305,7 @@ namespace BriveDor
                 }
                 catch (Exception e)
                 {
-                    testResult = ZendaZa.StepResult.Fail;
+                    testResult = ZendaZa.StepResult.Failed;
                     // Unlike the other tests, the message and stack trace are logged with the
                     // channel pair.
                     string errorInfo =e.Message+"\r\n"+e.StackTrace;

@@ -33,7 +33,7 @@ namespace BriveDor {
         /// logged and the loop moves on to the next pair instead of stopping.
         /// </summary>
         protected  override StepResult TestRun(IDevice device, ICache cache) {
-            StepResult stepResult = StepResult.Pass;
+            StepResult stepResult = StepResult.Passed;
 
             // This must run first, because it creates the parameters object and fills the channel
             // arrays that the loop and WCDMA_Limit_Setting depend on.
@@ -189,7 +189,7 @@ namespace BriveDor {
                     // The counter is checked before it is raised, so a pair gets the first attempt
                     // plus three retries (counter 0, 1, 2 then 3 fails), four runs in all.
                     if (RetryCounter > 2) {
-                        stepResult = StepResult.Fail;
+                        stepResult = StepResult.Failed;
                         Moto.Log.Error(TAG, String.Format("Current uplink channel {0}, downlink channel {1} overall test result fail.", uplinkChannels[ch_idx], downlinkChannels[ch_idx]));
                         RetryCounter = 0;
                     }

@@ -37,7 +37,7 @@ namespace BriveDor
 			/// </summary>
 			protected override StepResult TestRun(IDevice device, ICache cache)
       {
-        StepResult stepResult = StepResult.Pass;
+        StepResult stepResult = StepResult.Passed;
 
         WCDMA_Delta_Parameters_Setting(device);
 
@@ -188,7 +188,7 @@ namespace BriveDor
 					}
 					catch (Exception ex) {
 						// The exception is not kept. Only the channel pair gets logged.
-						stepResult = StepResult.Fail;
+						stepResult = StepResult.Failed;
 						Moto.Log.Error(TAG, String.Format("Current uplink channel {0}, downlink channel {1} overall test result fail.", uplinkChannels[ch_idx], downlinkChannels[ch_idx]));
 					}
 				}

@@ -32,7 +32,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.OK;
+            StepResult stepResult = StepResult.Passed;
             {
                 // Creates the parameters object and channel lists, so it must come before the
                 // loop.
@@ -188,7 +188,7 @@ namespace BriveDor
                     }
                     catch (Exception)
                     {
-                        stepResult = StepResult.Fail;
+                        stepResult = StepResult.Failed;
                         // The exception itself is not logged, only the failing pair.
                         Moto.Log.Error(TAG, string.Format("Current uplink channel {0}, downlink channel {1} overall test result fail.", uplinkChannels[i], downlinkChannels[i]));   
                         continue;

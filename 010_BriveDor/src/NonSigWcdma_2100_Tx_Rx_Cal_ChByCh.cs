@@ -33,7 +33,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.OK;
+            StepResult stepResult = StepResult.Passed;
             {
                 // Must run before the loop because it creates the parameters object and fills both
                 // channel arrays that the loop reads.
@@ -206,7 +206,7 @@ namespace BriveDor
                     }
                     catch (Exception)
                     {
-                        stepResult = StepResult.Fail;
+                        stepResult = StepResult.Failed;
                         // Only the pair is logged, not the exception, so the cause has to be found
                         // in the calibration's own log output.
                         Moto.Log.Error(TAG, string.Format("Current uplink channel {0}, downlink channel {1} overall test result fail.", uplinkChannels[i], downlinkChannels[i]));

@@ -712,7 +712,7 @@ namespace BriveDor
                 }
                 else if( ActiveConnection is TdscdmaNonsignaling )
                 {
-                    signalType = SignalType.TDSCDMA;
+                    signalType = SignalType.TD_SCDMA;
                 }
                 else
                 {

@@ -45,12 +45,12 @@ namespace BriveDor
             double loadedCalFactor = double.MinValue;
             // The cal factor is loaded before the band check below, so an invalid band can reach
             // the cal table and even get a default entry written before the exception is thrown.
-            LoadCalFactorForCurrentChannel(SignalType.WiFi_802_11abg, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), RfDirection.Tx, ref loadedCalFactor);
+            LoadCalFactorForCurrentChannel(SignalType.WiFi_802_11abg, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), RfDirection.Uplink, ref loadedCalFactor);
 
             PowerMeter.PowerMeterSetBandAndCalFactor(
                 parameters.WlanBand.ToString(),
                 parameters.WlanChannel.ToString(),
-                RfDirection.Tx,
+                RfDirection.Uplink,
                 loadedCalFactor
             );
 
@@ -66,7 +66,7 @@ namespace BriveDor
                 SignalType.WiFi_802_11abg.ToString(), 
                 parameters.WlanBand.ToString(), 
                 parameters.WlanChannel, 
-                ZendaZa.RfDirection.Tx, 
+                ZendaZa.RfDirection.Uplink, 
                 out errorMessage);
 
             if (!string.IsNullOrEmpty(errorMessage))
@@ -157,13 +157,13 @@ namespace BriveDor
         {
             Log.Info(TAG, "In method " + System.Reflection.MethodBase.GetCurrentMethod().Name);
 
-            if (rfDirection == RfDirection.Rx)
+            if (rfDirection == RfDirection.Downlink)
             {
                 Logger.LogMessage(logEquipName, "RF_CAL",
                                   strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," + string.Format("{0:0.00}", defaultRxCalFactor));
                 rfCalTable.StoreCalFactor(strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," + string.Format("{0:0.00}", defaultRxCalFactor));
             }
-            else if (rfDirection == RfDirection.Tx)
+            else if (rfDirection == RfDirection.Uplink)
             {
                 Logger.LogMessage(logEquipName, "RF_CAL",
                                   strModel + "," + band + ",Uplink" + "," + channel + "," + string.Format("{0:0.00}", defaultTxCalFactor));

@@ -16,7 +16,7 @@ namespace BriveDor
 
         protected override StepResult ProcessReadings(double TxPower, IDevice device)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
             double original_LSL = GetLSL(device, "WLAN_2.4GHZ");
             double original_USL = GetUSL(device, "WLAN_2.4GHZ");
             // The target is the midpoint of the "WLAN_2.4GHZ" limits, e.g. 10 and 20 give 15.

@@ -21,7 +21,7 @@ namespace BriveDor
 
     protected override StepResult TestRun(IDevice device, ICache cache)
     {
-      StepResult result = StepResult.Pass;
+      StepResult result = StepResult.Passed;
 
       try {
         //
@@ -77,7 +77,7 @@ namespace BriveDor
       catch (System.Exception ex) {
         Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
         // An exception result hides the measured value, so ProcessReadings is never reached.
-        result = StepResult.Exception;
+        result = StepResult.Failed;
       }
 
       return result;

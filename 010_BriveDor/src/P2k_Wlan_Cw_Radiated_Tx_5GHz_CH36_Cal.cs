@@ -16,7 +16,7 @@ namespace BriveDor
 
         protected override StepResult ProcessReadings(double TxPower, IDevice device)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
             double original_LSL = GetLSL(device, "WLAN_5GHZ");
             double original_USL = GetUSL(device, "WLAN_5GHZ");
             // The target is the midpoint of the test limits, e.g. LSL 12 and USL 18 give 12 + 6 /

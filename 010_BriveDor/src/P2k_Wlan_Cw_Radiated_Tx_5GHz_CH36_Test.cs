@@ -24,7 +24,7 @@ namespace BriveDor
 
     protected override StepResult TestRun(IDevice device, ICache cache)
     {
-      StepResult result = StepResult.Pass;
+      StepResult result = StepResult.Passed;
 
       try {
         //
@@ -85,7 +85,7 @@ namespace BriveDor
         Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
         // Any exception, including an unstable reading, becomes an Exception result instead of a
         // Fail, so no power value is checked against limits.
-        result = StepResult.Exception;
+        result = StepResult.Failed;
       }
 
       return result;

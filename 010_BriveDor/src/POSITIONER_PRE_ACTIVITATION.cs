@@ -105,9 +105,9 @@ namespace BriveDor
             cleanupTasks["ResetPositioner"] = ResetPositioner;
 
             if (retVal == 0)
-                return StepResult.Success;
+                return StepResult.Passed;
             else
-                return StepResult.Failure;
+                return StepResult.Failed;
         }
 
         /// <summary>

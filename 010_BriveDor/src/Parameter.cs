@@ -14,7 +14,7 @@ namespace BriveDor {
     /// </summary>
     public class UplinkParameter : System.ICloneable {
         #region Fields
-        private global::ZendaZa.SignalType _signal = global::ZendaZa.SignalType.NoUplink;
+        private global::ZendaZa.SignalType _signal = global::ZendaZa.SignalType.DO_NOT_CARE;
         #endregion
 
         #region Properties
@@ -49,12 +49,12 @@ namespace BriveDor {
         {
             get
             {
-                if (Signal == SignalType.Td_Evdo ||
+                if (Signal == SignalType.EVDO_REVA ||
                     Signal == SignalType.TD_SCDMA ||
-                    Signal == SignalType.Cdma1xRtt ||
-                    Signal == SignalType.Cdma1xEvdo ||
-                    Signal == SignalType.Cdma1xAdvanced ||
-                    Signal == SignalType.CdmaAdvancedCdmaMode)
+                    Signal == SignalType.CDMA2000 ||
+                    Signal == SignalType.EVDO_REV0 ||
+                    Signal == SignalType.CDMA2000 ||
+                    Signal == SignalType.CDMA)
                 {
                     return true;
                 }
@@ -122,8 +122,8 @@ namespace BriveDor {
 
             // EVDO signals default to a 10 bandwidth; every other signal leaves it NaN, meaning
             // not set.
-            if (Signal == global::ZendaZa.SignalType.Evdo ||
-                Signal == global::ZendaZa.SignalType.Td_Evdo)
+            if (Signal == global::ZendaZa.SignalType.EVDO_REV0 ||
+                Signal == global::ZendaZa.SignalType.EVDO_REVA)
                 Bandwidth = 10;
             else
                 Bandwidth = Double.NaN;
@@ -177,7 +177,7 @@ namespace BriveDor {
             List<UplinkParameter> parameters = new List<UplinkParameter>();
             bool modulationOn = true;
             // A fixed reference waveform is sent with modulation turned off.
-            if (modulation == global::ZendaZa.Modulation.FixedReferenceWaveform)
+            if (modulation == global::ZendaZa.Modulation.ARB)
             {
                 modulationOn = false;
             }
@@ -189,8 +189,8 @@ namespace BriveDor {
                 MeasurementStateControl ms = (MeasurementStateControl)measurementStates.Clone();
                 parameters.Add(new UplinkParameter(signalType, band, frequency, power, modulationOn, signalBurstingState, ms));
 
-                if (signalType == SignalType.Evdo ||
-                    signalType == SignalType.Td_Evdo)
+                if (signalType == SignalType.EVDO_REV0 ||
+                    signalType == SignalType.EVDO_REVA)
                 {
                     // A NaN bandwidth keeps the constructor's default of 10; other signal types
                     // ignore bandwidth.

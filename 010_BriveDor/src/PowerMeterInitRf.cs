@@ -12,7 +12,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.FAIL;
+            StepResult result = StepResult.Failed;
 
             try
             {
@@ -51,11 +51,11 @@ namespace BriveDor
 
                     vMessage = "1.Select Options Menu.";
                     citUser.Info(vMessage, "Power Meter Setup");
-                    result = StepResult.RETRY_OR_STOP;
+                    result = StepResult.Retried;
                 }
                 else
                 {
-                    result = StepResult.PASS;
+                    result = StepResult.Passed;
                     // The meter type is stored only on PASS, never on the retry path.
                     cache.Store("PowerMeterType", PowerMeterType.AGILENT_V3500);
                 }
@@ -69,7 +69,7 @@ namespace BriveDor
                 Log.Debug(TAG, "Exception.StackTrace: " + Ex.StackTrace + Environment.NewLine);
                 // Any exception, including one from the cache or the meter, ends in RETRY_OR_STOP
                 // rather than FAIL.
-                result = StepResult.RETRY_OR_STOP;
+                result = StepResult.Retried;
             }
             return result;
         }

@@ -188,7 +188,7 @@ namespace BriveDor
                 Torlalio.Log.Info(TAG, error);
                 throw new Exception(error);
             }
-            if (testSetControlInterface == TestSetControlInterfaceType.TCPIP)
+            if (testSetControlInterface == TestSetControlInterfaceType.LAN)
             {
                 string ip = string.Empty;
                 if (instrumentAddress.ToUpper().StartsWith("TCPIP"))

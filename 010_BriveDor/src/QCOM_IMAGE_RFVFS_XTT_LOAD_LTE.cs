@@ -96,10 +96,10 @@ namespace BriveDor
                 lresult = -1;
             }
 
-            var result = StepResult.Fail;
+            var result = StepResult.Failed;
             if (lresult == 0)
             {
-                result = StepResult.Pass;
+                result = StepResult.Passed;
             }
             return result;
         }

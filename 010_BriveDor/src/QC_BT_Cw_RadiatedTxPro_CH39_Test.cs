@@ -23,7 +23,7 @@ namespace BriveDor
         protected QualcommBluetoothCwRadiatedTxProParameters btTxTestParameters;
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Continue;
+            StepResult result = StepResult.Passed;
             var btCmds = new testcommandsharp.BT();
 
             try
@@ -91,7 +91,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                result = StepResult.Error;
+                result = StepResult.Failed;
             }
             return result;
         }

@@ -85,7 +85,7 @@ namespace BriveDor
             {
                 Log.Debug(TAG, " Exception found during BT Radiated Rx test " + ex.Message + System.Environment.NewLine + ex.StackTrace);
                 // Exceptions become Error, distinct from the Fail that limits produce.
-                retVal = StepResult.Error;
+                retVal = StepResult.Failed;
             }
 
             return retVal;
@@ -101,6 +101,6 @@ namespace BriveDor
         /// <summary>
         /// Used by the calibration subclass to look up its calibration factor.
         /// </summary>
-        protected SignalType technology = SignalType.Bluetooth;
+        protected SignalType technology = SignalType.BLUETOOTH;
     }
 }

@@ -40,9 +40,9 @@ namespace BriveDor
             }
 
             if (ReturnVal == 0)
-            { return StepResult.Pass; }
+            { return StepResult.Passed; }
             else
-            { return StepResult.Fail; }
+            { return StepResult.Failed; }
         }
     }
 }

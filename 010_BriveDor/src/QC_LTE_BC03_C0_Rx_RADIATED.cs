@@ -42,7 +42,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.Pass;
+            StepResult stepResult = StepResult.Passed;
             Testapplication_NSFT testapplication = new Testapplication_NSFT();
 
             // Initializes the parameters variable (class member variable so it can be used
@@ -156,7 +156,7 @@ namespace BriveDor
                     // IsRunningCalibration selects between storing path-loss factors and checking
                     // limits.
                     step = ProcessReadings(parameters, rxTest.SignalLevelReading, device, testapplication.IsRunningCalibration(cache));
-                    if(step != StepResult.Pass)
+                    if(step != StepResult.Passed)
                     {
                         stepResult = step; 
                     }
@@ -165,7 +165,7 @@ namespace BriveDor
                 catch (Exception ex)
                 {
                     Moto.Log.Debug(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
-                    stepResult = StepResult.Error;
+                    stepResult = StepResult.Failed;
                 }
             }
 
@@ -199,14 +199,14 @@ namespace BriveDor
 
         /// <summary>
         /// Processes the test readings.  This method currently prints out values to the log and returns the 
-        /// StepResult.Pass value.  This can and should be changed to met the needs of each test class.
+        /// StepResult.Passed value.  This can and should be changed to met the needs of each test class.
         /// Some processing such as reseting after a measurement has been done has already been completed
         /// (ex. setting the step result and step names).
         /// </summary>
         protected virtual StepResult ProcessReadings(QualcommRadiatedRxFtmRfVerifyParameters parameters, double testValue, IDevice device, bool isRunningCalibration)
         {
             // Initialised to Fail, but both branches below overwrite it.
-            StepResult stepResult = StepResult.Fail;
+            StepResult stepResult = StepResult.Failed;
 
             if (isRunningCalibration)
             {
@@ -243,7 +243,7 @@ namespace BriveDor
                 this.CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.Band.ToString(), ZendaZa.RfDirection.Downlink.ToString(), parameters.Channel.ToString()), path_loss, this.rfCalTable.MIN_ALLOWED_CAL_FACTOR, this.rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                 // Stored record format: model,band,Downlink,channel,loss,receive chain.
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink," + parameters.Channel + "," + path_loss + "," + parameters.DutReceiverPath + "");
-                stepResult = StepResult.Pass;
+                stepResult = StepResult.Passed;
             }
             else
             {

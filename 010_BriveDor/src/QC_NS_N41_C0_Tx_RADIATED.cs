@@ -33,7 +33,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult stepResult = StepResult.Pass;
+            StepResult stepResult = StepResult.Passed;
             Testapplication_NSFT testapplication = new Testapplication_NSFT();
 
             // Initializes the parameters variable (class member variable so it can be used
@@ -48,7 +48,7 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 // Starts as Fail so that, if every retry throws, the channel counts as a failure.
-                StepResult step = StepResult.Fail;
+                StepResult step = StepResult.Failed;
 
                 //////////////////////////////////////////////////
                 // Set test parameters common for all tests (ex. 1xRTT_RADIATED_ACCESS_POWER)
@@ -143,7 +143,7 @@ namespace BriveDor
                         {
                             Moto.Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
                         }
-                        if (step == StepResult.Pass)
+                        if (step == StepResult.Passed)
                         {
                             break;
                         }
@@ -152,7 +152,7 @@ namespace BriveDor
                             Thread.Sleep(1000);
                         }
                     }
-                    if (step != StepResult.Pass)
+                    if (step != StepResult.Passed)
                     {
                         stepResult = step;
                     }
@@ -161,7 +161,7 @@ namespace BriveDor
                 catch (Exception ex)
                 {
                     Moto.Log.Debug(TAG, ex.Message + Environment.NewLine + ex.StackTrace);
-                    stepResult = StepResult.Error;
+                    stepResult = StepResult.Failed;
                 }
             }
 
@@ -192,13 +192,13 @@ namespace BriveDor
 
         /// <summary>
         /// Processes the test readings.  This method currently prints out values to the log and returns the 
-        /// StepResult.Pass value.  This can and should be changed to met the needs of each test class.
+        /// StepResult.Passed value.  This can and should be changed to met the needs of each test class.
         /// Some processing such as reseting after a measurement has been done has already been completed
         /// (ex. setting the step result and step names).
         /// </summary>
         protected virtual StepResult ProcessReadings(QualcommRadiatedTxFtmRfVerifyParameters parameters, double testValue, IDevice device, bool isRunningCalibration)
         {
-            StepResult readingsResult = StepResult.Fail;
+            StepResult readingsResult = StepResult.Failed;
 
             if (isRunningCalibration)
             {
@@ -230,7 +230,7 @@ namespace BriveDor
                 // returned.
                 this.CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.Band.ToString(), ZendaZa.RfDirection.Uplink.ToString(), parameters.Channel.ToString()), path_loss, this.rfCalTable.MIN_ALLOWED_CAL_FACTOR, this.rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Uplink," + parameters.Channel + "," + path_loss + "," + rfCalTable.DefaultDutTxPath + "");
-                readingsResult = StepResult.Pass;
+                readingsResult = StepResult.Passed;
 
             }
             else

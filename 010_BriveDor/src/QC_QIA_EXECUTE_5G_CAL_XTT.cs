@@ -46,9 +46,9 @@ namespace BriveDor
 
 
             if (result == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.Fail;
+                return StepResult.Failed;
         }
 
         #endregion

@@ -54,9 +54,9 @@ namespace BriveDor
             }
 
             if (result == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.Fail;
+                return StepResult.Failed;
         }
 
         private static void UNLOAD_SUBSYSRFCAL_NET_DLL(ICache cache)

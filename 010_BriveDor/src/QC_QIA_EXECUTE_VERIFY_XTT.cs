@@ -156,11 +156,11 @@ namespace BriveDor
 
             if (status == 0)
             {
-                return StepResult.Pass;
+                return StepResult.Passed;
             }
             else
             {
-                return StepResult.Fail;
+                return StepResult.Failed;
             }
         }
 

@@ -52,9 +52,9 @@ namespace BriveDor
             cleanupTasks["QC_QPST_DISCONNECT_BLAN_DEVICE"] = new Action<ICache>(QpstDisconnectBlan);
 
             if (aProductResult == 0)
-            { return StepResult.Pass; }
+            { return StepResult.Passed; }
             else
-            { return StepResult.Fail; }
+            { return StepResult.Failed; }
         }
         /// <summary>
         /// Always closes the QPST client. Exceptions are only logged, so a failed disconnect cannot

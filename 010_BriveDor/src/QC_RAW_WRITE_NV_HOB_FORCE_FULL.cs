@@ -47,9 +47,9 @@ namespace BriveDor
                 retVal = -1;
             }
             if (retVal == 0)
-                return StepResult.Success;
+                return StepResult.Passed;
             else
-                return StepResult.Failure;
+                return StepResult.Failed;
         }
     }
     

@@ -159,9 +159,9 @@ namespace BriveDor
             }
             // Only a zero result passes. Any nonzero code from the setup call fails the step.
             if (error == 0)
-                return StepResult.Pass;
+                return StepResult.Passed;
             else
-                return StepResult.Fail;
+                return StepResult.Failed;
         }
 
         private void UpdateTestcalDbPathToQseqCfgFile(IDevice device, ICache cache, string qseqConfigFile)

@@ -25,7 +25,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult status = ZendaZa.StepResult.SR_Pass;
+            ZendaZa.StepResult status = ZendaZa.StepResult.Passed;
 
             try
             {
@@ -135,7 +135,7 @@ namespace BriveDor
                 Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
                 // Errors are logged and reported as SR_Error instead of propagating, so the
                 // sequence sees a result either way.
-                status = ZendaZa.StepResult.SR_Error;
+                status = ZendaZa.StepResult.Failed;
             }
 
             return status;
@@ -146,7 +146,7 @@ namespace BriveDor
         /// </summary>
         protected virtual ZendaZa.StepResult ProcessReadings(double CN0value, double FreqOffset, ZendaZa.IDevice device)
         {
-            return ZendaZa.StepResult.SR_Continue;
+            return ZendaZa.StepResult.Passed;
         }
 
     }

@@ -22,7 +22,7 @@ namespace BriveDor
 
         protected override StepResult ProcessReadings(double CN0value, double FreqOffset, IDevice device)
         {
-            StepResult result = StepResult.Continue;
+            StepResult result = StepResult.Passed;
 
             double LSL = GetLSL(device, "GPS_CN0");
             double USL = GetUSL(device, "GPS_CN0");
@@ -33,7 +33,7 @@ namespace BriveDor
             double newGpsCalFactor = -99.9;
             List<string> calFactorList = new List<string>();
 
-            calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), ZendaZa.RfDirection.DOWNLINK, parameters.Channel.ToString());
+            calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), ZendaZa.RfDirection.Downlink, parameters.Channel.ToString());
             // Field 1 of the first stored entry is the current factor; an empty list throws and
             // the retry loop catches it.
             newGpsCalFactor = Convert.ToDouble(calFactorList[0].Split(new char[] { ',' })[1]);

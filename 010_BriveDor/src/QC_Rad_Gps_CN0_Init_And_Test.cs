@@ -24,7 +24,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Error;
+            StepResult result = StepResult.Failed;
 
             try
             {
@@ -115,7 +115,7 @@ namespace BriveDor
                         // writing the cal factor.
                         result = ProcessReadings(GpsQm8.CN0Value, GpsQm8.freqOffset, device);
 
-                        if (result == StepResult.Pass)
+                        if (result == StepResult.Passed)
                         {
                             break;
                         }
@@ -132,7 +132,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Moto.Log.Debug(TAG, " Exception found during Gps test " + ex.Message);
-                result = StepResult.Error;
+                result = StepResult.Failed;
             }
 
             return result;
@@ -144,20 +144,20 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double CN0value, double FreqOffset, IDevice device)
         {
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
-            StepResult result1 = StepResult.Continue;
+            StepResult result1 = StepResult.Passed;
             result1 = CheckLimits(device, "GPS_CN0", CN0value);
-            StepResult result2 = StepResult.Continue;
+            StepResult result2 = StepResult.Passed;
             result2 = CheckLimits(device, "GPS_FREQ_OFFSET", FreqOffset);
 
-            if (result1 == StepResult.Pass && result2 == StepResult.Pass)
+            if (result1 == StepResult.Passed && result2 == StepResult.Passed)
             {
-                result = StepResult.Pass;
+                result = StepResult.Passed;
             }
             else
             {
-                result = StepResult.Continue;
+                result = StepResult.Passed;
             }
             return result;
         }

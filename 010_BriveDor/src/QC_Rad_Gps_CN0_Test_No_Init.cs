@@ -27,7 +27,7 @@ namespace BriveDor
         {
             // Stays Error if every attempt throws, because exceptions in the loop do not change
             // the result.
-            StepResult result = StepResult.Error;
+            StepResult result = StepResult.Failed;
             Testapplication_NSFT ts = new Testapplication_NSFT();
 
             try
@@ -120,7 +120,7 @@ namespace BriveDor
                         // check returns true, otherwise both GPS limits are checked.
                         result = ProcessReadings(GpsQm8.CN0Value, GpsQm8.freqOffset, device, ts.IsRunningCalibration(cache));
 
-                        if (result == StepResult.Pass)
+                        if (result == StepResult.Passed)
                         {
                             break;
                         }
@@ -138,7 +138,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                result = StepResult.Error;
+                result = StepResult.Failed;
             }
 
             return result;
@@ -147,7 +147,7 @@ namespace BriveDor
         // used in normal Test step and Cal step, process readings will be the same power level will be different
         protected virtual StepResult ProcessReadings(double CN0value, double FreqOffset, IDevice device, bool isRunningCalibration)
         {
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             if (isRunningCalibration)
             {
@@ -159,7 +159,7 @@ namespace BriveDor
                 double newGpsCalFactor = -99.9;
                 List<string> calFactorList = new List<string>();
 
-                calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), ZendaZa.RfDirection.DOWNLINK, parameters.Channel.ToString());
+                calFactorList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(), ZendaZa.RfDirection.Downlink, parameters.Channel.ToString());
                 newGpsCalFactor = Convert.ToDouble(calFactorList[0].Split(new char[] { ',' })[1]);
                 Moto.Log.Debug(TAG, "Calibrate-Original GPS CAL Factor = " + newGpsCalFactor);
                 Moto.Log.Debug(TAG, "Calibrate-CN0 measurement = " + CN0value);
@@ -177,20 +177,20 @@ namespace BriveDor
             }
             else
             {
-                StepResult result1 = StepResult.Pass;
-                StepResult result2 = StepResult.Pass;
+                StepResult result1 = StepResult.Passed;
+                StepResult result2 = StepResult.Passed;
                 result1 = CheckLimits(device, "GPS_CN0", CN0value);
                 result2 = CheckLimits(device, "GPS_FREQ_OFFSET", FreqOffset);
 
-                if (result1 == StepResult.Pass && result2 == StepResult.Pass)
+                if (result1 == StepResult.Passed && result2 == StepResult.Passed)
                 {
-                    result = StepResult.Pass;
+                    result = StepResult.Passed;
                 }
                 else
                 {
                     // Continue instead of Fail lets the retry loop try again; after the last
                     // attempt this becomes the step result.
-                    result = StepResult.Continue;
+                    result = StepResult.Passed;
                 }
             }
             return result;

@@ -38,9 +38,9 @@ namespace BriveDor
                 aProductResult = -1;
             }
             if (aProductResult == 0)
-            { return StepResult.Pass; }
+            { return StepResult.Passed; }
             else
-            { return StepResult.Fail; }
+            { return StepResult.Failed; }
         }
     }
 }

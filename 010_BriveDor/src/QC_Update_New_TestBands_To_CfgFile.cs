@@ -37,7 +37,7 @@ namespace BriveDor
                 if (String.IsNullOrEmpty(techAndBandsToBeUpdated))
                 {
                     Log.Debug(TAG, "No new Tech And Bands To Be Updated.");
-                    return StepResult.Success;
+                    return StepResult.Passed;
                 }
 
                 Log.Debug(TAG, "New Tech And Bands To Be Updated:" + techAndBandsToBeUpdated);
@@ -110,9 +110,9 @@ namespace BriveDor
                 retVal = -1;
             }
             if (retVal == 0)
-                return StepResult.Success;
+                return StepResult.Passed;
             else
-                return StepResult.Failure;
+                return StepResult.Failed;
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace BriveDor
                 {
                     string msg = string.Format("Raw FTM command failed, return status: {0}", testStatus);
                     Log.Error(TAG, msg);
-                    return ZendaZa.StepResult.Fail;
+                    return ZendaZa.StepResult.Failed;
                 }
 
                 // With an empty expected string the response check is skipped, so any response
@@ -42,7 +42,7 @@ namespace BriveDor
                         testStatus = -7739657;
                         string errString = string.Format("Response data does not match expected response: {0}", compareEqual);
                         Log.Error(TAG, errString);
-                        return ZendaZa.StepResult.Fail;
+                        return ZendaZa.StepResult.Failed;
                     }
                     else
                     {
@@ -69,11 +69,11 @@ namespace BriveDor
             // A failure in the sync calls shows up here only as an exception, which sets -1.
             if (testStatus == 0)
             {
-                return ZendaZa.StepResult.Pass;
+                return ZendaZa.StepResult.Passed;
             }
             else
             {
-                return ZendaZa.StepResult.Fail;
+                return ZendaZa.StepResult.Failed;
             }
         }
     }

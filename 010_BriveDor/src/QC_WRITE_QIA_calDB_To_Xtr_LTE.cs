@@ -161,8 +161,8 @@ namespace BriveDor
 				intResult = -1;
 			}
 
-			if (intResult == 0) return (ZendaZa.StepResult.PASS);
-			else return (ZendaZa.StepResult.FAIL);
+			if (intResult == 0) return (ZendaZa.StepResult.Passed);
+			else return (ZendaZa.StepResult.Failed);
 
 		}
 

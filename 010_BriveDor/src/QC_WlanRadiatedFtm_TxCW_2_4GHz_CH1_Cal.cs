@@ -20,7 +20,7 @@ namespace BriveDor
 
     protected override StepResult ProcessReadings(double TxPower, IDevice device)
     {
-      StepResult testResult = StepResult.Pass;
+      StepResult testResult = StepResult.Passed;
       double lowerSpecLimit = GetLSL(device, "WLAN_2.4GHZ");
       double upperSpecLimit = GetUSL(device, "WLAN_2.4GHZ");
       // A low limit of 11 and a high limit of 21 give a target of 11 + 10/2 = 16.
@@ -30,7 +30,7 @@ namespace BriveDor
       double newCalFactor = -99.9;
 
       List<string> list = new List<string>();
-      newCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.Tx, wlanTxTestParameters.WlanChannel.ToString())[0].Split(',')[1]);
+      newCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString())[0].Split(',')[1]);
       Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + newCalFactor);
       Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
 

@@ -22,7 +22,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.ERROR;
+            StepResult result = StepResult.Failed;
 
             // Get parameters
             try
@@ -79,7 +79,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                result = StepResult.ERROR;
+                result = StepResult.Failed;
             }
             return result;
         }

@@ -171,10 +171,10 @@ namespace BriveDor
                     Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
                     // Any exception, including a failed limit lookup or a missing cal entry, turns
                     // into ERROR and leads to another attempt.
-                    sr = StepResult.ERROR;
+                    sr = StepResult.Failed;
                 }
 
-                if (StepResult.PASS == sr)
+                if (StepResult.Passed == sr)
                 {
                     break;
                 }
@@ -206,7 +206,7 @@ namespace BriveDor
 
             // Leaves the module disabled after a final failure. When DisableModule is No, the
             // module stays re-enabled by the last reset.
-            if (this.wlanTxTestParameters.DisableModule == YesNoParameter.Yes && sr != StepResult.PASS)
+            if (this.wlanTxTestParameters.DisableModule == YesNoParameter.Yes && sr != StepResult.Passed)
             {
                 try
                 {
@@ -376,10 +376,10 @@ namespace BriveDor
                 catch (Exception ex)
                 {
                     Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                    sr = StepResult.ERROR;
+                    sr = StepResult.Failed;
                 }
 
-                if (StepResult.PASS == sr)
+                if (StepResult.Passed == sr)
                 {
                     break;
                 }
@@ -405,7 +405,7 @@ namespace BriveDor
                 }
             }
 
-            if (this.wlanTxTestParameters.DisableModule == YesNoParameter.Yes && sr != StepResult.PASS)
+            if (this.wlanTxTestParameters.DisableModule == YesNoParameter.Yes && sr != StepResult.Passed)
             {
                 try
                 {

@@ -24,7 +24,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult retValue = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retValue = ZendaZa.StepResult.Unknown;
 
             try
             {
@@ -76,7 +76,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                retValue = ZendaZa.StepResult.eError;
+                retValue = ZendaZa.StepResult.Failed;
             }
 
 

@@ -95,12 +95,12 @@ namespace BriveDor
                 catch (Exception exc)
                 {
                     Log.Debug(TAG, " Exception found during WlanRadiatedRf " + exc.Message);
-                    stepResult = StepResult.Abort;
+                    stepResult = StepResult.Aborted;
                 }
 
                 // Any result but Success, including Fail, triggers a module restart and another
                 // attempt.
-                if (stepResult == StepResult.Success) break;
+                if (stepResult == StepResult.Passed) break;
                 
                 // Try to recover
                 try
@@ -121,7 +121,7 @@ namespace BriveDor
             }            
 
             // After the last failed attempt the module is left disabled, not re-enabled.
-            if (stepResult != StepResult.Success && wlanTxTestParameters.DisableModule == YesNoParameter.Yes)
+            if (stepResult != StepResult.Passed && wlanTxTestParameters.DisableModule == YesNoParameter.Yes)
             {
                 try
                 {

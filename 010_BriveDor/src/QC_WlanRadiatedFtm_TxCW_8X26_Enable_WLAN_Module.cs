@@ -18,7 +18,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.NONE;
+            StepResult result = StepResult.Unknown;
 
             // A value of zero or less skips the loop, and the step returns NONE.
             int debug_retryTimes = GetDefault(device, "RetryTimes_On_Wlan_Failure", 1);
@@ -33,20 +33,20 @@ namespace BriveDor
 
                     if (WlanStartStopModuleQC_TEST(wlanStartStopModuleQCParameters) == 0)
                     {
-                        result = StepResult.PASS;
+                        result = StepResult.Passed;
                     }
                     else
                     {
-                        result = StepResult.FAIL;
+                        result = StepResult.Failed;
                     }
                 }
 
                 catch (Exception ex)
                 {
                     Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                    result = StepResult.ERROR;
+                    result = StepResult.Failed;
                 }
-                if (result == StepResult.PASS)
+                if (result == StepResult.Passed)
                 {
                     break;
                 }

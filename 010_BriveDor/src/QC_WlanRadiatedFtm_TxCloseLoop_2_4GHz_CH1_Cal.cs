@@ -19,7 +19,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device)
         {
-            ZendaZa.StepResult retVal = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retVal = ZendaZa.StepResult.Unknown;
             double minLevel = this.GetLSL(device, "WLAN_2.4GHZ");
             double maxLevel = this.GetUSL(device, "WLAN_2.4GHZ");
             // The target is the midpoint of the limits. For example, LSL 17 and USL 21 give 19.
@@ -44,7 +44,7 @@ namespace BriveDor
             retVal = this.CheckLimits(device, "WLAN_2.4GHZ_Cal", calLoss);
 
             // The new factor is stored only when the loss passes "WLAN_2.4GHZ_Cal".
-            if (retVal == ZendaZa.StepResult.ePass)
+            if (retVal == ZendaZa.StepResult.Passed)
             {
                 // Record layout: model,band,Uplink,channel,loss.
                 this.rfCalTable.StoreCalFactor(device.Model + "," + this.wlanTxTestParameters.Band + ",Uplink," + this.wlanTxTestParameters.Channel + "," + calLoss);

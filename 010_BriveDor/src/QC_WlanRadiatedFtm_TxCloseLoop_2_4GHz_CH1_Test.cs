@@ -28,7 +28,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult retValue = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retValue = ZendaZa.StepResult.Unknown;
 
             try
             {
@@ -82,7 +82,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                retValue = ZendaZa.StepResult.eError;
+                retValue = ZendaZa.StepResult.Failed;
             }
 
 

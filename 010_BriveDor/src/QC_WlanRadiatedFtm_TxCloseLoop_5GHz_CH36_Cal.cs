@@ -21,7 +21,7 @@ namespace BriveDor
     protected override StepResult ProcessReadings(double TxPower, IDevice device)
     {
       
-      StepResult testResult = StepResult.Pass;
+      StepResult testResult = StepResult.Passed;
       double lowerSpecLimit = GetLSL(device, "WLAN_5GHZ");
       double upperSpecLimit = GetUSL(device, "WLAN_5GHZ");
       double target = wlanTxTestParameters.ExpectedTxPower;
@@ -30,7 +30,7 @@ namespace BriveDor
       double newCalFactor = -99.9;
       List<string> list = new List<string>();
 
-      newCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), RfDirection.Tx, wlanTxTestParameters.Channel.ToString())[0].Split(',')[1]);
+      newCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), RfDirection.Uplink, wlanTxTestParameters.Channel.ToString())[0].Split(',')[1]);
       Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + newCalFactor);
       Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
 

@@ -25,7 +25,7 @@ namespace BriveDor
 
     protected override StepResult TestRun(IDevice device, ICache cache)
     {
-      StepResult result = StepResult.Pass;
+      StepResult result = StepResult.Passed;
 
       try {
         MeasureProcessing.MeasureProcessParameters measureProcessTxPower = new MeasureProcessing.MeasureProcessParameters();
@@ -78,9 +78,9 @@ namespace BriveDor
         result = ProcessReadings(wlanTxTest.powerReading, device);
       }
       catch (System.Exception ex) {
-        // Unsupported modes, unstable power and band errors all end here as StepResult.Exception.
+        // Unsupported modes, unstable power and band errors all end here as StepResult.Failed.
         Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-        result = StepResult.Exception;
+        result = StepResult.Failed;
       }
 
       return result;

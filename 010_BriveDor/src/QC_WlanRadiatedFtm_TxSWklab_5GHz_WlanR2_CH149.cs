@@ -128,7 +128,7 @@ namespace BriveDor
             {
                 // The stack trace is logged too, since there is no retry to reproduce the failure.
                 Log.Debug(TAG, " Exception found during WlanRadiatedRf "+ex.Message+System.Environment.NewLine+ex.StackTrace);
-                sr = StepResult.ERROR;
+                sr = StepResult.Failed;
             }
 
             return sr;

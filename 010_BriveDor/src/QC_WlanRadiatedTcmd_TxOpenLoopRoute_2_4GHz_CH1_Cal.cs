@@ -18,7 +18,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device)
         {
-            ZendaZa.StepResult retVal = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retVal = ZendaZa.StepResult.Unknown;
             // The target is the commanded OutputPower from the base step.
             double desiredModeTxPower = wlanTxTestParameters.OutputPower;
 

@@ -73,7 +73,7 @@ namespace BriveDor
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
                 // Every failure, including an unstable reading or a failed limit, is reported as
                 // Exception rather than Failed. Only the message goes to the debug log.
-                stepResult = StepResult.Exception;
+                stepResult = StepResult.Failed;
             }
             return stepResult;
         }

@@ -90,7 +90,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message);
-                result = StepResult.Error;
+                result = StepResult.Failed;
             }
 
 

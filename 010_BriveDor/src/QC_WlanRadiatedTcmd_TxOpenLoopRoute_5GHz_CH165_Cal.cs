@@ -19,7 +19,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult ProcessReadings(double TxPower, ZendaZa.IDevice device)
         {
-            ZendaZa.StepResult retVal = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retVal = ZendaZa.StepResult.Unknown;
             // The target is the commanded OutputPower, not the midpoint of the limits.
             double desiredModeTxPower = wlanTxTestParameters.OutputPower;
 

@@ -43,7 +43,7 @@ namespace BriveDor
         /// <param name="cache">The ICache object that represents the Infrastructure Cache.</param>
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult stepResult = ZendaZa.StepResult.Success;
+            ZendaZa.StepResult stepResult = ZendaZa.StepResult.Passed;
 
             try
             {
@@ -109,7 +109,7 @@ namespace BriveDor
                 Torlalio.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + exc.Message);
                 // Any exception, including an unstable measurement, ends up here, so the caller
                 // gets no measured power for that run.
-                stepResult = ZendaZa.StepResult.ProblemSeverityHigh;
+                stepResult = ZendaZa.StepResult.Failed;
             }
             return stepResult;
         }

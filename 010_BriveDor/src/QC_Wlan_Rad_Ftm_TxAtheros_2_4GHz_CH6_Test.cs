@@ -28,7 +28,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult retValue = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retValue = ZendaZa.StepResult.Unknown;
 
             try
             {
@@ -84,7 +84,7 @@ namespace BriveDor
                 // Any exception in setup, measurement or limit checking ends the step as eError
                 // instead of propagating. This variant also logs the stack trace.
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message + Environment.NewLine + ex.StackTrace);
-                retValue = ZendaZa.StepResult.eError;
+                retValue = ZendaZa.StepResult.Failed;
             }
 
 

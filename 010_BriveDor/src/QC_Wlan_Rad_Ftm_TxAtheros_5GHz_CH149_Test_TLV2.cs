@@ -15,7 +15,7 @@ namespace BriveDor
         protected ZendaZa.ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosV2Parameters wlanTxTestParameters;
         private string TAG => GetType().FullName;
-        protected ZendaZa.SignalType technology = ZendaZa.SignalType.Wlan; //Adding this to avoid errors from RFTest.cs functions
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN; //Adding this to avoid errors from RFTest.cs functions
 
         /// <summary>
         /// Overridden method from Limits_Procedure.cs. This method is called from within the Runtest method in RFTest.cs
@@ -26,7 +26,7 @@ namespace BriveDor
         {
             // Stays PASS only if Execute and ProcessReadings both finish without throwing; any
             // exception turns the step into ERROR below.
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
 
             try
             {
@@ -100,7 +100,7 @@ namespace BriveDor
                 // Message and stack trace are logged before the step is reported as ERROR, so the
                 // cause can still be traced afterwards.
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message + Environment.NewLine + e.StackTrace);
-                result = StepResult.ERROR;
+                result = StepResult.Failed;
             }
 
             return result;

@@ -20,7 +20,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult ProcessReadings(double TxPower, IDevice device)
         {
-            StepResult result = StepResult.PASS;
+            StepResult result = StepResult.Passed;
             double target = wlanTxTestParameters.OutputPower;
             double resultValue = -99.9;
             double previousCalFactor = -99.9;

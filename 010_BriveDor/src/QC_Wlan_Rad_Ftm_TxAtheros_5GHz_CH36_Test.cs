@@ -80,7 +80,7 @@ namespace BriveDor
             catch (Exception exc)
             {
                 Log.Debug(TAG, " Exception found during WlanRadiatedRf " + exc.Message + Environment.NewLine + exc.StackTrace);
-                stepResult = StepResult.Abort;
+                stepResult = StepResult.Aborted;
             }
 
             return stepResult;
@@ -88,7 +88,7 @@ namespace BriveDor
 
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult stepResult = StepResult.Success;
+            StepResult stepResult = StepResult.Passed;
             if (isRunningCalibration)
             {
                 double targetLvl = this.wlanTxTestParameters.OutputPower;

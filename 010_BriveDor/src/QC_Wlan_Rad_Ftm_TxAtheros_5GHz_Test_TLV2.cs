@@ -24,7 +24,7 @@ namespace BriveDor
         /// <summary>
         /// Current device's technology
         /// </summary>
-        protected SignalType technology = SignalType.Wlan;
+        protected SignalType technology = SignalType.WLAN;
 
         /// <summary>
         /// Current test wlan test band
@@ -50,7 +50,7 @@ namespace BriveDor
         /// <returns>Test result</returns>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
             Testapplication_NSFT test = new Testapplication_NSFT();
 
             string[] testChannels = null;
@@ -61,7 +61,7 @@ namespace BriveDor
 
             for (int i = 0; i < testChannels.Length; i++)
             {
-                StepResult measureRes = StepResult.Fail;
+                StepResult measureRes = StepResult.Failed;
                 try
                 {
 
@@ -161,7 +161,7 @@ namespace BriveDor
                         {
                             wlanRadiatedTxMeasurement.Execute();
                             measureRes = this.ProcessReadings(wlanRadiatedTxMeasurement.powerReading, device, test.IsRunningCalibration(cache));
-                            if (measureRes == StepResult.Pass)
+                            if (measureRes == StepResult.Passed)
                             {
                                 break;
                             }
@@ -171,7 +171,7 @@ namespace BriveDor
 
                     // Any channel failing keeps the overall result non-pass; later passing
                     // channels do not clear it.
-                    if (measureRes != StepResult.Pass)
+                    if (measureRes != StepResult.Passed)
                     {
                         res = measureRes;
                     }
@@ -181,7 +181,7 @@ namespace BriveDor
                     Torlalio.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message + Environment.NewLine + ex.StackTrace);
                     // An exception on one channel marks the step TestError but the remaining
                     // channels still run.
-                    res = StepResult.TestError;
+                    res = StepResult.Failed;
                 }
             }
 
@@ -197,7 +197,7 @@ namespace BriveDor
         /// <returns>Test result</returns>
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             if (isRunningCalibration)
             {

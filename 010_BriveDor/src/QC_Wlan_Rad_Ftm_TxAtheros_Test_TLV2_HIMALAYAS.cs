@@ -27,7 +27,7 @@ namespace BriveDor
         #region " User defined property"
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
-        protected ZendaZa.SignalType technology = SignalType.WLAN80211;
+        protected ZendaZa.SignalType technology = SignalType.WLAN;
 
         protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_2_4G;
 
@@ -41,7 +41,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
             
             Testapplication_NSFT nsft = new Testapplication_NSFT();
             String[] channelArr = null;
@@ -56,7 +56,7 @@ namespace BriveDor
             {
                 // This starts at Fail so a channel with zero configured retries never counts as
                 // passed.
-                StepResult ChannelResult = StepResult.Fail;
+                StepResult ChannelResult = StepResult.Failed;
                 try
                 {
                     #region
@@ -151,7 +151,7 @@ namespace BriveDor
                         {
                             wlanRadRfTest.Execute();
                             ChannelResult = ProcessReadings(wlanRadRfTest.powerReading, device, nsft.IsRunningCalibration(cache));
-                            if (ChannelResult == StepResult.Pass)
+                            if (ChannelResult == StepResult.Passed)
                                 break;
 
                             System.Threading.Thread.Sleep(2000);
@@ -160,7 +160,7 @@ namespace BriveDor
 
                     // A channel that passes never resets an earlier failure, because result is
                     // only overwritten with non-pass values.
-                    if (ChannelResult != StepResult.Pass)
+                    if (ChannelResult != StepResult.Passed)
                     {
                         result = ChannelResult;
                     }
@@ -174,7 +174,7 @@ namespace BriveDor
                     // A bad channel string, an empty cal table row, or an equipment fault all end
                     // here as Error for the step, and the loop moves on to the next channel.
                     Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + err.Message + Environment.NewLine + err.StackTrace);
-                    result = StepResult.Error;
+                    result = StepResult.Failed;
 
                 }
 
@@ -192,7 +192,7 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult returnResult = StepResult.Pass;
+            StepResult returnResult = StepResult.Passed;
 
             if (isRunningCalibration)
             {
@@ -207,7 +207,7 @@ namespace BriveDor
                 // (MeasuredPowerInCAL - DesiredOutputPower) + CALtableLoss, calculated new CALtable loss.
 
                 //get old cal factor
-                oldCalFactor = System.Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.UPLINK, wlanTxTestParameters.WlanChannel.ToString())[0].Split(new char[] { ',' })[1]);
+                oldCalFactor = System.Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString())[0].Split(new char[] { ',' })[1]);
                 // This reads the first matching cal table row and takes its second comma-separated
                 // field as the loss. No matching row throws, and the caller reports that as Error.
                 Moto.Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + oldCalFactor);
@@ -255,7 +255,7 @@ namespace BriveDor
         #region " User defined property"
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
-        protected ZendaZa.SignalType technology = SignalType.WLAN80211;
+        protected ZendaZa.SignalType technology = SignalType.WLAN;
 
         protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_5G;
 
@@ -268,7 +268,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             Testapplication_NSFT nsft = new Testapplication_NSFT();
             String[] channelArr = null;
@@ -279,7 +279,7 @@ namespace BriveDor
 
             for (int i = 0; i < channelArr.Length; i++)
             {
-                StepResult channelResult = StepResult.Fail;
+                StepResult channelResult = StepResult.Failed;
                 try
                 {
                     MeasureProcessParameters txPowerSettings = new MeasureProcessParameters();
@@ -351,14 +351,14 @@ namespace BriveDor
                         {
                             radiatedTest.Execute();
                             channelResult = ProcessReadings(radiatedTest.powerReading, device, nsft.IsRunningCalibration(cache));
-                            if (channelResult == StepResult.Pass)
+                            if (channelResult == StepResult.Passed)
                                 break;
 
                             System.Threading.Thread.Sleep(2000);
                         }
                     }
 
-                    if (channelResult != StepResult.Pass)
+                    if (channelResult != StepResult.Passed)
                     {
                         result = channelResult;
                     }
@@ -366,7 +366,7 @@ namespace BriveDor
                 catch (Exception err)
                 {
                     Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + err.Message + Environment.NewLine + err.StackTrace);
-                    result = StepResult.Error;
+                    result = StepResult.Failed;
                 }
             }
 
@@ -377,7 +377,7 @@ namespace BriveDor
         #region" ProcessReadings"
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isRunningCalibration)
         {
-            StepResult returnResult = StepResult.Pass;
+            StepResult returnResult = StepResult.Passed;
 
             if (isRunningCalibration)
             {
@@ -392,7 +392,7 @@ namespace BriveDor
                 // (MeasuredPowerInCAL - DesiredOutputPower) + CALtableLoss, calculated new CALtable loss.
 
                 //get old cal factor
-                storedLoss = System.Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.UPLINK, wlanTxTestParameters.WlanChannel.ToString())[0].Split(new char[] { ',' })[1]);
+                storedLoss = System.Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString())[0].Split(new char[] { ',' })[1]);
                 Moto.Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + storedLoss);
                 Moto.Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
 

@@ -24,7 +24,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult retValue = ZendaZa.StepResult.eNone;
+            ZendaZa.StepResult retValue = ZendaZa.StepResult.Unknown;
 
             try
             {
@@ -77,7 +77,7 @@ namespace BriveDor
                 // Only the message is logged here, not the stack trace. Any failure becomes
                 // eError.
                 Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
-                retValue = ZendaZa.StepResult.eError;
+                retValue = ZendaZa.StepResult.Failed;
             }
 
 

@@ -116,9 +116,9 @@ namespace BriveDor
             }
             if (lresult == 0)
             {
-                return ZendaZa.StepResult.Pass;
+                return ZendaZa.StepResult.Passed;
             }
-            return ZendaZa.StepResult.Fail;
+            return ZendaZa.StepResult.Failed;
         }
     }
 }

@@ -39,7 +39,7 @@ namespace BriveDor
 				if (_adbImeidual.Execute(TAG, device.PortNumber, new testcommandclass(), ref _TestData) != 0)
 				{
 					testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Read imei from phone error", System.Diagnostics.TraceEventType.Error);
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				// Both IMEIs are read from the identifiers object assigned above, which Execute
 				// fills; replacing that object after Execute would lose them.
@@ -51,12 +51,12 @@ namespace BriveDor
 				// IMEI on the device.
 				device.AddData(DeviceDataType.IMEI, imei1);
 				device.AddData(DeviceDataType.IMEI_2, imei2);
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			catch (Exception ex)
 			{
 				Moto.Log.Error(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 		}
 	}
@@ -94,7 +94,7 @@ namespace BriveDor
 				if (_qmslimeiread.Execute(TAG, device.PortNumber, new testcommandclass(), ref _TestData) != 0)
 				{
 					testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Read imei from phone error", System.Diagnostics.TraceEventType.Error);
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				// If the first read passes but the second fails, the first IMEI's entries stay
 				// stored even though the step fails.
@@ -114,18 +114,18 @@ namespace BriveDor
 				if (_qmslimeiread.Execute(TAG, device.PortNumber, new testcommandclass(), ref _TestData) != 0)
 				{
 					testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Read imei2 from phone error", System.Diagnostics.TraceEventType.Error);
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				// IMEI is read again from the same property, which now reflects index 1.
 				string imei2 = _qmslimeiread.IMEI;
 				device.AddData(DeviceDataType.IMEI_2, imei2);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei2 is " + imei2, System.Diagnostics.TraceEventType.Information);
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			catch (Exception ex)
 			{
 				Moto.Log.Error(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 		}
 	}

@@ -40,7 +40,7 @@ namespace BriveDor
 				if (_readSwVersion.Execute(TAG, device.PortNumber, new testcommandclass(), ref _TestData) != 0)
 				{
 					testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Read swVersion from phone error", System.Diagnostics.TraceEventType.Error);
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				// The fingerprint is taken from the text field, not from the phone identifiers
 				// object.
@@ -49,12 +49,12 @@ namespace BriveDor
 				// does with a duplicate key decides which value stays.
 				device.AddData(DeviceDataType.FINGERPRINT, fingerPrint);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone fingerprint is " + fingerPrint, System.Diagnostics.TraceEventType.Information);
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			catch (Exception ex)
 			{
 				Moto.Log.Error(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 		}
 	}
@@ -93,17 +93,17 @@ namespace BriveDor
 				if (_readSwVersion.Execute(TAG, device.PortNumber, new testcommandclass(), ref _TestData) != 0)
 				{
 					testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Read swVersion from phone error", System.Diagnostics.TraceEventType.Error);
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				string fingerPrint = _TestData.TestTextValue;
 				device.AddData(DeviceDataType.FINGERPRINT, fingerPrint);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone fingerprint is " + fingerPrint, System.Diagnostics.TraceEventType.Information);
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			catch (Exception ex)
 			{
 				Moto.Log.Error(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 		}
 	}

@@ -38,21 +38,21 @@ namespace BriveDor
 				if (_readtrackid.Execute(TAG, device.PortNumber, new testcommandclass(), ref _TestData) != 0)
 				{
 					testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Read trackId from phone error", System.Diagnostics.TraceEventType.Error);
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				// The track ID comes back in the text field of the parametric data filled by
 				// Execute.
 				string trackId = _TestData.TestTextValue;
 				device.AddData(DeviceDataType.TRACK_ID, trackId);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone trackId is " + trackId, System.Diagnostics.TraceEventType.Information);
-				return StepResult.Pass;
+				return StepResult.Passed;
 			}
 			catch (Exception ex)
 			{
 				// Any exception, including one from the library, becomes a plain Fail with the
 				// stack trace logged.
 				Moto.Log.Error(TAG, ex.Message + System.Environment.NewLine + ex.StackTrace);
-				return StepResult.Fail;
+				return StepResult.Failed;
 			}
 		}
 	}

@@ -41,13 +41,13 @@ namespace BriveDor
             double calFactor = Double.MinValue;
             // The lookup uses Channel while the meter call below uses BluetoothChannel; the two
             // are the same value because BluetoothChannel reads and writes Channel.
-            LoadCalFactorForCurrentChannel(NME_SIGNAL_TYPE, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.UPLINK, ref calFactor);
+            LoadCalFactorForCurrentChannel(NME_SIGNAL_TYPE, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, ref calFactor);
             PowerMeter.PowerMeterSetBandAndCalFactor(parameters.Band.ToString(),
-                parameters.BluetoothChannel.ToString(), ZendaZa.RfDirection.UPLINK, calFactor);
+                parameters.BluetoothChannel.ToString(), ZendaZa.RfDirection.Uplink, calFactor);
 
             double frequency = Conversion.ChannelToFrequency(ZendaZa.SignalType.BLUETOOTH.ToString(),
                 parameters.Band.ToString(), Convert.ToInt32(parameters.BluetoothChannel),
-                ZendaZa.RfDirection.UPLINK, out strReturnedError);
+                ZendaZa.RfDirection.Uplink, out strReturnedError);
             // ChannelToFrequency reports failure through the out string, not by throwing, so a
             // non-empty string is turned into an exception here.
             if (!string.IsNullOrEmpty(strReturnedError))
@@ -119,14 +119,14 @@ namespace BriveDor
             int channel, ZendaZa.RfDirection rfDirection, double defaultTxCalFactor, double defaultRxCalFactor)
         {
             Moto.Log.Info(TAG, "In method " + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            if (rfDirection == ZendaZa.RfDirection.DOWNLINK)
+            if (rfDirection == ZendaZa.RfDirection.Downlink)
             {
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," +
                 String.Format("{0:0.00}", defaultRxCalFactor), TraceEventType.Information);
                 rfCalTable.StoreCalFactor(strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," +
                     String.Format("{0:0.00}", defaultRxCalFactor));
             }
-            else if (rfDirection == ZendaZa.RfDirection.UPLINK)
+            else if (rfDirection == ZendaZa.RfDirection.Uplink)
             {
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band + ",Uplink," + channel + "," +
                 String.Format("{0:0.00}", defaultTxCalFactor), TraceEventType.Information);

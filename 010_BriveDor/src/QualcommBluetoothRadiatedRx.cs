@@ -103,8 +103,8 @@ namespace BriveDor
             var factor = Double.MinValue;
             // The cal factor must be loaded before the band is set on the generator, because both
             // are set in the same call.
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.BLUETOOTH, parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.RXD, ref factor);
-            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.RXD, factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.BLUETOOTH, parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.Downlink, ref factor);
+            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.Downlink, factor);
 
             RfSignalGenerator.IRfSignalGeneratorSetChannel(parameters.Channel);
             RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.UMSK.ToString(), string.Format("Bluetooth_{0}", parameters.PacketType));
@@ -174,7 +174,7 @@ namespace BriveDor
         private void BuildInitCalFactorForCurrentChannelAndSaveToCalFile(string strModel, string technology, string band, int channel, ZendaZa.RfDirection rfDirection, double defaultTxCalFactor, double defaultRxCalFactor)
         {
             Moto.Log.Info(this.TAG, "In method " + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            if (rfDirection == ZendaZa.RfDirection.RXD)
+            if (rfDirection == ZendaZa.RfDirection.Downlink)
             {
                 testapplication.Testapplication.Logger.LogMessage(this.logEquipName, "RF_CAL", strModel
                         + "," + band + "," + rfDirection.ToString() + "," + channel + "," + string.Format("{0:0.00}", defaultRxCalFactor),
@@ -182,7 +182,7 @@ namespace BriveDor
                 this.rfCalTable.StoreCalFactor(strModel
                         + "," + band + "," + rfDirection.ToString() + "," + channel + "," + string.Format("{0:0.00}", defaultRxCalFactor));
             }
-            if (rfDirection == ZendaZa.RfDirection.TXD)
+            if (rfDirection == ZendaZa.RfDirection.Uplink)
             {
                 testapplication.Testapplication.Logger.LogMessage(this.logEquipName, "RF_CAL", strModel
                         + "," + band + ",Uplink," + channel + "," + string.Format("{0:0.00}", defaultTxCalFactor),

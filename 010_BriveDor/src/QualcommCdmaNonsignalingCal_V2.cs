@@ -39,9 +39,9 @@ namespace BriveDor
 
                 // The lookup key is model, signal type, band, channel and direction. The stored
                 // line below uses model, band, direction and channel.
-                rfCalTable.GetCalFactor(strModel, SignalType.Cdma.ToString(), parameters.Band.ToString(), (int)parameters.Channel,
+                rfCalTable.GetCalFactor(strModel, SignalType.CDMA.ToString(), parameters.Band.ToString(), (int)parameters.Channel,
                     RfDirection.Uplink.ToString(), ref currTxCalF);
-                rfCalTable.GetCalFactor(strModel, SignalType.Cdma.ToString(), parameters.Band.ToString(),
+                rfCalTable.GetCalFactor(strModel, SignalType.CDMA.ToString(), parameters.Band.ToString(),
                     (int)parameters.Channel, RfDirection.Downlink.ToString(), ref currRxCalF);
 
                 Testapplication.Logger.LogMessage(this.logEquipName,

@@ -21,7 +21,7 @@ namespace BriveDor
         {
             // Starts as Pass and is never changed below, so the throw at the end is not reached by
             // this method as written.
-            ZendaZa.StepResult retVal = StepResult.Pass;
+            ZendaZa.StepResult retVal = StepResult.Passed;
 
             // Read but not used in the logging below.
             int currentChannelInList = parameters.ChannelIndex;
@@ -60,7 +60,7 @@ namespace BriveDor
 
             // Results are only logged here, so this condition reflects retVal alone and not the
             // measured values.
-            if (retVal != StepResult.Pass)
+            if (retVal != StepResult.Passed)
             {
                 throw new TestApplicationException(TestAppErrorCode.UnhandledExceptionError, "Failed during Check Limits", System.Diagnostics.TraceEventType.Error);
             }

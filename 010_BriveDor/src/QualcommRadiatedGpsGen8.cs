@@ -137,8 +137,8 @@ namespace BriveDor
 
             double unusedTxCalFactor;
             unusedTxCalFactor = Double.MinValue;
-            LoadCalFactorForCurrentChannel(parameters.Signal, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Tx, ref unusedTxCalFactor);
-            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Tx, unusedTxCalFactor);
+            LoadCalFactorForCurrentChannel(parameters.Signal, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, ref unusedTxCalFactor);
+            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, unusedTxCalFactor);
 
             RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.None.ToString()); //Set to CW
             RfSignalGenerator.IRfSignalGeneratorSetFrequency(parameters.Frequency + parameters.DownlinkFreqOffset);

@@ -47,13 +47,13 @@ namespace BriveDor
             //Calculating frequency by CalculateFrequency function in this RF env is not work because there is no scoll around, function will return out of range, we should  
             //just input frequency as the center frequency of a given channel directly
             String freqError;
-            double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel, RfDirection.Forward, out freqError)
+            double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel, RfDirection.Downlink, out freqError)
                                + parameters.FreqOffset;  
             Testapplication.Logger.LogMessage(logEquipName, "RfGenerator", "Frequency being used is " + frequency + " (center freq of channel plus offset, " + parameters.FreqOffset + ")", TraceEventType.Information);
             RfSignalGenerator.IRfSignalGeneratorSetSignalType(SignalType.CW.ToString());
             double calfactor = Double.MinValue;
-            LoadCalFactorForCurrentChannel(parameters.Signal,parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Forward, parameters.DutReceiverPath, ref calfactor);
-            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Forward, calfactor);
+            LoadCalFactorForCurrentChannel(parameters.Signal,parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, parameters.DutReceiverPath, ref calfactor);
+            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, calfactor);
             if (parameters.Signal == SignalType.NR5G_FR1 || parameters.Signal == SignalType.NR5G_FR2)
             {
                 RfSignalGenerator.IRfSignalGeneratorSetFrequency(parameters.NR5G_RxFrequency);
@@ -323,7 +323,7 @@ namespace BriveDor
                 aproPropertyCollection.CarrierIndex = 0;
                 aproPropertyCollection.Band = parameters.RfBand;
                 aproPropertyCollection.Channel = (uint)parameters.RxChannel;
-                if (parameters.Signal == SignalType.LteFdd || parameters.Signal == SignalType.LteTdd)
+                if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
                 {
                     aproPropertyCollection.Bandwidth = parameters.SignalBandwidth;
                 }
@@ -342,7 +342,7 @@ namespace BriveDor
                     aproPropertyCollection.CarrierIndex = 0;
                     aproPropertyCollection.Band = parameters.RfBand;
                     aproPropertyCollection.Channel = (uint)parameters.RxChannel;
-                    if (parameters.Signal == SignalType.LteFdd || parameters.Signal == SignalType.LteTdd)
+                    if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
                     {
                         aproPropertyCollection.Bandwidth = parameters.SignalBandwidth;
                     }
@@ -369,7 +369,7 @@ namespace BriveDor
                     aproPropertyCollection.CarrierIndex = 0;
                     aproPropertyCollection.Band = parameters.RfBand;
                     aproPropertyCollection.Channel = (uint)parameters.RxChannel;
-                    if (parameters.Signal == SignalType.LteFdd || parameters.Signal == SignalType.LteTdd)
+                    if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
                     {
                         aproPropertyCollection.Bandwidth = parameters.SignalBandwidth;
                     }
@@ -385,7 +385,7 @@ namespace BriveDor
                     aproPropertyCollection.CarrierIndex = 0;
                     aproPropertyCollection.Band = parameters.RfBand;
                     aproPropertyCollection.Channel = (uint)parameters.RxChannel;
-                    if (parameters.Signal == SignalType.LteFdd || parameters.Signal == SignalType.LteTdd)
+                    if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
                     {
                         aproPropertyCollection.Bandwidth = parameters.SignalBandwidth;
                     }
@@ -477,12 +477,12 @@ namespace BriveDor
                 
                 rcPropertyCollection.Band = parameters.RfBand;
                 rcPropertyCollection.Channel = (uint)parameters.RxChannel;
-                if (parameters.SignalType == SignalType.LteTdd || parameters.SignalType == SignalType.TDSCDMA_Dual || parameters.SignalType == SignalType.TDSCDMA || parameters.SignalType == SignalType.GSM)
+                if (parameters.SignalType == SignalType.LTE_TDD || parameters.SignalType == SignalType.TDSCDMA_Dual || parameters.SignalType == SignalType.TD_SCDMA || parameters.SignalType == SignalType.GSM)
 
                 {
                     rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.EnableContinuousMode;
                 }
-                if (parameters.Signal == SignalType.LteFdd || parameters.Signal == SignalType.LteTdd)
+                if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
                 {
                     rcPropertyCollection.Bandwidth = parameters.SignalBandwidth;
                 }

@@ -43,11 +43,11 @@ namespace BriveDor
             double loadedCalfactor = double.MinValue;
             // The cal factor is looked up for the default DUT Tx path and the configured band and
             // channel; Channel must convert to Int32 or Convert throws.
-            LoadCalFactorForCurrentChannel(parameters.Signal, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DutTx, rfCalTable.DefaultDutTxPath, ref loadedCalfactor);
-            this.PowerMeter.PowerMeterSetBandAndCalFactor(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DutTx, loadedCalfactor);
+            LoadCalFactorForCurrentChannel(parameters.Signal, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, rfCalTable.DefaultDutTxPath, ref loadedCalfactor);
+            this.PowerMeter.PowerMeterSetBandAndCalFactor(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, loadedCalfactor);
             // errMsg is checked before use; a non-empty message aborts with InvalidParameterValue.
             // For 5G signals the computed frequency is not used.
-            double channelFrequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel, RfDirection.DutTx, out errMsg);
+            double channelFrequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel, RfDirection.Uplink, out errMsg);
 
             if (!string.IsNullOrEmpty(errMsg))
             {
@@ -335,7 +335,7 @@ namespace BriveDor
             // Continuous mode is only set for WCDMA, C2K, DO and GSM; other technologies leave it
             // at its default.
             if (parameters.SignalType == SignalType.WCDMA
-                || parameters.SignalType == SignalType.C2K || parameters.SignalType == SignalType.DO
+                || parameters.SignalType == SignalType.CDMA2000 || parameters.SignalType == SignalType.DO
                 || parameters.SignalType == SignalType.GSM)
             {
                 rcpc.ContinuousMode = ContinuousModeType.ContinuousModeFull; // Set continuous rx mode by default for WCDMA, C2K, DO and GSM
@@ -368,7 +368,7 @@ namespace BriveDor
             rcpc.Band = parameters.RfBand;
             rcpc.Channel = Convert.ToUInt32(parameters.TxChannel);
             if (parameters.SignalType == SignalType.WCDMA
-                || parameters.SignalType == SignalType.C2K || parameters.SignalType == SignalType.DO
+                || parameters.SignalType == SignalType.CDMA2000 || parameters.SignalType == SignalType.DO
                 || parameters.SignalType == SignalType.GSM)
             {
                 rcpc.ContinuousMode = ContinuousModeType.ContinuousModeFull; // Set continuous rx mode by default for WCDMA, C2K, DO and GSM

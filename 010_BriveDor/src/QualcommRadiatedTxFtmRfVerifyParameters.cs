@@ -268,7 +268,7 @@ namespace BriveDor
             if (SignalType == SignalType.NR5G || SignalType == SignalType.NR5G_FR2)
             {
                 string exceptionString = string.Empty;
-                double TxFrequency = Conversion.ChannelToFrequency(SignalType.ToString(), RfBand.ToString(), TxChannel, RfDirection.Transmit, out exceptionString);
+                double TxFrequency = Conversion.ChannelToFrequency(SignalType.ToString(), RfBand.ToString(), TxChannel, RfDirection.Uplink, out exceptionString);
                 // The conversion signals failure through this out string; when the string is
                 // non-empty, the returned frequency is not used.
                 if (!string.IsNullOrEmpty(exceptionString))

@@ -19,15 +19,15 @@ namespace BriveDor
 		public override void EvaluateAndLogResults()
 		{
             Torlalio.Log.Info(TAG, "In EvaluateAndLogResults to store Cal factor.");
-			StepResult retStatus = StepResult.Okay;
+			StepResult retStatus = StepResult.Passed;
 
 			// double.MinValue marks a factor that was not read. If no stored factor is found for
 			// this channel, adding it below gives a huge negative value, which then fails the
 			// limit check.
 			double prevRxCalFactor = double.MinValue, prevTxCalFactor = double.MinValue;
 
-			rfCalTable.GetCalFactor(strModel, SignalType.Wcdma.ToString(), parameters.Band.ToString(), (int)parameters.UplinkChannel, RfDirection.Uplink.ToString(), ref prevTxCalFactor);
-			rfCalTable.GetCalFactor(strModel, SignalType.Wcdma.ToString(), parameters.Band.ToString(), (int)parameters.DownlinkChannel, RfDirection.Downlink.ToString(), ref prevRxCalFactor);
+			rfCalTable.GetCalFactor(strModel, SignalType.WCDMA.ToString(), parameters.Band.ToString(), (int)parameters.UplinkChannel, RfDirection.Uplink.ToString(), ref prevTxCalFactor);
+			rfCalTable.GetCalFactor(strModel, SignalType.WCDMA.ToString(), parameters.Band.ToString(), (int)parameters.DownlinkChannel, RfDirection.Downlink.ToString(), ref prevRxCalFactor);
 
 			testapplication.Testapplication.Logger.LogMessage(logEquipName, "Original Tx Cal factor= " + prevTxCalFactor, System.Diagnostics.TraceEventType.Information);
 			testapplication.Testapplication.Logger.LogMessage(logEquipName, "Original Rx Cal factor= " + prevRxCalFactor, System.Diagnostics.TraceEventType.Information);

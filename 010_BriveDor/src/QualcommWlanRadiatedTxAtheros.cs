@@ -47,11 +47,11 @@ namespace BriveDor
 
             // Placeholder value; LoadCalFactorForCurrentChannel always overwrites it.
             double calFactor = double.MinValue;
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, wlanParameters.WlanBand.ToString(), wlanParameters.WlanChannel.ToString(), ZendaZa.RfDirection.UpLink, ref calFactor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, wlanParameters.WlanBand.ToString(), wlanParameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref calFactor);
 
             // Band and channel are passed as their enum and int names, the same strings used for
             // the cal table lookup above.
-            this.PowerMeter.PowerMeterSetBandAndCalFactor(wlanParameters.WlanBand.ToString(), wlanParameters.WlanChannel.ToString(), ZendaZa.RfDirection.UpLink, calFactor);
+            this.PowerMeter.PowerMeterSetBandAndCalFactor(wlanParameters.WlanBand.ToString(), wlanParameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, calFactor);
             this.PowerMeter.PowerMeterSetFrequency(wlanParameters.TxFrequency);
             // OutputPower is the same level the phone is commanded to transmit, so the meter is
             // told to expect it.

@@ -262,7 +262,7 @@ namespace BriveDor
                 string errorMessage = string.Empty;
                 // Calculated on every read from the band and channel, so changing either one
                 // changes the frequency. Any conversion error message is dropped.
-                return Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), Band.ToString(), Channel, RfDirection.UpLink, out errorMessage);
+                return Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), Band.ToString(), Channel, RfDirection.Uplink, out errorMessage);
             }
             // Assigned values are ignored; the frequency always comes from the channel.
             set

@@ -47,18 +47,18 @@ namespace BriveDor
             Testapplication.Logger.LogMessage(LogEquipName, "WLAN", "Setting up the RF analyzer (power meter)...", TraceEventType.Start);
             // The meter is configured in this order: signal type, band with this channel's cal
             // factor, frequency, expected power, modulation, then continuous bursting.
-            PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.Wlan.ToString());
+            PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN.ToString());
             // MinValue is only a starting value; LoadCalFactorForCurrentChannel always overwrites
             // it.
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.Wlan, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
             PowerMeter.PowerMeterSetBandAndCalFactor(parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, factor);
             PowerMeter.PowerMeterSetFrequency(parameters.TxFrequency);
             PowerMeter.PowerMeterSetExpectedPower(parameters.OutputPower);
             // Only Tone uses continuous-wave modulation; every other TxMode is measured as WLAN.
             if (parameters.TxMode == WlanTlvTxCommand.TxModeType.Tone)
             {
-                PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.ContinuousWave.ToString());
+                PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.CW.ToString());
             }
             else
             {

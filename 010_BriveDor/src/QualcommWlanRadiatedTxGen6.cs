@@ -58,10 +58,10 @@ namespace BriveDor
             this.WlanStopTxContinousWaveformCmd = new QualcommCommands.WlanStopTxContinousWaveform();
             string errMsg = null;
             //Convert channel to frequency
-            parameters.TxFrequency = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN_80211.ToString(),
+            parameters.TxFrequency = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(),
                                                                    parameters.Band.ToString(),
                                                                    parameters.Channel,
-                                                                   ZendaZa.RfDirection.Tx,
+                                                                   ZendaZa.RfDirection.Uplink,
                                                                    out errMsg);
             // A conversion failure is reported only through errMsg, so a non-empty message turns
             // into an invalid-parameter error and the object is never constructed.
@@ -83,16 +83,16 @@ namespace BriveDor
                                                               TraceEventType.Information);
 
             //Set the power meter and cal factor.
-            this.PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN_80211.ToString());
+            this.PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN.ToString());
             // MinValue is a placeholder; LoadCalFactorForCurrentChannel always overwrites it.
             double factor = Double.MinValue;
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN_80211,
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN,
                                            parameters.Band.ToString(),
                                            parameters.Channel.ToString(),
-                                           ZendaZa.RfDirection.Tx, ref factor);
+                                           ZendaZa.RfDirection.Uplink, ref factor);
             this.PowerMeter.PowerMeterSetBandAndCalFactor(parameters.Band.ToString(),
                                                           parameters.Channel.ToString(),
-                                                          ZendaZa.RfDirection.Tx,
+                                                          ZendaZa.RfDirection.Uplink,
                                                           factor);
 
             // The band is checked only after the cal factor has been loaded and applied to the

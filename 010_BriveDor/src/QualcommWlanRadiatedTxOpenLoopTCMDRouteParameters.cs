@@ -89,7 +89,7 @@ namespace BriveDor
         public QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters()
         {
             // Only this constructor marks the signal as Wi-Fi.
-            Signal = SignalType.Wifi;
+            Signal = SignalType.WLAN;
         }
         /// <summary>
         /// Signal is not set here, so after deserialization it holds whatever the base restores.

@@ -83,8 +83,8 @@ namespace BriveDor
             double calfactor = double.MinValue;
             // The calibration table is keyed by WCDMA_817 and not by the configured signal. Band
             // and channel are passed as strings and parsed back to an int further down.
-            this.LoadCalFactorForCurrentChannel(SignalType.WCDMA_817, this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.UPLINK, ref calfactor);
-            this.PowerMeter.PowerMeterSetBandAndCalFactor(this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.UPLINK, calfactor);
+            this.LoadCalFactorForCurrentChannel(SignalType.WCDMA_817, this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.Uplink, ref calfactor);
+            this.PowerMeter.PowerMeterSetBandAndCalFactor(this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.Uplink, calfactor);
             // The frequency uses the configured signal and band, whereas the cal factor above uses
             // the fixed WCDMA_817 key. Errors are reported through the out string instead of an
             // exception.
@@ -92,7 +92,7 @@ namespace BriveDor
                 this.parameters.Signal.ToString(),
                 this.parameters.RfBandTestParameter.ToString(),
                 this.parameters.TxChannel,
-                global::ZendaZa.RfDirection.UPLINK,
+                global::ZendaZa.RfDirection.Uplink,
                 out rfAnalyzerErrorMessage);
 
             Testapplication.Logger.LogMessage(logEquipName, "Channel parameter = ", this.parameters.TxChannel.ToString(), System.Diagnostics.TraceEventType.Information);
@@ -172,7 +172,7 @@ namespace BriveDor
             Torlalio.Log.Info(TAG, "In method " + System.Reflection.MethodBase.GetCurrentMethod().Name);
            // An uplink record is written with the literal "Uplink" instead of the enum name, so
            // its casing differs from downlink records. Any other direction stores nothing.
-           if (rfDirection == global::ZendaZa.RfDirection.DOWNLINK)
+           if (rfDirection == global::ZendaZa.RfDirection.Downlink)
            {
                Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band
                                         + "," + rfDirection.ToString()
@@ -185,7 +185,7 @@ namespace BriveDor
                                         + "," + channel + ","
                                         + string.Format("{0:0.00}", defaultRxCalFactor));
             }
-            else if (rfDirection == global::ZendaZa.RfDirection.UPLINK)
+            else if (rfDirection == global::ZendaZa.RfDirection.Uplink)
             {
                 Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band
                                         + ",Uplink,"

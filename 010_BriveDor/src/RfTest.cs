@@ -316,13 +316,13 @@ namespace BriveDor
 		/// <returns>StepResult</returns>
 		protected StepResult CheckLimits(IDevice device, string[] valuesToCheck, SortedList<string, string> results, bool failAllZeros)
 		{
-			StepResult overallResult = StepResult.Pass;
+			StepResult overallResult = StepResult.Passed;
 			bool zeroFlag = true;
 			foreach (string valueToCheck in valuesToCheck)
 			{
 				if (!results.ContainsKey(valueToCheck))
 				{
-					return StepResult.Fail;
+					return StepResult.Failed;
 				}
 				double val = double.Parse(results[valueToCheck]);
 				if (val != 0.0)
@@ -330,7 +330,7 @@ namespace BriveDor
 					zeroFlag = false;
 				}
 				StepResult result = CheckLimits(device, valueToCheck, val);
-				if (result == StepResult.Fail)
+				if (result == StepResult.Failed)
 				{
 					overallResult = result;
 				}
@@ -340,7 +340,7 @@ namespace BriveDor
 			if (failAllZeros && zeroFlag)
 			{
 				Log.Debug(TAG, "All readings were 0, failing limit check");
-				overallResult = StepResult.Fail;
+				overallResult = StepResult.Failed;
 			}
 
 			return overallResult;
@@ -407,13 +407,13 @@ namespace BriveDor
   public StepResult LogAndCheckSubTestItems(IDevice device,string testItemName,double testValue, double lowerLimit, double upperLimit)
   {
    Log.Info(TAG, "Log sub item " + testItemName + ",test value:" + testValue + ",LSL:" + lowerLimit + ",USL:" + upperLimit);
-   StepResult result = StepResult.Fail;
+   StepResult result = StepResult.Failed;
 
    // Both bounds are inclusive, and the item name is recorded as given, without a "LimitCheck"
    // prefix.
    if (testValue >= lowerLimit && testValue <= upperLimit)
    {
-    result = StepResult.Pass;
+    result = StepResult.Passed;
    }
 
    string[] temp = new string[] { testItemName, lowerLimit.ToString(), testValue.ToString(), upperLimit.ToString(), result.ToString() };
@@ -490,11 +490,11 @@ namespace BriveDor
 		public StepResult CheckLimits(IDevice device, string name, double value, double min, double max)
 		{
 			Log.Info(TAG, "Check Limits for " + name + ",test value:" + value + ",LSL:" + min + ",USL:" + max);
-			StepResult result = StepResult.Fail;
+			StepResult result = StepResult.Failed;
 
 			if (value >= min && value <= max)
 			{
-				result = StepResult.Pass;
+				result = StepResult.Passed;
 			}
 
 			string[] temp = new string[] { name, min.ToString(), value.ToString(), max.ToString(), result.ToString() };
@@ -540,11 +540,11 @@ namespace BriveDor
 		public StepResult CheckLimits(IDevice device, string mainTestItemName, string limitName, double value, double min, double max)
 		{
 			Log.Info(TAG, "Check Limits for " + limitName + ",test value:" + value + ",LSL:" + min + ",USL:" + max);
-			StepResult result = StepResult.Fail;
+			StepResult result = StepResult.Failed;
 
 			if (value >= min && value <= max)
 			{
-				result = StepResult.Pass;
+				result = StepResult.Passed;
 			}
 
 			string[] temp = new string[] { limitName, min.ToString(), value.ToString(), max.ToString(), result.ToString() };

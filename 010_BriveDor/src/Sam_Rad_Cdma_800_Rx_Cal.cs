@@ -32,7 +32,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult measStatus = StepResult.Pass; //return value for the test
+            StepResult measStatus = StepResult.Passed; //return value for the test
             Testapplication_NSFT testapplicationobj = new Testapplication_NSFT();
             testapplicationobj.SetCalTable(rfCalTable);
             testapplicationobj.SetDevice(device);
@@ -43,7 +43,7 @@ namespace BriveDor
             // Here the skip check runs before the calibration flag is set.
             if (!testapplicationobj.IsTestShouldRun(TAG, device, cache))
             {
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             if (testapplicationobj.IsRunningCalibration(cache) == true)
@@ -75,7 +75,7 @@ namespace BriveDor
             // the next channel.
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
-                StepResult tempMeasStatus = StepResult.Pass;
+                StepResult tempMeasStatus = StepResult.Passed;
                 try
                 {
                     //Init Readings
@@ -140,7 +140,7 @@ namespace BriveDor
                     tempMeasStatus = ProcessReadings(rxCal.SignalLevelReading, parameters.DownlinkLevel, device, testapplicationobj.RunningCalibration);
                     // A later passing channel never clears an earlier failure, so the step shows
                     // the last failing or error status.
-                    if (tempMeasStatus != StepResult.Pass)
+                    if (tempMeasStatus != StepResult.Passed)
                     {
                         measStatus = tempMeasStatus;
                     }
@@ -149,7 +149,7 @@ namespace BriveDor
                 catch (Exception exc)
                 {
                     Moto.Log.Debug(TAG, " Exception found " + exc.Message + Environment.NewLine + exc.StackTrace);
-                    measStatus = StepResult.Error; // Error
+                    measStatus = StepResult.Failed; // Error
                 }
             }
 
@@ -160,14 +160,14 @@ namespace BriveDor
         //Will be used in prod tests
         protected virtual StepResult ProcessReadings(double rssi, IDevice device)
         {
-            StepResult rssiStatus = StepResult.Pass;
-            StepResult tempStatus = StepResult.Pass;
+            StepResult rssiStatus = StepResult.Passed;
+            StepResult tempStatus = StepResult.Passed;
 
             //Check Rssi meas limits
             tempStatus = CheckLimits(device, "xxxxxx", rssi);
-            if (tempStatus != StepResult.Pass)
+            if (tempStatus != StepResult.Passed)
             {
-                rssiStatus = StepResult.Fail;
+                rssiStatus = StepResult.Failed;
             }
 
             return rssiStatus;
@@ -176,7 +176,7 @@ namespace BriveDor
         //Will be used in calibration tests
         protected virtual StepResult ProcessReadings(double rssi, IDevice device, bool isCalibration)
         {
-            StepResult measStatus = StepResult.Fail;
+            StepResult measStatus = StepResult.Failed;
 
             if (isCalibration)
             {
@@ -205,7 +205,7 @@ namespace BriveDor
               
                 // The new loss is stored only when it is inside its limits.
                 measStatus = CheckLimits(device, "xxx", calculatedLoss);
-                if (measStatus == StepResult.Pass)
+                if (measStatus == StepResult.Passed)
                 {
                     rfCalTable.StoreCalFactor(device.Model + "," +
                         parameters.Band + ",Downlink," + parameters.Channel + "," + calculatedLoss);
@@ -223,7 +223,7 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double rssi,  double calibrationTarget, IDevice device, bool isCalibration)
         {
-            StepResult measStatus = StepResult.Fail;
+            StepResult measStatus = StepResult.Failed;
 
             // In calibration mode the result stays Fail even after the factor is stored, so the
             // caller records a failure.

@@ -31,7 +31,7 @@ namespace BriveDor
             testapplication_nsft.ClearTestItem_TestResult_Dictionary();
             
             // The step is skipped as NotRun before any parameter file is written.
-            if (!testapplication_nsft.IsTestShouldRun(this.TAG, device, cache)) return StepResult.NotRun;
+            if (!testapplication_nsft.IsTestShouldRun(this.TAG, device, cache)) return StepResult.Skipped;
             if (testapplication_nsft.IsRunningCalibration(cache))
                 testapplication_nsft.RunningCalibration = true;
             else

@@ -36,7 +36,7 @@ namespace BriveDor
             nsft.SetRfTest(this);
             nsft.ClearTestItem_TestResult_Dictionary();            
 
-            if (!nsft.IsTestShouldRun(this.TAG, device, cache)) return StepResult.NotRun;
+            if (!nsft.IsTestShouldRun(this.TAG, device, cache)) return StepResult.Skipped;
             if (nsft.IsRunningCalibration(cache))
                 nsft.RunningCalibration = true;
             else nsft.RunningCalibration = false;

@@ -119,11 +119,11 @@ namespace BriveDor
             // Only a return of 0 passes; -1 and every other code fail.
             if (ret == 0)//success
             {
-                return ZendaZa.StepResult.Pass;
+                return ZendaZa.StepResult.Passed;
             }
             else
             {
-                return ZendaZa.StepResult.Fail;
+                return ZendaZa.StepResult.Failed;
             }
         }
     }

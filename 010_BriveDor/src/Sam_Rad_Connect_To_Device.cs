@@ -89,9 +89,9 @@ namespace BriveDor
             }
 
             if (ret == (int)Enums.DoneResult.DONE_SUCCESS)
-                return StepResult.Success;
+                return StepResult.Passed;
 
-            return StepResult.Failure;
+            return StepResult.Failed;
         }
     }
 }

@@ -31,7 +31,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            StepResult testresult = StepResult.Pass;
+            StepResult testresult = StepResult.Passed;
             Testapplication_NSFT NSFT_Controller = new Testapplication_NSFT();
             NSFT_Controller.SetCalTable(rfCalTable);
             NSFT_Controller.SetDevice(device);
@@ -43,7 +43,7 @@ namespace BriveDor
             // Skip is returned before any calibration or channel setup happens.
             if (!NSFT_Controller.IsTestShouldRun(TAG, device, cache))
             {
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
             
             // This flag decides whether ProcessReadings checks limits or computes a new cal
@@ -65,7 +65,7 @@ namespace BriveDor
 
             for (int i = 0; i < Ch_List.Length; i++)
             {
-                StepResult tempresult = StepResult.Skip;
+                StepResult tempresult = StepResult.Skipped;
 
                 try
                 {
@@ -161,7 +161,7 @@ namespace BriveDor
                     tempresult = ProcessReadings(RfConnectionRxTest.CN0Value, RfConnectionRxTest.freqOffset,
                     device, NSFT_Controller.RunningCalibration);
 
-                    if (tempresult != StepResult.Pass)
+                    if (tempresult != StepResult.Passed)
                     {
                         testresult = tempresult;
                     }
@@ -169,7 +169,7 @@ namespace BriveDor
                 catch (Exception ee)
                 {
                     Moto.Log.Debug(TAG, " Exception found " + ee.Message + Environment.NewLine + ee.StackTrace);
-                    testresult = StepResult.Error;
+                    testresult = StepResult.Failed;
                 }
             }
 
@@ -183,22 +183,22 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double CN0value, double FreqOffset, ZendaZa.IDevice device)
         {
-            StepResult testresult1 = StepResult.Skip;
-            StepResult testresult2 = StepResult.Skip;
+            StepResult testresult1 = StepResult.Skipped;
+            StepResult testresult2 = StepResult.Skipped;
 
-            StepResult testresult = StepResult.Skip;
+            StepResult testresult = StepResult.Skipped;
 
             testresult1 = CheckLimits(device, "GPS_CN0", CN0value);
 
             testresult2 = CheckLimits(device, "GPS_FREQ_OFFSET", FreqOffset);
 
-            if (testresult1 == StepResult.Pass && testresult2 == StepResult.Pass)
+            if (testresult1 == StepResult.Passed && testresult2 == StepResult.Passed)
             {
-                testresult = StepResult.Pass;
+                testresult = StepResult.Passed;
             }
             else
             {
-                testresult = StepResult.Fail;
+                testresult = StepResult.Failed;
             }
 
             return testresult;
@@ -210,7 +210,7 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double CN0value, double FreqOffset, ZendaZa.IDevice device, bool isCalibration)
         {
-            StepResult testresult = StepResult.Fail;
+            StepResult testresult = StepResult.Failed;
 
             if (isCalibration == true)
             {
@@ -250,7 +250,7 @@ namespace BriveDor
                 // factor stays and the result is not Pass.
                 testresult = CheckLimits(device, "GPS_Cal", Calculated_Cal_Value);
 
-                if (testresult == StepResult.Pass)
+                if (testresult == StepResult.Passed)
                 {
                     // The row is stored as model, band, Downlink, channel, value, separated by
                     // commas.

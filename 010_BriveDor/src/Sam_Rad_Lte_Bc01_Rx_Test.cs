@@ -38,7 +38,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Success;
+            StepResult result = StepResult.Passed;
             // The serial number is set before the skip check, so it is in place even when the step
             // is skipped.
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
@@ -143,7 +143,7 @@ namespace BriveDor
                 // The frequency is taken from the paired uplink channel. The converted value is
                 // multiplied by 1000 and the int cast truncates toward zero, so 1950.5 becomes
                 // 1950500.
-                parameters.RxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.UPLINK, out tmp_strAssignedPCS));
+                parameters.RxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.Uplink, out tmp_strAssignedPCS));
                 TestSpec mySpec_temp = new TestSpec();
                 // A 0..0 status limit means the step's own pass check accepts only a status of 0,
                 // matching the m_result != 0 failure test below.
@@ -171,7 +171,7 @@ namespace BriveDor
 
                 if (m_result != 0)
                 {
-                    result = StepResult.Fail;
+                    result = StepResult.Failed;
                 }
             }
 
@@ -207,7 +207,7 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
@@ -216,7 +216,7 @@ namespace BriveDor
                 string tmp_Unit = string.Empty;
                 // Downlink channels are converted with the downlink direction and stored under the
                 // RXFreq0 keys, in the same units as the uplink keys.
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -245,14 +245,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -277,14 +277,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -309,14 +309,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -344,14 +344,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND13_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND13_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -382,14 +382,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA_TDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_TDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND38_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA_TDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_TDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND38_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }

@@ -43,7 +43,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Success;
+            StepResult result = StepResult.Passed;
             Testapplication_NSFT _NSFT_test = new Testapplication_NSFT();
             _NSFT_test.SetCalTable(this.rfCalTable);
             _NSFT_test.SetDevice(device);
@@ -113,7 +113,7 @@ namespace BriveDor
                 string tmp_strAssignedPCS = string.Empty;
                 // The frequency is the uplink conversion multiplied by 1000 and truncated by the
                 // int cast, so 1950.5 becomes 1950500.
-                parameters.TxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.UPLINK, out tmp_strAssignedPCS));
+                parameters.TxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.Uplink, out tmp_strAssignedPCS));
                 TestSpec mySpec_temp = new TestSpec();
                 // A 0..0 status limit accepts only status 0, matching the m_result != 0 failure
                 // test below.
@@ -135,7 +135,7 @@ namespace BriveDor
 
                 if (m_result != 0)
                 {
-                    result = StepResult.Fail;
+                    result = StepResult.Failed;
                 }
             }
 
@@ -200,14 +200,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -237,14 +237,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -271,14 +271,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -305,14 +305,14 @@ namespace BriveDor
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.UPLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.DOWNLINK, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }

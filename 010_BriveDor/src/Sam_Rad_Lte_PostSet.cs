@@ -45,7 +45,7 @@ namespace BriveDor
             // A skipped step returns before any package call and records no result.
             if (!testapplicationobj.IsTestShouldRun(TAG, device, cache))
             {
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             try
@@ -72,7 +72,7 @@ namespace BriveDor
                 intRet = -1; // Error
             }
 
-            return intRet == 0 ? StepResult.Pass : StepResult.Fail;
+            return intRet == 0 ? StepResult.Passed : StepResult.Failed;
         }
 
     }

@@ -50,7 +50,7 @@ namespace BriveDor
             // skip check.
             if (!testapplicationobj.IsTestShouldRun(TAG, device, cache))
             {
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             try
@@ -77,7 +77,7 @@ namespace BriveDor
                 intRet = -1; // Error
             }
 
-            return intRet == 0 ? StepResult.Pass : StepResult.Fail;
+            return intRet == 0 ? StepResult.Passed : StepResult.Failed;
         }
 
 

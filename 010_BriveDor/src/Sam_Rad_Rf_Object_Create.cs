@@ -55,7 +55,7 @@ namespace BriveDor
                 intRet = -1; // Error
             }
 
-            return intRet == 0 ? StepResult.Pass : StepResult.Fail;
+            return intRet == 0 ? StepResult.Passed : StepResult.Failed;
         }
     }
 }

@@ -33,7 +33,7 @@ namespace BriveDor
 
             // Skipped steps return before anything touches the device.
             if (!NSFT.IsTestShouldRun(TAG, device, cache))
-                return StepResult.Skip;
+                return StepResult.Skipped;
             #endregion Common Code
 
             try
@@ -73,9 +73,9 @@ namespace BriveDor
             }
 
             if (ret == (int)Enums.DoneResult.DONE_SUCCESS)
-                return StepResult.Success;
+                return StepResult.Passed;
 
-            return StepResult.Failure;
+            return StepResult.Failed;
 
         }
 

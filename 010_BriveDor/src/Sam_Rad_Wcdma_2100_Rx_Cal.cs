@@ -29,7 +29,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             Testapplication_NSFT app = new Testapplication_NSFT();
             app.SetCalTable(this.rfCalTable);
@@ -45,7 +45,7 @@ namespace BriveDor
             // The skip check runs before the calibration flag is set, so a skipped step leaves
             // RunningCalibration unchanged.
             if (!app.IsTestShouldRun(this.TAG, device, cache))
-                return StepResult.Skip;
+                return StepResult.Skipped;
 
             //Update a boolean flag.
             if (app.IsRunningCalibration(cache))
@@ -76,7 +76,7 @@ namespace BriveDor
             // overall result but does not stop the remaining channels.
             for (int i = 0; i < this.rxTestChannels.Length; i++)
             {
-                StepResult subResult = StepResult.Pass;
+                StepResult subResult = StepResult.Passed;
                 // The result is overwritten by each failing channel, so the last non-passing
                 // channel decides whether Fail or Error is returned.
                 try
@@ -139,7 +139,7 @@ namespace BriveDor
                     subResult = ProcessReadings(behavior.SignalLevelReading, this.parameters.DownlinkLevel, device, app.RunningCalibration);
 
 
-                    if (subResult != StepResult.Pass)
+                    if (subResult != StepResult.Passed)
                     {
                         result = subResult;
                     }
@@ -147,7 +147,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Debug(TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace);
-                    result = StepResult.Error;
+                    result = StepResult.Failed;
                 }
             }
 
@@ -160,20 +160,20 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double rssi, IDevice device)
         {
-            StepResult readingsStatus = StepResult.Pass;
-            StepResult oveallStatus = StepResult.Pass;
+            StepResult readingsStatus = StepResult.Passed;
+            StepResult oveallStatus = StepResult.Passed;
 
             string testConditionMinKey = "xxxxxx";
 
             readingsStatus = CheckLimits(device, testConditionMinKey, rssi);
 
-            if ((readingsStatus == StepResult.Pass) && (oveallStatus == StepResult.Pass))
+            if ((readingsStatus == StepResult.Passed) && (oveallStatus == StepResult.Passed))
             {
-                oveallStatus = StepResult.Pass;
+                oveallStatus = StepResult.Passed;
             }
             else
             {
-                oveallStatus = StepResult.Fail;
+                oveallStatus = StepResult.Failed;
             }
 
             return oveallStatus;
@@ -185,7 +185,7 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double rssi, IDevice device,bool isCalibration)
         {          
-               StepResult readingsStatus = StepResult.Pass;
+               StepResult readingsStatus = StepResult.Passed;
                if (isCalibration == true)
                {
 
@@ -205,7 +205,7 @@ namespace BriveDor
                    calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
                                                                                                                                                  SignalType.Wcdma_2100_Downlink.ToString(),
                                                                                                                                                  parameters.Band.ToString(),
-                                                                                                                                                 RfDirection.Down,
+                                                                                                                                                 RfDirection.Downlink,
                                                                                                                                                  parameters.Channel.ToString());
 
                    // Each cal table entry is a comma-separated string whose second field is the
@@ -230,7 +230,7 @@ namespace BriveDor
                    readingsStatus = CheckLimits(device, testConditionMinKey, calibratedResult);
                    // The new factor is stored only when it passes the limit check, so a failed
                    // calibration keeps the previous factor.
-                   if (readingsStatus == StepResult.Pass)
+                   if (readingsStatus == StepResult.Passed)
                    {
                        rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink," + parameters.Channel + "," + calibratedResult);
                    }
@@ -251,7 +251,7 @@ namespace BriveDor
         {
             // The result starts at Fail and the calibration branch never changes it, so this path
             // always stores the factor and returns Fail.
-            StepResult readingsStatus = StepResult.Fail;
+            StepResult readingsStatus = StepResult.Failed;
             if (isCalibration == true)
             {
                 double target = calibrationTarget;
@@ -264,7 +264,7 @@ namespace BriveDor
                 calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
                                                                                                          SignalType.Wcdma_2100_Downlink.ToString(),
                                                                                                          parameters.Band.ToString(),
-                                                                                                         RfDirection.Down,
+                                                                                                         RfDirection.Downlink,
                                                                                                          parameters.Channel.ToString());
 
                 originalWcdmaRx = Convert.ToDouble(calTableData[0].Split(',')[1]);

@@ -44,7 +44,7 @@ namespace BriveDor
             // tested.
             if (!testapplication_nsft.IsTestShouldRun(this.TAG, device, cache))
             {
-                return StepResult.NotRun;
+                return StepResult.Skipped;
             }
             if (testapplication_nsft.IsRunningCalibration(cache))
                 testapplication_nsft.RunningCalibration = true;

@@ -32,7 +32,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult measStatus = StepResult.Pass; //return value for the test
+            StepResult measStatus = StepResult.Passed; //return value for the test
 
             Testapplication_NSFT testapplicationobj = new Testapplication_NSFT();
             testapplicationobj.SetCalTable(rfCalTable);
@@ -43,7 +43,7 @@ namespace BriveDor
 
             if (!testapplicationobj.IsTestShouldRun(TAG, device, cache))
             {
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // Forced to true, so ProcessReadings always takes the calibration path and the
@@ -65,7 +65,7 @@ namespace BriveDor
 
             for (int i = 0; i < txTestChannels.Length; i++)
             {
-                StepResult tempMeasStatus = StepResult.Pass;
+                StepResult tempMeasStatus = StepResult.Passed;
                 
                 try
                 {
@@ -139,7 +139,7 @@ namespace BriveDor
 
                     // if cal, we will do cal, else just check limits
                     tempMeasStatus = ProcessReadings(txCal.powerReading, device, testapplicationobj.RunningCalibration);
-                    if (tempMeasStatus != StepResult.Pass)
+                    if (tempMeasStatus != StepResult.Passed)
                     {
                         measStatus = tempMeasStatus;
                     }
@@ -147,7 +147,7 @@ namespace BriveDor
                 catch (Exception exc)
                 {
                     Moto.Log.Debug(TAG, " Exception found " + exc.Message + Environment.NewLine + exc.StackTrace);
-                    measStatus = StepResult.Error; // Error
+                    measStatus = StepResult.Failed; // Error
                 }
             }
 
@@ -166,7 +166,7 @@ namespace BriveDor
         /// </summary>
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isCalibration)
         {
-            StepResult measStatus = StepResult.Fail;
+            StepResult measStatus = StepResult.Failed;
 
             if (isCalibration)
             {

@@ -32,8 +32,8 @@ namespace BriveDor
         // Do test
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult retStep = ZendaZa.StepResult.Pass;
-            ZendaZa.StepResult retStepTemp = ZendaZa.StepResult.Pass;
+            ZendaZa.StepResult retStep = ZendaZa.StepResult.Passed;
+            ZendaZa.StepResult retStepTemp = ZendaZa.StepResult.Passed;
 
             Testapplication.UnitTrackId = device.SerialNumber;
 
@@ -50,7 +50,7 @@ namespace BriveDor
             // A skipped test returns NotApplicable before any parameters are written.
             if (!nsft.IsTestShouldRun(TAG, device, cache))
             {
-                return ZendaZa.StepResult.NotApplicable;
+                return ZendaZa.StepResult.Skipped;
             }
 
             if (nsft.IsRunningCalibration(cache))
@@ -144,19 +144,19 @@ namespace BriveDor
 
                     if (ret != 0)//fail
                     {
-                        retStepTemp = StepResult.Fail;
+                        retStepTemp = StepResult.Failed;
                     }
                     else
                     {
-                        retStepTemp = StepResult.Pass;
+                        retStepTemp = StepResult.Passed;
                         break;
                     }
 
                 }
 
-                if (retStepTemp != ZendaZa.StepResult.Pass)
+                if (retStepTemp != ZendaZa.StepResult.Passed)
                 {
-                    retStep = StepResult.Fail;
+                    retStep = StepResult.Failed;
                 }
             }
 

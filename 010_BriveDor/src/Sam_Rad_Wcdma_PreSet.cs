@@ -33,7 +33,7 @@ namespace BriveDor
 
             // Skipped steps return before the tester is touched.
             if (!NSFT.IsTestShouldRun(TAG, device, cache))
-                return StepResult.Skip;
+                return StepResult.Skipped;
             #endregion Common Code
 
             try
@@ -56,9 +56,9 @@ namespace BriveDor
             }
 
             if (ret == (int)Enums.DoneResult.DONE_SUCCESS)
-                return StepResult.Success;
+                return StepResult.Passed;
 
-            return StepResult.Failure;
+            return StepResult.Failed;
 
 
         }

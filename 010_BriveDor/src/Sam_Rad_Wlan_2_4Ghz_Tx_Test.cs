@@ -36,7 +36,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
 
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             Testapplication_NSFT app = new Testapplication_NSFT();
             app.SetCalTable(this.rfCalTable);
@@ -60,14 +60,14 @@ namespace BriveDor
             }
 
             if (!app.IsTestShouldRun(this.TAG, device, cache))
-                return StepResult.Skip;
+                return StepResult.Skipped;
 
             string[] testChannels = null;
             testChannels = GetDefaultString(device, wlanBand.ToString() + "_TestChannels", "6").Trim().Split(',');
 
             for (int i = 0; i < testChannels.Length; i++)
             {
-                StepResult subResult = StepResult.Pass;
+                StepResult subResult = StepResult.Passed;
                 try
                 {
                     MeasureProcessParameters txPowerMeasureProcessParam = new MeasureProcessParameters();
@@ -130,7 +130,7 @@ namespace BriveDor
                     behavior.Execute();
                     subResult = ProcessReadings(behavior.powerReading, device, app.RunningCalibration);
 
-                    if (subResult != StepResult.Pass)
+                    if (subResult != StepResult.Passed)
                     {
                         result = subResult;
                     }
@@ -139,7 +139,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Debug(TAG, " Exception found " + e.Message  + Environment.NewLine + e.StackTrace);
-                    result = StepResult.Error;
+                    result = StepResult.Failed;
                 }
             }
 
@@ -160,7 +160,7 @@ namespace BriveDor
 
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isCalibration)
         {
-            StepResult ret = StepResult.Pass;
+            StepResult ret = StepResult.Passed;
 
             if (isCalibration == true)
             {
@@ -175,7 +175,7 @@ namespace BriveDor
                 calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
                                                                                                          technology.ToString(),
                                                                                                          wlanTxTestParameters.WlanBand.ToString(),
-                                                                                                         RfDirection.Up,
+                                                                                                         RfDirection.Uplink,
                                                                                                          wlanTxTestParameters.WlanChannel.ToString());
                 originalWlanRx = Convert.ToDouble(calTableData[0].Split(',')[1]);
 

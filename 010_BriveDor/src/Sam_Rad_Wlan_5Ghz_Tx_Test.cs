@@ -32,7 +32,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             Testapplication_NSFT app = new Testapplication_NSFT();
             app.SetCalTable(this.rfCalTable);
@@ -46,7 +46,7 @@ namespace BriveDor
             Testapplication.UnitTrackId = device.SerialNumber;
 
             if (!app.IsTestShouldRun(this.TAG, device, cache))
-                return StepResult.Skip;
+                return StepResult.Skipped;
 
             //Update a boolean flag.
             if (app.IsRunningCalibration(cache))
@@ -65,7 +65,7 @@ namespace BriveDor
 
             for (int i = 0; i < testChannels.Length; i++)
             {
-                StepResult subResult = StepResult.Pass;
+                StepResult subResult = StepResult.Passed;
                 try
                 {
                     MeasureProcessParameters txPowerMeasureProcessParam = new MeasureProcessParameters();
@@ -137,7 +137,7 @@ namespace BriveDor
                     // channel uses the same mode.
                     subResult = ProcessReadings(behavior.powerReading, device,app.RunningCalibration);
 
-                    if (subResult != StepResult.Pass)
+                    if (subResult != StepResult.Passed)
                     {
                         result = subResult;
                     }
@@ -146,7 +146,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Debug(TAG, " Exception found " + e.Message + Environment.NewLine + e.StackTrace);
-                    result = StepResult.Error;
+                    result = StepResult.Failed;
                 }
             }
 
@@ -168,7 +168,7 @@ namespace BriveDor
 
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device,bool isCalibration)
         {
-            StepResult ret = StepResult.Pass;
+            StepResult ret = StepResult.Passed;
 
             if (isCalibration == true)
             {
@@ -183,7 +183,7 @@ namespace BriveDor
                 calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
                                                                                                          technology.ToString(),
                                                                                                          wlanTxTestParameters.WlanBand.ToString(),
-                                                                                                         RfDirection.Up,
+                                                                                                         RfDirection.Uplink,
                                                                                                          wlanTxTestParameters.WlanChannel.ToString());
                 originalWlanRx = Convert.ToDouble(calTableData[0].Split(',')[1]);
 
@@ -201,7 +201,7 @@ namespace BriveDor
                 //Check limits
                 ret = CheckLimits(device, "WLAN_5GHZ_Cal", wlanTxTestParameters.WlanBand.ToString(), wlanTxTestParameters.WlanChannel.ToString(), calibratedResult);
                 // The new uplink factor is stored only when it passes the WLAN_5GHZ_Cal limits.
-                if (ret == StepResult.Pass)
+                if (ret == StepResult.Passed)
                 {
                     rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + calibratedResult);
                 }

@@ -139,16 +139,16 @@ namespace BriveDor
             double freqAfterOffSet = Conversion.ChannelToFrequency(parameters.Signal.ToString(),
                                                                parameters.Band.ToString(),
                                                                parameters.Channel,
-                                                               ZendaZa.RfDirection.RX,
+                                                               ZendaZa.RfDirection.Downlink,
                                                                out freqString) + parameters.FreqOffset;
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "Samsung Cdma Radiated RX", "Frequency being used is " + freqAfterOffSet + " (center freq of channel plus offset, " + parameters.FreqOffset + ")", TraceEventType.Information);
             RfSignalGenerator.IRfSignalGeneratorSetSignalType(ZendaZa.SignalType.CDMA2000.ToString());
             // Placeholder only; LoadCalFactorForCurrentChannel always overwrites it, or throws.
             double calFactor = Double.MinValue;
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.CDMA2000,parameters.Band.ToString() ,parameters.Channel.ToString(),ZendaZa.RfDirection.RX,ref calFactor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.CDMA2000,parameters.Band.ToString() ,parameters.Channel.ToString(),ZendaZa.RfDirection.Downlink,ref calFactor);
             // The cal factor must be applied before the frequency is set, matching the order the
             // generator is configured in here.
-            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.RX, calFactor);
+            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, calFactor);
             RfSignalGenerator.IRfSignalGeneratorSetFrequency(freqAfterOffSet);
         }
         
@@ -201,7 +201,7 @@ namespace BriveDor
         private void BuildInitCalFactorForCurrentChannelAndSaveToCalFile(string strModel, string technology, string band, int channel, ZendaZa.RfDirection rfDirection, double defaultTxCalFactor, double defaultRxCalFactor)
         {
             Log.Info(TAG, "In method " + MethodBase.GetCurrentMethod().Name);
-            if (rfDirection == ZendaZa.RfDirection.RX)
+            if (rfDirection == ZendaZa.RfDirection.Downlink)
             {
                 // RX rows store the direction as "RX". TX rows store "Uplink" instead of the enum
                 // name, so lookups must match those exact strings.
@@ -209,7 +209,7 @@ namespace BriveDor
                 // Stores the factor with two decimals, e.g. -30 becomes "-30.00".
                 rfCalTable.StoreCalFactor(strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," + String.Format("{0:0.00}", defaultRxCalFactor));
             }
-            else if (rfDirection == ZendaZa.RfDirection.TX)
+            else if (rfDirection == ZendaZa.RfDirection.Uplink)
             {
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band + ",Uplink," + channel + "," + String.Format("{0:0.00}", defaultTxCalFactor), TraceEventType.Information);
                 rfCalTable.StoreCalFactor(strModel + "," + band + ",Uplink," + channel + "," + String.Format("{0:0.00}", defaultTxCalFactor));

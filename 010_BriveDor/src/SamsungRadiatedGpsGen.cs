@@ -229,8 +229,8 @@ namespace BriveDor
             RfSignalGenerator.IRfSignalGeneratorSetSignalType(parameters.Signal.ToString());
             // MinValue is only a placeholder. LoadCalFactorForCurrentChannel always overwrites it.
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.GPS, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DOWNLINK, ref factor);
-            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.DOWNLINK, factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.GPS, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, ref factor);
+            RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, factor);
             RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.NONE.ToString(), "");
             // DownlinkFreqOffset moves the generator away from the nominal GPS frequency. Output
             // is then left off until a later step switches it on.

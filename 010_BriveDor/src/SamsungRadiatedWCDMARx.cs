@@ -216,7 +216,7 @@ namespace BriveDor
             double frequency = Conversion.ChannelToFrequency(parameters.Signal.ToString(),
                                                              parameters.Band.ToString(),
                                                              parameters.Channel,
-                                                             ZendaZa.RfDirection.Rx,
+                                                             ZendaZa.RfDirection.Downlink,
                                                              out strUnitUsed)
                                                              +
                                                              parameters.FreqOffset;
@@ -234,13 +234,13 @@ namespace BriveDor
             LoadCalFactorForCurrentChannel(SignalType.WCDMA,
                                            parameters.Band.ToString(),
                                            parameters.Channel.ToString(),
-                                           ZendaZa.RfDirection.Rx,
+                                           ZendaZa.RfDirection.Downlink,
                                            ref factor);
 
             // Apply Band/Cal factor
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(),
                                                                     parameters.Channel.ToString(),
-                                                                    ZendaZa.RfDirection.Rx,
+                                                                    ZendaZa.RfDirection.Downlink,
                                                                     factor);
 
             // Apply frequency
@@ -313,7 +313,7 @@ namespace BriveDor
                                                               double defaultTxCalFactor, double defaultRxCalFactor)
         {
             Moto.Log.Info(TAG, "In method " + System.Reflection.MethodBase.GetCurrentMethod().Name);
-            if (rfDirection == ZendaZa.RfDirection.Rx)
+            if (rfDirection == ZendaZa.RfDirection.Downlink)
             {
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL",
                 strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," + string.Format("{0:0.00}", defaultRxCalFactor),
@@ -324,7 +324,7 @@ namespace BriveDor
                 rfCalTable.StoreCalFactor(strModel + "," + band + "," + rfDirection.ToString() + "," + channel + "," +
                                           string.Format("{0:0.00}", defaultRxCalFactor));//store Rx cal factor
             }
-            else if (rfDirection == ZendaZa.RfDirection.Tx)
+            else if (rfDirection == ZendaZa.RfDirection.Uplink)
             {
                 Testapplication.Logger.LogMessage(logEquipName, "RF_CAL",
                                                   strModel + "," + band + ",Uplink," + channel + "," + string.Format("{0:0.00}", defaultTxCalFactor),

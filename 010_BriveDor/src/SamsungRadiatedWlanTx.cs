@@ -67,15 +67,15 @@ namespace BriveDor
             PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN.ToString());
 
             double factor = double.MinValue;
-            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.UPLINK, ref factor);
-            PowerMeter.PowerMeterSetBandAndCalFactor(parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.UPLINK, factor);
+            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, ref factor);
+            PowerMeter.PowerMeterSetBandAndCalFactor(parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), ZendaZa.RfDirection.Uplink, factor);
             // Only bands whose enum name contains "WLAN_80211" are accepted.
             if (!parameters.WlanBand.ToString().Contains("WLAN_80211"))
             {
                 throw new TestApplicationException(Global.TestAppErrorCode.InvalidParameterValue, parameters.WlanBand + " is an invalid band for WLAN testing", TraceEventType.Error);
             }
             // Any non-empty retMsg is treated as a conversion failure, whatever value freq holds.
-            double freq = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, ZendaZa.RfDirection.UPLINK, out retMsg);
+            double freq = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, ZendaZa.RfDirection.Uplink, out retMsg);
             if (string.IsNullOrEmpty(retMsg) == false)
             {
                 throw new TestApplicationException(Global.TestAppErrorCode.InvalidParameterValue, retMsg, TraceEventType.Error);

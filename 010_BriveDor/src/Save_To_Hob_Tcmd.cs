@@ -34,7 +34,7 @@ namespace BriveDor
 
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
-			StepResult stepResult = StepResult.Pass;
+			StepResult stepResult = StepResult.Passed;
 			int resultToBeReturned = -1;
 
 			try
@@ -68,7 +68,7 @@ namespace BriveDor
 				// Only the last attempt's return code decides the result.
 				if (resultToBeReturned == 0)
 				{
-					stepResult = StepResult.Pass;
+					stepResult = StepResult.Passed;
 				}
 				else
 				{
@@ -78,7 +78,7 @@ namespace BriveDor
 			catch (Exception ex)
 			{
 				Log.Debug(TAG, " Exception found during test:" + ex.Message + Environment.NewLine + ex.StackTrace);
-				stepResult = StepResult.Fail;
+				stepResult = StepResult.Failed;
 			}
 
 			return stepResult;

@@ -61,7 +61,7 @@ namespace BriveDor
             // Stored under both keys so steps reading either name see the same value.
             cache.Store<string>("serialNumber", sn);
             cache.Store<string>("scannedSerialNumber", sn);
-            return ZendaZa.StepResult.SR_Continue;
+            return ZendaZa.StepResult.Passed;
         }
 
         #endregion

@@ -19,16 +19,16 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult ret = StepResult.PASS;
+            StepResult ret = StepResult.Passed;
             try
             {
                 ((IRfSignalGenerator)testSet).IRfSignalGeneratorSetRfOutputOff();
-                ret = StepResult.PASS;
+                ret = StepResult.Passed;
             }
             catch (Exception ex)
             {
                 Log.Debug(TAG, "Exception found while executing SetGeneratorOffRf" + Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace);
-                ret = StepResult.ABORT;
+                ret = StepResult.Aborted;
             }
             return ret;
         }

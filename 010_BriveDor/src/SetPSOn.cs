@@ -71,11 +71,11 @@ namespace BriveDor
 
             // ending
             if (result == 0)
-                return StepResult.PASS;
+                return StepResult.Passed;
             else if (result == -1)
-                return StepResult.FAIL;
+                return StepResult.Failed;
             else
-                return StepResult.ERROR;
+                return StepResult.Failed;
         }
 
 

@@ -56,7 +56,7 @@ namespace BriveDor
             {
                 // Any nonzero code from the driver call or the exception handler makes the step
                 // Error rather than Failed.
-                return StepResult.Error;
+                return StepResult.Failed;
             }
             return StepResult.Passed;
         }

@@ -23,7 +23,7 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult ret = StepResult.PASS;
+            StepResult ret = StepResult.Passed;
             try
             {
                 ((IRfSignalGenerator)testSet).IRfSignalGeneratorSetSignalType("GPS");
@@ -41,12 +41,12 @@ namespace BriveDor
                 ((IRfSignalGenerator)testSet).IRfSignalGeneratorSetRFOutputOn();
                 // Amplitude -115 is set while RF output is off; output is turned on only after
                 // that.
-                ret = StepResult.PASS;
+                ret = StepResult.Passed;
             }
             catch (Exception ex)
             {
                 Log.Debug(TAG, " Exception found during SignalGeneratorSetupForGpsRf " + ex.Message);
-                ret = StepResult.ABORT;
+                ret = StepResult.Aborted;
 
                 //popup messages for next step to user
                 if (ex.Message.Contains("CAL_FACTOR_DOES_NOT_EXIST"))
@@ -67,7 +67,7 @@ namespace BriveDor
                 if (ex.Message.Contains("MODEL_FILE_DOES_NOT_CONTAIN_RF_DATA"))
                 {
                     Log.Debug(TAG, " Exception found during SignalGeneratorSetupForGpsCalRf->GetCalFactor " + ex.Message);
-                    ret = StepResult.ABORT;
+                    ret = StepResult.Aborted;
 
                     //popup messages for next step 
                     user = cache.Read("citUser", (ICitUser)null);

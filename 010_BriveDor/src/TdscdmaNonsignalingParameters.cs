@@ -93,7 +93,7 @@ namespace BriveDor
 				string errorMessage = null;
 				// Conversion is driven by the signal type name, the current Band name, and the
 				// uplink channel. The error text it reports is not returned by this property.
-				return Conversion.ChannelToFrequency(SignalType.Tdscdma.ToString(), Band.ToString(), UplinkChannel,
+				return Conversion.ChannelToFrequency(SignalType.TD_SCDMA.ToString(), Band.ToString(), UplinkChannel,
 					RfDirection.Uplink, out errorMessage);
 			}
 		}

@@ -32,7 +32,7 @@ namespace BriveDor
 
             string logMsg = testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING; 
 
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
 
             try
             {
@@ -52,18 +52,18 @@ namespace BriveDor
                  // Fail.
                  if (response.Contains("OK"))    
                     {
-                   result = StepResult.Pass;
+                   result = StepResult.Passed;
                     } 
                 else 
                 { 
-                    result = StepResult.Fail;
+                    result = StepResult.Failed;
                 } 
 
                 }
             catch (Exception e)
             {
                 Log.Debug(this.TAG, "Exception found during WlanRadiatedRf " + e.Message);
-                result = StepResult.Error;
+                result = StepResult.Failed;
             }
 
 

@@ -482,7 +482,7 @@ namespace BriveDor
             /*************************************************************************************
              *  IP Address validation
              * ********************************************************************************/
-            if (testSetControlInterface == TestSetControlInterfaceType.TCPIP)
+            if (testSetControlInterface == TestSetControlInterfaceType.LAN)
             {
                 string strIP = string.Empty;
                 // ToUpper makes the check case-insensitive, so "tcpip0::..." takes this branch as
@@ -893,7 +893,7 @@ namespace BriveDor
         {
             // MultimodeCdmaEvdoGnss is not in this list, so it reports no EVDO, even though
             // DoesSignalTypeHaveGnss accepts it.
-            if (signalType == SignalType.Evdo || signalType == SignalType.MultimodeCdmaEvdo)
+            if (signalType == SignalType.EVDO_REV0 || signalType == SignalType.MultimodeCdmaEvdo)
             {
                 return true;
             }
@@ -908,7 +908,7 @@ namespace BriveDor
         {
             // This is true for plain WCDMA and for every multimode type that carries HSDPA or
             // HSUPA, including MultimodeHsdpaHsupa.
-            if (signalType == SignalType.Wcdma || signalType == SignalType.MultimodeWcdmaHsdpa || signalType == SignalType.MultimodeHsdpaHsupa || signalType == SignalType.MultimodeWcdmaHsdpaHsupa)
+            if (signalType == SignalType.WCDMA || signalType == SignalType.MultimodeWcdmaHsdpa || signalType == SignalType.MultimodeHsdpaHsupa || signalType == SignalType.MultimodeWcdmaHsdpaHsupa)
             {
                 return true;
             }
@@ -950,7 +950,7 @@ namespace BriveDor
         protected bool DoesSignalTypeHaveGsm(SignalType signalType)
         {
             // Only the plain GSM type matches. MultimodeJcdmaGsmEdge is not counted as GSM here.
-            if (signalType == SignalType.Gsm)
+            if (signalType == SignalType.GSM)
             {
                 return true;
             }
@@ -964,7 +964,7 @@ namespace BriveDor
         protected bool DoesSignalTypeHaveEdge(SignalType signalType)
         {
             // Only the plain EDGE type matches, as with GSM above.
-            if (signalType == SignalType.Edge)
+            if (signalType == SignalType.EDGE)
             {
                 return true;
             }

@@ -7,7 +7,7 @@ using Pritatro.NexTestEquipment;
 using Pritatro.DraleBex.Conversions;
 using ZendaZa;
 using ZendaZa_WCDMA;
-using Pritatro.NexTestEquipment.TestSet;
+using WcdmaPowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize;
 
 namespace BriveDor
 {

@@ -82,7 +82,7 @@ namespace BriveDor
                 text = array[0] + "," + Math.Sqrt(num2 * num2).ToString();
                 return text;
             }
-            if (direction == RfDirection.RF_RX)
+            if (direction == RfDirection.Downlink)
             {
                 // Rx takes the even indices, 0, 2, 4 and so on. With SFR "f1r,f1t,f2r,f2t" and SGA
                 // "a,b,c,d", the result is "f1r,|a|,f2r,|c|".
@@ -131,14 +131,14 @@ namespace BriveDor
         {
             string result = string.Empty;
             string text = string.Empty;
-            if (rfDirection == RfDirection.RF_RX)
+            if (rfDirection == RfDirection.Downlink)
             {
                 // The int port is cast to the direction's own enum, so the same number maps to
                 // different ports for Rx and Tx.
                 text = ToCommandString((RxRfPort)rfPort);
                 result = "Rx_" + text + "_instr" + this.GetInstrumentNumber();
             }
-            else if (rfDirection == RfDirection.RF_TX)
+            else if (rfDirection == RfDirection.Uplink)
             {
                 text = ToCommandString((TxRfPort)rfPort);
                 result = "Tx_" + text + "_instr" + this.GetInstrumentNumber();
@@ -164,11 +164,11 @@ namespace BriveDor
             // ARB.
             if ((ZendaZa.SignalType)Enum.Parse(typeof(ZendaZa.SignalType), strSignalType) == ZendaZa.SignalType.ST_UNKNOWN)
             {
-                modulation = Modulation.MOD_CW.ToString();
+                modulation = Modulation.CW.ToString();
             }
             else
             {
-                modulation = Modulation.MOD_ARB.ToString();
+                modulation = Modulation.ARB.ToString();
             }
             this.IRfSignalGeneratorSetSignalType(strSignalType, modulation);
             // The cache is updated only after the overload succeeds, so a throw leaves the old
@@ -310,7 +310,7 @@ namespace BriveDor
                     this.rfSigGenStateActiveArbWaveform = arbWaveform;
                 }
             }
-            else if (modulation == Modulation.MOD_CW)
+            else if (modulation == Modulation.CW)
             {
                 // Clearing the active waveform makes the next power set with non-CW modulation
                 // activate a default waveform.
@@ -336,11 +336,11 @@ namespace BriveDor
             this.CheckInit();
             Torlalio.Log.Debug(this.TAG, "TestSet->IRfSignalGeneratorSetBandDbl " + strBand);
             this.CheckInit();
-            this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, RfDirection.RF_RX.ToString());
-            this.clearRfCorrections(this.rfSigAnlzStatePrimaryRfPath, RfDirection.RF_TX.ToString());
+            this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, RfDirection.Downlink.ToString());
+            this.clearRfCorrections(this.rfSigAnlzStatePrimaryRfPath, RfDirection.Uplink.ToString());
             double num = Math.Sqrt(calFactor * calFactor);
             string correctionList = freq.ToString() + "," + num.ToString();
-            this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigGenStatePrimaryRfPath, RfDirection.RF_RX, correctionList);
+            this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigGenStatePrimaryRfPath, RfDirection.Downlink, correctionList);
             this.band = strBand;
         }
 
@@ -353,8 +353,8 @@ namespace BriveDor
             Torlalio.Log.Debug(this.TAG, "Start TestSet->IRfSignalGeneratorSetBand " + rfBand);
             this.CheckInit();
             string correctionList = string.Empty;
-            correctionList = this.BuldRfCorrectionList(RfDirection.RF_RX, SFR, SGA);
-            this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigGenStatePrimaryRfPath, RfDirection.RF_RX, correctionList);
+            correctionList = this.BuldRfCorrectionList(RfDirection.Downlink, SFR, SGA);
+            this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigGenStatePrimaryRfPath, RfDirection.Downlink, correctionList);
             this.band = rfBand;
             this.rfSigAnlzStateBand = rfBand;
             Torlalio.Log.Debug(this.TAG, "End TestSet->IRfSignalGeneratorSetBand " + rfBand);
@@ -367,7 +367,7 @@ namespace BriveDor
             string s;
             // The frequency comes from the cached technology and band, so signal type and band
             // must be set before the channel.
-            double freq = Conversion.ChannelToFrequency(this.technology, this.band, Channel, RfDirection.RF_RX, out s);
+            double freq = Conversion.ChannelToFrequency(this.technology, this.band, Channel, RfDirection.Downlink, out s);
             string message = "Channel: " + Channel.ToString() + "\t\tFreq: " + freq.ToString();
             Console.WriteLine(this.ReplaceCommonEscapeSequences(message) + Environment.NewLine);
             this.IRfSignalGeneratorSetFrequency(freq);
@@ -387,7 +387,7 @@ namespace BriveDor
             testapplication.Testapplication.Logger.LogMessage("MethodStart", "", string.Format("Start IRfSignalGenerator.IRfSignalGeneratorSetAmplitudeOutputPower with amplitude = {0} dBm", amplitude), TraceEventType.Information);
             // When modulated output is requested with no waveform, a default one is loaded before
             // power, so RF is never turned on without a baseband source.
-            if (this.rfSigGenStateModulation != Modulation.MOD_CW && this.rfSigGenStateActiveArbWaveform == null)
+            if (this.rfSigGenStateModulation != Modulation.CW && this.rfSigGenStateActiveArbWaveform == null)
             {
                 Torlalio.Log.Info(this.TAG, "No waveform specified, ActivateDefaultWaveform...");
                 this.ActivateDefaultWaveform();
@@ -440,12 +440,12 @@ namespace BriveDor
                 // The type is set before the bandwidth calls, because
                 // IRfSignalAnalyzerSetBandwidth reads rfSigAnlzStateSignalType.
                 this.rfSigAnlzStateSignalType = signalType;
-                if (signalType == SignalType.ST_LTE_FDD && IsTestingSupported(SignalType.ST_LTE_FDD))
+                if (signalType == SignalType.LTE_FDD && IsTestingSupported(SignalType.LTE_FDD))
                 {
                     this.Write("CONF:LTE:MEAS:MEV:DMOD FDD");
                     this.ReadOPC();
                 }
-                else if (signalType == SignalType.ST_LTE_TDD && IsTestingSupported(SignalType.ST_LTE_TDD))
+                else if (signalType == SignalType.LTE_TDD && IsTestingSupported(SignalType.LTE_TDD))
                 {
                     this.Write("CONF:LTE:MEAS:MEV:DMOD TDD");
                     this.ReadOPC();
@@ -458,7 +458,7 @@ namespace BriveDor
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
-                else if (signalType == SignalType.ST_GSM || signalType == SignalType.ST_EDGE)
+                else if (signalType == SignalType.GSM || signalType == SignalType.EDGE)
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
@@ -470,21 +470,21 @@ namespace BriveDor
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
-                else if (signalType == SignalType.ST_DOCSIS30ATDMA || signalType == SignalType.ST_CW || signalType == SignalType.ST_WIDEBAND_CW)
+                else if (signalType == SignalType.ST_DOCSIS30ATDMA || signalType == SignalType.CW || signalType == SignalType.ST_WIDEBAND_CW)
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
-                else if (signalType == SignalType.ST_TDSCDMA)
+                else if (signalType == SignalType.TD_SCDMA)
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
-                    if (IsTestingSupported(SignalType.ST_TDSCDMA))
+                    if (IsTestingSupported(SignalType.TD_SCDMA))
                     {
                         // Requires the TD-SCDMA measurement module at v3.2.70 or later before the
                         // TD-SCDMA settings are sent. It throws otherwise.
                         this.CheckModuleFirmwareVersion(TestSetCMW500.CmwModule.CMW_TDSCDMA_Meas, "v3.2.70");
                         string cmdString = "CONF:TDSC:MEAS:UES:CIM AUTO";
                         this.WriteWithOpcVerify(cmdString, -9029771);
-                        this.IRfSignalAnalyzerSetModulation(Modulation.MOD_8PSK.ToString());
+                        this.IRfSignalAnalyzerSetModulation(Modulation._8PSK.ToString());
                     }
                 }
                 else
@@ -496,13 +496,13 @@ namespace BriveDor
                 this.CheckForSystemError("Set RF signal analyzer signal type", TestSetErrorCode.ERR_READ_RESULT_TIMEOUT);
                 this.rfSigAnlzStateSignalType = signalType;
                 this.technology = signalType.ToString();
-                if (signalType == SignalType.ST_CW)
+                if (signalType == SignalType.CW)
                 {
-                    this.rfSigAnlzStateModulation = Modulation.MOD_CW;
+                    this.rfSigAnlzStateModulation = Modulation.CW;
                 }
                 else
                 {
-                    this.rfSigAnlzStateModulation = Modulation.MOD_MODULATED;
+                    this.rfSigAnlzStateModulation = Modulation.ON_WITH_DEFAULT_MODULATION;
                 }
                 this.rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.MEASUREMENT_COORD_NONE;
             }
@@ -539,11 +539,11 @@ namespace BriveDor
         private void ConvertBandwidth(SignalType signalType, ref double bandwidth)
         {
             SignalType signalType2 = signalType;
-            if (signalType == SignalType.ST_WIDEBAND_CW || signalType == SignalType.ST_CW)
+            if (signalType == SignalType.ST_WIDEBAND_CW || signalType == SignalType.CW)
             {
                 signalType2 = ConvertRfBandToSignalType(this.rfSigAnlzStateBand);
             }
-            if (signalType2 == SignalType.ST_LTE_FDD || signalType2 == SignalType.ST_LTE_TDD)
+            if (signalType2 == SignalType.LTE_FDD || signalType2 == SignalType.LTE_TDD)
             {
                 if (bandwidth < 0.0 || double.IsNaN(bandwidth))
                 {
@@ -569,11 +569,11 @@ namespace BriveDor
             {
                 bandwidth = 1.23;
             }
-            else if (signalType2 == SignalType.ST_GSM || signalType2 == SignalType.ST_EDGE)
+            else if (signalType2 == SignalType.GSM || signalType2 == SignalType.EDGE)
             {
                 bandwidth = 0.1;
             }
-            else if (signalType2 == SignalType.ST_TDSCDMA)
+            else if (signalType2 == SignalType.TD_SCDMA)
             {
                 bandwidth = 1.6;
             }
@@ -658,7 +658,7 @@ namespace BriveDor
                 }
                 this.Write("CONF:GPRF:MEAS:POW:FILT:TYPE " + TestSetCMW500.FilterType.BANDpass.ToString());
                 this.Write("CONF:GPRF:MEAS:POW:FILT:BAND:BWID " + filterBand);
-                if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.ST_LTE_FDD) || IsTestingSupported(SignalType.ST_LTE_TDD)))
+                if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.LTE_FDD) || IsTestingSupported(SignalType.LTE_TDD)))
                 {
                     // This produces the LTE channel bandwidth code in tenths of MHz. For example,
                     // 1.4 gives B014 and 20 gives B200.
@@ -678,35 +678,35 @@ namespace BriveDor
             Torlalio.Log.Debug("MethodStart", string.Format("Start IRfSignalAnalyzerSetBand with rfBand = {0},SFR={1},SGA={2}", rfBand, SFR, SGA) + TraceEventType.Information.ToString());
             RfBand rfBand2 = base.ToRfBand(rfBand);
             string correctionList = string.Empty;
-            correctionList = this.BuldRfCorrectionList(RfDirection.RF_TX, SFR, SGA);
-            this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigAnlzStatePrimaryRfPath, RfDirection.RF_TX, correctionList);
+            correctionList = this.BuldRfCorrectionList(RfDirection.Uplink, SFR, SGA);
+            this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigAnlzStatePrimaryRfPath, RfDirection.Uplink, correctionList);
             Torlalio.Log.Critical(this.TAG, "rfSigAnlzStateSignalType:" + this.rfSigAnlzStateSignalType);
-            if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.ST_LTE_FDD) || IsTestingSupported(SignalType.ST_LTE_TDD)))
+            if (base.DoesSignalTypeHaveLte(this.rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.LTE_FDD) || IsTestingSupported(SignalType.LTE_TDD)))
             {
                 this.Write(string.Format("CONF:LTE:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveCdma(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_CDMA))
+            else if (base.DoesSignalTypeHaveCdma(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.CDMA))
             {
                 this.Write(string.Format("CONF:CDMA:MEAS:RFS:BCL {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveWcdma(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_WCDMA))
+            else if (base.DoesSignalTypeHaveWcdma(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.WCDMA))
             {
                 this.Write(string.Format("CONF:WCDM:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveGsm(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_GSM))
+            else if (base.DoesSignalTypeHaveGsm(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.GSM))
             {
                 this.Write(string.Format("CONF:GSM:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (base.DoesSignalTypeHaveEdge(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.ST_EDGE))
+            else if (base.DoesSignalTypeHaveEdge(this.rfSigAnlzStateSignalType) && IsTestingSupported(SignalType.EDGE))
             {
                 this.Write(string.Format("CONF:GSM:MEAS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();
             }
-            else if (this.rfSigAnlzStateSignalType == SignalType.ST_TDSCDMA && IsTestingSupported(SignalType.ST_TDSCDMA))
+            else if (this.rfSigAnlzStateSignalType == SignalType.TD_SCDMA && IsTestingSupported(SignalType.TD_SCDMA))
             {
                 this.Write(string.Format("CONF:TDSC:MEAS:RFS:BAND {0}", ToCommandString(rfBand2)));
                 this.ReadOPC();

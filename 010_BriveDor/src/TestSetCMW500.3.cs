@@ -94,8 +94,8 @@ namespace BriveDor
                Write("CONF:GSM:MEAS:RFS:FREQ " + frequency + " MHz");
                ReadOPC();
             }
-            else if ((rfSigAnlzStateSignalType == SignalType.TdScdma) &&
-                     (IsTestingSupported(SignalType.TdScdma)))
+            else if ((rfSigAnlzStateSignalType == SignalType.TD_SCDMA) &&
+                     (IsTestingSupported(SignalType.TD_SCDMA)))
             {
                Write("CONF:TDSC:MEAS:RFS:FREQ " + frequency + " MHz");
                ReadOPC();
@@ -207,7 +207,7 @@ namespace BriveDor
             {
                return 7.5;
             }
-            else if (rfSigAnlzStateSignalType == SignalType.TdScdma)
+            else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
             {
                return 6;
             }
@@ -346,7 +346,7 @@ namespace BriveDor
 
       public override void IRfSignalAnalyzerSetModulation(string strModulation)
       {
-         Modulation newModulation = Modulation.SixteenQAM;
+         Modulation newModulation = Modulation._16QAM;
          // The new value comes from ToModulation. The initial assignment never survives.
          newModulation = ToModulation(strModulation);
          string strLteModulationScheme = String.Empty;
@@ -365,11 +365,11 @@ namespace BriveDor
                {
                   strLteModulationScheme = "QPSK";
                }
-               else if (newModulation == Modulation.SixteenQAM)
+               else if (newModulation == Modulation._16QAM)
                {
                   strLteModulationScheme = "Q16";
                }
-               else if (newModulation == Modulation.SixtyFourQAM)
+               else if (newModulation == Modulation._64QAM)
                {
                   strLteModulationScheme = "Q64";
                }
@@ -379,19 +379,19 @@ namespace BriveDor
                   Write("CONFigure:LTE:MEAS:MEValuation:MODulation:MSCHeme " + strLteModulationScheme);
                }
             }
-            else if (rfSigAnlzStateSignalType == SignalType.TdScdma &&
-                     IsTestingSupported(SignalType.TdScdma) && IsTdscdmaHspaTestingSupported)
+            else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA &&
+                     IsTestingSupported(SignalType.TD_SCDMA) && IsTdscdmaHspaTestingSupported)
             {
 
                if (newModulation == Modulation.QPSK || newModulation == Modulation.SixteenQAMshiftQPSK)
                {
                   strTdScdmaModulationType = "QPSK";
                }
-               else if (newModulation == Modulation.EightPSK)
+               else if (newModulation == Modulation._8PSK)
                {
                   strTdScdmaModulationType = "EPSK";
                }
-               else if (newModulation == Modulation.SixteenQAM)
+               else if (newModulation == Modulation._16QAM)
                {
                   strTdScdmaModulationType = "QAM";
                }
@@ -436,11 +436,11 @@ namespace BriveDor
             {
                WriteWithOpcVerify("ROUT:GSM:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
             }
-            if (IsTestingSupported(SignalType.TdScdma))
+            if (IsTestingSupported(SignalType.TD_SCDMA))
             {
                WriteWithOpcVerify("ROUT:TDSC:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
             }
-            if (IsTestingSupported(SignalType.Wlan))
+            if (IsTestingSupported(SignalType.WLAN))
             {
                WriteWithOpcVerify("ROUT:WLAN:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
             }

@@ -39,7 +39,7 @@ namespace BriveDor {
                 else
                     command += ",OFF";
 
-                if (rfSigAnlzStateSignalType == SignalType.FDD_LTE) {
+                if (rfSigAnlzStateSignalType == SignalType.LTE_FDD) {
                     if (((measureFlags & 4) == 4) ||
                         ((measureFlags & 16) == 16) ||
                         ((measureFlags & 8) == 8)) {
@@ -57,7 +57,7 @@ namespace BriveDor {
                     }
 
                 }
-                else if (rfSigAnlzStateSignalType == SignalType.TDD_LTE) {
+                else if (rfSigAnlzStateSignalType == SignalType.LTE_TDD) {
                     if (((measureFlags & 4) == 4) ||
                         ((measureFlags & 16) == 16) ||
                         ((measureFlags & 8) == 8)) {
@@ -79,7 +79,7 @@ namespace BriveDor {
 
                 command += ",OFF";
 
-                if (rfSigAnlzStateSignalType == SignalType.FDD_LTE) {
+                if (rfSigAnlzStateSignalType == SignalType.LTE_FDD) {
                     if (measureFlags == 8) {
                         command += ",ON";
                     }
@@ -87,7 +87,7 @@ namespace BriveDor {
                         command += ",OFF";
                     }
                 }
-                else if (rfSigAnlzStateSignalType == SignalType.TDD_LTE) {
+                else if (rfSigAnlzStateSignalType == SignalType.LTE_TDD) {
                     command += ",OFF";
                 }
 
@@ -362,7 +362,7 @@ namespace BriveDor {
             // generate an implicit over/under range error when in this situation.  Therefore on the first setting for a new measurement
             // adjust the expected power accordingly.  For other retry attempts do not do this since expected power is likely already adjusted
             // correctly in those.
-            if ((rfSigAnlzStateSignalType == SignalType.TDD_LTE || rfSigAnlzStateSignalType == SignalType.TD_SCDMA) && isFirstSettingForNewMeasurement) {
+            if ((rfSigAnlzStateSignalType == SignalType.LTE_TDD || rfSigAnlzStateSignalType == SignalType.TD_SCDMA) && isFirstSettingForNewMeasurement) {
                 // so lets compare current downlink power level to expected power and add an offset to expectedPower variable so the eventual
                 // settings to the CMW are adjusted accordingly - this value is calculated by testing.
                 double EXPECTED_POWER_OFFSET_FOR_TDD_LTE_DL = 43;
@@ -390,7 +390,7 @@ namespace BriveDor {
 
                 // Only one standard-specific branch runs, and it runs only if the instrument
                 // supports that standard. Otherwise only GPRF, or nothing at all, is sent.
-                if (DoesSignalTypeHaveLte(rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.FDD_LTE) || IsTestingSupported(SignalType.TDD_LTE))) {
+                if (DoesSignalTypeHaveLte(rfSigAnlzStateSignalType) && (IsTestingSupported(SignalType.LTE_FDD) || IsTestingSupported(SignalType.LTE_TDD))) {
                     setValueToInstrument = EnsureExpectedPowerIsWithinAllowableRange(expectedPower, rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForLte, rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForLte);
 
                     commandStack.Add(String.Format("{0} {1}", "CONF:LTE:MEAS:RFS:ENP", setValueToInstrument));

@@ -87,10 +87,10 @@ namespace BriveDor
             TurnListModeOff();
             if (measurePowerMode == MeasurePowerMode.Verification)
             {
-                if (this.rfSigAnlzStateModulation == Modulation.ModulationTypeContinuousWave
+                if (this.rfSigAnlzStateModulation == Modulation.CW
                     || rfSigAnlzStateSignalType == SignalType.WLAN
-                    || rfSigAnlzStateSignalType == SignalType.Bluetooth
-                    || rfSigAnlzStateSignalType == SignalType.ContinuousWave
+                    || rfSigAnlzStateSignalType == SignalType.BLUETOOTH
+                    || rfSigAnlzStateSignalType == SignalType.CW
                     || rfSigAnlzStateSignalType == SignalType.Unknown
                     || (int)rfSigAnlzStateSignalType == 65535)
                 {
@@ -106,7 +106,7 @@ namespace BriveDor
                     {
                         return MeasureChannelPower("READ:LTE:MEAS:MEV:TRAC:PMON?", 1);
                     }
-                    else if (rfSigAnlzStateSignalType == SignalType.LTETDD)
+                    else if (rfSigAnlzStateSignalType == SignalType.LTE_TDD)
                     {
                         // The index passed with each query picks the field of the reply that holds
                         // the power. LTE TDD uses 17, CDMA, WCDMA and TD-SCDMA use 11.
@@ -124,25 +124,25 @@ namespace BriveDor
                     this.ConfigureMultiEvaluationMeasurement(1, 1);
                     return MeasureChannelPower("READ:WCDMA:MEAS:MEV:MOD:AVER?", 11);
                 }
-                else if (this.rfSigAnlzStateSignalType == SignalType.Gsm || this.rfSigAnlzStateSignalType == SignalType.Edge)
+                else if (this.rfSigAnlzStateSignalType == SignalType.GSM || this.rfSigAnlzStateSignalType == SignalType.EDGE)
                 {
                     GsmEdgeMeasurementConfiguration gsmEdgeMeasurementConfiguration = new GsmEdgeMeasurementConfiguration();
                     gsmEdgeMeasurementConfiguration.NumberOfBurst = 20;
                     gsmEdgeMeasurementConfiguration.NumberOfSlots = 1;
-                    if (rfSigAnlzStateSignalType == SignalType.Gsm)
+                    if (rfSigAnlzStateSignalType == SignalType.GSM)
                     {
-                        gsmEdgeMeasurementConfiguration.ModulationType = Modulation.ModulationTypeGsm;
+                        gsmEdgeMeasurementConfiguration.ModulationType = Modulation.GMSK;
                     }
-                    else if (rfSigAnlzStateSignalType == SignalType.Edge)
+                    else if (rfSigAnlzStateSignalType == SignalType.EDGE)
                     {
-                        gsmEdgeMeasurementConfiguration.ModulationType = Modulation.ModulationTypeEdge;
+                        gsmEdgeMeasurementConfiguration.ModulationType = Modulation._8PSK;
                     }
 
                     // The GSM and EDGE results are read through several members in a row, so a
                     // null at any step throws NullReferenceException.
                     return this.rfSignalAnalyzerMeasureGsmSignalQuality(MeasureAction.Read, 1, gsmEdgeMeasurementConfiguration).TxWaveformQuality.PowerResults.TxPvtAveragePower;
                 }
-                else if (this.rfSigAnlzStateSignalType == SignalType.TdScdma)
+                else if (this.rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
                 {
                     this.ConfigureMultiEvaluationMeasurement(1, 1);
                     return MeasureChannelPower("READ:TDSC:MEAS:MEV:MOD:AVER?", 11);
@@ -226,7 +226,7 @@ namespace BriveDor
                 // The event type is appended to the message text rather than passed as a separate
                 // argument.
                 Torlalio.Log.Info("MethodStart", "Start IRfSignalGenerator.IRfSignalGeneratorSetAwgnOutputOff" + TraceEventType.Information);
-                this.IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, this.rfSigGenStateAwgnOffArbWaveform.VirtualFileName);
+                this.IRfSignalGeneratorSetWaveform(Modulation.ARB, this.rfSigGenStateAwgnOffArbWaveform.VirtualFileName);
                 Torlalio.Log.Info("MethodEnd", "End IRfSignalGenerator.IRfSignalGeneratorSetAwgnOutputOff" + TraceEventType.Information);
             }
         }
@@ -241,13 +241,13 @@ namespace BriveDor
 
             // CW is forced when the signal type is CW or Unknown, or when the modulation name is
             // the CW one. The active ARB waveform is then cleared so later lookups see none.
-            if (signalType == SignalType.ContinuousWave
-                || strModulation == Modulation.ModulationTypeContinuousWave.ToString()
+            if (signalType == SignalType.CW
+                || strModulation == Modulation.CW.ToString()
                 || signalType == SignalType.Unknown
                  )
             {
                 this.WriteWithOpcVerify("SOUR:GPRF:GEN:BBM CW", (int)TestSetErrorCode.RfSigGenErroCannotSetModulation);
-                this.rfSigGenStateModulation = Modulation.ModulationTypeContinuousWave;
+                this.rfSigGenStateModulation = Modulation.CW;
                 this.rfSigGenStateActiveArbWaveform = null;
             }
 
@@ -353,7 +353,7 @@ namespace BriveDor
                 /*
                  * CDMA signal type.  Activating CDMA default waveform.
                  */
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "CDMA_calibration_QC");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "CDMA_calibration_QC");
                 return;
             }
             else if (DoesSignalTypeHaveWcdma(signalType))
@@ -361,23 +361,23 @@ namespace BriveDor
                 /*
                  * WCDMA signal type.  Activating WCDMA default waveform.
                  */
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "WCDMA_calibration_QC");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "WCDMA_calibration_QC");
                 return;
             }
-            else if (signalType == SignalType.Gsm)
+            else if (signalType == SignalType.GSM)
             {
                 /*
                  * GSM signal type.  Activating GSM default waveform.
                  */
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "GSM_downlink_SE-BER_LoopC_QC");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "GSM_downlink_SE-BER_LoopC_QC");
                 return;
             }
-            else if (signalType == SignalType.Edge)
+            else if (signalType == SignalType.EDGE)
             {
                 /*
                  * EDGE signal type.  Activating EDGE default waveform.
                  */
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "EDGE_downlink_SE-BER_QC");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "EDGE_downlink_SE-BER_QC");
                 return;
             }
             else if (signalType == SignalType.LTE)
@@ -385,17 +385,17 @@ namespace BriveDor
                 /*
                  * LTE signal type.  Activating LTE default waveform.
                  */
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP");
                 return;
             }
-            else if (signalType == SignalType.LTETDD)
+            else if (signalType == SignalType.LTE_TDD)
             {
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC");
                 return;
             }
-            else if (signalType == SignalType.TdScdma)
+            else if (signalType == SignalType.TD_SCDMA)
             {
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "TD-SCDMA_calibration_QC");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "TD-SCDMA_calibration_QC");
                 return;
             }
             else if (signalType == SignalType.FM)
@@ -410,12 +410,12 @@ namespace BriveDor
                         // For example, a deviation of 75000 and a modulating frequency of 1000
                         // give "FM_75000HzDev_1000HzMod".
                         string defaultWaveformFile = string.Format("FM_{0}HzDev_{1}HzMod", this.rfSigGenStateFmDeviation, this.rfSigGenStateModulatingSignalFrequency);
-                        IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, defaultWaveformFile);
+                        IRfSignalGeneratorSetWaveform(Modulation.ARB, defaultWaveformFile);
                         return;
                     }
                     else
                     {
-                        IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "FM_75000HzDev_1000HzMod");
+                        IRfSignalGeneratorSetWaveform(Modulation.ARB, "FM_75000HzDev_1000HzMod");
                         return;
                     }
                 }
@@ -423,7 +423,7 @@ namespace BriveDor
             //Added for cell broadcast 
             else if (signalType == SignalType.CellBrod8960)
             {
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "ISDB-Tb_SD_DTV");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "ISDB-Tb_SD_DTV");
                 return;
             }
             else if (signalType == SignalType.GLONASS
@@ -433,7 +433,7 @@ namespace BriveDor
                 int translatedChannel;
                 // Only the channel out-parameter is used. The sub-band is discarded.
                 Conversion.GetGlonassSubBandAndFrequencyChannel(this.rfSigGenStateChannel, out ignoredSubBand, out translatedChannel);
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, string.Format("GNSS_{0}_CH_{1}", this.rfSigGenStateSignalType, translatedChannel));
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, string.Format("GNSS_{0}_CH_{1}", this.rfSigGenStateSignalType, translatedChannel));
                 return;
             }
             else if (DoesSignalTypeHaveGnss(signalType))
@@ -441,11 +441,11 @@ namespace BriveDor
                  // When no satellite ID has been set, satellite 1 is used.
                  if (this.rfSigGenStateGnssSatelliteSpaceVehicleId == int.MinValue)
                  {
-                     IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, string.Format("GNSS_{0}_SV_ID_1", this.rfSigGenStateSignalType)); 
+                     IRfSignalGeneratorSetWaveform(Modulation.ARB, string.Format("GNSS_{0}_SV_ID_1", this.rfSigGenStateSignalType)); 
                  }
                  else
                  {
-                     IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, string.Format("GNSS_{0}_SV_ID_{1}", this.rfSigGenStateSignalType, this.rfSigGenStateGnssSatelliteSpaceVehicleId));
+                     IRfSignalGeneratorSetWaveform(Modulation.ARB, string.Format("GNSS_{0}_SV_ID_{1}", this.rfSigGenStateSignalType, this.rfSigGenStateGnssSatelliteSpaceVehicleId));
                  }
                 return;
             }
@@ -456,14 +456,14 @@ namespace BriveDor
                     // The file name is built from the enum names, in the form "WLAN" + standard +
                     // data rate.
                     string defaultArbFile = string.Format("WLAN{0}{1}", this.rfSigGenStateWlanStandard, this.rfSigGenStateWlanDataRate);
-                    IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, defaultArbFile);
+                    IRfSignalGeneratorSetWaveform(Modulation.ARB, defaultArbFile);
                     return;
                 }
             }
             //Added for BT
-            else if (signalType == SignalType.Bluetooth)
+            else if (signalType == SignalType.BLUETOOTH)
             {
-                IRfSignalGeneratorSetWaveform(Modulation.ModulationTypeArb, "Bluetooth_DH5");
+                IRfSignalGeneratorSetWaveform(Modulation.ARB, "Bluetooth_DH5");
             }
         }
         private void TurnOnRfSignalGenerator()
@@ -589,7 +589,7 @@ namespace BriveDor
             /*
              * Clear old rf path first.  Need to do it using old rf path.
              */
-            this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, (int)this.rfSigGenStatePrimaryRfPort, ZendaZa.RfDirection.Transmit);
+            this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, (int)this.rfSigGenStatePrimaryRfPort, ZendaZa.RfDirection.Uplink);
 
             /*
              * Stay on current path if parameter is empty string.

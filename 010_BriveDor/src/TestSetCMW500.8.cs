@@ -9,6 +9,8 @@ using testapplication;
 using ZendaZa;
 using ZendaZa_WCDMA;
 using Pritatro.NexTestEquipment.TestSet;
+using WcdmaSignalQualityResults = ZendaZa_WCDMA.WcdmaSignalQualityResults;
+using TdscdmaSignalQualityResults = ZendaZa_WCDMA.TdscdmaSignalQualityResults;
 
 namespace BriveDor
 {
@@ -324,7 +326,7 @@ namespace BriveDor
 				return signalQualityResultsList;
 			}
 
-			if (IsTestingSupported(SignalType.Tdscdma) && rfSigAnlzStateModulation != Modulation.None)
+			if (IsTestingSupported(SignalType.TD_SCDMA) && rfSigAnlzStateModulation != Modulation.None)
 			{
 				// Turn on all the measurements desired before we initiate the measurement.
 				if (measureAction == MeasureAction.Setup || measureAction == MeasureAction.Initiate || measureAction == MeasureAction.Read)
@@ -521,7 +523,7 @@ namespace BriveDor
 						{
 							//get current results
 							powerVsTimeResultsCurrentString = Query("FETC:TDSC:MEAS:MEV:TRAC:PVT:CURR?", (int)WirelessTestErrorCode.InvalidParameter);
-							SavePowerVsTimeTraceDataToFile(SignalType.Tdscdma, rfSigAnlzStateBand, rfSigAnlzStateChannel, powerVsTimeResultsCurrentString, true);
+							SavePowerVsTimeTraceDataToFile(SignalType.TD_SCDMA, rfSigAnlzStateBand, rfSigAnlzStateChannel, powerVsTimeResultsCurrentString, true);
 						}
 					}
 
@@ -538,7 +540,7 @@ namespace BriveDor
 				// This path is used when TD-SCDMA testing is not supported or no modulation is
 				// set. The results object is filled by the called method and wrapped in a one-item
 				// list.
-				MeasureSignalQualityWithoutMultiEvaluationMeasurementOption(SignalType.Tdscdma,
+				MeasureSignalQualityWithoutMultiEvaluationMeasurementOption(SignalType.TD_SCDMA,
 					measureAction,
 					new TdscdmaMeasurementStateControl(measureFlags),
 					signalQualityResults);
@@ -684,7 +686,7 @@ namespace BriveDor
 				{
 					commandStack.Add(string.Format("CONF:LTE:MEAS:MEV:MSUB 0,{0},0", numberOfReadings));
 				}
-				else if (rfSigAnlzStateSignalType == SignalType.LteTdd)
+				else if (rfSigAnlzStateSignalType == SignalType.LTE_TDD)
 				{
 					// total number of uplink subframes
 					int totalUplink = Conversion.GetLteTddTotalUplinkSubframesPerFrame(rfSigAnlzStateLteTddUplinkDownlinkConfig);
@@ -800,7 +802,7 @@ namespace BriveDor
 
 				commandStack.Add(trigger.ToCommandStack());
 			}
-			else if (rfSigAnlzStateSignalType == SignalType.Tdscdma)
+			else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
 			{
 				// target set errorcode
 				testSetErrCode = TestSetErrorCode.RfTesterTdscdmaConfigureFailed;
@@ -847,7 +849,7 @@ namespace BriveDor
 					commandStack.Add("CONF:TDSC:MEAS:MEV:HDAL OFF");
 				}
 			}
-			else if (rfSigAnlzStateSignalType == SignalType.Wlan)
+			else if (rfSigAnlzStateSignalType == SignalType.WLAN)
 			{
 				// WLAN leaves testSetErrCode at zero, so a failure during the verified write is
 				// reported with error code 0.

@@ -60,7 +60,7 @@ namespace BriveDor
                 // For TDD, a request of flag 8 alone moves from token 8 to token 12. For example,
                 // measureFlags = 8 gives ",OFF" here and ",ON" at token 12, while measureFlags =
                 // 12 gives ",ON" here and ",OFF" at token 12.
-                if (this.rfSigAnlzStateSignalType == SignalType.LteTdd)
+                if (this.rfSigAnlzStateSignalType == SignalType.LTE_TDD)
                 {
                     // The bit-8 test only matters when another bit is also set, because the value
                     // 8 on its own is excluded. Flags 4, 16 and 24 all switch this token on.
@@ -74,7 +74,7 @@ namespace BriveDor
                     else
                         command += ",OFF";
                 }
-                else if (this.rfSigAnlzStateSignalType == SignalType.LteFdd)
+                else if (this.rfSigAnlzStateSignalType == SignalType.LTE_FDD)
                 {
                     if ((measureFlags & 4) == 4
                         || (measureFlags & 16) == 16
@@ -101,14 +101,14 @@ namespace BriveDor
 
                 // Token 12 is ON only when measureFlags is exactly 8 on TDD. Any other bit set
                 // together with 8 sends the request to token 8 instead.
-                if (this.rfSigAnlzStateSignalType == SignalType.LteTdd)
+                if (this.rfSigAnlzStateSignalType == SignalType.LTE_TDD)
                 {
                     if (measureFlags == 8)
                         command += ",ON";
                     else
                         command += ",OFF";
                 }
-                else if (this.rfSigAnlzStateSignalType == SignalType.LteFdd)
+                else if (this.rfSigAnlzStateSignalType == SignalType.LTE_FDD)
                 {
                     command += ",OFF";
                 }
@@ -254,7 +254,7 @@ namespace BriveDor
                         +     ",OFF"
                         +     ",OFF";
             }
-            else if(this.rfSigAnlzStateSignalType == SignalType.TdscdmaRel4)
+            else if(this.rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
             {
                 // TD-SCDMA uses the RES:ALL header with 11 tokens: 1 to 6 are OFF, 7 follows bit
                 // 256, 8 follows bit 8, 9 is OFF, 10 follows any of bits 1, 2, 4, 16, 32 or 64,
@@ -379,7 +379,7 @@ namespace BriveDor
                 {
                     // With no multi-evaluation option, only a CW signal's frequency error can be
                     // measured, using the FFT spectrum peak.
-                    if (Modulation.Cw == this.rfSigAnlzStateModulation)
+                    if (Modulation.CW == this.rfSigAnlzStateModulation)
                     {
                         double peakSearchFrequencyErrorInHz = double.NaN;
                         double peakSearchPowerResultsInDbm = double.NaN; // not used
@@ -408,7 +408,7 @@ namespace BriveDor
             if(measurementStateControl.IsModulationBeingMeasured && (!measurementStateControl.IsOnlyFrequencyErrorBeingMeasuredForModulationMeasurements))
             {
                 // invalid config
-                if (Modulation.Cw == this.rfSigAnlzStateModulation)
+                if (Modulation.CW == this.rfSigAnlzStateModulation)
                 {
                     throw new TestSetException(TestSetErrorCode.TestSetRfAnalyzerSignalTypeUnsupported,
                         string.Format("Measure {0} Signal Quality Error:  Trying to measure a modulation parameteric that requires the signal to have modulation but the signal modulation is set to CW (no modulation).", signalType),
@@ -650,11 +650,11 @@ namespace BriveDor
                         {
                             if (downlink.Waveform == "CW")
                             {
-                                IRfSignalGeneratorSetWaveform(Modulation.Cw, null);
+                                IRfSignalGeneratorSetWaveform(Modulation.CW, null);
                             }
                             else
                             {
-                                IRfSignalGeneratorSetWaveform(Modulation.Arb, downlink.Waveform);
+                                IRfSignalGeneratorSetWaveform(Modulation.ARB, downlink.Waveform);
                             }
 
                             downlinkSignalWaveform = downlink.Waveform;

@@ -577,7 +577,7 @@ namespace BriveDor
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForGprf = -55;
                 }
             }
-            if (IsTestingSupported(SignalType.TDSCDMA))
+            if (IsTestingSupported(SignalType.TD_SCDMA))
             {
                 try
                 {
@@ -702,12 +702,12 @@ namespace BriveDor
             string activeDir = "";
             string command = "";
 
-            if (rfDirection == RfDirection.TX)
+            if (rfDirection == RfDirection.Uplink)
             {
                 rfPortString = ToCommandString((TxRfPort)rfPort);
                 activeDir = "TX";
             }
-            else if (rfDirection == RfDirection.RX)
+            else if (rfDirection == RfDirection.Downlink)
             {
                 rfPortString = ToCommandString((RxRfPort)rfPort);
                 activeDir = "RX";
@@ -765,12 +765,12 @@ namespace BriveDor
             string rfPortString = "";
             int addTableResponse = -1;
 
-            if (rfDirection == RfDirection.TX)
+            if (rfDirection == RfDirection.Uplink)
             {
                 rfPortString = "TX";
                 commandString = ToCommandString((RxRfPort)rfPort);
             }
-            else if (rfDirection == RfDirection.RX)
+            else if (rfDirection == RfDirection.Downlink)
             {
                 rfPortString = "RX";
                 commandString = ToCommandString((TxRfPort)rfPort);
@@ -838,12 +838,12 @@ namespace BriveDor
             string activeTableQuery = Read("CONFigure:FDCorrection:USAGe? " + rfPort);
             Log.Info(TAG, "activeTableQuery:" + activeTableQuery);
             string[] nameArray = activeTableQuery.Split(',');
-            if (rfDirection == RfDirection.TX)
+            if (rfDirection == RfDirection.Uplink)
             {
                 rfCorrectionTableName = nameArray[1];
             }
 
-            if (rfDirection == RfDirection.RX)
+            if (rfDirection == RfDirection.Downlink)
             {
                 rfCorrectionTableName = nameArray[0];
             }

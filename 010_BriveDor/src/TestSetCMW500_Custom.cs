@@ -64,7 +64,7 @@ namespace BriveDor
                 }
 
                 //QC GSM
-                else if (signalType == SignalType.Gsm || signalType == SignalType.Gsm850_900)
+                else if (signalType == SignalType.GSM || signalType == SignalType.Gsm850_900)
                 {
                     waveformName = "GSM_calibration_QC";
                 }
@@ -84,7 +84,7 @@ namespace BriveDor
             else if (setupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup05)
             {
                 //Gen/Meas - GSM characterization (bypass)
-                if (signalType == SignalType.Gsm || signalType == SignalType.Gsm850_900)
+                if (signalType == SignalType.GSM || signalType == SignalType.Gsm850_900)
                     waveformName = "GSM_downlink_Framesweep_QC";
             }
             else if (setupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup04)
@@ -103,7 +103,7 @@ namespace BriveDor
                 }
 
                 //Gen/Meas - GSM characterization (bypass)
-                else if (signalType == SignalType.Gsm || signalType == SignalType.Gsm850_900)
+                else if (signalType == SignalType.GSM || signalType == SignalType.Gsm850_900)
                     waveformName = "GSM_calibration_QC";
 
                 //Gen/Meas - LTE
@@ -237,7 +237,7 @@ namespace BriveDor
                         //multiple subframes
                         measureCommands.Add(string.Format("CONFigure:LTE:MEAS:MEValuation:MSUBframes 0,{0},0", numberOfReadings));
                     }
-                    else if (rfSigAnlzStateSignalType == SignalType.LteTdd)
+                    else if (rfSigAnlzStateSignalType == SignalType.LTE_TDD)
                     {
                         measureCommands.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'GPRF Gen1: Waveform Marker 2'");
                     }
@@ -252,7 +252,7 @@ namespace BriveDor
                         //multiple subframes
                         measureCommands.Add(string.Format("CONFigure:LTE:MEAS:MEValuation:MSUBframes 0,{0},0", numberOfReadings));
                     }
-                    else if (rfSigAnlzStateSignalType == SignalType.LteTdd)
+                    else if (rfSigAnlzStateSignalType == SignalType.LTE_TDD)
                     {
                         measureCommands.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'GPRF Gen1: Waveform Marker 2'");
                     }
@@ -260,7 +260,7 @@ namespace BriveDor
 
                 // This runs after the scheme-specific MSUBframes command for LTE-TDD, so this
                 // MSUBframes setting is the one that reaches the instrument last.
-                if (rfSigAnlzStateSignalType == SignalType.LteTdd)
+                if (rfSigAnlzStateSignalType == SignalType.LTE_TDD)
                 {
                     //There are two cases:
                     //1. Single subframe case: It is needed as otherwise the CMW will return error -231,"Invalid setup or status"
@@ -539,9 +539,9 @@ namespace BriveDor
             else if (DoesSignalTypeHaveCdma(rfSigAnlzStateSignalType))
                 signalType = SignalType.CdmaBC0;
             else if (DoesSignalTypeHaveWcdma(rfSigAnlzStateSignalType))
-                signalType = SignalType.Wcdma;
+                signalType = SignalType.WCDMA;
             else if (DoesSignalTypeHaveGsm(rfSigAnlzStateSignalType))
-                signalType = SignalType.Gsm;
+                signalType = SignalType.GSM;
             else if (rfSigAnlzStateSignalType == SignalType.Tdscdma_Band34)
                 signalType = SignalType.Tdscdma_Band34;
             else if (rfSigAnlzStateSignalType == SignalType.Unknown)
@@ -555,7 +555,7 @@ namespace BriveDor
             //Characterization For Free Run
             if (measSetupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup00)
             {
-                if (signalType == SignalType.Lte || signalType == SignalType.LteTdd)
+                if (signalType == SignalType.Lte || signalType == SignalType.LTE_TDD)
                 {
                     filterType = FilterType.BANDpass;
                     measureTriggerSource = "Free Run";
@@ -577,7 +577,7 @@ namespace BriveDor
                     measureLength = (double)stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
-                else if (signalType == SignalType.Wcdma)
+                else if (signalType == SignalType.WCDMA)
                 {
                     filterType = FilterType.BANDpass;
                     measureTriggerSource = "Free Run";
@@ -587,7 +587,7 @@ namespace BriveDor
                     measureLength = (double)stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
-                else if (signalType == SignalType.Gsm)
+                else if (signalType == SignalType.GSM)
                 {
                     filterType = FilterType.GAUSs;
 
@@ -646,7 +646,7 @@ namespace BriveDor
             {
                 //LTE and LTE-TDD
 
-                if (signalType == SignalType.Lte || signalType == SignalType.LteTdd)
+                if (signalType == SignalType.Lte || signalType == SignalType.LTE_TDD)
                 {
                     filterType = FilterType.BANDpass;
                     measureTriggerSource = "IF Power";
@@ -661,7 +661,7 @@ namespace BriveDor
                     maxExtensionGap = stepLength / 2;
                 }
                 //WCDMA
-                else if (signalType == SignalType.Wcdma)
+                else if (signalType == SignalType.WCDMA)
                 {
                     filterType = FilterType.BANDpass;
 
@@ -687,7 +687,7 @@ namespace BriveDor
                     maxExtensionGap = stepLength / 2;
                 }
                 //GSM
-                else if (signalType == SignalType.Gsm)
+                else if (signalType == SignalType.GSM)
                 {
                     filterType = FilterType.GAUSs;
                     //Always use IF power for HPUE

@@ -1851,41 +1851,41 @@ namespace BriveDor
             string slotChar = "_";
             // The fourth character of the slot config name is read as a digit. Slot 1 gets "A" or
             // "F" only when that digit is above 1. Otherwise CW falls back to "E" and GPSK to "_".
-            if (slot == 1 && modulation == Modulation.Cw
+            if (slot == 1 && modulation == Modulation.CW
                 && Convert.ToInt32(slotConfig.ToString().Substring(3, 1)) > 1)
             {
                 slotChar = "A";
             }
-            else if (slot == 2 && modulation == Modulation.Cw)
+            else if (slot == 2 && modulation == Modulation.CW)
             {
                 slotChar = "B";
             }
-            else if (slot == 3 && modulation == Modulation.Cw)
+            else if (slot == 3 && modulation == Modulation.CW)
             {
                 slotChar = "C";
             }
-            else if (slot == 4 && modulation == Modulation.Cw)
+            else if (slot == 4 && modulation == Modulation.CW)
             {
                 slotChar = "D";
             }
-            else if (slot == 1 && modulation == Modulation.GPSK
+            else if (slot == 1 && modulation == Modulation.GMSK
                 && Convert.ToInt32(slotConfig.ToString().Substring(3, 1)) > 1)
             {
                 slotChar = "F";
             }
-            else if (slot == 2 && modulation == Modulation.GPSK)
+            else if (slot == 2 && modulation == Modulation.GMSK)
             {
                 slotChar = "G";
             }
-            else if (slot == 3 && modulation == Modulation.GPSK)
+            else if (slot == 3 && modulation == Modulation.GMSK)
             {
                 slotChar = "H";
             }
-            else if (slot == 4 && modulation == Modulation.GPSK)
+            else if (slot == 4 && modulation == Modulation.GMSK)
             {
                 slotChar = "J";
             }
-            else if (modulation == Modulation.Cw)
+            else if (modulation == Modulation.CW)
             {
                 slotChar = "E";
             }

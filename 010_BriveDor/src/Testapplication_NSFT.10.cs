@@ -61,7 +61,7 @@ namespace BriveDor
                     {
                         // Losses are built for the TX channel, but the measurement below is run on
                         // parameters.Channel.
-                        BuildSamsungAttenTable(ZendaZa.SignalType.Std_EDGE, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.Std_EDGE, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Uplink, ref atten_table);
                         GsmRAT = SMTM_SHARP_DEMO.RAT.EDGE;
                         // A failure to set the attenuation table is only logged and the test goes
                         // on with the losses already in the instrument.
@@ -156,7 +156,7 @@ namespace BriveDor
 
                     if (BandSupported == true)
                     {                   
-                        BuildSamsungAttenTable(ZendaZa.SignalType.TDSCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.TD_SCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Downlink, ref atten_table);
                         TdscdmaRAT = SMTM_SHARP_DEMO.RAT.TDSCDMA;
                         if(SamsungRfObject.RF_Set_Atten_Table(TdscdmaRAT, atten_table) == 1)
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Success", System.Diagnostics.TraceEventType.Information);
@@ -254,7 +254,7 @@ namespace BriveDor
 
                     if (BandSupported == true)
                     {                   
-                        BuildSamsungAttenTable(ZendaZa.SignalType.TDSCDMA, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.TD_SCDMA, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Uplink, ref atten_table);
                         TdscdmaRAT = SMTM_SHARP_DEMO.RAT.TDSCDMA;
                         if(SamsungRfObject.RF_Set_Atten_Table(TdscdmaRAT, atten_table) == 1)
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Success", System.Diagnostics.TraceEventType.Information);
@@ -308,8 +308,8 @@ namespace BriveDor
                 parameters, System.Collections.Generic.Dictionary<string, double>
                 testItem_TestResult)
         {
-            ZendaZa.StepResult overallStatus = ZendaZa.StepResult.Pass;
-            ZendaZa.StepResult stepStatus = ZendaZa.StepResult.Pass;
+            ZendaZa.StepResult overallStatus = ZendaZa.StepResult.Passed;
+            ZendaZa.StepResult stepStatus = ZendaZa.StepResult.Passed;
             string strMessage;
             System.Collections.Generic.Dictionary<string, double> limitNameAndValue;
 
@@ -342,7 +342,7 @@ namespace BriveDor
                     strMessage = "There is no Max Power value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, 
                             strMessage, System.Diagnostics.TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.Fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
@@ -374,7 +374,7 @@ namespace BriveDor
                             // The loss already applied for this band and channel is added back, so
                             // the stored factor is the full path loss. If the current factor is
                             // 1.5 and the loss is 0.7, the factor stored is 2.2.
-                            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.TDSCDMA, parameters.Band.ToString(), parameters.TxChannel.ToString(), ZendaZa.RfDirection.Tx, out TxCalFactor);
+                            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.TD_SCDMA, parameters.Band.ToString(), parameters.TxChannel.ToString(), ZendaZa.RfDirection.Uplink, out TxCalFactor);
                             TX_LOSS = TX_LOSS + TxCalFactor;
 
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "FINAL TX Cal Factor to be stored= " + TX_LOSS, System.Diagnostics.TraceEventType.Information);
@@ -398,7 +398,7 @@ namespace BriveDor
                         stepStatus = rfTest.CheckLimits(device, testLimitName, parameters.Band.ToString(),
                         parameters.TxChannel.ToString(), keyValuePair.Value);
 
-                        if (stepStatus != ZendaZa.StepResult.Pass)
+                        if (stepStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = stepStatus;
                         }
@@ -421,7 +421,7 @@ namespace BriveDor
                     strMessage = "There is no Freq Error value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, 
                             strMessage, System.Diagnostics.TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.Fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
@@ -431,7 +431,7 @@ namespace BriveDor
                         stepStatus = rfTest.CheckLimits(device, testLimitName, parameters.Band.ToString(),
                         parameters.TxChannel.ToString(), keyValuePair.Value);
 
-                        if (stepStatus != ZendaZa.StepResult.Pass)
+                        if (stepStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = stepStatus;
                         }
@@ -442,7 +442,7 @@ namespace BriveDor
             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, "EvaluateAndLogResults", 
                 "All limit check done. OverallStatus:" + overallStatus.ToString(), 
                 System.Diagnostics.TraceEventType.Information);
-            if (overallStatus == ZendaZa.StepResult.Pass)
+            if (overallStatus == ZendaZa.StepResult.Passed)
                 return 0;
             else
                 return -1;
@@ -509,7 +509,7 @@ namespace BriveDor
 
                     if (BandSupported == true)
                     {                   
-                        BuildSamsungAttenTable(ZendaZa.SignalType.WCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, 
+                        BuildSamsungAttenTable(ZendaZa.SignalType.WCDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Downlink, 
                                                ref atten_table);
                         if(SamsungRfObject.RF_Set_Atten_Table(HSPA_RAT, atten_table) == 1)
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Set RF Attenuation Value Success", System.Diagnostics.TraceEventType.Information);

@@ -28,8 +28,8 @@ namespace BriveDor
         /// </summary>
         private int EvaluateAndLogResults(SamsungNonsignalingLteTxParameters parameters,Dictionary<string, double> testItem_TestResult)
         {
-            StepResult overAllmaxPowerLimmitResult = StepResult.Pass;
-            StepResult singlePowerLimmitResult = StepResult.Pass;
+            StepResult overAllmaxPowerLimmitResult = StepResult.Passed;
+            StepResult singlePowerLimmitResult = StepResult.Passed;
             Dictionary<string, double> limitNameAndValue;
             string strLog;
 
@@ -61,7 +61,7 @@ namespace BriveDor
                         Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, strLog, TraceEventType.Error);
                         // Error only goes into the overall status; the method still returns -1 at
                         // the end, because anything other than Pass maps to -1.
-                        overAllmaxPowerLimmitResult = StepResult.Error;
+                        overAllmaxPowerLimmitResult = StepResult.Failed;
                     }
                     foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                     {
@@ -106,7 +106,7 @@ namespace BriveDor
                 foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                 {
                     singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                    if (singlePowerLimmitResult != StepResult.Pass)
+                    if (singlePowerLimmitResult != StepResult.Passed)
                     {
                         // The last non-Pass result wins. A later Fail can replace an earlier
                         // Error, so the logged overall status shows only the last bad step.
@@ -120,7 +120,7 @@ namespace BriveDor
                 foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                 {
                     singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                    if (singlePowerLimmitResult != StepResult.Pass)
+                    if (singlePowerLimmitResult != StepResult.Passed)
                     {
                         overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                     }
@@ -132,7 +132,7 @@ namespace BriveDor
                 foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                 {
                     singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                    if (singlePowerLimmitResult != StepResult.Pass)
+                    if (singlePowerLimmitResult != StepResult.Passed)
                     {
                         overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                     }
@@ -150,14 +150,14 @@ namespace BriveDor
                 {
                     strLog = "There is no Open Loop Power value returned by SMTM API!";
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, strLog, TraceEventType.Error);
-                    overAllmaxPowerLimmitResult = StepResult.Error;
+                    overAllmaxPowerLimmitResult = StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                     {
                         singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                        if (singlePowerLimmitResult != StepResult.Pass)
+                        if (singlePowerLimmitResult != StepResult.Passed)
                         {
                             overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                         }
@@ -173,14 +173,14 @@ namespace BriveDor
                 {
                     strLog = "There is no EVM value returned by SMTM API!";
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, strLog, TraceEventType.Error);
-                    overAllmaxPowerLimmitResult = StepResult.Error;
+                    overAllmaxPowerLimmitResult = StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                     {
                         singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                        if (singlePowerLimmitResult != StepResult.Pass)
+                        if (singlePowerLimmitResult != StepResult.Passed)
                         {
                             overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                         }
@@ -198,14 +198,14 @@ namespace BriveDor
                 {
                     strLog = "There is no ACLR value returned by SMTM API!";
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, strLog, TraceEventType.Error);
-                    overAllmaxPowerLimmitResult = StepResult.Error;
+                    overAllmaxPowerLimmitResult = StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                     {
                         singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                        if (singlePowerLimmitResult != StepResult.Pass)
+                        if (singlePowerLimmitResult != StepResult.Passed)
                         {
                             overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                         }
@@ -222,14 +222,14 @@ namespace BriveDor
                 {
                     strLog = "There is no IQ_ORIGIN_OFFSET value returned by SMTM API!";
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, strLog, TraceEventType.Error);
-                    overAllmaxPowerLimmitResult = StepResult.Error;
+                    overAllmaxPowerLimmitResult = StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                     {
                         singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                        if (singlePowerLimmitResult != StepResult.Pass)
+                        if (singlePowerLimmitResult != StepResult.Passed)
                         {
                             overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                         }
@@ -246,14 +246,14 @@ namespace BriveDor
                 {
                     strLog = "There is no Spectrum Flatness value returned by SMTM API!";
                     Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, strLog, TraceEventType.Error);
-                    overAllmaxPowerLimmitResult = StepResult.Error;
+                    overAllmaxPowerLimmitResult = StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> tempLimitValue in limitNameAndValue)
                     {
                         singlePowerLimmitResult = rfTest.CheckLimits(device, "LTE_" + tempLimitValue.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), tempLimitValue.Value);
-                        if (singlePowerLimmitResult != StepResult.Pass)
+                        if (singlePowerLimmitResult != StepResult.Passed)
                         {
                             overAllmaxPowerLimmitResult = singlePowerLimmitResult;
                         }
@@ -261,7 +261,7 @@ namespace BriveDor
                 }
             }
             Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "EvaluateAndLogResults", "All limit check done. OverallStatus:" + overAllmaxPowerLimmitResult.ToString(), TraceEventType.Information);
-            if (overAllmaxPowerLimmitResult == StepResult.Pass)
+            if (overAllmaxPowerLimmitResult == StepResult.Passed)
             {
                 return 0;
             }

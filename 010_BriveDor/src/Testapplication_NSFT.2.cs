@@ -401,7 +401,7 @@ namespace BriveDor
             // Only the TX entry uses a power cal factor. Both receive entries use the enum
             // default.
             CalFactorType[] CalType = new CalFactorType[] { CalFactorType.RfPower, default(CalFactorType), default(CalFactorType) };
-            RfDirection[] CalDir = new RfDirection[] { RfDirection.Transmit, RfDirection.Receive, RfDirection.Receive };
+            RfDirection[] CalDir = new RfDirection[] { RfDirection.Uplink, RfDirection.Downlink, RfDirection.Downlink };
             string[] WhichDirection = new string[] { "TX", "RX", "RXD" };
             string[] GSM_band = new string[] { "GSM850", "GSM900", "DCS1800", "PCS1900" };
             string[] WCDMA_band = new string[] { "Band5", "Band8", "Band4", "Band2", "Band1" };
@@ -486,12 +486,12 @@ namespace BriveDor
             {
                 for (int i = 0; i < 3; i++)
                 {
-                    if (ProductSupportCurrentBand(strModel, SignalType.TDSCDMA, TDSCDMA_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.TD_SCDMA, TDSCDMA_num))
                     {
                         // The index subtracts 66 from the enum value. It must land in 0..2 for the
                         // three-entry LTETDD_band and LTETDD_support arrays.
                         SecKey = string.Format("TDSCDMA_{0}_{1}", LTETDD_band[(int)TDSCDMA_num - (int)66], WhichDirection[i]);
-                        MtkAttenuatValueWrite(TDSCDMA_num, port2tsPort, SignalType.TDSCDMA, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(TDSCDMA_num, port2tsPort, SignalType.TD_SCDMA, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             LTETDD_sum += LTETDD_support[(int)TDSCDMA_num - (int)66];
@@ -522,13 +522,13 @@ namespace BriveDor
                 for (int i = 0; i < 2; i++)
                 {
 
-                    if (ProductSupportCurrentBand(strModel, SignalType.LTEFDD, LTE_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.LTE_FDD, LTE_num))
                     {
 
                         // The band number is the enum value minus 15 plus 1, so enum value 15
                         // writes "LTE_Band1_TX".
                         SecKey = string.Format("LTE_Band{0:D}_{1}", ((int)LTE_num - 15 + 1), WhichDirection[i]);
-                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTEFDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTE_FDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             // Each supported band is appended once, on its TX pass, as "n,". The
@@ -543,13 +543,13 @@ namespace BriveDor
                 for (int i = 0; i < 2; i++)
                 {
 
-                    if (ProductSupportCurrentBand(strModel, SignalType.LTETDD, LTE_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.LTE_TDD, LTE_num))
                     {
 
                         // The enum value minus 47 plus 33 gives the band, so value 47 writes
                         // "LTE_Band33_...".
                         SecKey = string.Format("LTE_Band{0:D}_{1}", ((int)LTE_num - 47 + 33), WhichDirection[i]);
-                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTETDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTE_TDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             bandstr += string.Format("{0:D},", ((int)LTE_num - 47 + 33));
@@ -562,12 +562,12 @@ namespace BriveDor
                 for (int i = 0; i < 2; i++)
                 {
 
-                    if (ProductSupportCurrentBand(strModel, SignalType.LTETDD, LTE_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.LTE_TDD, LTE_num))
                     {
 
                         // Enum value 58 maps to band 41 here.
                         SecKey = string.Format("LTE_Band{0:D}_{1}", ((int)LTE_num - 58 + 41), WhichDirection[i]);
-                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTETDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTE_TDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             bandstr += string.Format("{0:D},", ((int)LTE_num - 58 + 41));
@@ -580,12 +580,12 @@ namespace BriveDor
                 for (int i = 0; i < 2; i++)
                 {
 
-                    if (ProductSupportCurrentBand(strModel, SignalType.LTETDD, LTE_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.LTE_TDD, LTE_num))
                     {
 
                         // Enum value 87 maps to band 44 here.
                         SecKey = string.Format("LTE_Band{0:D}_{1}", ((int)LTE_num - 87 + 44), WhichDirection[i]);
-                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTETDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTE_TDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             bandstr += string.Format("{0:D},", ((int)LTE_num - 87 + 44));
@@ -598,12 +598,12 @@ namespace BriveDor
                 for (int i = 0; i < 2; i++)
                 {
 
-                    if (ProductSupportCurrentBand(strModel, SignalType.LTEFDD, LTE_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.LTE_FDD, LTE_num))
                     {
 
                         // Enum value 90 maps to band 65 here.
                         SecKey = string.Format("LTE_Band{0:D}_{1}", ((int)LTE_num - 90 + 65), WhichDirection[i]);
-                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTEFDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTE_FDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             bandstr += string.Format("{0:D},", ((int)LTE_num - 90 + 65));
@@ -616,12 +616,12 @@ namespace BriveDor
                 for (int i = 0; i < 2; i++)
                 {
 
-                    if (ProductSupportCurrentBand(strModel, SignalType.LTEFDD, LTE_num))
+                    if (ProductSupportCurrentBand(strModel, SignalType.LTE_FDD, LTE_num))
                     {
 
                         // Enum value 97 maps to band 68 here.
                         SecKey = string.Format("LTE_Band{0:D}_{1}", ((int)LTE_num - 97 + 68), WhichDirection[i]);
-                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTEFDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
+                        MtkAttenuatValueWrite(LTE_num, port2tsPort, SignalType.LTE_FDD, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             bandstr += string.Format("{0:D},", ((int)LTE_num - 97 + 68));

@@ -190,7 +190,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "9612,9888";
                         // The method emits one default loss per channel. For example, "9612,9888"
@@ -213,7 +213,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "2712,2787,2863";
                         for (int i = 0; i < channels.Split(new char[] { ',' }).Length; i++)
@@ -234,7 +234,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "4132,4175,4233";
                         for (int i = 0; i < channels.Split(new char[] { ',' }).Length; i++)
@@ -261,7 +261,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "18050,18550";
                         for (int i = 0; i < channels.Split(new char[] { ',' }).Length; i++)
@@ -282,7 +282,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "20000,20175,20350";
                         for (int i = 0; i < channels.Split(new char[] { ',' }).Length; i++)
@@ -303,7 +303,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "21500,21750";
                         for (int i = 0; i < channels.Split(new char[] { ',' }).Length; i++)
@@ -324,7 +324,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         channels = "23230";
                         for (int i = 0; i < channels.Split(new char[] { ',' }).Length; i++)
@@ -349,7 +349,7 @@ namespace BriveDor
                 {
                     string strLossVals = string.Empty;
 
-                    if (rfDirection == RfDirection.Rx)
+                    if (rfDirection == RfDirection.Downlink)
                     {
                         // The spaces after commas are tolerated because Convert.ToInt32 ignores
                         // surrounding whitespace.

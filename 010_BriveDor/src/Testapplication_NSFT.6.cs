@@ -787,7 +787,7 @@ namespace BriveDor
                             }
                             // Only a non-pass from LogAndCheckSubTestItems sets failure. A later
                             // item never resets status to pass.
-                            if (!needSkip && rfTest.LogAndCheckSubTestItems(device, testItem.Replace("_RFVFS", ""), Convert.ToDouble(detail[0]), Convert.ToDouble(detail[1]), Convert.ToDouble(detail[2])) != StepResult.Pass)
+                            if (!needSkip && rfTest.LogAndCheckSubTestItems(device, testItem.Replace("_RFVFS", ""), Convert.ToDouble(detail[0]), Convert.ToDouble(detail[1]), Convert.ToDouble(detail[2])) != StepResult.Passed)
                             {
                                 status = -1;
                             }

@@ -47,7 +47,7 @@ namespace BriveDor
                     if (!repTestScript)
                     {
 
-                        BuildSamsungAttenTable(ZendaZa.SignalType.Cdma, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx,ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.CDMA, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Downlink,ref _table);
                         int aiterRet;
                         // A return other than 1 is only logged; the test still runs with whatever
                         // attenuation the library holds.
@@ -109,10 +109,10 @@ namespace BriveDor
         {
             // Any non-pass result from a limit check replaces the overall status, and no later
             // pass sets it back, so one failure makes the method return -1.
-            ZendaZa.StepResult overallStatus = ZendaZa.StepResult.pass;
+            ZendaZa.StepResult overallStatus = ZendaZa.StepResult.Passed;
 
             // Indicate the test defualt result status is ".pass";
-            ZendaZa.StepResult iStatus = ZendaZa.StepResult.pass;
+            ZendaZa.StepResult iStatus = ZendaZa.StepResult.Passed;
 
             string msg; 
             // With no results at all the method returns -1 at once, before any flag-specific check
@@ -143,14 +143,14 @@ namespace BriveDor
                 {
                     msg = "There is no RSSI value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> k in _tminfDic)
                     {
                         iStatus = rfTest.CheckLimits(device,k.Key, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                        if (iStatus != ZendaZa.StepResult.pass)
+                        if (iStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = iStatus;
                         }
@@ -204,8 +204,8 @@ namespace BriveDor
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "RX Calibrate-Calculated loss = "
                             + calValue, TraceEventType.Information);
                         double localCalValue;
-                        LoadCalFactorForCurrentChannel(ZendaZa.SignalType.Cdma, parameters.Band.ToString(),
-                            parameters.RxChannel.ToString(), ZendaZa.RfDirection.Rx, out localCalValue);
+                        LoadCalFactorForCurrentChannel(ZendaZa.SignalType.CDMA, parameters.Band.ToString(),
+                            parameters.RxChannel.ToString(), ZendaZa.RfDirection.Downlink, out localCalValue);
                         // The new factor builds on the one loaded for this band, channel and
                         // direction, so running calibration twice on the same path adds the
                         // correction twice unless the stored factor is reset first.
@@ -234,7 +234,7 @@ namespace BriveDor
                     {
                         msg = "There is no SER value returned by SMTM API!";
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                        overallStatus = ZendaZa.StepResult.fail;
+                        overallStatus = ZendaZa.StepResult.Failed;
                     }
                     else
                     {
@@ -244,7 +244,7 @@ namespace BriveDor
                             // All SER results are checked against the single limit "SER", whatever
                             // their key.
                             iStatus = rfTest.CheckLimits(device, SERname, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                            if (iStatus != ZendaZa.StepResult.pass)
+                            if (iStatus != ZendaZa.StepResult.Passed)
                             {
                                 overallStatus = iStatus;
                             }
@@ -261,7 +261,7 @@ namespace BriveDor
                     {
                         msg = "There is no RSSI value returned by SMTM API!";
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                        overallStatus = ZendaZa.StepResult.fail;
+                        overallStatus = ZendaZa.StepResult.Failed;
                     }
                     else
                     {
@@ -271,7 +271,7 @@ namespace BriveDor
                             // attenuation level needs a matching limit entry.
                             SERname = k.Key.Replace("DBM", "");
                             iStatus = rfTest.CheckLimits(device, SERname, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                            if (iStatus != ZendaZa.StepResult.pass)
+                            if (iStatus != ZendaZa.StepResult.Passed)
                             {
                                 overallStatus = iStatus;
                             }
@@ -282,7 +282,7 @@ namespace BriveDor
             }
             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, "EvaluateAndLogResults", "All limit check done. OverallStatus:" + overallStatus.ToString(), TraceEventType.Information);
             // return overall result
-            if (overallStatus == ZendaZa.StepResult.pass)
+            if (overallStatus == ZendaZa.StepResult.Passed)
             {
                 return 0;
             }
@@ -330,7 +330,7 @@ namespace BriveDor
 
                         // The Tx path loss is built from the Tx channel, while the Rx test builds
                         // it from the Rx channel.
-                        BuildSamsungAttenTable(ZendaZa.SignalType.Cdma, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Tx, ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.CDMA, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Uplink, ref _table);
                         int aiterRet;
                         aiterRet = SamsungRfObject.RF_Set_Atten_Table(_rat, _table);
                         if (aiterRet == 1)
@@ -382,10 +382,10 @@ namespace BriveDor
 
         private int EvaluateAndLogResults(SamsungNonsignalingCdmaTxParameters parameters, Dictionary<string, double> testItem_TestResult)
         {
-            ZendaZa.StepResult overallStatus = ZendaZa.StepResult.pass;
+            ZendaZa.StepResult overallStatus = ZendaZa.StepResult.Passed;
 
             // Indicate the test defualt result status is ".pass";
-            ZendaZa.StepResult iStatus = ZendaZa.StepResult.pass;
+            ZendaZa.StepResult iStatus = ZendaZa.StepResult.Passed;
 
             if (testItem_TestResult.Count == 0)
             {
@@ -406,7 +406,7 @@ namespace BriveDor
                 {
                     string msg = "There is no Max Power value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
@@ -428,8 +428,8 @@ namespace BriveDor
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "TX Calibrate-Calculated loss = "
                                 + calValue, TraceEventType.Information);
                             double localCalValue;
-                            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.Cdma, parameters.Band.ToString(),
-                                parameters.TxChannel.ToString(), ZendaZa.RfDirection.Tx, out localCalValue);
+                            LoadCalFactorForCurrentChannel(ZendaZa.SignalType.CDMA, parameters.Band.ToString(),
+                                parameters.TxChannel.ToString(), ZendaZa.RfDirection.Uplink, out localCalValue);
                             calValue += localCalValue;
                             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, "FINAL TX Cal Factor to be stored= "
                                 + calValue, TraceEventType.Information);
@@ -445,7 +445,7 @@ namespace BriveDor
                         {
                             iStatus = rfTest.CheckLimits(device, name, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
                         }
-                        if (iStatus != ZendaZa.StepResult.pass)
+                        if (iStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = iStatus;
                         }
@@ -464,14 +464,14 @@ namespace BriveDor
                 {
                     string msg = "There is no Freq Error value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> k in _tminfDic)
                     {
                         iStatus = rfTest.CheckLimits(device, _freqErrName, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                        if (iStatus != ZendaZa.StepResult.pass)
+                        if (iStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = iStatus;
                         }
@@ -491,14 +491,14 @@ namespace BriveDor
                 {
                     String msg = "There is no SPLATTER value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> k in _tminfDic)
                     {
                         iStatus = rfTest.CheckLimits(device, SplatterHighName, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                        if (iStatus != ZendaZa.StepResult.pass)
+                        if (iStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = iStatus;
                         }
@@ -514,14 +514,14 @@ namespace BriveDor
                 {
                     String msg = "There is no SPLATTER value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
                     foreach (KeyValuePair<string, double> k in _tminfDic)
                     {
                         iStatus = rfTest.CheckLimits(device, SplatterHighName, parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                        if (iStatus != ZendaZa.StepResult.pass)
+                        if (iStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = iStatus;
                         }
@@ -543,7 +543,7 @@ namespace BriveDor
                 {
                     String msg = "There is no CDMA Open Loop Power value returned by SMTM API!";
                     Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, parameters.TestName, msg, TraceEventType.Error);
-                    overallStatus = ZendaZa.StepResult.fail;
+                    overallStatus = ZendaZa.StepResult.Failed;
                 }
                 else
                 {
@@ -553,7 +553,7 @@ namespace BriveDor
                         // The key is upper-cased before lookup, so limit names for open loop power
                         // must be in upper case.
                         iStatus = rfTest.CheckLimits(device, k.Key.ToUpper(), parameters.Band.ToString(), parameters.TxChannel.ToString(), k.Value);
-                        if (iStatus != ZendaZa.StepResult.pass)
+                        if (iStatus != ZendaZa.StepResult.Passed)
                         {
                             overallStatus = iStatus;
                         }
@@ -562,7 +562,7 @@ namespace BriveDor
             }  
             Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, "EvaluateAndLogResults", "All limit check done. OverallStatus:" + overallStatus.ToString(), TraceEventType.Information);
             // return overall result
-            if (overallStatus == ZendaZa.StepResult.pass)
+            if (overallStatus == ZendaZa.StepResult.Passed)
             {
                 return 0;
             }
@@ -608,7 +608,7 @@ namespace BriveDor
                     if (!repTestScript)
                     {
 
-                        BuildSamsungAttenTable(ZendaZa.SignalType.GsmGprs, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Rx, ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.GsmGprs, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Downlink, ref _table);
                         int aiterRet;
                         aiterRet = SamsungRfObject.RF_Set_Atten_Table(_rat, _table);
 

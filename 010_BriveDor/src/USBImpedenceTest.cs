@@ -293,14 +293,14 @@ namespace BriveDor
                     {
                         Log.Error(TAG, "Returned data from test set is invalid:" + returnedValues);
 
-                        return StepResult.TestError;
+                        return StepResult.Failed;
                     }
                     #endregion
                 }
                 else//cannot get test data
                 {
                     Log.Error(TAG, "Failed to get data from test set or operation is time out." + "\r\n" + dmm.QueryCmd("STATus:OPERation:CONDition?"));
-                    return StepResult.TestError;
+                    return StepResult.Failed;
                 }
             }
 
@@ -327,15 +327,15 @@ namespace BriveDor
         /// <returns>Overall test result</returns>
         private StepResult ProcessReadings(double[] measurementValues, IDevice device)
         {
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             for (int i = 0; i < measurementValues.Length; i++)
             {
                 // Limits are named per pin starting at 1, e.g. channel index 0 is checked against
                 // "USBImpedanceTest_Pin1".
-                if (CheckLimits(device, "USBImpedanceTest_Pin" + (i + 1), measurementValues[i]) != StepResult.Pass)
+                if (CheckLimits(device, "USBImpedanceTest_Pin" + (i + 1), measurementValues[i]) != StepResult.Passed)
                 {
-                    res = StepResult.Fail;
+                    res = StepResult.Failed;
                 }
             }
 
@@ -351,13 +351,13 @@ namespace BriveDor
         /// <returns>Overall test result</returns>
         private StepResult ProcessCurrentReadings(double[] measurementValues, IDevice device)
         {
-            StepResult res = StepResult.Pass;
+            StepResult res = StepResult.Passed;
 
             for (int i = 0; i < measurementValues.Length; i++)
             {
-                if (CheckLimits(device, "PCB_Off_Current_uA", measurementValues[i]) != StepResult.Pass)
+                if (CheckLimits(device, "PCB_Off_Current_uA", measurementValues[i]) != StepResult.Passed)
                 {
-                    res = StepResult.Fail;
+                    res = StepResult.Failed;
                 }
             }
 

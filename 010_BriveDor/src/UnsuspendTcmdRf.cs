@@ -22,7 +22,7 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache) {
             cleanupTasks["unsuspend"] = null;
-            return StepResult.PASS;
+            return StepResult.Passed;
         }
     } // class UnsuspendTcmdRf
 } // namespace

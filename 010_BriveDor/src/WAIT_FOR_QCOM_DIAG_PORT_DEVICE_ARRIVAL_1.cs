@@ -43,7 +43,7 @@ namespace BriveDor
                 Moto.Log.Debug(TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace);
                 result = -1;
             }
-            return result == 0 ? StepResult.Success : StepResult.Failure;
+            return result == 0 ? StepResult.Passed : StepResult.Failed;
         }
     }
 }

@@ -21,7 +21,7 @@ namespace BriveDor
 
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult functionResult = StepResult.Fail;
+            ZendaZa.StepResult functionResult = StepResult.Failed;
             try
             {
                 double measurement = -99.9;
@@ -55,7 +55,7 @@ namespace BriveDor
             {
                 // Exceptions are only logged here. No operator dialog is shown.
                 Torlalio.Log.Debug(TAG, " Exception found during Wlan5GhzRadiatedTestRf " + e.Message);
-                functionResult = ZendaZa.StepResult.Fail;
+                functionResult = ZendaZa.StepResult.Failed;
             }
             return functionResult;
         }

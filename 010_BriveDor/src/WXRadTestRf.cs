@@ -20,7 +20,7 @@ namespace BriveDor
         }
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult functionResult = ZendaZa.StepResult.Fail;
+            ZendaZa.StepResult functionResult = ZendaZa.StepResult.Failed;
             try
             {
                 double measurement = -99.9;
@@ -54,7 +54,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Torlalio.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message);
-                functionResult = ZendaZa.StepResult.Fail;
+                functionResult = ZendaZa.StepResult.Failed;
                 if (e.Message.Contains("BLANK SERIAL NUMBER"))
                 {
                     citUser = cache.Read<ZendaZa.ICitUser>("citUser", null);

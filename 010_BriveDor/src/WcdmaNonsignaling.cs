@@ -656,13 +656,13 @@ namespace BriveDor
                 double uplinkFrequencyHz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(signalType.ToString(),
                                                               rfBand.ToString(),
                                                               (int)bf.UplinkChannel,
-                                                              RfDirection.Tx,
+                                                              RfDirection.Uplink,
                                                               out bandStr) * 1E6;
 
                 double downlinkFrequencyHz = Pritatro.DraleBex.Conversions.Conversion.ChannelToFrequency(signalType.ToString(),
                                                               rfBand.ToString(),
                                                               (int)bf.DownlinkChannel,
-                                                              RfDirection.Rx,
+                                                              RfDirection.Downlink,
                                                               out bandStr) * 1E6;
                 if (SFR.Length == 0)
                     SFR = uplinkFrequencyHz.ToString() + "," + downlinkFrequencyHz.ToString();

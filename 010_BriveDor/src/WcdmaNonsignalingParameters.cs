@@ -293,7 +293,7 @@ namespace BriveDor
                 string error;
                 // The current UplinkChannel is converted, so a past-the-end channel index passes
                 // 65535 to the conversion.
-                return Conversion.ChannelToFrequency(SignalType.ContinuousWave.ToString(), Band.ToString(), UplinkChannel, RfDirection.RX, out error);
+                return Conversion.ChannelToFrequency(SignalType.CW.ToString(), Band.ToString(), UplinkChannel, RfDirection.Downlink, out error);
             }
         }
 

@@ -24,13 +24,13 @@ namespace BriveDor
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.PASS;
-            StepResult lwResult = StepResult.PASS;
-            StepResult chResult = StepResult.PASS;
-            StepResult deltaResult = StepResult.PASS;
-            StepResult csResult = StepResult.PASS;
-            StepResult currentResult = StepResult.PASS;
-            StepResult temperatureResult = StepResult.PASS;
+            StepResult result = StepResult.Passed;
+            StepResult lwResult = StepResult.Passed;
+            StepResult chResult = StepResult.Passed;
+            StepResult deltaResult = StepResult.Passed;
+            StepResult csResult = StepResult.Passed;
+            StepResult currentResult = StepResult.Passed;
+            StepResult temperatureResult = StepResult.Passed;
             int totalADC = 0;
             int measureADC = 0;
             // int.MinValue marks an average that has not been measured yet. When an exception
@@ -169,20 +169,20 @@ namespace BriveDor
                 csResult = CheckLimits(device, "WC_CURRENT_PS_IS_CHARGING", chargingCurrentPS);
 
 
-                if (fuelGaugeVoltageStep == StepResult.PASS &&
-                    currentResult == StepResult.PASS &&
-                    temperatureResult == StepResult.PASS &&
-                    lwResult == StepResult.PASS &&
-                    chResult == StepResult.PASS &&
-                    deltaResult == StepResult.PASS &&
-                    csResult == StepResult.PASS
+                if (fuelGaugeVoltageStep == StepResult.Passed &&
+                    currentResult == StepResult.Passed &&
+                    temperatureResult == StepResult.Passed &&
+                    lwResult == StepResult.Passed &&
+                    chResult == StepResult.Passed &&
+                    deltaResult == StepResult.Passed &&
+                    csResult == StepResult.Passed
                     )
                 {
-                    result = StepResult.PASS;
+                    result = StepResult.Passed;
                 }
                 else
                 {
-                    result = StepResult.FAIL;
+                    result = StepResult.Failed;
                 }
                 
             }
@@ -191,7 +191,7 @@ namespace BriveDor
                 Log.Debug(TAG, " Exception found during WirelessChargerRf " + ex.Message);
                 // Any exception, including a missing switch or a failed ADC read, gives ABORT, not
                 // FAIL.
-                result = StepResult.ABORT;
+                result = StepResult.Aborted;
             }
             finally
             {

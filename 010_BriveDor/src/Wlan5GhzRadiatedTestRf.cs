@@ -38,7 +38,7 @@ namespace BriveDor
                 double totalPower = 0;
                 powerMeter.PowerMeterSetFrequency(Convert.ToDouble("5825"));
                 // Clear Freq correction
-                powerMeter.PowerMeterClearRfCorrections("",RfDirection.UPLINK.ToString());
+                powerMeter.PowerMeterClearRfCorrections("",RfDirection.Uplink.ToString());
 
                 qcom.WLAN_Enable_CW();
 
@@ -79,7 +79,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Log.Debug(TAG, " Exception found during Wlan5GhzRadiatedTestRf " + e.Message);
-                stepResult = StepResult.Error;
+                stepResult = StepResult.Failed;
             }
             return stepResult;
         }

@@ -30,7 +30,7 @@ namespace BriveDor
         {
             // Stays UserSkip if every attempt returns a non-null status without throwing, so that
             // case is not reported as Error.
-            StepResult stepResult = StepResult.UserSkip;
+            StepResult stepResult = StepResult.Skipped;
             string download_status = null;
 
             for(int i = 0; i < 3; i++) 
@@ -49,7 +49,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Debug(TAG, " Exception found during WlanDownloadFirmwareRf " + e.Message);
-                    stepResult = StepResult.Error;
+                    stepResult = StepResult.Failed;
                 }
             }
 
@@ -64,7 +64,7 @@ namespace BriveDor
                               "Step Result is" + stepResult + ",but ModelInfo file set " +
                               "Skip_WlanFwDlFailure_Yes_No=" +
                               skipWlanFwDlFailureFromModelInfo + ",so skip failure.");
-                    stepResult = StepResult.Skip;
+                    stepResult = StepResult.Skipped;
                 }
             }
             return stepResult;

@@ -29,7 +29,7 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             // Stays UserSkip when both attempts return a non-null status without throwing.
-            StepResult stepResult = StepResult.UserSkip;
+            StepResult stepResult = StepResult.Skipped;
             string download_status = null;
 
             for (int i = 0; i < 2; i++ )
@@ -48,7 +48,7 @@ namespace BriveDor
                 catch (Exception e)
                 {
                     Log.Debug(TAG, " Exception found during WlanDownloadFirmwareRf " + e.Message);
-                    stepResult = StepResult.Error;
+                    stepResult = StepResult.Failed;
                 }
             }
 
@@ -64,7 +64,7 @@ namespace BriveDor
                               "Step Result is" + stepResult + ",but ModelInfo file set " +
                               "Skip_WlanFwDlFailure_Yes_No=" +
                               skipWlanFwDlFailureFromModelInfo + ",so skip failure for this test.");
-                    stepResult = StepResult.Skip;
+                    stepResult = StepResult.Skipped;
                 }
             }
             return stepResult;

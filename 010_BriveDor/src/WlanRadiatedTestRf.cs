@@ -40,7 +40,7 @@ namespace BriveDor
                 double totalPower = 0;
                 powerMeter.PowerMeterSetFrequency(Convert.ToDouble("2412"));
                 // Clear Freq correction
-                powerMeter.PowerMeterClearRfCorrections("", RfDirection.UPLINK.ToString());
+                powerMeter.PowerMeterClearRfCorrections("", RfDirection.Uplink.ToString());
 
                 qcom.WLAN_Enable_CW();
 
@@ -81,7 +81,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message);
-                stepResult = StepResult.Error;
+                stepResult = StepResult.Failed;
 
                 // Power-meter serial errors are recognised only by text in the exception message,
                 // so a change to that wording stops these dialogs from appearing.

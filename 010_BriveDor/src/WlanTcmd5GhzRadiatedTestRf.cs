@@ -43,7 +43,7 @@ namespace BriveDor
                 parameters.packetSize = 1500;
                 parameters.OutputPower = 15;
                 powerMeter.PowerMeterSetFrequency(Convert.ToDouble("5825"));
-                powerMeter.PowerMeterClearRfCorrections("",RfDirection.UPLINK.ToString());
+                powerMeter.PowerMeterClearRfCorrections("",RfDirection.Uplink.ToString());
                 EnableModule();
                 TxOn();
 
@@ -70,7 +70,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Log.Debug(TAG, " Exception found during Wlan5GhzRadiatedTestRf " + e.Message);
-                stepResult = StepResult.Error;
+                stepResult = StepResult.Failed;
             }
             return stepResult;
         }

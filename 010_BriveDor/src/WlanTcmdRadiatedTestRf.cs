@@ -77,7 +77,7 @@ namespace BriveDor
         /// </summary>
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
-            ZendaZa.StepResult functionResult = ZendaZa.StepResult.Fail;
+            ZendaZa.StepResult functionResult = ZendaZa.StepResult.Failed;
             try
             {
                 // These values must be set before TxOn, because buildFTMcommand reads them to fill
@@ -126,7 +126,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Torlalio.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message);
-                functionResult = ZendaZa.StepResult.Fail;
+                functionResult = ZendaZa.StepResult.Failed;
                 // The three message checks are independent ifs, so a message containing more than
                 // one marker shows every matching dialog.
                 if (e.Message.Contains("BLANK SERIAL NUMBER"))

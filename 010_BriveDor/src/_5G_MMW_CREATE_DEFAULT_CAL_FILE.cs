@@ -56,10 +56,10 @@ namespace BriveDor
 
             if (result != 0)
             {
-                return StepResult.Failure;
+                return StepResult.Failed;
             }
 
-            return StepResult.Success;
+            return StepResult.Passed;
         }
     }
 }

@@ -49,7 +49,7 @@ namespace BriveDor
                 // Validation runs even when the create call returned nonzero, and its failure
                 // overwrites that code with -2.
                 ValidateMmWaveCalLossRf validateStep = new ValidateMmWaveCalLossRf();
-                if (validateStep.Run(device, cache) != StepResult.PASS)
+                if (validateStep.Run(device, cache) != StepResult.Passed)
                 {
                     result = -2;
                 }
@@ -62,9 +62,9 @@ namespace BriveDor
 
 
             if (result == 0)
-                return StepResult.PASS;
+                return StepResult.Passed;
             else
-                return StepResult.FAIL;
+                return StepResult.Failed;
 
         }
 

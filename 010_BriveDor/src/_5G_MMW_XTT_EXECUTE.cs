@@ -57,7 +57,7 @@ namespace BriveDor
                     move.y = Convert.ToDouble(position.Split(',')[1]);
                     move.roll = Convert.ToDouble(position.Split(',')[2]);
 
-                    if (move.Run(device, cache) != StepResult.Success)
+                    if (move.Run(device, cache) != StepResult.Passed)
                     {
                         throw new Exception("Move position to " + position + " failed for " + positionToGo);
                     }
@@ -125,9 +125,9 @@ namespace BriveDor
                 retVal = -1;
             }
             if (retVal == 0)
-                return StepResult.Success;
+                return StepResult.Passed;
             else
-                return StepResult.Failure;
+                return StepResult.Failed;
         }
 
         

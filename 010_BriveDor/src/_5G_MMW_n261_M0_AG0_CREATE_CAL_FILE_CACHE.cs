@@ -104,9 +104,9 @@ namespace BriveDor
 
 
             if (result == 0)
-                return StepResult.PASS;
+                return StepResult.Passed;
             else
-                return StepResult.FAIL;
+                return StepResult.Failed;
 
         }
         

@@ -163,11 +163,11 @@ namespace BriveDor
 
             if (nRes == 0)
             {
-                return StepResult.Success;
+                return StepResult.Passed;
             }
             else
             {
-                return StepResult.Failure;
+                return StepResult.Failed;
             }
         }
 

@@ -41,7 +41,7 @@ namespace BelreLio
         {
             Moto.Log.Warning( TAG, "Unsupported method for AutoCitUser: PassFail");
             // No operator can judge the result, so the answer is always fail.
-            return ZendaZa.DialogResult.fail;
+            return ZendaZa.DialogResult.Fail;
         }
 
         public ZendaZa.DialogResult WaitFail(string prompt, string title, Checker<bool> passCheck)
@@ -57,11 +57,11 @@ namespace BelreLio
             if (delay != TimeSpan.MinValue) { passCheck = Moto.Thread.AddDelay( passCheck, true, delay ); }
             if (Moto.Thread.Wait(waitTimeout, passCheck))
             {
-                return DialogResult.pass;
+                return DialogResult.Pass;
             }
             else
             {
-                return DialogResult.fail;
+                return DialogResult.Fail;
             }
         }
 
@@ -157,25 +157,25 @@ namespace BelreLio
         {
             Moto.Log.Warning( TAG, "Unsupported method for AutoCitUser: YesNo");
             // Confirmation prompts answer yes or ok so automated runs carry on without stopping.
-            return DialogResult.yes;
+            return DialogResult.Yes;
         }
 
         public DialogResult YesNoCancel(string prompt, string title)
         {
             Moto.Log.Warning( TAG, "Unsupported method for AutoCitUser: YesNoCancel");
-            return DialogResult.yes;
+            return DialogResult.Yes;
         }
 
         public DialogResult Ok(string prompt, string title)
         {
             Moto.Log.Warning( TAG, "Unsupported method for AutoCitUser: Ok");
-            return DialogResult.ok;
+            return DialogResult.OK;
         }
 
         public DialogResult OkCancel(string prompt, string title)
         {
             Moto.Log.Warning( TAG, "Unsupported method for AutoCitUser: OkCancel");
-            return DialogResult.ok;
+            return DialogResult.OK;
         }
 
         public DialogResult RetryCancel(string prompt, string title)

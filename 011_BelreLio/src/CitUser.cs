@@ -167,11 +167,11 @@ namespace BelreLio {
                 /// OkCancel pairs Ok with Quit.
                 /// </summary>
                 public DialogResult Ok(string prompt, string title) {
-                        return form.Prompt(prompt, title, DialogResult.Ok, DialogResult.Cancel);
+                        return form.Prompt(prompt, title, DialogResult.OK, DialogResult.Cancel);
                 }
 
                 public DialogResult OkCancel(string prompt, string title) {
-                        return form.Prompt(prompt, title, DialogResult.Ok, DialogResult.Quit);
+                        return form.Prompt(prompt, title, DialogResult.OK, DialogResult.Quit);
                 }
 
                 public DialogResult RetryCancel(string prompt, string title) {

@@ -386,7 +386,7 @@ namespace BelreLio
 
                         status = "Logged in offline as " + login.UserName;
                         Moto.Log.Info(TAG, status);
-                        ZendaZa.Moto.HealthCheck.ReportStatus(new ZendaZa.HealthStatus("Update", ZendaZa.StatusLevel.Information, "Offline", "Running in Offline mode"));
+                        ZendaZa.Moto.HealthCheck.ReportStatus(new ZendaZa.HealthStatus("Update", ZendaZa.StatusLevel.OK, "Offline", "Running in Offline mode"));
 
                         return true;
                     }

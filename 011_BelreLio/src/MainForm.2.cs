@@ -76,7 +76,7 @@ namespace BelreLio
                     case UseCase.CalTxNarrow:
                         color = MotoColor.Black;
                         break;
-                    case UseCase.GpsWifi:
+                    case UseCase.GPS_Wifi:
                         color = MotoColor.Purple;
                         break;
                     case UseCase.CalTxWide:
@@ -85,7 +85,7 @@ namespace BelreLio
                     case UseCase.NBCallbackCal:
                         color = MotoColor.White;
                         break;
-                    case UseCase.CalRadiated:
+                    case UseCase.Cal_Radiated:
                         color = MotoColor.Grey;
                         break;
                     case UseCase.Validation:
@@ -94,7 +94,7 @@ namespace BelreLio
                     case UseCase.MultiSlotCal:
                         color = MotoColor.Brown;
                         break;
-                    case UseCase.BatteryLink:
+                    case UseCase.Battery_Link:
                         color = MotoColor.Orange;
                         break;
                     case UseCase.PMICVoltageCal:
@@ -115,22 +115,22 @@ namespace BelreLio
                     case UseCase.VoltageTrackingCal:
                         color = MotoColor.Grey;
                         break;
-                    case UseCase.CameraBklEd:
+                    case UseCase.CameraBKLED_Cal:
                         color = MotoColor.Magenta;
                         break;
                     case UseCase.CameraFocal:
                         color = MotoColor.White;
                         break;
-                    case UseCase.LteTest:
+                    case UseCase.LTE_Test:
                         color = MotoColor.Purple;
                         break;
-                    case UseCase.LteCal:
+                    case UseCase.LTE_Calibration:
                         color = MotoColor.Yellow;
                         break;
                     case UseCase.LteTxCal:
                         color = MotoColor.Orange;
                         break;
-                    case UseCase.CameraFtLed:
+                    case UseCase.CameraFTLED_Cal:
                         color = MotoColor.Brown;
                         break;
                     case UseCase.MmrRetune:
@@ -139,13 +139,13 @@ namespace BelreLio
                     case UseCase.M2m:
                         color = MotoColor.Black;
                         break;
-                    case UseCase.ModTest:
+                    case UseCase.Mod_Test:
                         color = MotoColor.DarkGreen;
                         break;
-                    case UseCase.TouchScreenCal:
+                    case UseCase.TouchScreen_Cal:
                         color = MotoColor.Yellow;
                         break;
-                    case UseCase.ModConnectorTest:
+                    case UseCase.Mod_Connector_Test:
                         color = MotoColor.BrightOrange;
                         break;
                     case UseCase.GpsTtff:
@@ -160,25 +160,25 @@ namespace BelreLio
                     case UseCase.ImeiAssignment:
                         color = MotoColor.White;
                         break;
-                    case UseCase.OffCurrentTest:
+                    case UseCase.Off_Current_Test:
                         color = MotoColor.DarkBlue;
                         break;
-                    case UseCase.UsbImpedanceTest:
+                    case UseCase.USB_Impedance_Test:
                         color = MotoColor.BrightOrange;
                         break;
-                    case UseCase.MmWaveSelfCalib:
+                    case UseCase.MmWave_Selfcalib:
                         color = MotoColor.Black;
                         break;
-                    case UseCase.PhoneCurrentTest:
+                    case UseCase.Phone_Current_Test:
                         color = MotoColor.Blue;
                         break;
-                    case UseCase.MmWaveRadiationTest:
+                    case UseCase.mmWave_Radiation_Test:
                         color = MotoColor.Grey;
                         break;
-                    case UseCase.BarometerSensorCalib:
+                    case UseCase.Barometer_Sensor_Calib:
                         color = MotoColor.Brown;
                         break;
-                    case UseCase.MmWaveRadCalib:
+                    case UseCase.MmWave_Rad_Calib:
                         color = MotoColor.DarkBlue;
                         break;
                 }
@@ -334,60 +334,60 @@ namespace BelreLio
                 bool customRequest = allowedUseCases.Contains(UseCase.CustomizationRequest);
                 Moto.AppOptions.Cache.Store("CustomizationRequest", customRequest);
 
-                bool gpsWifi = allowedUseCases.Contains(UseCase.GpsWifi);
+                bool gpsWifi = allowedUseCases.Contains(UseCase.GPS_Wifi);
                 Moto.AppOptions.Cache.Store("GPS_WiFi", gpsWifi);
 
-                bool radiatedCal = allowedUseCases.Contains(UseCase.CalRadiated);
+                bool radiatedCal = allowedUseCases.Contains(UseCase.Cal_Radiated);
                 Moto.AppOptions.Cache.Store("Cal_Radiated", radiatedCal);
 
-                bool offCurrent = allowedUseCases.Contains(UseCase.OffCurrentTest);
+                bool offCurrent = allowedUseCases.Contains(UseCase.Off_Current_Test);
                 Moto.AppOptions.Cache.Store("Off_Current_Test", offCurrent);
 
-                bool usbImpedance = allowedUseCases.Contains(UseCase.UsbImpedanceTest);
+                bool usbImpedance = allowedUseCases.Contains(UseCase.USB_Impedance_Test);
                 Moto.AppOptions.Cache.Store("USB_Impedance_Test", usbImpedance);
 
                 bool validation = allowedUseCases.Contains(UseCase.Validation);
                 Moto.AppOptions.Cache.Store("Validation", validation);
 
 
-                bool batteryLink = allowedUseCases.Contains(UseCase.BatteryLink);
+                bool batteryLink = allowedUseCases.Contains(UseCase.Battery_Link);
                 Moto.AppOptions.Cache.Store("Battery_Link", batteryLink);
 
-                bool camera = allowedUseCases.Contains(UseCase.CameraBklEd);
+                bool camera = allowedUseCases.Contains(UseCase.CameraBKLED_Cal);
                 Moto.AppOptions.Cache.Store("CameraBKLED_Cal", camera);
 
-                bool lteTestCase = allowedUseCases.Contains(UseCase.LteTest);
+                bool lteTestCase = allowedUseCases.Contains(UseCase.LTE_Test);
                 Moto.AppOptions.Cache.Store("LTE_Test", lteTestCase);
 
-                bool lteCalCase = allowedUseCases.Contains(UseCase.LteCal);
+                bool lteCalCase = allowedUseCases.Contains(UseCase.LTE_Calibration);
                 Moto.AppOptions.Cache.Store("LTE_Calibration", lteCalCase);
 
-                bool cameraFT = allowedUseCases.Contains(UseCase.CameraFtLed);
+                bool cameraFT = allowedUseCases.Contains(UseCase.CameraFTLED_Cal);
                 Moto.AppOptions.Cache.Store("CameraFTLED_Cal", cameraFT);
 
-                bool modTest = allowedUseCases.Contains(UseCase.ModTest);
+                bool modTest = allowedUseCases.Contains(UseCase.Mod_Test);
                 Moto.AppOptions.Cache.Store("Mod_Test", modTest);
 
-                bool touchScreen = allowedUseCases.Contains(UseCase.TouchScreenCal);
+                bool touchScreen = allowedUseCases.Contains(UseCase.TouchScreen_Cal);
                 Moto.AppOptions.Cache.Store("TouchScreen_Cal", touchScreen);
 
 
-                bool modConnectorTest = allowedUseCases.Contains(UseCase.ModConnectorTest);
+                bool modConnectorTest = allowedUseCases.Contains(UseCase.Mod_Connector_Test);
                 Moto.AppOptions.Cache.Store("Mod_Connector_Test", modConnectorTest);
 
-                bool mmWaveTest = allowedUseCases.Contains(UseCase.MmWaveSelfCalib);
+                bool mmWaveTest = allowedUseCases.Contains(UseCase.MmWave_Selfcalib);
                 Moto.AppOptions.Cache.Store("MmWave_Selfcalib", mmWaveTest);
 
-                bool phoneCurrTest = allowedUseCases.Contains(UseCase.PhoneCurrentTest);
+                bool phoneCurrTest = allowedUseCases.Contains(UseCase.Phone_Current_Test);
                 Moto.AppOptions.Cache.Store("Phone_Current_Test", phoneCurrTest);
 
-                bool mmWaveRadTest = allowedUseCases.Contains(UseCase.MmWaveRadiationTest);
+                bool mmWaveRadTest = allowedUseCases.Contains(UseCase.mmWave_Radiation_Test);
                 Moto.AppOptions.Cache.Store("mmWave_Radiation_Test", mmWaveRadTest);
 
-                bool baroCal = allowedUseCases.Contains(UseCase.BarometerSensorCalib);
+                bool baroCal = allowedUseCases.Contains(UseCase.Barometer_Sensor_Calib);
                 Moto.AppOptions.Cache.Store("Barometer_Sensor_Calib", baroCal);
 
-                bool mmWaveRadCal = allowedUseCases.Contains(UseCase.MmWaveRadCalib);
+                bool mmWaveRadCal = allowedUseCases.Contains(UseCase.MmWave_Rad_Calib);
                 Moto.AppOptions.Cache.Store("MmWave_Rad_Calib", mmWaveRadCal);
 
                 // Saves the list encrypted, so a later offline start can rebuild the same set of

@@ -554,7 +554,7 @@ namespace BelreLio
                 // normal colour, and anything outside them is shown in the fail colour.
                 if (!(stepInfo.TestValue >= stepInfo.LowLimit && stepInfo.TestValue <= stepInfo.HighLimit))
                 {
-                    subResultRow.ForeColor = ResultColor(StepResult.Fail);
+                    subResultRow.ForeColor = ResultColor(StepResult.Failed);
                 }
 
                 subResultRow.EnsureVisible();
@@ -604,7 +604,7 @@ namespace BelreLio
                     // Reports are produced for every final result when AutoReport is set, or only
                     // for results other than Pass when AutoFailureReport is set. Audit and Unknown
                     // count as not passing.
-                    if (autoReport || (autoFailureReport && result != StepResult.Pass))
+                    if (autoReport || (autoFailureReport && result != StepResult.Passed))
                     {
                         GenerateErrorReport(false);
                     }
@@ -617,7 +617,7 @@ namespace BelreLio
                 // An audit failure blocks quitting and restarts the same use case on the same port
                 // right after the user acknowledges the message. A Pass clears the block, and
                 // other results leave it as it is.
-                if (resultRow && result == StepResult.Audit)
+                if (resultRow && result == StepResult.AuditFailed)
                 {
                     var auditFailureMessage =
                         Locale.Xlate(
@@ -629,7 +629,7 @@ namespace BelreLio
                     cache.Store("CitQuitDisabled", true);
                     StartUseCase(useCase, portNumber);
                 }
-                else if (resultRow && result == StepResult.Pass)
+                else if (resultRow && result == StepResult.Passed)
                 {
                     cache.Store("CitQuitDisabled", false);
                 }
@@ -667,7 +667,7 @@ namespace BelreLio
 
                     var autoReport = cache.Read("AutoReport", false);
                     var autoFailureReport = cache.Read("AutoFailureReport", false);
-                    if (autoReport || (autoFailureReport && result != StepResult.Pass))
+                    if (autoReport || (autoFailureReport && result != StepResult.Passed))
                     {
                         var device = deviceManager.Devices;
                         var chassis = string.Empty;
@@ -676,9 +676,9 @@ namespace BelreLio
                         {
                             var activateDevice = deviceManager.Devices[portNumber];
                             chassis = activateDevice.SerialNumber;
-                            if (activateDevice.Data.ContainsKey(DeviceDataType.ProductVariantSKU))
+                            if (activateDevice.Data.ContainsKey(DeviceDataType.SKU))
                             {
-                                sku = activateDevice.Data[DeviceDataType.ProductVariantSKU];
+                                sku = activateDevice.Data[DeviceDataType.SKU];
                             }
                         }
 
@@ -703,7 +703,7 @@ namespace BelreLio
 
                 ShowDeviceResult(portNumber, stepName, result, null);
 
-                if (resultRow && result == StepResult.Audit)
+                if (resultRow && result == StepResult.AuditFailed)
                 {
                     var auditFailureMessage =
                         Locale.Xlate("WARNING: You have failed a random operator audit. This failure has been logged and will be reviewed. Testing will now restart. Please follow all testing instructions carefully.");
@@ -714,7 +714,7 @@ namespace BelreLio
                     cache.Store("CitQuitDisabled", true);
                     StartUseCase(useCase, portNumber);
                 }
-                else if (resultRow && result == StepResult.Pass)
+                else if (resultRow && result == StepResult.Passed)
                 {
                     cache.Store("CitQuitDisabled", false);
                 }

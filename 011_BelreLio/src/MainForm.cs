@@ -187,7 +187,7 @@ namespace BelreLio
             Rsd.ServerType = (RsdServerType)Enum.Parse(typeof(RsdServerType), serverType);
             // The Contains check keeps the suffix from being appended twice when the translated
             // title already carries it.
-            if(Rsd.ServerType == RsdServerType.TRG && !this.Text.Contains("TRG SERVER"))
+            if(Rsd.ServerType == RsdServerType.Trg && !this.Text.Contains("TRG SERVER"))
             {
                 Graphics.TextInvoke(this, this.Text + " - TRG SERVER MODE");
             }

@@ -238,7 +238,7 @@ namespace BelreLio
                     //and every bad unit lowers it
                     double percentageMod = 2.5;
 
-                    if (result == StepResult.Fail)
+                    if (result == StepResult.Failed)
                     {
                         percentageMod = -2.5;
                     }

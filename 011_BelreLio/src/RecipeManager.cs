@@ -104,7 +104,7 @@ namespace BelreLio
       }
       if (device.SerialNumber == string.Empty)
       {
-        device.AddData(DeviceDataType.Sn, device.GetLogSerialNumber());
+        device.AddData(DeviceDataType.SerialNumber, device.GetLogSerialNumber());
       }
 
       // Checked before any log is opened, and again just before the background run.
@@ -113,10 +113,10 @@ namespace BelreLio
         throw new InvalidDataException("Cannot run recipe on locked device: " + device.SerialNumber);
       }
 
-      if (device.Data.ContainsKey(DeviceDataType.MdsSn))
+      if (device.Data.ContainsKey(DeviceDataType.ScannedSerialNumber))
       {
         Moto.Log.Debug(TAG, "Removing scanned serial number from device data");
-        device.Data.Remove(DeviceDataType.MdsSn);
+        device.Data.Remove(DeviceDataType.ScannedSerialNumber);
       }
 
       lock (resumeLock)
@@ -381,7 +381,7 @@ namespace BelreLio
       dataCallback.Invoke("PhysicalSnStart", device.SerialNumber);
       dataCallback.Invoke("PhysicalSnStart2", GetSn2(device));
 
-      var stepResult = StepResult.PASSED;
+      var stepResult = StepResult.Passed;
       device.UpdateState(logId, true);
       try
       {
@@ -406,7 +406,7 @@ namespace BelreLio
         {
           stepName = step;
           device.UpdateStatus(step);
-          var result = StepResult.NOT_TESTED;
+          var result = StepResult.Unknown;
 
           Moto.Log.Info(TAG, "Running step " + step);
           device.UpdateStatus(step);
@@ -429,13 +429,13 @@ namespace BelreLio
               // Every InvalidProgramException becomes AUDIT_FAILURE. The assert only checks that
               // the message mentions an audit.
               Moto.Log.Assert(TAG, e.Message.ToLowerInvariant().Contains("audit"), "Should be Audit Failure: " + e.Message);
-              result = StepResult.AUDIT_FAILURE;
+              result = StepResult.AuditFailed;
             }
             catch (Exception e)
             {
               Moto.Log.Error(TAG, string.Format("{0} test failed: {1}", step, e.Message));
               Moto.Log.Verbose(TAG, e.ToString());
-              result = StepResult.FAILED;
+              result = StepResult.Failed;
             }
             finally
             {
@@ -443,7 +443,7 @@ namespace BelreLio
               // entry with the same name. Example: [A, B, A] with A failing becomes [A, B].
               lock (resumeLock)
               {
-                if (result == StepResult.PASSED || result == StepResult.RETEST_REQUESTED)
+                if (result == StepResult.Passed || result == StepResult.Retried)
                 {
                   if (!resumeSteps.ContainsKey(sn))
                   {
@@ -501,44 +501,44 @@ namespace BelreLio
 
           // stopOnFail stops on REJECTED and stopOnAbort stops on FAILED. Either way the overall
           // result becomes FAILED.
-          if ((stopOnFail && result == StepResult.REJECTED) ||
-            (stopOnAbort && result == StepResult.FAILED))
+          if ((stopOnFail && result == StepResult.Failed) ||
+            (stopOnAbort && result == StepResult.Failed))
           {
             Moto.Log.Info(TAG, "Test failed on Step:" + stepName);
-            stepResult = StepResult.FAILED;
+            stepResult = StepResult.Failed;
 
             break;
           }
 
           // With stopOnFail, the overall result is recomputed from each step, so a later pass
           // clears an earlier non-pass. Without it, a non-pass sticks.
-          if (stopOnFail && result != StepResult.AUDIT_FAILURE && result != StepResult.CANCELED)
+          if (stopOnFail && result != StepResult.AuditFailed && result != StepResult.Canceled)
           {
-            stepResult = StepResult.PASSED;
+            stepResult = StepResult.Passed;
           }
 
           // Every other non-pass result, including FAILED, CANCELED and NOT_TESTED, is reported
           // overall as REJECTED.
-          if (result != StepResult.PASSED && result != StepResult.RETEST_REQUESTED)
+          if (result != StepResult.Passed && result != StepResult.Retried)
           {
-            if (result == StepResult.AUDIT_FAILURE)
+            if (result == StepResult.AuditFailed)
             {
-              stepResult = StepResult.AUDIT_FAILURE;
+              stepResult = StepResult.AuditFailed;
             }
             else
             {
-              stepResult = StepResult.REJECTED;
+              stepResult = StepResult.Failed;
             }
           }
 
           // Cancellation and audit failure always end the run, whatever the stop options.
-          if (result == StepResult.CANCELED)
+          if (result == StepResult.Canceled)
           {
             Moto.Log.Info(TAG, "Testing was canceled");
             break;
           }
 
-          if (result == StepResult.AUDIT_FAILURE)
+          if (result == StepResult.AuditFailed)
           {
             Moto.Log.Info(TAG, "Audit Failure");
             break;
@@ -553,7 +553,7 @@ namespace BelreLio
         // callback throwing.
         Moto.Log.Error(TAG, string.Format("Internal error while running {0} steps for {1}: {2}", useCase.ToString(), device.Model, e.Message));
         Moto.Log.Verbose(TAG, e.ToString());
-        stepResult = StepResult.FAILED;
+        stepResult = StepResult.Failed;
       }
       finally
       {
@@ -582,7 +582,7 @@ namespace BelreLio
       // Code from here on is skipped if the finally block itself throws.
       device.UpdateStatus(string.Empty);
 
-      if ((int)useCase == 95 && stepResult == StepResult.PASSED)
+      if ((int)useCase == 95 && stepResult == StepResult.Passed)
       {
         device.AddData(DeviceDataType.FullSerialNumber, Moto.Convert.GenerateCode(device.SerialNumber));
       }
@@ -618,7 +618,7 @@ namespace BelreLio
     void LogOption(string optionName, IResultLogger logger)
     {
       // Records the option as a passed pseudo-step named "<option>Option".
-      logger.LogResult(new StepInfo(optionName + "Option", "Default"), StepResult.PASSED, 0, -1);
+      logger.LogResult(new StepInfo(optionName + "Option", "Default"), StepResult.Passed, 0, -1);
     }
 
     void LogOptions(UseCase useCase, IResultLogger logger, ICache options)

@@ -39,21 +39,21 @@ namespace BelreLio {
 
         // A missing MEID or IMEI, either before or after, is sent as an empty string.
         string oldMEID = string.Empty;
-        if (originalData.ContainsKey(DeviceDataType.ReadMEID)) {
-          oldMEID = originalData[DeviceDataType.ReadMEID];
+        if (originalData.ContainsKey(DeviceDataType.Meid)) {
+          oldMEID = originalData[DeviceDataType.Meid];
         }
         string newMEID = string.Empty;
-        if (device.Data.ContainsKey(DeviceDataType.ReadMEID)) {
-          newMEID = device.Data[DeviceDataType.ReadMEID];
+        if (device.Data.ContainsKey(DeviceDataType.Meid)) {
+          newMEID = device.Data[DeviceDataType.Meid];
         }
 
         string oldIMEI = string.Empty;
-        if (originalData.ContainsKey(DeviceDataType.ReadIMEI)) {
-          oldIMEI = originalData[DeviceDataType.ReadIMEI];
+        if (originalData.ContainsKey(DeviceDataType.Imei)) {
+          oldIMEI = originalData[DeviceDataType.Imei];
         }
         string newIMEI = string.Empty;
-        if (device.Data.ContainsKey(DeviceDataType.ReadIMEI)) {
-          newIMEI = device.Data[DeviceDataType.ReadIMEI];
+        if (device.Data.ContainsKey(DeviceDataType.Imei)) {
+          newIMEI = device.Data[DeviceDataType.Imei];
         }
 
         // Attempt the Service Central logging

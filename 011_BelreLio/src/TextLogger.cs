@@ -35,7 +35,7 @@ namespace BelreLio
             this.logDirectory = logDirectory;
             this.useCase = useCase;
 
-            if (!device.Data.TryGetValue(DeviceDataType.LogSerialNumber, out logSerialNumber))
+            if (!device.Data.TryGetValue(DeviceDataType.LogSerial, out logSerialNumber))
                 logSerialNumber = string.Empty;
 
             // Do not overwrite DeviceDataType.SerialNumber with spaces.
@@ -172,7 +172,7 @@ namespace BelreLio
                     case DeviceDataType.Model:
                     case DeviceDataType.AssetTag:
                     case DeviceDataType.DeviceId:
-                    case DeviceDataType.LogSerialNumber:
+                    case DeviceDataType.LogSerial:
                         continue;
                 }
                 header.AppendLine(data.ToString() + ": " + device.Data[data]);

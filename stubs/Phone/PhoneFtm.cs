@@ -6,7 +6,7 @@
 // limits:
 //   ftm.rxlevel      downlink level the phone measures, dBm (default -70)
 //   ftm.bler         LTE block error rate, % (default 0)
-//   ftm.ber          WCDMA/TD-SCDMA bit error rate, % (default 0)
+//   ftm.ber          WCDMA/TD-SCDMA/Bluetooth bit error rate, % (default 0)
 //   ftm.fer          CDMA frame error rate, % (default 0)
 //   ftm.ser          CDMA symbol error rate, % (default 0)
 //   ftm.connect      0 = the LTE cell is never reached (default 1)
@@ -194,6 +194,15 @@ namespace PhoneStandIn
                 s.Frames += 100;
                 w.Write((uint)s.Frames);
                 w.Write((uint)Math.Round(s.Frames * Setting(phone, "ftm.fer", 0) / 100));
+                break;
+            case "BluetoothRxBurst":
+                s.Bits = 0;
+                break;
+            case "BluetoothTestStats":
+                s.Bits += 10000;
+                w.Write((uint)s.Bits);
+                w.Write((uint)Math.Round(s.Bits * Setting(phone, "ftm.ber", 0) / 100));
+                w.Write(rxLevel);
                 break;
             case "EfsSyncNoWait":
                 w.Write(1u);

@@ -42,7 +42,12 @@ namespace Tests.UseCase
                 Answer(First, "HDMI", "uxFailButton");
                 Answer(First, "FM Radio", "uxQuitButton");
                 results = Results(main, 1);
-                shown = On(main, () => Find(main, "uxDeviceResultsPanel1").Visible);
+                shown = On(main, () =>
+                {
+                    var tabs = (TabControl)Find(main, "uxTabPages");
+                    tabs.SelectedTab = (TabPage)Find(main, "uxDeviceResultsPage");
+                    return Find(main, "uxDeviceResultsPanel1").Visible && !Find(main, "uxDeviceResultsPanel2").Visible;
+                });
             });
 
             Assert.Equal("XT2201-1", model);

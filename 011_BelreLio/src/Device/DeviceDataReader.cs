@@ -17,7 +17,7 @@ namespace BelreLio
         public static readonly SortedList<DeviceDataType, string> Properties = new SortedList<DeviceDataType, string>
         {
             { DeviceDataType.SerialNumber, "ro.serialno" },
-            { DeviceDataType.ShipTrackId, "ro.serialno" },
+            { DeviceDataType.TrackId, "ro.serialno" },
             { DeviceDataType.Model, "ro.product.model" },
             { DeviceDataType.Carrier, "ro.carrier" },
             { DeviceDataType.RoCarrier, "ro.carrier" },

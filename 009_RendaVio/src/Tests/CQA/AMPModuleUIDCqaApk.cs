@@ -17,7 +17,7 @@ namespace RendaVio.Tests.CQA
         {
             // The mod has UID always implemented
             // Therefore use mod UID as mod verification agent
-            StepResult result = StepResult.Pass;
+            StepResult result = StepResult.Passed;
             SortedList<string, string> resp = Tell("GET_CONNECTED_MODS");
             if (resp.TryGetValue("NUMBER_OF_MODS", out string modCount))
             {
@@ -28,7 +28,7 @@ namespace RendaVio.Tests.CQA
                     string promptMsg = "Are you testing a GamePad?";
                     if (citUser.YesNo(promptMsg, PromptTitle) != DialogResult.Yes)
                     {
-                        return StepResult.Fail;
+                        return StepResult.Failed;
                     }
 
                     Log.Info(TAG, "Mod to be tested is manual");
@@ -49,13 +49,13 @@ namespace RendaVio.Tests.CQA
                 // The stored type is what the GamePad step reads later to decide whether to run.
                 cache.Store("AmpModType", connectedMod);
                 data.Add(new KeyValuePair<string, string>("AmpModType", connectedMod));
-                device.AddData(DeviceDataType.Mod, connectedMod);
+                device.AddData(DeviceDataType.ModType, connectedMod);
             }
             else
             {
                 // The UID check still runs after a failure here, so both values are recorded when
                 // present.
-                result = StepResult.Fail;
+                result = StepResult.Failed;
             }
 
             if (resp.TryGetValue("UNIQUE_ID_MOD_0", out string connModUid))
@@ -66,7 +66,7 @@ namespace RendaVio.Tests.CQA
             }
             else
             {
-                result = StepResult.Fail;
+                result = StepResult.Failed;
             }
 
             return result;

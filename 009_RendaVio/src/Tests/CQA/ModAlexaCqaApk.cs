@@ -18,7 +18,7 @@ namespace RendaVio.Tests.CQA
                 !mods["PRODUCT_STRING_MOD_0"].ToLowerInvariant().Contains("Alexa".ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not Alexa found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // One prompt covers the LED, speaker and mic tests, so a single No fails the whole

@@ -22,13 +22,13 @@ namespace RendaVio.Tests.CQA
                 !battProducts.Contains(resp["PRODUCT_STRING_MOD_0"].ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not battery mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The battery reply is not checked, so a matched battery mod always passes.
             resp = Tell("GET_MOD_BATTERY_INFO");
 
-            return StepResult.Pass;
+            return StepResult.Passed;
         }
     }
 }

@@ -18,7 +18,7 @@ namespace RendaVio.Tests.CQA
                 !mods["PRODUCT_STRING_MOD_0"].ToLowerInvariant().Contains("360 Camera".ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not camera 360 mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The camera is tested away from the cable, so the final step asks for the cable back

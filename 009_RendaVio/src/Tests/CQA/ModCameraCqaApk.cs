@@ -28,7 +28,7 @@ namespace RendaVio.Tests.CQA
                 !camProducts.Contains(resp["PRODUCT_STRING_MOD_0"].ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not camera mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The tcmd channel comes from the cache; with no cached entry this is null and the

@@ -21,7 +21,7 @@ namespace RendaVio.Tests.CQA
                 !concertProducts.Contains(resp["PRODUCT_STRING_MOD_0"].ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not concert mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The tone generator is started before its volume is set, and the finally block stops

@@ -18,7 +18,7 @@ namespace RendaVio.Tests.CQA
                 resp["PRODUCT_STRING_MOD_0"].ToLowerInvariant() != "Projector".ToLowerInvariant())
             {
                 Log.Debug(TAG, "Not concert mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The one-second waits space out the display-on request from the query before it and

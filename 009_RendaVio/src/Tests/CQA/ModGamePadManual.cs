@@ -18,7 +18,7 @@ namespace RendaVio.Tests.CQA
             if (!modType.ToLowerInvariant().Contains("GamePad".ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not game pad mod being tested");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             string promptStr1 = Locale.Xlate("1. Disconnect the device from USB-C cable. Place the GamePad mod on the device.");

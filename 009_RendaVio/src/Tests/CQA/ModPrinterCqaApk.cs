@@ -18,7 +18,7 @@ namespace RendaVio.Tests.CQA
                 !mods["PRODUCT_STRING_MOD_0"].ToLowerInvariant().Contains("Polaroid Insta-Share Printer".ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not printer mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The print is made while off the cable, and the device has to be reconnected before

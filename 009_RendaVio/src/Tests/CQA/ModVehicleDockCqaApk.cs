@@ -16,7 +16,7 @@ namespace RendaVio.Tests.CQA
                 !mods["PRODUCT_STRING_MOD_0"].ToLowerInvariant().Contains("Vehicle Dock".ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not vehicle dock mod found");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             string promptStr1;
@@ -26,7 +26,7 @@ namespace RendaVio.Tests.CQA
             // The headset has to be in place before loopback starts, so this prompt waits for an
             // acknowledgement.
             citUser.Ok(promptStr1, PromptTitle);
-            DialogResult status = DialogResult.Unknown;
+            DialogResult status = DialogResult.None;
 
             promptStr1 = Locale.Xlate("Speak to the device mic. Can you hear your voice clearly from the headset earpiece?");
             promptStr1 = AuditCheck(promptStr1);

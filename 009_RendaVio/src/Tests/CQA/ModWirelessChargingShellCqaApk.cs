@@ -18,7 +18,7 @@ namespace RendaVio.Tests.CQA
                 !mods["PRODUCT_STRING_MOD_0"].ToLowerInvariant().Contains("Moto Style Shell with wireless charge".ToLowerInvariant()))
             {
                 Log.Debug(TAG, "Not wireless charging shell foundd");
-                return StepResult.Skip;
+                return StepResult.Skipped;
             }
 
             // The device has to leave the USB cable so it can charge wirelessly, and must be

@@ -79,7 +79,7 @@ namespace RendaVio.Tests.TCMD
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
 			Moto.Log.Info(TAG, "Starting batch(AMPS_TEST_S.bat)...");
-			StepResult result = StepResult.Pass;
+			StepResult result = StepResult.Passed;
 			// Drops the first 8 hex chars and keeps 104, which is 52 bytes of payload. A shorter
 			// reply throws here.
 			string hexString = tcmd.BatchWait("AMPS_TEST_S.bat").Substring(8, 104);
@@ -93,14 +93,14 @@ namespace RendaVio.Tests.TCMD
 			Moto.Log.Info(TAG, "Verifying batch command response");
 			if (!ValidateTestResults(hexString))
 			{
-				result = StepResult.Fail;
+				result = StepResult.Failed;
 			}
 
 			Moto.Log.Info(TAG, "Verifying SPI Loopback");
 			string resultHexString = tcmd.AmpsLoopBack();
 			if (!ValidateStates(resultHexString, AMPS_SPI_STATE, "AMPS_SPI_STATE"))
 			{
-				result = StepResult.Fail;
+				result = StepResult.Failed;
 			}
 
 			return result;
@@ -172,7 +172,7 @@ namespace RendaVio.Tests.TCMD
 			// Throws on non-hex input.
 			int voltage = (int.Parse(hexStringVoltage, System.Globalization.NumberStyles.HexNumber) * ADC_Step);
 
-			if (CheckLimits(mDevice, name, voltage, range[0], range[1]) == StepResult.Fail)
+			if (CheckLimits(mDevice, name, voltage, range[0], range[1]) == StepResult.Failed)
 			{
 				string error = string.Format("{0} voltage {1} off limits [{2},{3}]", name, voltage, range[0], range[1]);
 				Data.Add(new KeyValuePair<string, string>("CITErrorDescription", error));
@@ -193,7 +193,7 @@ namespace RendaVio.Tests.TCMD
 			int gpios = ByteArrayToInt(bytes);
 			int refGpios = ByteArrayToInt(refStates);
 
-			if (CheckLimits(mDevice, name, gpios, refGpios, refGpios) == StepResult.Fail)
+			if (CheckLimits(mDevice, name, gpios, refGpios, refGpios) == StepResult.Failed)
 			{
 				string error = string.Format("{0} states {1} off limits [{2},{3}]", name, gpios, refGpios, refGpios);
 				Data.Add(new KeyValuePair<string, string>("CITErrorDescription", error));

@@ -72,7 +72,7 @@ namespace RendaVio.Tests.TCMD
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
 			Moto.Log.Info(TAG, "Starting batch(AMPS_TEST.bat)...");
-			StepResult result = StepResult.Pass;
+			StepResult result = StepResult.Passed;
 			// Keeps 104 hex chars (52 bytes) after the first 8. A shorter reply throws.
 			string hexString = tcmd.BatchWait("AMPS_TEST.bat").Substring(8, 104);
 			Moto.Log.Debug(TAG, "Response hex string: " + hexString);
@@ -84,14 +84,14 @@ namespace RendaVio.Tests.TCMD
 			Moto.Log.Info(TAG, "Verifying batch command response");
 			if (!ValidateTestResults(hexString))
 			{
-				result = StepResult.Fail;
+				result = StepResult.Failed;
 			}
 
 			Moto.Log.Info(TAG, "Verifying SPI Loopback");
 			string resultHexString = tcmd.AmpsLoopBack();
 			if (!ValidateStates(resultHexString, AMPS_SPI_STATE, "AMPS_SPI_STATE"))
 			{
-				result = StepResult.Fail;
+				result = StepResult.Failed;
 			}
 
 			return result;
@@ -163,7 +163,7 @@ namespace RendaVio.Tests.TCMD
 			// limit.
 			int voltage = (int.Parse(hexStringVoltage, System.Globalization.NumberStyles.HexNumber) * ADC_Step);
 
-			if (CheckLimits(mDevice, name, voltage, range[0], range[1]) == StepResult.Fail)
+			if (CheckLimits(mDevice, name, voltage, range[0], range[1]) == StepResult.Failed)
 			{
 				string error = string.Format("{0} voltage {1} off limits [{2},{3}]", name, voltage, range[0], range[1]);
 				Data.Add(new KeyValuePair<string, string>("CITErrorDescription", error));
@@ -183,7 +183,7 @@ namespace RendaVio.Tests.TCMD
 			int gpios = ByteArrayToInt(bytes);
 			int refGpios = ByteArrayToInt(refStates);
 
-			if (CheckLimits(mDevice, name, gpios, refGpios, refGpios) == StepResult.Fail)
+			if (CheckLimits(mDevice, name, gpios, refGpios, refGpios) == StepResult.Failed)
 			{
 				string error = string.Format("{0} states {1} off limits [{2},{3}]", name, gpios, refGpios, refGpios);
 				Data.Add(new KeyValuePair<string, string>("CITErrorDescription", error));

@@ -18,7 +18,7 @@ namespace RendaVio.Tests.TCMD
 			}
 			// The result is not checked; the step always passes.
 			tcmd.SendRawFtm(ftm);
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 }

@@ -23,7 +23,7 @@ namespace RendaVio.Tests.TCMD
             // A failing limit check returns at once, so the second temperature command is sent
             // only after a pass.
             StepResult stepResult = CheckLimits(device, "DIGITAL_TEMPERATURE", tempResult);
-            if (stepResult != StepResult.Pass)
+            if (stepResult != StepResult.Passed)
             {
                 return stepResult;
             }

@@ -11,7 +11,7 @@ namespace RendaVio.Tests.TCMD
 		{
 			// The step always passes; nothing is read back to confirm the lock.
 			tcmd.FastBootOem("lock");
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 }

@@ -158,58 +158,58 @@ namespace RendaVio.Tests.TCMD {
             bool pass = true;
             // The raw averages are checked first, then the raw deltas, the adjusted averages and
             // the adjusted deltas; this order decides which checks run after a failure.
-            pass = pass && (CheckLimits(device, "HPLED1_ISN_AVG", HPLED1_ISN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED2_ISN_AVG", HPLED2_ISN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED3_ISN_AVG", HPLED3_ISN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED23_ISN_AVG", HPLED23_ISN_AVG) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "HPLED1_ISN_AVG", HPLED1_ISN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED2_ISN_AVG", HPLED2_ISN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED3_ISN_AVG", HPLED3_ISN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED23_ISN_AVG", HPLED23_ISN_AVG) == ZendaZa.StepResult.Passed);
 
-            pass = pass && (CheckLimits(device, "LPLED1_ISN_AVG", LPLED1_ISN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED2_ISN_AVG", LPLED2_ISN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED3_ISN_AVG", LPLED3_ISN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED23_ISN_AVG", LPLED23_ISN_AVG) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "LPLED1_ISN_AVG", LPLED1_ISN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED2_ISN_AVG", LPLED2_ISN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED3_ISN_AVG", LPLED3_ISN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED23_ISN_AVG", LPLED23_ISN_AVG) == ZendaZa.StepResult.Passed);
 
             // The ambient average and delta are checked only in raw form, because adjusting them
             // by themselves would always give zero.
-            pass = pass && (CheckLimits(device, "AMBIENT_ISN_AVG", AMBIENT_ISN_AVG) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "AMBIENT_ISN_AVG", AMBIENT_ISN_AVG) == ZendaZa.StepResult.Passed);
 
 
 
-            pass = pass && (CheckLimits(device, "HPLED1_ISN_DELTA", HPLED1_ISN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED2_ISN_DELTA", HPLED2_ISN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED3_ISN_DELTA", HPLED3_ISN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED23_ISN_DELTA", HPLED23_ISN_DELTA) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "HPLED1_ISN_DELTA", HPLED1_ISN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED2_ISN_DELTA", HPLED2_ISN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED3_ISN_DELTA", HPLED3_ISN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED23_ISN_DELTA", HPLED23_ISN_DELTA) == ZendaZa.StepResult.Passed);
 
-            pass = pass && (CheckLimits(device, "LPLED1_ISN_DELTA", LPLED1_ISN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED2_ISN_DELTA", LPLED2_ISN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED3_ISN_DELTA", LPLED3_ISN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED23_ISN_DELTA", LPLED23_ISN_DELTA) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "LPLED1_ISN_DELTA", LPLED1_ISN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED2_ISN_DELTA", LPLED2_ISN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED3_ISN_DELTA", LPLED3_ISN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED23_ISN_DELTA", LPLED23_ISN_DELTA) == ZendaZa.StepResult.Passed);
 
             // The ambient spread check.
-            pass = pass && (CheckLimits(device, "AMBIENT_ISN_DELTA", AMBIENT_ISN_DELTA) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "AMBIENT_ISN_DELTA", AMBIENT_ISN_DELTA) == ZendaZa.StepResult.Passed);
 
 
             // The ambient-adjusted averages.
-            pass = pass && (CheckLimits(device, "HPLED1_AAN_AVG", HPLED1_AAN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED2_AAN_AVG", HPLED2_AAN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED3_AAN_AVG", HPLED3_AAN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED23_AAN_AVG", HPLED23_AAN_AVG) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "HPLED1_AAN_AVG", HPLED1_AAN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED2_AAN_AVG", HPLED2_AAN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED3_AAN_AVG", HPLED3_AAN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED23_AAN_AVG", HPLED23_AAN_AVG) == ZendaZa.StepResult.Passed);
 
-            pass = pass && (CheckLimits(device, "LPLED1_AAN_AVG", LPLED1_AAN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED2_AAN_AVG", LPLED2_AAN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED3_AAN_AVG", LPLED3_AAN_AVG) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED23_AAN_AVG", LPLED23_AAN_AVG) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "LPLED1_AAN_AVG", LPLED1_AAN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED2_AAN_AVG", LPLED2_AAN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED3_AAN_AVG", LPLED3_AAN_AVG) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED23_AAN_AVG", LPLED23_AAN_AVG) == ZendaZa.StepResult.Passed);
 
 
             // The ambient-adjusted spreads.
-            pass = pass && (CheckLimits(device, "HPLED1_AAN_DELTA", HPLED1_AAN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED2_AAN_DELTA", HPLED2_AAN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED3_AAN_DELTA", HPLED3_AAN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "HPLED23_AAN_DELTA", HPLED23_AAN_DELTA) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "HPLED1_AAN_DELTA", HPLED1_AAN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED2_AAN_DELTA", HPLED2_AAN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED3_AAN_DELTA", HPLED3_AAN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "HPLED23_AAN_DELTA", HPLED23_AAN_DELTA) == ZendaZa.StepResult.Passed);
 
-            pass = pass && (CheckLimits(device, "LPLED1_AAN_DELTA", LPLED1_AAN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED2_AAN_DELTA", LPLED2_AAN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED3_AAN_DELTA", LPLED3_AAN_DELTA) == ZendaZa.StepResult.Pass);
-            pass = pass && (CheckLimits(device, "LPLED23_AAN_DELTA", LPLED23_AAN_DELTA) == ZendaZa.StepResult.Pass);
+            pass = pass && (CheckLimits(device, "LPLED1_AAN_DELTA", LPLED1_AAN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED2_AAN_DELTA", LPLED2_AAN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED3_AAN_DELTA", LPLED3_AAN_DELTA) == ZendaZa.StepResult.Passed);
+            pass = pass && (CheckLimits(device, "LPLED23_AAN_DELTA", LPLED23_AAN_DELTA) == ZendaZa.StepResult.Passed);
 
 
             // Pass only if every check that ran returned Pass.

@@ -71,7 +71,7 @@ namespace RendaVio.Tests.TCMD {
                 // the step.
                 return result1;
             } else {
-                return ZendaZa.StepResult.Fail;
+                return ZendaZa.StepResult.Failed;
             }
         }
     }

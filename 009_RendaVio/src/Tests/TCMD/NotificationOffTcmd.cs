@@ -11,7 +11,7 @@ namespace RendaVio.Tests.TCMD
 		{
 			// Always passes; the reply is not inspected.
 			tcmd.Send("003E", "2000");
-			return StepResult.Pass;
+			return StepResult.Passed;
 		}
 	}
 }

@@ -28,7 +28,7 @@ namespace RendaVio.Tests.TCMD {
             // command is sent.
             if (Convert.HexToBytes(response)[2] != 0x00) {
                 Log.Debug(TAG, "Sensor hub command failed");
-                return ZendaZa.StepResult.Error;
+                return ZendaZa.StepResult.Failed;
             }
 
             // After a successful enable, the finally always sends the disable command.

@@ -25,7 +25,7 @@ namespace RendaVio.Tests.TCMD
                 if (bytes[2] != 0)
                 {
                     Moto.Log.Debug(TAG, "Sensor command failed");
-                    return StepResult.Feedback;
+                    return StepResult.Failed;
                 }
 				// The readings sit at byte offsets 3 and 7 of each reply.
 				int green1 = ParseReading(bytes, 3);
@@ -37,7 +37,7 @@ namespace RendaVio.Tests.TCMD
                 if (bytes[2] != 0)
                 {
                     Moto.Log.Debug(TAG, "Sensor command failed");
-                    return StepResult.Feedback;
+                    return StepResult.Failed;
                 }
 				int green2 = ParseReading(bytes, 3);
 				int redB = ParseReading(bytes, 7);

@@ -33,7 +33,7 @@ namespace RendaVio.Tests.TCMD {
                 Log.Debug(TAG, "Sensor hub command failed");
                 // The sensor was not confirmed enabled, so the disable command in the finally is
                 // skipped.
-                return ZendaZa.StepResult.Error;
+                return ZendaZa.StepResult.Failed;
             }
 
             // From here on, the finally disables the sensor on every exit path.
@@ -47,7 +47,7 @@ namespace RendaVio.Tests.TCMD {
                 responseBytes = Convert.HexToBytes(response);
                 if (responseBytes[2] != 0x00) {
                     Log.Debug(TAG, "Sensor command failed");
-                    return ZendaZa.StepResult.Error;
+                    return ZendaZa.StepResult.Failed;
                 }
 
                 // Two 4-byte readings follow the status byte, at byte offsets 3 and 7.
@@ -62,7 +62,7 @@ namespace RendaVio.Tests.TCMD {
                 responseBytes = Convert.HexToBytes(response);
                 if (responseBytes[2] != 0x00) {
                     Log.Debug(TAG, "Sensor command failed");
-                    return ZendaZa.StepResult.Error;
+                    return ZendaZa.StepResult.Failed;
                 }
 
                 // The oxygen reply uses the same layout as the heart rate reply: status at byte 2

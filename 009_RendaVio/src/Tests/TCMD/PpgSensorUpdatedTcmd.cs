@@ -26,7 +26,7 @@ namespace RendaVio.Tests.TCMD
                 if (bytes[2] != 0)
                 {
                     Moto.Log.Debug(TAG, "Sensor command failed");
-                    return StepResult.Feedback;
+                    return StepResult.Failed;
                 }                
                 // Each reply carries two readings, at byte offsets 3 and 7.
                 int green1 = ParseReading(bytes, 3);
@@ -38,7 +38,7 @@ namespace RendaVio.Tests.TCMD
                 if (bytes[2] != 0)
                 {
                     Moto.Log.Debug(TAG, "Sensor command failed");
-                    return StepResult.Feedback;
+                    return StepResult.Failed;
                 }
                 int green2 = ParseReading(bytes, 3);
 				int redB = ParseReading(bytes, 7);

@@ -27,7 +27,7 @@ namespace RendaVio.Tests.TCMD {
             tcmd.Stelem("275E0009000000080000000000000000");
 
             // Pass is returned without checking whether either write took effect.
-            return ZendaZa.StepResult.Pass;
+            return ZendaZa.StepResult.Passed;
         }
 
     }

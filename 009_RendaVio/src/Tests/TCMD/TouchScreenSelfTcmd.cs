@@ -40,7 +40,7 @@ namespace RendaVio.Tests.TCMD {
                 if (response != "00") {
                     // If the chirp result is not "00", the step fails before the coil result is
                     // read.
-                    return ZendaZa.StepResult.Fail;
+                    return ZendaZa.StepResult.Failed;
                 }
 
                 /*--------------------------------------------------------------------------------------------*/
@@ -53,11 +53,11 @@ namespace RendaVio.Tests.TCMD {
                 /* Check for a Response of 0 (Pass) */
                 if (response != "00") {
                     // Any coil result other than exactly "00" fails the step.
-                    return ZendaZa.StepResult.Fail;
+                    return ZendaZa.StepResult.Failed;
                 }
 
                 // The step passes only when both the chirp and the coil results are "00".
-                return ZendaZa.StepResult.Pass;
+                return ZendaZa.StepResult.Passed;
             } finally {
                 /*--------------------------------------------------------------------------------------------*/
                 /* Stop the Touch Screen Self Test */

@@ -52,7 +52,7 @@ namespace RendaVio.Tests.TCMD {
             tcmd.Stelem("275E000900000008" + tsString);
 
             // Pass is returned whatever the device did with the writes.
-            return ZendaZa.StepResult.Pass;
+            return ZendaZa.StepResult.Passed;
         }
     }
 }

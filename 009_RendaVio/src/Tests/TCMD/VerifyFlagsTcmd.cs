@@ -31,7 +31,7 @@ namespace RendaVio.Tests.TCMD {
             if( ((int)flags & boardProgrammedMask) == boardProgrammedMask)
                 return CheckLimits(device, "PROGRAMMEDBOARDSTATUS", 1.0, 0.0, 0.0);
             else
-                return ZendaZa.StepResult.Pass;
+                return ZendaZa.StepResult.Passed;
         }
     }
 }

@@ -146,11 +146,11 @@ namespace Pritatro.NexTestEquipment.TestSet
             // All four UMTS FDD variants share the WCDMA result shape.
             if ((signalType == SignalType.UmtsTxQualFdd) || (signalType == SignalType.UmtsTxQualFddUlE) || (signalType == SignalType.UmtsTxQualFddDlA) || (signalType == SignalType.UmtsTxQualFddDlB))
                 subclassInstance = new WcdmaSignalQualityResults();
-            else if ((signalType == SignalType.LteTdd) || (signalType == SignalType.LteFdd))
+            else if ((signalType == SignalType.LTE_TDD) || (signalType == SignalType.LTE_FDD))
                 subclassInstance = new LteSignalQualityResults();
-            else if ((signalType == SignalType.Cdma1X) || (signalType == SignalType.CdmaEvDo))
+            else if ((signalType == SignalType.CDMA2000) || (signalType == SignalType.CdmaEvDo))
                 subclassInstance = new CdmaSignalQualityResults();
-            else if (signalType == SignalType.Tdscdma)
+            else if (signalType == SignalType.TD_SCDMA)
                 subclassInstance = new TdscdmaSignalQualityResults();
             else
                 subclassInstance = new SignalQualityResults();

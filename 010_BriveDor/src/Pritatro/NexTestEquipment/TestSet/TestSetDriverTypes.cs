@@ -103,6 +103,9 @@ namespace Pritatro.NexTestEquipment.TestSet
         }
     }
 
+    /// <summary>TD-SCDMA results among the power results SignalQualityResults.Create hands out.</summary>
+    public class TdscdmaSignalQualityResults : SignalQualityResults { }
+
     /// <summary>GSM/EDGE measurement settings: modulation and the bursts and slots measured.</summary>
     public class GsmEdgeMeasurementConfiguration
     {
