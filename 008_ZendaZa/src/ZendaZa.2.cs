@@ -58,6 +58,10 @@ namespace ZendaZa
     Asynchronous,
     Synchronous,
     SynchronousVfs,
+    // Members the callers name that had none.
+    Analyzer,
+    Generator,
+    Both,
   }
 
   /// <summary>
@@ -97,6 +101,8 @@ namespace ZendaZa
     GPS_NAV_ON,
     GPS_NAV_OFF,
     ON_WITH_DEFAULT_MODULATION,
+    // Members the callers name that had none.
+    SixteenQAMshiftQPSK,
   }
 
   public enum MotoColor
@@ -289,6 +295,36 @@ namespace ZendaZa
     GLONASS,
     Galileo,
     BeiDou,
+    // Signal types the callers name that had no member.
+    CdmaH1,
+    CdmaTl58,
+    WcdmaDlIqCal,
+    Nb,
+    DOCSIS30,
+    DOCSIS31,
+    MEDSonly,
+    MEDSdata,
+    LAND,
+    FmCwTone,
+    FmSignalingTone8kHzDev,
+    RaceTrack,
+    CMMB_T,
+    SATELLITE_I,
+    ST_MMARB,
+    ST_OFDM,
+    Nr5g_A,
+    Nr5g_B,
+    MultimodeCdmaEvdo,
+    MultimodeCdmaEvdoGnss,
+    MultimodeCdmaGnss,
+    N4010CdmaGnss,
+    MultimodeHsdpaHsupa,
+    MultimodeWcdmaHsdpa,
+    MultimodeWcdmaHsdpaHsupa,
+    MultimodeJcdmaGsmEdge,
+    MultimodeLteCdma,
+    Signaling,
+    Nonsignaling,
     DO_NOT_CARE = 65535,
   }
 
@@ -637,6 +673,9 @@ namespace ZendaZa
     /// above it. It is also the default value of a TestSetErrorCode field.
     /// </summary>
     NoError = 0,
+    // Members the callers name that had none.
+    MeasurementIntegrityExpectedPowerHigh,
+    MeasurementIntegrityExpectedPowerLow,
   }
 
   /// <summary>
@@ -879,6 +918,14 @@ namespace ZendaZa
     DISPLAY_TEST = 309,
     PCBA_REWORK = 310,
     CheckInTest = 311,
+    // Use cases the callers name that had no member.
+    Normal = 312,
+    NVRECOVERY = 313,
+    XCALQPST = 314,
+    N234GRFVFS = 315,
+    N234GPA1PLTRFVFS = 316,
+    NR5GFR1RFVFS = 317,
+    NR5GFR1PA1PLTRFVFS = 318,
   }
 
   /// <summary>

@@ -30,7 +30,7 @@ namespace BriveDor
             {
                 ITestSet testSet = null;
 
-                TestSetType testSetType = TestSetType.Unknown;
+                TestSetType testSetType = TestSetType.Undefined;
                 // Only the exact strings "8960" and "CMW500" are recognised; anything else leaves
                 // testSetType Unknown and testSet null.
                 string tstSetTypeStr = cache.Read<string>("RfTestSetType", "");
@@ -78,7 +78,7 @@ namespace BriveDor
                 {
                     Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
                     testSet = null;
-                    testSetType = TestSetType.Unknown;
+                    testSetType = TestSetType.Undefined;
                 }
 
                 // Fewer than five characters counts as no instrument; this includes the empty
@@ -93,7 +93,7 @@ namespace BriveDor
                     {
                         throw new Exception("Test set " + tstSetTypeStr + " not detected.");
                     }
-                    testSetType = TestSetType.Unknown;
+                    testSetType = TestSetType.Undefined;
                 }
                 else
                 {

@@ -224,7 +224,7 @@ namespace BriveDor
         }
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_2_4GHz;
+        protected RfBand wlanBand = RfBand.WLAN_2_4GHZ;
     }
     /// <summary>
     /// This is the 5 GHz version of the 2.4 GHz step. It differs only in the default channel (149),
@@ -418,7 +418,7 @@ namespace BriveDor
         }
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_5GHz;
+        protected RfBand wlanBand = RfBand.WLAN_5GHZ;
     }
     public class QC_Wlan_Rad_Ftm_TxAtheros_5GHz_Cal_TLV2 : QC_Wlan_Rad_Ftm_TxAtheros_5GHz_Test_TLV2
     {
@@ -513,7 +513,7 @@ namespace BriveDor
 
                     this.wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.ANTENNA_0;
 
-                    this.wlanTxTestParameters.Standard = WlanStandardType.B_G;
+                    this.wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_G;
 
                     this.wlanTxTestParameters.DataRate = WlanDataRateType.Mbps54;
 
@@ -633,7 +633,7 @@ namespace BriveDor
         }
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_2_4GHz;
+        protected RfBand wlanBand = RfBand.WLAN_2_4GHZ;
     }
     /// <summary>
     /// The calibration variant has the same behaviour. It differs only in its class name, so the

@@ -39,7 +39,7 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
 
-            parameters.Band = RfBand.LteBand02;
+            parameters.Band = RfBand.LTE_BC2;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;
@@ -71,22 +71,22 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Tdd;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SpecialConfig4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // This step only closes the link. EstablishConnection is No, so it relies on an
             // earlier connect step having left a connection up.
             parameters.TerminateConnection = YesNoParameter.Yes;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
 
             parameters.UplinkChannels = new ushort[1]
             {
 				Convert.ToUInt16(Bc04_mid_channel_ul),
             };
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UpDownConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };
 
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
@@ -134,7 +134,7 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
 
-            parameters.Band = RfBand.LteBand03;
+            parameters.Band = RfBand.LTE_BC3;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;
@@ -165,20 +165,20 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Tdd;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SpecialConfig4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
 
             parameters.UplinkChannels = new ushort[1]
             {
 				Convert.ToUInt16(Bc04_mid_channel_ul),
             };
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UpDownConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };
 
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
@@ -223,7 +223,7 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
 
-            parameters.Band = RfBand.LteBand03;
+            parameters.Band = RfBand.LTE_BC3;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;
@@ -256,13 +256,13 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Tdd;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SpecialConfig4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
 
             parameters.UplinkChannels = new ushort[3]{
 										Convert.ToUInt16(Bc04_mid_channel_ul),
@@ -270,7 +270,7 @@ namespace BriveDor
 										Convert.ToUInt16(Bc04_high_channel_ul)
             };
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UpDownConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // The expected power 20.5 and the power control Off set above are both overwritten in
             // the region below, so 23.0 and On are the values in effect.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5) };

@@ -32,7 +32,7 @@ namespace BriveDor
                     parameters.ConnectRetries = 9;
                     parameters.SerialPortBaudRate = 9600; //eg. 9600
                     parameters.SerialPortDataBitsPerByte = 8; //none 7 8
-                    parameters.SerialPortEncoding = PnPDeviceManagement.InterfaceDescriptorTypeHelper.TextEncoding.Unknown; // ascii utf8
+                    parameters.SerialPortEncoding = PnPDeviceManagement.InterfaceDescriptorTypeHelper.TextEncoding.ASCII_ENCODING; // ascii utf8
                     parameters.SerialPortParity = System.IO.Ports.Parity.None;  //None Odd Even
                     parameters.SerialPortStopBits = System.IO.Ports.StopBits.None;
                     parameters.Timeout = 500; //milliseconds

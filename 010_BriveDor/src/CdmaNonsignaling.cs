@@ -188,7 +188,7 @@ namespace BriveDor
             //18) set Expected power, The TurnArondConstant is 82.2 for BC0,BC1,BC10 but is 80.2 for the bands BC2,BC3,BC6
             testSet.IRfSignalAnalyzerSetExpectedPower(Conversion.GetCdmaOpenLoopTurnAroundConstant(bl.Band) - bl.DownlinkPowerForConnection);
             //19)set receicver syc state to bts
-            testSet.IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.ReceiverSyncToBTS.ToString());
+            testSet.IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.Synchronous.ToString());
             Testapplication.Logger.LogMessage(logEquipName, "Connect", "Set up test set for connection completed.", TraceEventType.Stop);
         }
 

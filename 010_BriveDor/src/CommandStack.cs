@@ -33,6 +33,11 @@ namespace BriveDor
             Add(stack.ToString());
         }
 
+        public void Clear()
+        {
+            commands.Clear();
+        }
+
         public bool IsEmpty()
         {
             return commands.Count == 0;

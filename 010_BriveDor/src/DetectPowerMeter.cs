@@ -89,7 +89,7 @@ namespace BriveDor
                     if (GetDefault(device, "Use_TestSet_If_V3500_NotAvailable_true_false", true))
                     {
                         ITestSet testSet = null;
-                        TestSetType testSetType = TestSetType.Unknown;
+                        TestSetType testSetType = TestSetType.Undefined;
                         if (pm == null)
                         {
                             DetectTestEquipment detectTestEq = new DetectTestEquipment();

@@ -36,7 +36,7 @@ namespace BriveDor
                 }
                 Log.Info(TAG, "Test Set  not detected, start detect...");
 
-                TestSetType testSetType = TestSetType.Unknown;
+                TestSetType testSetType = TestSetType.Undefined;
                 string tstSetTypeStr = cache.Read<string>("RfTestSetType", "");
                 Log.Debug(TAG, "Test Set Type setting in Option:" + tstSetTypeStr);
 
@@ -83,7 +83,7 @@ namespace BriveDor
                 {
                     Log.Error(TAG, e.Message + Environment.NewLine + e.StackTrace);
                     testSet = null;
-                    testSetType = TestSetType.Unknown;
+                    testSetType = TestSetType.Undefined;
                 }
 
                 // Fewer than five characters, including the empty string left when the read threw,
@@ -92,7 +92,7 @@ namespace BriveDor
                 {
                     Log.Warning(TAG, "No test set identified, please kindly check the connection.");
                     testSet = null;
-                    testSetType = TestSetType.Unknown;
+                    testSetType = TestSetType.Undefined;
                 }
                 else
                 {

@@ -1,9 +1,8 @@
 using System;
 using System.IO.Ports;
 using System.Runtime.InteropServices;
-using BriveDor.PnPDeviceManagement;
+using PnPDeviceManagement;
 using System.Windows.Forms;
-using BriveDor.PnPDeviceManagement.PnpRemovalHost;
 using System.Management;
 using System.Runtime.Serialization;
 

@@ -41,8 +41,6 @@ namespace BriveDor
     {
         TcmdName,
         OpCode,
-        // Spellings callers use for the members above (the command given by its name).
-        String = TcmdName,
     }
 
     /// <summary>
@@ -127,9 +125,7 @@ namespace BriveDor
     {
         Refresh,
         NoRefresh,
-        ParametersWereUpdated,
-        // Spellings callers use for the members above.
-        FullCheck = Refresh
+        ParametersWereUpdated
     }
 
     /// <summary>

@@ -48,13 +48,13 @@ namespace BriveDor
 
     public enum InitOrFree { Initialize, Free }
 
-    public enum LookIn { All, ParameterName, ParameterValue, SiteParameterName, Everywhere = All }
+    public enum LookIn { All, ParameterName, ParameterValue, SiteParameterName }
 
-    public enum LossTableFormat { Legacy, LossTable_5G, LossTable_8960 = Legacy }
+    public enum LossTableFormat { Legacy, LossTable_5G }
 
     public enum LowLightImageEnhancerOperation { Add, Maximum, Minimum, Average }
 
-    public enum MatchCriteria { ExactMatch, Contains, EntireText = ExactMatch }
+    public enum MatchCriteria { ExactMatch, Contains }
 
     public enum MaiTellRespType { NOT_SET, STRING, DOUBLE }
 
@@ -467,9 +467,7 @@ namespace BriveDor
         None_Stat_Analysis = 10, RF_Stat_Analysis = 11, Baseband_Stat_Analysis = 12, Camera_Stat_Analysis = 13, CIT_Stat_Analysis = 14, Status_Stat_Analysis = 15, Data_Stat_Analysis = 16, Vision_Stat_Analysis = 17, Audio_Stat_Analysis = 18, Aoi_Stat_Analysis = 19,
         None_No_Stat_Analysis = 20, RF_No_Stat_Analysis = 21, Baseband_No_Stat_Analysis = 22, Camera_No_Stat_Analysis = 23, CIT_No_Stat_Analysis = 24, Status_No_Stat_Analysis = 25, Data_No_Stat_Analysis = 26, Vision_No_Stat_Analysis = 27, Audio_No_Stat_Analysis = 28, Aoi_No_Stat_Analysis = 29,
         None_Stat_Analysis_High = 30, RF_Stat_Analysis_High = 31, Baseband_Stat_Analysis_High = 32, Camera_Stat_Analysis_High = 33, CIT_Stat_Analysis_High = 34, Status_Stat_Analysis_High = 35, Data_Stat_Analysis_High = 36, Vision_Stat_Analysis_High = 37, Audio_Stat_Analysis_High = 38, Aoi_Stat_Analysis_High = 39,
-        None_Stat_Analysis_Low = 40, RF_Stat_Analysis_Low = 41, Baseband_Stat_Analysis_Low = 42, Camera_Stat_Analysis_Low = 43, CIT_Stat_Analysis_Low = 44, Status_Stat_Analysis_Low = 45, Data_Stat_Analysis_Low = 46, Vision_Stat_Analysis_Low = 47, Audio_Stat_Analysis_Low = 48, Aoi_Stat_Analysis_Low = 49,
-        // Spellings callers use for the members above.
-        DEFAULT = None
+        None_Stat_Analysis_Low = 40, RF_Stat_Analysis_Low = 41, Baseband_Stat_Analysis_Low = 42, Camera_Stat_Analysis_Low = 43, CIT_Stat_Analysis_Low = 44, Status_Stat_Analysis_Low = 45, Data_Stat_Analysis_Low = 46, Vision_Stat_Analysis_Low = 47, Audio_Stat_Analysis_Low = 48, Aoi_Stat_Analysis_Low = 49
     };
 
     public enum StartStopParameter { Start, Stop }

@@ -77,7 +77,7 @@ namespace BriveDor
         }
         else
         {
-          throw new TestSetException(TestSetErrorCode.InsufficientResources, "List measurement error:  First step does not have uplink parameters defined.  The first step must supply uplink parameters in order to start measurement on a Tx trigger condition.", TraceEventType.Critical);
+          throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, "List measurement error:  First step does not have uplink parameters defined.  The first step must supply uplink parameters in order to start measurement on a Tx trigger condition.", TraceEventType.Critical);
         }
       }
       else
@@ -255,7 +255,7 @@ namespace BriveDor
       int measurementLength = uplinkParameter.MeasurementLength;
       int measurementDelay = uplinkParameter.MeasurementDelay;
       SignalType uplinkSignal = uplinkParameter.Signal;
-      if (uplinkSignal == SignalType.RaceTrackOrPLL || uplinkSignal == SignalType.RaceTrack)
+      if (uplinkSignal == SignalType.RaceTrack || uplinkSignal == SignalType.RaceTrack)
       {
         // Race-track signals take their timing from the signal type that corresponds to the band.
         // If the band maps back to a race-track type, the race-track branch below supplies the
@@ -272,14 +272,14 @@ namespace BriveDor
         this.MeasurementScheme == MeasurementSetupScheme.T2CScheme2 ||
         this.MeasurementScheme == MeasurementSetupScheme.AllInSyncInstantaneousLoad)
       {
-        if (uplinkSignal == SignalType.Wcdma3gpp ||
-          uplinkSignal == SignalType.Wcdma3gppV1 ||
-          uplinkSignal == SignalType.Wcdma3gppV2 ||
-          uplinkSignal == SignalType.Wcdma3gpp384K)
+        if (uplinkSignal == SignalType.WCDMA ||
+          uplinkSignal == SignalType.WCDMA ||
+          uplinkSignal == SignalType.WCDMA ||
+          uplinkSignal == SignalType.WCDMA)
         {
           if (measurementDelay < 0)
           {
-            measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.Wcdma3gpp);
+            measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.WCDMA);
           }
           if (stepLength < 0)
           {
@@ -295,12 +295,12 @@ namespace BriveDor
             }
           }
         }
-        else if (uplinkSignal == SignalType.NadicCdmaFramePublicLongCode ||
-          uplinkSignal == SignalType.NadicOneCdmaFramePublicLongCode)
+        else if (uplinkSignal == SignalType.CDMA ||
+          uplinkSignal == SignalType.CDMA)
         {
           if (measurementDelay < 0)
           {
-            measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.NadicCdmaFramePublicLongCode);
+            measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.CDMA);
           }
           if (stepLength < 0)
           {
@@ -361,14 +361,14 @@ namespace BriveDor
               Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.LTE_TDD) * 2;
           }
         }
-        else if (uplinkSignal == SignalType.GsmFrame ||
-          uplinkSignal == SignalType.EdgeReducedSlot4Rate2)
+        else if (uplinkSignal == SignalType.GSM ||
+          uplinkSignal == SignalType.EDGE)
         {
           if (measurementDelay < 0)
           {
             if (this.MeasurementCoordination == MeasurementCoordinationType.Analyzer)
             {
-              measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.GsmFrame);
+              measurementDelay = Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.GSM);
             }
             else
             {
@@ -388,14 +388,14 @@ namespace BriveDor
           }
         }
         // 14-COT-2011 / TT2132665 / added tdscdma waveform 
-        else if (uplinkSignal == SignalType.Tdscdma1Ts)
+        else if (uplinkSignal == SignalType.TD_SCDMA)
         {
           if (measurementDelay < 0)
           {
             // The delay grows by 675 us for each timeslot after the first active uplink slot.
             // Example: slot 3 with a transition period of 50 gives 950 + 1350 + 50 = 2350.
             measurementDelay = 950 + 675*((int)uplinkParameter.TdscdmaFirstActiveUplinkTimeslot-1) +
-              Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.Tdscdma1Ts);
+              Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.TD_SCDMA);
           }
           if (stepLength < 0)
           {
@@ -403,7 +403,7 @@ namespace BriveDor
           }
           if (measurementLength < 0)
           {
-            measurementLength = 675 - Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.Tdscdma1Ts) * 2;
+            measurementLength = 675 - Pritatro.DraleBex.Conversions.Conversion.SignalTransitionPeriod(SignalType.TD_SCDMA) * 2;
           }
         }
         else if (uplinkSignal == SignalType.FmCwTone)
@@ -428,7 +428,7 @@ namespace BriveDor
             stepLength = 1000;
           }
         }
-        else if (uplinkSignal == SignalType.RaceTrackOrPLL ||
+        else if (uplinkSignal == SignalType.RaceTrack ||
           uplinkSignal == SignalType.RaceTrack)
         {
           if (measurementDelay < 0)
@@ -443,7 +443,7 @@ namespace BriveDor
         // throw exception for extended_gsm_frame and unknown signal types
         else
         {
-          throw new TestSetException(TestSetErrorCode.InsufficientResources, string.Format(
+          throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, string.Format(
             "List measurement initiate error:  Measurement delay was not set because no default measurement delay is available for signal type {0}.",
             uplinkSignal), TraceEventType.Critical);
         }
@@ -485,31 +485,31 @@ namespace BriveDor
       // error checkings
       if (stepLength < 0)
       {
-        throw new TestSetException(TestSetErrorCode.InsufficientResources, string.Format(
+        throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, string.Format(
           "List measurement initiate error:  Step length has not been defined for step index {0}.", this.Steps.Count), TraceEventType.Critical);
       }
       if (measurementDelay < 0)
       {
-        throw new TestSetException(TestSetErrorCode.InsufficientResources, string.Format(
+        throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, string.Format(
           "List measurement initiate error:  Measurement delay has not been defined for step index {0}.", this.Steps.Count), TraceEventType.Critical);
       }
       // Checks run in this order, so a negative step length is reported before any delay or length
       // error. The step index in each message is the index this step will receive.
       if (measurementLength > stepLength)
       {
-        throw new TestSetException(TestSetErrorCode.InsufficientResources, string.Format(
+        throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, string.Format(
           "List measurement initiate error:  Measurement length cannot be greater than step length.  Measurement length is {0}usec and step length is {1}usec for step index {2}.", measurementLength,
           stepLength, this.Steps.Count), TraceEventType.Critical);
       }
       if (measurementDelay > stepLength)
       {
-        throw new TestSetException(TestSetErrorCode.InsufficientResources, string.Format(
+        throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, string.Format(
           "List measurement initiate error:  Measurement delay cannot be greater than step length.  Measurement delay is {0}usec and step length is {1}usec for step index {2}.", measurementDelay,
           stepLength, this.Steps.Count), TraceEventType.Critical);
       }
       if ((measurementDelay + measurementLength) > stepLength)
       {
-        throw new TestSetException(TestSetErrorCode.InsufficientResources, string.Format(
+        throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure, string.Format(
           "List measurement initiate error:  Measurement length + measurement delay cannot be greater than step length.  Measurement length is {0}, measurement delay is {1}usec and step length is {2}usec for step index {3}.",
           measurementLength, measurementDelay, stepLength, this.Steps.Count), TraceEventType.Critical);
       }
@@ -540,7 +540,7 @@ namespace BriveDor
       // Extended GSM under this scheme skips the first 5 downlink steps; the generator STOP index
       // below is reduced to match. This reads Steps[0].Downlink without a null check.
       if (this.MeasurementScheme == MeasurementSetupScheme.TransmitOnInitiateTransmit &&
-        this.Steps[0].Downlink.Signal == SignalType.GsmFrame)
+        this.Steps[0].Downlink.Signal == SignalType.GSM)
       {
         ExtendedGsmOffset = 5;
       }
@@ -559,7 +559,7 @@ namespace BriveDor
         signalBurstingState = Steps[0].Uplink.SignalBurstingState;
         if (!Steps[0].Uplink.ModulationOn)
         {
-          modulation = Modulation.ModulationOff;
+          modulation = Modulation.CW;
         }
       }
       else
@@ -699,15 +699,15 @@ namespace BriveDor
           {
             // Steps[0].Uplink must be non-null here; the increment source follows the first step's
             // uplink signal type only.
-            if (Steps[0].Uplink.Signal == SignalType.Wcdma3gpp ||
-              Steps[0].Uplink.Signal == SignalType.Wcdma3gppV1 ||
-              Steps[0].Uplink.Signal == SignalType.Wcdma3gppV2 ||
-              Steps[0].Uplink.Signal == SignalType.Wcdma3gpp384K)
+            if (Steps[0].Uplink.Signal == SignalType.WCDMA ||
+              Steps[0].Uplink.Signal == SignalType.WCDMA ||
+              Steps[0].Uplink.Signal == SignalType.WCDMA ||
+              Steps[0].Uplink.Signal == SignalType.WCDMA)
             {
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'WCDMA Meas1: Multi Evaluation'");
             }
-            else if (Steps[0].Uplink.Signal == SignalType.NadicCdmaFramePublicLongCode ||
-              Steps[0].Uplink.Signal == SignalType.NadicOneCdmaFramePublicLongCode)
+            else if (Steps[0].Uplink.Signal == SignalType.CDMA ||
+              Steps[0].Uplink.Signal == SignalType.CDMA)
             {
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'CDMA2000 Meas1: Multi Evaluation'");
             }
@@ -718,13 +718,13 @@ namespace BriveDor
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'LTE Meas1: Multi Evaluation'");
             }
             // add GSM specific generator command for list measurement coordination
-            else if (Steps[0].Uplink.Signal == SignalType.GsmFrame ||
-              Steps[0].Uplink.Signal == SignalType.EdgeReducedSlot4Rate2)
+            else if (Steps[0].Uplink.Signal == SignalType.GSM ||
+              Steps[0].Uplink.Signal == SignalType.EDGE)
             {
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'GSM Meas1: Multi Evaluation'");
             }
             // 14-COT-2011 / TT2132665 / added tdscdma waveform 
-            else if (Steps[0].Uplink.Signal == SignalType.Tdscdma1Ts)
+            else if (Steps[0].Uplink.Signal == SignalType.TD_SCDMA)
             {
               generatorCommandStack.Add("SOUR:GPRF:GEN:LIST:INCR " + "'TDSCDMA Meas1: Multi Evaluation'");
             }

@@ -33,12 +33,12 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             //-- PGF_ADVPA_EVAL_TEST field_vals
-            parameters.Band = RfBand.Ultra3GppEutra19;                                            //STS8200 signal type
+            parameters.Band = RfBand.LTE_BC5;                                            //STS8200 signal type
             // With 95% confidence off, BLER is evaluated over the fixed block count on the next
             // line.
             parameters.Bler95PctConfidenceState = OnOffState.Off;                                      // Conf
             parameters.BlerBlocksToMeasure = 700;                                                      // Conf
-            parameters.CaSccBand = RfBand.UnusedRfBandMask;                                           // CaSccBand
+            parameters.CaSccBand = RfBand.NONE;                                           // CaSccBand
             parameters.CaSccDownlinkChannel = 65535;                                                   // CaSccDlChannel
             parameters.CellId = 0;                                                                     // CellIdentification
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";                    // ARB file
@@ -69,19 +69,19 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;                                           // measureTxCurrent
             parameters.MeasureTxPower = YesNoParameter.No;                                             // measureTxPowerOverTime
             parameters.ReceiverPath = ReceiverPath.Main;                                               // von2
-            parameters.SignalType = SignalType.ULTRA3GPP_TEST_FDD;                                     //STS8200 signal type
+            parameters.SignalType = SignalType.LTE_FDD;                                     //STS8200 signal type
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.ConfigurationMask_6And10Symbols;// stsSpecialSubframeConfig
             parameters.TerminateConnection = YesNoParameter.No;                                        // Conf
             parameters.TransmitterPath = TransmitterPath.Tx0;                                          // qwhse
             parameters.TriggerCurrent = 400.0;                                                         // Conf
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };                        // b5uplink_data_rb
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz };                 // uplink_data_bw
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };                 // uplink_data_bw
             // Must keep the same length and order as DownlinkChannels so index i of each array
             // refers to the same high, mid or low channel.
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16( _LteBand05High_Ch_UL),     // UL
                                                     Convert.ToUInt16( _LteBand05Mid_Ch_UL),      // Uplink_Channel
                                                     Convert.ToUInt16( _LteBand05Low_Ch_UL)}; // Uplink_Channel
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;// uldlConfig
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;// uldlConfig
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };                 // Conf
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };                 // uplink_data_modulation
             parameters.UplinkPowerControlState = OnOffState.On;                                        // b5uplink_data_power_control
@@ -252,10 +252,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             //-- PGF_ADVPA_EVAL_TEST field_vals
-            parameters.Band = RfBand.Ultra3GppEutra19;                                            //STS8200 signal type
+            parameters.Band = RfBand.LTE_BC5;                                            //STS8200 signal type
             parameters.Bler95PctConfidenceState = OnOffState.Off;                                      // Conf
             parameters.BlerBlocksToMeasure = 700;                                                      // Conf
-            parameters.CaSccBand = RfBand.UnusedRfBandMask;                                           // CaSccBand
+            parameters.CaSccBand = RfBand.NONE;                                           // CaSccBand
             parameters.CaSccDownlinkChannel = 65535;                                                   // CaSccDlChannel
             parameters.CellId = 0;                                                                     // CellIdentification
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";                    // ARB file
@@ -278,7 +278,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;                                           // measureTxCurrent
             parameters.MeasureTxPower = YesNoParameter.No;                                             // measureTxPowerOverTime
             parameters.ReceiverPath = ReceiverPath.Main;                                               // von2
-            parameters.SignalType = SignalType.ULTRA3GPP_TEST_FDD;                                     //STS8200 signal type
+            parameters.SignalType = SignalType.LTE_FDD;                                     //STS8200 signal type
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.ConfigurationMask_6And10Symbols;// stsSpecialSubframeConfig
             // The only step flag set to Yes in this class; EstablishConnection stays No because
             // the connection must already exist.
@@ -286,9 +286,9 @@ namespace BriveDor
             parameters.TransmitterPath = TransmitterPath.Tx0;                                          // qwhse
             parameters.TriggerCurrent = 400.0;                                                         // Conf
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };                        // b5uplink_data_rb
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz };                 // uplink_data_bw
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };                 // uplink_data_bw
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(_LteBand05Mid_Ch_UL)};       // Uplink_Channel - 20525
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;// uldlConfig
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;// uldlConfig
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };                 // Conf
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };                 // uplink_data_modulation
             parameters.UplinkPowerControlState = OnOffState.On;                                        // b5uplink_data_power_control
@@ -320,10 +320,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             //-- PGF_ADVPA_EVAL_TEST field_vals
-            parameters.Band = RfBand.Ultra3GppEutra21;                                            //STS8200 signal type
+            parameters.Band = RfBand.LTE_BC7;                                            //STS8200 signal type
             parameters.Bler95PctConfidenceState = OnOffState.Off;                                      // Conf
             parameters.BlerBlocksToMeasure = 700;                                                      // Conf
-            parameters.CaSccBand = RfBand.UnusedRfBandMask;                                           // CaSccBand
+            parameters.CaSccBand = RfBand.NONE;                                           // CaSccBand
             parameters.CaSccDownlinkChannel = 65535;                                                   // CaSccDlChannel
             parameters.CellId = 0;                                                                     // CellIdentification
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";                    // ARB file
@@ -346,15 +346,15 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;                                           // measureTxCurrent
             parameters.MeasureTxPower = YesNoParameter.No;                                             // measureTxPowerOverTime
             parameters.ReceiverPath = ReceiverPath.Main;                                               // von2
-            parameters.SignalType = SignalType.ULTRA3GPP_TEST_FDD;                                     //STS8200 signal type
+            parameters.SignalType = SignalType.LTE_FDD;                                     //STS8200 signal type
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.ConfigurationMask_6And10Symbols;// stsSpecialSubframeConfig
             parameters.TerminateConnection = YesNoParameter.No;                                        // Conf
             parameters.TransmitterPath = TransmitterPath.Tx0;                                          // qwhse
             parameters.TriggerCurrent = 400.0;                                                         // Conf
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };                        // b5uplink_data_rb
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz };                 // uplink_data_bw
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };                 // uplink_data_bw
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16( _LteBand07Mid_Ch_UL)};      // Uplink_Channel - 21100
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;// uldlConfig
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;// uldlConfig
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };                 // Conf
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };                 // uplink_data_modulation
             parameters.UplinkPowerControlState = OnOffState.On;                                        // b5uplink_data_power_control
@@ -387,10 +387,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             //-- PGF_ADVPA_EVAL_TEST field_vals
-            parameters.Band = RfBand.Ultra3GppEutra21;                                            //STS8200 signal type
+            parameters.Band = RfBand.LTE_BC7;                                            //STS8200 signal type
             parameters.Bler95PctConfidenceState = OnOffState.Off;                                      // Conf
             parameters.BlerBlocksToMeasure = 700;                                                      // Conf
-            parameters.CaSccBand = RfBand.UnusedRfBandMask;                                           // CaSccBand
+            parameters.CaSccBand = RfBand.NONE;                                           // CaSccBand
             parameters.CaSccDownlinkChannel = 65535;                                                   // CaSccDlChannel
             parameters.CellId = 0;                                                                     // CellIdentification
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";                    // ARB file
@@ -411,15 +411,15 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;                                           // measureTxCurrent
             parameters.MeasureTxPower = YesNoParameter.No;                                             // measureTxPowerOverTime
             parameters.ReceiverPath = ReceiverPath.Main;                                               // von2
-            parameters.SignalType = SignalType.ULTRA3GPP_TEST_FDD;                                     //STS8200 signal type
+            parameters.SignalType = SignalType.LTE_FDD;                                     //STS8200 signal type
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.ConfigurationMask_6And10Symbols;// stsSpecialSubframeConfig
             parameters.TerminateConnection = YesNoParameter.No;                                        // Conf
             parameters.TransmitterPath = TransmitterPath.Tx0;                                          // qwhse
             parameters.TriggerCurrent = 400.0;                                                         // Conf
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };                        // b5uplink_data_rb
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz };                 // uplink_data_bw
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };                 // uplink_data_bw
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(_LteBand07Low_Ch_UL)};       // Uplink_Channel - 20800
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;// uldlConfig
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;// uldlConfig
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };                 // Conf
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };                 // uplink_data_modulation
             parameters.UplinkPowerControlState = OnOffState.On;                                        // b5uplink_data_power_control
@@ -457,10 +457,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             //-- PGF_ADVPA_EVAL_TEST field_vals
-            parameters.Band = RfBand.Ultra3GppEutra21;                                            //STS8200 signal type
+            parameters.Band = RfBand.LTE_BC7;                                            //STS8200 signal type
             parameters.Bler95PctConfidenceState = OnOffState.Off;                                      // Conf
             parameters.BlerBlocksToMeasure = 700;                                                      // Conf
-            parameters.CaSccBand = RfBand.UnusedRfBandMask;                                           // CaSccBand
+            parameters.CaSccBand = RfBand.NONE;                                           // CaSccBand
             parameters.CaSccDownlinkChannel = 65535;                                                   // CaSccDlChannel
             parameters.CellId = 0;                                                                     // CellIdentification
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";                    // ARB file
@@ -485,17 +485,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;                                           // measureTxCurrent
             parameters.MeasureTxPower = YesNoParameter.Yes;                                             // measureTxPowerOverTime
             parameters.ReceiverPath = ReceiverPath.Main;                                               // von2
-            parameters.SignalType = SignalType.ULTRA3GPP_TEST_FDD;                                     //STS8200 signal type
+            parameters.SignalType = SignalType.LTE_FDD;                                     //STS8200 signal type
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.ConfigurationMask_6And10Symbols;// stsSpecialSubframeConfig
             parameters.TerminateConnection = YesNoParameter.No;                                        // Conf
             parameters.TransmitterPath = TransmitterPath.Tx0;                                          // qw.hse
             parameters.TriggerCurrent = 400.0;                                                         // Conf
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };                        // b5uplink_data_rb
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz };                 // uplink_data_bw
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };                 // uplink_data_bw
             // Same length and order as DownlinkChannels so each uplink channel matches its
             // downlink channel by index.
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(_LteBand07Low_Ch_UL), Convert.ToUInt16(_LteBand07Mid_Ch_UL), Convert.ToUInt16(_LteBand07High_Ch_UL) };       // Uplink_Channel
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;// uldlConfig
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;// uldlConfig
             // Overwritten to 23.0 further down; changing this line alone has no effect.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5) };                 // Conf
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };                 // uplink_data_modulation

@@ -106,8 +106,8 @@ namespace BriveDor
                     // if the lookup leaves it unchanged.
                     double uplinkCalFactor = double.MinValue;
                     double downlinkCalFactor = double.MinValue;
-                    rfCalTable.GetCalFactor(strModel, SignalType.Lte.ToString(), bm.Band.ToString(), (int)bm.DownlinkChannel, RfDirection.Downlink.ToString(), ref downlinkCalFactor);
-                    rfCalTable.GetCalFactor(strModel, SignalType.Lte.ToString(), bm.Band.ToString(), (int)bm.UplinkChannel, RfDirection.Uplink.ToString(), ref uplinkCalFactor);
+                    rfCalTable.GetCalFactor(strModel, SignalType.LTE_FDD.ToString(), bm.Band.ToString(), (int)bm.DownlinkChannel, RfDirection.Downlink.ToString(), ref downlinkCalFactor);
+                    rfCalTable.GetCalFactor(strModel, SignalType.LTE_FDD.ToString(), bm.Band.ToString(), (int)bm.UplinkChannel, RfDirection.Uplink.ToString(), ref uplinkCalFactor);
                     double downlinkCalToLog = downlinkCalFactor;
                     double uplinkCalToLog = uplinkCalFactor;
                     Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", device.Model + "," + bm.Band.ToString() + ",Downlink," + bm.DownlinkChannel + "," + String.Format("{0:0.00}", downlinkCalToLog), TraceEventType.Information);
@@ -116,7 +116,7 @@ namespace BriveDor
                     rfCalTable.StoreCalFactor(device.Model + "," + bm.Band.ToString() + ",Uplink," + bm.UplinkChannel + "," + String.Format("{0:0.00}", uplinkCalToLog));
                     bm.ChannelIndex++;
                 }
-                rfCalTable.GetWCDMACalFactor(strModel, SignalType.Lte.ToString(), bm.Band.ToString(), ref SFR, ref SGA);
+                rfCalTable.GetWCDMACalFactor(strModel, SignalType.LTE_FDD.ToString(), bm.Band.ToString(), ref SFR, ref SGA);
             }
             catch (Exception)
             {
@@ -178,7 +178,7 @@ namespace BriveDor
 
                 //-- Set up generator (for establishing connection)
                 ((ZendaZa.IRfSignalGenerator)testSet).IRfSignalGeneratorSetSignalType(bm.SignalType.ToString());
-                ((ZendaZa.IRfSignalGenerator)testSet).IRfSignalGeneratorSetWaveform(Modulation.Iq.ToString(), bm.DownlinkARBFile);
+                ((ZendaZa.IRfSignalGenerator)testSet).IRfSignalGeneratorSetWaveform(Modulation.ARB.ToString(), bm.DownlinkARBFile);
                 ((ZendaZa.IRfSignalGenerator)testSet).IRfSignalGeneratorSetBand(bm.Band.ToString(), SFR, SGA);
 
                 ((ZendaZa.IRfSignalGenerator)testSet).IRfSignalGeneratorSetChannel((int)bm.DownlinkChannel);
@@ -192,11 +192,11 @@ namespace BriveDor
                     ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetChannel((int)bm.UplinkChannel);
                     ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetBandwidth((int)bm.UplinkBandwidth);
                     ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetExpectedPower(bm.UplinkExpectedPower);
-                    ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.Qualification.ToString());
+                    ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.Synchronous.ToString());
                     ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetLteCellId(bm.CellId);
                     ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetLteUplinkActiveResourceBlocks(bm.UplinkTotalActiveResourceBlocks, bm.UplinkActiveResourceBlockStartIndex);
                     // TDD framing applies only to the Stdd signal type. Other types skip it.
-                    if (bm.SignalType == SignalType.Stdd)
+                    if (bm.SignalType == SignalType.LTE_TDD)
                     {
                         ((ZendaZa.IRfSignalAnalyzer)testSet).IRfSignalAnalyzerSetLteTddConfiguration((bm.UplinkDownlinkConfiguration).ToString(), (bm.SpecialSubframeConfiguration).ToString());
                     }
@@ -442,9 +442,9 @@ namespace BriveDor
         {
             get
             {
-                if ((ActiveConnectionType == SignalType.Lte) && (bm.SignalType == SignalType.Lte))
+                if ((ActiveConnectionType == SignalType.LTE_FDD) && (bm.SignalType == SignalType.LTE_FDD))
                     return ConnectionState.ConnectedWithCorrectTechnology;
-                else if ((ActiveConnectionType == SignalType.Stdd) && (bm.SignalType == SignalType.Stdd))
+                else if ((ActiveConnectionType == SignalType.LTE_TDD) && (bm.SignalType == SignalType.LTE_TDD))
                     return ConnectionState.ConnectedWithCorrectTechnology;
                 else if (IsConnected)
                     return ConnectionState.ConnectedWithWrongTechnology;

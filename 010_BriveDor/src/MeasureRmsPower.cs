@@ -127,7 +127,7 @@ namespace BriveDor
             // exception message gives a limit of 32 sets on the tester.
             if (index >= 32)
             {
-                throw new TestSetException(TestSetErrorCode.GprfListMeasurementParameterSetCountExceeded,
+                throw new TestSetException(TestSetErrorCode.ListMeasurementInitiateFailure,
                                            "This list measurement sweep configuration requires more than 32 measurement parameter sets (re-configures) due to step " +
                                            "length, measure length and/or signal type changes within the sweep.  The CMW500 only supports up to 32 measurement " +
                                            "parameter sets.  Please check the list measurement configuration parameters.",
@@ -141,7 +141,7 @@ namespace BriveDor
             switch (uplinkParameter.Signal)
             {
                 case SignalType.WCDMA:
-                case SignalType.WCdmaDc:
+                case SignalType.WCDMA_HSPA_PLUS:
                 case SignalType.WcdmaDlIqCal:
                     // Only the Dctransmit scheme uses the WCDMA filter; every other WCDMA scheme
                     // uses a 5 MHz bandpass filter. The bandpass width is set in both branches,
@@ -159,10 +159,10 @@ namespace BriveDor
                 case SignalType.CDMA:
                 case SignalType.CdmaH1:
                 case SignalType.CdmaTl58:
-                case SignalType.Cdma1xEvdov:
+                case SignalType.EVDO_REV0:
                     Filter = FilterType.CDMA;
                     break;
-                case SignalType.Lte:
+                case SignalType.LTE_FDD:
                 case SignalType.LTE_TDD:
                     Filter = FilterType.BANDpass;
                     // Bandwidth is in MHz here and the filter table is in Hz; for example 10 MHz
@@ -170,11 +170,11 @@ namespace BriveDor
                     // NaN bandwidth gives an undefined int value after the cast.
                     BandpassFilterBandwidth = ConvertSignalBandwidthToBandpassBandwidth((int)(uplinkParameter.Bandwidth * 1E6));
                     break;
-                case SignalType.Td:
+                case SignalType.TD_SCDMA:
                     Filter = FilterType.TDSCdma;
                     break;
                 case SignalType.GSM:
-                case SignalType.EdgeM1S1Pattern:
+                case SignalType.EDGE:
                     Filter = FilterType.GAUSs;
                     GaussianFilterBandwidth = GaussianFilterBandwidthValue._1MHz;
                     break;
@@ -390,7 +390,7 @@ namespace BriveDor
             Mode = ModeType.PRES;
             // Band and frequencies are NaN because only the signal type and bursting state are
             // read here, to decide the source.
-            SignalParameters = new UplinkParameter(signal, RfBand.Undefined, double.NaN, double.NaN, modulation != Modulation.CW, signalBurstingState, null);
+            SignalParameters = new UplinkParameter(signal, RfBand.NONE, double.NaN, double.NaN, modulation != Modulation.CW, signalBurstingState, null);
             switch (measurementSetupScheme)
             {
                 case MeasurementSetupScheme.UnmodulatedRmsPower:
@@ -400,7 +400,7 @@ namespace BriveDor
                     Source = SourceType.IfPower;
                     // Only unmodulated RMS power on GSM or EDGE uses single-shot mode; the other
                     // IF-power schemes keep PRES.
-                    if ((signal == SignalType.GSM || signal == SignalType.EdgeM1S1Pattern) && measurementSetupScheme == MeasurementSetupScheme.UnmodulatedRmsPower)
+                    if ((signal == SignalType.GSM || signal == SignalType.EDGE) && measurementSetupScheme == MeasurementSetupScheme.UnmodulatedRmsPower)
                     {
                         Mode = ModeType.ONCE;
                     }
@@ -413,7 +413,7 @@ namespace BriveDor
                     // support for that technology. Otherwise the trigger stays on GPRF power.
                     if (mode == MeasurePowerMode.Coordinated)
                     {
-                        if (signal == SignalType.Lte && TestSetCMW500.IsLteFddTestingSupported)
+                        if (signal == SignalType.LTE_FDD && TestSetCMW500.IsLteFddTestingSupported)
                         {
                             Application = CommandApplication.LTE;
                         }
@@ -421,23 +421,23 @@ namespace BriveDor
                         {
                             Application = CommandApplication.LTE;
                         }
-                        else if ((signal == SignalType.Cdma1xEvdov || signal == SignalType.CdmaH1 || signal == SignalType.CdmaTl58 || signal == SignalType.CDMA) && TestSetCMW500.IsCdmaTestingSupported)
+                        else if ((signal == SignalType.EVDO_REV0 || signal == SignalType.CdmaH1 || signal == SignalType.CdmaTl58 || signal == SignalType.CDMA) && TestSetCMW500.IsCdmaTestingSupported)
                         {
                             Application = CommandApplication.CDMA;
                         }
-                        else if ((signal == SignalType.WCDMA || signal == SignalType.WcdmaDlIqCal || signal == SignalType.WCdmaDc || signal == SignalType.Hsupa) && TestSetCMW500.IsWcdmaTestingSupported)
+                        else if ((signal == SignalType.WCDMA || signal == SignalType.WcdmaDlIqCal || signal == SignalType.WCDMA_HSPA_PLUS || signal == SignalType.WCDMA_HSPA) && TestSetCMW500.IsWcdmaTestingSupported)
                         {
                             Application = CommandApplication.WCDM;
                         }
-                        else if (signal == SignalType.Td && (TestSetCMW500.IsTdscdmaTestingSupported || TestSetCMW500.IsTdscdmaHspaTestingSupported))
+                        else if (signal == SignalType.TD_SCDMA && (TestSetCMW500.IsTdscdmaTestingSupported || TestSetCMW500.IsTdscdmaHspaTestingSupported))
                         {
                             Application = CommandApplication.TDSC;
                         }
-                        else if ((signal == SignalType.GSM || signal == SignalType.EdgeM1S1Pattern) && TestSetCMW500.IsGsmTestingSupported)
+                        else if ((signal == SignalType.GSM || signal == SignalType.EDGE) && TestSetCMW500.IsGsmTestingSupported)
                         {
                             Application = CommandApplication.GSM;
                         }
-                        else if (signal == SignalType.WlanA && TestSetCMW500.IsWlanTestingSupported)
+                        else if (signal == SignalType.WLAN && TestSetCMW500.IsWlanTestingSupported)
                         {
                             Application = CommandApplication.WLAN;
                         }
@@ -445,7 +445,7 @@ namespace BriveDor
                         {
                             MeasurementType = CommandMeasurementType.MEV;
                         }
-                        if (measurementCoordination == MeasurementCoordinationType.Coordinated)
+                        if (measurementCoordination == MeasurementCoordinationType.Synchronous)
                         {
                             if (SignalParameters.IsSignalBursting)
                             {
@@ -460,7 +460,7 @@ namespace BriveDor
                                 Source = SourceType.FreeRun;
                             }
                         }
-                        else if (measurementCoordination == MeasurementCoordinationType.NotCoordianted)
+                        else if (measurementCoordination == MeasurementCoordinationType.Asynchronous)
                         {
                             if (measurementSetupScheme == MeasurementSetupScheme.Trigger)
                             {

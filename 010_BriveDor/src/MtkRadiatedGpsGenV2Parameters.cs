@@ -121,7 +121,7 @@ namespace BriveDor
             // The GSM signal type is kept because the generator signal type and the cal lookup
             // both key on it; the tone that goes out is plain CW.
             Signal = SignalType.GSM;    // GPS used to be modulated as GSM back 10+ years ago.. 
-            Band = RfBand.BAND_2;
+            Band = RfBand.LTE_BC2;
             // int.MinValue marks the channel as unused, yet it is still turned into text and
             // parsed back to an int for the cal-table lookup, so it must stay a valid Int32.
             Channel = int.MinValue; // Not used for GPS...

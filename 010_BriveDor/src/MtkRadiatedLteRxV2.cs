@@ -58,14 +58,14 @@ namespace BriveDor
             Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Channel = " + parameters.MtkSelectedChannel.ToString(), TraceEventType.Information);
             Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for dbm radiated Rx.", "Frequency = " + calculatedFrequency.ToString(), TraceEventType.Information);
 
-            RfSignalGenerator.IRfSignalGeneratorSetSignalType(SignalType.Tech_LTE.ToString());
+            RfSignalGenerator.IRfSignalGeneratorSetSignalType(SignalType.LTE_FDD.ToString());
 
             // Placeholder only; LoadCalFactorForCurrentChannel always overwrites it or throws.
             double factor = double.MinValue;
 
             // The cal factor must be loaded before it is handed to the generator on the next call.
             // If the table has no entry, a default is written to the table first.
-            LoadCalFactorForCurrentChannel(SignalType.Tech_LTE_6UNI, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, ref factor);
+            LoadCalFactorForCurrentChannel(SignalType.LTE_FDD, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, ref factor);
     
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, factor);
     

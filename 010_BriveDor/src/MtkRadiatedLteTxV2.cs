@@ -366,13 +366,13 @@ namespace BriveDor
 			MtkMetaDriver.ERfTestCmdTpcSingleToneTxV2 tpcsingletonetx = new MtkMetaDriver.ERfTestCmdTpcSingleToneTxV2();
 				
 			tpcsingletonetx.afcdac = 0;
-			tpcsingletonetx.afcDataType = MtkMetaDriver.ERfTestAfcDataTypeE.ERF_TEST_AFC_DATA_TYPE_INTERNAL;
+			tpcsingletonetx.afcDataType = MtkMetaDriver.ERfTestAfcDataTypeE.ERF_AFC_DATA_TYPE_USE_CAL_RESULT;
 			tpcsingletonetx.cc_num = 1;
-			tpcsingletonetx.pga_mode = MtkMetaDriver.ERfTestPgaModeE.ERF_TEST_PGA_GAIN_NORMAL_MODE;
+			tpcsingletonetx.pga_mode = MtkMetaDriver.ERfTestPgaModeE.ERF_PGAMODE_NORMAL;
 			// Two slots are allocated, but only the first is filled because cc_num is 1.
 			tpcsingletonetx.ulFrequency = new ushort[2];
 			tpcsingletonetx.ulFrequency[0] = channel;
-			tpcsingletonetx.ulFrequencyOffset = MtkMetaDriver.ERfTestFreqOffsetE.FREQ_OFFSET_0;
+			tpcsingletonetx.ulFrequencyOffset = MtkMetaDriver.ERfTestFreqOffsetE.ERF_FREQ_OFFSET_ZERO;
 			tpcsingletonetx.band = (ushort)band;
 			tpcsingletonetx.txRoute = rfCaConfig.trx_ca_info.tx_type1_ca_info[channel_index].comp_route_idx[0];
 			tpcsingletonetx.tx_path_sel_bitmap = 0;
@@ -380,7 +380,7 @@ namespace BriveDor
 			// truncates to 5888.
 			tpcsingletonetx.txPowerValue = (ushort)((parameters.MtkPcl * factor) + (((parameters.MtkPcl) >= 0) ? 0.5 : -0.5));
 			tpcsingletonetx.tx_bw = new MtkMetaDriver.ERfTestBwE[2];
-			tpcsingletonetx.tx_bw[0] = MtkMetaDriver.ERfTestBwE.ERF_TEST_BW_5M;
+			tpcsingletonetx.tx_bw[0] = MtkMetaDriver.ERfTestBwE.ERF_BW_25RB;
 			// The driver timeout is 5000 ms; any result other than success throws.
 			result = MtkMetaDriver.META_ERf_TpcSingleToneTx_V2_r(Testapplication_NSFT.MtkMetaDrivers.m_hMeta, 5000u, ref tpcsingletonetx);
 			if (result != MtkMetaDriver.META_RESULT.META_SUCCESS)

@@ -162,25 +162,25 @@ namespace BriveDor
             // though parameter validation accepted it.
             switch (parameters.MtkSelectedBand)
             {
-                case RfBand.WCDMA850:
+                case RfBand.WCDMA_BC5:
                     boardNumber = 5;
                     break;
-                case RfBand.WCDMA900:
+                case RfBand.WCDMA_BC8:
                     boardNumber = 8;
                     break;
-                case RfBand.WCDMA1500:
+                case RfBand.WCDMA_BC11:
                     boardNumber = 11;
                     break;
-                case RfBand.WCDMA1700:
+                case RfBand.WCDMA_BC4:
                     boardNumber = 4;
                     break;
-                case RfBand.WCDMA1800:
+                case RfBand.WCDMA_BC3:
                     boardNumber = 3;
                     break;
-                case RfBand.WCDMA1900:
+                case RfBand.WCDMA_BC2:
                     boardNumber = 2;
                     break;
-                case RfBand.WCDMA2100:
+                case RfBand.WCDMA_BC1:
                     boardNumber = 1;
                     break;
             }
@@ -198,7 +198,7 @@ namespace BriveDor
             MtkMetaDriver.META_RESULT meta_result = default(MtkMetaDriver.META_RESULT);
             meta_result = CSharpMtkMeta.MtkMetaDriver.META_3Grf_SetRxAntenna_r(Testapplication_NSFT.MtkMetaDrivers.m_hMeta,
                                   3000,
-                                  MtkMetaDriver.RF_RX_PATH_T.RF_RX_PATH_AUTO);
+                                  MtkMetaDriver.RF_RX_PATH_T.RX_PATH_BOTH);
             if (meta_result != MtkMetaDriver.META_RESULT.META_SUCCESS)
             {
                 throw new TestApplicationException(TestAppErrorCode.Mtk_RF_Setup_Error, string.Format("Set WCDMA RF path Error: {0}", meta_result), TraceEventType.Error);

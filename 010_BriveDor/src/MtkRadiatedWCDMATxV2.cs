@@ -52,7 +52,7 @@ namespace BriveDor
 			{
 				throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, errorMessage, System.Diagnostics.TraceEventType.Error);
 			}
-			PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WCDMA_3_4_Spectral_Scan.ToString());
+			PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WCDMA.ToString());
 
 			double currentCorrectionFactor = double.MinValue;
 			// The cal factor must be loaded, or created, before the band and factor are pushed to
@@ -220,25 +220,25 @@ namespace BriveDor
 			// 0, which is the same value used for WCDMA_1900.
 			switch (mtkBand)
 			{
-				case RfBand.WCDMA_800:
+				case RfBand.WCDMA_BC6:
 					wcdma_band = 4;
 					break;
-				case RfBand.WCDMA_850:
+				case RfBand.WCDMA_BC5:
 					wcdma_band = 7;
 					break;
-				case RfBand.WCDMA_NA_800:
+				case RfBand.WCDMA_BC6:
 					wcdma_band = 10;
 					break;
-				case RfBand.WCDMA_900:
+				case RfBand.WCDMA_BC8:
 					wcdma_band = 3;
 					break;
-				case RfBand.WCDMA_JAPAN:
+				case RfBand.WCDMA_BC6:
 					wcdma_band = 2;
 					break;
-				case RfBand.WCDMA_1800:
+				case RfBand.WCDMA_BC3:
 					wcdma_band = 1;
 					break;
-				case RfBand.WCDMA_1900:
+				case RfBand.WCDMA_BC2:
 					wcdma_band = 0;
 					break;
 				default:
@@ -340,7 +340,7 @@ namespace BriveDor
 			string uutPath;
 			// The Rx path enum maps onto the unit's path strings C0 to C3. Any other value yields
 			// "NOT_DEFINED".
-			if (this.parameters.RfPath == MtkRadiatedWCDMATxV2Parameters.RxPath.Primary)
+			if (this.parameters.RfPath == MtkRadiatedWCDMATxV2Parameters.RxPath.Main)
 				uutPath = "C0";
 			else if (this.parameters.RfPath == MtkRadiatedWCDMATxV2Parameters.RxPath.Diversity)
 				uutPath = "C1";

@@ -20,8 +20,6 @@ namespace BriveDor
             SimultaneousVoice = 2,
             SimultaneousVoiceDiversity = 3,
             SimultaneousVoiceForCall = 99,
-            // Spelling callers use for the member above.
-            Primary = Main,
         }
 
         #region Non-configurable properties

@@ -55,7 +55,7 @@ namespace BriveDor
             this.PowerMeter.PowerMeterSetFrequency(frequencyInMHz + parameters.MtkWlanOffset);
             // The high limit of the power spec is used as the expected power level.
             this.PowerMeter.PowerMeterSetExpectedPower(parameters.MeasuredPower.HighLimit);
-            this.PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.AllTime.ToString());
+            this.PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.Asynchronous.ToString());
             this.PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.CW.ToString());
             this.PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Off.ToString());
         }

@@ -39,7 +39,7 @@ namespace BriveDor
             // The port filters match devices by USB vendor and product IDs. The preloader filter
             // lists two IDs separated by a space.
             param.MtkBromPortFilter = "VID_0E8D&PID_0003";
-            param.MtkConnectMode = MtkMetaDriver.METAAPP_CONN_MODE_E.META_MODE;
+            param.MtkConnectMode = MtkMetaDriver.METAAPP_CONN_MODE_E.BOOT_META_MODE;
             param.MtkDlLogEnable = true;                
             param.MtkLogSavePath = System.IO.Path.Combine(Moto.File.CommonStorageDir, "MtkRfMetaLog");
 

@@ -41,7 +41,7 @@ namespace BriveDor
             testSpec.AddLimits(0.0, 0.0);
             parameters.StatusSpec = testSpec;
 
-            parameters.Band = RfBand.LteHighBandFdd2100;
+            parameters.Band = RfBand.LTE_BC1;
             // The downlink frequency is an integer passed as is. Any change to it must stay in the
             // value form the NSFT test expects for LteHighBandFdd2100.
             parameters.DownlinkFrequency = 21400;

@@ -41,7 +41,7 @@ namespace BriveDor
             testSpec.AddLimits(0.0, 0.0);
             parameters.StatusSpec = testSpec;
 
-            parameters.Band = RfBand.Wcdma2000Band1;
+            parameters.Band = RfBand.WCDMA_BC1;
             parameters.DownlinkChannel = 10700;
 
             try

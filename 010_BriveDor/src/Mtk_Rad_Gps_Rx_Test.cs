@@ -126,7 +126,7 @@ namespace BriveDor
                     parameters.OperatingMode = RadiatedRxParameters.operatingMode.Test;
                     parameters.TestTimeout = 20000;
 
-                    parameters.Band = RfBand.Gps;  //For CN0 calu
+                    parameters.Band = RfBand.GPS;  //For CN0 calu
                     parameters.Channel = Convert.ToInt32(channelList[i]); //For CN0 calu
                                     
                     // The PNP manager is initialised for this device's port on every channel,

@@ -87,10 +87,10 @@ namespace BriveDor
                     // The downlink level is fixed at -70. It also forms the limit item name,
                     // giving "LTE_RSSI_-70".
                     parameters.DownlinkLevel = -70;
-                    parameters.MtkSelectedBand = RfBand.LteMidBandFdd2100;
+                    parameters.MtkSelectedBand = RfBand.LTE_BC3;
                     parameters.MtkAntenna = 1;  //main
                     parameters.MtkSelectedChannel = Convert.ToInt32(channelList[i]);
-                    parameters.MtkLteTechnology = SignalType.Lte;
+                    parameters.MtkLteTechnology = SignalType.LTE_FDD;
                     parameters.OperatingMode = RadiatedRxParameters.operatingMode.Test;
                     parameters.TestTimeout = 10000;
                     parameters.RfPath = MtkRadiatedLteRxV2Parameters.RxPath.Main;
@@ -149,7 +149,7 @@ namespace BriveDor
 
                 // Getting the calibration factor and build up the loss
                 originalFactor = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(
-                    device.Model, SignalType.Lte.ToString(),
+                    device.Model, SignalType.LTE_FDD.ToString(),
                     parameters.Band.ToString(), RfDirection.Downlink,
                     parameters.Channel.ToString(), null);
 

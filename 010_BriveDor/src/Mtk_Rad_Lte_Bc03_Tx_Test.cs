@@ -134,7 +134,7 @@ namespace BriveDor
                     parameters.MeasModuleDrain = YesNoParameter.No;
                     parameters.MeasTxOffCurrent = YesNoParameter.No;
                     parameters.MeasTxOnDeltaCurrent = YesNoParameter.No;
-                    parameters.MtkSelectedBand = RfBand.LTE_BC03;
+                    parameters.MtkSelectedBand = RfBand.LTE_BC3;
                     parameters.MtkSelectedChannel = Convert.ToInt32(channelValues[i]);
                     parameters.MtkPcl = 22;
                     parameters.MtkLteTechnology = SignalType.LTE_FDD;

@@ -111,7 +111,7 @@ namespace BriveDor
                     parameters.MtkSelectedChannel = Convert.ToInt32(channelValues[i]);
                     parameters.MTKRSSIHwAGC = 0;
                     parameters.MtkRxGain = 35;
-                    parameters.MtkWcdmaTechnology = SignalType.FDD_BST;
+                    parameters.MtkWcdmaTechnology = SignalType.WCDMA;
                     parameters.MtkTempIndex = 3;
                     parameters.OperatingMode = RadiatedRxParameters.operatingMode.Test;
                     parameters.TestTimeout = 10000;
@@ -180,7 +180,7 @@ namespace BriveDor
                 List<string>  existingCalFactors = new List<string>();
                 // The first matching downlink row is read, and its second comma field is used as
                 // the current factor. A missing row throws and the channel becomes Error.
-                previousCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.FDD_BST.ToString(), parameters.MtkSelectedBand.ToString(), RfDirection.Downlink, parameters.MtkSelectedChannel.ToString())[0].Split(',')[1]);
+                previousCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.WCDMA.ToString(), parameters.MtkSelectedBand.ToString(), RfDirection.Downlink, parameters.MtkSelectedChannel.ToString())[0].Split(',')[1]);
                 Log.Debug(TAG, "Calibrate-Original CAL Factor = " + previousCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
                 // For example, an old factor of 40, a target of 60 and a reading of 62 give 40 -

@@ -193,7 +193,7 @@ namespace BriveDor
                 List<string>  existingCalFactors = new List<string>();
                 // The lookup uses SignalType FDD_BST. Changing the tech name would stop this from
                 // finding the stored row, and a missing row throws.
-                previousCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.FDD_BST.ToString(), parameters.MtkSelectedBand.ToString(), RfDirection.Uplink, parameters.MtkSelectedChannel.ToString())[0].Split(',')[1]);
+                previousCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.WCDMA.ToString(), parameters.MtkSelectedBand.ToString(), RfDirection.Uplink, parameters.MtkSelectedChannel.ToString())[0].Split(',')[1]);
                 Log.Debug(TAG, "Calibrate-Original CAL Factor = " + previousCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
                 // For example, an old factor of 35, a target of 23 and a reading of 24 give 35 -

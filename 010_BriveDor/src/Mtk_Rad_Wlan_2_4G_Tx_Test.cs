@@ -36,7 +36,7 @@ namespace BriveDor
         /// <returns>Status to notify the scheduler</returns>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            RfBand selectedBand = RfBand.WLAN_01_G;
+            RfBand selectedBand = RfBand.WLAN_2_4GHZ;
             StepResult res = StepResult.Passed;
 
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;

@@ -24,7 +24,7 @@ namespace BriveDor {
             int highChannel = GetDefault(device, "Cdma1900_High_Channel", 1175);
             var numSlots = new QualcommCdmaNonsignalingParameters();
             numSlots.AwgnState = OnOffState.Off;
-            numSlots.Band = RfBand.Cdma1900;
+            numSlots.Band = RfBand.CELLULAR_BC2;
             numSlots.Channels = new ushort[] { Convert.ToUInt16(lowChannel), Convert.ToUInt16(midChannel), Convert.ToUInt16(highChannel) };
             numSlots.DownlinkPowerForConnection = -70;
             numSlots.DownlinkPowersForMeasurements = new double[] { -95 };
@@ -56,7 +56,7 @@ namespace BriveDor {
             numSlots.MeasureTxCurrent = YesNoParameter.No;
             numSlots.MeasureTxPower = YesNoParameter.Yes;
             numSlots.MeasureWaveformQuality = YesNoParameter.No;
-            numSlots.RadioConfiguration = CdmaRadioConfiguration.Rc1;
+            numSlots.RadioConfiguration = CdmaRadioConfiguration.RC1;
             numSlots.ReceiverPath = ReceiverPath.Main;
             // Enum.Parse is case-sensitive here and throws ArgumentException on a name it does not
             // recognise, so a bad default fails the step before the test set is touched.

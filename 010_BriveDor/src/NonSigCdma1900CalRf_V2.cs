@@ -31,7 +31,7 @@ namespace BriveDor
             int high = GetDefault(device, "Cdma1900_High_Channel", 1175);
             QualcommCdmaNonsignalingParameters parms = new QualcommCdmaNonsignalingParameters();
             parms.AwgnState = OnOffState.Off;
-            parms.Band = RfBand.BandClass1Closed;
+            parms.Band = RfBand.CELLULAR_BC2;
             // Channels are handed over in the order low, mid, high.
             parms.Channels = new ushort[] { Convert.ToUInt16(low), Convert.ToUInt16(mid), Convert.ToUInt16(high) };
             parms.DownlinkPowerForConnection = -70;
@@ -62,7 +62,7 @@ namespace BriveDor
             parms.MeasureTxCurrent = YesNoParameter.No;
             parms.MeasureTxPower = YesNoParameter.Yes;
             parms.MeasureWaveformQuality = YesNoParameter.No;
-            parms.RadioConfiguration = CdmaRadioConfiguration.Rc3;
+            parms.RadioConfiguration = CdmaRadioConfiguration.RC3;
             parms.ReceiverPath = ReceiverPath.Main;
             // Enum.Parse is case-sensitive here and throws ArgumentException if the configured
             // text is not a ReceiverPathControlType member. That throw happens outside the try

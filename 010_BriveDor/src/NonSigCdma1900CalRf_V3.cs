@@ -38,7 +38,7 @@ namespace BriveDor
 
                 QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
                 parameters.AwgnState = OnOffState.Off;
-                parameters.Band = RfBand.Cdma_1900;
+                parameters.Band = RfBand.CELLULAR_BC2;
                 parameters.Channels = new ushort[1];
                 // Convert.ToUInt16 throws OverflowException for a negative channel or one above
                 // 65535, and this happens outside the try block, so the whole step aborts.
@@ -70,7 +70,7 @@ namespace BriveDor
                 parameters.MeasureTxCurrent = YesNoParameter.No;
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.MeasureWaveformQuality = YesNoParameter.Yes;
-                parameters.RadioConfiguration = CdmaRadioConfiguration.Rc1Rc2;
+                parameters.RadioConfiguration = CdmaRadioConfiguration.RC1;
                 parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
                 // The parse ignores case, but a value that is not a member of the enum throws
                 // before the try block is reached.

@@ -18,7 +18,7 @@ namespace BriveDor {
             int channel = GetDefault(device, "Cdma1900_Connection_Channel", 50);
             var numSlots = new QualcommCdmaNonsignalingParameters();
             numSlots.AwgnState = OnOffState.Off;
-            numSlots.Band = RfBand.Cdma1900;
+            numSlots.Band = RfBand.CELLULAR_BC2;
             numSlots.Channels = new ushort[] { Convert.ToUInt16(channel) };
             numSlots.DownlinkPowerForConnection = -70;
             numSlots.DownlinkPowersForMeasurements = new double[] { -104 };
@@ -44,7 +44,7 @@ namespace BriveDor {
             numSlots.MeasureTxCurrent = YesNoParameter.No;
             numSlots.MeasureTxPower = YesNoParameter.No;
             numSlots.MeasureWaveformQuality = YesNoParameter.No;
-            numSlots.RadioConfiguration = CdmaRadioConfiguration.Rc1;
+            numSlots.RadioConfiguration = CdmaRadioConfiguration.RC1;
             // This step uses the SimultaneousVoice receiver path, where the calibration and
             // open-loop steps use Main.
             numSlots.ReceiverPath = ReceiverPath.SimultaneousVoice;

@@ -25,7 +25,7 @@ namespace BriveDor {
                 int channel = GetDefault(device, "Cdma1900_Mid_Channel", 650);
                 var numSlots = new QualcommCdmaNonsignalingParameters();
                 numSlots.AwgnState = OnOffState.Off;
-                numSlots.Band = RfBand.Cdma1900;
+                numSlots.Band = RfBand.CELLULAR_BC2;
                 numSlots.Channels = new ushort[] { Convert.ToUInt16(channel) };
                 numSlots.DownlinkPowerForConnection = -70;
                 // The order matters: each downlink level lines up by index with rssi1 to rssi4 and
@@ -54,7 +54,7 @@ namespace BriveDor {
                 numSlots.MeasureTxCurrent = YesNoParameter.No;
                 numSlots.MeasureTxPower = YesNoParameter.Yes;
                 numSlots.MeasureWaveformQuality = YesNoParameter.No;
-                numSlots.RadioConfiguration = CdmaRadioConfiguration.Rc1;
+                numSlots.RadioConfiguration = CdmaRadioConfiguration.RC1;
                 numSlots.ReceiverPath = ReceiverPath.Main;
                 numSlots.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType), GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"));
                 numSlots.Ser95PctConfidenceState = OnOffState.On;

@@ -33,7 +33,7 @@ namespace BriveDor
                 var parameters = new QualcommCdmaNonsignalingParameters
                 {
                     AwgnState = OnOffState.Off,
-                    Band = RfBand.Band1900,
+                    Band = RfBand.CELLULAR_BC2,
                     Channels = new ushort[] { Convert.ToUInt16(channel) },
                     DownlinkPowerForConnection = -70d,
                     DownlinkPowersForMeasurements = new[] { -45d, -65d, -85d, -95d },
@@ -59,7 +59,7 @@ namespace BriveDor
                     MeasureTxCurrent = YesNoParameter.No,
                     MeasureTxPower = YesNoParameter.Yes,
                     MeasureWaveformQuality = YesNoParameter.No,
-                    RadioConfiguration = CdmaRadioConfiguration.Rc1,
+                    RadioConfiguration = CdmaRadioConfiguration.RC1,
                     ReceiverPath = ReceiverPath.Main,
                     ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType),
                         GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi")),

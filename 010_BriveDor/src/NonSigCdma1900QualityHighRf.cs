@@ -35,7 +35,7 @@ namespace BriveDor
                 QualcommCdmaNonsignalingParameters calPar = new QualcommCdmaNonsignalingParameters();
                 // QualcommCdmaNonsignalingParameters Parameters
                 calPar.AwgnState = OnOffState.Off;
-                calPar.Band = RfBand.Band1900Core;
+                calPar.Band = RfBand.CELLULAR_BC2;
                 calPar.Channels = new ushort[1];
                 // Convert.ToUInt16 throws OverflowException for a channel below 0 or above 65535.
                 // This happens outside the try block, so it leaves TestRun instead of counting as
@@ -71,7 +71,7 @@ namespace BriveDor
                 calPar.MeasureTxPower = YesNoParameter.Yes;
                 calPar.MeasureWaveformQuality = YesNoParameter.Yes;
 
-                calPar.RadioConfiguration = CdmaRadioConfiguration.Rc3Fwd9600Rev9600;
+                calPar.RadioConfiguration = CdmaRadioConfiguration.RC3;
                 calPar.ReceiverPath = ReceiverPath.Main;
                 // Enum.Parse is case-sensitive and throws ArgumentException for a name that is not
                 // a ReceiverPathControlType member. Like the channel conversion, this runs outside

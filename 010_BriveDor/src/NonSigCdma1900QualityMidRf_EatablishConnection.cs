@@ -49,7 +49,7 @@ namespace BriveDor
             calParams.AwgnState = OnOffState.Off;
             // The channel number is read against this band, so the default 650 is only the mid
             // channel when paired with it. Change both together.
-            calParams.Band = RfBand.RfJcdma;
+            calParams.Band = RfBand.CELLULAR_BC2;
             // Convert.ToUInt16 throws OverflowException for a configured channel below 0 or above
             // 65535. That happens here, before any equipment is touched.
             calParams.Channels = new ushort[] { Convert.ToUInt16(targetChannel) };
@@ -58,7 +58,7 @@ namespace BriveDor
             calParams.DownlinkPowerForConnection = -70.0;
             // Only one downlink level is given, so every measurement runs at that one power. The
             // default is passed as the string "-100.0", not as a number.
-            calParams.DownlinkPowersForMeasurements = new double[] { GetDefault<double>(device, "CDMA_1900_DownlinkPowerForBerMeasurements", "-100.0") };
+            calParams.DownlinkPowersForMeasurements = new double[] { GetDefault(device, "CDMA_1900_DownlinkPowerForBerMeasurements", "-100.0") };
             calParams.EnableVfs = YesNoParameter.No;
             calParams.EstablishConnection = YesNoParameter.Yes;
             calParams.EvaluateAndLogResults = YesNoParameter.Yes;
@@ -85,7 +85,7 @@ namespace BriveDor
             calParams.MeasureTxCurrent = YesNoParameter.No;
             calParams.MeasureTxPower = YesNoParameter.Yes;
             calParams.MeasureWaveformQuality = YesNoParameter.Yes;
-            calParams.RadioConfiguration = CdmaRadioConfiguration.Rc3;
+            calParams.RadioConfiguration = CdmaRadioConfiguration.RC3;
             //If TxDiversity Cal needed on this platform, set ReceiverPath to Diversity.
             calParams.ReceiverPath = ReceiverPath.Main;
             // Enum.Parse is case-sensitive and throws ArgumentException for a name that is not in

@@ -25,7 +25,7 @@ namespace BriveDor
             QualcommCdmaNonsignalingParameters calPar = new QualcommCdmaNonsignalingParameters();
             // QualcommCdmaNonsignalingParameters Parameters
             calPar.AwgnState = OnOffState.Off;
-            calPar.Band = RfBand.Band1900Core;
+            calPar.Band = RfBand.CELLULAR_BC2;
             calPar.Channels = new ushort[1];
             // Convert.ToUInt16 throws OverflowException for a channel outside 0 to 65535.
             calPar.Channels[0] = Convert.ToUInt16(Cdma_1900_Channel);
@@ -57,7 +57,7 @@ namespace BriveDor
             calPar.MeasureTxCurrent = YesNoParameter.No;
             calPar.MeasureTxPower = YesNoParameter.No;
             calPar.MeasureWaveformQuality = YesNoParameter.No;
-            calPar.RadioConfiguration = CdmaRadioConfiguration.Rc3Fwd9600Rev9600;
+            calPar.RadioConfiguration = CdmaRadioConfiguration.RC3;
             calPar.ReceiverPath = ReceiverPath.Main;
             calPar.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType),
                 (Convert.ToString(this.GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"))));

@@ -10,7 +10,7 @@ namespace BriveDor
     {
         protected override void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = RfBand.Cdma1900;
+            parameters.Band = RfBand.CELLULAR_BC2;
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
         }
     }

@@ -11,7 +11,7 @@ namespace BriveDor
     {
         protected override void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = RfBand.Cdma1900;
+            parameters.Band = RfBand.CELLULAR_BC2;
             parameters.ExpectedUplinkPower = GetDefault(device, "CDMA_Expected_Uplink_Power", "25.0");
             parameters.DownlinkPowersForMeasurements[0] = GetDefault(device, "CDMA_1900_DownlinkPowerForBerMeasurements", "-100.0");
 

@@ -13,7 +13,7 @@ namespace BriveDor
         /// </summary>
         protected override void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = RfBand.Cdma_1900;
+            parameters.Band = RfBand.CELLULAR_BC2;
             parameters.DownlinkPowersForMeasurements[0] = GetDefault(device, "CDMA_1900_DownlinkPowerForPathlossCalibration", "-85.0");
             parameters.ExpectedUplinkPower = GetDefault(device, "CDMA_Expected_Uplink_Power", "25.0");
 

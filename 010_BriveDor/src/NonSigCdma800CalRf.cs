@@ -27,7 +27,7 @@ namespace BriveDor
 
             #region CDMA Mode Parameters
             foundryNonSigCDMAParams.AwgnState = OnOffState.Off;
-            foundryNonSigCDMAParams.Band = RfBand.Bc0;
+            foundryNonSigCDMAParams.Band = RfBand.CELLULAR_BC0;
             // The order low, mid, high is the order the channels are handed to the calibration
             // object.
             foundryNonSigCDMAParams.Channels = new ushort[] { Convert.ToUInt16(lowChan), Convert.ToUInt16(midChan), Convert.ToUInt16(highChan) };
@@ -66,7 +66,7 @@ namespace BriveDor
             foundryNonSigCDMAParams.MeasureTxCurrent = YesNoParameter.No;
             foundryNonSigCDMAParams.MeasureTxPower = YesNoParameter.Yes;
             foundryNonSigCDMAParams.MeasureWaveformQuality = YesNoParameter.No;
-            foundryNonSigCDMAParams.RadioConfiguration = CdmaRadioConfiguration.Rc1;
+            foundryNonSigCDMAParams.RadioConfiguration = CdmaRadioConfiguration.RC1;
             foundryNonSigCDMAParams.ReceiverPath = ReceiverPath.Main;
 
             //Update for B2B DX testing because MGC commands are required for OpenLoop Power 

@@ -29,7 +29,7 @@ namespace BriveDor
             int high = GetDefault(device, "Cdma800_High_Channel", 722);
             QualcommCdmaNonsignalingParameters parms = new QualcommCdmaNonsignalingParameters();
             parms.AwgnState = OnOffState.Off;
-            parms.Band = RfBand.BandClass0Cellular;
+            parms.Band = RfBand.CELLULAR_BC0;
             parms.Channels = new ushort[] { Convert.ToUInt16(low), Convert.ToUInt16(mid), Convert.ToUInt16(high) };
             parms.DownlinkPowerForConnection = -70;
             // The receive calibration level comes from a band-specific key and defaults to -65.0.
@@ -58,7 +58,7 @@ namespace BriveDor
             parms.MeasureTxCurrent = YesNoParameter.No;
             parms.MeasureTxPower = YesNoParameter.Yes;
             parms.MeasureWaveformQuality = YesNoParameter.No;
-            parms.RadioConfiguration = CdmaRadioConfiguration.Rc3;
+            parms.RadioConfiguration = CdmaRadioConfiguration.RC3;
             parms.ReceiverPath = ReceiverPath.Main;
             // An unknown or differently cased name makes Enum.Parse throw outside the try block.
             parms.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType), GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"));

@@ -36,7 +36,7 @@ namespace BriveDor
                 QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
 
                 parameters.AwgnState = OnOffState.Off;
-                parameters.Band = RfBand.Cdma800;
+                parameters.Band = RfBand.CELLULAR_BC0;
                 parameters.Channels = new ushort[1];
                 parameters.Channels[0] = Convert.ToUInt16(channel);
                 parameters.DownlinkPowerForConnection = -70.0;

@@ -22,7 +22,7 @@ namespace BriveDor
 
             #region CDMA Mode Parameters
             foundryNonSigCDMAParams.AwgnState = OnOffState.Off;
-            foundryNonSigCDMAParams.Band = RfBand.Bc0;
+            foundryNonSigCDMAParams.Band = RfBand.CELLULAR_BC0;
             foundryNonSigCDMAParams.Channels = new ushort[] { Convert.ToUInt16(chnNum) };
             foundryNonSigCDMAParams.DownlinkPowerForConnection = -70;
             foundryNonSigCDMAParams.DownlinkPowersForMeasurements = new double[1] { -104 };
@@ -53,7 +53,7 @@ namespace BriveDor
             foundryNonSigCDMAParams.MeasureTxCurrent = YesNoParameter.No;
             foundryNonSigCDMAParams.MeasureTxPower = YesNoParameter.No;
             foundryNonSigCDMAParams.MeasureWaveformQuality = YesNoParameter.No;
-            foundryNonSigCDMAParams.RadioConfiguration = CdmaRadioConfiguration.Rc1;
+            foundryNonSigCDMAParams.RadioConfiguration = CdmaRadioConfiguration.RC1;
             // This step uses the SimultaneousVoice receiver path, unlike the Main path used by the
             // other two steps.
             foundryNonSigCDMAParams.ReceiverPath = ReceiverPath.SimultaneousVoice;

@@ -32,7 +32,7 @@ namespace BriveDor
 
                 #region CDMA Mode Parameters
                 foundryNonSigCDMAParams.AwgnState = OnOffState.Off;
-                foundryNonSigCDMAParams.Band = RfBand.Bc0;
+                foundryNonSigCDMAParams.Band = RfBand.CELLULAR_BC0;
                 foundryNonSigCDMAParams.Channels = new ushort[] { Convert.ToUInt16(midChan) };
                 foundryNonSigCDMAParams.DownlinkPowerForConnection = -70;
                 // These four levels are matched by position to the four RssiSpec entries and the
@@ -63,7 +63,7 @@ namespace BriveDor
                 foundryNonSigCDMAParams.MeasureTxCurrent = YesNoParameter.No;
                 foundryNonSigCDMAParams.MeasureTxPower = YesNoParameter.Yes;
                 foundryNonSigCDMAParams.MeasureWaveformQuality = YesNoParameter.No;
-                foundryNonSigCDMAParams.RadioConfiguration = CdmaRadioConfiguration.Rc1;
+                foundryNonSigCDMAParams.RadioConfiguration = CdmaRadioConfiguration.RC1;
                 foundryNonSigCDMAParams.ReceiverPath = ReceiverPath.Main;
 
                 //Update for B2B DX testing because MGC commands are required for OpenLoop Power 

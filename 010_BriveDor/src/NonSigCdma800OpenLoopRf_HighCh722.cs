@@ -46,7 +46,7 @@ namespace BriveDor
                 int chanIntValue = GetDefault(device, "Cdma800_High_Channel", 722);
                 QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
                 parameters.AwgnState = OnOffState.Off;
-                parameters.Band = RfBand.Cel800;
+                parameters.Band = RfBand.CELLULAR_BC0;
                 parameters.Channels = new ushort[1];
 
                 // Convert.ToUInt16 throws OverflowException for values outside 0..65535. This line
@@ -83,7 +83,7 @@ namespace BriveDor
                 parameters.MeasureTxCurrent = YesNoParameter.No;
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.MeasureWaveformQuality = YesNoParameter.No;
-                parameters.RadioConfiguration = CdmaRadioConfiguration.Rc3;
+                parameters.RadioConfiguration = CdmaRadioConfiguration.RC3;
 
                 parameters.ReceiverPath = ReceiverPath.Main;
                 // Enum.Parse is case-sensitive and throws on a name that is not a

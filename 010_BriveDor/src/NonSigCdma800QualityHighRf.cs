@@ -48,7 +48,7 @@ namespace BriveDor
                 QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
 
                 parameters.AwgnState = OnOffState.Off;
-                parameters.Band = RfBand.US_CELL;
+                parameters.Band = RfBand.CELLULAR_BC0;
                 // Convert.ToUInt16 throws OverflowException for a negative channel or one above
                 // 65535. That happens outside the try block, so the exception ends the whole step
                 // instead of counting as a failed attempt.
@@ -85,7 +85,7 @@ namespace BriveDor
                 parameters.MeasureTxCurrent = YesNoParameter.No;
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.MeasureWaveformQuality = YesNoParameter.Yes;
-                parameters.RadioConfiguration = CdmaRadioConfiguration.QpchVoiceRc;
+                parameters.RadioConfiguration = CdmaRadioConfiguration.RC3;
                 parameters.ReceiverPath = ReceiverPath.Main;
                 parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType), GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"));
                 parameters.Ser95PctConfidenceState = OnOffState.On;

@@ -47,7 +47,7 @@ namespace BriveDor
                 QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
 
                 parameters.AwgnState = OnOffState.Off;
-                parameters.Band = RfBand.US_CELL;
+                parameters.Band = RfBand.CELLULAR_BC0;
                 // A channel outside 0 to 65535 throws here, outside the try, and ends the step
                 // without a retry.
                 parameters.Channels = new ushort[] { Convert.ToUInt16(chan) };
@@ -80,7 +80,7 @@ namespace BriveDor
                 parameters.MeasureTxCurrent = YesNoParameter.No;
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.MeasureWaveformQuality = YesNoParameter.Yes;
-                parameters.RadioConfiguration = CdmaRadioConfiguration.QpchVoiceRc;
+                parameters.RadioConfiguration = CdmaRadioConfiguration.RC3;
                 parameters.ReceiverPath = ReceiverPath.Main;
                 parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType), GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"));
                 parameters.Ser95PctConfidenceState = OnOffState.On;

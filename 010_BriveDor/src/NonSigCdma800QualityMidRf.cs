@@ -46,7 +46,7 @@ namespace BriveDor
                 QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
 
                 parameters.AwgnState = OnOffState.Off;
-                parameters.Band = RfBand.US_CELL;
+                parameters.Band = RfBand.CELLULAR_BC0;
                 // Out-of-range channel values throw outside the try and are not retried.
                 parameters.Channels = new ushort[] { Convert.ToUInt16(chan) };
                 parameters.DownlinkPowerForConnection = -70.0;
@@ -76,7 +76,7 @@ namespace BriveDor
                 parameters.MeasureTxCurrent = YesNoParameter.No;
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.MeasureWaveformQuality = YesNoParameter.Yes;
-                parameters.RadioConfiguration = CdmaRadioConfiguration.QpchVoiceRc;
+                parameters.RadioConfiguration = CdmaRadioConfiguration.RC3;
                 parameters.ReceiverPath = ReceiverPath.Main;
                 parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType), GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"));
                 parameters.Ser95PctConfidenceState = OnOffState.On;

@@ -46,13 +46,13 @@ namespace BriveDor
 
             calParams.AwgnState = OnOffState.Off;
             // The default 358 is the mid channel only for this band. Change both together.
-            calParams.Band = RfBand.RfCdma;
+            calParams.Band = RfBand.CELLULAR_BC0;
             // Convert.ToUInt16 throws OverflowException for a configured channel outside 0 to
             // 65535.
             calParams.Channels = new ushort[] { Convert.ToUInt16(targetChannel) };
             calParams.DownlinkPowerForConnection = -70.0;
             // A single downlink measurement level. The default is passed as the string "-100.0".
-            calParams.DownlinkPowersForMeasurements = new double[] { GetDefault<double>(device, "CDMA_800_DownlinkPowerForBerMeasurements", "-100.0") };
+            calParams.DownlinkPowersForMeasurements = new double[] { GetDefault(device, "CDMA_800_DownlinkPowerForBerMeasurements", "-100.0") };
             calParams.EnableVfs = YesNoParameter.No;
             calParams.EstablishConnection = YesNoParameter.Yes;
             calParams.EvaluateAndLogResults = YesNoParameter.Yes;
@@ -77,7 +77,7 @@ namespace BriveDor
             calParams.MeasureTxCurrent = YesNoParameter.No;
             calParams.MeasureTxPower = YesNoParameter.Yes;
             calParams.MeasureWaveformQuality = YesNoParameter.Yes;
-            calParams.RadioConfiguration = CdmaRadioConfiguration.Rc3;
+            calParams.RadioConfiguration = CdmaRadioConfiguration.RC3;
             //If TxDiversity Cal needed on this platform, set ReceiverPath to Diversity.
             calParams.ReceiverPath = ReceiverPath.Main;
             // Enum.Parse is case-sensitive and throws ArgumentException for an unknown name. This

@@ -21,7 +21,7 @@ namespace BriveDor
             int UARFCN = GetDefault(device, "Cdma800_Mid_Channel", 358);
             QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
             parameters.AwgnState = OnOffState.Off;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Cdma800;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC0;
             parameters.Channels = new System.UInt16[1];
             parameters.Channels[0] = Convert.ToUInt16(UARFCN);
             parameters.DownlinkPowerForConnection = -70;
@@ -51,7 +51,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.MeasureWaveformQuality = YesNoParameter.No;
-            parameters.RadioConfiguration = Pritatro.NexTestEquipment.TestSet.CdmaRadioConfiguration.Rc3;
+            parameters.RadioConfiguration = Pritatro.NexTestEquipment.TestSet.CdmaRadioConfiguration.RC3;
             parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
             // Enum.Parse is case-sensitive. It throws ArgumentException if the configured string
             // is not a ReceiverPathControlType member name, so a typo in the device default fails

@@ -35,7 +35,7 @@ namespace BriveDor
             QualcommCdmaNonsignalingParameters parameters = new QualcommCdmaNonsignalingParameters();
 
             parameters.AwgnState = OnOffState.Off;
-            parameters.Band = RfBand.US_CELL;
+            parameters.Band = RfBand.CELLULAR_BC0;
             parameters.Channels = new ushort[] { Convert.ToUInt16(chan) };
             parameters.DownlinkPowerForConnection = -70.0;
             // Fixed downlink and expected uplink levels are used here, not the configurable
@@ -63,7 +63,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.MeasureWaveformQuality = YesNoParameter.No;
-            parameters.RadioConfiguration = CdmaRadioConfiguration.QpchVoiceRc;
+            parameters.RadioConfiguration = CdmaRadioConfiguration.RC3;
             parameters.ReceiverPath = ReceiverPath.Main;
             parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType), GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"));
             parameters.Ser95PctConfidenceState = OnOffState.On;

@@ -223,7 +223,7 @@ namespace BriveDor
         /// <param name="isRunningCalibration"></param>
         protected virtual void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = RfBand.Cdma800;
+            parameters.Band = RfBand.CELLULAR_BC0;
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
         }
     }

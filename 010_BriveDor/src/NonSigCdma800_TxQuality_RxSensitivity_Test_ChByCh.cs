@@ -265,7 +265,7 @@ namespace BriveDor
         /// <param name="isRunningCalibration"></param>
         protected virtual void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = RfBand.Cdma800;
+            parameters.Band = RfBand.CELLULAR_BC0;
             parameters.ExpectedUplinkPower = GetDefault(device, "CDMA_Expected_Uplink_Power", "25.0");
             parameters.DownlinkPowersForMeasurements[0] = GetDefault(device, "CDMA_800_DownlinkPowerForBerMeasurements", "-100.0");
 

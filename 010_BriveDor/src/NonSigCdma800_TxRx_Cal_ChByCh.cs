@@ -131,7 +131,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.MeasureWaveformQuality = YesNoParameter.No;
-            parameters.RadioConfiguration = CdmaRadioConfiguration.Rc1Rc2;
+            parameters.RadioConfiguration = CdmaRadioConfiguration.RC1;
             parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
             parameters.ReceiverPathControl = (ReceiverPathControlType)Enum.Parse(typeof(ReceiverPathControlType),
                 GetDefaultString(device, "CDMA_ReceiverPathControl", "CommonModemApi"), true);
@@ -180,7 +180,7 @@ namespace BriveDor
         /// </summary>
         protected virtual void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = RfBand.Cdma_800;
+            parameters.Band = RfBand.CELLULAR_BC0;
             parameters.DownlinkPowersForMeasurements[0] = GetDefault(device, "CDMA_800_DownlinkPowerForPathlossCalibration", "-85.0");
             parameters.ExpectedUplinkPower = GetDefault(device, "CDMA_Expected_Uplink_Power", "25.0");
 

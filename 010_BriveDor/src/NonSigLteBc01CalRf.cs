@@ -29,10 +29,10 @@ namespace BriveDor
 
             parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand.Qualcomm_LTE_FDD_BC01;
+            parameters.Band = RfBand.LTE_BC1;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.InvalidBand;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -60,25 +60,25 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Fdd;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SspfCfg4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Lte10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new ushort[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(bc01MidUl);
             parameters.UplinkChannels[1] = Convert.ToUInt16(bc01LowUl);
             parameters.UplinkChannels[2] = Convert.ToUInt16(bc01MaxUl);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlinkConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             // The expected power of 20.5, the power control Off state and the -70 level are
             // overwritten further down. Only the later assignments take effect.
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(20.5);
-            parameters.UplinkModulations = new[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.Off;
             parameters.UplinkTotalActiveResourceBlocksArray = new[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";

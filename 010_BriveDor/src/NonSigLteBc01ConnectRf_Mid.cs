@@ -29,10 +29,10 @@ namespace BriveDor
             #endregion
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Qualcomm_LTE_FDD_BC01;
+            parameters.Band = RfBand.LTE_BC1;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.InvalidBand;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -59,22 +59,22 @@ namespace BriveDor
             parameters.ReceiverPath = ReceiverPath.Main;
             // SignalType is Fdd. The TDD-only settings that follow, the special subframe and the
             // uplink/downlink configuration, are still set to fill the object.
-            parameters.SignalType = SignalType.Fdd;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SspfCfg4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Lte10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new ushort[1];
             parameters.UplinkChannels[0] = Convert.ToUInt16(bc01MidUl);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlinkConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] =

@@ -29,11 +29,11 @@ namespace BriveDor
            
             this.parameters = new QualcommLteNonsignalingParameters();
 
-            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte_Band02;
+            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC2;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
             this.parameters.BlerBlocksToMeasure = 700;
-            this.parameters.CaSccBand = (Pritatro.NexTestEquipment.TestSet.RfBand)Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
-            this.parameters.CaSccDownlinkChannel = (ushort)Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
+            this.parameters.CaSccBand = (Pritatro.NexTestEquipment.TestSet.RfBand)Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
+            this.parameters.CaSccDownlinkChannel = (ushort)Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             this.parameters.CellId = 0;
             this.parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             // Channels run mid, low, high here, which is a different order from the quality test;
@@ -69,8 +69,8 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.Yes;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SignalType = ZendaZa.SignalType.TDD;
-            this.parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
+            this.parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
+            this.parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;
             this.parameters.TriggerCurrent = 400;
@@ -84,11 +84,11 @@ namespace BriveDor
             };
             this.parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] 
                 {
-                    Pritatro.NexTestEquipment.TestSet.LteBandwidth._10MHz
-                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth._10MHz
-                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth._10MHz
-                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth._10MHz
-                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth._10MHz
+                    Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
+                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
+                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
+                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
+                    , Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
                 };
 
             this.parameters.UplinkChannels = new ushort[]
@@ -97,7 +97,7 @@ namespace BriveDor
                 Convert.ToUInt16(lowChannelBc02Uplink),
                 Convert.ToUInt16(highChannelBc02Uplink)
                 };
-            this.parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
+            this.parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Expected uplink power is matched by index to the downlink levels, so -70 dBm pairs
             // with 20.5 dBm and -28 dBm with -20 dBm.
             this.parameters.UplinkExpectedPowers = new Double[] 
@@ -110,11 +110,11 @@ namespace BriveDor
             };
             this.parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] 
             {
-                Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
-                , Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
-                , Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
-                , Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
-                , Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
+                Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
+                , Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
+                , Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
+                , Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
+                , Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
             };
             // Off so that the handset sets its own power from the received level, which is what
             // the open-loop test measures.

@@ -36,7 +36,7 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
 
-            parameters.Band = RfBand.LteBand02;
+            parameters.Band = RfBand.LTE_BC2;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;
@@ -77,13 +77,13 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Tdd;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SpecialConfig4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
 
             // This must stay in the same high, mid, low order as DownlinkChannels.
             parameters.UplinkChannels = new ushort[3]{
@@ -92,7 +92,7 @@ namespace BriveDor
 										Convert.ToUInt16(Bc04_low_channel_ul)															
             };
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UpDownConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // The single-entry arrays here (power, bandwidth, modulation, resource blocks) are
             // shared by all three channels rather than paired one per channel.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };

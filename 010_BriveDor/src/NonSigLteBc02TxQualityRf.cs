@@ -31,12 +31,12 @@ namespace BriveDor
            
             this.parameters = new QualcommLteNonsignalingParameters();
 
-            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte_Band02;
+            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC2;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
 
             this.parameters.BlerBlocksToMeasure = 700;
-            this.parameters.CaSccBand = (Pritatro.NexTestEquipment.TestSet.RfBand)Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
-            this.parameters.CaSccDownlinkChannel = (ushort)Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
+            this.parameters.CaSccBand = (Pritatro.NexTestEquipment.TestSet.RfBand)Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
+            this.parameters.CaSccDownlinkChannel = (ushort)Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             this.parameters.CellId = 0;
             this.parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             // Downlink and uplink channels are paired by index, so both arrays must keep the same
@@ -65,8 +65,8 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.Yes;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SignalType = ZendaZa.SignalType.TDD;
-            this.parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
+            this.parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
+            this.parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;
             this.parameters.TriggerCurrent = 400;
@@ -76,7 +76,7 @@ namespace BriveDor
                 };
             this.parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[]
                 {
-                    Pritatro.NexTestEquipment.TestSet.LteBandwidth._10MHz
+                    Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
                 };
             // Same high, mid, low order as the downlink channels, one uplink channel per downlink
             // channel.
@@ -86,7 +86,7 @@ namespace BriveDor
             Convert.ToUInt16(midChannelBc02Uplink),
             Convert.ToUInt16(lowChannelBc02Uplink)
             };
-            this.parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
+            this.parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // One expected power per measurement level; 23 dBm lies inside the 20 to 25 transmit
             // power limits set below.
             this.parameters.UplinkExpectedPowers = new Double[]
@@ -95,7 +95,7 @@ namespace BriveDor
                 };
             this.parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[]
                 {
-                    Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
+                    Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
                 };
             // Power control stays on here, unlike the open-loop test, which turns it off.
             this.parameters.UplinkPowerControlState = OnOffState.On;

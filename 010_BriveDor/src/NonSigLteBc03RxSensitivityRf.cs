@@ -31,12 +31,12 @@ namespace BriveDor
             this.parameters = new QualcommLteNonsignalingParameters();
             // The band enum is Lte_17 although the keys and class name say Bc03; the key at line
             // 34 is built from this value, so changing it changes which setting is read.
-            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte_17;
+            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
             // BLER is judged over 700 blocks with the 95 percent confidence mode off, so the 5.0
             // limit at line 120 applies to a fixed sample size.
             this.parameters.BlerBlocksToMeasure = 700;
-            this.parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NotApplicable;
+            this.parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             // 65535 is the largest ushort value; with CaSccBand NotApplicable no secondary carrier
             // channel is meant to be used.
             this.parameters.CaSccDownlinkChannel = 65535;
@@ -70,16 +70,16 @@ namespace BriveDor
             this.parameters.SignalType = SignalType.LTE_FDD;
             // The TDD subframe and uplink/downlink configurations go unused while SignalType is
             // LteFdd, but they are still given values.
-            this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
+            this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;
             this.parameters.TriggerCurrent = 400;
             // The uplink arrays hold one entry each, so one 10 MHz QPSK allocation of 50 resource
             // blocks from block 0 applies to every channel pair.
             this.parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            this.parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.TenMHz };
+            this.parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz };
             this.parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(high_channel_uplink), Convert.ToUInt16(mid_channel_uplink), Convert.ToUInt16(low_channel_uplink) };
-            this.parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;
+            this.parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             this.parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
             this.parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
             this.parameters.UplinkPowerControlState = OnOffState.On;

@@ -11,10 +11,10 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             // Band
-            parameters.Band = RfBand.BandIII;
+            parameters.Band = RfBand.LTE_BC3;
 
             // SignalType
-            parameters.SignalType = SignalType.DuplexMode;
+            parameters.SignalType = SignalType.LTE_FDD;
 
             // DownlinkARBFile
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

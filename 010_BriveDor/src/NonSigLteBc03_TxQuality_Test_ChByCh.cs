@@ -12,10 +12,10 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             // Band
-            parameters.Band = RfBand.BandIII;
+            parameters.Band = RfBand.LTE_BC3;
 
             // SignalType
-            parameters.SignalType = SignalType.DuplexMode;
+            parameters.SignalType = SignalType.LTE_FDD;
 
             // UplinkExpectedPowers
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);

@@ -111,7 +111,7 @@ namespace BriveDor
             // A new object is created on each call, so values from an earlier run never carry
             // over.
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.BAND_4;
+            parameters.Band = RfBand.LTE_BC4;
 			parameters.Bler95PctConfidenceState = OnOffState.Off;
 			parameters.BlerBlocksToMeasure = 700;
 			parameters.CaSccBand = RfBand.NONE;
@@ -134,14 +134,14 @@ namespace BriveDor
 			parameters.MeasureTxCurrent = YesNoParameter.No;
 			parameters.MeasureTxPower = YesNoParameter.Yes;
 			parameters.ReceiverPath = ReceiverPath.Main;
-			parameters.SignalType = SignalType.FDD;
-			parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration._4;
+			parameters.SignalType = SignalType.LTE_FDD;
+			parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
 			parameters.TerminateConnection = YesNoParameter.No;
 			parameters.TransmitterPath = TransmitterPath.Tx0;
 			parameters.TriggerCurrent = 400.0; // mA
 			parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-			parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth._10 };
-			parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration._1;
+			parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
+			parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
 			// Placeholder values only; index 0 is overwritten below with 23.0 dBm.
 			parameters.UplinkExpectedPowers = new double[] { 20.5 }; // dBm
 			parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
@@ -321,8 +321,8 @@ namespace BriveDor
                     double downlinkRfPath = double.MinValue;
                     // result1 and result2 are not checked. If no factor is found, the ref value
                     // stays double.MinValue and is added into the sum below.
-                    bool result1 = rfCalTable.GetCalFactor(strModel, SignalType.FDD.ToString(), parameters.Band.ToString(), (int)parameters.DownlinkChannel, RfDirection.Downlink.ToString(), ref downlinkRfPath);
-                    bool result2 = rfCalTable.GetCalFactor(strModel, SignalType.FDD.ToString(), parameters.Band.ToString(), (int)parameters.UplinkChannel, RfDirection.Uplink.ToString(), ref uplinkRfPath);
+                    rfCalTable.GetCalFactor(strModel, SignalType.LTE_FDD.ToString(), parameters.Band.ToString(), (int)parameters.DownlinkChannel, RfDirection.Downlink.ToString(), ref downlinkRfPath);
+                    rfCalTable.GetCalFactor(strModel, SignalType.LTE_FDD.ToString(), parameters.Band.ToString(), (int)parameters.UplinkChannel, RfDirection.Uplink.ToString(), ref uplinkRfPath);
                     // The new factor is the stored factor plus the residual just measured. For
                     // example, a stored -10.0 plus -1.2 gives -11.2, so repeated passes refine the
                     // value.

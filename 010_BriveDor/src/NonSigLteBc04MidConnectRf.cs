@@ -53,10 +53,10 @@ namespace BriveDor
             int highUplinkChannel = GetDefault(device, "Lte_Bc04_High_Channel_Uplink", 20350);
             // create parameters
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LteBand4;                 //LteBand
+            parameters.Band = RfBand.LTE_BC4;                 //LteBand
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Invalid;
+            parameters.CaSccBand = RfBand.NONE;
             // CaSccBand is Invalid, so no secondary carrier is set up and this maximum value
             // stands for an unused channel.
             parameters.CaSccDownlinkChannel = ushort.MaxValue;
@@ -82,7 +82,7 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = SignalType.LTE_TDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // The connection is left open after this step, so later steps can measure on the same
             // link.
             parameters.TerminateConnection = YesNoParameter.No;
@@ -91,9 +91,9 @@ namespace BriveDor
             // These uplink arrays pair up by index, with one entry per uplink channel, so all of
             // them must keep the same length as UplinkChannels.
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(midUplinkChannel) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(24) };
             parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;

@@ -29,10 +29,10 @@ namespace BriveDor
 			QualcommLteNonsignalingParameters calParams = new QualcommLteNonsignalingParameters();
 
 			// Signal Generator Configuration
-			calParams.Band = RfBand.BandLteBc04;
+			calParams.Band = RfBand.LTE_BC4;
 			calParams.Bler95PctConfidenceState = OnOffState.Off;
 			calParams.BlerBlocksToMeasure = 700;
-			calParams.CaSccBand = RfBand.None;
+			calParams.CaSccBand = RfBand.NONE;
 			calParams.CaSccDownlinkChannel = 65535;
 			calParams.CellId = 0;
 			calParams.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -55,17 +55,17 @@ namespace BriveDor
 			calParams.MeasureTxPower = YesNoParameter.No;
 			calParams.ReceiverPath = ReceiverPath.Main;
 			calParams.SignalType = SignalType.LTE_FDD;
-			calParams.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration_5;
+			calParams.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_5;
 			calParams.TerminateConnection = YesNoParameter.No;
 			calParams.TransmitterPath = TransmitterPath.Tx0;
 			calParams.TriggerCurrent = 400;
 			calParams.UplinkActiveResourceBlockStartIndexes = new int[] { 0, };
-			calParams.UplinkBandwidths = new LteBandwidth[] { LteBandwidth._20MHz, };
+			calParams.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw20MHz, };
 			calParams.UplinkChannels = new ushort[] { Convert.ToUInt16(midBcChanUp) };
-			calParams.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Uplink_Downlink_1;
+			calParams.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
 			// This step expects 24, where the other steps expect 23.
 			calParams.UplinkExpectedPowers =new double[] { Convert.ToDouble(24)};
-			calParams.UplinkModulations = new LteModulation[] { LteModulation.Qpsk, };
+			calParams.UplinkModulations = new LteModulation[] { LteModulation.QPSK, };
 			calParams.UplinkPowerControlState = OnOffState.On;
 			calParams.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(24) };
 			calParams.VfsConfigFile = "";

@@ -4,6 +4,7 @@ using BriveDor;
 using ZendaZa;
 using Pritatro.NexTestEquipment.TestSet;
 using DalbeVan;
+using Exception = System.Exception;
 
 
 namespace BriveDor
@@ -84,10 +85,10 @@ namespace BriveDor
             // array needs one entry per level.
             parameters = new QualcommLteNonsignalingParameters()
             {
-                Band = RfBand.Band18, //Only for LTE , 
+                Band = RfBand.LTE_BC4, //Only for LTE , 
                 Bler95PctConfidenceState = OnOffState.Off, //MTK does not have by default
                 BlerBlocksToMeasure = 700, //MTK does not have by default
-                CaSccBand = RfBand.NullBand, //MTK does not have by default
+                CaSccBand = RfBand.NONE, //MTK does not have by default
                 CaSccDownlinkChannel = 65535, //MTK does not have by default
                 CellId = 0, // MTK: 0 - 512
                 DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP", //MTK "LTE_DL_All_Subframe"
@@ -109,16 +110,16 @@ namespace BriveDor
                 MeasureTxPower = YesNoParameter.Yes,
                 ReceiverPath = ReceiverPath.Main, // -- MTK does not have
                 SignalType = SignalType.LTE_FDD, // MTK does not have by default
-				SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4, // MTK does not have by default
+				SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4, // MTK does not have by default
                 TerminateConnection = YesNoParameter.No, // MTK does not have by default
                 TransmitterPath = TransmitterPath.Tx0, // -- MTK does not have by default
                 TriggerCurrent = 400, // MTK does not have by default
                 UplinkActiveResourceBlockStartIndexes = new int[] { 0, 0,0,0,0}, // MTK does not have by default
-                UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz, LteBandwidth.Bandwidth10MHz, LteBandwidth.Bandwidth10MHz, LteBandwidth.Bandwidth10MHz,LteBandwidth.Bandwidth10MHz }, //UL_BW -- MTK does not have by default
+                UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz,LteBandwidth.Bw10MHz }, //UL_BW -- MTK does not have by default
                 UplinkChannels = new ushort[] { Convert.ToUInt16(uplinkChannel) }, // UL_ARFCN
-                UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1, // MTK does not have by default
+                UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1, // MTK does not have by default
                 UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5), Convert.ToDouble(10), Convert.ToDouble(5), Convert.ToDouble(-10), Convert.ToDouble(-20) }, // MTK does not have by default
-                UplinkModulations = new LteModulation[] { LteModulation.Qpsk, LteModulation.Qpsk,LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk }, // MTK does not have by default
+                UplinkModulations = new LteModulation[] { LteModulation.QPSK, LteModulation.QPSK,LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK }, // MTK does not have by default
                 UplinkPowerControlState = OnOffState.Off, // MTK does not have by default
                 UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50), Convert.ToInt32(50),Convert.ToInt32(50),Convert.ToInt32(50),Convert.ToInt32(50) }, // MTK does not have by default
                 VfsConfigFile = "", // MTK does not have by default

@@ -63,11 +63,11 @@ namespace BriveDor
             GetDefault(device, "Lte_Bc04_High_Channel_Uplink", 20350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LTEBAND4;
+            parameters.Band = RfBand.LTE_BC4;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
 
-            parameters.CaSccBand = RfBand.NA;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -104,8 +104,8 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.Yes;
             //**MeasureTxPower
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTEANRITDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Cfg4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -114,11 +114,11 @@ namespace BriveDor
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] {0, 0, 0, 0, 0};
             parameters.UplinkBandwidths = new LteBandwidth[]
                                           {
-                                              LteBandwidth.B10MHZ, LteBandwidth.B10MHZ, LteBandwidth.B10MHZ,
-                                              LteBandwidth.B10MHZ, LteBandwidth.B10MHZ
+                                              LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz,
+                                              LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz
                                           };
             parameters.UplinkChannels = new ushort[] {Convert.ToUInt16(standardMidUplink)};
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Pairs with the downlink powers by index. For example, -70 dBm downlink is paired
             // with 20.5 dBm expected uplink, and -28 with -20.
             parameters.UplinkExpectedPowers = new double[]

@@ -31,14 +31,14 @@ namespace BriveDor
 			// A local object, so every run starts from freshly set limits.
 			var parameters = new QualcommLteNonsignalingParameters();
 			//BASIC----------------------------------------------------------------------------------------------
-			parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Band18;
-			parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.None;
+			parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC4;
+			parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
 			parameters.CaSccDownlinkChannel = 65535;
 			// Valid cell IDs run from 0 to 503.
 			parameters.CellId = 0;				// 0 - 503
-			parameters.SignalType = ZendaZa.SignalType.SDLink;
-			parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
-			parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
+			parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
+			parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
+			parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
 			parameters.ReceiverPath = ReceiverPath.Main;
 			parameters.TransmitterPath = TransmitterPath.Tx0;
 			parameters.TriggerCurrent = 400;
@@ -71,12 +71,12 @@ namespace BriveDor
 			parameters.EnableVfs = YesNoParameter.No;
 			//UPLINK---------------------------------------------------------------------------------------------
 			parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-			parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz };
+			parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz };
 			// Uses the same overflow rule. The default 20000 fits.
 			parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(lteBc04LowChannelUplink) };
 			// The expected 23 sits inside the power limits of 20 to 25.
 			parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
-			parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk };
+			parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
 			parameters.UplinkPowerControlState = OnOffState.On;
             // The uplink arrays each hold one entry, matched by position.
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };

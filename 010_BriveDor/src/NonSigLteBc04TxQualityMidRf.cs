@@ -85,13 +85,13 @@ namespace BriveDor
             // A new object is created on every call, so nothing set in an earlier run carries
             // over, including AdditionalWaitTimeSec.
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LteEutraOperatingBand4;
+            parameters.Band = RfBand.LTE_BC4;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             // BLER measurement is off below, so these BLER and carrier-aggregation fields are
             // filled in but do not drive a measurement. 65535 and InvalidBand go with the
             // secondary carrier being unused.
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.InvalidBand;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -121,24 +121,24 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.WcdmaRelease7_3_1;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SpecialSubframeConfiguration4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Bandwidth10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new ushort[1];
             parameters.UplinkChannels[0] = Convert.ToUInt16(channelmuplink);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UlDlConfiguration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             // 23 is the expected uplink power. It matches the 20 to 25 Tx power window set further
             // down.
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             // 50 resource blocks starting at index 0 fill the 10 MHz bandwidth set above.

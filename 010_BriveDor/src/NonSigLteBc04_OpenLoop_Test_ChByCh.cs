@@ -101,7 +101,7 @@ namespace BriveDor
             parameters.BlerBlocksToMeasure = 700;
 
             // CaSccBand
-            parameters.CaSccBand = RfBand.Undefined;
+            parameters.CaSccBand = RfBand.NONE;
 
             // CaSccDownlinkChannel
             parameters.CaSccDownlinkChannel = 65535;
@@ -168,7 +168,7 @@ namespace BriveDor
             parameters.ReceiverPath = ReceiverPath.Main;
 
             // SpecialSubframeConfiguration
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.CP_6DwPTS_4GP_4UpPTS_Normal;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
 
             // TerminateConnection
             parameters.TerminateConnection = YesNoParameter.Yes;
@@ -193,17 +193,17 @@ namespace BriveDor
             parameters.UplinkBandwidths = new LteBandwidth[5];
             // 10 MHz fits the 50 resource blocks set below and the 10 MHz downlink waveform chosen
             // in the band overrides.
-            parameters.UplinkBandwidths[0] = LteBandwidth.Ltebw10Mhz;
-            parameters.UplinkBandwidths[1] = LteBandwidth.Ltebw10Mhz;
-            parameters.UplinkBandwidths[2] = LteBandwidth.Ltebw10Mhz;
-            parameters.UplinkBandwidths[3] = LteBandwidth.Ltebw10Mhz;
-            parameters.UplinkBandwidths[4] = LteBandwidth.Ltebw10Mhz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
+            parameters.UplinkBandwidths[1] = LteBandwidth.Bw10MHz;
+            parameters.UplinkBandwidths[2] = LteBandwidth.Bw10MHz;
+            parameters.UplinkBandwidths[3] = LteBandwidth.Bw10MHz;
+            parameters.UplinkBandwidths[4] = LteBandwidth.Bw10MHz;
 
             // UplinkChannels
             parameters.UplinkChannels = new UInt16[1];
 
             // UplinkDownlinkConfiguration
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config_1_UlDl1_DsUuDDSUUD;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
 
             // UplinkExpectedPowers
             parameters.UplinkExpectedPowers = new Double[5];
@@ -217,11 +217,11 @@ namespace BriveDor
 
             // UplinkModulations
             parameters.UplinkModulations = new LteModulation[5];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
-            parameters.UplinkModulations[1] = LteModulation.Qpsk;
-            parameters.UplinkModulations[2] = LteModulation.Qpsk;
-            parameters.UplinkModulations[3] = LteModulation.Qpsk;
-            parameters.UplinkModulations[4] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
+            parameters.UplinkModulations[1] = LteModulation.QPSK;
+            parameters.UplinkModulations[2] = LteModulation.QPSK;
+            parameters.UplinkModulations[3] = LteModulation.QPSK;
+            parameters.UplinkModulations[4] = LteModulation.QPSK;
 
             // UplinkPowerControlState
             parameters.UplinkPowerControlState = OnOffState.Off;
@@ -337,10 +337,10 @@ namespace BriveDor
         protected virtual void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             // Band
-            parameters.Band = RfBand.BandIV;
+            parameters.Band = RfBand.LTE_BC4;
 
             // SignalType
-            parameters.SignalType = SignalType.DuplexMode;
+            parameters.SignalType = SignalType.LTE_FDD;
 
             // DownlinkARBFile
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

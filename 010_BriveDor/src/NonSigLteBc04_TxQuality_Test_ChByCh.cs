@@ -113,7 +113,7 @@ namespace BriveDor
         {
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
             this.parameters.BlerBlocksToMeasure = 700;
-            this.parameters.CaSccBand = RfBand.Unknown;
+            this.parameters.CaSccBand = RfBand.NONE;
             this.parameters.CaSccDownlinkChannel = 65535;
             this.parameters.CellId = 0;
             this.parameters.DownlinkChannels = new ushort[1];
@@ -121,19 +121,19 @@ namespace BriveDor
             this.parameters.EstablishConnection = YesNoParameter.Yes;
             this.parameters.EvaluateAndLogResults = YesNoParameter.Yes;
             this.parameters.ReceiverPath = ReceiverPath.Main;
-            this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Subframe4;
+            this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             this.parameters.TerminateConnection = YesNoParameter.Yes;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;
             this.parameters.TriggerCurrent = 400.0;
             this.parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             this.parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             this.parameters.UplinkBandwidths = new LteBandwidth[1];
-            this.parameters.UplinkBandwidths[0] = LteBandwidth.Bandwidth10MHz;
+            this.parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             this.parameters.UplinkChannels = new ushort[1];
-            this.parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlinkConfiguration1;
+            this.parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             this.parameters.UplinkExpectedPowers = new double[1];
             this.parameters.UplinkModulations = new LteModulation[1];
-            this.parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            this.parameters.UplinkModulations[0] = LteModulation.QPSK;
             this.parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             // This value is overwritten with 50 a few lines below. 50 is the value that reaches
             // the runner.
@@ -297,8 +297,8 @@ namespace BriveDor
         /// </summary>
         protected virtual void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            this.parameters.Band = RfBand.BandNum21HalfRes;
-            this.parameters.SignalType = SignalType.Lte;
+            this.parameters.Band = RfBand.LTE_BC4;
+            this.parameters.SignalType = SignalType.LTE_FDD;
             this.parameters.UplinkExpectedPowers[0] = System.Convert.ToDouble(23.0);
             this.parameters.DownlinkPowersForMeasurements[0] = -70.0;
 

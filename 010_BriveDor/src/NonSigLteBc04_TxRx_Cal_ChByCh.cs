@@ -110,19 +110,19 @@ namespace BriveDor
             parameters.EstablishConnection = YesNoParameter.Yes;
             parameters.EvaluateAndLogResults = YesNoParameter.Yes;
             parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.Yes;
             parameters.TransmitterPath = BriveDor.TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new Int32[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = Pritatro.NexTestEquipment.TestSet.LteBandwidth.Mhz10;
+            parameters.UplinkBandwidths[0] = Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new System.UInt16[1];
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[1];
-            parameters.UplinkModulations[0] = Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK;
             parameters.UplinkTotalActiveResourceBlocksArray = new Int32[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] =Convert.ToInt32(1);
             parameters.VfsConfigFile = "";
@@ -192,8 +192,8 @@ namespace BriveDor
         /// </summary>
         protected virtual void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0004;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC4;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             // This runs after Band is set, because the channel lookup is keyed by parameters.Band.
@@ -209,8 +209,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0013;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC13;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -220,8 +220,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0001;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC1;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -231,8 +231,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0002;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC2;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -242,8 +242,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0003;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -253,8 +253,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0005;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC5;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -264,8 +264,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0007;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC7;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -275,8 +275,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0008;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC8;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -286,8 +286,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0017;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC17;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -297,8 +297,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0020;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC20;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -308,8 +308,8 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0026;
-            parameters.SignalType = ZendaZa.SignalType.Lte;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC26;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             GetDefaultTxRxTestChannel(device, parameters.Band, out txTestChannels, out rxTestChannels);
@@ -319,7 +319,7 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0038;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC38;
             // The TDD bands switch to the LteTdd signal type and a TDD downlink waveform. The TDD
             // uplink/downlink and special subframe configurations come from the common setup.
             parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
@@ -332,7 +332,7 @@ namespace BriveDor
     {
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte0039;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC39;
             parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";

@@ -20,10 +20,10 @@ namespace BriveDor
             var high_channel_downlink = GetDefault(device, "Lte_Bc05_High_Channel_Downlink", 2600);
             var high_channel_uplink = GetDefault(device, "Lte_Bc05_High_Channel_Uplink", 20600);
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte_19;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC5;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NotApplicable;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -49,14 +49,14 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = SignalType.LTE_FDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.TenMHz };
+            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(mid_channel_uplink), Convert.ToUInt16(low_channel_uplink), Convert.ToUInt16(high_channel_uplink) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // These first values for expected power and power control are set again at lines 336
             // and 345; only the later values take effect.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5) };

@@ -24,10 +24,10 @@ namespace BriveDor
             this.parameters = new QualcommLteNonsignalingParameters();
             // Band Lte_19 pairs with the "Lte_Bc05_" keys here, the same pairing the Bc05
             // calibration test uses.
-            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.Lte_19;
+            this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC5;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
             this.parameters.BlerBlocksToMeasure = 700;
-            this.parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NotApplicable;
+            this.parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             this.parameters.CaSccDownlinkChannel = 65535;
             this.parameters.CellId = 0;
             this.parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -55,14 +55,14 @@ namespace BriveDor
             this.parameters.MeasureTxPower = YesNoParameter.No;
             this.parameters.ReceiverPath = ReceiverPath.Main;
             this.parameters.SignalType = SignalType.LTE_FDD;
-            this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
+            this.parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             this.parameters.TerminateConnection = YesNoParameter.No;
             this.parameters.TransmitterPath = TransmitterPath.Tx0;
             this.parameters.TriggerCurrent = 400;
             this.parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            this.parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.TenMHz };
+            this.parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz };
             this.parameters.UplinkChannels = new ushort[] { System.Convert.ToUInt16(mid_channel_uplink) };
-            this.parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;
+            this.parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             this.parameters.UplinkExpectedPowers = new double[] { System.Convert.ToDouble(23) };
             this.parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
             this.parameters.UplinkPowerControlState = OnOffState.On;

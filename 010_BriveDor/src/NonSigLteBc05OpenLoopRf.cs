@@ -24,10 +24,10 @@ namespace BriveDor
 
             //General
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand5;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC5;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NoBand;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -66,8 +66,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.DownlinkUplink;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -81,11 +81,11 @@ namespace BriveDor
 			};
             parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[]
 			{
-				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz
+				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
 			};
             parameters.UplinkChannels = new ushort[]
 			{
@@ -93,7 +93,7 @@ namespace BriveDor
 				Convert.ToUInt16(lowChannelUl),
 				Convert.ToUInt16(highChannelUl)
 			};
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Expected uplink power pairs by position with the downlink power above it, for
             // example -70 with 20.5 and -28 with -20.
             parameters.UplinkExpectedPowers = new double[]
@@ -106,11 +106,11 @@ namespace BriveDor
 			};
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[]
 			{
-				Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-				Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-				Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-				Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-				Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
+				Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+				Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+				Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+				Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+				Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
 			};
             // With power control off, the handset sets its own transmit power from the received
             // level, which is what the open-loop limits check.

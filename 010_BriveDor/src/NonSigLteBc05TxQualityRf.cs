@@ -31,10 +31,10 @@ namespace BriveDor
 
             //General
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand5;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC5;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NoBand;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -67,8 +67,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.DownlinkUplink;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -80,7 +80,7 @@ namespace BriveDor
 			};
             parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[]
 			{
-				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz
+				Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz
 			};
             parameters.UplinkChannels = new ushort[]
 			{
@@ -88,14 +88,14 @@ namespace BriveDor
 				Convert.ToUInt16(midChannelUl),
 				Convert.ToUInt16(lowChannelUl)
 			};
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[]
 			{
 				Convert.ToDouble(23)
 			};
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[]
 			{
-				Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk
+				Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK
 			};
             // Power control is on here, unlike the open-loop test, so the handset is driven toward
             // the expected 23 dBm.

@@ -13,9 +13,9 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             // Band
-            parameters.Band = RfBand.BandV;
+            parameters.Band = RfBand.LTE_BC5;
             // SignalType
-            parameters.SignalType = SignalType.DuplexMode;
+            parameters.SignalType = SignalType.LTE_FDD;
 
             // UplinkExpectedPowers
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);

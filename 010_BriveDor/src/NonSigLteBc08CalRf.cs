@@ -24,10 +24,10 @@ namespace BriveDor
             int highch_ul = GetDefault(device, "Lte_Bc08_High_Channel_Uplink", 21750);
             parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand.LteFdd8;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.None;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = UInt16.MaxValue;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -54,26 +54,26 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Tm4;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SegmentLengthConfiguration4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new Int32[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.N50;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
 			parameters.UplinkChannels = new UInt16[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(midch_ul);
 			parameters.UplinkChannels[1] = Convert.ToUInt16(lowch_ul);
 			parameters.UplinkChannels[2] = Convert.ToUInt16(highch_ul);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.SubframeConfiguration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             // 20.5 and power control Off are set here first but replaced below by 23 and On, so
             // the later values are the ones used.
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(20.5);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.Off;
             parameters.UplinkTotalActiveResourceBlocksArray = new Int32[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] = Convert.ToInt32(50);

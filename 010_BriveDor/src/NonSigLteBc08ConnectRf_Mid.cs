@@ -28,10 +28,10 @@ namespace BriveDor
             // A fresh parameter object is built, so nothing from an earlier step carries over.
             parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand.LteFdd8;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.None;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = UInt16.MaxValue;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -57,22 +57,22 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Tm4;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SegmentLengthConfiguration4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new Int32[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.N50;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new UInt16[1];
             parameters.UplinkChannels[0] = Convert.ToUInt16(midch_ul);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.SubframeConfiguration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new Int32[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] = Convert.ToInt32(50);

@@ -29,10 +29,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             // TEST EQUIPMENT SETTINGS
-            parameters.Band = RfBand.Lte_Fdd_Band_008;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535; // Set max uint to disable SCC1
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -57,17 +57,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.FullUplink0DownlinkPowerControlBitLow;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0, 0, 0, 0, 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth_10MHz, LteBandwidth.Bandwidth_10MHz, LteBandwidth.Bandwidth_10MHz, LteBandwidth.Bandwidth_10MHz, LteBandwidth.Bandwidth_10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { System.Convert.ToUInt16(lteBc08MidTxChan), System.Convert.ToUInt16(lteBc08LowTxChan), System.Convert.ToUInt16(lteBc08HighTxChan) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { System.Convert.ToDouble(20.5), System.Convert.ToDouble(10), System.Convert.ToDouble(5), System.Convert.ToDouble(-10), System.Convert.ToDouble(-20) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK };
             // Power control is off, so the uplink follows the expected-power steps directly
             // instead of being regulated.
             parameters.UplinkPowerControlState = OnOffState.Off;

@@ -25,10 +25,10 @@ namespace BriveDor
 
             parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.RF_LTE_BAND_8;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.RF_UMTS_BAND_INVALID;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 0xFFFF;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = @"LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -60,7 +60,7 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.RF_LTE_TDD_SPECIAL_SUBFRAME_CONFIGURATION_4;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // Only the terminate flag is set. Establish stays off, so this step only tears down
             // the connection made earlier.
             parameters.TerminateConnection = YesNoParameter.Yes;
@@ -69,17 +69,17 @@ namespace BriveDor
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = Pritatro.NexTestEquipment.TestSet.LteBandwidth.RF_LTE_BAND_WIDTH_10_MHz;
+            parameters.UplinkBandwidths[0] = Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz;
 
             parameters.UplinkChannels = new ushort[1];
             parameters.UplinkChannels[0] = Convert.ToUInt16(Lte_Band08_Mid_Channel_Uplink);
 
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.RF_LTE_TDD_UL_DL_CONFIG_1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
 
             parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[1];
-            parameters.UplinkModulations[0] = Pritatro.NexTestEquipment.TestSet.LteModulation.RF_LTE_MODULATION_QPSK;
+            parameters.UplinkModulations[0] = Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] = Convert.ToInt32(50);

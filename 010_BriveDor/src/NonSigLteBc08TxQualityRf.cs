@@ -34,10 +34,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             // TEST EQUIPMENT SETTINGS
-            parameters.Band = RfBand.Lte_Fdd_Band_008;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             // 65535 is the largest ushort, used as the value that turns off the secondary carrier.
             // With the band set to Unknown, no carrier aggregation is set up.
             parameters.CaSccDownlinkChannel = 65535; // Set max uint to disable SCC1
@@ -66,8 +66,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.FullUplink0DownlinkPowerControlBitLow;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Configuration4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -76,13 +76,13 @@ namespace BriveDor
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Bandwidth_10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new ushort[] { System.Convert.ToUInt16(lteBc08HighTxChan), System.Convert.ToUInt16(lteBc08MidTxChan), System.Convert.ToUInt16(lteBc08LowTxChan) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Configuration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // The phone is expected at 23 dBm. TxPowerSpec passes readings from 20 to 25 dBm.
             parameters.UplinkExpectedPowers = new double[] { System.Convert.ToDouble(23) };
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             // Power control on here, unlike the open-loop test, so the phone is pushed toward the
             // expected power.
             parameters.UplinkPowerControlState = OnOffState.On;

@@ -26,10 +26,10 @@ namespace BriveDor
             int channelmuplink = GetDefault(device, "Lte_Bc13_Mid_Channel_Uplink", 23230);
                   
             QualcommLteNonsignalingParameters parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LteEutraOperatingBand13;
+            parameters.Band = RfBand.LTE_BC13;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.InvalidBand;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -50,22 +50,22 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.WcdmaRelease7_3_1;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SpecialSubframeConfiguration4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Bandwidth10MHz;
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UlDlConfiguration1;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             // These four values are replaced further down before anything runs. The values that
             // take effect are -70, 22, 50 resource blocks and power control on.
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(20.5);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.Off;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] = Convert.ToInt32(1);            

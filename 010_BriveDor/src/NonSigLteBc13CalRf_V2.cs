@@ -37,7 +37,7 @@ namespace BriveDor
 		    int MidChanneluplink = GetDefault(device, "Lte_Bc13_Mid_Channel_Uplink", 23230);
 
 		    QualcommLteNonsignalingParameters qualcommLteNonsignalingParameters = new QualcommLteNonsignalingParameters();
-		    qualcommLteNonsignalingParameters.Band = RfBand.BAND_13;
+		    qualcommLteNonsignalingParameters.Band = RfBand.LTE_BC13;
 		    qualcommLteNonsignalingParameters.Bler95PctConfidenceState = OnOffState.Off;
 		    qualcommLteNonsignalingParameters.BlerBlocksToMeasure = 700;
 		    qualcommLteNonsignalingParameters.CaSccBand = RfBand.NONE;
@@ -60,14 +60,14 @@ namespace BriveDor
 		    qualcommLteNonsignalingParameters.MeasureTxCurrent = YesNoParameter.No;
 		    qualcommLteNonsignalingParameters.MeasureTxPower = YesNoParameter.Yes;
 		    qualcommLteNonsignalingParameters.ReceiverPath = ReceiverPath.Main;
-		    qualcommLteNonsignalingParameters.SignalType = SignalType.FDD;
-		    qualcommLteNonsignalingParameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration._4;
+		    qualcommLteNonsignalingParameters.SignalType = SignalType.LTE_FDD;
+		    qualcommLteNonsignalingParameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
 		    qualcommLteNonsignalingParameters.TerminateConnection = YesNoParameter.No;
 		    qualcommLteNonsignalingParameters.TransmitterPath = TransmitterPath.Tx0;
 		    qualcommLteNonsignalingParameters.TriggerCurrent = 400.0; // mA
 		    qualcommLteNonsignalingParameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-		    qualcommLteNonsignalingParameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth._10 };
-		    qualcommLteNonsignalingParameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration._1;
+		    qualcommLteNonsignalingParameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
+		    qualcommLteNonsignalingParameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
 		    // These arrays are sized 1 here and filled at index 0 below. That must stay in this
 		    // order, or the arrays would not exist when indexed.
 		    qualcommLteNonsignalingParameters.UplinkExpectedPowers = new double[1];

@@ -26,7 +26,7 @@ namespace BriveDor
             int mid_dl_channel = GetDefault(device, "Lte_Bc13_Mid_Channel_Downlink", 5230);
             int mid_ul_channel = GetDefault(device, "Lte_Bc13_Mid_Channel_Uplink", 23230);
             QualcommLteNonsignalingParameters parms = new QualcommLteNonsignalingParameters();
-            parms.Band = RfBand.LteBandClass13;
+            parms.Band = RfBand.LTE_BC13;
             parms.Bler95PctConfidenceState = OnOffState.Off;
             // BLER is judged over 700 blocks with 95% confidence disabled.
             parms.BlerBlocksToMeasure = 700;
@@ -54,19 +54,19 @@ namespace BriveDor
             parms.MeasureTxCurrent = YesNoParameter.No;
             parms.MeasureTxPower = YesNoParameter.No;
             parms.ReceiverPath = ReceiverPath.Main;
-            parms.SignalType = SignalType.FreeRunning;
-            parms.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parms.SignalType = SignalType.LTE_FDD;
+            parms.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parms.TerminateConnection = YesNoParameter.No;
             parms.TransmitterPath = TransmitterPath.Tx0;
             parms.TriggerCurrent = 400.0;
             // Start index 0 with 20 active blocks means RBs 0..19 of the single 10 MHz uplink
             // carrier are used. Each per-carrier array holds exactly one entry.
             parms.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-			parms.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW10MHz }; 
+			parms.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz }; 
             parms.UplinkChannels = new ushort[] { Convert.ToUInt16(mid_ul_channel) };
-            parms.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parms.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parms.UplinkExpectedPowers = new double[] { Convert.ToDouble(24.0) };
-            parms.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parms.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parms.UplinkPowerControlState = OnOffState.On;
             parms.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(20) };
             parms.VfsConfigFile = "";

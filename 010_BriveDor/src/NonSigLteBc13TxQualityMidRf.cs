@@ -62,10 +62,10 @@ namespace BriveDor
             int uplinkFrequency = GetDefault( device, "Lte_Bc13_Mid_Channel_Uplink", 23230 );
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.ChannelBand13;
+            parameters.Band = RfBand.LTE_BC13;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Band_Qty;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -92,8 +92,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config3;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_3;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;           
             parameters.TriggerCurrent = 400;
@@ -101,11 +101,11 @@ namespace BriveDor
             // DownlinkPowerIndex. Each one needs at least as many entries as
             // DownlinkPowersForMeasurements.
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.B10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16( uplinkFrequency ) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble( 23 ) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32( 50 ) };
             parameters.VfsConfigFile = "";

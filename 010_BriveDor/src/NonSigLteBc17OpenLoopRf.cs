@@ -16,10 +16,10 @@ namespace BriveDor
             int ulChan = GetDefault(device, "Lte_Bc17_Mid_Channel_Uplink", 23790);
 
             parameters = new BriveDor.QualcommLteNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand17;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC17;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.Undefined;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -42,19 +42,19 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.TDD;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.Configuration4;
+            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             // Every per-step uplink array holds five entries to match the five downlink levels,
             // but there is only one uplink channel.
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0, 0, 0, 0, 0 };
-            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-                Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-                Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+                Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+                Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(ulChan) };
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.Configuration1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // With power control off, the phone has to reach 20.5, 10, 5, -10 and -20 on open loop
             // alone.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5), Convert.ToDouble(10), Convert.ToDouble(5), Convert.ToDouble(-10), Convert.ToDouble(-20) };

@@ -34,7 +34,7 @@ namespace BriveDor
             int Lte_B17_M_ULCh = GetDefault(device, "Lte_Bc17_Mid_Channel_Uplink", 23790);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.UmtsBand6;
+            parameters.Band = RfBand.LTE_BC17;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             // 65535 is the largest ushort value and is used as the no-carrier-aggregation marker
@@ -64,17 +64,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.PhysicalChannels;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.Yes;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(Lte_B17_M_ULCh) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";

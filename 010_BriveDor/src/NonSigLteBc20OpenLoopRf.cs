@@ -24,10 +24,10 @@ namespace BriveDor
             int nHighChUplink = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Bc20;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.UNDEFINED;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = UInt16.MaxValue;
             parameters.CellId = 0;
 
@@ -52,17 +52,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.RmcDownlink25RbQpsk0;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.cs6Configuration6;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_6;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0, 0, 0, 0, 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.B050Mhz, LteBandwidth.B050Mhz, LteBandwidth.B050Mhz, LteBandwidth.B050Mhz, LteBandwidth.B050Mhz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new UInt16[] { Convert.ToUInt16(nMidChUplink), Convert.ToUInt16(nLowChUplink), Convert.ToUInt16(nHighChUplink) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UlDlConfiguration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5), Convert.ToDouble(10), Convert.ToDouble(5), Convert.ToDouble(-10), Convert.ToDouble(-20) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk, LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK, LteModulation.QPSK };
             // Power control is off so the phone sets its own output from the downlink level it
             // receives, which is what this test measures.
             parameters.UplinkPowerControlState = OnOffState.Off;

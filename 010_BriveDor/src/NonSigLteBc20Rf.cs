@@ -36,7 +36,7 @@ namespace BriveDor
             int Lte_B20_H_ULCh  = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Ltefdd8;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
@@ -64,18 +64,18 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.PhysicalChannels;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(Lte_B20_M_ULCh) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // The tester expects the phone at 23 with power control on during connection.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";
@@ -97,7 +97,7 @@ namespace BriveDor
             int Lte_B20_H_ULCh = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Ltefdd8;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
@@ -123,17 +123,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.PhysicalChannels;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(Lte_B20_L_ULCh) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";
@@ -159,7 +159,7 @@ namespace BriveDor
             int Lte_B20_H_ULCh = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Ltefdd8;
+            parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
@@ -189,20 +189,20 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.PhysicalChannels;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(Lte_B20_L_ULCh), Convert.ToUInt16(Lte_B20_M_ULCh), Convert.ToUInt16(Lte_B20_H_ULCh) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // The values from here to UplinkPowerControlState are replaced by the block after
             // EnableCalibration. The final state is 23 expected power with power control on, not
             // 20.5 and off.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(20.5) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.Off;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";

@@ -32,10 +32,10 @@ namespace BriveDor
             // the base class.
             parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand._B20;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand._None; 
+            parameters.CaSccBand = RfBand.NONE; 
             // 65535 is the largest value a ushort can hold. It is set together with CaSccBand
             // None.
             parameters.CaSccDownlinkChannel = 65535; 
@@ -70,18 +70,18 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType._2x2_Mimo;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration._4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400; 
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1] {0};
-            parameters.UplinkBandwidths = new LteBandwidth[1] {LteBandwidth._10MHz}; 
+            parameters.UplinkBandwidths = new LteBandwidth[1] {LteBandwidth.Bw10MHz}; 
             parameters.UplinkChannels = new ushort[3] { 
                 System.Convert.ToUInt16(highChannelUplink),
                 System.Convert.ToUInt16(midChannelUplink),
                 System.Convert.ToUInt16(lowChannelUplink)};
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration._1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // One expected power, one bandwidth, one modulation and one resource-block setting
             // serve all three channel pairs.
             parameters.UplinkExpectedPowers = new double[1] { System.Convert.ToDouble(23)};

@@ -24,10 +24,10 @@ namespace BriveDor
             int highChannelUplink = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand._B20;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand._None;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -52,17 +52,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType._2x2_Mimo;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration._4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // TerminateConnection is on and EstablishConnection is off, so this step only
             // disconnects.
             parameters.TerminateConnection = YesNoParameter.Yes;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[1] { LteBandwidth._10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[1] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[1] { System.Convert.ToUInt16(midChannelUplink) }; 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration._1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1] { System.Convert.ToDouble(23) };
             parameters.UplinkModulations = new LteModulation[1] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;

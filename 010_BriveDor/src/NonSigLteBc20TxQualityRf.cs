@@ -27,10 +27,10 @@ namespace BriveDor
             int nHighChUplink = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Bc20;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.UNDEFINED;
+            parameters.CaSccBand = RfBand.NONE;
             // With the secondary band UNDEFINED, this channel is set to the largest UInt16 value
             // rather than any real channel.
             parameters.CaSccDownlinkChannel = UInt16.MaxValue;
@@ -60,19 +60,19 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.RmcDownlink25RbQpsk0;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.cs6Configuration6;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_6;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
             // Every uplink array sized per level must keep the same length as
             // DownlinkPowersForMeasurements; here that length is one.
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.B050Mhz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new UInt16[] { Convert.ToUInt16(nHighChUplink), Convert.ToUInt16(nMidChUplink), Convert.ToUInt16(nLowChUplink) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UlDlConfiguration1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.Qpsk };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             // Power control stays on here, and the single expected power is 23 dBm; the open-loop
             // test turns power control off.
             parameters.UplinkPowerControlState = OnOffState.On;

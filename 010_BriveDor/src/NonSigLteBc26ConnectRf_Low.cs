@@ -26,10 +26,10 @@ namespace BriveDor
 
             parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand._B26;
+            parameters.Band = RfBand.LTE_BC26;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand._None; 
+            parameters.CaSccBand = RfBand.NONE; 
             parameters.CaSccDownlinkChannel = 65535; 
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -55,15 +55,15 @@ namespace BriveDor
             // All measurements are off. The step only connects.
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType._2x2_Mimo;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration._4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.0;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[1] { LteBandwidth._10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[1] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[1] { System.Convert.ToUInt16(lowChannelUplink) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration._1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1] { System.Convert.ToDouble(23) };
             parameters.UplinkModulations = new LteModulation[1] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;

@@ -32,10 +32,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             #region General settings
-            parameters.Band = RfBand.LteBand26;
+            parameters.Band = RfBand.LTE_BC26;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Invalid;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -62,15 +62,15 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.TddSignal;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Td6_2300_4380_First4CyclicPrefixes;
+            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.00;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[5] { 0, 0, 0, 0, 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[5] { LteBandwidth.BW10MHz, LteBandwidth.BW10MHz, LteBandwidth.BW10MHz, LteBandwidth.BW10MHz, LteBandwidth.BW10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[5] { LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz, LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[3] { Convert.ToUInt16(midUchannel), Convert.ToUInt16(lowUchannel), Convert.ToUInt16(highUchannel) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.TdUsd1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // The expected powers 20.5, 10, 5, -10 and -20 match the names of the open-loop spec
             // keys below, level by level.
             parameters.UplinkExpectedPowers = new double[5] { Convert.ToDouble(20.5), Convert.ToDouble(10), Convert.ToDouble(5), Convert.ToDouble(-10), Convert.ToDouble(-20)  };

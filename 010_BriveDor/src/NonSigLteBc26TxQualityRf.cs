@@ -34,10 +34,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             #region General parameter
-            parameters.Band = RfBand.LteBand26;
+            parameters.Band = RfBand.LTE_BC26;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Invalid;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -66,17 +66,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.TddSignal;
+            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
             // The subframe and TDD settings are kept as in the base configuration even though the
             // band is LteBand26.
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Td6_2300_4380_First4CyclicPrefixes;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400.00;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[1] { LteBandwidth.BW10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[1] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[3] { Convert.ToUInt16(highUchannel), Convert.ToUInt16(midUchannel), Convert.ToUInt16(lowUchannel) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.TdUsd1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Expected uplink power of 23 dBm sits inside the 20..25 TxPowerSpec limit set below.
             parameters.UplinkExpectedPowers = new double[1] { Convert.ToDouble(23) };
             parameters.UplinkModulations = new LteModulation[1] { LteModulation.QPSK };

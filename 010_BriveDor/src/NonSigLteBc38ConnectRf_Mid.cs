@@ -30,10 +30,10 @@ namespace BriveDor
             parameters = new QualcommLteNonsignalingParameters();
 
             //Test Parameters
-            parameters.Band = RfBand.Lte_FDD_B38;
+            parameters.Band = RfBand.LTE_BC38;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Ignored;
+            parameters.CaSccBand = RfBand.NONE;
             // ushort.MaxValue goes with CaSccBand Ignored, so no secondary carrier channel is
             // used.
             parameters.CaSccDownlinkChannel = ushort.MaxValue;
@@ -58,20 +58,20 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.FDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW_10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(UplinkChannel) };
 
             // TDD uplink/downlink Config1 and special subframe Config4 must match the TDD downlink
             // waveform file.
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.PSK4 };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             // Fifty resource blocks starting at index 0 fill the whole 10 MHz uplink, which
             // matches the 50RB waveform.

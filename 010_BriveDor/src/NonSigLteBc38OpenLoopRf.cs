@@ -30,10 +30,10 @@ namespace BriveDor
 
             parameters = new QualcommLteNonsignalingParameters();
             //Test Parameters
-            parameters.Band = RfBand.Lte_FDD_B38;
+            parameters.Band = RfBand.LTE_BC38;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Ignored;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = ushort.MaxValue;
             parameters.CellId = 1;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
@@ -54,14 +54,14 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.FDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(MidUplinkChannel), Convert.ToUInt16(LowUplinkChannel), Convert.ToUInt16(HighUplinkChannel) };
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
 
             // Power control is off so the phone sets its own open loop output from the received
             // level.
@@ -111,8 +111,8 @@ namespace BriveDor
             for (int i = 0; i < txPowerDefaultCount; i++)
             {
                 parameters.UplinkActiveResourceBlockStartIndexes[i] = 0;
-                parameters.UplinkBandwidths[i] = LteBandwidth.BW_10MHz;
-                parameters.UplinkModulations[i] = LteModulation.PSK4;
+                parameters.UplinkBandwidths[i] = LteBandwidth.Bw10MHz;
+                parameters.UplinkModulations[i] = LteModulation.QPSK;
                 // Twelve resource blocks from index 0 for each level, fewer than the 50 used in
                 // other steps.
                 parameters.UplinkTotalActiveResourceBlocksArray[i] = Convert.ToInt32(12);

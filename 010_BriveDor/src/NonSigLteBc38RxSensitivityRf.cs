@@ -30,10 +30,10 @@ namespace BriveDor
             //
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Lte_Tdd_B38;
+            parameters.Band = RfBand.LTE_BC38;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             // 65535 is the largest UInt16 value and is paired with an Unknown secondary band, so
             // no carrier aggregation cell is configured.
             parameters.CaSccDownlinkChannel = 65535;
@@ -68,24 +68,24 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Uplink1Downlink1;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.TsConfig4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Lte_10Mhz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new UInt16[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(lteBc38HighChannelUplink);
             parameters.UplinkChannels[1] = Convert.ToUInt16(lteBc38MidChannelUplink);
             parameters.UplinkChannels[2] = Convert.ToUInt16(lteBc38LowChannelUplink);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlink1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             // 50 resource blocks starting at index 0 fill the whole 10 MHz uplink, matching the

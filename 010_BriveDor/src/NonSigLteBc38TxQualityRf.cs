@@ -30,10 +30,10 @@ namespace BriveDor
 
             parameters = new QualcommLteNonsignalingParameters();
             //Test Parameters
-            parameters.Band = RfBand.Lte_FDD_B38;
+            parameters.Band = RfBand.LTE_BC38;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Ignored;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = ushort.MaxValue;
             parameters.CellId = 1;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
@@ -56,19 +56,19 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.FDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.BW_10MHz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(HighUplinkChannel), Convert.ToUInt16(MidUplinkChannel), Convert.ToUInt16(LowUplinkChannel) };
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Single item arrays apply the same 23 dBm, 50 RB, QPSK setting to every channel.
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.PSK4 };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";

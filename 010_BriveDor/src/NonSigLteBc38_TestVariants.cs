@@ -19,9 +19,9 @@ namespace BriveDor
 		protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
 		{
 			//Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-			parameters.Band = RfBand.BAND_38;
+			parameters.Band = RfBand.LTE_BC38;
 			// Band 38 is TDD, so the TDD waveform file below must match this signal type.
-			parameters.SignalType = SignalType.TDD;
+			parameters.SignalType = SignalType.LTE_TDD;
 			parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23.0); // dBm;
 			parameters.DownlinkPowersForMeasurements[0] = -70.0;
 			// The TDD ARB file replaces the parent's FDD waveform.
@@ -40,8 +40,8 @@ namespace BriveDor
 		protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
 		{
 			//Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-			parameters.Band = RfBand.BAND_38;
-			parameters.SignalType = SignalType.TDD;
+			parameters.Band = RfBand.LTE_BC38;
+			parameters.SignalType = SignalType.LTE_TDD;
 
 			parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23.0); // dBm;
 			// The sensitivity level comes from a per-band config key, so the key text depends on
@@ -63,8 +63,8 @@ namespace BriveDor
 		protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
 		{
 			//Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-			parameters.Band = RfBand.BAND_38;
-			parameters.SignalType = SignalType.TDD;
+			parameters.Band = RfBand.LTE_BC38;
+			parameters.SignalType = SignalType.LTE_TDD;
 
 			parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
 			// Search for, and if missing set, defaults in the spec2 
@@ -83,9 +83,9 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
         {
             //Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-            parameters.Band = RfBand.BAND_39;
+            parameters.Band = RfBand.LTE_BC39;
             // Band 39 is TDD and uses the TDD waveform file.
-            parameters.SignalType = SignalType.TDD;
+            parameters.SignalType = SignalType.LTE_TDD;
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23.0); // dBm;
             parameters.DownlinkPowersForMeasurements[0] = -70.0;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
@@ -104,8 +104,8 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             //Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-            parameters.Band = RfBand.BAND_39;
-            parameters.SignalType = SignalType.TDD;
+            parameters.Band = RfBand.LTE_BC39;
+            parameters.SignalType = SignalType.LTE_TDD;
 
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23.0); // dBm;
             // The key includes the band name, so Band 39 reads its own setting. The default is -94
@@ -127,8 +127,8 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             //Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-            parameters.Band = RfBand.BAND_39;
-            parameters.SignalType = SignalType.TDD;
+            parameters.Band = RfBand.LTE_BC39;
+            parameters.SignalType = SignalType.LTE_TDD;
 
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
             // Search for, and if missing set, defaults in the spec2 
@@ -146,9 +146,9 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             //Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-            parameters.Band = RfBand.BAND_26;
+            parameters.Band = RfBand.LTE_BC26;
             // Band 26 is FDD, so it keeps the FDD waveform file.
-            parameters.SignalType = SignalType.FDD;
+            parameters.SignalType = SignalType.LTE_FDD;
 
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23.0); // dBm;
             // The key includes the band name. The default is -94 dBm.
@@ -168,9 +168,9 @@ namespace BriveDor
         protected override void Lte_Set_Unique_Parameters(IDevice device, bool v)
         {
             //Band/"Bandwidth" must be set before GetDefaultTxRxTestChannel
-            parameters.Band = RfBand.BAND_26;
+            parameters.Band = RfBand.LTE_BC26;
             // FDD, as for Band 4. The band must still be set before the channel lookup below.
-            parameters.SignalType = SignalType.FDD;
+            parameters.SignalType = SignalType.LTE_FDD;
 
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
             // Search for, and if missing set, defaults in the spec2 

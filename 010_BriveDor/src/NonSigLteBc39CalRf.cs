@@ -25,10 +25,10 @@ namespace BriveDor
             //
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Lte_Tdd_B39;
+            parameters.Band = RfBand.LTE_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 1;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
@@ -56,25 +56,25 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Uplink1Downlink1;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.TsConfig4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Lte_10Mhz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new UInt16[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(lteBc39MidChannelUplink);
             parameters.UplinkChannels[1] = Convert.ToUInt16(lteBc39LowChannelUplink);
             parameters.UplinkChannels[2] = Convert.ToUInt16(lteBc39HighChannelUplink);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlink1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // These arrays are sized now and filled after the flags are set. Each slot must be
             // written before the test runs, or it keeps the default 0.
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             parameters.VfsConfigFile = "";
             parameters.EnableCalibration = YesNoParameter.Yes;

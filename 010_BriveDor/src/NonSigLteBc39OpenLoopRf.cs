@@ -29,7 +29,7 @@ namespace BriveDor
             int Lte_Bc39_High_Channel_Uplink = GetDefault(device, "Lte_Bc39_High_Channel_Uplink", 38600);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.TDSCDMA_BAND_B39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;
@@ -58,8 +58,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.TDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SCFG_4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -69,7 +69,7 @@ namespace BriveDor
             parameters.UplinkChannels[1] = Convert.ToUInt16(Lte_Bc39_Low_Channel_Uplink);
             parameters.UplinkChannels[2] = Convert.ToUInt16(Lte_Bc39_High_Channel_Uplink);
 
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UDCFG_1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Power control off, so the device sets its transmit power open loop from the downlink
             // level it receives.
             parameters.UplinkPowerControlState = OnOffState.Off;
@@ -121,7 +121,7 @@ namespace BriveDor
             for (i = 0; i < noPowerLevels; i++)
             {
                 parameters.UplinkActiveResourceBlockStartIndexes[i] = 0;
-                parameters.UplinkBandwidths[i] = LteBandwidth.B10MHz;
+                parameters.UplinkBandwidths[i] = LteBandwidth.Bw10MHz;
                 parameters.UplinkModulations[i] = LteModulation.QPSK;
                 parameters.UplinkTotalActiveResourceBlocksArray[i] = Convert.ToInt32(12);
             }

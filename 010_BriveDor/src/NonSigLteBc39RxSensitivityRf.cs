@@ -29,7 +29,7 @@ namespace BriveDor
             int Lte_Bc39_High_Channel_Uplink = GetDefault(device, "Lte_Bc39_High_Channel_Uplink", 38600);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.TDSCDMA_BAND_B39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;
@@ -45,7 +45,7 @@ namespace BriveDor
             parameters.DownlinkPowersForMeasurements = new double[1];
 
             // The setting key is built from the band enum name, so renaming
-            // RfBand.TDSCDMA_BAND_B39 changes which setting is read. The default is -95 dBm.
+            // RfBand.TDSCDMA_BC39 changes which setting is read. The default is -95 dBm.
             double Lte_Bc39_DownlinkPowerForBerMeasurements = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", -95);
             parameters.DownlinkPowersForMeasurements[0] = Lte_Bc39_DownlinkPowerForBerMeasurements;
 
@@ -65,20 +65,20 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.TDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SCFG_4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.B10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new ushort[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(Lte_Bc39_High_Channel_Uplink);
             parameters.UplinkChannels[1] = Convert.ToUInt16(Lte_Bc39_Mid_Channel_Uplink);
             parameters.UplinkChannels[2] = Convert.ToUInt16(Lte_Bc39_Low_Channel_Uplink);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UDCFG_1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];

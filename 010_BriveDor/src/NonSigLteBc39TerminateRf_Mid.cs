@@ -34,10 +34,10 @@ namespace BriveDor
 
             // Band is set to the Band53 enum member although the file and setting names say Bc39;
             // keep the two in step with the test set's mapping when changing either.
-            parameters.Band = RfBand.Lte_HalfDuplex_Tdd_Band53;
+            parameters.Band = RfBand.LTE_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             // 65535 is the largest ushort value, paired with an Unknown secondary band.
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
@@ -67,8 +67,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LteTddMboipv2;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // Yes here is what makes this a terminate step; the connect step sets it to No.
             parameters.TerminateConnection = YesNoParameter.Yes;
             parameters.TransmitterPath = TransmitterPath.Tx0;
@@ -79,20 +79,20 @@ namespace BriveDor
             };
             parameters.UplinkBandwidths = new LteBandwidth[]
             {
-                LteBandwidth.BandWidth10MHz,
+                LteBandwidth.Bw10MHz,
              };
             parameters.UplinkChannels = new ushort[]
             {
                 Convert.ToUInt16(UL_Channel),
             };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[]
             {
                 Convert.ToDouble(23),
             };
             parameters.UplinkModulations = new LteModulation[]
             {
-                LteModulation.Qpsk,
+                LteModulation.QPSK,
             };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[]

@@ -33,7 +33,7 @@ namespace BriveDor
 
             // Assigned before any field is set; every line below writes into this fresh instance.
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.TDSCDMA_BAND_B39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;
@@ -69,8 +69,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.TDD;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SCFG_4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -79,13 +79,13 @@ namespace BriveDor
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.B10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             // Same high, mid, low order as DownlinkChannels, so index 0 pairs high with high.
             parameters.UplinkChannels = new ushort[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(Lte_Bc39_High_Channel_Uplink);
             parameters.UplinkChannels[1] = Convert.ToUInt16(Lte_Bc39_Mid_Channel_Uplink);
             parameters.UplinkChannels[2] = Convert.ToUInt16(Lte_Bc39_Low_Channel_Uplink);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UDCFG_1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];

@@ -26,10 +26,10 @@ namespace BriveDor
             int High_UL_Channel = GetDefault(device, "Lte_Bc40_High_Channel_Uplink", 39600);
             this.parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand.Lte_HalfDuplex_Tdd_Band54;
+            parameters.Band = RfBand.LTE_BC40;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 1;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";            
@@ -62,8 +62,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LteTddMboipv2;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -73,7 +73,7 @@ namespace BriveDor
             };
             parameters.UplinkBandwidths = new LteBandwidth[]
             {
-                LteBandwidth.BandWidth10MHz,
+                LteBandwidth.Bw10MHz,
              };
             parameters.UplinkChannels = new ushort[]
             {
@@ -81,13 +81,13 @@ namespace BriveDor
                 Convert.ToUInt16(Low_UL_Channel),
                 Convert.ToUInt16(High_UL_Channel),
             };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // These one-entry arrays start zeroed and are filled further down, after the band is
             // known.
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkModulations = new LteModulation[]
             {
-                LteModulation.Qpsk,
+                LteModulation.QPSK,
             };
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
 

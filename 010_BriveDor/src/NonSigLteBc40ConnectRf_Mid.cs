@@ -28,10 +28,10 @@ namespace BriveDor
 
             // The Band54 enum member is used for Bc40; the calibration and transmit quality tests
             // use the same value, so change all three together.
-            parameters.Band = RfBand.Lte_HalfDuplex_Tdd_Band54;
+            parameters.Band = RfBand.LTE_BC40;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             // Cell id 1 matches the other Bc40 tests; the Bc39 terminate uses 0.
             parameters.CellId = 1;
@@ -61,8 +61,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LteTddMboipv2;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -72,20 +72,20 @@ namespace BriveDor
             };
             parameters.UplinkBandwidths = new LteBandwidth[]
             {
-                LteBandwidth.BandWidth10MHz,
+                LteBandwidth.Bw10MHz,
              };
             parameters.UplinkChannels = new ushort[]
             {
                 Convert.ToUInt16(UL_Channel),
             };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[]
             {
                 Convert.ToDouble(23),
             };
             parameters.UplinkModulations = new LteModulation[]
             {
-                LteModulation.Qpsk,
+                LteModulation.QPSK,
             };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[]

@@ -30,8 +30,8 @@ namespace BriveDor
 			parameters                                        = new QualcommLteNonsignalingParameters();
 
 			//Band and channel parameters
-			parameters.Band                                   = RfBand.Rf_Band_BC40;
-            parameters.CaSccBand                              = RfBand.Rf_Band_Null;
+			parameters.Band                                   = RfBand.LTE_BC40;
+            parameters.CaSccBand                              = RfBand.NONE;
             parameters.CaSccDownlinkChannel                   = 0xFFFF;           
             // Convert.ToUInt16 throws OverflowException for any configured channel outside
             // 0..65535. The order here is mid, low, high, and the per-level spec tables below are
@@ -59,13 +59,13 @@ namespace BriveDor
             parameters.MeasureTxCurrent                       = YesNoParameter.No;
 			parameters.MeasureTxPower                         = YesNoParameter.Yes;
             parameters.ReceiverPath                           = ReceiverPath.Main;
-            parameters.SignalType                             = SignalType.RfTddModeSingleProtocol;
-            parameters.SpecialSubframeConfiguration           = LteTddSpecialSubframeConfiguration.Conf4;
+            parameters.SignalType                             = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration           = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection                    = YesNoParameter.No;
             parameters.TransmitterPath                        = TransmitterPath.Tx0;
 			parameters.TriggerCurrent                         = 400;
             parameters.UplinkChannels                         = new ushort[] { Convert.ToUInt16(midUplinkChannel), Convert.ToUInt16(lowUplinkChannel), Convert.ToUInt16(highUplinkChannel) };
-            parameters.UplinkDownlinkConfiguration            = LteTddUplinkDownlinkConfiguration.Conf1;
+            parameters.UplinkDownlinkConfiguration            = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Uplink power control is off so the phone transmits at the open-loop level it
             // chooses. The expected-power table below is checked against that level.
             parameters.UplinkPowerControlState                = OnOffState.Off;
@@ -124,8 +124,8 @@ namespace BriveDor
             for (int j = 0; j < rssiTestNumber; j++)
             {
                 parameters.UplinkActiveResourceBlockStartIndexes[j] = 0;
-                parameters.UplinkBandwidths[j] = LteBandwidth.Bw_10_Mhz;
-                parameters.UplinkModulations[j] = LteModulation.QpskModulation;
+                parameters.UplinkBandwidths[j] = LteBandwidth.Bw10MHz;
+                parameters.UplinkModulations[j] = LteModulation.QPSK;
                 parameters.UplinkTotalActiveResourceBlocksArray[j] = Convert.ToInt32(12);
             }
 

@@ -28,10 +28,10 @@ namespace BriveDor
 			parameters = new QualcommLteNonsignalingParameters();
 
 			//Band and channel parameters
-            parameters.Band = RfBand.Rf_Band_BC40;
+            parameters.Band = RfBand.LTE_BC40;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Rf_Band_Null;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 0xFFFF;
             // CellId is 0 here while the other Bc40 tests use 1.
             parameters.CellId = 0;
@@ -58,17 +58,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.RfTddModeSingleProtocol;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Conf4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.Yes;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw_10_Mhz };
+            parameters.UplinkBandwidths = new LteBandwidth[] { LteBandwidth.Bw10MHz };
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(midUplinkChannel) };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Conf1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[] { Convert.ToDouble(23.0) };
-            parameters.UplinkModulations = new LteModulation[] { LteModulation.QpskModulation };
+            parameters.UplinkModulations = new LteModulation[] { LteModulation.QPSK };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[] { Convert.ToInt32(50) };
             parameters.VfsConfigFile = "";

@@ -24,10 +24,10 @@ namespace BriveDor
             int High_UL_Channel = GetDefault(device, "Lte_Bc40_High_Channel_Uplink", 39600);
             this.parameters = new QualcommLteNonsignalingParameters();
 
-            parameters.Band = RfBand.Lte_HalfDuplex_Tdd_Band54;
+            parameters.Band = RfBand.LTE_BC40;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.Unknown;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 1;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";            
@@ -58,8 +58,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LteTddMboipv2;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.Config4;
+            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
@@ -69,7 +69,7 @@ namespace BriveDor
             };
             parameters.UplinkBandwidths = new LteBandwidth[]
             {
-                LteBandwidth.BandWidth10MHz,
+                LteBandwidth.Bw10MHz,
              };
             parameters.UplinkChannels = new ushort[]
             {
@@ -77,14 +77,14 @@ namespace BriveDor
                 Convert.ToUInt16(Mid_UL_Channel),
                 Convert.ToUInt16(Low_UL_Channel),
             };
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.Config1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[]
             {
                 Convert.ToDouble(23),
             };
             parameters.UplinkModulations = new LteModulation[]
             {
-                LteModulation.Qpsk,
+                LteModulation.QPSK,
             };
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[]

@@ -31,10 +31,10 @@ namespace BriveDor
 			parameters = new QualcommLteNonsignalingParameters();
 
 			//Band and channel parameters
-			parameters.Band                                   =  RfBand.Rf_Band_BC41;
+			parameters.Band                                   =  RfBand.LTE_BC41;
             parameters.Bler95PctConfidenceState               =  OnOffState.Off;       
             parameters.BlerBlocksToMeasure                    =  700;                  
-            parameters.CaSccBand                              =  RfBand.Rf_Band_Null;  
+            parameters.CaSccBand                              =  RfBand.NONE;  
             // 65535 is the same value that the Bc40 tests write as 0xFFFF.
             parameters.CaSccDownlinkChannel                   =  65535;
             parameters.CellId                                 =  1;                    
@@ -61,17 +61,17 @@ namespace BriveDor
             parameters.MeasureTxCurrent                       =  YesNoParameter.No;        
             parameters.MeasureTxPower                         =  YesNoParameter.No;        
             parameters.ReceiverPath                           =  ReceiverPath.Main;    
-            parameters.SignalType                             =  SignalType.RfTddModeSingleProtocol;
-            parameters.SpecialSubframeConfiguration           =  LteTddSpecialSubframeConfiguration.Conf4;
+            parameters.SignalType                             =  SignalType.LTE_TDD;
+            parameters.SpecialSubframeConfiguration           =  LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection                    =  YesNoParameter.No;    
             parameters.TransmitterPath                        =  TransmitterPath.Tx0;  
 			parameters.TriggerCurrent                         =  400;        
             parameters.UplinkActiveResourceBlockStartIndexes  =  new int[] { 0 };    
-            parameters.UplinkBandwidths                       =  new LteBandwidth[]{LteBandwidth.Bw_10_Mhz}; 
+            parameters.UplinkBandwidths                       =  new LteBandwidth[]{LteBandwidth.Bw10MHz}; 
             parameters.UplinkChannels                         = new UInt16[]{Convert.ToUInt16(midUplinkChannel)};
-            parameters.UplinkDownlinkConfiguration            =  LteTddUplinkDownlinkConfiguration.Conf1;    
+            parameters.UplinkDownlinkConfiguration            =  LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;    
 			parameters.UplinkExpectedPowers                  = new double[] { Convert.ToDouble(23.0) };
-            parameters.UplinkModulations                      = new LteModulation[] { LteModulation.QpskModulation };
+            parameters.UplinkModulations                      = new LteModulation[] { LteModulation.QPSK };
             // Power control is on with a 23.0 target, the same uplink setup as the Bc40 terminate
             // step.
             parameters.UplinkPowerControlState                = OnOffState.On;         

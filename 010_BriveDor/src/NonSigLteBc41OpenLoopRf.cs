@@ -107,8 +107,8 @@ namespace BriveDor
             for (int i = 0; i < nLevel; i++)
             {
                 parameters.UplinkActiveResourceBlockStartIndexes[i] = 0;
-                parameters.UplinkBandwidths[i] = LteBandwidth.Fdd10Mhz;
-                parameters.UplinkModulations[i] = LteModulation.LteQpsk;
+                parameters.UplinkBandwidths[i] = LteBandwidth.Bw10MHz;
+                parameters.UplinkModulations[i] = LteModulation.QPSK;
                 // Every level uses 12 resource blocks from block 0 with 10 MHz QPSK, unlike the 50
                 // block allocation in the other two classes.
                 parameters.UplinkTotalActiveResourceBlocksArray[i] = System.Convert.ToInt32(12);

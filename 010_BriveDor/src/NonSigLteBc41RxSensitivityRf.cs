@@ -33,10 +33,10 @@ namespace BriveDor
             // The parameters object is rebuilt from scratch on every call, so no value from the
             // base class or from an earlier run carries over.
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Qualcomm_LTE_EUTRA_BC41;
+            parameters.Band = RfBand.LTE_BC41;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.InvalidBand;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 1;
             parameters.DownlinkARBFile = "LTETDD_downlink_BW10MHz_50RB_ALLUP_QC";
@@ -51,7 +51,7 @@ namespace BriveDor
             parameters.DownlinkPowerForConnection = -65;
             parameters.DownlinkPowersForMeasurements = new double[1];
             // The key is built from the band enum's name, so renaming
-            // RfBand.Qualcomm_LTE_EUTRA_BC41 silently changes which override is read. The default
+            // RfBand.LTE_BC41 silently changes which override is read. The default
             // is -95.
             double rxPowLevel = GetDefault(device, parameters.Band + "_DownlinkPowerForBerMeasurements", -95);
             parameters.DownlinkPowersForMeasurements[0] = rxPowLevel;
@@ -71,26 +71,26 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Lte;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SspfCfg4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Lte10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             // Uplink channels mirror the downlink order (high, mid, low). A mismatch would pair
             // the wrong uplink with each downlink.
             parameters.UplinkChannels = new ushort[3];
             parameters.UplinkChannels[0] = Convert.ToUInt16(bc41MaxUl);
             parameters.UplinkChannels[1] = Convert.ToUInt16(bc41MidUl);
             parameters.UplinkChannels[2] = Convert.ToUInt16(bc41LowUl);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlinkConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] = Convert.ToInt32(50);

@@ -32,10 +32,10 @@ namespace BriveDor
             // This is a new object, so no limits or measure processes from other tests are carried
             // here.
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.Qualcomm_LTE_EUTRA_BC41;
+            parameters.Band = RfBand.LTE_BC41;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = RfBand.InvalidBand;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             // CellId is 0 here, while the BC41 sensitivity test uses 1.
             parameters.CellId = 0;
@@ -60,8 +60,8 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.Lte;
-            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.SspfCfg4;
+            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // This is the only place in these tests where TerminateConnection is Yes. It relies on
             // a connection made by an earlier step.
             parameters.TerminateConnection = YesNoParameter.Yes;
@@ -70,14 +70,14 @@ namespace BriveDor
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkActiveResourceBlockStartIndexes[0] = 0;
             parameters.UplinkBandwidths = new LteBandwidth[1];
-            parameters.UplinkBandwidths[0] = LteBandwidth.Lte10MHz;
+            parameters.UplinkBandwidths[0] = LteBandwidth.Bw10MHz;
             parameters.UplinkChannels = new ushort[1];
             parameters.UplinkChannels[0] = Convert.ToUInt16(bc41MidUl);
-            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.UplinkDownlinkConfig1;
+            parameters.UplinkDownlinkConfiguration = LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             parameters.UplinkExpectedPowers = new double[1];
             parameters.UplinkExpectedPowers[0] = Convert.ToDouble(23);
             parameters.UplinkModulations = new LteModulation[1];
-            parameters.UplinkModulations[0] = LteModulation.Qpsk;
+            parameters.UplinkModulations[0] = LteModulation.QPSK;
             parameters.UplinkPowerControlState = OnOffState.On;
             parameters.UplinkTotalActiveResourceBlocksArray = new int[1];
             parameters.UplinkTotalActiveResourceBlocksArray[0] =

@@ -39,9 +39,9 @@ namespace BriveDor
             parameters.DoRxSensitivityLevelSearch = YesNoParameter.No;
             // Uses the same level as DownlinkPowersForMeasurements in the band setup.
             parameters.DownlinkPowerForConnection = -65; //Just do nominal
-            parameters.DownlinkTimeslot = TdscdmaTimeslot.TimeSlot4;
+            parameters.DownlinkTimeslot = TdscdmaTimeslot.Ts4;
             parameters.DpchType = TdscdmaChannelType.TestLoop1;
-            parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.TimeSlot2;
+            parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Ts2;
             parameters.DutReportLogging = OnOffState.Off;
             parameters.EnableVfs = YesNoParameter.No;
             parameters.EstablishConnection = YesNoParameter.Yes;
@@ -67,7 +67,7 @@ namespace BriveDor
             // Open loop with AllUpCommands makes ConfigureUplinkPower send 30 dBm rather than the
             // expected power.
             parameters.UplinkPowerControlState = OnOffState.Off;
-            parameters.UplinkTimeslot = TdscdmaTimeslot.TimeSlot2;
+            parameters.UplinkTimeslot = TdscdmaTimeslot.Ts2;
 
             try
             {
@@ -98,7 +98,7 @@ namespace BriveDor
         protected virtual void Tdscdma_Delta_Parameters_Setting(IDevice device)
         {
             parameters = new QualcommTdscdmaNonsignalingParameters();
-            parameters.Band = RfBand.TdscdmaBC34;
+            parameters.Band = RfBand.TDSCDMA_BC34;
             parameters.DownlinkChannels = new ushort[1];
             parameters.DownlinkChannels[0] = Convert.ToUInt16(10088);
             parameters.UplinkChannels = new ushort[1];

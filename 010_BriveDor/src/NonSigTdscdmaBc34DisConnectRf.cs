@@ -120,7 +120,7 @@ namespace BriveDor
         {
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBc34;
+            parameters.Band = RfBand.TDSCDMA_BC34;
 
             parameters.DownlinkChannels = new ushort[1];
 

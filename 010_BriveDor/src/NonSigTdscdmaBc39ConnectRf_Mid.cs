@@ -19,7 +19,7 @@ namespace BriveDor
         protected override void Tdscdma_Delta_Parameters_Setting(IDevice device)
         {
             parameters = new QualcommTdscdmaNonsignalingParameters();
-            parameters.Band = RfBand.TdscdmaBC39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
             parameters.DownlinkChannels = new ushort[1];
             parameters.DownlinkChannels[0] = Convert.ToUInt16(9500);
             parameters.UplinkChannels = new ushort[1];

@@ -15,7 +15,7 @@ namespace BriveDor
         {
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBc39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
 
             parameters.DownlinkChannels = new ushort[1];
 

@@ -62,9 +62,9 @@ namespace BriveDor
                 parameters.ClpcStopPower = 0;
                 parameters.DoRxSensitivityLevelSearch = YesNoParameter.No;
                 parameters.DownlinkPowerForConnection = -65;
-                parameters.DownlinkTimeslot = TdscdmaTimeslot.Slot4;
+                parameters.DownlinkTimeslot = TdscdmaTimeslot.Ts4;
                 parameters.DpchType = TdscdmaChannelType.Normal;
-                parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Slot2;
+                parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Ts2;
                 // Unlike the quality and calibration tests, phone report logging is on here.
                 parameters.DutReportLogging = OnOffState.On;
                 parameters.EnableVfs = YesNoParameter.No;
@@ -90,7 +90,7 @@ namespace BriveDor
                 // expected uplink powers set in Tdscdma_Limit_Setting.
                 parameters.UplinkPowerControl = PowerControlBitsPattern.AllDown;
                 parameters.UplinkPowerControlState = OnOffState.Off;
-                parameters.UplinkTimeslot = TdscdmaTimeslot.Slot2;
+                parameters.UplinkTimeslot = TdscdmaTimeslot.Ts2;
 
                 //-------------------------------------------------------------
                 // Setup measurement processing.
@@ -404,7 +404,7 @@ namespace BriveDor
 
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBand40;
+            parameters.Band = RfBand.TDSCDMA_BC34;
         }
 
     }

@@ -76,9 +76,9 @@ namespace BriveDor
                 parameters.ClpcStopPower = 0;
                 parameters.DoRxSensitivityLevelSearch = YesNoParameter.No;
                 parameters.DownlinkPowerForConnection = -65;
-                parameters.DownlinkTimeslot = TdscdmaTimeslot.Slot4;
+                parameters.DownlinkTimeslot = TdscdmaTimeslot.Ts4;
                 parameters.DpchType = TdscdmaChannelType.Normal;
-                parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Slot2;
+                parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Ts2;
                 parameters.DutReportLogging = OnOffState.Off;
                 parameters.EnableVfs = YesNoParameter.No;
                 // No call is set up or torn down; the test set and phone are driven in
@@ -107,7 +107,7 @@ namespace BriveDor
                 parameters.TerminateConnection = YesNoParameter.No;
                 parameters.UplinkPowerControl = PowerControlBitsPattern.AllUp;
                 parameters.UplinkPowerControlState = OnOffState.Off;
-                parameters.UplinkTimeslot = TdscdmaTimeslot.Slot2;
+                parameters.UplinkTimeslot = TdscdmaTimeslot.Ts2;
 
                 //-------------------------------------------------------------
                 // Setup limits that will be used when measurements are made.
@@ -369,7 +369,7 @@ namespace BriveDor
             // test object.
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBand40;
+            parameters.Band = RfBand.TDSCDMA_BC34;
 
             //Mot_TD_SCDMA#41 & TD_SCDMA#42 defines downlink powers for BER&FER. -108 is the common figures of Band 39 and Band40.
             double downlinkPowerForBer = GetDefault(device, parameters.Band + "_DownlinkPowerForBerMeasurements", -108);

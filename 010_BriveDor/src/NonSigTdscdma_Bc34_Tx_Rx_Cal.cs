@@ -53,9 +53,9 @@ namespace BriveDor
                 parameters.ClpcStopPower = 0;
                 parameters.DoRxSensitivityLevelSearch = YesNoParameter.No;
                 parameters.DownlinkPowerForConnection = -65;
-                parameters.DownlinkTimeslot = TdscdmaTimeslot.Slot4;
+                parameters.DownlinkTimeslot = TdscdmaTimeslot.Ts4;
                 parameters.DpchType = TdscdmaChannelType.Normal;
-                parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Slot2;
+                parameters.DuplexSwitchPointTimeslot = TdscdmaTimeslot.Ts2;
                 parameters.DutReportLogging = OnOffState.Off;
                 parameters.EnableVfs = YesNoParameter.No;
                 parameters.EstablishConnection = YesNoParameter.No;
@@ -80,7 +80,7 @@ namespace BriveDor
                 parameters.TerminateConnection = YesNoParameter.No;
                 parameters.UplinkPowerControl = PowerControlBitsPattern.AllUp;
                 parameters.UplinkPowerControlState = OnOffState.Off;
-                parameters.UplinkTimeslot = TdscdmaTimeslot.Slot2;
+                parameters.UplinkTimeslot = TdscdmaTimeslot.Ts2;
                 // EnableCalibration is the flag that separates this from the plain measurement
                 // tests, with everything else set up the same way.
                 parameters.EnableCalibration = YesNoParameter.Yes;
@@ -322,7 +322,7 @@ namespace BriveDor
 
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBand40;
+            parameters.Band = RfBand.TDSCDMA_BC34;
 
             // The configuration key differs from the quality test's
             // "_DownlinkPowerForBerMeasurements", and the default is -80 instead of -108.

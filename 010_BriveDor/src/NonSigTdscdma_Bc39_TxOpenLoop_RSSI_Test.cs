@@ -18,7 +18,7 @@ namespace BriveDor
             // Must stay before Tdscdma_Limit_Setting in the base class, which fills this object.
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBand39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
         }
 
     }

@@ -17,7 +17,7 @@ namespace BriveDor
 
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBand39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
 
             //Mot_TDSCDMA#41 & TD_SCDMA#42 defines downlink powers for BER&FER. -108 is the common figures of Band 39 and Band40.
             double downlinkPowerForBer = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", -108);

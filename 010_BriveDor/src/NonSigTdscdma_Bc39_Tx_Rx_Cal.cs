@@ -17,7 +17,7 @@ namespace BriveDor
 
             parameters = new QualcommTdscdmaNonsignalingParameters();
 
-            parameters.Band = RfBand.TdscdmaBand39;
+            parameters.Band = RfBand.TDSCDMA_BC39;
 
             // Band39 gets its own key, so its downlink level can be set apart from Band 40; if the
             // key is absent, -80 is used.

@@ -102,7 +102,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA2100;
+				parameters.Band = RfBand.WCDMA_BC1;
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];
@@ -124,7 +124,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA1900;
+				parameters.Band = RfBand.WCDMA_BC2;
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];
@@ -144,7 +144,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA1700;
+				parameters.Band = RfBand.WCDMA_BC4;
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];
@@ -164,7 +164,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA900;
+				parameters.Band = RfBand.WCDMA_BC8;
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];
@@ -184,7 +184,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA850;
+				parameters.Band = RfBand.WCDMA_BC5;
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];

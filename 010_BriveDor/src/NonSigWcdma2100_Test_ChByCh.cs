@@ -270,7 +270,7 @@ namespace BriveDor {
             parameters = new QualcommWcdmaNonsignalingParameters();
 
             //Band Setting
-            parameters.Band = RfBand.WCDMA2100;
+            parameters.Band = RfBand.WCDMA_BC1;
         }
     }
 
@@ -295,7 +295,7 @@ namespace BriveDor {
             parameters = new QualcommWcdmaNonsignalingParameters();
 
             //Band Setting
-            parameters.Band = RfBand.WCDMA1900;
+            parameters.Band = RfBand.WCDMA_BC2;
         }
     }
 
@@ -318,7 +318,7 @@ namespace BriveDor {
             parameters = new QualcommWcdmaNonsignalingParameters();
 
             //Band Setting
-            parameters.Band = RfBand.WCDMA850;
+            parameters.Band = RfBand.WCDMA_BC5;
         }
     }
 

@@ -214,7 +214,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA2100;
+				parameters.Band = RfBand.WCDMA_BC1;
 
 				// The default is a string that is converted to double, -106.7 dBm for this band.
 				// Other bands use their own defaults.
@@ -242,7 +242,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA1900;
+				parameters.Band = RfBand.WCDMA_BC2;
 
                 double downlinkPowerForMeasurements = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", "-104.7");
 				double[] downlinkPowersForMeasurements = new double[1] { downlinkPowerForMeasurements };
@@ -268,7 +268,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA1700;
+				parameters.Band = RfBand.WCDMA_BC4;
 
 				double downlinkPowerForMeasurements = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", "-106.7");
 				double[] downlinkPowersForMeasurements = new double[1] { downlinkPowerForMeasurements };
@@ -294,7 +294,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA900;
+				parameters.Band = RfBand.WCDMA_BC8;
                 double downlinkPowerForMeasurements = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", "-103.7");
 				double[] downlinkPowersForMeasurements = new double[1] { downlinkPowerForMeasurements };
 				parameters.DownlinkPowersForMeasurements = downlinkPowersForMeasurements;
@@ -319,7 +319,7 @@ namespace BriveDor
 				parameters = new QualcommWcdmaNonsignalingParameters();
 
 				//Band Setting
-				parameters.Band = RfBand.WCDMA850;
+				parameters.Band = RfBand.WCDMA_BC5;
 
 				double downlinkPowerForMeasurements = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", "-104.7");
 				double[] downlinkPowersForMeasurements = new double[1] { downlinkPowerForMeasurements };

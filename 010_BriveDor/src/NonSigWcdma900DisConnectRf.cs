@@ -17,7 +17,7 @@ namespace BriveDor
             // Replaces the whole parameter object, so any values set earlier are dropped; only
             // band, channels and downlink power are set here.
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.RF_WCDMA_BC8;
+            parameters.Band = RfBand.WCDMA_BC8;
             // One downlink channel, one uplink channel and one power level, each held in a
             // single-element array.
             parameters.DownlinkChannels = new ushort[1];

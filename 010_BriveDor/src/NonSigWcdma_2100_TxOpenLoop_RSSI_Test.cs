@@ -268,7 +268,7 @@ namespace BriveDor
             // Created after the channel read, so anything assigned to parameters earlier would be
             // lost here.
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcI;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1;
         }
     }
 
@@ -290,7 +290,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 9938, 9671, 9800 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcII;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC2;
         }
 
     }
@@ -313,7 +313,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 1537, 1637, 1738 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcIV;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC4;
         }
 
     }
@@ -336,7 +336,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 3012, 2937, 3088 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcVIII;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC8;
         }
     }
 
@@ -359,7 +359,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 4458, 4358, 4409 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcV;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5;
         }
     }
 
@@ -544,7 +544,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 10700, 10562, 10838 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcI;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1;
 
             //for Cal, only support one power level
             double downLinkPowerLevel = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
@@ -572,7 +572,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 9938, 9671, 9800 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcII;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC2;
 
             //for Cal, only support one power level
             double downLinkPowerLevel = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
@@ -599,7 +599,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 1537, 1637, 1738 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcIV;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC4;
 
             //for Cal, only support one power level
             double downLinkPowerLevel = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
@@ -626,7 +626,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 3012, 2937,3088 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcVIII;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC8;
 
             //for Cal, only support one power level
             double downLinkPowerLevel = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
@@ -654,7 +654,7 @@ namespace BriveDor
                 downlinkChannels = new int[3] { 4458, 4358, 4409 };
             }
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcV;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5;
 
             //for Cal, only support one power level
             double downLinkPowerLevel = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
@@ -751,7 +751,7 @@ namespace BriveDor
         protected override void WCDMA_Delta_Parameters_Setting(IDevice device)
         {
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcIV;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC4;
             parameters.DownlinkChannels = new ushort[1];
             parameters.DownlinkChannels[0] = Convert.ToUInt16(1738);
             parameters.UplinkChannels = new ushort[1];
@@ -775,7 +775,7 @@ namespace BriveDor
         protected override void WCDMA_Delta_Parameters_Setting(IDevice device)
         {
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WcdmaBcV;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5;
             parameters.DownlinkChannels = new ushort[1];
             parameters.DownlinkChannels[0] = Convert.ToUInt16(4409);
             parameters.UplinkChannels = new ushort[1];

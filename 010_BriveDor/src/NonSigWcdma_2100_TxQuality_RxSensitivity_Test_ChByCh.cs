@@ -220,7 +220,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma2100;
+            parameters.Band = RfBand.WCDMA_BC1;
 
             // The key comes from Band.ToString() plus "_DownlinkPowerForMeasurements". The default
             // is -106.7 for this band, while the other bands here use -104.7.
@@ -250,7 +250,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma1900;
+            parameters.Band = RfBand.WCDMA_BC2;
 
             // When the key is missing, the level is -104.7, 2 below the 2100 default of -106.7.
             double downlinkPowersForMeasurement = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", "-104.7");
@@ -280,7 +280,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma850;
+            parameters.Band = RfBand.WCDMA_BC5;
 
             double downlinkPowersForMeasurement = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", "-104.7");
             parameters.DownlinkPowersForMeasurements = new double[] { downlinkPowersForMeasurement };

@@ -241,7 +241,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma2100;
+            parameters.Band = RfBand.WCDMA_BC1;
 
             // The key is built from Band.ToString(), for example
             // "Wcdma2100_DownlinkPowerForCalibration", so renaming the enum member changes the
@@ -273,7 +273,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma1900;
+            parameters.Band = RfBand.WCDMA_BC2;
 
             double downlinkPowersForMeasurement = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
             parameters.DownlinkPowersForMeasurements = new double[] { downlinkPowersForMeasurement };
@@ -302,7 +302,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma900;
+            parameters.Band = RfBand.WCDMA_BC8;
 
             double downlinkPowersForMeasurement = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
             parameters.DownlinkPowersForMeasurements = new double[] { downlinkPowersForMeasurement };
@@ -331,7 +331,7 @@ namespace BriveDor
             }
 
             parameters = new QualcommWcdmaNonsignalingParameters();
-            parameters.Band = RfBand.Wcdma850;
+            parameters.Band = RfBand.WCDMA_BC5;
 
             double downlinkPowersForMeasurement = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForCalibration", "-80");
             parameters.DownlinkPowersForMeasurements = new double[] { downlinkPowersForMeasurement };

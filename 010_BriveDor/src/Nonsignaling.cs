@@ -684,17 +684,17 @@ namespace BriveDor
         /// <summary>
         /// Returns the signal type of the active connection.
         /// </summary>
-        /// <value>The signal type of the active connection.  If there is no active connection, a value of SignalType.Invalid is returned.</value>
+        /// <value>The signal type of the active connection.  If there is no active connection, a value of SignalType.DO_NOT_CARE is returned.</value>
         public SignalType ActiveConnectionType
         {
             get
             {
                 // Invalid is returned when there is no active connection.
-                SignalType signalType = SignalType.Invalid;
+                SignalType signalType = SignalType.DO_NOT_CARE;
 
                 if( ActiveConnection == null )
                 {
-                    signalType = SignalType.Invalid;
+                    signalType = SignalType.DO_NOT_CARE;
                 }
                 else if( ActiveConnection is LteNonsignaling )
                 {

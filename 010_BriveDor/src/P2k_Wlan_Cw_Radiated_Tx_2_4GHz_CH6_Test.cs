@@ -42,7 +42,7 @@ namespace BriveDor
         
         wlanTxTestParameters = new P2kWlanCwRadiatedTxParameters();
         wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPower;
-        wlanTxTestParameters.WlanBand = RfBand.WLAN_80211B_G_2_4;
+        wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
         wlanTxTestParameters.IsBandAndPathInSendCommand = YesNoParameter.Yes;
         wlanTxTestParameters.WlanChannel = 6;
         wlanTxTestParameters.DataRate = (int)P2kWlanCwRadiatedTxParameters.DataRateType.CCK_2Mbps;

@@ -70,11 +70,11 @@ namespace BriveDor {
             {
                 // Unknown falls back to the signal itself: it bursts only when modulation is on
                 // and the signal is one of the TDD types.
-                if (SignalBurstingState == SignalBurstingStateType.Unknown)
+                if (SignalBurstingState == SignalBurstingStateType.DetermineFromSignalType)
                 {
                     return ModulationOn && IsTddSignal;
                 }
-                else if (SignalBurstingState == SignalBurstingStateType.Bursting)
+                else if (SignalBurstingState == SignalBurstingStateType.On)
                 {
                     return true;
                 }
@@ -97,7 +97,7 @@ namespace BriveDor {
         {
             ModulationOn = true;
             Bandwidth = Double.NaN;
-            SignalBurstingState = SignalBurstingStateType.Unknown;
+            SignalBurstingState = SignalBurstingStateType.DetermineFromSignalType;
             MeasurementLength = int.MinValue;
             MeasurementDelay = int.MinValue;
         }

@@ -1832,7 +1832,7 @@ namespace BriveDor
                     }
                 }
 
-                if((checkType == ValidParmeterCheck.FullCheck) || (checkType == ValidParmeterCheck.ParametersWereUpdated))
+                if((checkType == ValidParmeterCheck.Refresh) || (checkType == ValidParmeterCheck.ParametersWereUpdated))
                 {
                     DisableParametersNotBeingUsed();
                     ParametersAreValid = this.RefreshAllParameterValuesValid(out errorMessage);
@@ -2087,7 +2087,7 @@ namespace BriveDor
             string compareText;
 
             // Do site parameter search (if applicable).
-            if((lookIn == LookIn.SiteParameterName) || (lookIn == LookIn.Everywhere))
+            if((lookIn == LookIn.SiteParameterName) || (lookIn == LookIn.All))
             {
                 if(this.SiteParameters != null)
                 {
@@ -2106,7 +2106,7 @@ namespace BriveDor
                         {
                             match = true;
                         }
-                        else if((matchingCriteria == MatchCriteria.EntireText) && (compareText == textToFind))
+                        else if((matchingCriteria == MatchCriteria.ExactMatch) && (compareText == textToFind))
                         {
                             match = true;
                         }
@@ -2147,25 +2147,25 @@ namespace BriveDor
                                 valueText = valueText.ToLower();
                             }
 
-                            if((lookIn == LookIn.ParameterName) || (lookIn == LookIn.Everywhere))
+                            if((lookIn == LookIn.ParameterName) || (lookIn == LookIn.All))
                             {
                                 if((matchingCriteria == MatchCriteria.Contains) && parameterName.Contains(textToFind))
                                 {
                                     match = true;
                                 }
-                                else if((matchingCriteria == MatchCriteria.EntireText) && (parameterName == textToFind))
+                                else if((matchingCriteria == MatchCriteria.ExactMatch) && (parameterName == textToFind))
                                 {
                                     match = true;
                                 }
                             }
 
-                            if((lookIn == LookIn.ParameterValue) || (lookIn == LookIn.Everywhere))
+                            if((lookIn == LookIn.ParameterValue) || (lookIn == LookIn.All))
                             {
                                 if((matchingCriteria == MatchCriteria.Contains) && valueText.Contains(textToFind))
                                 {
                                     match = true;
                                 }
-                                else if((matchingCriteria == MatchCriteria.EntireText) && (valueText == textToFind))
+                                else if((matchingCriteria == MatchCriteria.ExactMatch) && (valueText == textToFind))
                                 {
                                     match = true;
                                 }

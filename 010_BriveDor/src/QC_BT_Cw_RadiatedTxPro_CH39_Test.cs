@@ -50,7 +50,7 @@ namespace BriveDor
 
                 btTxTestParameters.MeasureProcessTxPower = TXPowerProcess;
 
-                btTxTestParameters.Band = RfBand.Bluetooth;
+                btTxTestParameters.Band = RfBand.BLUETOOTH;
                 btTxTestParameters.BluetoothChannel = 39;
                 // The model file key is built from the channel, so this reads
                 // "Disable_BT_Module_CH39" and falls back to "Yes".

@@ -47,7 +47,7 @@ namespace BriveDor
 
                 btRxTestParameters = new QualcommBluetoothRadiatedRxParameters();
                 btRxTestParameters.MeasureProcessRxSignal = measureRxSignal;
-                btRxTestParameters._band = RfBand.BT_CH39;
+                btRxTestParameters._band = RfBand.BLUETOOTH;
                 btRxTestParameters._channel = 39;
 
                 // The model file key is built from the channel, here Disable_BT_Module_CH39,

@@ -188,8 +188,8 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 1949 };
             }
-            parameters.Signal = ZendaZa.SignalType.Lte;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand3;
+            parameters.Signal = ZendaZa.SignalType.LTE_FDD;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Primary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             // The downlink level string, default "-70", also selects the limit element, for
@@ -226,7 +226,7 @@ namespace BriveDor
                 // this model, band, downlink, channel and receive chain. It throws when no entry
                 // exists or the field is not numeric; TestRun catches that and marks the step
                 // Error.
-                originalCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, ZendaZa.SignalType.Lte.ToString(), Convert.ToString(parameters.Band.ToString()), ZendaZa.RfDirection.Downlink, Convert.ToString(parameters.Channel.ToString()), Convert.ToString(parameters.DutReceiverPath.ToString()))[0].Split(',')[1]);
+                originalCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, ZendaZa.SignalType.LTE_FDD.ToString(), Convert.ToString(parameters.Band.ToString()), ZendaZa.RfDirection.Downlink, Convert.ToString(parameters.Channel.ToString()), Convert.ToString(parameters.DutReceiverPath.ToString()))[0].Split(',')[1]);
 
 
                 Moto.Log.Debug(TAG, "Original Cal Factor = " + originalCalFactor);
@@ -277,8 +277,8 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 1949 };
             }
-            parameters.Signal = ZendaZa.SignalType.Lte;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand3;
+            parameters.Signal = ZendaZa.SignalType.LTE_FDD;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Secondary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             parameters.DownlinkLevel = this.GetDefault(device, elementIdDownLinkLevel, "-70");
@@ -306,8 +306,8 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 3625 };
             }
-            parameters.Signal = ZendaZa.SignalType.Lte;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand8;
+            parameters.Signal = ZendaZa.SignalType.LTE_FDD;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC8;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Primary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             parameters.DownlinkLevel = this.GetDefault(device, elementIdDownLinkLevel, "-70");
@@ -336,8 +336,8 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 rxTestChannels = new int[] { 3625 };
             }
-            parameters.Signal = ZendaZa.SignalType.Lte;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.EutraOperatingBand8;
+            parameters.Signal = ZendaZa.SignalType.LTE_FDD;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC8;
             parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Secondary;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             parameters.DownlinkLevel = this.GetDefault(device, elementIdDownLinkLevel, "-70");

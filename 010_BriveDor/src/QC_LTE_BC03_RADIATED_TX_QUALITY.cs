@@ -173,7 +173,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_LTE;
-            parameters.Band = RfBand.BAND_LTE3;
+            parameters.Band = RfBand.LTE_BC3;
             string specLimitSuffix = "LTE_TxTest_ExpectedPower";
             // The expected transmit power defaults to "23" when the model file has no value.
             parameters.ExpectedTxPower = GetDefault(device, specLimitSuffix, "23");
@@ -260,7 +260,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_LTE;
-            parameters.Band = RfBand.BAND_LTE8;
+            parameters.Band = RfBand.LTE_BC8;
             string specLimitSuffix = "LTE_TxTest_ExpectedPower";
             parameters.ExpectedTxPower = GetDefault(device, specLimitSuffix, "23");
         }

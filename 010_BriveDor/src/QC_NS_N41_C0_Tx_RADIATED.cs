@@ -184,7 +184,7 @@ namespace BriveDor
                 txTestChannels = new int[] { 508770 };
             }
             parameters.Signal = ZendaZa.SignalType.FiveG;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.OperatingBand41;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.NR_N41;
             string elementIdExpectedPower = "NR5GFR1_TxTest_ExpectedPower";
             // Expected transmit power string, default "23".
             parameters.ExpectedTxPower = this.GetDefault(device, elementIdExpectedPower, "23");
@@ -268,7 +268,7 @@ namespace BriveDor
                 txTestChannels = new int[] { 633390 };
             }
             parameters.Signal = ZendaZa.SignalType.FiveG;
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.OperatingBand78;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.NR_N78;
             string elementIdExpectedPower = "NR5GFR1_TxTest_ExpectedPower";
             parameters.ExpectedTxPower = this.GetDefault(device, elementIdExpectedPower, "23");
         }

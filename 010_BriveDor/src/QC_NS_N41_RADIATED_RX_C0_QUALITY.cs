@@ -182,7 +182,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR41;
+            parameters.Band = RfBand.NR_N41;
             parameters.DutReceiverPath = RfChainType.TplRf0;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -277,7 +277,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR41;
+            parameters.Band = RfBand.NR_N41;
             parameters.DutReceiverPath = RfChainType.TplRf1;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -303,7 +303,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR41;
+            parameters.Band = RfBand.NR_N41;
             parameters.DutReceiverPath = RfChainType.TplRf2;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -329,7 +329,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR41;
+            parameters.Band = RfBand.NR_N41;
             parameters.DutReceiverPath = RfChainType.TplRf3;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -356,7 +356,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR78;
+            parameters.Band = RfBand.NR_N78;
             parameters.DutReceiverPath = RfChainType.TplRf0;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -382,7 +382,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR78;
+            parameters.Band = RfBand.NR_N78;
             parameters.DutReceiverPath = RfChainType.TplRf1;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -408,7 +408,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR78;
+            parameters.Band = RfBand.NR_N78;
             parameters.DutReceiverPath = RfChainType.TplRf2;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
@@ -434,7 +434,7 @@ namespace BriveDor
             }
 
             parameters.Signal = SignalType.FTM_NR5G;
-            parameters.Band = RfBand.BAND_NR78;
+            parameters.Band = RfBand.NR_N78;
             parameters.DutReceiverPath = RfChainType.TplRf3;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";

@@ -77,7 +77,7 @@ namespace BriveDor
                 //Parameters
                 parameters = new QualcommRadiatedGpsGen8Parameters
                 {
-                    Band = RfBand.SPECIAL_GPS,
+                    Band = RfBand.GPS,
                     Channel = 1,
                     MeasureProcessRxSignal = signalProcessParameter,
                     MeasureProcessRxFreq = downlinkFreqOffsetProcessParameter,

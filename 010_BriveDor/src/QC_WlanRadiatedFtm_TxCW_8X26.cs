@@ -122,7 +122,7 @@ namespace BriveDor
                     wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
 
                     wlanTxTestParameters.MeasureProcessTxPower = mpp;
-                    wlanTxTestParameters.Band = RfBand.WLAN_5GHZ_CH149_Upper;
+                    wlanTxTestParameters.Band = RfBand.WLAN_5GHZ;
                     wlanTxTestParameters.Channel = 149;
                     // Yes here makes TestRun switch the module off after a final failure.
                     wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
@@ -333,7 +333,7 @@ namespace BriveDor
                     wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
 
                     wlanTxTestParameters.MeasureProcessTxPower = mpp;
-                    wlanTxTestParameters.Band = RfBand.WLAN_2_4GHZ_CH6;
+                    wlanTxTestParameters.Band = RfBand.WLAN_2_4GHZ;
                     wlanTxTestParameters.Channel = 6;
                     // No, so the step after the loop never disables the module for this band; a
                     // failure leaves it enabled.

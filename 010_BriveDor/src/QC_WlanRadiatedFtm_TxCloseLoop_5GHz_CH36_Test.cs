@@ -41,7 +41,7 @@ namespace BriveDor
 
         wlanTxTestParameters = new QualcommWlanCwRadiatedTxClosedLoopParameters();
         wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPower;
-        wlanTxTestParameters.Band = RfBand.WLAN_80211A_5;
+        wlanTxTestParameters.Band = RfBand.WLAN_5GHZ;
         wlanTxTestParameters.Channel = 36;
         wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
         wlanTxTestParameters.ExpectedTxPower = 15.0;

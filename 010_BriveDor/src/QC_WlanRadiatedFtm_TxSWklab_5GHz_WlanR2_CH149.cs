@@ -97,7 +97,7 @@ namespace BriveDor
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosParameters();
 
                 wlanTxTestParameters.MeasureProcessTxPower = mpp;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ_CH149_Upper;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
                 wlanTxTestParameters.WlanChannel = 149;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

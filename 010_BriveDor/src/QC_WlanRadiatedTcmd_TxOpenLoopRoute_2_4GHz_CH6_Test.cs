@@ -57,7 +57,7 @@ namespace BriveDor
 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureProcess;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_2400_OFDM;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
                 wlanTxTestParameters.WlanChannel = 6;
                 wlanTxTestParameters.DataRate = 5;
                 wlanTxTestParameters.DisableModule = YesNoParameter.No;

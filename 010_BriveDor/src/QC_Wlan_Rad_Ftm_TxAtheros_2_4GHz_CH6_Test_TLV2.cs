@@ -44,7 +44,7 @@ namespace BriveDor
 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosV2Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureTxPowerProcess;
-                wlanTxTestParameters.WlanBand = RfBand.Wlan2_4GHz;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
                 wlanTxTestParameters.WlanChannel = 6;
                 // The module is not disabled after this test, unlike the 5 GHz tests.
                 wlanTxTestParameters.DisableModule = YesNoParameter.No;
@@ -65,7 +65,7 @@ namespace BriveDor
                 wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Chain0;                
                 wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
                 //new parameters for TLV2 test
-                wlanTxTestParameters.Standard = WlanStandardType.IEEE80211n;
+                wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_N;
                 wlanTxTestParameters.DataRate = WlanDataRateType.MCS0_20;
                 wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType._80211nan40;
 

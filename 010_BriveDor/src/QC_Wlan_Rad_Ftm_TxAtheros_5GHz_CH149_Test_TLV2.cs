@@ -50,7 +50,7 @@ namespace BriveDor
                 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosV2Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureTxPowerProcess;
-                wlanTxTestParameters.WlanBand = RfBand.Wlan5GHz;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
                 // Channel and band are also the keys used to look up and store the cal factor, so
                 // a calibration subclass reads and writes the entry for this exact channel.
                 wlanTxTestParameters.WlanChannel = 149;
@@ -75,7 +75,7 @@ namespace BriveDor
                 // commands through the p2k test command router.
                 wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
                 //new parameters for TLV2 test
-                wlanTxTestParameters.Standard = WlanStandardType.IEEE80211n;
+                wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_N;
                 wlanTxTestParameters.DataRate = WlanDataRateType.MCS0_20;
                 wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType._80211nan40;
 

@@ -50,7 +50,7 @@ namespace BriveDor
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosParameters();
 
                 wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPowerParameters;
-                wlanTxTestParameters.WlanBand = RfBand.Global_2_4;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
                 wlanTxTestParameters.WlanChannel = 36;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

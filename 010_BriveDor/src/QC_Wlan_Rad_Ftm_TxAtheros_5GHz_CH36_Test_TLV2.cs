@@ -49,7 +49,7 @@ namespace BriveDor
                 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosV2Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureTxPowerProcess;
-                wlanTxTestParameters.WlanBand = RfBand.Wlan5GHz;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
                 // Channel 36 is also the key used to load this channel's cal factor and to store
                 // the recalculated one.
                 wlanTxTestParameters.WlanChannel = 36;
@@ -68,7 +68,7 @@ namespace BriveDor
                 wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Chain0;                
                 wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
                 //new parameters for TLV2 test
-                wlanTxTestParameters.Standard = WlanStandardType.IEEE80211n;
+                wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_N;
                 wlanTxTestParameters.DataRate = WlanDataRateType.MCS0_20;
                 wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType._80211nan40;
 

@@ -29,7 +29,7 @@ namespace BriveDor
         /// <summary>
         /// Current test wlan test band
         /// </summary>
-        protected RfBand wlanBand = RfBand.Wlan5;
+        protected RfBand wlanBand = RfBand.WLAN_5GHZ;
 
         /// <summary>
         /// Get log tag.

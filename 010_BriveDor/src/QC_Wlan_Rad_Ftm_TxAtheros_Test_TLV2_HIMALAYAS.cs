@@ -29,7 +29,7 @@ namespace BriveDor
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
         protected ZendaZa.SignalType technology = SignalType.WLAN;
 
-        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_2_4G;
+        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_2_4GHZ;
 
         #endregion
 
@@ -105,7 +105,7 @@ namespace BriveDor
                     wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;
                     wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
 
-                    wlanTxTestParameters.Standard = Pritatro.NexTestEquipment.TestSet.WlanStandardType._80211g;
+                    wlanTxTestParameters.Standard = Pritatro.NexTestEquipment.TestSet.WlanStandardType.WLAN_80211_G;
                     wlanTxTestParameters.DataRate = Pritatro.NexTestEquipment.TestSet.WlanDataRateType._54M;
                     wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.Mode_80211b;
 
@@ -257,7 +257,7 @@ namespace BriveDor
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
         protected ZendaZa.SignalType technology = SignalType.WLAN;
 
-        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_5G;
+        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_5GHZ;
 
         #endregion
 
@@ -316,7 +316,7 @@ namespace BriveDor
                     wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;
                     wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
 
-                    wlanTxTestParameters.Standard = Pritatro.NexTestEquipment.TestSet.WlanStandardType._80211g;
+                    wlanTxTestParameters.Standard = Pritatro.NexTestEquipment.TestSet.WlanStandardType.WLAN_80211_G;
                     wlanTxTestParameters.DataRate = Pritatro.NexTestEquipment.TestSet.WlanDataRateType.VHT_MCS0;
                     wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.Mode_80211a;
 

@@ -60,7 +60,7 @@ namespace BriveDor
             // upper limit of the test.
             PowerMeter.PowerMeterSetExpectedPower(parameters.MeasuredPower.HighLimit);
             PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.CONTINUOUS.ToString());
-            PowerMeter.PowerMeterSetModulation(Modulation.None.ToString());
+            PowerMeter.PowerMeterSetModulation(Modulation.CW.ToString());
 
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for bluetooth power", "Completed InitRfAnalyzer for Blueooth Power.", TraceEventType.Stop);
         }

@@ -104,7 +104,7 @@ namespace BriveDor
             // Fixes signal and band to Bluetooth for both constructors, including after
             // deserialization.
             Signal = SignalType.BLUETOOTH;
-            Band = RfBand.Bluetooth;
+            Band = RfBand.BLUETOOTH;
             AdbCommandTimeout = 11000;
         }
 

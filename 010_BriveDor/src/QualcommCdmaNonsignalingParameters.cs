@@ -72,23 +72,23 @@ namespace BriveDor
 		{
 			get
 			{
-				if (RadioConfiguration == CdmaRadioConfiguration.Rc1)
+				if (RadioConfiguration == CdmaRadioConfiguration.RC1)
 				{
 					return 10.5;
 				}
-				if (RadioConfiguration == CdmaRadioConfiguration.Rc2)
+				if (RadioConfiguration == CdmaRadioConfiguration.RC2)
 				{
 					return 4;
 				}
-				if (RadioConfiguration == CdmaRadioConfiguration.Rc3)
+				if (RadioConfiguration == CdmaRadioConfiguration.RC3)
 				{
 					return 19.4;
 				}
-				if (RadioConfiguration == CdmaRadioConfiguration.Rc4)
+				if (RadioConfiguration == CdmaRadioConfiguration.RC4)
 				{
 					return 10.4;
 				}
-				if (RadioConfiguration == CdmaRadioConfiguration.Rc5)
+				if (RadioConfiguration == CdmaRadioConfiguration.RC5)
 				{
 					return 13.8;
 				}

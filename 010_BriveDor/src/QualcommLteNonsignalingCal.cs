@@ -184,8 +184,8 @@ namespace BriveDor
                                             // Previous factors are read so the stored value is the
                                             // old factor plus this delta. With the stored 1.5 dB
                                             // and the -2.5 dB delta, the new factor is -1.0 dB.
-                                            rfCalTable.GetCalFactor(strModel, ZendaZa.SignalType.DIGITAL.ToString(), parameters.Band.ToString(), parameters.DownlinkChannel, ZendaZa.RfDirection.Downlink.ToString(), ref dlPrevLoss);
-                                            rfCalTable.GetCalFactor(strModel, ZendaZa.SignalType.DIGITAL.ToString(), parameters.Band.ToString(), parameters.UplinkChannel, ZendaZa.RfDirection.Uplink.ToString(), ref ulPrevLoss);
+                                            rfCalTable.GetCalFactor(strModel, ZendaZa.SignalType.LTE_FDD.ToString(), parameters.Band.ToString(), parameters.DownlinkChannel, ZendaZa.RfDirection.Downlink.ToString(), ref dlPrevLoss);
+                                            rfCalTable.GetCalFactor(strModel, ZendaZa.SignalType.LTE_FDD.ToString(), parameters.Band.ToString(), parameters.UplinkChannel, ZendaZa.RfDirection.Uplink.ToString(), ref ulPrevLoss);
 
                                             double dlCalValue = dlPrevLoss + dlLoss;
                                             double ulCalValue = ulPrevLoss + ulLoss;

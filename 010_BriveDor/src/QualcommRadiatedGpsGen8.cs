@@ -140,7 +140,7 @@ namespace BriveDor
             LoadCalFactorForCurrentChannel(parameters.Signal, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, ref unusedTxCalFactor);
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Uplink, unusedTxCalFactor);
 
-            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.None.ToString()); //Set to CW
+            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.CW.ToString()); //Set to CW
             RfSignalGenerator.IRfSignalGeneratorSetFrequency(parameters.Frequency + parameters.DownlinkFreqOffset);
 
             RfSignalGenerator.IRfSignalGeneratorSetRfOutputOff();

@@ -114,7 +114,7 @@ namespace BriveDor
         protected override void CustomInitialize()
         {
             Signal = SignalType.GPS;
-            Band = RfBand.SPECIAL_GPS;
+            Band = RfBand.GPS;
             // int.MinValue marks no real channel; GPS uses the fixed Frequency below.
             Channel = int.MinValue;
             Frequency = 1575.42; //In Mhz

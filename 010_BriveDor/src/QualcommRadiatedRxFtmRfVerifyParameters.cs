@@ -281,7 +281,7 @@ namespace BriveDor
 
             // The LTE and NR5G bandwidth settings are mutually exclusive. Only the one that
             // matches the signal type is shown, so the other cannot be edited by mistake.
-            if (SignalType == SignalType.LTE || SignalType == SignalType.LTE_TW)
+            if (SignalType == SignalType.LTE_FDD || SignalType == SignalType.LTE_TW)
             {
                 EnableParameter(Parameters.GetPropertyName(() => this.SignalBandwidth));
                 DisableParameter(Parameters.GetPropertyName(() => this.SignalBandwidth5G));

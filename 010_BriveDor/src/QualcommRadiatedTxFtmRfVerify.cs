@@ -274,7 +274,7 @@ namespace BriveDor
             rapc.Band = parameters.RfBand;
             rapc.Channel = Convert.ToUInt32(parameters.RxChannel);
             // Bandwidth is only added to the allocation request for LTE signals.
-            if (parameters.Signal == SignalType.LTE || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
             {
                 rapc.Bandwidth = parameters.SignalBandwidth; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
@@ -293,7 +293,7 @@ namespace BriveDor
             rapc.CarrierIndex = 0;
             rapc.Band = parameters.RfBand;
             rapc.Channel = Convert.ToUInt32(parameters.TxChannel);
-            if (parameters.Signal == SignalType.LTE || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
             {
                 rapc.Bandwidth = parameters.SignalBandwidth; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
@@ -341,7 +341,7 @@ namespace BriveDor
                 rcpc.ContinuousMode = ContinuousModeType.ContinuousModeFull; // Set continuous rx mode by default for WCDMA, C2K, DO and GSM
             }
 
-            if (parameters.Signal == SignalType.LTE || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
             {
                 // The LTE RadioConfig always uses 10 MHz, independent of the SignalBandwidth sent
                 // in the allocation request.
@@ -374,7 +374,7 @@ namespace BriveDor
                 rcpc.ContinuousMode = ContinuousModeType.ContinuousModeFull; // Set continuous rx mode by default for WCDMA, C2K, DO and GSM
             }
 
-            if (parameters.Signal == SignalType.LTE || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
             {
                 rcpc.Bandwidth = LteBandwidthType.LteBandwidth10MHz; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
@@ -459,7 +459,7 @@ namespace BriveDor
                 txPropertyCollection.TxCarrierIndex = RadioConfigCmd.Properties[1].TxCarrierIndex.Value;
                 txPropertyCollection.RfmDevice = RecommendedRadioAllocationTxProperties.RfmDevice;
                 txPropertyCollection.TxPower = txPowerLevel;
-                if (parameters.SignalType == SignalType.LTE || parameters.SignalType == SignalType.LTEMixedMode)
+                if (parameters.SignalType == SignalType.LTE_FDD || parameters.SignalType == SignalType.LTEMixedMode)
                 {
                     txPropertyCollection.LteTxWaveform = parameters.LteSignalWaveform;
                     txPropertyCollection.LteStartResourceBlock = parameters.ActiveResourceBlockStartIndex;

@@ -319,7 +319,7 @@ namespace BriveDor
             // Only user-defined parameters are toggled here. The three branches are mutually
             // exclusive, and the two checks after them are independent of each other and of the
             // branches.
-            if (SignalType == SignalType.LTE || 
+            if (SignalType == SignalType.LTE_FDD || 
                 SignalType == SignalType.LTE_2 )
             {
                 this.EnableParameter(Parameters.GetPropertyName(() => ActiveResourceBlockStartIndex));
@@ -351,7 +351,7 @@ namespace BriveDor
                 this.DisableParameter(Parameters.GetPropertyName(() => LteSignalWaveform));
             }
 
-            if (SignalType == SignalType.LTE ||
+            if (SignalType == SignalType.LTE_FDD ||
                 SignalType == SignalType.LTE_2 ||
                 SignalType == SignalType.TD_SCDMA)
             {

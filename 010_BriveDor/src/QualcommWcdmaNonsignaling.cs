@@ -896,8 +896,8 @@ namespace BriveDor
 
             if (testSetException != null)
             {
-                if ((testSetException.ErrorCode == TestSetErrorCode.BerException) ||
-                    (testSetException.ErrorCode == TestSetErrorCode.Timeout))
+                if ((testSetException.ErrorCode == TestSetErrorCode.LoopbackBerFailed) ||
+                    (testSetException.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorMeasurementHasTimedOut))
                 {
                     // Only the first execution is retried, by reconnecting. Later executions
                     // return false, so the failure is kept.

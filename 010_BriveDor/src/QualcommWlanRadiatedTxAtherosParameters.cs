@@ -211,34 +211,34 @@ namespace BriveDor
                 switch (WlanTxMode)
                 {
                     case QualcommCommands.WlanTlv.WlanModeType.CCK:
-                        return WlanStandardType.WIFI_802_DOT_11_b;
+                        return WlanStandardType.WLAN_80211_B;
 
                     case QualcommCommands.WlanTlv.WlanModeType.HT20:
                     case QualcommCommands.WlanTlv.WlanModeType.HT40:
                     case QualcommCommands.WlanTlv.WlanModeType.LEGACYOFDM:
-                        return WlanStandardType.WIFI_802_DOT_11_n;
+                        return WlanStandardType.WLAN_80211_N;
 
                     default:
                         // Any mode whose enum name contains "VHT" counts as 802.11ac, so new VHT
                         // members are picked up without changes here.
                         if (WlanTxMode.ToString().Contains("VHT"))
                         {
-                            return WlanStandardType.WIFI_802_DOT_11_ac;
+                            return WlanStandardType.WLAN_80211_AC;
                         }
 
                         // Non-VHT modes not listed above fall back to the band: 4.9 GHz gives a/j,
                         // 2.4 GHz gives g, and anything else gives n.
                         if (Band == RfBand.WLAN_80211_4_9G)
                         {
-                            return WlanStandardType.WIFI_802_DOT_11_a_j;
+                            return WlanStandardType.WLAN_80211_A;
                         }
-                        else if (Band == RfBand.WLAN_80211_2_4G)
+                        else if (Band == RfBand.WLAN_2_4GHZ)
                         {
-                            return WlanStandardType.WIFI_802_DOT_11_g;
+                            return WlanStandardType.WLAN_80211_G;
                         }
 
                         // Must be 5 GHz
-                        return WlanStandardType.WIFI_802_DOT_11_n;
+                        return WlanStandardType.WLAN_80211_N;
                 }
             }
             // The setter ignores any value; it is there so the value can take part in

@@ -326,7 +326,7 @@ namespace BriveDor
 
             // Only LossTable_8960 writes a five-field row. Every other format gets a six-field row
             // with a DUT path.
-            if (LossFormat == LossTableFormat.LossTable_8960)
+            if (LossFormat == LossTableFormat.Legacy)
             {
                 if (rfDirection == ZendaZa.RfDirection.Downlink)
                 {
@@ -410,7 +410,7 @@ namespace BriveDor
 
             Moto.Log.Info(METHOD_NAME, String.Format("Get CalFactor For Specified Tech And Band And Channel: product {0}, technology {1} ,band {2} and rfDirection {3} with Dut Tx/Rx Path {4} for channel {5} ", product, technology, band, rfDirection, dutTxOrRxPath, channel));
 
-            if (LossFormat == LossTableFormat.LossTable_8960)
+            if (LossFormat == LossTableFormat.Legacy)
             {
                 foreach (SortedList<string, string> line in csvFile)
                 {

@@ -49,13 +49,13 @@ namespace BriveDor
         /// The frequency band of the rainier system originating AWGN.
         /// </summary>
         // The downlink frequency band; must be named Band so we can pass these params to the IEquipment functions
-        public Pritatro.NexTestEquipment.TestSet.RfBand Band = RfBand.Unknown;
+        public Pritatro.NexTestEquipment.TestSet.RfBand Band = RfBand.NONE;
 
         /// <summary>
         /// The rainier system originating AWGN signal type.
         /// </summary>
         // The downlink signal type; must be named Signal so we can pass these params to the IEquipment functions
-        public ZendaZa.SignalType Signal = SignalType.Unknown;
+        public ZendaZa.SignalType Signal = SignalType.DO_NOT_CARE;
 
         /// <summary>
         /// The downlink channel of the rainier system.

@@ -30,7 +30,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingCdmaRxParameters();
-            parameters.Band = RfBand.BC1;
+            parameters.Band = RfBand.CELLULAR_BC2;
 
             //WriteParam test channel
             for (int i = 0; i < txTestChannels.Length; i++)

@@ -99,7 +99,7 @@ namespace BriveDor
                     //init the Rf object, do all the necessary steps by calling a C# package
                     parameters = new SamsungRadiatedCdmaRxParameters();
 
-                    parameters.Band = RfBand.CDMA_Band0;
+                    parameters.Band = RfBand.CELLULAR_BC0;
                     parameters.Channel = Convert.ToInt32(rxTestChannels[i]);
                     parameters.MeasureProcessRxSignal = p;
                     parameters.OperatingMode = RadiatedRxParameters.operatingMode.Test;

@@ -122,7 +122,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingCdmaRxParameters();
-            parameters.Band = RfBand.BC0;
+            parameters.Band = RfBand.CELLULAR_BC0;
 
             //WriteParam test channel
             for (int i = 0; i < txTestChannels.Length; i++)

@@ -151,7 +151,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingCdmaTxParameters();
-            parameters.Band = RfBand.BC0; 
+            parameters.Band = RfBand.CELLULAR_BC0; 
 
             //WriteParam test channel
             for (int i = 0; i < txTestChannels.Length; i++)

@@ -143,7 +143,7 @@ namespace BriveDor
                 // The frequency is taken from the paired uplink channel. The converted value is
                 // multiplied by 1000 and the int cast truncates toward zero, so 1950.5 becomes
                 // 1950500.
-                parameters.RxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.Uplink, out tmp_strAssignedPCS));
+                parameters.RxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.Uplink, out tmp_strAssignedPCS));
                 TestSpec mySpec_temp = new TestSpec();
                 // A 0..0 status limit means the step's own pass check accepts only a status of 0,
                 // matching the m_result != 0 failure test below.
@@ -200,14 +200,14 @@ namespace BriveDor
             // A new parameters object is created on every run, so no flags or channels carry over
             // from an earlier run.
             parameters = new SamsungNonsignalingLteRxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_1;
+            parameters.Band = RfBand.LTE_BC1;
             // Uplink frequencies are written under keys built as "TXFreq0" plus the index: index 0
             // gives TXFreq00 and index 10 gives TXFreq010. Entries for higher indexes left by a
             // longer earlier list are not removed.
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
@@ -216,7 +216,7 @@ namespace BriveDor
                 string tmp_Unit = string.Empty;
                 // Downlink channels are converted with the downlink direction and stored under the
                 // RXFreq0 keys, in the same units as the uplink keys.
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -241,18 +241,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 1200, 1949 };
             }
             parameters = new SamsungNonsignalingLteRxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_3;
+            parameters.Band = RfBand.LTE_BC3;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -273,18 +273,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 1950, 2399 };
             }
             parameters = new SamsungNonsignalingLteRxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_4;
+            parameters.Band = RfBand.LTE_BC4;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -305,18 +305,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 2400, 2649 };
             }
             parameters = new SamsungNonsignalingLteRxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_5;
+            parameters.Band = RfBand.LTE_BC5;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -340,18 +340,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 5230 };
             }
             parameters = new SamsungNonsignalingLteRxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_13;
+            parameters.Band = RfBand.LTE_BC13;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND13_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND13_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -378,7 +378,7 @@ namespace BriveDor
                 rxTestChannels = new int[] { 37750, 38249 };
             }
             parameters = new SamsungNonsignalingLteRxParameters();
-            parameters.Band = RfBand.E_UTRA_TDD_BAND_38;
+            parameters.Band = RfBand.LTE_BC38;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;

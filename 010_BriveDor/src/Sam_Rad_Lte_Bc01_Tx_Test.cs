@@ -113,7 +113,7 @@ namespace BriveDor
                 string tmp_strAssignedPCS = string.Empty;
                 // The frequency is the uplink conversion multiplied by 1000 and truncated by the
                 // int cast, so 1950.5 becomes 1950500.
-                parameters.TxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.Uplink, out tmp_strAssignedPCS));
+                parameters.TxFrequence = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), parameters.TxChannel, RfDirection.Uplink, out tmp_strAssignedPCS));
                 TestSpec mySpec_temp = new TestSpec();
                 // A 0..0 status limit accepts only status 0, matching the m_result != 0 failure
                 // test below.
@@ -194,20 +194,20 @@ namespace BriveDor
                 rxTestChannels = new int[] { 50, 550 };
             }
             parameters = new SamsungNonsignalingLteTxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_1;
+            parameters.Band = RfBand.LTE_BC1;
             // Keys are "TXFreq0" and "RXFreq0" plus the index, giving TXFreq00, TXFreq01 and so
             // on. Higher-index keys from a longer earlier list stay in the file.
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND1_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -233,18 +233,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 1200, 1949 };
             }
             parameters = new SamsungNonsignalingLteTxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_3;
+            parameters.Band = RfBand.LTE_BC3;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND3_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -267,18 +267,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 1950, 2399 };
             }
             parameters = new SamsungNonsignalingLteTxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_4;
+            parameters.Band = RfBand.LTE_BC4;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND4_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
@@ -301,18 +301,18 @@ namespace BriveDor
                 rxTestChannels = new int[] { 2400, 2649 };
             }
             parameters = new SamsungNonsignalingLteTxParameters();
-            parameters.Band = RfBand.E_UTRA_FDD_BAND_5;
+            parameters.Band = RfBand.LTE_BC5;
             for (int i = 0; i < txTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), txTestChannels[i], RfDirection.Uplink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "TXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
 
             for (int i = 0; i < rxTestChannels.Length; i++)
             {
                 string tmp_Unit = string.Empty;
-                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.E_UTRA).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
+                int freq = (int)(1000 * Conversion.ChannelToFrequency((SignalType.LTE_FDD).ToString(), parameters.Band.ToString(), rxTestChannels[i], RfDirection.Downlink, out tmp_Unit));
                 Testapplication_NSFT.WritePrivateProfileString("LTE_BAND5_TEST_PARAM", "RXFreq0" + i, freq.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }

@@ -43,7 +43,7 @@ namespace BriveDor
             // earlier run.
             parameters = new SamsungNonsignalingLteTxParameters();
 
-            parameters.Band = RfBand.LTE_Band13;  //Sets the band we are testing
+            parameters.Band = RfBand.LTE_BC13;  //Sets the band we are testing
 
             for (int i = 0; i < txTestChannels.Length; i++)
             {

@@ -41,7 +41,7 @@ namespace BriveDor
 
             parameters = new SamsungNonsignalingLteTxParameters();
 
-            parameters.Band = RfBand.LTE_Band38;  //Sets the band we are testing
+            parameters.Band = RfBand.LTE_BC38;  //Sets the band we are testing
 
             for (int i = 0; i < txTestChannels.Length; i++)
             {

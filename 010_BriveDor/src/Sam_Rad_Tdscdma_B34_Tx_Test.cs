@@ -48,7 +48,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingTdscdmaTxParameters();
-            parameters.Band = RfBand.TDSCDMA_B34;
+            parameters.Band = RfBand.TDSCDMA_BC34;
             string TestResult;
             // The receive step writes the same keys to this same section.
             string ResultPath = Path.Combine(Testapplication_NSFT.ParamFilepath, "tdscdma_final_param.txt");

@@ -30,7 +30,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingWcdmaRxParameters();
-            parameters.Band = RfBand.BAND_II;
+            parameters.Band = RfBand.WCDMA_BC2;
 
             //WriteParam test channel
             for (int i = 0; i < txTestChannels.Length; i++)

@@ -99,7 +99,7 @@ namespace BriveDor
 
      
                     this.parameters = new SamsungRadiatedWCDMARxParameters();
-                    this.parameters.Band = RfBand.SC__Band_IIA_B2;
+                    this.parameters.Band = RfBand.WCDMA_BC2;
                     // Only the downlink channels are measured here; the uplink channel list is
                     // read but not used by this step.
                     this.parameters.Channel = Convert.ToInt32(this.rxTestChannels[i]);
@@ -203,7 +203,7 @@ namespace BriveDor
 
                    //1.Cal Factor  (MODEL,BAND,DIRECTION,CHANNEL by CAL table, we need distingus uplink vs downlink)
                    calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
-                                                                                                                                                 SignalType.Wcdma_2100_Downlink.ToString(),
+                                                                                                                                                 SignalType.WCDMA.ToString(),
                                                                                                                                                  parameters.Band.ToString(),
                                                                                                                                                  RfDirection.Downlink,
                                                                                                                                                  parameters.Channel.ToString());
@@ -262,7 +262,7 @@ namespace BriveDor
 
                 //1.Cal Factor  (MODEL,BAND,DIRECTION,CHANNEL by CAL table, we need distingus uplink vs downlink)
                 calTableData = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model,
-                                                                                                         SignalType.Wcdma_2100_Downlink.ToString(),
+                                                                                                         SignalType.WCDMA.ToString(),
                                                                                                          parameters.Band.ToString(),
                                                                                                          RfDirection.Downlink,
                                                                                                          parameters.Channel.ToString());

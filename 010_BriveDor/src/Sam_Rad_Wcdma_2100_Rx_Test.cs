@@ -151,7 +151,7 @@ namespace BriveDor
 
             // A new parameter object on every run, so flags from an earlier run do not carry over.
             parameters = new SamsungNonsignalingWcdmaRxParameters();
-            parameters.Band = RfBand.BAND_I;
+            parameters.Band = RfBand.WCDMA_BC1;
 
             //WriteParam test channel
             for (int i = 0; i < txTestChannels.Length; i++)

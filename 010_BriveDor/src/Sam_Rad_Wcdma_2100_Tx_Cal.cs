@@ -89,7 +89,7 @@ namespace BriveDor
                     //init the Rf object, do all the necessary steps by calling a C# package
                     parameters = new QuavilorRadiatedWCDMATxParameters();
                     parameters.Signal = SignalType.WCDMA;
-                    parameters.Band = RfBand.WCDMA_Band1;
+                    parameters.Band = RfBand.WCDMA_BC1;
                     parameters.Channel = Convert.ToInt32(txTestChannels[i]);
                     parameters.TxChannel = Convert.ToInt32(txTestChannels[i]);
                     parameters.MeasureProcessTxPower = p;

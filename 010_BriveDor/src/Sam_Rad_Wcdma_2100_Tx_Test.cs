@@ -183,9 +183,7 @@ namespace BriveDor
 
             parameters = new SamsungNonsignalingWcdmaTxParameters();
 
-            // This band value is set whatever the channels are, while the profile section written
-            // below is named HSPA_BAND1.
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_FDD_V__II_850_CLR;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1;
 
             for (int i = 0; i < txTestChannels.Length; i++)
             {
@@ -211,7 +209,7 @@ namespace BriveDor
             double BER = double.NaN;
             // Default -106.7, stored under the BER_Level key. The (double) cast needs a boxed
             // double.
-            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_FDD_V__II_850_CLR + "_DownlinkPowerForMeasurements", "-106.7");
+            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5 + "_DownlinkPowerForMeasurements", "-106.7");
 
             Testapplication_NSFT.WritePrivateProfileString("HSPA_BAND1_TEST_PARAM", "BER_Level", BER + "",
                         System.IO.Path.Combine(Testapplication_NSFT.ParamFilepath, @"hspa_final_param.txt"));
@@ -243,7 +241,7 @@ namespace BriveDor
 
             parameters = new SamsungNonsignalingWcdmaTxParameters();
 
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_FDD_V__II_850_CLR;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1;
 
             for (int i = 0; i < txTestChannels.Length; i++)
             {
@@ -263,7 +261,7 @@ namespace BriveDor
                         System.IO.Path.Combine(Testapplication_NSFT.ParamFilepath, @"hspa_final_param.txt"));
 
             double BER = double.NaN;
-            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_FDD_V__II_850_CLR + "_DownlinkPowerForMeasurements", "-106.7");
+            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5 + "_DownlinkPowerForMeasurements", "-106.7");
 
 
             Testapplication_NSFT.WritePrivateProfileString("HSPA_BAND1_TEST_PARAM", "BER_Level", BER + "",

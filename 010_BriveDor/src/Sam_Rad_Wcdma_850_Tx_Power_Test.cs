@@ -39,7 +39,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingWcdmaTxParameters();
-            parameters.Band = RfBand.HSPA_850;
+            parameters.Band = RfBand.WCDMA_BC5;
             string TestResult;
             // The 1900 and 900 steps write to this same file, each to its own section.
             string ResultPath = Path.Combine(Testapplication_NSFT.ParamFilepath, "hspa_final_param.txt");

@@ -30,7 +30,7 @@ namespace BriveDor
             }
 
             parameters = new SamsungNonsignalingWcdmaRxParameters();
-            parameters.Band = RfBand.BAND_VIII;
+            parameters.Band = RfBand.WCDMA_BC8;
 
             //WriteParam test channel
             for (int i = 0; i < txTestChannels.Length; i++)

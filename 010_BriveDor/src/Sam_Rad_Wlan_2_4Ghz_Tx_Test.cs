@@ -22,8 +22,8 @@ namespace BriveDor
         /// <summary>
         /// This technology value is used as the key for the cal table lookup.
         /// </summary>
-        protected SignalType technology = SignalType.WLAN_5GHZ;
-        protected RfBand wlanBand = RfBand.NS_802_11__Band_2_4GHz;
+        protected SignalType technology = SignalType.WLAN;
+        protected RfBand wlanBand = RfBand.WLAN_2_4GHZ;
 
         private string TAG
         {

@@ -19,8 +19,8 @@ namespace BriveDor
         protected ICitUser citUser;
         protected SamsungRadiatedWlanTxParameters wlanTxTestParameters;
 
-        protected SignalType technology = SignalType.WLAN_5GHZ;
-        protected RfBand wlanBand = RfBand.NS_802_11__Band_5_0GHz;
+        protected SignalType technology = SignalType.WLAN;
+        protected RfBand wlanBand = RfBand.WLAN_5GHZ;
 
         private string TAG
         {

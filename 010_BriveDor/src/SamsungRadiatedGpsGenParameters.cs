@@ -23,7 +23,7 @@ namespace BriveDor
         /// <summary>
         /// Defaults to 0.1 MHz.
         /// </summary>
-        [TestParameter("DOWNLINK_FREQUENCY_OFFSET", "Mhz", "0.1", false, true, true, "", "", "Downlink frequency offset from 1595.42", SpecGroup.DEFAULT)]
+        [TestParameter("DOWNLINK_FREQUENCY_OFFSET", "Mhz", "0.1", false, true, true, "", "", "Downlink frequency offset from 1595.42", SpecGroup.None)]
         public double DownlinkFreqOffset { get; set; }
 
         /// <summary>
@@ -36,7 +36,7 @@ namespace BriveDor
         */
         #region Parameter declarations
 
-        [TestParameter("DELAY_BETWEEN_WRITE_AND_READ", "msec", "0", false, true, true, "", "", "Delay between write and read.", SpecGroup.DEFAULT)]
+        [TestParameter("DELAY_BETWEEN_WRITE_AND_READ", "msec", "0", false, true, true, "", "", "Delay between write and read.", SpecGroup.None)]
 
         public int DelayBetweenWriteAndRead { get; set; }
 
@@ -59,11 +59,11 @@ namespace BriveDor
 
         /*************** Frequency Measurement **********************/
 
-        [TestParameter("RX_FREQUENCY_OFFSET", "kHz", "", false, true, true, "", "", "RX Frequency Offset Measure Process", SpecGroup.DEFAULT)]
+        [TestParameter("RX_FREQUENCY_OFFSET", "kHz", "", false, true, true, "", "", "RX Frequency Offset Measure Process", SpecGroup.None)]
         public MeasureProcessParameters MeasureProcessRxFreq { get; set; }
 
         /************* Measured Rx Power*****************************/
-        [TestParameter("SIGNAL_LEVEL", "dB", "", false, true, true, "", "", "Rx signal level measure parameters.", SpecGroup.DEFAULT)]
+        [TestParameter("SIGNAL_LEVEL", "dB", "", false, true, true, "", "", "Rx signal level measure parameters.", SpecGroup.None)]
         public new MeasureProcessParameters MeasureProcessRxSignal
         {
             // "new" hides the base property only to attach this class's attribute; get and set
@@ -111,7 +111,7 @@ namespace BriveDor
             // Signal and band are fixed here rather than exposed as parameters, so every instance
             // describes the same GPS L1 setup.
             Signal = SignalType.Gps_Gen;
-            Band = RfBand.GPSL1;
+            Band = RfBand.GPS;
             // The channel is set to int.MinValue instead of a real channel number; the test is
             // placed by Frequency.
             Channel = int.MinValue;

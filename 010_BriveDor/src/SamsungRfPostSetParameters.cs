@@ -84,14 +84,14 @@ namespace BriveDor
                 {
                     // The first loop iteration returns, so the band range itself never changes the
                     // result.
-                    for (RfBand currentBand = RfBand.GSM850; currentBand <= RfBand.P1900; currentBand++)
+                    for (RfBand currentBand = RfBand.GSM_850; currentBand <= RfBand.GSM_1900; currentBand++)
                     {
                         return true;
                     }
                 }
                 else if (Signal == SMTM_SHARP_DEMO.RAT.HSPA)
                 {
-                    for (RfBand currentBand = RfBand.P5; currentBand <= RfBand.P9; currentBand++)
+                    for (RfBand currentBand = RfBand.WCDMA_BC5; currentBand <= RfBand.WCDMA_BC8; currentBand++)
                     {
                         return true;
                     }
@@ -100,36 +100,36 @@ namespace BriveDor
                 {
                     // Only the first LTE loop is ever reached, because it returns on its first
                     // iteration.
-                    for (RfBand currentBand = RfBand.B1; currentBand <= RfBand.B40; currentBand++)
+                    for (RfBand currentBand = RfBand.LTE_BC1; currentBand <= RfBand.LTE_BC40; currentBand++)
                     {
                         return true;
                     }
 
-                    for (RfBand currentBand = RfBand.B46; currentBand <= RfBand.B48; currentBand++)
+                    for (RfBand currentBand = RfBand.LTE_BC46; currentBand <= RfBand.LTE_BC48; currentBand++)
                     {
                         return true;
                     }
 
-                    for (RfBand currentBand = RfBand.B51; currentBand <= RfBand.B56; currentBand++)
+                    for (RfBand currentBand = RfBand.LTE_BC51; currentBand <= RfBand.LTE_BC56; currentBand++)
                     {
                         return true;
                     }
 
-                    for (RfBand currentBand = RfBand.B61; currentBand <= RfBand.B65; currentBand++)
+                    for (RfBand currentBand = RfBand.LTE_BC61; currentBand <= RfBand.LTE_BC65; currentBand++)
                     {
                         return true;
                     }
                 }
                 else if (Signal == SMTM_SHARP_DEMO.RAT.CDMA)
                 {
-                    for (RfBand currentBand = RfBand.CDMA800; currentBand <= RfBand.CDMA2000; currentBand++)
+                    for (RfBand currentBand = RfBand.CELLULAR_BC0; currentBand <= RfBand.CELLULAR_BC10; currentBand++)
                     {
                         return true;
                     }
                 }
                 else if (Signal == SMTM_SHARP_DEMO.RAT.TDSCDMA)
                 {
-                    for (RfBand currentBand = RfBand.P2600; currentBand <= RfBand.P1400T; currentBand++)
+                    for (RfBand currentBand = RfBand.TDSCDMA_BC34; currentBand <= RfBand.TDSCDMA_BC40; currentBand++)
                     {
                         return true;
                     }

@@ -29,10 +29,10 @@ namespace BriveDor
             var config = new SetRfPathParameters();
             config.RxRfPath = "UUT_RF_CONN1_TO_TESTSET_MAIN_RF";
             config.RxRfPathType = Pritatro.NexTestEquipment.TestSet.RfPathType.Dedicated;
-            config.RxRfPort = ZendaZa.RxRfPort.RF_1;
+            config.RxRfPort = ZendaZa.RxRfPort.RF_IO_1;
             config.TxRfPath = "UUT_RF_CONN1_TO_TESTSET_MAIN_RF";
             config.TxRfPathType = Pritatro.NexTestEquipment.TestSet.RfPathType.Dedicated;
-            config.TxRfPort = ZendaZa.TxRfPort.RF_1;
+            config.TxRfPort = ZendaZa.TxRfPort.RF_IO_1;
             #endregion
 
             //-----------------------------------

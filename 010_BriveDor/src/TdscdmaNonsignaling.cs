@@ -143,7 +143,7 @@ namespace BriveDor
 
                 // configure test set 
                 RfSignalGenerator.IRfSignalGeneratorSetSignalType(((SignalType)BaseSignalType).ToString());
-                RfSignalGenerator.IRfSignalGeneratorSetWaveform(Modulation.TD_SCDMA.ToString(), arbFile);
+                RfSignalGenerator.IRfSignalGeneratorSetWaveform(Modulation.ARB.ToString(), arbFile);
                 RfSignalGenerator.IRfSignalGeneratorSetBand(be.Band.ToString(), rfCalFactorRx, rfCalFactorTx);
                 RfSignalGenerator.IRfSignalGeneratorSetChannel((int)be.DownlinkChannel);
                 RfSignalGenerator.IRfSignalGeneratorSetPowerControlStepSize(be.PowerControlStepSize.ToString());
@@ -158,7 +158,7 @@ namespace BriveDor
                 RfSignalAnalyzer.IRfSignalAnalyzerSetChannel((int)be.UplinkChannel);
                 RfSignalAnalyzer.IRfSignalAnalyzerSetTdscdmaConfiguration(be.UplinkTimeslot.ToString(), be.DuplexSwitchPointTimeslot.ToString());
                 RfSignalAnalyzer.IRfSignalAnalyzerSetExpectedPower(be.ExpectedUplinkMobilePower);
-                RfSignalAnalyzer.IRfSignalAnalyzerSetMeasurementCoordination(((MeasurementCoordinationType)MeasurementCoordinationType.Continuous).ToString());
+                RfSignalAnalyzer.IRfSignalAnalyzerSetMeasurementCoordination(((MeasurementCoordinationType)MeasurementCoordinationType.Asynchronous).ToString());
 
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "Connect", "Set up test set for connection completed.", TraceEventType.Stop);
             }

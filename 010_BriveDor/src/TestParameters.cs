@@ -3113,7 +3113,7 @@ namespace BriveDor
         public void InitializeForTesting()
         {
             string errorMessage;
-            if (AreAllParameterValuesValid(out errorMessage, ValidParmeterCheck.FullCheck) != ParametersValid.Yes)
+            if (AreAllParameterValuesValid(out errorMessage, ValidParmeterCheck.Refresh) != ParametersValid.Yes)
             {
                 throw new TestApplicationException(TestAppErrorCode.ErrorGettingTestParametersFromDataSource,
                     string.Format("Test '{0}' has invalid parameters: {1}", TestName, errorMessage), TraceEventType.Critical);

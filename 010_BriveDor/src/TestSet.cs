@@ -660,7 +660,7 @@ namespace BriveDor
             rfSigAnlzStateBandwidth = Double.NaN;
             rfSigAnlzStateFrequency = Double.NaN;
             rfSigAnlzStateExpectedPower = Double.NaN;
-            rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.None;
+            rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.Asynchronous;
             rfSigAnlzStateModulation = default(Modulation);
             rfSigGenStateModulation = default(Modulation);
             // The -1 enum casts give values that are not defined members, so any comparison
@@ -719,7 +719,7 @@ namespace BriveDor
             CdmaTrafficChannelWalshCode = Int32.MinValue;
             CdmaOcnsChannel = Int32.MinValue;
             RfOutputAmplitude = Double.MinValue;
-            AwgnRfOutputState = RfOutputState.OFF;
+            AwgnRfOutputState = RfOutputState.Off;
             AwgnRfOutputAmplitude = Double.MinValue;
             CdmaEsn = string.Empty;
             rfSigAnlzStateSignalType = (SignalType) 0xFFFF;
@@ -728,14 +728,14 @@ namespace BriveDor
             // not NaN. Code that tests these fields with double.IsNaN will not see them as unset.
             rfSigAnlzStateBandwidth = Double.MinValue;
             rfSigAnlzStateFrequency = Double.MinValue;
-            rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.None;
+            rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.Asynchronous;
             rfSigAnlzStateExpectedPower = Double.MinValue;
             rfSigAnlzStateModulation = default(Modulation);
             rfSigGenStateActiveArbWaveform = null;
             // The generator's output state is reset to OFF and not left unknown. A driver that
             // skips redundant writes by checking the cached state will not send an OFF command
             // right after a reset.
-            rfSigGenStateRfOutputState = RfOutputState.OFF;
+            rfSigGenStateRfOutputState = RfOutputState.Off;
             // The resource block count ends at 0, not Int32.MinValue, after a reset.
             rfSigAnlzStateLteUpLinkNumberOfActiveResourceBlocks = 0;
             rfSigAnlzStateLteTddUplinkDownlinkConfig = (LteTddUplinkDownlinkConfiguration) (-1);
@@ -878,7 +878,7 @@ namespace BriveDor
         {
             // Only these two signal types count as CDMA here. Other multimode types whose names
             // mention CDMA, such as MultimodeCdmaEvdo or MultimodeLteCdma, return false.
-            if (signalType == SignalType.Jcdma || signalType == SignalType.MultimodeJcdmaGsmEdge)
+            if (signalType == SignalType.CDMA || signalType == SignalType.MultimodeJcdmaGsmEdge)
             {
                 return true;
             }
@@ -936,7 +936,7 @@ namespace BriveDor
         /// </summary>
         protected bool DoesSignalTypeHaveLte(SignalType signalType)
         {
-            if (signalType == SignalType.Lte || signalType == SignalType.MultimodeLteCdma)
+            if (signalType == SignalType.LTE_FDD || signalType == SignalType.MultimodeLteCdma)
             {
                 return true;
             }
@@ -979,7 +979,7 @@ namespace BriveDor
         {
             // This list includes the N4010 CDMA/GNSS type and Cgps as well as the generic GNSS
             // types.
-            if (signalType == SignalType.Gnss || signalType == SignalType.MultimodeCdmaGnss || signalType == SignalType.MultimodeCdmaEvdoGnss || signalType == SignalType.N4010CdmaGnss || signalType == SignalType.Cgps)
+            if (signalType == SignalType.GPS || signalType == SignalType.MultimodeCdmaGnss || signalType == SignalType.MultimodeCdmaEvdoGnss || signalType == SignalType.N4010CdmaGnss || signalType == SignalType.GPS)
             {
                 return true;
             }
@@ -1047,7 +1047,7 @@ namespace BriveDor
         protected Modulation ToModulation(string modulationStringToConvert)
         {
             // Convert the modulation string to a Modulation enumeration value
-            Modulation modulationToConvert = Modulation.UNSPECIFIED;
+            Modulation modulationToConvert = Modulation.CW;
 
             try
             {
@@ -1095,7 +1095,7 @@ namespace BriveDor
         public virtual ZendaZa.RxRfPort IRfSignalGeneratorGetPrimaryRfPort()
         {
             // RFIO is the default port reported by any driver that does not override this.
-            return ZendaZa.RxRfPort.RFIO;
+            return ZendaZa.RxRfPort.RF_IO_1;
         }
 
         /// <summary>

@@ -890,7 +890,7 @@ namespace BriveDor
             // misc integer
             int integrityValue = 0;
             // signal integrity
-            TestSetErrorCode integrityError = TestSetErrorCode.NO_ERROR;
+            TestSetErrorCode integrityError = TestSetErrorCode.NoError;
             // normal loop exit condition
             bool measurementLoopCompleted = false;
             // when an integrity exception is encountered
@@ -944,7 +944,7 @@ namespace BriveDor
                 if (action == MeasureAction.Initiate || action == MeasureAction.Setup || action == MeasureAction.Read)
                 {
                     // configure test set and initiate measurement
-                    integrityError = TestSetErrorCode.NO_ERROR;
+                    integrityError = TestSetErrorCode.NoError;
 
                     SetupWcdmaMeasurements();
 
@@ -972,7 +972,7 @@ namespace BriveDor
                     fetchTimer.Start();
 
                     while ((respStackIndex < respStackCount) && (fetchTimer.ElapsedMilliseconds < 15000) &&
-                        (integrityError == TestSetErrorCode.NO_ERROR))
+                        (integrityError == TestSetErrorCode.NoError))
                     {
                         // The return value is ignored. On a timeout, doneInitStatus holds the last
                         // response, which may match none of the branches below, and the outer 15 s
@@ -989,7 +989,7 @@ namespace BriveDor
 
                             integrityError = CheckSignalIntegrity(integrityValue, false, out miscString);
 
-                            if (integrityError == TestSetErrorCode.NO_ERROR)
+                            if (integrityError == TestSetErrorCode.NoError)
                             {
                                 ((SignalQualityResults)stats).CarrierChannelPower = ParseValueFromList(measureResult, 1);
                             }
@@ -1013,7 +1013,7 @@ namespace BriveDor
 
                             integrityError = CheckSignalIntegrity(integrityValue, false, out miscString);
 
-                            if (integrityError == TestSetErrorCode.NO_ERROR)
+                            if (integrityError == TestSetErrorCode.NoError)
                             {
                                 stats.RmsEvm = ParseValueFromList(measureResult, 1);
                                 // Peak EVM reads the same field as RMS EVM (index 1), so both are
@@ -1035,7 +1035,7 @@ namespace BriveDor
 
                             integrityError = CheckSignalIntegrity(integrityValue, false, out miscString);
 
-                            if (integrityError == TestSetErrorCode.NO_ERROR)
+                            if (integrityError == TestSetErrorCode.NoError)
                             {
                                 // The two lists are interleaved in the response: fields 1 and 3
                                 // are the lower channels, and fields 2 and 4 are the upper
@@ -1052,15 +1052,15 @@ namespace BriveDor
 
                         else if (doneInitStatus.Contains("NONE") == true)
                         {
-                            throw new TestSetException(TestSetErrorCode.INSTRUMENT_WCDMA_SIGNAL_QUALITY_INVALID, "WCDMA signal quality measurement failed because measurement response from fetch command indicates no measurement ran.", TraceEventType.Error);
+                            throw new TestSetException(TestSetErrorCode.MeasureWcdmaSignalQualityFailed, "WCDMA signal quality measurement failed because measurement response from fetch command indicates no measurement ran.", TraceEventType.Error);
                         }
                     }
                 }
 
                 // if over/under driving signal, try again with reduced/increased expected power
 
-                if (((integrityError == TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MIN_POWER_SIGNAL_IS_TOO_HIGH) ||
-                    (integrityError == TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MAX_POWER_SIGNAL_IS_TOO_LOW))
+                if (((integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven) ||
+                    (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven))
                     && measurementLoopCount <= measurementLoopCountMax)
                 {
                     // overdrive detected, adjust and retry
@@ -1595,7 +1595,7 @@ namespace BriveDor
             string respondData = "";
             string respond = "";
             int integrity = 0;
-            TestSetErrorCode errorCode = TestSetErrorCode.NO_ERROR;
+            TestSetErrorCode errorCode = TestSetErrorCode.NoError;
             bool fetchSuccess = false;
             int tryTime = 0;
             // Cap on extra measurement passes: tryTime runs 0..7 inclusive because the test is
@@ -1631,7 +1631,7 @@ namespace BriveDor
             {
                 if (action == MeasureAction.Initiate || action == MeasureAction.Setup || action == MeasureAction.Read)
                 {
-                    errorCode = TestSetErrorCode.NO_ERROR;
+                    errorCode = TestSetErrorCode.NoError;
                     Write(command);
                     ReadOPC();
                 }
@@ -1651,7 +1651,7 @@ namespace BriveDor
                     // name. The loop stops when every requested measurement has been fetched,
                     // after 15 s, or on the first bad integrity value, which then drives the retry
                     // logic below.
-                    while (tryCount < tryCounts && integrityTime.ElapsedMilliseconds < 15000 && errorCode == TestSetErrorCode.NO_ERROR)
+                    while (tryCount < tryCounts && integrityTime.ElapsedMilliseconds < 15000 && errorCode == TestSetErrorCode.NoError)
                     {
                         readResult = Read("INIT:DONE?");
 
@@ -1662,7 +1662,7 @@ namespace BriveDor
                             integrity = (int)ParseValueFromList(respondData, 0);
                             errorCode = CheckSignalIntegrity(integrity, false, out respond);
 
-                            if (errorCode == TestSetErrorCode.NO_ERROR)
+                            if (errorCode == TestSetErrorCode.NoError)
                                 cdmaSignalQuality.CarrierChannelPower = ParseValueFromList(respondData, 1);
                             else
                                 measuredPower = ParseValueFromList(respondData, 1);
@@ -1674,7 +1674,7 @@ namespace BriveDor
                             integrity = (int)ParseValueFromList(respondData, 0);
                             errorCode = CheckSignalIntegrity(integrity, false, out respond);
 
-                            if (errorCode == TestSetErrorCode.NO_ERROR)
+                            if (errorCode == TestSetErrorCode.NoError)
                             {
                                 cdmaSignalQuality.WaveformQuality = ParseValueFromList(respondData, 1);
                                 // WQU returns rho as a fraction. Scaling by 100 reports it in
@@ -1694,7 +1694,7 @@ namespace BriveDor
                             integrity = (int)ParseValueFromList(respondData, 0);
                             errorCode = CheckSignalIntegrity(integrity, false, out respond);
 
-                            if (errorCode == TestSetErrorCode.NO_ERROR)
+                            if (errorCode == TestSetErrorCode.NoError)
                             {
                                 cdmaSignalQuality.SplatterLowSide = ParseValueFromList(respondData, 2);
                                 cdmaSignalQuality.SplatterHighSide = ParseValueFromList(respondData, 3);
@@ -1702,13 +1702,13 @@ namespace BriveDor
                         }
                         else if (readResult.Contains("NONE") == true && tryCount < tryCounts)
                         {
-                            throw new TestSetException(TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_INVALID, "CDMA signal quality measurement failed because measurement response from fetch command indicates no measurement ran.", TraceEventType.Error);
+                            throw new TestSetException(TestSetErrorCode.MeasureCdmaSignalQualityFailed, "CDMA signal quality measurement failed because measurement response from fetch command indicates no measurement ran.", TraceEventType.Error);
                         }
                     }
                 }
                 //start of over-load case
-                if (((errorCode == TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MIN_POWER_SIGNAL_IS_TOO_HIGH) ||
-                        (errorCode == TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MAX_POWER_SIGNAL_IS_TOO_LOW))
+                if (((errorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven) ||
+                        (errorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven))
                         && tryTime <= failTryTime) //overload
                 {
                     AdjustExpectedPower(errorCode, measuredPower, tryTime, failTryTime);
@@ -1716,7 +1716,7 @@ namespace BriveDor
                     action = MeasureAction.Read;
                 }
                 //start of noisy signal case
-                else if (errorCode == TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_SIGNAL_TOO_NOISY && tryTime <= failTryTime)
+                else if (errorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalTooNoisy && tryTime <= failTryTime)
                 {
                     ++tryTime;
                     action = MeasureAction.Read;
@@ -1735,101 +1735,101 @@ namespace BriveDor
 
         private TestSetErrorCode CheckSignalIntegrity(int integrity, bool throwExceptionOnFail, out string errorMessage)
         {
-            TestSetErrorCode errorCode = TestSetErrorCode.NO_ERROR;
+            TestSetErrorCode errorCode = TestSetErrorCode.NoError;
             errorMessage = string.Empty;
             if (integrity == 1)
             {
                 errorMessage = "Measurement signal integrity error: No Result Available which indicates that there is no measurement result and returns NAN (not a number).";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_NO_RESULT_AVAILABLE;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorNoResultsAvailable;
             }
             else if (integrity == 2)
             {
                 errorMessage = "Measurement signal integrity error: Measurement has timed out.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_TIMEOUT;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorMeasurementHasTimedOut;
             }
             else if (integrity == 3)
             {
                 errorMessage = "Measurement signal integrity error: Hardware not installed which indicates that a piece of hardware is not installed in the test set, or the hardware has failed in a way which leads the instrument controller to believe it isn't installed.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_HARDWARE_NOT_INSTALLED;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorHardwareNotInstalledForMeasurement;
             }
             else if (integrity == 4)
             {
                 errorMessage = "Measurement signal integrity error: Hardware error which indicates that a hardware failure has occurred. These include failures such as a phase lock loop out-of-lock, defective DSP samplers, or power detectors that can not be calibrated";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_HARDWARE_ERROR;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorHardwareError;
             }
             else if (integrity == 5)
             {
                 errorMessage = "Measurement signal integrity error: Signal is over-driven.  Expected power is set to ";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MIN_POWER_SIGNAL_IS_TOO_HIGH;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven;
             }
             else if (integrity == 6)
             {
                 errorMessage = "Measurement signal integrity error: Signal is under-driven.  Expected power is set to ";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MAX_POWER_SIGNAL_IS_TOO_LOW;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven;
             }
             else if (integrity == 7)
             {
                 errorMessage = "Measurement signal integrity error: Burst short which indicates that the burst duration is too short, or part of the burst was not sampled due to improper triggering.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_BURST_TOO_SHORT;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorBurstShort;
             }
             else if (integrity == 10)
             {
                 errorMessage = "Measurement signal integrity error: No measurement results available because signal is too noisy.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_SIGNAL_TOO_NOISY;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorSignalTooNoisy;
             }
             else if (integrity == 11)
             {
                 errorMessage = "Measurement signal integrity error: No measurement results available, because test set could not synchronize to the RF input signal.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_SYNC_MODE_INCORRECT;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorSyncError;
             }
             else if (integrity == 17)
             {
                 errorMessage = "Measurement signal integrity error: can not correlate which indicates that the test sets internally generated reference signal does not correlate with the received signal.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_UNABLE_TO_CORRELATE;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorCannotCorrelateWithReceivedSignal;
             }
             else if (integrity == 18)
             {
                 errorMessage = "Measurement signal integrity error: No measurement results available because signal frequency is out of range.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_UNSUPPORTED_FREQUENCY;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorFrequencyOutOfRange;
             }
             else if (integrity == 19)
             {
                 errorMessage = "Measurement signal integrity error: the measurement calibration is in error due to large change in temperature.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_TEMPERATURE_ERROR;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorCalibrationErrorDueToTemperature;
             }
             else if (integrity == 24)
             {
                 errorMessage = "Measurement signal integrity error: Calibration error due to generic calibration error.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_CALIBRATION_ERROR;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorCalibrationError;
             }
             else if (integrity == 25)
             {
                 errorMessage = "Measurement signal integrity error: No measurement results available because signal burst not found.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_BURST_NOT_FOUND;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorBurstNotFound;
             }
             else if (integrity == 28)
             {
                 errorMessage = "Measurement signal integrity error: questionable uplink data which indicates that a condition exists on the uplink or reverse channel that has caused the measurement results to be in question.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_QUESTIONABLE_UPLINK_DATA;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorQuestionableUplinkData;
             }
             else if (integrity == 30)
             {
                 errorMessage = "Measurement signal integrity error: No measurement results available. The measurement could not be started because no trigger event was detected.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_TRIGGER_NOT_FOUND;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorTriggerTimeout;
             }
             else if (integrity == 32)
             {
                 errorMessage = "Measurement signal integrity error: measurement is not licensed.";
-                errorCode = TestSetErrorCode.INSTRUMENT_CDMA_SIGNAL_QUALITY_MEASUREMENT_NOT_LICENCED;
+                errorCode = TestSetErrorCode.MeasurementIntegrityErrorMeasurementIsNotLicensed;
             }
 
-            if (errorCode == TestSetErrorCode.NO_ERROR)
+            if (errorCode == TestSetErrorCode.NoError)
             {
                 errorMessage = "Measurement signal integrity is good";
             }
 
             Moto.Log.Debug("TEST_SET", "Measurement Integrity:" + integrity);
-            if (throwExceptionOnFail && errorCode != TestSetErrorCode.NO_ERROR)
+            if (throwExceptionOnFail && errorCode != TestSetErrorCode.NoError)
             {
                 Moto.Log.Debug("Measurement Integrity", "integrity:" + integrity + ",errorMessage:" + errorMessage + ",errorCode:" + errorCode);
                 throw new TestSetException(errorCode, errorMessage, TraceEventType.Error);
@@ -1844,7 +1844,7 @@ namespace BriveDor
             // first, and any other error code leaves the expected power untouched.
             double adjustedExpectedPower = double.MinValue;
 
-            if (integrityError == TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MIN_POWER_SIGNAL_IS_TOO_HIGH)
+            if (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven)
             {
                 // TIE-98352
                 if (measurementCount <= 1 && Double.IsNaN(powerReading) == false)
@@ -1867,7 +1867,7 @@ namespace BriveDor
 
                 IRfSignalAnalyzerSetExpectedPower(adjustedExpectedPower);
             }
-            else if (integrityError == TestSetErrorCode.INSTRUMENT_CDMA_1X_SIGNAL_QUALITY_MAX_POWER_SIGNAL_IS_TOO_LOW)
+            else if (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven)
             {
                 // Underdrive uses the measured power only on the very first attempt (count 0).
                 // Later retries step expected power down 10 dB, so -40 dBm becomes -50 dBm.

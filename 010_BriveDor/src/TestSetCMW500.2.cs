@@ -162,7 +162,7 @@ namespace BriveDor
             // Enum.Parse throws on an unknown name, so strSignalType must be an exact
             // ZendaZa.SignalType member name. ST_UNKNOWN selects CW, and every other type selects
             // ARB.
-            if ((ZendaZa.SignalType)Enum.Parse(typeof(ZendaZa.SignalType), strSignalType) == ZendaZa.SignalType.ST_UNKNOWN)
+            if ((ZendaZa.SignalType)Enum.Parse(typeof(ZendaZa.SignalType), strSignalType) == ZendaZa.SignalType.DO_NOT_CARE)
             {
                 modulation = Modulation.CW.ToString();
             }
@@ -200,12 +200,12 @@ namespace BriveDor
                     {
                         // A mapped entry with no file name means there is nothing to load, so this
                         // path fails hard.
-                        throw new TestSetException(TestSetErrorCode.ERR_INVALID_PARAM_VALUE, string.Format("Virtual (high level) ARB waveform name '{0}' does not have any associated CMW500 ARB file to load.  An ARB file needs to be generated for this given high level ARB waveform name.", arbWaveformFile), TraceEventType.Critical);
+                        throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, string.Format("Virtual (high level) ARB waveform name '{0}' does not have any associated CMW500 ARB file to load.  An ARB file needs to be generated for this given high level ARB waveform name.", arbWaveformFile), TraceEventType.Critical);
                     }
                 }
                 else
                 {
-                    arbWaveform = new ArbWaveform(arbWaveformFile, arbWaveformFile, ArbWaveformFileType.RS_CMW500, "", false, -1);
+                    arbWaveform = new ArbWaveform(arbWaveformFile, arbWaveformFile, ArbWaveformFileType.RohdeSchwarz, "", false, -1);
                 }
                 // CompareTo above zero means a different file must be loaded. Below zero with
                 // MultiSegment means the file is the same and only the segment differs. Zero means
@@ -242,7 +242,7 @@ namespace BriveDor
                         // alone does not prove the file was accepted.
                         if (!this.Query("SOUR:GPRF:GEN:ARB:FILE?", -9029992).Contains(arbWaveform.FileName))
                         {
-                            throw new TestSetException(TestSetErrorCode.ERR_INVALID_PARAM_VALUE, "Could not load ARB file '" + arbWaveform.FileName + "'.", TraceEventType.Error);
+                            throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, "Could not load ARB file '" + arbWaveform.FileName + "'.", TraceEventType.Error);
                         }
                         // Baseband, repetition, list mode and triggers are sent as one chained
                         // command, which gets one OPC wait.
@@ -257,7 +257,7 @@ namespace BriveDor
                             this.WriteWithOpcVerify(str, -9029992, 60000);
                             // The segment is only switched while RF is on. Otherwise it is left
                             // for a later step.
-                            if (this.rfSigGenStateRfOutputState == RfOutputState.RFSTATE_ON)
+                            if (this.rfSigGenStateRfOutputState == RfOutputState.On)
                             {
                                 this.SwitchArbMultiSegmentIndex(arbWaveform);
                             }
@@ -266,7 +266,7 @@ namespace BriveDor
                         {
                             this.WriteWithOpcVerify(str, -9029992, 60000);
                         }
-                        this.CheckForSystemError("Set waveform", TestSetErrorCode.ERR_SET_ARB_WAVEFORM);
+                        this.CheckForSystemError("Set waveform", TestSetErrorCode.SelectArbWaveformFailed);
                         // Remembers the last waveform without AWGN when switching to a waveform
                         // with AWGN, so the clean one can be restored. Moving to a waveform
                         // without AWGN drops that memory.
@@ -285,12 +285,12 @@ namespace BriveDor
                     }
                     else
                     {
-                        throw new TestSetException(TestSetErrorCode.ERR_INVALID_PARAM_VALUE, string.Format("Activate ARB waveform file failed because ARB waveform file '{0}' does not exist in test set hard drive directory '{1}'.  Please copy this file to the test set hard drive.  Refer to document '{2}' for more details.", arbWaveform.FileName, this.ArbWaveformDirectory, HelpFilePath), TraceEventType.Error);
+                        throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, string.Format("Activate ARB waveform file failed because ARB waveform file '{0}' does not exist in test set hard drive directory '{1}'.  Please copy this file to the test set hard drive.  Refer to document '{2}' for more details.", arbWaveform.FileName, this.ArbWaveformDirectory, HelpFilePath), TraceEventType.Error);
                     }
                 }
                 else if (arbWaveform.CompareTo(this.rfSigGenStateActiveArbWaveform) < 0 && arbWaveform.MultiSegment)
                 {
-                    if (this.rfSigGenStateRfOutputState == RfOutputState.RFSTATE_ON)
+                    if (this.rfSigGenStateRfOutputState == RfOutputState.On)
                     {
                         this.SwitchArbMultiSegmentIndex(arbWaveform);
                     }
@@ -319,7 +319,7 @@ namespace BriveDor
             }
             else
             {
-                throw new TestSetException(TestSetErrorCode.ERR_NOT_SUPPORTED_SELECTION, "Could not set RF signal generator modulation because modulation '" + modulation.ToString() + "' is not supported.", TraceEventType.Critical);
+                throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, "Could not set RF signal generator modulation because modulation '" + modulation.ToString() + "' is not supported.", TraceEventType.Critical);
             }
             // The modulation is recorded even when the ARB path made no instrument change.
             this.rfSigGenStateModulation = modulation;
@@ -392,7 +392,7 @@ namespace BriveDor
                 Torlalio.Log.Info(this.TAG, "No waveform specified, ActivateDefaultWaveform...");
                 this.ActivateDefaultWaveform();
             }
-            if (this.rfSigGenStateRfOutputState != RfOutputState.RFSTATE_ON)
+            if (this.rfSigGenStateRfOutputState != RfOutputState.On)
             {
                 Torlalio.Log.Info(this.TAG, "RfOutputState is off, turn it on... ");
                 this.TurnOnRfSignalGenerator();
@@ -423,7 +423,7 @@ namespace BriveDor
         /// </summary>
         public override void IRfSignalAnalyzerSetSignalType(string strSignalType)
         {
-            SignalType signalType = SignalType.ST_UNKNOWN;
+            SignalType signalType = SignalType.DO_NOT_CARE;
             signalType = (SignalType)Enum.Parse(typeof(SignalType), strSignalType);
             this.rfSigAnlzStateExpectedPowersTried.Clear();
             Torlalio.Log.Debug("MethodStart", string.Format("Start ZendaZa.IRfSignalAnalyzer.SetSignalType with signalType = {0}", signalType) + TraceEventType.Information.ToString());
@@ -466,11 +466,11 @@ namespace BriveDor
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
-                else if (signalType == SignalType.ST_DOCSIS31_OFDM)
+                else if (signalType == SignalType.DOCSIS31)
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
-                else if (signalType == SignalType.ST_DOCSIS30ATDMA || signalType == SignalType.CW || signalType == SignalType.ST_WIDEBAND_CW)
+                else if (signalType == SignalType.DOCSIS30 || signalType == SignalType.CW || signalType == SignalType.CW)
                 {
                     this.IRfSignalAnalyzerSetBandwidth(num);
                 }
@@ -491,9 +491,9 @@ namespace BriveDor
                 {
                     // Any type not listed here is rejected before any state below is changed. Note
                     // that rfSigAnlzStateSignalType was already set above.
-                    throw new TestSetException(TestSetErrorCode.ERR_NOT_SUPPORTED_SIGNAL_TYPE, "Could not set RF signal analyzer signal type because signal type '" + signalType.ToString() + "' is not supported in the driver.", TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.SignalTypeIsNotSupportedInTestSetEquipment, "Could not set RF signal analyzer signal type because signal type '" + signalType.ToString() + "' is not supported in the driver.", TraceEventType.Critical);
                 }
-                this.CheckForSystemError("Set RF signal analyzer signal type", TestSetErrorCode.ERR_READ_RESULT_TIMEOUT);
+                this.CheckForSystemError("Set RF signal analyzer signal type", TestSetErrorCode.MeasurementIntegrityErrorMeasurementHasTimedOut);
                 this.rfSigAnlzStateSignalType = signalType;
                 this.technology = signalType.ToString();
                 if (signalType == SignalType.CW)
@@ -504,7 +504,7 @@ namespace BriveDor
                 {
                     this.rfSigAnlzStateModulation = Modulation.ON_WITH_DEFAULT_MODULATION;
                 }
-                this.rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.MEASUREMENT_COORD_NONE;
+                this.rfSigAnlzStateMeasurementCoordination = MeasurementCoordinationType.Asynchronous;
             }
             Torlalio.Log.Debug("MethodEnd", "End ZendaZa.IRfSignalAnalyzer.SetSignalType" + TraceEventType.Information.ToString());
         }
@@ -522,7 +522,7 @@ namespace BriveDor
             double num2 = Conversion.VersionStringToDouble(minimumAllowedVersionString, 2, -1);
             if (num < num2)
             {
-                throw new TestSetException(TestSetErrorCode.ERR_QUERY_FAILD, string.Format("R&S CMW500 module '{0}' firmware version '{1}' is invalid for testing.  The minimum version allowed is '{2}'.  Please upgrade to this version.  Refer to '\\prod\\help\\R&S CMW500 Update Firmware Procedure.mht' document for upgrade procedures.", new object[]
+                throw new TestSetException(TestSetErrorCode.QueryFailed, string.Format("R&S CMW500 module '{0}' firmware version '{1}' is invalid for testing.  The minimum version allowed is '{2}'.  Please upgrade to this version.  Refer to '\\prod\\help\\R&S CMW500 Update Firmware Procedure.mht' document for upgrade procedures.", new object[]
                 {
                     module,
                     s,
@@ -539,7 +539,7 @@ namespace BriveDor
         private void ConvertBandwidth(SignalType signalType, ref double bandwidth)
         {
             SignalType signalType2 = signalType;
-            if (signalType == SignalType.ST_WIDEBAND_CW || signalType == SignalType.CW)
+            if (signalType == SignalType.CW || signalType == SignalType.CW)
             {
                 signalType2 = ConvertRfBandToSignalType(this.rfSigAnlzStateBand);
             }
@@ -561,11 +561,11 @@ namespace BriveDor
             {
                 bandwidth = 1.23;
             }
-            else if (signalType2 == SignalType.ST_EVDO)
+            else if (signalType2 == SignalType.EVDO_REV0)
             {
                 bandwidth = 1.23;
             }
-            else if (signalType2 == SignalType.ST_EVDO_REVA)
+            else if (signalType2 == SignalType.EVDO_REVA)
             {
                 bandwidth = 1.23;
             }
@@ -581,7 +581,7 @@ namespace BriveDor
             {
                 bandwidth = 1.0;
             }
-            else if (signalType2 == SignalType.ST_DOCSIS31_OFDM)
+            else if (signalType2 == SignalType.DOCSIS31)
             {
                 bandwidth = 22.0;
             }
@@ -652,7 +652,7 @@ namespace BriveDor
                 {
                     if (bandwidth != 22.0)
                     {
-                        throw new TestSetException(TestSetErrorCode.ERR_INVALID_BANDWIDTH, "IRfSigAnalyzerSetBandwidth error: Unsupport bandwidth value of '" + bandwidth.ToString() + "'.", TraceEventType.Critical);
+                        throw new TestSetException(TestSetErrorCode.SetBandwidthFailed, "IRfSigAnalyzerSetBandwidth error: Unsupport bandwidth value of '" + bandwidth.ToString() + "'.", TraceEventType.Critical);
                     }
                     filterBand = "30 MHz";
                 }
@@ -715,7 +715,7 @@ namespace BriveDor
             this.band = rfBand;
             // Wideband CW derives its bandwidth from the band. Resetting the cache to MinValue
             // forces -1 to be converted and resent.
-            if (this.rfSigAnlzStateSignalType == SignalType.ST_WIDEBAND_CW)
+            if (this.rfSigAnlzStateSignalType == SignalType.CW)
             {
                 this.rfSigAnlzStateBandwidth = double.MinValue;
                 this.IRfSignalAnalyzerSetBandwidth(-1.0);

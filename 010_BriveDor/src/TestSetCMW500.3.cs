@@ -29,7 +29,7 @@ namespace BriveDor
 
          if (errorMessage != "")
          {
-            throw new TestSetException(TestSetErrorCode.ZendaZaCompatibilityLayer, errorMessage, TraceEventType.Critical);
+            throw new TestSetException(TestSetErrorCode.ChannelToFrequencyConversionFailed, errorMessage, TraceEventType.Critical);
          }
 
          string s = "Channel: " + Convert.ToString(channel) + "\t\tFreq: " + Convert.ToString(frequency);
@@ -64,7 +64,7 @@ namespace BriveDor
             ReadOPC();
 
             if ((DoesSignalTypeHaveLte(rfSigAnlzStateSignalType)) &&
-                 ((IsTestingSupported(SignalType.LTE)) || (IsTestingSupported(SignalType.LTE2))))
+                 ((IsTestingSupported(SignalType.LTE_FDD)) || (IsTestingSupported(SignalType.LTE_TDD))))
             {
                Write("CONF:LTE:MEAS:RFS:FREQ " + frequency + " MHz");
                ReadOPC();
@@ -357,7 +357,7 @@ namespace BriveDor
          if (newModulation != rfSigAnlzStateModulation)
          {
             if ((DoesSignalTypeHaveLte(rfSigAnlzStateSignalType)) &&
-                     ((IsTestingSupported(SignalType.LTE)) || (IsTestingSupported(SignalType.LTE2))))
+                     ((IsTestingSupported(SignalType.LTE_FDD)) || (IsTestingSupported(SignalType.LTE_TDD))))
             {
                // The 16QAM-shifted-QPSK case is measured as QPSK. Modulations with no mapping send
                // nothing, but the cached modulation is still updated below.
@@ -420,7 +420,7 @@ namespace BriveDor
             // RX1, so the applications stay consistent.
             WriteWithOpcVerify("ROUT:GPRF:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
 
-            if (IsTestingSupported(SignalType.LTE))
+            if (IsTestingSupported(SignalType.LTE_FDD))
             {
                WriteWithOpcVerify("ROUT:LTE:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
             }
@@ -567,9 +567,9 @@ namespace BriveDor
                // The loop gives up only on an unrecognised error code or after the retry limit.
                // The first try plus 11 adjusted retries (numAttempts 0..10 all pass "<=
                // maxNumAttempts") makes up to 12 measurements. A failure at numAttempts 11 throws.
-               if ((e.ErrorCode == TestSetErrorCode.PerBurstDataLessThanExpectedPower ||
-                    e.ErrorCode == TestSetErrorCode.PerBurstDataExceedsExpectedPower ||
-                    e.ErrorCode == TestSetErrorCode.EvmProtocolOccurred) &&
+               if ((e.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven ||
+                    e.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven ||
+                    e.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorDemodulationError) &&
                      numAttempts <= maxNumAttempts)
                {
                   AdjustExpectedPower(e.ErrorCode, numAttempts, maxNumAttempts);

@@ -8,6 +8,7 @@ using System.Diagnostics;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using Log = Moto.Log;
+using AclrResults = ZendaZa_WCDMA.AclrResults;
 
 namespace BriveDor
 {
@@ -25,7 +26,7 @@ namespace BriveDor
                 // Check to see if the signal type is supported by the test set
                 if (!IsTestingSupported(rfSigAnlzStateSignalType))
                 {
-                    throw new TestSetException(TestSetErrorCode.SIGNAL_TYPE_NOT_SUPPORTED,
+                    throw new TestSetException(TestSetErrorCode.SignalTypeIsNotSupportedInTestSetEquipment,
                         "Signal type '" + rfSigAnlzStateSignalType + "' is not supported in this R&S CMW500.  "
                         + "Please check that this test set has correct software licenses, valid software and hardware installed.", TraceEventType.Critical);
                 }
@@ -325,9 +326,9 @@ namespace BriveDor
                 }
                 catch (TestSetException ex)
                 {
-                    if (ex.ErrorCode == TestSetErrorCode.MEASURED_SIGNAL_OUT_OF_RANGE
-                        || ex.ErrorCode == TestSetErrorCode.MEASURED_POWER_TOO_HIGH
-                        || ex.ErrorCode == TestSetErrorCode.MEASURED_POWER_TOO_LOW)
+                    if (ex.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorFrequencyOutOfRange
+                        || ex.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven
+                        || ex.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven)
                     {
                         // attemptCount is never incremented in this method, so this limit test
                         // always passes, and a range error always adjusts power rather than
@@ -356,9 +357,9 @@ namespace BriveDor
                     }
                     catch (TestSetException ex)
                     {
-                        if (ex.ErrorCode == TestSetErrorCode.MEASURED_SIGNAL_OUT_OF_RANGE
-                            || ex.ErrorCode == TestSetErrorCode.MEASURED_POWER_TOO_HIGH
-                            || ex.ErrorCode == TestSetErrorCode.MEASURED_POWER_TOO_LOW)
+                        if (ex.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorFrequencyOutOfRange
+                            || ex.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven
+                            || ex.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven)
                         {
                             if (attemptCount <= attemptLimit)
                             {
@@ -428,9 +429,9 @@ namespace BriveDor
                 }
                 catch (TestSetException e)
                 {
-                    if (e.ErrorCode == TestSetErrorCode.MEASURED_SIGNAL_OUT_OF_RANGE
-                        || e.ErrorCode == TestSetErrorCode.MEASURED_POWER_TOO_HIGH
-                        || e.ErrorCode == TestSetErrorCode.MEASURED_POWER_TOO_LOW)
+                    if (e.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorFrequencyOutOfRange
+                        || e.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven
+                        || e.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven)
                     {
                         // The limit is checked before attemptCount is incremented, so up to 12
                         // passes can run (counts 0 to 11) before the original message is rethrown
@@ -483,9 +484,9 @@ namespace BriveDor
                 string aclrResult = string.Empty;
 
                 // Check to see if the signal type is supported by the test set
-                if (!IsTestingSupported(SignalType.CDMA_1800))
+                if (!IsTestingSupported(SignalType.CDMA))
                 {
-                    throw new TestSetException(TestSetErrorCode.SIGNAL_TYPE_NOT_SUPPORTED,
+                    throw new TestSetException(TestSetErrorCode.SignalTypeIsNotSupportedInTestSetEquipment,
                         "Signal type CDMA is not supported in this R&S CMW500.  "
                         + "Please check that this test set has correct software licenses, valid software and hardware installed.", TraceEventType.Critical);
                 }
@@ -603,11 +604,11 @@ namespace BriveDor
                 {
                     if (rfSigAnlzStateSignalType == SignalType.LTE_FDD)
                     {
-                        if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.FREE_RUN)
+                        if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                         {
                             commandStack.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'Free Run (Fast Sync)'");
                         }
-                        else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.EXTERNAL)
+                        else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                         {
                             commandStack.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'GPRF Gen1: Waveform Marker 4'");
                             // This trigger source command is added twice in a row, so the stack
@@ -659,11 +660,11 @@ namespace BriveDor
 
                 if (measSetupScheme == MeasurementSetupScheme.GerfenFast)
                 {
-                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.FREE_RUN)
+                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                     {
                         commandStack.Add("TRIG:CDMA:MEAS:SOUR 'Free Run'");
                     }
-                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.EXTERNAL)
+                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                     {
                         commandStack.Add("TRIG:CDMA:MEAS:SOUR 'GPRF Gen1: Waveform Marker 4'");
                     }
@@ -694,7 +695,7 @@ namespace BriveDor
                     }
                     else
                     {
-                        throw new TestSetException(TestSetErrorCode.INCORRECT_PARAMETER,
+                        throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing,
                             "RF band '" + rfSigAnlzStateBand + "' is not a supported in MeasureAclr.", TraceEventType.Critical);
                     }
                     commandStack.Add("CONF:CDMA:MEAS:MEV:ACP:FOFFsets " + aclrValues);
@@ -713,11 +714,11 @@ namespace BriveDor
 
                 if (measSetupScheme == MeasurementSetupScheme.GerfenFast)
                 {
-                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.FREE_RUN)
+                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                     {
                         commandStack.Add("TRIG:WCDM:MEAS:MEV:SOUR 'Free Run (Fast Sync)'");
                     }
-                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.EXTERNAL)
+                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                     {
                         commandStack.Add("TRIG:WCDM:MEAS:MEV:SOUR 'GPRF Gen1: Waveform Marker 4'");
                     }
@@ -741,11 +742,11 @@ namespace BriveDor
                 commandStack.Add("CONF:TDSC:MEAS:MEV:SCO:PVT 1");
                 commandStack.Add("CONF:TDSC:MEAS:MEV:SCO:BER 1");
 
-                if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.FREE_RUN)
+                if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                 {
                     commandStack.Add("TRIG:TDSC:MEAS:MEV:SOUR 'IF Power'");
                 }
-                else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.EXTERNAL)
+                else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                 {
                     commandStack.Add("TRIG:TDSC:MEAS:MEV:SOUR 'GPRF Gen1: Waveform Marker 4'");
                 }

@@ -207,7 +207,7 @@ namespace BriveDor {
             else {
                 // Any other signal type, GSM included, has no multi-evaluation command here and
                 // ends the call with an exception.
-                throw new TestSetException(TestSetErrorCode.MEASUREMENTS_NOT_SUPPORTED, String.Format("Signal type '{0}' is not supported in BuildConfigureMultiEvaluationMeasureStatesCommand function.", rfSigAnlzStateSignalType), TraceEventType.Critical);
+                throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, String.Format("Signal type '{0}' is not supported in BuildConfigureMultiEvaluationMeasureStatesCommand function.", rfSigAnlzStateSignalType), TraceEventType.Critical);
             }
 
             return command;
@@ -234,7 +234,7 @@ namespace BriveDor {
                 rfSigAnlzStateExpectedPowersTried.Add(rfSigAnlzStateExpectedPower, integrityError);
             }
 
-            if (integrityError == TestSetErrorCode.SIGNAL_OVERRANGE) {
+            if (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven) {
                 // Over range raises the power by 7 dB, clamped to the upper limit. Example: 50
                 // with a margin of 0 gives 57, which is clamped to 55.
                 newExpectedPower = rfSigAnlzStateExpectedPower + expectedPowerRetryAdjustRange;
@@ -246,7 +246,7 @@ namespace BriveDor {
                 adjReason = "signal is over range";
 
             }
-            else if (integrityError == TestSetErrorCode.SIGNAL_UNDERRANGE) {
+            else if (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven) {
                 newExpectedPower = rfSigAnlzStateExpectedPower - expectedPowerRetryAdjustRange;
 
                 if (newExpectedPower < minAllowableExpectedPower) {
@@ -255,7 +255,7 @@ namespace BriveDor {
 
                 adjReason = "signal is under range";
             }
-            else if (integrityError == TestSetErrorCode.SIGNAL_SYNC) {
+            else if (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSyncError) {
 
                 // A sync error is handled like under range: the power is lowered by 7 dB and
                 // clamped to the lower limit.
@@ -274,13 +274,13 @@ namespace BriveDor {
             // Finds the lowest power that gave under range or sync and the highest power that gave
             // over range. A bound stays NaN until a try of that kind exists.
             foreach (KeyValuePair<double, TestSetErrorCode> expectedPowerTry in rfSigAnlzStateExpectedPowersTried) {
-                if (expectedPowerTry.Value == TestSetErrorCode.SIGNAL_UNDERRANGE || expectedPowerTry.Value == TestSetErrorCode.SIGNAL_SYNC) {
+                if (expectedPowerTry.Value == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven || expectedPowerTry.Value == TestSetErrorCode.MeasurementIntegrityErrorSyncError) {
                     // use the lowest power that had an error
                     if (expectedPowerTry.Key < minExpectedPowerToTry || Double.IsNaN(minExpectedPowerToTry)) {
                         minExpectedPowerToTry = expectedPowerTry.Key;
                     }
                 }
-                else if (expectedPowerTry.Value == TestSetErrorCode.SIGNAL_OVERRANGE) {
+                else if (expectedPowerTry.Value == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven) {
                     // use the highest power that had an error
                     if (expectedPowerTry.Key > maxExpectedPowerToTry || Double.IsNaN(maxExpectedPowerToTry)) {
                         maxExpectedPowerToTry = expectedPowerTry.Key;
@@ -323,7 +323,7 @@ namespace BriveDor {
             // lets make sure we have not tried this expected power before and if so then adjust by just 1dB down or up to try something different
             while (rfSigAnlzStateExpectedPowersTried.ContainsKey(newExpectedPower)) {
                 Logger.LogMessage("AdjustExpectedPower", String.Format("Calculated expected power of {0:0.00}dBm was already used.  Changing to a new expected power value.", newExpectedPower), TraceEventType.Error);
-                if (integrityError == TestSetErrorCode.SIGNAL_OVERRANGE) {
+                if (integrityError == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven) {
                     newExpectedPower += 1;
                 }
                 else {
@@ -380,7 +380,7 @@ namespace BriveDor {
             // receive a different value after the range check for each standard.
             if (rfSigAnlzStateExpectedPower != expectedPower) {
 
-                if (IsTestingSupported(SignalType.GPRF)) {
+                if (IsTestingSupported(SignalType.GENERAL_PURPOSE)) {
                     // Note - we always set the expected power for GPRF since this global state can cover the whole power range
                     setValueToInstrument = EnsureExpectedPowerIsWithinAllowableRange(expectedPower, rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForGprf, rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForGprf);
 
@@ -485,60 +485,60 @@ namespace BriveDor {
             switch (integrity) {
                 case 1:
                     integrityMessage = "Measurement signal integrity error: Measurement has timed out.";
-                    integrityErrorCode = TestSetErrorCode.OPERATION_TIMEOUT;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorMeasurementHasTimedOut;
                     break;
 
                 case 3:
                     integrityMessage = "Measurement signal integrity error: Signal is over-driven.  Expected power is set to " + expectedPower.ToString() + "dBm.";
-                    integrityErrorCode = TestSetErrorCode.SIGNAL_OVERRANGE;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven;
                     break;
 
                 case 4:
                     integrityMessage = "Measurement signal integrity error: Signal is under-driven.  Expected power is set to " + expectedPower.ToString() + "dBm.";
-                    integrityErrorCode = TestSetErrorCode.SIGNAL_UNDERRANGE;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven;
                     break;
 
                 case 6:
                     integrityMessage = "Measurement signal integrity error: Timed out looking for signal trigger.";
-                    integrityErrorCode = TestSetErrorCode.SIGNAL_TRIGGER_TIMEOUT;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorTriggerTimeout;
                     break;
 
                 case 7:
                     integrityMessage = "Measurement signal integrity error: Signal acquistition error.";
-                    integrityErrorCode = TestSetErrorCode.SIGNAL_ACQUISITION_ERROR;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorAcquisitionError;
                     break;
 
                 // For CW modulation, code 8 does not match here and falls through to default,
                 // where a nonzero code is reported as unrecognized.
                 case 8 when rfSigAnlzStateModulation != Modulation.CW:
                     integrityMessage = "Measurement signal integrity error: Signal sync error.";
-                    integrityErrorCode = TestSetErrorCode.SIGNAL_SYNC;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorSyncError;
                     break;
 
                 case 9:
                     integrityMessage = "Measurement signal integrity error: Due to an inappropriate configuration of resolution bandwidth, " +
                         "video bandwidth or sweep time, the measurement results are not within the specified data sheet limits.";
-                    integrityErrorCode = TestSetErrorCode.SIGNAL_OFFSET;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorFrequencyOutOfRange;
                     break;
 
                 case 15:
                     integrityMessage = "Measurement signal integrity error: 10MHz reference frequency is unlocked.";
-                    integrityErrorCode = TestSetErrorCode.INTERNAL_FAULT;
+                    integrityErrorCode = TestSetErrorCode.TestEquipmentFirmwareError;
                     break;
 
                 case 16:
                     integrityMessage = "Measurement signal integrity error: The measurement could not be started because no RF available due to the configured RF input path was not active.";
-                    integrityErrorCode = TestSetErrorCode.RF_INPUT_PATH_INIT;
+                    integrityErrorCode = TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed;
                     break;
 
                 case 17:
                     integrityMessage = "Measurement signal integrity error: The measurement could not be started because the R&S CMW was not yet ready to deliver stable results after a change of the input signal power / the input signal frequency.";
-                    integrityErrorCode = TestSetErrorCode.RF_INPUT_MEASUREMENTS_NOT_STABLE;
+                    integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorRfLevelOrFrequencyNotSettled;
                     break;
 
                 case 101:
                     integrityMessage = "Measurement signal integrity error: R&S CMW firmware error.  Re-start the CMW500 and restore the factory defaults.  Refer to the reliability error codes in the CMW500 GPRF manual for more details on reliability error 101.";
-                    integrityErrorCode = TestSetErrorCode.INSTRUMENT_REBOOT_NEEDED;
+                    integrityErrorCode = TestSetErrorCode.TestEquipmentFirmwareError;
                     break;
 
                 default:
@@ -546,7 +546,7 @@ namespace BriveDor {
                     // the measured power and the expected power are within 30+dB of the noise floor, the signal is still under range.
                     if (integrity != 0) {
                         integrityMessage = "Measurement signal integrity error: Unrecognized integrity error value.  Integrity error value is '" + integrity.ToString() + "'.";
-                        integrityErrorCode = TestSetErrorCode.UNKNOWN_SIGNAL_INTEGRITY_ERROR;
+                        integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue;
                     }
                     else if (powerReading > Int32.MinValue && !double.IsNaN(expectedPower)) {
                         // lets check if signal is too close to noise floor - only do check if no integrity error at this point in processing
@@ -557,7 +557,7 @@ namespace BriveDor {
                         // That fails the 30 dB rule but passes the 15 dB one.
                         if (powerReading - noiseFloor < minimumPowerReadingDbAbovePowerFloor) {
                             integrityMessage = "Measurement signal integrity error: Signal is under-driven due to signal power of " + powerReading.ToString() + "dBm is less than " + minimumPowerReadingDbAbovePowerFloor.ToString() + "dB from noise floor value of " + noiseFloor.ToString() + "dBm.  Expected power is set to " + expectedPower.ToString() + "dBm.";
-                            integrityErrorCode = TestSetErrorCode.SIGNAL_UNDERRANGE;
+                            integrityErrorCode = TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven;
                         }
                         else {
                             otherDetailsString = String.Format(" for power reading {0}dBm with expected power at {1}dBm", powerReading, expectedPower);
@@ -677,19 +677,19 @@ namespace BriveDor {
                     bandAsString = "OB8";
                     break;
 
-                case RfBand.GSM850:
+                case RfBand.GSM_850:
                     bandAsString = "G085";
                     break;
 
-                case RfBand.GSM900:
+                case RfBand.GSM_900:
                     bandAsString = "G09";
                     break;
 
-                case RfBand.GSM1800:
+                case RfBand.GSM_1800:
                     bandAsString = "G18";
                     break;
 
-                case RfBand.GSM1900:
+                case RfBand.GSM_1900:
                     bandAsString = "G19";
                     break;
 
@@ -712,7 +712,7 @@ namespace BriveDor {
                         bandAsString = "OB" + band.ToString().Replace("BAND_", "");
                     }
                     else {
-                        throw new TestSetException(TestSetErrorCode.PARAMETER_CONFLICT, String.Format("RF band '{0}' is not a supported band in {1} method.", band, "ToCommandString"), TraceEventType.Critical);
+                        throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, String.Format("RF band '{0}' is not a supported band in {1} method.", band, "ToCommandString"), TraceEventType.Critical);
                     }
                     break;
             }
@@ -728,9 +728,9 @@ namespace BriveDor {
 
             // This output-only port exists only on boxes with at most 2 instruments. Instruments 0
             // and 1 map to RF1O and RF3O, and any other number returns an empty string.
-            if (rfPort == RxRfPort.RF1O || rfPort == RxRfPort.TX_PORT_1) {
+            if (rfPort == RxRfPort.RF_OUT || rfPort == RxRfPort.RF_OUT) {
                 if (totalInstrumentsSupported > 2) {
-                    throw new TestSetException(TestSetErrorCode.BAD_PARAMETER, String.Format("Cannot set RF signal generator RF port to '{0}' because this RF port is NOT supported with this CMW box since it supports {1} instruments in one box.", rfPort, totalInstrumentsSupported), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, String.Format("Cannot set RF signal generator RF port to '{0}' because this RF port is NOT supported with this CMW box since it supports {1} instruments in one box.", rfPort, totalInstrumentsSupported), TraceEventType.Critical);
                 }
                 else {
                     if (instrumentNumber == 0) {
@@ -741,7 +741,7 @@ namespace BriveDor {
                     }
                 }
             }
-            else if (rfPort == RxRfPort.RX_PORT_1) {
+            else if (rfPort == RxRfPort.RF_IO_1) {
                 // Instruments 0 to 3 map to RF1C, RF3C, RF2C and RF4C in that order. Any other
                 // number returns an empty string.
                 if (instrumentNumber == 0) {
@@ -757,12 +757,12 @@ namespace BriveDor {
                     commandString = "RF4C";
                 }
             }
-            else if (rfPort == RxRfPort.RX_PORT_2) {
+            else if (rfPort == RxRfPort.RF_IO_2) {
                 // A second duplex port is allowed only with at most 2 instruments. For instruments
                 // 0 and 1 it uses the RF2C/RF4C connectors, which port 1 gives to instruments 2
                 // and 3 on larger boxes.
                 if (totalInstrumentsSupported > 2) {
-                    throw new TestSetException(TestSetErrorCode.BAD_PARAMETER, String.Format("Cannot set RF signal generator RF port to '{0}' because only one duplex RF port is supported with this CMW box since it supports {1} instruments in one box.", rfPort, totalInstrumentsSupported), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, String.Format("Cannot set RF signal generator RF port to '{0}' because only one duplex RF port is supported with this CMW box since it supports {1} instruments in one box.", rfPort, totalInstrumentsSupported), TraceEventType.Critical);
                 }
                 else {
                     if (instrumentNumber == 0) {
@@ -785,10 +785,10 @@ namespace BriveDor {
 
             // NONE maps to an empty string, as does any port or instrument number not handled
             // below.
-            if (rfPort == TxRfPort.NONE) {
+            if (rfPort == TxRfPort.RF_IN) {
                 commandString = "";
             }
-            else if (rfPort == TxRfPort.TX_PORT_1) {
+            else if (rfPort == TxRfPort.RF_IO_1) {
                 if (instrumentNumber == 0) {
                     commandString = "RF1C";
                 }
@@ -802,9 +802,9 @@ namespace BriveDor {
                     commandString = "RF4C";
                 }
             }
-            else if (rfPort == TxRfPort.TX_PORT_2) {
+            else if (rfPort == TxRfPort.RF_IO_2) {
                 if (totalInstrumentsSupported > 2) {
-                    throw new TestSetException(TestSetErrorCode.PARAMETER_NOT_SUPPORTED, String.Format("Cannot set RF signal analyzer RF port to '{0}' because only one duplex RF port is supported with this CMW box since it supports {1} instruments in one box.", rfPort, totalInstrumentsSupported), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, String.Format("Cannot set RF signal analyzer RF port to '{0}' because only one duplex RF port is supported with this CMW box since it supports {1} instruments in one box.", rfPort, totalInstrumentsSupported), TraceEventType.Critical);
                 }
                 else {
                     if (instrumentNumber == 0) {

@@ -18,7 +18,7 @@ namespace BriveDor
         /// </summary>
         public static SignalType ConvertRfBandToSignalType(string rfBand)
         {
-            SignalType signalType = SignalType.UNKNOWN;
+            SignalType signalType = SignalType.DO_NOT_CARE;
             // "WCDMA" and "TD_SCDMA" both contain "CDMA", so they must be tested before the CDMA
             // branch. Otherwise they would map to CDMA2000.
             if (rfBand.Contains("WCDMA"))
@@ -46,7 +46,7 @@ namespace BriveDor
                 // the underscore.
                 if (Int32.TryParse(rfBand.Split('_')[1], out band) == false)
                 {
-                    return SignalType.UNKNOWN;
+                    return SignalType.DO_NOT_CARE;
                 }
                 // Bands 1 to 32 are LTE-FDD and 33 to 44 are LTE-TDD. Zero, negatives such as
                 // "BAND_-3" and anything above 44 throw, unlike unparsable names, which return
@@ -76,17 +76,17 @@ namespace BriveDor
             {
                 signalType = SignalType.DOCSIS30;
             }
-            else if (rfBand == RfBand.UnSet.ToString())
+            else if (rfBand == RfBand.NONE.ToString())
             {
                 signalType = SignalType.LAND;
             }
             else if (rfBand == RfBand.DAB.ToString())
             {
-                signalType = SignalType.CMMB_TERRIL;
+                signalType = SignalType.CMMB_T;
             }
             else if (rfBand == RfBand.TERRIL.ToString())
             {
-                signalType = SignalType.CMMB_TERRIL;
+                signalType = SignalType.CMMB_T;
             }
             else if (rfBand == RfBand.CMMB_T.ToString())
             {
@@ -190,7 +190,7 @@ namespace BriveDor
                     return true; // Required to do CW QC corr. cal.
                 case SignalType.MEDSonly:
                     return true; // Required to do CW QC corr. cal.
-                case SignalType.UNKNOWN:
+                case SignalType.DO_NOT_CARE:
                     return true; // Required to do CW QC corr. cal.
                 case SignalType.LAND:
                     return true;

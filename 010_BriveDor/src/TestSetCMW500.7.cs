@@ -91,7 +91,7 @@ namespace BriveDor
                     || rfSigAnlzStateSignalType == SignalType.WLAN
                     || rfSigAnlzStateSignalType == SignalType.BLUETOOTH
                     || rfSigAnlzStateSignalType == SignalType.CW
-                    || rfSigAnlzStateSignalType == SignalType.Unknown
+                    || rfSigAnlzStateSignalType == SignalType.DO_NOT_CARE
                     || (int)rfSigAnlzStateSignalType == 65535)
                 {
                     this.ConfigureGprfMeasurement(MeasurementSetupScheme.OffsetTriggered);
@@ -102,7 +102,7 @@ namespace BriveDor
                     this.ConfigureMultiEvaluationMeasurement(8, 1);
                     // LTE signal types other than LTE and LTETDD fall out of this block and return
                     // double.MinValue at the end.
-                    if (rfSigAnlzStateSignalType == SignalType.LTE)
+                    if (rfSigAnlzStateSignalType == SignalType.LTE_FDD)
                     {
                         return MeasureChannelPower("READ:LTE:MEAS:MEV:TRAC:PMON?", 1);
                     }
@@ -149,7 +149,7 @@ namespace BriveDor
                 }
                 else
                 {
-                    throw new TestSetException(TestSetErrorCode.InvalidParameter, string.Format("Signal type '{0}' is not supported in MeasureChannelPower function with measure mode set to VERIFICATION.", this.rfSigAnlzStateSignalType), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, string.Format("Signal type '{0}' is not supported in MeasureChannelPower function with measure mode set to VERIFICATION.", this.rfSigAnlzStateSignalType), TraceEventType.Critical);
                 }
             }
             else if (measurePowerMode == MeasurePowerMode.Calibration)
@@ -243,10 +243,10 @@ namespace BriveDor
             // the CW one. The active ARB waveform is then cleared so later lookups see none.
             if (signalType == SignalType.CW
                 || strModulation == Modulation.CW.ToString()
-                || signalType == SignalType.Unknown
+                || signalType == SignalType.DO_NOT_CARE
                  )
             {
-                this.WriteWithOpcVerify("SOUR:GPRF:GEN:BBM CW", (int)TestSetErrorCode.RfSigGenErroCannotSetModulation);
+                this.WriteWithOpcVerify("SOUR:GPRF:GEN:BBM CW", (int)TestSetErrorCode.SetRfSignalGeneratorModulationFailed);
                 this.rfSigGenStateModulation = Modulation.CW;
                 this.rfSigGenStateActiveArbWaveform = null;
             }
@@ -318,7 +318,7 @@ namespace BriveDor
            
            // The frequency is sent in MHz, for example 1950 becomes "SOUR:GPRF:GEN1:RFS:FREQ 1950
            // MHz". It is cached only after OPC confirms the command.
-           WriteWithOpcVerify("SOUR:GPRF:GEN1:RFS:FREQ " + frequency + " MHz", (int)TestSetErrorCode.RfSigGenErroCannotSetChannel);
+           WriteWithOpcVerify("SOUR:GPRF:GEN1:RFS:FREQ " + frequency + " MHz", (int)TestSetErrorCode.SetRfSignalGeneratorFrequencyFailed);
            this.rfSigGenStateFrequency = frequency;
            testapplication.Testapplication.Logger.LogMessage("MethodEnd", "", "End IRfSignalGenerator.SetFrequency", TraceEventType.Information);
         }
@@ -331,7 +331,7 @@ namespace BriveDor
             // match the instrument, or the generator stays on.
             if (this.rfSigGenStateRfOutputState != RfOutputState.Off)
             {
-                WriteWithOpcVerify("SOUR:GPRF:GEN1:STAT OFF", (int)TestSetErrorCode.RfSigGenErrorCannotTurnOffGenerator);
+                WriteWithOpcVerify("SOUR:GPRF:GEN1:STAT OFF", (int)TestSetErrorCode.SetRfOutputOffFailed);
                 this.rfSigGenStateRfOutputState = RfOutputState.Off;
             }
 
@@ -380,7 +380,7 @@ namespace BriveDor
                 IRfSignalGeneratorSetWaveform(Modulation.ARB, "EDGE_downlink_SE-BER_QC");
                 return;
             }
-            else if (signalType == SignalType.LTE)
+            else if (signalType == SignalType.LTE_FDD)
             {
                 /*
                  * LTE signal type.  Activating LTE default waveform.
@@ -398,7 +398,7 @@ namespace BriveDor
                 IRfSignalGeneratorSetWaveform(Modulation.ARB, "TD-SCDMA_calibration_QC");
                 return;
             }
-            else if (signalType == SignalType.FM)
+            else if (signalType == SignalType.AMPS)
             {
                 // FM waveforms are chosen only for band U. With no deviation or modulating
                 // frequency set, the 75 kHz deviation and 1 kHz modulation file is used.
@@ -421,7 +421,7 @@ namespace BriveDor
                 }
             }            
             //Added for cell broadcast 
-            else if (signalType == SignalType.CellBrod8960)
+            else if (signalType == SignalType.ISDB_Tb)
             {
                 IRfSignalGeneratorSetWaveform(Modulation.ARB, "ISDB-Tb_SD_DTV");
                 return;
@@ -474,7 +474,7 @@ namespace BriveDor
              * If the turn on command does not complete in the alloted time it could mean ARB waveform file not found.
              * If such is the case throw TestSetException with specific error message.
              */
-            WriteWithOpcVerify("SOUR:GPRF:GEN1:STAT ON", (int)TestSetErrorCode.RfSigGenErroCannotTurnOnGenerator, 60000);
+            WriteWithOpcVerify("SOUR:GPRF:GEN1:STAT ON", (int)TestSetErrorCode.SetRfOutputOnFailed, 60000);
             // The segment switch has to follow the turn-on, because the segment is triggered on
             // the generator once it is running.
             if (this.rfSigGenStateActiveArbWaveform != null && this.rfSigGenStateActiveArbWaveform.MultiSegment)
@@ -491,7 +491,7 @@ namespace BriveDor
                 // The generator did not turn on in the alloted time.
                 // it could mean the arb file specified is not in the required directory.
                 // Check ARB file download status to see if there was any errors.
-                string generatorState = Query("SOUR:GPRF:GEN1:REL?", (int)TestSetErrorCode.RfSigGenErroCannotTurnOnGenerator);
+                string generatorState = Query("SOUR:GPRF:GEN1:REL?", (int)TestSetErrorCode.SetRfOutputOnFailed);
 
                 // Get rid of any carriage returns new line
                 generatorState = generatorState.Replace("\r", "");
@@ -502,12 +502,12 @@ namespace BriveDor
                 if (generatorState == "23" && this.rfSigGenStateActiveArbWaveform != null)
                 {
                     // license not active so throw specific error indicating so.
-                    throw new TestSetException(TestSetErrorCode.RfSigGenErrorArbLicenseNotActive, string.Format("Activate ARB waveform file '{0}' failed because proper license for this ARB waveform is not active on this test set.  Please make sure to install proper ARB license.  Refer to document '{1}' for more details.", this.rfSigGenStateActiveArbWaveform.FileName, HelpFilePath), TraceEventType.Error);
+                    throw new TestSetException(TestSetErrorCode.SetArbModulationStateFailed, string.Format("Activate ARB waveform file '{0}' failed because proper license for this ARB waveform is not active on this test set.  Please make sure to install proper ARB license.  Refer to document '{1}' for more details.", this.rfSigGenStateActiveArbWaveform.FileName, HelpFilePath), TraceEventType.Error);
 
                 }
 
                 // All other generator on errors.  Just throw generic error.
-                throw new TestSetException(TestSetErrorCode.RfSigGenErrorCannotTurnOffGenerator, "GPRF generator reliability indicator reports error in turning on generator.  Reliability indicator value is '" + generatorState + "'.  Refer to CMW GPRF user manual section 2.6.1 for details on this value.", TraceEventType.Error);
+                throw new TestSetException(TestSetErrorCode.SetRfOutputOffFailed, "GPRF generator reliability indicator reports error in turning on generator.  Reliability indicator value is '" + generatorState + "'.  Refer to CMW GPRF user manual section 2.6.1 for details on this value.", TraceEventType.Error);
             }
 
             this.rfSigGenStateRfOutputState = RfOutputState.On;
@@ -533,19 +533,19 @@ namespace BriveDor
             {
 
                 // switch to segment
-                WriteWithOpcVerify(string.Format("SOUR:GPRF:GEN:ARB:SEGM:NEXT {0}", arbWaveform.SegmentIndex), (int)TestSetErrorCode.RfSigGenErrorCannotSetWaveFormSegment);
+                WriteWithOpcVerify(string.Format("SOUR:GPRF:GEN:ARB:SEGM:NEXT {0}", arbWaveform.SegmentIndex), (int)TestSetErrorCode.SelectArbWaveformFailed);
 
                 // Trigger execution immediately
-                WriteWithOpcVerify("TRIG:GPRF:GEN:ARB:SEGM:MAN:EXEC", (int)TestSetErrorCode.RfSigGenErrorCannotSetWaveFormSegment);
+                WriteWithOpcVerify("TRIG:GPRF:GEN:ARB:SEGM:MAN:EXEC", (int)TestSetErrorCode.SelectArbWaveformFailed);
 
                 // query for the current segment index.
-                string returnString = Query("SOUR:GPRF:GEN:ARB:SEGM:CURR?", (int)TestSetErrorCode.RfSigGenErrorCannotSetWaveFormSegment);
+                string returnString = Query("SOUR:GPRF:GEN:ARB:SEGM:CURR?", (int)TestSetErrorCode.SelectArbWaveformFailed);
 
                 // check for keyword NAV (not available), indicating this ARB does not have desired segment index therefore abort.
                 if (returnString.Contains("NAV"))
                 {
                     // Could not switch to proper segment, must throw exception.
-                    throw new TestSetException(TestSetErrorCode.RfSigGenErrorCannotSetWaveFormSegment, string.Format("Error attempting to switch ARB waveform file '{0}' to segment number {1}.  The ARB waveform file '{0}' is not available or does not contain ARB segment number {1}.  Make sure this file is present on the CMW hard-drive in directory '{2}' and is up to date using the latest file.  Refer to document '{3}' for more details.", arbWaveform.FileName, arbWaveform.SegmentIndex, this.ArbWaveformDirectory, HelpFilePath), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.SelectArbWaveformFailed, string.Format("Error attempting to switch ARB waveform file '{0}' to segment number {1}.  The ARB waveform file '{0}' is not available or does not contain ARB segment number {1}.  Make sure this file is present on the CMW hard-drive in directory '{2}' and is up to date using the latest file.  Refer to document '{3}' for more details.", arbWaveform.FileName, arbWaveform.SegmentIndex, this.ArbWaveformDirectory, HelpFilePath), TraceEventType.Critical);
                 }
 
                 string[] tokens = returnString.Split(',');
@@ -568,7 +568,7 @@ namespace BriveDor
                 string message = string.Format("Failed to switch ARB waveform '{0}' to designated segment index of {1} in alloted timeout of {2}msec.  Current ARB segment index is {3}.", arbWaveform.VirtualFileName, arbWaveform.SegmentIndex, allowedMsec, currentSegmentIndex);
                 testapplication.Testapplication.Logger.LogMessage("ARB", message, TraceEventType.Error);
 
-                throw new TestSetException(TestSetErrorCode.RfSigGenErrorCannotSetWaveFormSegment, message, TraceEventType.Error);
+                throw new TestSetException(TestSetErrorCode.SelectArbWaveformFailed, message, TraceEventType.Error);
             }
         }
 
@@ -613,7 +613,7 @@ namespace BriveDor
             // then too, because the correction data is stored per port.
             if (rfPort != this.rfSigGenStatePrimaryRfPort)
             {
-                WriteWithOpcVerify("ROUT:GPRF:GEN:RFS:CONN " + this.ToCommandString(rfPort), (int)TestSetErrorCode.RfSigGenErrorCannotSetRfPort);
+                WriteWithOpcVerify("ROUT:GPRF:GEN:RFS:CONN " + this.ToCommandString(rfPort), (int)TestSetErrorCode.SetRfSignalGeneratorPrimaryRfPortFailed);
                 this.rfSigGenStatePrimaryRfPort = rfPort;
                 this.rfSigGenStateBand = string.Empty;//Band has to be reconfigured for this port as RF cal factor may be different per port
             }
@@ -716,8 +716,8 @@ namespace BriveDor
                      * Keep attempting to measure again, and continue to adjust expected power 
                      * to get valid results. Only allow so many attempts to measure / adjust.
                      */
-                    if ((tsEx.ErrorCode == TestSetErrorCode.RfSigAnlzErrorSignalLevelNotAdequateForSynchronization
-                            || tsEx.ErrorCode == TestSetErrorCode.RfSigAnlzErrorSignalLevelTooLowForReliableMeasurements)
+                    if ((tsEx.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSyncError
+                            || tsEx.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorSignalIsUnderdriven)
                         && measurementCount <= (adjustExpectedPowerAttemps))
                     {
                         // The exception is swallowed here and the loop goes around again with
@@ -735,7 +735,7 @@ namespace BriveDor
                         catch { }
                         // Only the out-of-synchronization error triggers a check of the 10 MHz
                         // reference, and this happens before the rethrow.
-                        if (tsEx.ErrorCode == TestSetErrorCode.RfSigAnlzErrorBtsIndicatedOutOfSynchronization)
+                        if (tsEx.ErrorCode == TestSetErrorCode.MeasurementIntegrityErrorTimingError)
                         {
                             this.Check10MHzReference();
                         }

@@ -11,6 +11,8 @@ using ZendaZa_WCDMA;
 using Pritatro.NexTestEquipment.TestSet;
 using WcdmaSignalQualityResults = ZendaZa_WCDMA.WcdmaSignalQualityResults;
 using TdscdmaSignalQualityResults = ZendaZa_WCDMA.TdscdmaSignalQualityResults;
+using SignalQualityResults = ZendaZa_WCDMA.SignalQualityResults;
+using AclrResults = ZendaZa_WCDMA.AclrResults;
 
 namespace BriveDor
 {
@@ -46,12 +48,12 @@ namespace BriveDor
 					// The modulation average is queried only when at least one modulation-derived
 					// value is requested. If it is not queried, resultsString stays empty and none
 					// of the parses below read it.
-					resultsString = Query("FETC:WCDM:MEAS:MEV:MOD:AVER?", (int)TestSetErrorCode.RfTesterWcdmaMeasureFailed);
+					resultsString = Query("FETC:WCDM:MEAS:MEV:MOD:AVER?", (int)TestSetErrorCode.MeasureWcdmaSignalQualityFailed);
 				}
 
 				if ((measureFlags & (int)UMTSMeasureFlags.MeasureAclr) == (int)UMTSMeasureFlags.MeasureAclr)
 				{
-					aclrResultString = Query("FETC:WCDM:MEAS:MEV:SPEC:AVER?", (int)TestSetErrorCode.RfTesterWcdmaMeasureFailed);
+					aclrResultString = Query("FETC:WCDM:MEAS:MEV:SPEC:AVER?", (int)TestSetErrorCode.MeasureWcdmaSignalQualityFailed);
 				}
 			}
 
@@ -326,7 +328,7 @@ namespace BriveDor
 				return signalQualityResultsList;
 			}
 
-			if (IsTestingSupported(SignalType.TD_SCDMA) && rfSigAnlzStateModulation != Modulation.None)
+			if (IsTestingSupported(SignalType.TD_SCDMA) && rfSigAnlzStateModulation != Modulation.CW)
 			{
 				// Turn on all the measurements desired before we initiate the measurement.
 				if (measureAction == MeasureAction.Setup || measureAction == MeasureAction.Initiate || measureAction == MeasureAction.Read)
@@ -450,11 +452,11 @@ namespace BriveDor
 						// default value.
 						if (sPvtStatusCurrent == "PASS\n")
 						{
-							signalQualityResults.PowerVsTimeStatus = ZendaZa.MeasurementStatus.Pass;
+							signalQualityResults.PowerVsTimeStatus = ZendaZa.MeasurementStatus.Passed;
 						}
 						else if (sPvtStatusCurrent == "FAIL\n")
 						{
-							signalQualityResults.PowerVsTimeStatus = ZendaZa.MeasurementStatus.Fail;
+							signalQualityResults.PowerVsTimeStatus = ZendaZa.MeasurementStatus.Failed;
 						}
 
 						// PVT CUR - <0> No Errors
@@ -519,7 +521,7 @@ namespace BriveDor
 						}
 
 						//if PASS, then skip over saving file to decrease latency
-						if (signalQualityResults.PowerVsTimeStatus == ZendaZa.MeasurementStatus.Fail)
+						if (signalQualityResults.PowerVsTimeStatus == ZendaZa.MeasurementStatus.Failed)
 						{
 							//get current results
 							powerVsTimeResultsCurrentString = Query("FETC:TDSC:MEAS:MEV:TRAC:PVT:CURR?", (int)WirelessTestErrorCode.InvalidParameter);
@@ -635,7 +637,7 @@ namespace BriveDor
 			if (DoesSignalTypeHaveLte(rfSigAnlzStateSignalType))
 			{
 				// target set errorcode
-				testSetErrCode = TestSetErrorCode.RfTesterMeasureCellPowerFailed;
+				testSetErrCode = TestSetErrorCode.MeasureChannelPowerFailed;
 
 				// Only an exact match on the spectrum emission mask flag switches to the
 				// multi-evaluation scheme. A flag combination that merely includes it keeps the
@@ -682,7 +684,7 @@ namespace BriveDor
 					averageCounts = 2; //set 2 average for Tx power
 				}
 
-				if (rfSigAnlzStateSignalType == SignalType.Lte)
+				if (rfSigAnlzStateSignalType == SignalType.LTE_FDD)
 				{
 					commandStack.Add(string.Format("CONF:LTE:MEAS:MEV:MSUB 0,{0},0", numberOfReadings));
 				}
@@ -722,7 +724,7 @@ namespace BriveDor
 			else if (DoesSignalTypeHaveCdma(rfSigAnlzStateSignalType))
 			{
 				// target set errorcode
-				testSetErrCode = TestSetErrorCode.RfTesterCdmaConfigureFailed;
+				testSetErrCode = TestSetErrorCode.SetCdmaTxSignalQualityMeasurementFailed;
 
 				if (measureFlags == (int)UMTSMeasureFlags.MeasureChannelPower)
 				{
@@ -779,7 +781,7 @@ namespace BriveDor
 			else if (DoesSignalTypeHaveWcdma(rfSigAnlzStateSignalType))
 			{
 				// target set errorcode
-				testSetErrCode = TestSetErrorCode.RfTesterWcdmaConfigureFailed;
+				testSetErrCode = TestSetErrorCode.SetWcdmaTxSignalQualityMeasurementFailed;
 
 				if (measureFlags == (int)UMTSMeasureFlags.MeasureChannelPower)
 				{
@@ -805,7 +807,7 @@ namespace BriveDor
 			else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
 			{
 				// target set errorcode
-				testSetErrCode = TestSetErrorCode.RfTesterTdscdmaConfigureFailed;
+				testSetErrCode = TestSetErrorCode.SetTdscdmaTxSignalQualityMeasurementFailed;
 
 				if (measureFlags == (int)TDSCDMAMeasureFlags.MeasureChannelPower)
 				{

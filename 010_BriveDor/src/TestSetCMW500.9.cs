@@ -299,7 +299,7 @@ namespace BriveDor
 
                 command += ",OFF";
             }
-            else if (this.rfSigAnlzStateSignalType == SignalType.WlanIeee80211a)
+            else if (this.rfSigAnlzStateSignalType == SignalType.WLAN)
             {
                 // WLAN 802.11a is rejected with a plain Exception, not a TestSetException, so
                 // callers that catch only TestSetException will not see it.
@@ -308,7 +308,7 @@ namespace BriveDor
             else 
             {
                 // Every other signal type is rejected, so the returned string is never empty.
-                throw new TestSetException(TestSetErrorCode.TestSetRfAnalyzerSignalTypeUnsupported,
+                throw new TestSetException(TestSetErrorCode.RfSignalAnalyzerSignalTypeIsNotSupportedInTestSetEquipment,
                 string.Format("Signal type '{0}' is not supported in BuildConfigureMultiEvaluationMeasureStatesCommand function.",
                               rfSigAnlzStateSignalType),
                               TraceEventType.Critical);
@@ -395,7 +395,7 @@ namespace BriveDor
                     }
                     else
                     {
-                        throw new TestSetException(TestSetErrorCode.TestSetRfAnalyzerSignalTypeUnsupported,
+                        throw new TestSetException(TestSetErrorCode.RfSignalAnalyzerSignalTypeIsNotSupportedInTestSetEquipment,
                             string.Format("Measure {0} Signal Quality Error:  Trying to measure frequency error of a {0} modulated signal which requires the {0} multi-evaluation measurement option license, but this license is not available on this R&S CMW.  Please check that this test set has the correct {0} multi-evaluation measurement software option license activated.  Also check that the test set has valid firmware version and hardware installed.", signalType),
                             TraceEventType.Critical);
                     }
@@ -410,13 +410,13 @@ namespace BriveDor
                 // invalid config
                 if (Modulation.CW == this.rfSigAnlzStateModulation)
                 {
-                    throw new TestSetException(TestSetErrorCode.TestSetRfAnalyzerSignalTypeUnsupported,
+                    throw new TestSetException(TestSetErrorCode.RfSignalAnalyzerSignalTypeIsNotSupportedInTestSetEquipment,
                         string.Format("Measure {0} Signal Quality Error:  Trying to measure a modulation parameteric that requires the signal to have modulation but the signal modulation is set to CW (no modulation).", signalType),
                         TraceEventType.Critical);
                 }
                 else
                 {
-                    throw new TestSetException(TestSetErrorCode.TestSetRfAnalyzerSignalTypeUnsupported,
+                    throw new TestSetException(TestSetErrorCode.RfSignalAnalyzerSignalTypeIsNotSupportedInTestSetEquipment,
                         string.Format("Measure {0} Signal Quality Error:  Trying to measure a modulation parameteric that requires the {0} multi-evaluation measurement option license, but this license is not available on this R&S CMW.  Please check that this test set has the correct {0} multi-evaluation measurement software option license activated.  Also check that the test set has valid firmware version and hardware installed.", signalType),
                         TraceEventType.Critical);
                 }
@@ -431,7 +431,7 @@ namespace BriveDor
         /// </summary>
         private void SignalPeakSearch(out double frequencyError, out double powerReading)
         {
-        TestSetErrorCode integrity = TestSetErrorCode.TestSetNoError;
+        TestSetErrorCode integrity = TestSetErrorCode.NoError;
         TestSetException integrityTestSetException = null;
 
         // The allowed span values are listed in ascending order. The index moves only upward, so a
@@ -455,7 +455,7 @@ namespace BriveDor
 
         // The FFT configuration is written once here; inside the loop only the span changes
         // between retries.
-        WriteWithOpcVerify(cmd.ToString(), (int)TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+        WriteWithOpcVerify(cmd.ToString(), (int)TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
 
             int attemptCount = 0;
             int maxAttemptCount = 10;
@@ -471,10 +471,10 @@ namespace BriveDor
                 powerReading = double.NaN;  // not used
                 needsRetry = false;
 
-                WriteWithOpcVerify("INIT:GPRF:MEAS:FFTS", (int)TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+                WriteWithOpcVerify("INIT:GPRF:MEAS:FFTS", (int)TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
                 // The reply is expected to be "returnCode,frequency,power". Fewer than three
                 // fields is treated as a hard failure and is not retried.
-                string[] queryAsStringArray = Query("FETC:GPRF:MEAS:FFTS:PEAK:AVER?", (int)TestSetErrorCode.TestSetRfAnalyzerFailureUnknown).Split(',');
+                string[] queryAsStringArray = Query("FETC:GPRF:MEAS:FFTS:PEAK:AVER?", (int)TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue).Split(',');
 
                 if (queryAsStringArray.Length > 2)
                 {
@@ -498,14 +498,14 @@ namespace BriveDor
                 }
                 else
                 {
-                    throw new TestSetException(TestSetErrorCode.TestSetRfAnalyzerFailureUnknown,
+                    throw new TestSetException(TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue,
                                               "Measure frequency error using FFT spectrum analyzer failed due to invalid number of results returned.",
                                               TraceEventType.Error);
                 }
 
                 // Widening the span takes priority over changing the level. Only after the 40 MHz
                 // span has been tried does a "no signal" result fall through to power adjustment.
-                if ((integrity == TestSetErrorCode.TestSetInvalidSignalNoValidSignalDetected) && (freqSpanMhzOptionsIndex < freqSpanMhzOptions.Length - 1))
+                if ((integrity == TestSetErrorCode.NoSignalDetectedWithinDefinedFrequencySpanRange) && (freqSpanMhzOptionsIndex < freqSpanMhzOptions.Length - 1))
                 {
                     freqSpanMhzOptionsIndex++;
 
@@ -514,11 +514,11 @@ namespace BriveDor
                                     freqSpanMhzOptions[freqSpanMhzOptionsIndex - 1], freqSpanMhzOptions[freqSpanMhzOptionsIndex]),
                                     TraceEventType.Warning);
 
-                    WriteWithOpcVerify(string.Format("CONF:GPRF:MEAS:FFTS:FSP {0}MHz", freqSpanMhzOptions[freqSpanMhzOptionsIndex]), (int)TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+                    WriteWithOpcVerify(string.Format("CONF:GPRF:MEAS:FFTS:FSP {0}MHz", freqSpanMhzOptions[freqSpanMhzOptionsIndex]), (int)TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
 
                     needsRetry = true;  
                 }
-                else if ((integrity == TestSetErrorCode.TestSetInvalidSignalAmplitudeTooHigh) || (integrity == TestSetErrorCode.TestSetInvalidSignalNoValidSignalDetected))
+                else if ((integrity == TestSetErrorCode.MeasurementIntegrityErrorSignalIsOverdriven) || (integrity == TestSetErrorCode.NoSignalDetectedWithinDefinedFrequencySpanRange))
                 {
                     // try again with another expected power setting
                     if (attemptCount <= maxAttemptCount)
@@ -534,13 +534,13 @@ namespace BriveDor
 
             // When the attempts run out with no signal found, the error is reported as a span
             // problem instead of the integrity exception.
-            if (integrity == TestSetErrorCode.TestSetInvalidSignalNoValidSignalDetected)
+            if (integrity == TestSetErrorCode.NoSignalDetectedWithinDefinedFrequencySpanRange)
             {
-                    throw new TestSetException(TestSetErrorCode.TestSetInvalidSignalFrequencyErrorSpanTooLow,
+                    throw new TestSetException(TestSetErrorCode.NoSignalDetectedWithinDefinedFrequencySpanRange,
                         "Cannot measure signal frequency error because no signal with high enough peak power has been detected within the max frequency span range.",
                         TraceEventType.Error);
             }
-            else if (integrity != TestSetErrorCode.TestSetNoError)
+            else if (integrity != TestSetErrorCode.NoError)
             {
                 // For any other integrity failure, the exception built by the last
                 // CheckSignalIntegrity call is rethrown.
@@ -662,7 +662,7 @@ namespace BriveDor
 
                         if (downlink.Waveform != downlinkSignalWaveform)
                         {
-                            throw new TestSetException(TestSetErrorCode.TestSetInvalidParameter,
+                            throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing,
                                                         string.Format("Cannot change waveforms in same list measurement sweep.  Initial waveform is '{0}' and new waveform is defined to be '{1}' at step #{2}.", downlinkSignalWaveform, downlink.Waveform, stepIndex),
                                                         TraceEventType.Critical);
                         }
@@ -778,7 +778,7 @@ namespace BriveDor
 
                     if (ListMeasurementManager.ShouldSetupBeChecked && this.testSetSystemStateIsSystemErrorCheckingEnabled)
                     {
-                        CheckForSystemError("Setup list sequencer analyzer for list measurement", TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+                        CheckForSystemError("Setup list sequencer analyzer for list measurement", TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
                     }
                 }
 
@@ -790,14 +790,14 @@ namespace BriveDor
 
                     if (ListMeasurementManager.ShouldSetupBeChecked && this.testSetSystemStateIsSystemErrorCheckingEnabled)
                     {
-                        CheckForSystemError("Setup list sequencer generator for list measurement", TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+                        CheckForSystemError("Setup list sequencer generator for list measurement", TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
                     }
                 }
 
                 //Start the list
                 if (Trigger.SourceType.IfPower == ListMeasurementManager.TriggerSettings.Source)
                 {
-                    WriteWithOpcVerify("INIT:GPRF:MEAS:POW", (int)TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+                    WriteWithOpcVerify("INIT:GPRF:MEAS:POW", (int)TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
                 }
                 else
                 {
@@ -882,7 +882,7 @@ namespace BriveDor
             minRfOutputAmplitudeAllowed = double.MaxValue; 
             maxRfOutputAmplitudeAllowed = double.MinValue;
 
-            if ((this.rfSigGenStatePrimaryRfPort == RxRfPort.RgTx1) || (RxRfPort.RfIo == this.rfSigGenStatePrimaryRfPort)) 
+            if ((this.rfSigGenStatePrimaryRfPort == RxRfPort.RF_OUT) || (RxRfPort.RF_IO_1 == this.rfSigGenStatePrimaryRfPort)) 
             {
                 minRfOutputAmplitudeAllowed = -120.0;
                 maxRfOutputAmplitudeAllowed = 13.0 ;                    
@@ -943,7 +943,7 @@ namespace BriveDor
                     testapplication.Testapplication.Logger.LogMessage("ListMeas", string.Format("List measurement time was {0} msec.", ListMeasurementManager.Timer.ElapsedMilliseconds), TraceEventType.Information);
 
                     //convert the string to values.   
-                    string powerResultsQuery = Query("FETC:GPRF:MEAS:POW:CURR?", (int)TestSetErrorCode.TestSetMeasurementTimeout);
+                    string powerResultsQuery = Query("FETC:GPRF:MEAS:POW:CURR?", (int)TestSetErrorCode.MeasurementIntegrityErrorMeasurementHasTimedOut);
                     results = ParseListModePowerResults(powerResultsQuery, ListMeasurementManager);
 
                     // results[0] is cast without a check, so this assumes at least one step. There
@@ -961,7 +961,7 @@ namespace BriveDor
                 }
                 else
                 {
-                    throw new TestSetException(TestSetErrorCode.TestSetMeasurementTimeout,
+                    throw new TestSetException(TestSetErrorCode.MeasurementIntegrityErrorMeasurementHasTimedOut,
                         "ListMeasurementFetch error:  Timed out waiting for list measurement completion.",
                         TraceEventType.Error);
                 }
@@ -1137,7 +1137,7 @@ namespace BriveDor
             {
                 listMeasurementManager.IntegrityErrorException = errorException;
 
-                string temp = Query("CALC:GPRF:MEAS:POW:CURR?", (int)TestSetErrorCode.TestSetRfAnalyzerFailureUnknown);
+                string temp = Query("CALC:GPRF:MEAS:POW:CURR?", (int)TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue);
                queryAsIntegrityArray = temp.Split(',');
             }
 
@@ -1175,13 +1175,13 @@ namespace BriveDor
                 {
                     // A step with no uplink is given a DC placeholder, so that results stay
                     // aligned one-to-one with the steps.
-                    signalQualityResults = ZendaZa_WCDMA.SignalQualityResults.Create(ZendaZa.SignalType.Dc);
+                    signalQualityResults = ZendaZa_WCDMA.SignalQualityResults.Create(ZendaZa.SignalType.WCDMA_HSPA_PLUS);
                     signalQualityResults.CarrierChannelPower = double.NaN;
                 }
 
                 results.Add(signalQualityResults);
 
-                if (signalQualityResults.IntegrityError != ZendaZa.TestSetErrorCode.TestSetNoError)
+                if (signalQualityResults.IntegrityError != ZendaZa.TestSetErrorCode.NoError)
                 {
                     // The overall status exception set above takes precedence. When the status was
                     // clean, the first failing step supplies the exception and its index.

@@ -215,7 +215,7 @@ namespace BriveDor
 
         public override ZendaZa.TestSetType Type
         {
-            get { return ZendaZa.TestSetType.RF; }
+            get { return ZendaZa.TestSetType.CMW500; }
         }
 
         /// <summary>
@@ -537,7 +537,7 @@ namespace BriveDor
                 }
             }
             // LTE FDD and TDD share one pair of limits, read through the LTE commands.
-            if (IsTestingSupported(SignalType.LTE) || IsTestingSupported(SignalType.LTE_TDD))
+            if (IsTestingSupported(SignalType.LTE_FDD) || IsTestingSupported(SignalType.LTE_TDD))
             {
                 try
                 {
@@ -557,7 +557,7 @@ namespace BriveDor
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForLte = -55;
                 }
             }
-            if (IsTestingSupported(SignalType.GPRF))
+            if (IsTestingSupported(SignalType.GENERAL_PURPOSE))
             {
                 try
                 {

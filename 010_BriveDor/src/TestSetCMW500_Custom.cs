@@ -64,7 +64,7 @@ namespace BriveDor
                 }
 
                 //QC GSM
-                else if (signalType == SignalType.GSM || signalType == SignalType.Gsm850_900)
+                else if (signalType == SignalType.GSM || signalType == SignalType.GSM)
                 {
                     waveformName = "GSM_calibration_QC";
                 }
@@ -76,7 +76,7 @@ namespace BriveDor
                 }
 
                 //QC TD-SCDMA
-                else if (signalType == SignalType.Tdscdma_Band34)
+                else if (signalType == SignalType.TD_SCDMA)
                 {
                     waveformName = "CW";
                 }
@@ -84,7 +84,7 @@ namespace BriveDor
             else if (setupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup05)
             {
                 //Gen/Meas - GSM characterization (bypass)
-                if (signalType == SignalType.GSM || signalType == SignalType.Gsm850_900)
+                if (signalType == SignalType.GSM || signalType == SignalType.GSM)
                     waveformName = "GSM_downlink_Framesweep_QC";
             }
             else if (setupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup04)
@@ -103,7 +103,7 @@ namespace BriveDor
                 }
 
                 //Gen/Meas - GSM characterization (bypass)
-                else if (signalType == SignalType.GSM || signalType == SignalType.Gsm850_900)
+                else if (signalType == SignalType.GSM || signalType == SignalType.GSM)
                     waveformName = "GSM_calibration_QC";
 
                 //Gen/Meas - LTE
@@ -113,7 +113,7 @@ namespace BriveDor
                 }
 
                 //Gen/Meas - TD-SCDMA
-                else if (signalType == SignalType.Tdscdma_Band34)
+                else if (signalType == SignalType.TD_SCDMA)
                 {
                     waveformName = "CW";
                 }
@@ -122,7 +122,7 @@ namespace BriveDor
             // Empty is the "no match" sentinel, so no branch above may ever map a combination to
             // an empty name on purpose.
             if (string.IsNullOrEmpty(waveformName))
-                throw new TestSetException(TestSetErrorCode.InvalidSetupConfiguration,
+                throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported,
                     string.Format("GetWaveformFromMeasurementSetupScheme error: Waveform is not defined for signal type '{0}' and measurement setup scheme '{1}'.", signalType, setupScheme), TraceEventType.Critical);
 
             return waveformName;
@@ -158,7 +158,7 @@ namespace BriveDor
         private void Check10MHzReference()
         {
             int interRef = 0;
-            string szRefQueryResult = Query("SENS:BASE:REF:FREQ:LOCK?", (int)TestSetErrorCode.UnableToSetInstrument);
+            string szRefQueryResult = Query("SENS:BASE:REF:FREQ:LOCK?", (int)TestSetErrorCode.TestEquipmentParameterSettingError);
 
             // An empty reply leaves interRef at 0 and is treated as unlocked. A non-numeric reply
             // makes Convert.ToInt32 throw a FormatException instead of a TestSetException.
@@ -168,7 +168,7 @@ namespace BriveDor
             if (interRef == 0)
             {
                 Moto.Log.Error("Error", "10MHz reference signal is unlocked." + TraceEventType.Critical);
-                throw new TestSetException(TestSetErrorCode.MeasurementIntegrityCheckFailed, "10MHz reference signal is unlocked.", TraceEventType.Error);
+                throw new TestSetException(TestSetErrorCode.MeasurementIntegrityErrorUnrecognizedIntegrityErrorValue, "10MHz reference signal is unlocked.", TraceEventType.Error);
             }
         }
 
@@ -194,7 +194,7 @@ namespace BriveDor
 
             if (DoesSignalTypeHaveLte(rfSigAnlzStateSignalType))
             {
-                testSetErrorCode = TestSetErrorCode.UnableToConfigureLteMeasurements;
+                testSetErrorCode = TestSetErrorCode.SetLteTxSignalQualityMeasurementFailed;
                 
                 // The test is equality, not a bit test, so only a request for CCDF alone switches
                 // to scheme 01. CCDF combined with any other flag keeps scheme 00.
@@ -222,13 +222,13 @@ namespace BriveDor
 
                 if (measSetupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup00)
                 {
-                    if (rfSigAnlzStateSignalType == SignalType.Lte)
+                    if (rfSigAnlzStateSignalType == SignalType.LTE_FDD)
                     {
-                        if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.None)
+                        if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                         {
                             measureCommands.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'Free Run (Fast Sync)'");
                         }
-                        else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Marker1)
+                        else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                         {
                             measureCommands.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'GPRF Gen1: Waveform Marker 4'");
                             measureCommands.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'GPRF Gen1: Waveform Marker 4'");
@@ -244,7 +244,7 @@ namespace BriveDor
                 }
                 else if (measSetupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup01)
                 {
-                    if (rfSigAnlzStateSignalType == SignalType.Lte)
+                    if (rfSigAnlzStateSignalType == SignalType.LTE_FDD)
                     {
                         //Free Run (No Sync)
                         measureCommands.Add("TRIGger:LTE:MEAS:MEValuation:SOURce 'Free Run (No Sync)'");
@@ -296,7 +296,7 @@ namespace BriveDor
             }
             else if (DoesSignalTypeHaveCdma(rfSigAnlzStateSignalType))
             {
-                testSetErrorCode = TestSetErrorCode.UnableToConfigureCdmaMeasurements;
+                testSetErrorCode = TestSetErrorCode.SetCdmaTxSignalQualityMeasurementFailed;
 
                 // As with LTE, only a request for modulation alone selects the Free Run scheme 01.
                 // The same holds for WCDMA and TD-SCDMA below.
@@ -309,11 +309,11 @@ namespace BriveDor
 
                 if (measSetupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup00)
                 {
-                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.None)
+                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                     {
                         measureCommands.Add("TRIG:CDMA:MEAS:SOUR 'Free Run'");
                     }
-                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Marker1)
+                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                     {
                         measureCommands.Add("TRIG:CDMA:MEAS:SOUR 'GPRF Gen1: Waveform Marker 4'");
                     }
@@ -331,27 +331,27 @@ namespace BriveDor
                     string foffValue = string.Empty;
 
                     if (rfSigAnlzStateBand == RfBand.Cellular.ToString() ||
-                        rfSigAnlzStateBand == RfBand.CDMA800.ToString() ||
+                        rfSigAnlzStateBand == RfBand.CELLULAR_BC0.ToString() ||
                         rfSigAnlzStateBand == RfBand.BandClass18.ToString())
                     {
                         foffValue = "0.885,1.98,OFF,OFF,OFF,OFF,OFF,OFF,OFF,OFF";
                     }
                     else if (rfSigAnlzStateBand == RfBand.Pcs.ToString() ||
-                             rfSigAnlzStateBand == RfBand.CDMA1900.ToString() ||
+                             rfSigAnlzStateBand == RfBand.CELLULAR_BC2.ToString() ||
                              rfSigAnlzStateBand == RfBand.CDMA2100.ToString() ||
                              rfSigAnlzStateBand == RfBand.BandClass15.ToString())
                     {
                         foffValue = "1.25,1.98,OFF,OFF,OFF,OFF,OFF,OFF,OFF,OFF";
                     }
                     else
-                        throw new TestSetException(TestSetErrorCode.UnableToConfigureCdmaMeasurements, string.Format("RF band '{0}' is not a supported in MeasureAclr.", rfSigAnlzStateBand), TraceEventType.Critical);
+                        throw new TestSetException(TestSetErrorCode.SetCdmaTxSignalQualityMeasurementFailed, string.Format("RF band '{0}' is not a supported in MeasureAclr.", rfSigAnlzStateBand), TraceEventType.Critical);
 
                     measureCommands.Add("CONF:CDMA:MEAS:MEV:ACP:FOFFsets " + foffValue);
                 }
             }
             else if (DoesSignalTypeHaveWcdma(rfSigAnlzStateSignalType))
             {
-                testSetErrorCode = TestSetErrorCode.UnableToConfigureWcdmaMeasurements;
+                testSetErrorCode = TestSetErrorCode.SetWcdmaTxSignalQualityMeasurementFailed;
 
                 if (measureFlags == (int)MultiEvaluationMeasurementType.Modulation)
                     measSetupScheme = MeasurementSetupScheme.ConfigureMeasurementPerSetup01;
@@ -362,11 +362,11 @@ namespace BriveDor
 
                 if (measSetupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup00)
                 {
-                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.None)
+                    if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                     {
                         measureCommands.Add("TRIG:WCDM:MEAS:MEV:SOUR 'Free Run (Fast Sync)'");
                     }
-                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Marker1)
+                    else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                     {
                         measureCommands.Add("TRIG:WCDM:MEAS:MEV:SOUR 'GPRF Gen1: Waveform Marker 4'");
                     }
@@ -376,9 +376,9 @@ namespace BriveDor
                     measureCommands.Add("TRIG:WCDM:MEAS:MEV:SOUR 'Free Run (Fast Sync)'");
                 }
             }
-            else if (rfSigAnlzStateSignalType == SignalType.Tdscdma_Band34)
+            else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
             {
-                testSetErrorCode = TestSetErrorCode.UnableToConfigureTdscdmaMeasurements;
+                testSetErrorCode = TestSetErrorCode.SetTdscdmaTxSignalQualityMeasurementFailed;
 
                 if (measureFlags == (int)MultiEvaluationMeasurementType.Modulation)
                     measSetupScheme = MeasurementSetupScheme.ConfigureMeasurementPerSetup01;
@@ -391,11 +391,11 @@ namespace BriveDor
                 // TD-SCDMA ignores measSetupScheme when choosing a trigger. With any coordination
                 // type other than None or Marker1, no trigger source is sent and the instrument
                 // keeps whatever was set before.
-                if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.None)
+                if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Asynchronous)
                 {
                     measureCommands.Add("TRIG:TDSC:MEAS:MEV:SOUR 'IF Power'");
                 }
-                else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Marker1)
+                else if (rfSigAnlzStateMeasurementCoordination == MeasurementCoordinationType.Synchronous)
                 {
                     measureCommands.Add("TRIG:TDSC:MEAS:MEV:SOUR 'GPRF Gen1: Waveform Marker 4'");
                 }
@@ -452,7 +452,7 @@ namespace BriveDor
             do
             {
                 boolTryAgain = false;
-                powerQueryResult = Query(measPowerCommand, (int)TestSetErrorCode.PowerMeterInvalidResult);
+                powerQueryResult = Query(measPowerCommand, (int)TestSetErrorCode.ReadingChannelPowerMeasurementFailed);
                 iIntegrityErrorCode = (int)ParseValueFromList(powerQueryResult, 0);
                 channelPower = ParseValueFromList(powerQueryResult, channelPowerIndex);
 
@@ -471,7 +471,7 @@ namespace BriveDor
                 intTotalRetryCounter += 1;
             } while (boolTryAgain && intTotalRetryCounter <= intTotalRetries);
 
-            if (integrityResult != TestSetErrorCode.Success)
+            if (integrityResult != TestSetErrorCode.NoError)
             {
                 // This throws the exception that CheckSignalIntegrity produced on the last
                 // attempt, which is out of range after retries run out, or any other integrity
@@ -537,25 +537,25 @@ namespace BriveDor
             if (DoesSignalTypeHaveLte(rfSigAnlzStateSignalType))
                 signalType = rfSigAnlzStateSignalType;
             else if (DoesSignalTypeHaveCdma(rfSigAnlzStateSignalType))
-                signalType = SignalType.CdmaBC0;
+                signalType = SignalType.CDMA;
             else if (DoesSignalTypeHaveWcdma(rfSigAnlzStateSignalType))
                 signalType = SignalType.WCDMA;
             else if (DoesSignalTypeHaveGsm(rfSigAnlzStateSignalType))
                 signalType = SignalType.GSM;
-            else if (rfSigAnlzStateSignalType == SignalType.Tdscdma_Band34)
-                signalType = SignalType.Tdscdma_Band34;
-            else if (rfSigAnlzStateSignalType == SignalType.Unknown)
+            else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
+                signalType = SignalType.TD_SCDMA;
+            else if (rfSigAnlzStateSignalType == SignalType.DO_NOT_CARE)
             {
                 //Default to the currently selected signal type
                 signalType = TestSetCMW500.ConvertRfBandToSignalType(rfSigAnlzStateBand);
             }
             else
-                signalType = SignalType.Unknown;
+                signalType = SignalType.DO_NOT_CARE;
 
             //Characterization For Free Run
             if (measSetupScheme == MeasurementSetupScheme.ConfigureMeasurementPerSetup00)
             {
-                if (signalType == SignalType.Lte || signalType == SignalType.LTE_TDD)
+                if (signalType == SignalType.LTE_FDD || signalType == SignalType.LTE_TDD)
                 {
                     filterType = FilterType.BANDpass;
                     measureTriggerSource = "Free Run";
@@ -567,7 +567,7 @@ namespace BriveDor
                     measureLength = (double)stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
-                else if (signalType == SignalType.CdmaBC0)
+                else if (signalType == SignalType.CDMA)
                 {
                     filterType = FilterType.CDMA;
                     measureTriggerSource = "Free Run";
@@ -605,7 +605,7 @@ namespace BriveDor
                     maxExtensionGap = 0;
                     measurementTriggerMode = "ONCE";
                 }
-                else if (signalType == SignalType.Tdscdma_Band34)
+                else if (signalType == SignalType.TD_SCDMA)
                 {
                     filterType = FilterType.TDSCdma;
                     measureTriggerSource = "Free Run";
@@ -615,7 +615,7 @@ namespace BriveDor
                     measureLength = stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
-                else if (signalType == SignalType.Unknown)
+                else if (signalType == SignalType.DO_NOT_CARE)
                 {
                     filterType = FilterType.BANDpass;
                     measureTriggerSource = "Free Run";
@@ -635,7 +635,7 @@ namespace BriveDor
                     measureLength = (double)stepLength - (triggerOffset/1000000 * 2);
                 }
                 else
-                    throw new TestSetException(TestSetErrorCode.CfcConfigurationError, string.Format("Signal type '{0}' is not supported in ConfigureGprfMeasurement function.", signalType), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("Signal type '{0}' is not supported in ConfigureGprfMeasurement function.", signalType), TraceEventType.Critical);
             }
 
             //Production trigger source - power ramp
@@ -646,7 +646,7 @@ namespace BriveDor
             {
                 //LTE and LTE-TDD
 
-                if (signalType == SignalType.Lte || signalType == SignalType.LTE_TDD)
+                if (signalType == SignalType.LTE_FDD || signalType == SignalType.LTE_TDD)
                 {
                     filterType = FilterType.BANDpass;
                     measureTriggerSource = "IF Power";
@@ -674,7 +674,7 @@ namespace BriveDor
                     maxExtensionGap = stepLength / 2;
                 }
                 //CDMA
-                else if (signalType == SignalType.CdmaBC0)
+                else if (signalType == SignalType.CDMA)
                 {
                     filterType = FilterType.CDMA;
 
@@ -708,7 +708,7 @@ namespace BriveDor
                     maxExtensionGap = 0;
                     measurementTriggerMode = "ONCE";
                 }
-                else if (signalType == SignalType.Tdscdma_Band34)
+                else if (signalType == SignalType.TD_SCDMA)
                 {
                     filterType = FilterType.TDSCdma;
                     measureTriggerSource = "IF Power";
@@ -729,7 +729,7 @@ namespace BriveDor
                         triggerOffset = 700;
                 }
                 else
-                    throw new TestSetException(TestSetErrorCode.CfcConfigurationError, string.Format("Signal type '{0}' is not supported in ConfigureGprfMeasurement function.", signalType), TraceEventType.Critical);
+                    throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("Signal type '{0}' is not supported in ConfigureGprfMeasurement function.", signalType), TraceEventType.Critical);
 
                 // Only when the caller gave no measure length does this derive one. A step of 1 ms
                 // or less forces a 100 us offset, replacing any offset set above. For example, 1
@@ -745,13 +745,13 @@ namespace BriveDor
 
             //Bug WCEK00400221 Check step and measure lengths here. Otherwise lte step length of 0 will be accepted
             if (stepLength <= 0)
-                throw new TestSetException(TestSetErrorCode.InvalidSetupConfiguration, string.Format("ConfigureGprfMeasurement error: Step length of {0}msec is <= 0.", stepLength), TraceEventType.Critical);
+                throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("ConfigureGprfMeasurement error: Step length of {0}msec is <= 0.", stepLength), TraceEventType.Critical);
             // These checks run for every scheme, including ones that skip both branches above, so
             // a NaN or zero step or measure length is rejected here.
             if (measureLength <= 0)
-                throw new TestSetException(TestSetErrorCode.InvalidSetupConfiguration, string.Format("ConfigureGprfMeasurement error: Measure length of {0}msec is <= 0.", measureLength), TraceEventType.Critical);
+                throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("ConfigureGprfMeasurement error: Measure length of {0}msec is <= 0.", measureLength), TraceEventType.Critical);
             if (measureLength > stepLength)
-                throw new TestSetException(TestSetErrorCode.InvalidSetupConfiguration, string.Format("ConfigureGprfMeasurement error: Measure length of {0}msec is > step length of {1}msec.", measureLength, stepLength), TraceEventType.Critical);
+                throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("ConfigureGprfMeasurement error: Measure length of {0}msec is > step length of {1}msec.", measureLength, stepLength), TraceEventType.Critical);
 
             // 1) Setup the GPRF FilterType
             // 2) Setup the GPRF measurement lengths

@@ -1454,15 +1454,15 @@ namespace BriveDor
             // mapping gives an empty string, not an exception.
             if (Conversion.DoesSignalTypeHaveCdma(signal))
             {
-                if (band == RfBand.Cdma_Bc0)
+                if (band == RfBand.CELLULAR_BC0)
                 {
                     return "C";
                 }
-                else if (band == RfBand.Cdma_Bc1)
+                else if (band == RfBand.CELLULAR_BC2)
                 {
                     return "P";
                 }
-                else if (band == RfBand.Cdma_Bc10)
+                else if (band == RfBand.CELLULAR_BC10)
                 {
                     return "A";
                 }
@@ -1470,19 +1470,19 @@ namespace BriveDor
 
             if (Conversion.DoesSignalTypeHaveGsm(signal))
             {
-                if (band == RfBand.Gsm900)
+                if (band == RfBand.GSM_900)
                 {
                     return "G";
                 }
-                else if (band == RfBand.Gsm850)
+                else if (band == RfBand.GSM_850)
                 {
                     return "C";
                 }
-                else if (band == RfBand.Gsm1800)
+                else if (band == RfBand.GSM_1800)
                 {
                     return "D";
                 }
-                else if (band == RfBand.Gsm1900)
+                else if (band == RfBand.GSM_1900)
                 {
                     return "P";
                 }
@@ -1505,11 +1505,11 @@ namespace BriveDor
             {
                 if (path == RxPath.Primary)
                 {
-                    if (band == RfBand.Cdma_Bc0)
+                    if (band == RfBand.CELLULAR_BC0)
                     {
                         return "CC";
                     }
-                    else if (band == RfBand.Cdma_Bc1)
+                    else if (band == RfBand.CELLULAR_BC2)
                     {
                         return "CP";
                     }
@@ -1517,7 +1517,7 @@ namespace BriveDor
                     {
                         return "F0";
                     }
-                    else if (band == RfBand.Cdma_Bc10)
+                    else if (band == RfBand.CELLULAR_BC10)
                     {
                         return "CA";
                     }
@@ -1533,11 +1533,11 @@ namespace BriveDor
                 }
                 else if (path == RxPath.Rx1)
                 {
-                    if (band == RfBand.Cdma_Bc0)
+                    if (band == RfBand.CELLULAR_BC0)
                     {
                         return "C1";
                     }
-                    else if (band == RfBand.Cdma_Bc1)
+                    else if (band == RfBand.CELLULAR_BC2)
                     {
                         return "P1";
                     }
@@ -1545,7 +1545,7 @@ namespace BriveDor
                     {
                         return "F1";
                     }
-                    else if (band == RfBand.Cdma_Bc10)
+                    else if (band == RfBand.CELLULAR_BC10)
                     {
                         return "A1";
                     }
@@ -1558,11 +1558,11 @@ namespace BriveDor
                 }
                 else if (path == RxPath.Rx2)
                 {
-                    if (band == RfBand.Cdma_Bc0)
+                    if (band == RfBand.CELLULAR_BC0)
                     {
                         return "C2";
                     }
-                    else if (band == RfBand.Cdma_Bc1)
+                    else if (band == RfBand.CELLULAR_BC2)
                     {
                         return "P2";
                     }
@@ -1570,7 +1570,7 @@ namespace BriveDor
                     {
                         return "F2";
                     }
-                    else if (band == RfBand.Cdma_Bc10)
+                    else if (band == RfBand.CELLULAR_BC10)
                     {
                         return "A2";
                     }
@@ -1583,11 +1583,11 @@ namespace BriveDor
                 }
                 else if (path == RxPath.Rx_3)
                 {
-                    if (band == RfBand.Cdma_Bc0)
+                    if (band == RfBand.CELLULAR_BC0)
                     {
                         return "C3";
                     }
-                    else if (band == RfBand.Cdma_Bc1)
+                    else if (band == RfBand.CELLULAR_BC2)
                     {
                         return "P3";
                     }
@@ -1595,7 +1595,7 @@ namespace BriveDor
                     {
                         return "F3";
                     }
-                    else if (band == RfBand.Cdma_Bc10)
+                    else if (band == RfBand.CELLULAR_BC10)
                     {
                         return "A3";
                     }
@@ -1628,11 +1628,11 @@ namespace BriveDor
                 if (path == RxPath.Primary)
                 {
 
-                    if (band == RfBand.Wcdma_2100)
+                    if (band == RfBand.WCDMA_BC1)
                     {
                         return "KC";
                     }
-                    else if (band == RfBand.Wcdma_1900)
+                    else if (band == RfBand.WCDMA_BC2)
                     {
                         return "TC";
                     }
@@ -1640,15 +1640,15 @@ namespace BriveDor
                     {
                         return "AC";
                     }
-                    else if (band == RfBand.Wcdma_800)
+                    else if (band == RfBand.WCDMA_BC6)
                     {
                         return "MC";
                     }
-                    else if (band == RfBand.Wcdma_850)
+                    else if (band == RfBand.WCDMA_BC5)
                     {
                         return "VC";
                     }
-                    else if (band == RfBand.Wcdma_900)
+                    else if (band == RfBand.WCDMA_BC8)
                     {
                         return "WC";
                     }
@@ -1656,7 +1656,7 @@ namespace BriveDor
                     {
                         return "NC";
                     }
-                    else if (band == RfBand.Wcdma_1500)
+                    else if (band == RfBand.WCDMA_BC11)
                     {
                         return "JC";
                     }
@@ -1664,7 +1664,7 @@ namespace BriveDor
                     {
                         return "LC";
                     }
-                    else if (band == RfBand.Wcdma_2600)
+                    else if (band == RfBand.WCDMA_BC7)
                     {
                         return "RC";
                     }
@@ -1675,11 +1675,11 @@ namespace BriveDor
                 }
                 else
                 {
-                    if (band == RfBand.Wcdma_2100)
+                    if (band == RfBand.WCDMA_BC1)
                     {
                         return "KD";
                     }
-                    else if (band == RfBand.Wcdma_1900)
+                    else if (band == RfBand.WCDMA_BC2)
                     {
                         return "TD";
                     }
@@ -1687,15 +1687,15 @@ namespace BriveDor
                     {
                         return "AD";
                     }
-                    else if (band == RfBand.Wcdma_800)
+                    else if (band == RfBand.WCDMA_BC6)
                     {
                         return "MD";
                     }
-                    else if (band == RfBand.Wcdma_850)
+                    else if (band == RfBand.WCDMA_BC5)
                     {
                         return "VD";
                     }
-                    else if (band == RfBand.Wcdma_900)
+                    else if (band == RfBand.WCDMA_BC8)
                     {
                         return "WD";
                     }
@@ -1703,7 +1703,7 @@ namespace BriveDor
                     {
                         return "ND";
                     }
-                    else if (band == RfBand.Wcdma_1500)
+                    else if (band == RfBand.WCDMA_BC11)
                     {
                         return "JD";
                     }
@@ -1711,7 +1711,7 @@ namespace BriveDor
                     {
                         return "LD";
                     }
-                    else if (band == RfBand.Wcdma_2600)
+                    else if (band == RfBand.WCDMA_BC7)
                     {
                         return "RD";
                     }
@@ -1727,7 +1727,7 @@ namespace BriveDor
                 // empty string.
                 switch (band)
                 {
-                    case RfBand.Td_Scdma_A:
+                    case RfBand.TDSCDMA_BC34:
                         return "T0";
 
                     case RfBand.Td_Scdma_B:
@@ -1771,19 +1771,19 @@ namespace BriveDor
             {
                 if (path == RxPath.Primary)
                 {
-                    if (band == RfBand.Gsm900)
+                    if (band == RfBand.GSM_900)
                     {
                         return "GG";
                     }
-                    else if (band == RfBand.Gsm850)
+                    else if (band == RfBand.GSM_850)
                     {
                         return "GC";
                     }
-                    else if (band == RfBand.Gsm1800)
+                    else if (band == RfBand.GSM_1800)
                     {
                         return "GD";
                     }
-                    else if (band == RfBand.Gsm1900)
+                    else if (band == RfBand.GSM_1900)
                     {
                         return "GP";
                     }
@@ -1791,19 +1791,19 @@ namespace BriveDor
                 }
                 else if (path == RxPath.Rx2)
                 {
-                    if (band == RfBand.Gsm900)
+                    if (band == RfBand.GSM_900)
                     {
                         return "SG";
                     }
-                    else if (band == RfBand.Gsm850)
+                    else if (band == RfBand.GSM_850)
                     {
                         return "SC";
                     }
-                    else if (band == RfBand.Gsm1800)
+                    else if (band == RfBand.GSM_1800)
                     {
                         return "SD";
                     }
-                    else if (band == RfBand.Gsm1900)
+                    else if (band == RfBand.GSM_1900)
                     {
                         return "SP";
                     }

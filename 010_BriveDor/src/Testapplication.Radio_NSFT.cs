@@ -221,7 +221,7 @@ namespace BriveDor
 
                 // Any result other than NoError fails the test. The two branches differ only in
                 // the error code and the message they throw.
-                if (returnValue != (int)MtkMetaDriver.E_METACalibrationLibrary_RESULT.META_CALIBRATION_LIBRARY_NoError)
+                if (returnValue != (int)MtkMetaDriver.E_METACalibrationLibrary_RESULT.E_METACalibrationLibrary_RESULT_SUCCESS)
                 {
                     // Calibration Library Limit Fail changes:
                     // MTK abort test when any item is limit fail

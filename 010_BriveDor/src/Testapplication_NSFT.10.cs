@@ -36,19 +36,19 @@ namespace BriveDor
                 {
                     // Only the four GSM bands are mapped. Any other band gives -9039967 and no
                     // attenuation or measurement is set.
-                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM850)
+                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM_850)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.GSM_BAND.GSM850;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM900)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM_900)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.GSM_BAND.GSM900;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM1800)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM_1800)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.GSM_BAND.GSM1800;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM1900)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.GSM_1900)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.GSM_BAND.GSM1900;
                     }
@@ -61,7 +61,7 @@ namespace BriveDor
                     {
                         // Losses are built for the TX channel, but the measurement below is run on
                         // parameters.Channel.
-                        BuildSamsungAttenTable(ZendaZa.SignalType.Std_EDGE, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Uplink, ref atten_table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.EDGE, parameters.Band, parameters.TxChannel, ZendaZa.RfDirection.Uplink, ref atten_table);
                         GsmRAT = SMTM_SHARP_DEMO.RAT.EDGE;
                         // A failure to set the attenuation table is only logged and the test goes
                         // on with the losses already in the instrument.
@@ -140,11 +140,11 @@ namespace BriveDor
                 }
                 else
                 {
-                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSB34)
+                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSCDMA_BC34)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.TDSCDMA_BAND.TDDBAND34;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSB39)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSCDMA_BC39)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.TDSCDMA_BAND.TDDBAND39;
                     }
@@ -238,11 +238,11 @@ namespace BriveDor
                 }
                 else
                 {
-                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSB34)
+                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSCDMA_BC34)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.TDSCDMA_BAND.TDDBAND34;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSB39)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.TDSCDMA_BC39)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.TDSCDMA_BAND.TDDBAND39;
                     }
@@ -482,23 +482,23 @@ namespace BriveDor
                     // The WCDMA bands are driven with the HSPA RAT and HSPA band values.
                     HSPA_RAT = SMTM_SHARP_DEMO.RAT.HSPA;
 
-                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.W2100)
+                    if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.HSPA_BAND.WBAND1;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.W1900)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC2)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.HSPA_BAND.WBAND2;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.W1700)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC4)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.HSPA_BAND.WBAND4;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.W850)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.HSPA_BAND.WBAND5;
                     }
-                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.W900)
+                    else if (parameters.Band == Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC8)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.HSPA_BAND.WBAND8;
                     }

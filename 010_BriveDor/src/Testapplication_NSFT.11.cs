@@ -91,13 +91,13 @@ namespace BriveDor
 
                     // The calibration target RSSI level comes from a per-band section of
                     // hspa_final_param.txt. Only bands 1, 2, 5 and 8 have a section.
-                    if (parameters.Band == RfBand.WCDMA_B1)
+                    if (parameters.Band == RfBand.WCDMA_BC1)
                         GetPrivateProfileString("HSPA_BAND1_TEST_PARAM", "RSSI_Level ", "", RSSIValue, 255, Path.Combine(ParamFilepath, "hspa_final_param.txt"));
-                    else if (parameters.Band == RfBand.WCDMA_B2)
+                    else if (parameters.Band == RfBand.WCDMA_BC2)
                         GetPrivateProfileString("HSPA_BAND2_TEST_PARAM", "RSSI_Level ", "", RSSIValue, 255, Path.Combine(ParamFilepath, "hspa_final_param.txt"));
-                    else if (parameters.Band == RfBand.WCDMA_B5)
+                    else if (parameters.Band == RfBand.WCDMA_BC5)
                         GetPrivateProfileString("HSPA_BAND5_TEST_PARAM", "RSSI_Level ", "", RSSIValue, 255, Path.Combine(ParamFilepath, "hspa_final_param.txt"));
-                    else if (parameters.Band == RfBand.WCDMA_B8)
+                    else if (parameters.Band == RfBand.WCDMA_BC8)
                         GetPrivateProfileString("HSPA_BAND8_TEST_PARAM", "RSSI_Level ", "", RSSIValue, 255, Path.Combine(ParamFilepath, "hspa_final_param.txt"));
                     else
                     {
@@ -125,7 +125,7 @@ namespace BriveDor
                         // LoadCalFactorForCurrentChannel returns the stored loss with its sign
                         // inverted. Adding it folds the existing correction into the new factor.
                         // For example, -0.5 plus a stored 1.2 (returned as -1.2) gives -1.7.
-                        LoadCalFactorForCurrentChannel(SignalType.RF_Path, parameters.Band.ToString(),
+                        LoadCalFactorForCurrentChannel(SignalType.WCDMA, parameters.Band.ToString(),
                             parameters.RxChannel.ToString(), RfDirection.Downlink, out factor);
                         NewRxFactor = NewRxFactor + factor;
                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName,
@@ -214,15 +214,15 @@ namespace BriveDor
                     SMTM_RAT = SMTM_SHARP_DEMO.RAT.HSPA;
                     // Only bands 1, 2, 4, 5 and 8 map to a test-library band. Any other band sets
                     // paramError and no measurement is made.
-                    if (parameters.Band == RfBand.WCDMA_B1)
+                    if (parameters.Band == RfBand.WCDMA_BC1)
                         SMTM_HSPA_BAND = SMTM_SHARP_DEMO.HSPA_BAND.WBAND1;
-                    else if (parameters.Band == RfBand.WCDMA_B2)
+                    else if (parameters.Band == RfBand.WCDMA_BC2)
                         SMTM_HSPA_BAND = SMTM_SHARP_DEMO.HSPA_BAND.WBAND2;
-                    else if (parameters.Band == RfBand.WCDMA_B4)
+                    else if (parameters.Band == RfBand.WCDMA_BC4)
                         SMTM_HSPA_BAND = SMTM_SHARP_DEMO.HSPA_BAND.WBAND4;
-                    else if (parameters.Band == RfBand.WCDMA_B5)
+                    else if (parameters.Band == RfBand.WCDMA_BC5)
                         SMTM_HSPA_BAND = SMTM_SHARP_DEMO.HSPA_BAND.WBAND5;
-                    else if (parameters.Band == RfBand.WCDMA_B8)
+                    else if (parameters.Band == RfBand.WCDMA_BC8)
                         SMTM_HSPA_BAND = SMTM_SHARP_DEMO.HSPA_BAND.WBAND8;
                     else
                         paramError = true;
@@ -231,7 +231,7 @@ namespace BriveDor
                     {
                         // The uplink path loss for the Tx channel must be in the instrument before
                         // the measurement starts, or the results are read without that correction.
-                        BuildSamsungAttenTable(SignalType.RF_Path, parameters.Band, parameters.TxChannel, RfDirection.Uplink, ref atten);
+                        BuildSamsungAttenTable(SignalType.WCDMA, parameters.Band, parameters.TxChannel, RfDirection.Uplink, ref atten);
 
                         // A return value other than 1 is only logged. The test continues with
                         // whatever attenuation the instrument already holds.
@@ -368,7 +368,7 @@ namespace BriveDor
                             // The stored uplink loss comes back with its sign inverted, so adding
                             // it combines the old and new correction. For example, 0.5 plus a
                             // stored 1.0 (returned as -1.0) gives -0.5.
-                            LoadCalFactorForCurrentChannel(SignalType.RF_Path, parameters.Band.ToString(),
+                            LoadCalFactorForCurrentChannel(SignalType.WCDMA, parameters.Band.ToString(),
                                 parameters.TxChannel.ToString(), RfDirection.Uplink, out factor);
                             NewTxFactor = NewTxFactor + factor;
                             Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName,
@@ -581,7 +581,7 @@ namespace BriveDor
             UseCase finalUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.None);
             // CIT_ANALYZER is only a placeholder. The real use case is the recipe type the user
             // picked, parsed by name. An unknown name makes Enum.Parse throw.
-            if (finalUseCase == UseCase.CIT_ANALYZER)
+            if (finalUseCase == UseCase.CIT_Analyzer)
             {
                 string userSelectedRecipeType = cache.Read<string>("UserSelectedRecipeType", string.Empty);
                 if (userSelectedRecipeType.Trim() != string.Empty)
@@ -606,7 +606,7 @@ namespace BriveDor
 
             // Only INDIRECT_CAL and CIT_CAL count as calibration. Every other resolved use case
             // runs the regular limit checks.
-            if (finalUseCase == UseCase.INDIRECT_CAL || finalUseCase == UseCase.CIT_CAL)
+            if (finalUseCase == UseCase.Cal_Radiated || finalUseCase == UseCase.Cal_Radiated)
             {
                 Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, MethodBase.GetCurrentMethod().Name,
                     "Running Calibration test for " + finalUseCase.ToString(), TraceEventType.Information);

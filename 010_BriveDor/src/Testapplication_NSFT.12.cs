@@ -134,35 +134,35 @@ namespace BriveDor
                     // The bands with explicit library values are checked before the generic
                     // 1-to-32 range. Any other band is rejected without touching the attenuation
                     // or the test.
-                    if (parameters.Band == RfBand.B66)
+                    if (parameters.Band == RfBand.LTE_BC66)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND66;
                     }
-                    else if (parameters.Band == RfBand.B71)
+                    else if (parameters.Band == RfBand.LTE_BC71)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND71;
                     }
-                    else if (parameters.Band == RfBand.B38)
+                    else if (parameters.Band == RfBand.LTE_BC38)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND38;
                     }
-                    else if (parameters.Band == RfBand.B39)
+                    else if (parameters.Band == RfBand.LTE_BC39)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND39;
                     }
-                    else if (parameters.Band == RfBand.B40)
+                    else if (parameters.Band == RfBand.LTE_BC40)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND40;
                     }
-                    else if (parameters.Band == RfBand.B41)
+                    else if (parameters.Band == RfBand.LTE_BC41)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND41;
                     }
-                    else if ((parameters.Band >= RfBand.B1) && (parameters.Band <= RfBand.B32))
+                    else if ((parameters.Band >= RfBand.LTE_BC1) && (parameters.Band <= RfBand.LTE_BC32))
                     {
-                        // Bands 1 to 32 map by offset, so RfBand.B1 becomes library value 1 and B3
+                        // Bands 1 to 32 map by offset, so RfBand.LTE_BC1 becomes library value 1 and B3
                         // becomes 3. This relies on B1 to B32 being contiguous in RfBand.
-                        SamsungBand = (SMTM_SHARP_DEMO.LTE_BAND)(1 + ((int)parameters.Band - (int)RfBand.B1));
+                        SamsungBand = (SMTM_SHARP_DEMO.LTE_BAND)(1 + ((int)parameters.Band - (int)RfBand.LTE_BC1));
                     }
                     else
                     {
@@ -173,7 +173,7 @@ namespace BriveDor
                     {
                         // Downlink attenuation is built for the receive channel before the test,
                         // so the measured levels include the path loss for this band and channel.
-                        BuildSamsungAttenTable(SignalType.LTE, parameters.Band, parameters.RxChannel, RfDirection.Downlink, ref my_atten);
+                        BuildSamsungAttenTable(SignalType.LTE_FDD, parameters.Band, parameters.RxChannel, RfDirection.Downlink, ref my_atten);
 
                         // A failed attenuation set is only logged. The measurement still runs with
                         // whatever table the library holds.
@@ -336,7 +336,7 @@ namespace BriveDor
                             double finalpathloss = item.Value - calibrateTheoryNum;
                             Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "RX Calibrate-Calculated loss = " + finalpathloss, System.Diagnostics.TraceEventType.Information);
                             double existingpathloss;
-                            LoadCalFactorForCurrentChannel(SignalType.LTE, parameters.Band.ToString(), parameters.RxChannel.ToString(), RfDirection.Downlink, out existingpathloss);
+                            LoadCalFactorForCurrentChannel(SignalType.LTE_FDD, parameters.Band.ToString(), parameters.RxChannel.ToString(), RfDirection.Downlink, out existingpathloss);
                             // The stored factor is cumulative: the new offset is added to the
                             // factor already loaded for this band and channel. For example, 1.7 +
                             // 10.2 is stored as 11.90.
@@ -429,34 +429,34 @@ namespace BriveDor
                     SMTM_SHARP_DEMO.LTE_BAND SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND1;
                     SMTM_SHARP_DEMO.RAT rat = SMTM_SHARP_DEMO.RAT.LTE;
                     bool unSupported = false;
-                    if (parameters.Band == RfBand.B66)
+                    if (parameters.Band == RfBand.LTE_BC66)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND66;
                     }
-                    else if (parameters.Band == RfBand.B71)
+                    else if (parameters.Band == RfBand.LTE_BC71)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND71;
                     }
-                    else if (parameters.Band == RfBand.B38)
+                    else if (parameters.Band == RfBand.LTE_BC38)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND38;
                     }
-                    else if (parameters.Band == RfBand.B39)
+                    else if (parameters.Band == RfBand.LTE_BC39)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND39;
                     }
-                    else if (parameters.Band == RfBand.B40)
+                    else if (parameters.Band == RfBand.LTE_BC40)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND40;
                     }
-                    else if (parameters.Band == RfBand.B41)
+                    else if (parameters.Band == RfBand.LTE_BC41)
                     {
                         SamsungBand = SMTM_SHARP_DEMO.LTE_BAND.BAND41;
                     }
-                    else if ((parameters.Band >= RfBand.B1) && (parameters.Band <= RfBand.B32))
+                    else if ((parameters.Band >= RfBand.LTE_BC1) && (parameters.Band <= RfBand.LTE_BC32))
                     {
                         // Bands 1 to 32 map by offset, in the same way as the receive test.
-                        SamsungBand = (SMTM_SHARP_DEMO.LTE_BAND)(1 + ((int)parameters.Band - (int)RfBand.B1));
+                        SamsungBand = (SMTM_SHARP_DEMO.LTE_BAND)(1 + ((int)parameters.Band - (int)RfBand.LTE_BC1));
                     }
                     else
                     {
@@ -467,7 +467,7 @@ namespace BriveDor
                     {
                         // The transmit test builds uplink attenuation from the transmit channel
                         // instead.
-                        BuildSamsungAttenTable(SignalType.LTE, parameters.Band, parameters.TxChannel, RfDirection.Uplink, ref my_atten);
+                        BuildSamsungAttenTable(SignalType.LTE_FDD, parameters.Band, parameters.TxChannel, RfDirection.Uplink, ref my_atten);
 
                         if (SamsungRfObject.RF_Set_Atten_Table(rat, my_atten) == 1)
                         {

@@ -78,7 +78,7 @@ namespace BriveDor
 
                         // Add the previous cal factor to the value so it is a complete number
                         double cal = 0;
-                        LoadCalFactorForCurrentChannel(SignalType.LTE, parameters.Band.ToString(), parameters.TxChannel.ToString(), RfDirection.Uplink, out cal);
+                        LoadCalFactorForCurrentChannel(SignalType.LTE_FDD, parameters.Band.ToString(), parameters.TxChannel.ToString(), RfDirection.Uplink, out cal);
                         // The measurement already had the previous factor applied, so adding it
                         // back gives the full path loss. With a stored -1.0 and a new offset of
                         // -2.5, the value stored is -3.5.

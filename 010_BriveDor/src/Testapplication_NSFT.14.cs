@@ -53,7 +53,7 @@ namespace BriveDor
                 // test runs.
                 if (SamsungRfObject != null)
                 {
-                    if (parameters.rfPattern == SMTM_SHARP_DEMO.Pattern.PCUT)
+                    if (parameters.rfPattern == SMTM_SHARP_DEMO.Pattern.RFCAL)
                     {
                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Rf Calibration Post Set", TraceEventType.Information);
                         if (SamsungRfObject.NS_After_Cal_Test(parameters.Signal) == 0)
@@ -110,7 +110,7 @@ namespace BriveDor
             {
                 if (SamsungRfObject != null)
                 {
-                    if (parameters.rfPattern == SMTM_SHARP_DEMO.Pattern.PCUT)
+                    if (parameters.rfPattern == SMTM_SHARP_DEMO.Pattern.RFCAL)
                     {
                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Rf Calibration Preset", TraceEventType.Information);
                         if (SamsungRfObject.NS_Pre_Cal_Test(parameters.Signal) == 0)

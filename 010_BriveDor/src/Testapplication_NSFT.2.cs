@@ -48,7 +48,7 @@ namespace BriveDor
 
                 // Only META and ATM connect modes are accepted, because both need the MTK kernel
                 // COM port of the monitored device.
-                if ((parameters.MtkConnectMode == MtkMetaDriver.METAAPP_CONN_MODE_E.METAAPP_CONN_META) || (parameters.MtkConnectMode == MtkMetaDriver.METAAPP_CONN_MODE_E.METAAPP_CONN_ATM))
+                if ((parameters.MtkConnectMode == MtkMetaDriver.METAAPP_CONN_MODE_E.BOOT_META_MODE) || (parameters.MtkConnectMode == MtkMetaDriver.METAAPP_CONN_MODE_E.ATM_MODE))
                 {
                     PnPDeviceInterface intf = testcommandsharp.testcommandclass.MyManager.FindInterfaceForDevice(testcommandsharp.testcommandclass.MyManager.PortNumberToMonitor, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.MTK_KERNEL_COM_PORT);
                     if (intf != null)
@@ -87,7 +87,7 @@ namespace BriveDor
                 Marshal.StructureToPtr(MtkMetaDrivers.m_nStopFlag, conn_para.stopFlag, true);
                 MtkMetaDrivers.m_nStopFlag = 0;
 
-                conn_para.connectType = MtkMetaDriver.METAAPP_CONN_TYPE_E.METAAPP_LIB_BOOT;
+                conn_para.connectType = MtkMetaDriver.METAAPP_CONN_TYPE_E.BY_USB;
                 conn_para.connectMode = parameters.MtkConnectMode;
                 conn_para.uTimeOutMs = 50 * 1000;
                 //SBOOT para
@@ -124,16 +124,16 @@ namespace BriveDor
                 // Two flash-tool results are only logged and then fall through as a connection.
                 // The handle is stored and the DUT is marked connected exactly as on success.
                 // Every other result throws.
-                if (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_SUCCESS)
+                if (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.SUCCESS)
                 {
                     testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METAAPP_ConnectTargetAllInOne_r Success", TraceEventType.Information);
 
                 }
-                else if (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_CONN_STA_FLASH_TOOL_MODE)
+                else if (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.AP_DATABASE_NOT_MATCH)
                 {
                     testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METAAPP_ConnectTargetAllInOne_r AP Database Not Match!", TraceEventType.Information);
                 }
-                else if (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_CONN_STA_FLASH_TOOL_MODEM_DATABASE_NOT_MATCH)
+                else if (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.MD_DATABASE_NOT_MATCH)
                 {
                     testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METAAPP_ConnectTargetAllInOne_r MD Database Not Match!", TraceEventType.Information);
                 }
@@ -181,7 +181,7 @@ namespace BriveDor
 
                 // One hardware-version result is also treated as a completed disconnect, so the
                 // handle and connected flag are cleared for it too.
-                if ((result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_SUCCESS) || (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_FLASHTOOL_BBCHIP_HW_VER_ID_INVALID))
+                if ((result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.SUCCESS) || (result_inti == MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_FLASHTOOL_BBCHIP_HW_VER_ID_INVALID))
                 {
                     MtkMetaDrivers.m_hMeta = 0;
                     MtkMetaDrivers.m_bMetaConnected = false;
@@ -219,7 +219,7 @@ namespace BriveDor
                 testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, "", "Dut Modem Switch To AP Mode...", TraceEventType.Information);
                 MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT result_inti = MtkMetaDriver.METAAPP_ModemToApAllInOne_r(MtkMetaDrivers.m_nDutID);
                 // The same two flash-tool results tolerated on connect also count as success here.
-                if ((result_inti != MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_SUCCESS) && (result_inti != MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_CONN_STA_FLASH_TOOL_MODE) && (result_inti != MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_CONN_STA_FLASH_TOOL_MODEM_DATABASE_NOT_MATCH))
+                if ((result_inti != MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.SUCCESS) && (result_inti != MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.AP_DATABASE_NOT_MATCH) && (result_inti != MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.MD_DATABASE_NOT_MATCH))
                 {
                     testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, "", "Dut Modem Switch To AP Mode Failed, Error " + result_inti.ToString(), TraceEventType.Information);
                     throw new TestApplicationException(-1, string.Format("Dut Modem Switch To AP Mode Failed, Error: {0}", result_inti.ToString()), TraceEventType.Error);
@@ -273,7 +273,7 @@ namespace BriveDor
                     // Only the IQxstreamTS set type with an ExternalDesktopPC interface passes.
                     // Otherwise the message box blocks until the operator closes it, and then the
                     // step fails.
-                    if (tsType != TestSetType.IQxstreamTS)
+                    if (tsType != TestSetType.CMW500)
                     {
                         string strMsg = "This product only support CMW500,please change the test set Option from Options->Use Case menu.";
                         Moto.Log.Error(mtd, strMsg);
@@ -282,10 +282,10 @@ namespace BriveDor
                     }
                     else
                     {
-                        RfTestSetControlInterface = cache.Read<string>("RfTestSetControlInterface",TestSetControlInterfaceType.ExternalDesktopPC.ToString());
+                        RfTestSetControlInterface = cache.Read<string>("RfTestSetControlInterface",TestSetControlInterfaceType.LAN.ToString());
                          interfaceType = (TestSetControlInterfaceType)Enum.Parse(typeof(TestSetControlInterfaceType), RfTestSetControlInterface);
                        testapplication.Testapplication.Logger.LogMessage(mtd, "TestSetControlInterfaceType  setting in Option: " + interfaceType.ToString(), TraceEventType.Information);
-                        if (interfaceType != TestSetControlInterfaceType.ExternalDesktopPC)
+                        if (interfaceType != TestSetControlInterfaceType.LAN)
                         {
                             string strMsg = "This product only support CMW500 LAN connection, please change the test set Option from Options->Use Case menu.";
                             Moto.Log.Error(mtd, strMsg);
@@ -423,7 +423,7 @@ namespace BriveDor
             string lsSec = string.Format("DUT{0} Cable Loss Mapping", MtkMetaDrivers.m_nDutID + 1);
             string SecKey = string.Empty;
 
-            for (RfBand GSM_num = RfBand.GSM850; GSM_num <= RfBand.PCS1900; GSM_num++)
+            for (RfBand GSM_num = RfBand.GSM_850; GSM_num <= RfBand.CELLULAR_BC2; GSM_num++)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -431,30 +431,30 @@ namespace BriveDor
                     {
                         // The band index is the enum offset from GSM850, so this relies on
                         // GSM850..PCS1900 being four consecutive enum values matching GSM_band.
-                        SecKey = string.Format("GSM_{0}_{1}", GSM_band[(int)GSM_num - (int)RfBand.GSM850], WhichDirection[i]);
+                        SecKey = string.Format("GSM_{0}_{1}", GSM_band[(int)GSM_num - (int)RfBand.GSM_850], WhichDirection[i]);
                         MtkAttenuatValueWrite(GSM_num, port2tsPort, SignalType.GSM, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
                             // A mask is added only for the TX pass, so each supported band counts
                             // once. For example, GSM850 and DCS1800 give 0x02 + 0x08 = 0x0A.
-                            GSM_sum += GSM_supportHB[(int)GSM_num - (int)RfBand.GSM850];
+                            GSM_sum += GSM_supportHB[(int)GSM_num - (int)RfBand.GSM_850];
                         }
                     }
                 }
                 
             }
-            for (RfBand WCDMA_num = RfBand.W900; WCDMA_num <= RfBand.W850; WCDMA_num++)
+            for (RfBand WCDMA_num = RfBand.WCDMA_BC8; WCDMA_num <= RfBand.WCDMA_BC5; WCDMA_num++)
             {
                
                 for (int i = 0; i < 2; i++)
                 {
                     if (ProductSupportCurrentBand(strModel, SignalType.WCDMA, WCDMA_num))
                     {
-                        SecKey = string.Format("WCDMA_{0}_{1}", WCDMA_band[(int)WCDMA_num - (int)RfBand.W900], WhichDirection[i]);
+                        SecKey = string.Format("WCDMA_{0}_{1}", WCDMA_band[(int)WCDMA_num - (int)RfBand.WCDMA_BC8], WhichDirection[i]);
                         MtkAttenuatValueWrite(WCDMA_num, port2tsPort, SignalType.WCDMA, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
-                            WCDMA_sum += WCDMA_supportHB[(int)WCDMA_num - (int)RfBand.W900];
+                            WCDMA_sum += WCDMA_supportHB[(int)WCDMA_num - (int)RfBand.WCDMA_BC8];
                         }
                     }
                 }
@@ -462,7 +462,7 @@ namespace BriveDor
 
             // The WCDMA mask is formatted as four hex digits: a sum of 0x11 gives "0011".
             HexValue_GSM = string.Format("{0:X4}", WCDMA_sum);
-            for (RfBand WCDMA1900_num = RfBand.W1900; WCDMA1900_num <= RfBand.W1900; WCDMA1900_num++)
+            for (RfBand WCDMA1900_num = RfBand.WCDMA_BC2; WCDMA1900_num <= RfBand.WCDMA_BC2; WCDMA1900_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -482,7 +482,7 @@ namespace BriveDor
 
             HexValue_GSM = "0x" + HexValue_GSM;
 
-            for (RfBand TDSCDMA_num = RfBand.TDA; TDSCDMA_num <= RfBand.TDE; TDSCDMA_num++)
+            for (RfBand TDSCDMA_num = RfBand.TDSCDMA_BC34; TDSCDMA_num <= RfBand.TDSCDMA_BC40; TDSCDMA_num++)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -499,7 +499,7 @@ namespace BriveDor
                     }
                 }
             }
-            for (RfBand CDMA_num = RfBand.BC0; CDMA_num <= RfBand.BC1X; CDMA_num++)
+            for (RfBand CDMA_num = RfBand.CELLULAR_BC0; CDMA_num <= RfBand.CELLULAR_BC0; CDMA_num++)
             {
                 for (int i = 0; i < 3; i++)
                 {
@@ -517,7 +517,7 @@ namespace BriveDor
 
             // The upper bound is exclusive, so LTE_B47 is handled by the TDD loop below and not
             // here.
-            for (RfBand LTE_num = RfBand.LTE_B1; LTE_num < RfBand.LTE_B47; LTE_num++)
+            for (RfBand LTE_num = RfBand.LTE_BC1; LTE_num < RfBand.LTE_BC47; LTE_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -538,7 +538,7 @@ namespace BriveDor
                     }
                 }
             }
-            for (RfBand LTE_num = RfBand.LTE_B47; LTE_num <= RfBand.LTE_B54; LTE_num++)
+            for (RfBand LTE_num = RfBand.LTE_BC47; LTE_num <= RfBand.LTE_BC54; LTE_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -557,7 +557,7 @@ namespace BriveDor
                     }
                 }
             }
-            for (RfBand LTE_num = RfBand.LTE_B58; LTE_num <= RfBand.LTE_B60; LTE_num++)
+            for (RfBand LTE_num = RfBand.LTE_BC58; LTE_num <= RfBand.LTE_BC60; LTE_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -575,7 +575,7 @@ namespace BriveDor
                     }
                 }
             }
-            for (RfBand LTE_num = RfBand.LTE_B87; LTE_num <= RfBand.LTE_B89; LTE_num++)
+            for (RfBand LTE_num = RfBand.LTE_BC87; LTE_num <= RfBand.LTE_BC89; LTE_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -593,7 +593,7 @@ namespace BriveDor
                     }
                 }
             }
-            for (RfBand LTE_num = RfBand.LTE_B90; LTE_num <= RfBand.LTE_B92; LTE_num++)
+            for (RfBand LTE_num = RfBand.LTE_BC90; LTE_num <= RfBand.LTE_BC92; LTE_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {
@@ -611,7 +611,7 @@ namespace BriveDor
                     }
                 }
             }
-            for (RfBand LTE_num = RfBand.LTE_B97; LTE_num <= RfBand.LTE_B100; LTE_num++)
+            for (RfBand LTE_num = RfBand.LTE_BC97; LTE_num <= RfBand.LTE_BC100; LTE_num++)
             {
                 for (int i = 0; i < 2; i++)
                 {

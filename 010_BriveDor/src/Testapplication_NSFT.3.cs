@@ -22,24 +22,24 @@ namespace BriveDor
             // other technology returns false.
             if (signalType == SignalType.WCDMA)
             {
-                if (band == RfBand.WCDMA_OR_Band_I || band == RfBand.WCDMA_OR_Band_VIII)
+                if (band == RfBand.WCDMA_BC1 || band == RfBand.WCDMA_BC8)
                 { return true; }
                 else
                     return false;
             }
-            if (signalType == SignalType.LTE)
+            if (signalType == SignalType.LTE_FDD)
             {
-                if ((band == RfBand.LTE_Band1) == true ||
-                    (band == RfBand.LTE_Band13) == true ||
-                    (band == RfBand.LTE_Band4) == true ||
-                    (band == RfBand.LTE_Band8) == true)
+                if ((band == RfBand.LTE_BC1) == true ||
+                    (band == RfBand.LTE_BC13) == true ||
+                    (band == RfBand.LTE_BC4) == true ||
+                    (band == RfBand.LTE_BC8) == true)
                     return true;
                 else
                     return false;
             }
             if (signalType == SignalType.LTE_TDD)
             {
-                if (band == RfBand.LTE_Band38)
+                if (band == RfBand.LTE_BC38)
                 { return true; }
                 else
                     return false;
@@ -103,7 +103,7 @@ namespace BriveDor
                 }
 
                 //--目前不知道為何MTK 要把線損異常處理，目前的處理方式是仿照舊測試程式的寫法來寫
-                if (band == RfBand.LTE_Band41)
+                if (band == RfBand.LTE_BC41)
                 {
                     // Band 41 writes the same mean under three keys made by inserting A, B and C
                     // after "41" in the key. Replace changes every "41" in the key.
@@ -119,7 +119,7 @@ namespace BriveDor
                     WritePrivateProfileString(lossSection, lossKey, string.Format("{0},{1:f3},{1:f3},{1:f3}", MtkRfPort, strLossSum / ii), MtkCfgFile);                       
                 }
 
-                else if (band == RfBand.LTE_Band28)
+                else if (band == RfBand.LTE_BC28)
                 {
                     // Band 28 writes the same value under the 28A and 28B keys.
                     lossKey = lossKey.Replace("28", "28A");
@@ -186,7 +186,7 @@ namespace BriveDor
             if (signalType == SignalType.WCDMA)
             {
                 #region-- SignalType:WCDMA --
-                if (band == RfBand.WCDMA_OR_Band_I)
+                if (band == RfBand.WCDMA_BC1)
                 {
                     string strLossVals = string.Empty;
 
@@ -209,7 +209,7 @@ namespace BriveDor
                     return;
                 }
 
-                if (band == RfBand.WCDMA_OR_Band_VIII)
+                if (band == RfBand.WCDMA_BC8)
                 {
                     string strLossVals = string.Empty;
 
@@ -230,7 +230,7 @@ namespace BriveDor
                     return;
                 }
 
-                if (band == RfBand.WCDMA_North_America_Band5)
+                if (band == RfBand.WCDMA_BC5)
                 {
                     string strLossVals = string.Empty;
 
@@ -254,10 +254,10 @@ namespace BriveDor
                 // A WCDMA band with no defaults returns here with empty lists and does not throw.
                 return;
             }
-            else if(signalType == SignalType.LTE)
+            else if(signalType == SignalType.LTE_FDD)
             {
                 #region-- SignalType:LTE --
-                if (band == RfBand.LTE_Band1)
+                if (band == RfBand.LTE_BC1)
                 {
                     string strLossVals = string.Empty;
 
@@ -278,7 +278,7 @@ namespace BriveDor
                     return;
                 }
 
-                if (band == RfBand.LTE_Band4)
+                if (band == RfBand.LTE_BC4)
                 {
                     string strLossVals = string.Empty;
 
@@ -299,7 +299,7 @@ namespace BriveDor
                     return;
                 }
 
-                if (band == RfBand.LTE_Band8)
+                if (band == RfBand.LTE_BC8)
                 {
                     string strLossVals = string.Empty;
 
@@ -320,7 +320,7 @@ namespace BriveDor
                     return;
                 }
 
-                if (band == RfBand.LTE_Band13)
+                if (band == RfBand.LTE_BC13)
                 {
                     string strLossVals = string.Empty;
 
@@ -345,7 +345,7 @@ namespace BriveDor
             else if (signalType == SignalType.LTE_TDD)
             {
                 #region-- SignalType:LTE TDD --
-                if (band == RfBand.LTE_Band38)
+                if (band == RfBand.LTE_BC38)
                 {
                     string strLossVals = string.Empty;
 
@@ -393,28 +393,28 @@ namespace BriveDor
             try
             {
                 #region get Band and channel
-                if (parameters.Band >= RfBand.LTE_Band1 && parameters.Band <= RfBand.LTE_Band40)
+                if (parameters.Band >= RfBand.LTE_BC1 && parameters.Band <= RfBand.LTE_BC40)
                 {
                     // The enum bands from Band1 to Band40 are assumed to be contiguous, so the
                     // offset plus 1 gives the 3GPP band number. For example, LTE_Band7 maps to 7.
                     // Each later range is rebased the same way on its first member.
-                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_Band1 + 1;
+                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_BC1 + 1;
                 }
-                else if (parameters.Band >= RfBand.LTE_Band41 && parameters.Band <= RfBand.LTE_Band43)
+                else if (parameters.Band >= RfBand.LTE_BC41 && parameters.Band <= RfBand.LTE_BC43)
                 {
-                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_Band41 + 41;
+                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_BC41 + 41;
                 }
-                else if (parameters.Band >= RfBand.LTE_Band44 && parameters.Band <= RfBand.LTE_Band46)
+                else if (parameters.Band >= RfBand.LTE_BC44 && parameters.Band <= RfBand.LTE_BC46)
                 {
-                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_Band44 + 44;
+                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_BC44 + 44;
                 }
-                else if (parameters.Band >= RfBand.LTE_Band65 && parameters.Band <= RfBand.LTE_Band67)
+                else if (parameters.Band >= RfBand.LTE_BC65 && parameters.Band <= RfBand.LTE_BC67)
                 {
-                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_Band65 + 65;
+                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_BC65 + 65;
                 }
-                else if (parameters.Band >= RfBand.LTE_Band68 && parameters.Band <= RfBand.LTE_Band71)
+                else if (parameters.Band >= RfBand.LTE_BC68 && parameters.Band <= RfBand.LTE_BC71)
                 {
-                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_Band68 + 68;
+                    MtkMetaDrivers.m_rCommonCfg.iBand = (int)parameters.Band - (int)RfBand.LTE_BC68 + 68;
                 }
                 else
                 {
@@ -446,7 +446,7 @@ namespace BriveDor
                 MtkMetaDrivers.bLimitFail = false;
                 Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "LTE NSFT ...", TraceEventType.Information);
                 if (MtkMetaDriver.METACalibrationLibrary_InternalStart4Mt_LTE_NSFT(MtkMetaDrivers.m_hMeta, ref MtkMetaDrivers.m_rCommonCfg, ref MtkMetaDrivers.m_Status,
-                                             ref MtkMetaDrivers.m_nStopFlag) != MtkMetaDriver.E_METACalibrationLibrary_RESULT.META_CALIB_OK)
+                                             ref MtkMetaDrivers.m_nStopFlag) != MtkMetaDriver.E_METACalibrationLibrary_RESULT.E_METACalibrationLibrary_RESULT_SUCCESS)
                 {
                     // A non-OK result counts as a test failure if any report broke its limits.
                     // Only otherwise is it a library error carrying the library's message.
@@ -486,29 +486,29 @@ namespace BriveDor
             try
             {
                 #region get Band and channel
-                if (parameters.Band == RfBand.WCDMA_OR_Band_I)
+                if (parameters.Band == RfBand.WCDMA_BC1)
                 {
                     // WCDMA bands are mapped one by one because their enum values are not
                     // contiguous with the band numbers.
                     MtkMetaDrivers.m_rCommonCfg.iBand = 1;
                 }
-                else if (parameters.Band == RfBand.WCDMA_America_Band2)
+                else if (parameters.Band == RfBand.WCDMA_BC2)
                 {
                     MtkMetaDrivers.m_rCommonCfg.iBand = 2;
                 }
-                else if (parameters.Band == RfBand.WCDMA_America_Band4)
+                else if (parameters.Band == RfBand.WCDMA_BC4)
                 {
                     MtkMetaDrivers.m_rCommonCfg.iBand = 4;
                 }
-                else if (parameters.Band == RfBand.WCDMA_North_America_Band5)
+                else if (parameters.Band == RfBand.WCDMA_BC5)
                 {
                     MtkMetaDrivers.m_rCommonCfg.iBand = 5;
                 }
-                else if (parameters.Band == RfBand.WCDMA_OR_Band_VIII)
+                else if (parameters.Band == RfBand.WCDMA_BC8)
                 {
                     MtkMetaDrivers.m_rCommonCfg.iBand = 8;
                 }
-                else if (parameters.Band == RfBand.WCDMA_Band19)
+                else if (parameters.Band == RfBand.WCDMA_BC19)
                 {
                     MtkMetaDrivers.m_rCommonCfg.iBand = 19;
                 }
@@ -534,7 +534,7 @@ namespace BriveDor
                 MtkMetaDrivers.bLimitFail = false;
                 Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "WCDMA NSFT ...", TraceEventType.Information);
                 if (MtkMetaDriver.METACalibrationLibrary_InternalStart4Mt_WCDMA_NSFT(MtkMetaDrivers.m_hMeta, ref MtkMetaDrivers.m_rCommonCfg, ref MtkMetaDrivers.m_Status,
-                                             ref MtkMetaDrivers.m_nStopFlag) != MtkMetaDriver.E_METACalibrationLibrary_RESULT.META_CALIB_OK)
+                                             ref MtkMetaDrivers.m_nStopFlag) != MtkMetaDriver.E_METACalibrationLibrary_RESULT.E_METACalibrationLibrary_RESULT_SUCCESS)
                 {
                     if (MtkMetaDrivers.bLimitFail == true)
                         throw new TestApplicationException((int)eResultCode.TestFail, "", TraceEventType.Error);
@@ -569,7 +569,7 @@ namespace BriveDor
             {
                 Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METACalibrationLibrary_DeInit ...", TraceEventType.Information);
                 MtkMetaDriver.E_METACalibrationLibrary_RESULT eResult = MtkMetaDriver.METACalibrationLibrary_DeInit(MtkMetaDrivers.m_hMeta);
-                if (eResult != MtkMetaDriver.E_METACalibrationLibrary_RESULT.META_CALIB_OK)
+                if (eResult != MtkMetaDriver.E_METACalibrationLibrary_RESULT.E_METACalibrationLibrary_RESULT_SUCCESS)
                 {
                     Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METACalibrationLibrary_DeInit Failed, Error " + eResult.ToString(), TraceEventType.Information);
                     throw new TestApplicationException((int)eResultCode.Error, string.Format("METACalibrationLibrary_DeInit Failed, Error: {0}", eResult.ToString()), TraceEventType.Error);
@@ -598,7 +598,7 @@ namespace BriveDor
             {
                 Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METACalibrationLibrary_Init ...", TraceEventType.Information);
                 MtkMetaDriver.E_METACalibrationLibrary_RESULT eResult = MtkMetaDriver.METACalibrationLibrary_Init(MtkMetaDrivers.m_hMeta);
-                if (eResult != MtkMetaDriver.E_METACalibrationLibrary_RESULT.META_CALIB_OK)
+                if (eResult != MtkMetaDriver.E_METACalibrationLibrary_RESULT.E_METACalibrationLibrary_RESULT_SUCCESS)
                 {
                     Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METACalibrationLibrary_Init Failed, Error " + eResult.ToString(), TraceEventType.Information);
                     throw new TestApplicationException((int)eResultCode.Error, string.Format("METACalibrationLibrary_Init Failed, Error: {0}", eResult.ToString()), TraceEventType.Error);
@@ -623,7 +623,7 @@ namespace BriveDor
                     MtkMetaDrivers.bLimitFail = false;
                     Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METACalibrationLibrary_RegisterCallBackForMultiThread ...", TraceEventType.Information);
                     eResult = MtkMetaDriver.METACalibrationLibrary_RegisterCallBackForMultiThread(MtkMetaDrivers.m_hMeta, MtkMetaDrivers.deleCB);
-                    if (eResult != MtkMetaDriver.E_METACalibrationLibrary_RESULT.META_CALIB_OK)
+                    if (eResult != MtkMetaDriver.E_METACalibrationLibrary_RESULT.E_METACalibrationLibrary_RESULT_SUCCESS)
                     {
                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", "METACalibrationLibrary_RegisterCallBackForMultiThread Failed, Error " + eResult.ToString(), TraceEventType.Information);
                         throw new TestApplicationException((int)eResultCode.Error, string.Format("METACalibrationLibrary_RegisterCallBackForMultiThread Failed, Error: {0}", eResult.ToString()), TraceEventType.Error);

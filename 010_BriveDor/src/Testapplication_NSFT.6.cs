@@ -31,12 +31,12 @@ namespace BriveDor
             // When FinalUseCase is XCALQPST, the user-selected recipe type replaces it, and an
             // empty recipe type falls back to NONE. Any other value is turned into the UseCase
             // name.
-            string theUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.NONE) == UseCase.XCALQPST ? cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty ? UseCase.NONE.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty) : cache.Read<UseCase>("FinalUseCase", UseCase.NONE).ToString();
+            string theUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.None) == UseCase.XCALQPST ? cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty ? UseCase.None.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty) : cache.Read<UseCase>("FinalUseCase", UseCase.None).ToString();
             // Enum.Parse throws if the recipe type read from the cache is not an exact UseCase
             // name, so a mistyped recipe stops the test here.
             UseCase finalUseCase = (UseCase)Enum.Parse(typeof(UseCase), theUseCase);
 
-            if (finalUseCase == UseCase.NONE) { throw new Exception("No usecase is selected, can't deternime test parameter from model file."); }
+            if (finalUseCase == UseCase.None) { throw new Exception("No usecase is selected, can't deternime test parameter from model file."); }
 
             // The PA1PLT variants share the plain RFVFS config prefix, so both use cases read the
             // same model-file keys.
@@ -91,7 +91,7 @@ namespace BriveDor
 
             // This resolves the use case the same way as GetCfgNamePrefix, so the two must be kept
             // in step.
-            string theUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.NONE) == UseCase.XCALQPST ? cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty ? UseCase.NONE.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty) : cache.Read<UseCase>("FinalUseCase", UseCase.NONE).ToString();
+            string theUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.None) == UseCase.XCALQPST ? cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty ? UseCase.None.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty) : cache.Read<UseCase>("FinalUseCase", UseCase.None).ToString();
 
             UseCase finalUseCase = (UseCase)Enum.Parse(typeof(UseCase), theUseCase);
 
@@ -105,7 +105,7 @@ namespace BriveDor
 
                 // This check only runs when the per-station key is empty, so a NONE use case with
                 // a configured key still passes.
-                if (finalUseCase == UseCase.NONE) { throw new Exception("No use case is selected, can't determine what technology should be tested."); }
+                if (finalUseCase == UseCase.None) { throw new Exception("No use case is selected, can't determine what technology should be tested."); }
 
                 if (finalUseCase == UseCase.N234GPA1PLTRFVFS || finalUseCase == UseCase.N234GRFVFS)
                 {

@@ -37,9 +37,9 @@ namespace BriveDor
 
                     switch (parameters.Band)
                     {
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Cdma_BC0: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC0; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Cdma_BC1: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC1; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Cdma_PAMR800: _band = SMTM_SHARP_DEMO.CDMA_BAND.B10; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC0: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC0; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC2: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC1; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC10: _band = SMTM_SHARP_DEMO.CDMA_BAND.B10; break;
                         // Only BC0, BC1 and PAMR800 map to a library band; any other band is
                         // refused with an error code.
                         default: repTestScript = true; break;
@@ -320,9 +320,9 @@ namespace BriveDor
 
                     switch (parameters.Band)
                     {
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Cdma_BC0: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC0; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Cdma_BC1: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC1; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Cdma_PAMR800: _band = SMTM_SHARP_DEMO.CDMA_BAND.B10; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC0: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC0; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC2: _band = SMTM_SHARP_DEMO.CDMA_BAND.BC1; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.CELLULAR_BC10: _band = SMTM_SHARP_DEMO.CDMA_BAND.B10; break;
                         default: repTestScript = true; break;
                     }
                     if (!repTestScript)
@@ -597,10 +597,10 @@ namespace BriveDor
 
                     switch (parameters.Band)
                     {
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Gsm_GSM850: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM850; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Gsm_GSM900: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM900; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Gsm_GSM1800: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM1800; break;
-                        case Pritatro.NexTestEquipment.TestSet.RfBand.Gsm_GSM1900: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM1900; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.GSM_850: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM850; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.GSM_900: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM900; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.GSM_1800: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM1800; break;
+                        case Pritatro.NexTestEquipment.TestSet.RfBand.GSM_1900: _band = SMTM_SHARP_DEMO.GSM_BAND.GSM1900; break;
                         // Only the four GSM bands map to a library band; any other band is refused
                         // with an error code.
                         default: repTestScript = true; break;
@@ -608,7 +608,7 @@ namespace BriveDor
                     if (!repTestScript)
                     {
 
-                        BuildSamsungAttenTable(ZendaZa.SignalType.GsmGprs, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Downlink, ref _table);
+                        BuildSamsungAttenTable(ZendaZa.SignalType.GSM, parameters.Band, parameters.RxChannel, ZendaZa.RfDirection.Downlink, ref _table);
                         int aiterRet;
                         aiterRet = SamsungRfObject.RF_Set_Atten_Table(_rat, _table);
 

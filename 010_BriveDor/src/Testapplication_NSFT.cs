@@ -671,7 +671,7 @@ namespace BriveDor
 
             try
             {
-                if (parameters.CommandNameType == TestCommandNameVariableType.String)
+                if (parameters.CommandNameType == TestCommandNameVariableType.TcmdName)
                 {
                     qcTestCommand = testcommandsharp.testcommandclass.CreateTestCommand(parameters.Command);
                     // A name unknown to the test command assembly fails the step as Critical.
@@ -747,8 +747,8 @@ namespace BriveDor
                 switch (nStatus) //0:Success  14:CONNTED  15:MODEM
                 {
                     case 0:
-                    case MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_CONNECTED:
-                    case MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.METAAPP_MODEM:
+                    case MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.AP_DATABASE_NOT_MATCH:
+                    case MtkMetaDriver.METAAPP_HIGH_LEVEL_RESULT.MD_DATABASE_NOT_MATCH:
                         break;
                     default:
                         Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, "", "Dut AP Mode Switch To Modem Mode Failed, Error " + nStatus.ToString(), TraceEventType.Information);

@@ -122,7 +122,7 @@ namespace BriveDor
 
             // Configure Generator
             RfSignalGenerator.IRfSignalGeneratorSetSignalType(signalType.ToString());
-            RfSignalGenerator.IRfSignalGeneratorSetWaveform(Modulation.RMC.ToString(), loopback);
+            RfSignalGenerator.IRfSignalGeneratorSetWaveform(Modulation.ARB.ToString(), loopback);
             RfSignalGenerator.IRfSignalGeneratorSetBand(bf.Band.ToString(), SFR, SGA);
             RfSignalGenerator.IRfSignalGeneratorSetChannel((int)bf.DownlinkChannel);
             // The bits are forced UP here so the phone climbs to full power while the connection
@@ -149,11 +149,11 @@ namespace BriveDor
             // set to concurrent.
             if (bf.EnableVfs == YesNoParameter.No)
             {
-                RfSignalAnalyzer.IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.sequential.ToString());
+                RfSignalAnalyzer.IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.Synchronous.ToString());
             }
             else
             {
-                RfSignalAnalyzer.IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.concurrent.ToString());
+                RfSignalAnalyzer.IRfSignalAnalyzerSetMeasurementCoordination(MeasurementCoordinationType.Asynchronous.ToString());
             }
 
             Testapplication.Logger.LogMessage(logEquipName,

@@ -21,10 +21,10 @@ namespace BriveDor
             int Lte_Bc03_High_Channel_Uplink = GetDefault(device, "Lte_Bc03_High_Channel_Uplink", 19900);
             parameters = new QualcommLteNonsignalingParameters();
             
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand3;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.None;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -53,22 +53,22 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.TddSsfcConfiguration4;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             // One start index per downlink level, so this array must stay the same length as
             // DownlinkPowersForMeasurements.
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0, 0, 0, 0, 0 };
-            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz,
-                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz};
+            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz,
+                                                                        Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz};
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(Lte_Bc03_Mid_Channel_Uplink),
                                                                Convert.ToUInt16(Lte_Bc03_Low_Channel_Uplink),
                                                                Convert.ToUInt16(Lte_Bc03_High_Channel_Uplink)};
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.TddConfiguration1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // Expected transmit power drops as downlink power rises: -70 → 20.5, -57 → 10, -50 →
             // 5, -38 → -10, -28 → -20. Each value matches the name of its TxPower spec below.
             parameters.UplinkExpectedPowers = new double[] {Convert.ToDouble(20.5), 
@@ -76,11 +76,11 @@ namespace BriveDor
                                                             Convert.ToDouble(5),
                                                             Convert.ToDouble(-10),
                                                             Convert.ToDouble(-20)};
-            parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk,
-                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk};
+            parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK,
+                                                                    Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK};
             // Power control is off because the open-loop response to each downlink level is the
             // thing being measured.
             parameters.UplinkPowerControlState = OnOffState.Off;

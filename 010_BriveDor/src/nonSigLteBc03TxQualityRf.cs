@@ -28,12 +28,12 @@ namespace BriveDor
             // A new object is created here, so any property not set below keeps the parameter
             // class's own default, not a value from the base test.
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LteBand3;
+            parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             // No secondary carrier band is set, so the CaSccDownlinkChannel value below goes with
             // a single-carrier setup.
-            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.None;
+            parameters.CaSccBand = Pritatro.NexTestEquipment.TestSet.RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -64,21 +64,21 @@ namespace BriveDor
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
             parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
-            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.TddSsfcConfiguration4;
+            parameters.SpecialSubframeConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
             parameters.TriggerCurrent = 400;
             parameters.UplinkActiveResourceBlockStartIndexes = new int[] { 0 };
-            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bandwidth10MHz };
+            parameters.UplinkBandwidths = new Pritatro.NexTestEquipment.TestSet.LteBandwidth[] { Pritatro.NexTestEquipment.TestSet.LteBandwidth.Bw10MHz };
             // Same high, mid, low order as DownlinkChannels.
             parameters.UplinkChannels = new ushort[] { Convert.ToUInt16(Lte_Bc03_High_Channel_Uplink),
                                                                Convert.ToUInt16(Lte_Bc03_Mid_Channel_Uplink),
                                                                Convert.ToUInt16(Lte_Bc03_Low_Channel_Uplink)};
-            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.TddConfiguration1;
+            parameters.UplinkDownlinkConfiguration = Pritatro.NexTestEquipment.TestSet.LteTddUplinkDownlinkConfiguration.LTE_TDD_UL_DL_CONFIG_1;
             // This is 23, the level the TxPowerSpec window below is built around: 20.0 to 25.0
             // allows 3 below and 2 above.
             parameters.UplinkExpectedPowers = new double[] {Convert.ToDouble(23)};
-            parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.Qpsk };
+            parameters.UplinkModulations = new Pritatro.NexTestEquipment.TestSet.LteModulation[] { Pritatro.NexTestEquipment.TestSet.LteModulation.QPSK };
             // Power control is On here and Off in the open-loop test.
             parameters.UplinkPowerControlState = OnOffState.On;
             // 50 resource blocks starting at index 0 match the 10 MHz bandwidth and the 50RB

@@ -6,7 +6,7 @@ namespace BriveDor
     using System.Runtime.Serialization;
     using System.Xml.Serialization;
 
-    using PnPDeviceManagement.InterfaceDescriptorTypeHelper;
+    using static PnPDeviceManagement.InterfaceDescriptorTypeHelper;
 
     #endregion NameSpace
 

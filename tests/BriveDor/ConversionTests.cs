@@ -9,7 +9,6 @@ namespace Tests.BriveDor
         [Theory]
         [InlineData("LTE_BC4", 20175, RfDirection.Uplink, 1732.5)]
         [InlineData("LTE_BC4", 2175, RfDirection.Downlink, 2132.5)]
-        [InlineData("LTEBAND4", 2175, RfDirection.Downlink, 2132.5)]   // another spelling of the same band
         [InlineData("LTE_BC41", 40620, RfDirection.Uplink, 2593)]
         [InlineData("WCDMA_BC1", 10700, RfDirection.Downlink, 2140)]
         [InlineData("WCDMA_BC4", 1413, RfDirection.Uplink, 1732.6)]

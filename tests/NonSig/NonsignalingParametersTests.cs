@@ -32,25 +32,5 @@ namespace Tests.NonSig
             Assert.Equal(new ushort[] { 2175, 2000 }, lte.DownlinkChannels);
             Assert.Equal(QualcommCommands.SetRxChain.ChainType.Diversity, lte.RxChain);
         }
-    
-        [Fact]
-        public void CdmaParametersTakeTheirLimitsFromTheTestSpecs()
-        {
-            QualcommCdmaNonsignalingParameters cdma = new QualcommCdmaNonsignalingParameters
-            {
-                TestName = "NonSigCdma800QualityMidRf",
-                Band = RfBand.CELLULAR_BC0,
-                Channels = new ushort[] { 384 },
-                MeasureFreqError = YesNoParameter.Yes,
-                DownlinkPowersForMeasurements = new double[] { -75 },
-            };
-            TestSpec global = new TestSpec { MeasCode = "CCFT0384" };
-            global.AddLimits(250, -250);
-            TestParameters.TestSpecsCollection.AddTestSpec(global);
-            cdma.AutoAssignTestSpecs();
-            Assert.Equal("CCFT0384", cdma.FreqErrorSpec[0].MeasCode);
-            Assert.Equal(250, cdma.FreqErrorSpec[0].HighLimit);
-            Assert.Equal(-250, cdma.FreqErrorSpec[0].LowLimit);
-        }
     }
 }

@@ -86,7 +86,7 @@ namespace Tests.Xtt
             QualcommQiaInterface qia = StartQia();
             var reported = new List<string>();
             Assert.True(qia.LoadXtt("QC_QIA_EXECUTE_5G_CAL_XTT", MakeXtt(),
-                (string test, BriveDor.TestSpec spec, double result, out int status, string time, string m1, string m2) => { reported.Add(spec.MeasCode + " " + spec.MeasCodeDescription + " " + result); status = 0; return 0; }, 1));
+                (string test, global::BriveDor.TestSpec spec, double result, out int status, string time, string m1, string m2) => { reported.Add(spec.MeasCode + " " + spec.MeasCodeDescription + " " + result); status = 0; return 0; }, 1));
             Assert.True(qia.UpdateTestParameter("NR5G_UTIL_SetCalConfig", "calConfigName", "NR5G"));
             Assert.True(qia.UpdateTestParameter("FinalizeDataLogging", "txPower", 23.5));
             Assert.True(qia.UpdateTestParameter("FinalizeDataLogging", "txPowerMaxLimit", 25.0));
@@ -107,7 +107,7 @@ namespace Tests.Xtt
         [Fact]
         public void LoadingMissingXttThrowsItsErrorCode()
         {
-            var ex = Assert.ThrowsAny<System.Exception>(() => StartQia().LoadXtt("T", Path.Combine(dir, "none.xtt"), (string t, BriveDor.TestSpec s, double r, out int st, string a, string b, string c) => { st = 0; return 0; }));
+            var ex = Assert.ThrowsAny<System.Exception>(() => StartQia().LoadXtt("T", Path.Combine(dir, "none.xtt"), (string t, global::BriveDor.TestSpec s, double r, out int st, string a, string b, string c) => { st = 0; return 0; }));
             Assert.Equal(-799997, ex.HResult);
         }
     }

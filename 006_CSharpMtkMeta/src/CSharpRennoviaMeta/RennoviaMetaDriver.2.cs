@@ -249,8 +249,6 @@ namespace CSharpMtkMeta
             /// invalid value. New types must go before it.
             /// </summary>
             NUM = 3,     // Note: invalid or UNKNOWN is set to the last element because we usually use the connection type array.
-            // Spellings callers use for the members above.
-            METAAPP_LIB_BOOT = BY_USB,
         };
 
         public enum METAAPP_CONN_MODE_E
@@ -263,10 +261,6 @@ namespace CSharpMtkMeta
             /// value.
             /// </summary>
             MODE_NUM = 3,              // Note: invalid or UNKNOWN is set to the last element because we usually use the connection mode array.
-            // Spellings callers use for the members above.
-            METAAPP_CONN_META = BOOT_META_MODE,
-            META_MODE = BOOT_META_MODE,
-            METAAPP_CONN_ATM = ATM_MODE,
         };
 
         public struct METAAPP_CONN_AP_SETTING_T
@@ -723,9 +717,7 @@ namespace CSharpMtkMeta
             /// Evaluates to 3 and equals MAIN | DIVERSITY, so a bit test against either path
             /// matches BOTH.
             /// </summary>
-            RX_PATH_BOTH = (RX_PATH_MAIN + RX_PATH_DIVERSITY),
-            // Spelling callers use for the member above (the phone uses either path).
-            RF_RX_PATH_AUTO = RX_PATH_BOTH,
+            RX_PATH_BOTH = (RX_PATH_MAIN + RX_PATH_DIVERSITY)
         }
 
         #endregion
@@ -823,12 +815,6 @@ namespace CSharpMtkMeta
             /// </summary>
             END = 65536,
 
-            // Spellings callers use for the members above.
-            METAAPP_SUCCESS = SUCCESS,
-            METAAPP_CONN_STA_FLASH_TOOL_MODE = AP_DATABASE_NOT_MATCH,
-            METAAPP_CONN_STA_FLASH_TOOL_MODEM_DATABASE_NOT_MATCH = MD_DATABASE_NOT_MATCH,
-            METAAPP_CONNECTED = AP_DATABASE_NOT_MATCH,
-            METAAPP_MODEM = MD_DATABASE_NOT_MATCH,
             // A result the disconnect step also accepts; no other member stands for it.
             METAAPP_FLASHTOOL_BBCHIP_HW_VER_ID_INVALID = 0x0098,
         };

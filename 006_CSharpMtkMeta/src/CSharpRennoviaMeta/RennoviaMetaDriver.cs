@@ -23,9 +23,7 @@ namespace CSharpMtkMeta
         {
             ERF_PGAMODE_NORMAL,
             ERF_PGAMODE_A,
-            ERF_PGAMODE_B,
-            // Spellings callers use for the members above.
-            ERF_TEST_PGA_GAIN_NORMAL_MODE = ERF_PGAMODE_NORMAL,
+            ERF_PGAMODE_B
         };
 
         public enum ERfTestBwE
@@ -36,8 +34,6 @@ namespace CSharpMtkMeta
             ERF_BW_50RB = 3,
             ERF_BW_75RB = 4,
             ERF_BW_100RB = 5,
-            // Spellings callers use for the members above.
-            ERF_TEST_BW_5M = ERF_BW_25RB,
         }
 
         public enum ERfTestFreqOffsetE
@@ -59,16 +55,12 @@ namespace CSharpMtkMeta
             ERF_FREQ_OFFSET_p360KHZ = 24,
             ERF_FREQ_OFFSET_p450KHZ = 30,
             ERF_FREQ_OFFSET_p540KHZ = 36,
-            // Spellings callers use for the members above.
-            FREQ_OFFSET_0 = ERF_FREQ_OFFSET_ZERO,
         }
 
         public enum ERfTestAfcDataTypeE
         {
             ERF_AFC_DATA_TYPE_USE_CAL_RESULT = 0,
             ERF_AFC_DATA_TYPE_USE_UI_SETTING = 1,
-            // Spellings callers use for the members above.
-            ERF_TEST_AFC_DATA_TYPE_INTERNAL = ERF_AFC_DATA_TYPE_USE_CAL_RESULT,
         }
         #endregion
 
@@ -140,10 +132,7 @@ namespace CSharpMtkMeta
         {
             E_METACalibrationLibrary_RESULT_SUCCESS = 0x00000000,
             E_METACalibrationLibrary_RESULT_FAILED = 0x00000001,
-            E_METACalibrationLibrary_RESULT_END = 0x00010000,
-            // Spellings callers use for the members above.
-            META_CALIB_OK = E_METACalibrationLibrary_RESULT_SUCCESS,
-            META_CALIBRATION_LIBRARY_NoError = E_METACalibrationLibrary_RESULT_SUCCESS,
+            E_METACalibrationLibrary_RESULT_END = 0x00010000
         }
         #endregion
 

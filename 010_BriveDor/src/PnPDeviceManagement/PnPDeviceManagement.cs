@@ -58,6 +58,15 @@ namespace PnPDeviceManagement
             VENDOR_SPECIFIC_BULK
         }
 
+        /// <summary>
+        /// Text encoding of a serial interface's data; NONE sends the bytes as they are.
+        /// </summary>
+        public enum TextEncoding
+        {
+            NONE,
+            ASCII_ENCODING,
+        }
+
         // Device interface classes (the GUID at the end of a device interface path).
         private static readonly Dictionary<string, INTERFACE_DESCRIPTOR_TYPE> InterfaceClasses = new Dictionary<string, INTERFACE_DESCRIPTOR_TYPE>(StringComparer.OrdinalIgnoreCase)
         {

@@ -37,9 +37,6 @@ namespace SMTM_SHARP_DEMO
 
         /* Modifiable */
         NONSIG,
-
-        // Spelling callers use for the calibration pattern.
-        PCUT = RFCAL,
     };
 
     /*

@@ -379,7 +379,11 @@ namespace Pritatro.NexTestEquipment
         /// <summary>
         /// Setup.
         /// </summary>
-        Setup
+        Setup,
+        /// <summary>
+        /// All.
+        /// </summary>
+        All
     }
 
     /// <summary>

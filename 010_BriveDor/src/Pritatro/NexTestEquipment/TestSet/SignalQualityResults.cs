@@ -144,11 +144,11 @@ namespace Pritatro.NexTestEquipment.TestSet
             SignalQualityResults subclassInstance = null;
 
             // All four UMTS FDD variants share the WCDMA result shape.
-            if ((signalType == SignalType.UmtsTxQualFdd) || (signalType == SignalType.UmtsTxQualFddUlE) || (signalType == SignalType.UmtsTxQualFddDlA) || (signalType == SignalType.UmtsTxQualFddDlB))
+            if ((signalType == SignalType.WCDMA) || (signalType == SignalType.WCDMA_HSPA) || (signalType == SignalType.WCDMA_HSDPA) || (signalType == SignalType.WCDMA_HSDPA))
                 subclassInstance = new WcdmaSignalQualityResults();
             else if ((signalType == SignalType.LTE_TDD) || (signalType == SignalType.LTE_FDD))
                 subclassInstance = new LteSignalQualityResults();
-            else if ((signalType == SignalType.CDMA2000) || (signalType == SignalType.CdmaEvDo))
+            else if ((signalType == SignalType.CDMA2000) || (signalType == SignalType.EVDO_REV0))
                 subclassInstance = new CdmaSignalQualityResults();
             else if (signalType == SignalType.TD_SCDMA)
                 subclassInstance = new TdscdmaSignalQualityResults();

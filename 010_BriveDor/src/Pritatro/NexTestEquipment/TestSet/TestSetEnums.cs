@@ -13,11 +13,6 @@ namespace Pritatro.NexTestEquipment.TestSet
         Bw10MHz = 10,
         Bw15MHz = 15,
         Bw20MHz = 20,
-        // Spellings callers use for the members above (50 resource blocks is 10 MHz).
-        B050Mhz = Bw10MHz, B10MHZ = Bw10MHz, B10MHz = Bw10MHz, BW10MHz = Bw10MHz, BW_10MHz = Bw10MHz, BandWidth10MHz = Bw10MHz,
-        Bandwidth10MHz = Bw10MHz, Bandwidth10Mhz = Bw10MHz, Bandwidth_10MHz = Bw10MHz, Bw10 = Bw10MHz, Bw_10_Mhz = Bw10MHz,
-        Fdd10Mhz = Bw10MHz, Lte10MHz = Bw10MHz, Lte_10Mhz = Bw10MHz, Ltebw10Mhz = Bw10MHz, Mhz10 = Bw10MHz, N50 = Bw10MHz,
-        RF_LTE_BAND_WIDTH_10_MHz = Bw10MHz, TenMHz = Bw10MHz, _10 = Bw10MHz, _10MHz = Bw10MHz, _20MHz = Bw20MHz,
     }
 
     /// <summary>
@@ -28,8 +23,6 @@ namespace Pritatro.NexTestEquipment.TestSet
         QPSK = 1,
         QAM16 = 2,
         QAM64 = 3,
-        // Spellings callers use for the members above.
-        LteQpsk = QPSK, PSK4 = QPSK, Qpsk = QPSK, QpskModulation = QPSK, RF_LTE_MODULATION_QPSK = QPSK,
     }
 
     /// <summary>
@@ -44,13 +37,6 @@ namespace Pritatro.NexTestEquipment.TestSet
         LTE_TDD_UL_DL_CONFIG_4,
         LTE_TDD_UL_DL_CONFIG_5,
         LTE_TDD_UL_DL_CONFIG_6,
-        // Spellings callers use for the members above.
-        Conf1 = LTE_TDD_UL_DL_CONFIG_1, Config1 = LTE_TDD_UL_DL_CONFIG_1, Config_1_UlDl1_DsUuDDSUUD = LTE_TDD_UL_DL_CONFIG_1,
-        Configuration1 = LTE_TDD_UL_DL_CONFIG_1, RF_LTE_TDD_UL_DL_CONFIG_1 = LTE_TDD_UL_DL_CONFIG_1, SubframeAssignment1 = LTE_TDD_UL_DL_CONFIG_1,
-        SubframeConfiguration1 = LTE_TDD_UL_DL_CONFIG_1, TdUsd1 = LTE_TDD_UL_DL_CONFIG_1, TddConfiguration1 = LTE_TDD_UL_DL_CONFIG_1,
-        UDCFG_1 = LTE_TDD_UL_DL_CONFIG_1, UlDlConfiguration1 = LTE_TDD_UL_DL_CONFIG_1, UpDownConfig1 = LTE_TDD_UL_DL_CONFIG_1,
-        UplinkDownlink1 = LTE_TDD_UL_DL_CONFIG_1, UplinkDownlinkConfig1 = LTE_TDD_UL_DL_CONFIG_1,
-        UplinkDownlinkConfiguration1 = LTE_TDD_UL_DL_CONFIG_1, Uplink_Downlink_1 = LTE_TDD_UL_DL_CONFIG_1, _1 = LTE_TDD_UL_DL_CONFIG_1,
     }
 
     /// <summary>
@@ -67,16 +53,6 @@ namespace Pritatro.NexTestEquipment.TestSet
         LTE_TDD_SPL_SUB_FRAME_CONFIG_6,
         LTE_TDD_SPL_SUB_FRAME_CONFIG_7,
         LTE_TDD_SPL_SUB_FRAME_CONFIG_8,
-        // Spellings callers use for the members above.
-        Config3 = LTE_TDD_SPL_SUB_FRAME_CONFIG_3, Configuration_5 = LTE_TDD_SPL_SUB_FRAME_CONFIG_5,
-        cs6Configuration6 = LTE_TDD_SPL_SUB_FRAME_CONFIG_6, C7 = LTE_TDD_SPL_SUB_FRAME_CONFIG_7,
-        Cfg4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, Conf4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, Config4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
-        Configuration4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, RF_LTE_TDD_SPECIAL_SUBFRAME_CONFIGURATION_4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
-        SCFG_4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, SegmentLengthConfiguration4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
-        SpecialConfig4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, SpecialSubframeConfiguration4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
-        SspfCfg4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, Subframe4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
-        TddSsfcConfiguration4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, TsConfig4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, _4 = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
-        CP_6DwPTS_4GP_4UpPTS_Normal = LTE_TDD_SPL_SUB_FRAME_CONFIG_4, Td6_2300_4380_First4CyclicPrefixes = LTE_TDD_SPL_SUB_FRAME_CONFIG_4,
     }
 
     /// <summary>
@@ -85,8 +61,6 @@ namespace Pritatro.NexTestEquipment.TestSet
     public enum TdscdmaTimeslot
     {
         Ts0, Ts1, Ts2, Ts3, Ts4, Ts5, Ts6,
-        // Spellings callers use for the members above.
-        Slot2 = Ts2, TimeSlot2 = Ts2, Slot4 = Ts4, TimeSlot4 = Ts4,
     }
 
     /// <summary>
@@ -95,8 +69,6 @@ namespace Pritatro.NexTestEquipment.TestSet
     public enum CdmaRadioConfiguration
     {
         RC1 = 1, RC2, RC3, RC4, RC5,
-        // Spellings callers use for the members above (RC3 carries 9600 bps forward and reverse).
-        Rc1 = RC1, Rc1Rc2 = RC1, Rc2 = RC2, Rc3 = RC3, Rc3Fwd9600Rev9600 = RC3, QpchVoiceRc = RC3, Rc4 = RC4, Rc5 = RC5,
     }
 
     /// <summary>
@@ -106,8 +78,6 @@ namespace Pritatro.NexTestEquipment.TestSet
     {
         Unknown,
         RohdeSchwarz,
-        // Spellings callers use for the members above.
-        RS_CMW500 = RohdeSchwarz,
     }
 
     /// <summary>
@@ -125,15 +95,13 @@ namespace Pritatro.NexTestEquipment.TestSet
     /// </summary>
     public enum WlanStandardType
     {
+        Unknown = -1,
         Off,
         WLAN_80211_A,
         WLAN_80211_B,
         WLAN_80211_G,
         WLAN_80211_N,
         WLAN_80211_AC,
-        // Spellings callers use for the members above.
-        WIFI_802_DOT_11_a_j = WLAN_80211_A, WIFI_802_DOT_11_b = WLAN_80211_B, WIFI_802_DOT_11_g = WLAN_80211_G, _80211g = WLAN_80211_G,
-        B_G = WLAN_80211_G, WIFI_802_DOT_11_n = WLAN_80211_N, IEEE80211n = WLAN_80211_N, WIFI_802_DOT_11_ac = WLAN_80211_AC,
     }
 
     /// <summary>
