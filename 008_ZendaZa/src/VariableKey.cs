@@ -73,7 +73,14 @@ namespace ZendaZa {
         ModSerialNumber = 58,
         Test_Fuse = 59,
         SB_Fuse = 60,
-        BW_Fuse = 61
+        BW_Fuse = 61,
+        SoftwareVersion = 62,
+        ModelSerialNumber = 63,
+        IdentificationNumber1 = 64,
+        IdentificationNumber2 = 65,
+        PRIMARY_IMEI_NUMBER = 66,
+        PHYSICAL_IMEI = 67,
+        DEVICE_IMEI_NUMBER = 68
     }
 
     /// <summary>

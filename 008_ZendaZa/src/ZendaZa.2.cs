@@ -926,6 +926,9 @@ namespace ZendaZa
     N234GPA1PLTRFVFS = 316,
     NR5GFR1RFVFS = 317,
     NR5GFR1PA1PLTRFVFS = 318,
+    Other = 319,
+    Calibration = 320,
+    Retest = 321,
   }
 
   /// <summary>

@@ -46,7 +46,7 @@ namespace BriveDor
 				// The key prefix is the user-selected recipe type only when the final use case is
 				// Other and that recipe type is non-empty; otherwise it is the use case name,
 				// falling back to Unknown.
-				string strUsecase = (cache.Read<UseCase>("FinalUseCase", UseCase.Unknown) == UseCase.Other) ? (!(cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty)? cache.Read<string>("UserSelectedRecipeType", string.Empty) : UseCase.Unknown.ToString()) : cache.Read<UseCase>("FinalUseCase", UseCase.Unknown).ToString();
+				string strUsecase = (cache.Read<UseCase>("FinalUseCase", UseCase.None) == UseCase.Other) ? (!(cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty)? cache.Read<string>("UserSelectedRecipeType", string.Empty) : UseCase.None.ToString()) : cache.Read<UseCase>("FinalUseCase", UseCase.None).ToString();
 				// The command can be overridden per use case and per step class through the
 				// default-string lookup; the getprop command is used when no override exists.
 				string adbCmd = GetDefaultString(device, strUsecase + "_" + TAG + "_AdbCmd_Imei1", "shell getprop gsm.imei1");
@@ -76,7 +76,7 @@ namespace BriveDor
 							device.AddData(DeviceDataType.SerialNumber, IMEI);
 							// SerialNumber2 keeps the first 14 characters; an IMEI shorter than 14
 							// characters throws here and the step fails.
-							device.AddData(DeviceDataType.SerialNumber2, IMEI.Substring(0, 14));
+							device.AddData(DeviceDataType.Sn2, IMEI.Substring(0, 14));
 							Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei is " + IMEI, TraceEventType.Information);
 							stepResult = StepResult.Passed;
 							break;

@@ -88,7 +88,7 @@ namespace BriveDor
 							device.AddData(DeviceDataType.IdentificationNumber1, IMEI2);
 							device.AddData(DeviceDataType.SerialNumber, IMEI2);
 							// The first 14 characters go to SerialNumber2.
-							device.AddData(DeviceDataType.SerialNumber2, IMEI2.Substring(0, 14));
+							device.AddData(DeviceDataType.Sn2, IMEI2.Substring(0, 14));
 							Log.Info(TAG, "Phone imei is " + IMEI2);
 							stepResult = StepResult.Passed;
 							break;

@@ -44,7 +44,7 @@ namespace BriveDor
 				ADB_Test ADB_Test1 = new ADB_Test();
 				// The prefix is chosen as in the dual IMEI step: the recipe type is used only for
 				// use case Other with a non-empty recipe type.
-				string strUsecase = (cache.Read<UseCase>("FinalUseCase", UseCase.Unknown) == UseCase.Other) ? (!(cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty) ? cache.Read<string>("UserSelectedRecipeType", string.Empty) : UseCase.Unknown.ToString()) : cache.Read<UseCase>("FinalUseCase", UseCase.Unknown).ToString();
+				string strUsecase = (cache.Read<UseCase>("FinalUseCase", UseCase.None) == UseCase.Other) ? (!(cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty) ? cache.Read<string>("UserSelectedRecipeType", string.Empty) : UseCase.None.ToString()) : cache.Read<UseCase>("FinalUseCase", UseCase.None).ToString();
 				string adbCmd = GetDefaultString(device, strUsecase + "_" + TAG + "_AdbCmd","shell getprop ro.build.fingerprint");
 
 				ADB_Test1.adbCmd = adbCmd;

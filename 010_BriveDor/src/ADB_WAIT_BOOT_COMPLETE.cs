@@ -23,11 +23,11 @@ namespace BriveDor
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;
             try
             {
-                testcommandsharp.DutDataTransportParameters parameters = new testcommandsharp.DutDataTransportParameters();
+                DutDataTransportParameters parameters = new DutDataTransportParameters();
                 {
                     parameters.AddFilesToLogPackage = YesNoParameter.No;
                     parameters.AppendTrackIdDateTimeToSendData = YesNoParameter.No;
-                    parameters.DataFormat = testcommandsharp.DataFormatType.String;
+                    parameters.DataFormat = testcommandsharp.DataFormatType.ASCII;
                     parameters.DelayBetweenWriteAndRead = 0; //milliseconds
                     // Matched by ExactMatch at the same index, so whitespace or any other text
                     // besides "1" does not count as a match.
@@ -39,7 +39,7 @@ namespace BriveDor
                     parameters.LoopTimeout = 10000; //milliseconds
                     parameters.LoopUntilExpectedResponse = YesNoParameter.Yes;
                     parameters.ReceiveStopByte = 0;
-                    parameters.ResponseValidationCriterias = new[] { testcommandsharp.ValidationCriteria.ExactMatch };
+                    parameters.ResponseValidationCriterias = new[] { ValidationCriteria.ExactMatch };
                     parameters.SendDataStreams = new[] { "shell getprop dev.bootcomplete" };
                     parameters.SendStopByte = 0;
                     parameters.Timeout = 5000; //milliseconds

@@ -1,5 +1,6 @@
 using System;
 using ZendaZa;
+using Log = Moto.Log;
 using Pritatro.NexTestEquipment;
 
 namespace BriveDor

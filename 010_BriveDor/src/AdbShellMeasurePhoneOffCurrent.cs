@@ -46,8 +46,8 @@ namespace BriveDor
 
                 // In calibration the recipe type the user chose is used as the key prefix, or
                 // Undefined if none was chosen. Otherwise the final use case name is used.
-                String strUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.Undefined) == UseCase.Calibration ?
-                     (cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty ? UseCase.Undefined.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty)) : cache.Read<UseCase>("FinalUseCase", UseCase.Undefined).ToString();
+                String strUseCase = cache.Read<UseCase>("FinalUseCase", UseCase.None) == UseCase.Calibration ?
+                     (cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty ? UseCase.None.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty)) : cache.Read<UseCase>("FinalUseCase", UseCase.None).ToString();
 
                 Moto.Log.Debug(TAG, "Start AdbShellPowerOff...");
                 AdbShellPowerOff s_adbShellPowerOff = new AdbShellPowerOff();

@@ -11,7 +11,6 @@ using testcommandsharp;
 using PnPDeviceManagement;
 using testapplication;
 
-using text = language.strings;
 
 namespace BriveDor
 {
@@ -96,7 +95,7 @@ namespace BriveDor
                 WaitForDeviceArrivalParameters WFDAPara = new WaitForDeviceArrivalParameters();
                 // The per-device default must be the text "Yes" or "No" so Enum.Parse can read it.
                 // Any other text throws, and the step then returns ErrorRetry.
-                WFDAPara.UseMotoUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
+                WFDAPara.UseTorlalioUsbNetPortToCommunicateWithPhone = (YesNoParameter)Enum.Parse(typeof(YesNoParameter), GetDefaultString(device, "Use_Pritatro_Usb_Network_Port_Communication", "Yes"));
                 WFDAPara.DeviceAssignedUsbPortNumber = device.PortNumber;
                 WFDAPara.Retries = 6;
                 WFDAPara.Timeout = 15;
@@ -482,7 +481,7 @@ namespace BriveDor
                        if (dutSn.Length > 0)
                        {
                            Testapplication.UnitTrackId = dutSn;
-                           device.AddData(DeviceDataType.DEVICE_SERIAL_NUMBER, dutSn);
+                           device.AddData(DeviceDataType.SerialNumber, dutSn);
                            uResult = StepResult.Passed;
                            break;
                        }
@@ -563,7 +562,7 @@ namespace BriveDor
                         if (dutTrackId.Length > 0)
                         {
                             Testapplication.UnitTrackId = dutTrackId;
-                            device.AddData(DeviceDataType.DEVICE_SERIAL_NUMBER, dutTrackId);
+                            device.AddData(DeviceDataType.SerialNumber, dutTrackId);
                             uResult = StepResult.Passed;
                             break;
                         }
@@ -671,8 +670,8 @@ namespace BriveDor
                 // On a retest, the recipe type the user selected is used as the key prefix, or
                 // "Unknown" if none was chosen. Otherwise the final use case name is used. Example
                 // key: "Retest" with recipe "X" gives "X_<TAG>_AdbCmd".
-                string phoneTypeReadFromCache = cache.Read<UseCase>("FinalUseCase", UseCase.Unknown) == UseCase.Retest ?
-                                                ((cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty) ? UseCase.Unknown.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty)) : cache.Read<UseCase>("FinalUseCase", UseCase.Unknown).ToString();
+                string phoneTypeReadFromCache = cache.Read<UseCase>("FinalUseCase", UseCase.None) == UseCase.Retest ?
+                                                ((cache.Read<string>("UserSelectedRecipeType", string.Empty) == string.Empty) ? UseCase.None.ToString() : cache.Read<string>("UserSelectedRecipeType", string.Empty)) : cache.Read<UseCase>("FinalUseCase", UseCase.None).ToString();
                 string AdbCmdRecipe = GetDefaultString(device, phoneTypeReadFromCache + "_" + TAG + "_AdbCmd", "shell getprop gsm.imei1");
                 ADB_Test adbTest = new ADB_Test();
                 adbTest.adbCmd = AdbCmdRecipe;
@@ -692,13 +691,13 @@ namespace BriveDor
                     {
                         string phoneimei = Imeil1StrList[0].Trim();
                         device.AddData(DeviceDataType.PRIMARY_IMEI_NUMBER, phoneimei);
-                        device.AddData(DeviceDataType.IMEI_NUMBER, phoneimei);
+                        device.AddData(DeviceDataType.Imei, phoneimei);
                         device.AddData(DeviceDataType.PHYSICAL_IMEI, phoneimei);
                         device.AddData(DeviceDataType.DEVICE_IMEI_NUMBER, phoneimei);
                         // A reply shorter than 14 characters makes Substring throw. The catch
                         // below then turns the step into Skip, after the other IMEI fields have
                         // already been stored.
-                        device.AddData(DeviceDataType.MEID, phoneimei.Substring(0, 14));
+                        device.AddData(DeviceDataType.Meid, phoneimei.Substring(0, 14));
                         testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei is " + phoneimei, TraceEventType.Information);
                         uResult = StepResult.Passed;
                         break;

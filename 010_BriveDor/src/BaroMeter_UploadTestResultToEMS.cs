@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.NetworkInformation;
+using NetworkInterfaceType = System.Net.NetworkInformation.NetworkInterfaceType;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Web.Script.Serialization;
@@ -43,9 +44,9 @@ namespace BriveDor
 				Torlalio.Log.Info(TAG,"siteUrl:"+siteUrl);
 
 				string trackid = "";
-				if (device.Data.ContainsKey(DeviceDataType.TrackingID) && (device.Data[DeviceDataType.TrackingID] != string.Empty))
+				if (device.Data.ContainsKey(DeviceDataType.TrackId) && (device.Data[DeviceDataType.TrackId] != string.Empty))
 				{
-					trackid = device.Data[DeviceDataType.TrackingID];
+					trackid = device.Data[DeviceDataType.TrackId];
 				}
 				Torlalio.Log.Info(TAG,"trackid:"+trackid);
 
@@ -125,23 +126,23 @@ namespace BriveDor
 				string testspecname = "";
 
 				string imei = "";
-				if (device.Data.ContainsKey(DeviceDataType.IMEI) && (device.Data[DeviceDataType.IMEI] != string.Empty))
+				if (device.Data.ContainsKey(DeviceDataType.Imei) && (device.Data[DeviceDataType.Imei] != string.Empty))
 				{
-					imei = device.Data[DeviceDataType.IMEI];
+					imei = device.Data[DeviceDataType.Imei];
 				}
 				Torlalio.Log.Info(TAG, "imei:" + imei);
 
 				string imei2 = "";
-				if (device.Data.ContainsKey(DeviceDataType.IMEI_2) && (device.Data[DeviceDataType.IMEI_2] != string.Empty))
+				if (device.Data.ContainsKey(DeviceDataType.Imei2) && (device.Data[DeviceDataType.Imei2] != string.Empty))
 				{
-					imei2 = device.Data[DeviceDataType.IMEI_2];
+					imei2 = device.Data[DeviceDataType.Imei2];
 				}
 				Torlalio.Log.Info(TAG, "imei2:" + imei2);
 
 				string meid = "";
-				if (device.Data.ContainsKey(DeviceDataType.MEID) && (device.Data[DeviceDataType.MEID] != string.Empty))
+				if (device.Data.ContainsKey(DeviceDataType.Meid) && (device.Data[DeviceDataType.Meid] != string.Empty))
 				{
-					meid = device.Data[DeviceDataType.MEID];
+					meid = device.Data[DeviceDataType.Meid];
 				}
 				Torlalio.Log.Info(TAG, "meid:" + meid);
 

@@ -21,10 +21,10 @@ namespace BriveDor
             try
             {
                 
-                testcommandsharp.ConnectToDeviceParameters parameters = new testcommandsharp.ConnectToDeviceParameters();
+                ConnectToDeviceParameters parameters = new ConnectToDeviceParameters();
                 {
                     parameters.DeviceAssignedUsbPortNumber = device.PortNumber;
-                    parameters.Coordination = testcommandsharp.ConnectionCoordinationType.Asynchronous;
+                    parameters.Coordination = ConnectionCoordinationType.Asynchronous;
                     parameters.DelayBetweenAttempts = 100; //milliseconds
                     parameters.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QDSS_DIAG_INTERFACE;
                     parameters.KillServerIfOffline = true;

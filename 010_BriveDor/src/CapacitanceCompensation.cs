@@ -7,6 +7,8 @@ namespace BriveDor
     {
         None = 0x00,
         Low = 0x01,
-        High = 0x02
+        High = 0x02,
+        // The supply's setting is left as it is.
+        Undefined = -1
     }
 }

@@ -27,7 +27,7 @@ namespace BriveDor
 			// stored the test command object there.
 			ITestCommand TextCmd = cache.Read<ITestCommand>("tcmd");
 			if (TextCmd != null)
-				TextCmd.ConnectToNetworkInterface(NetworkInterfaceType.BLAN);
+				TextCmd.ConnectToNetworkInterface(NetworkInterfaceType.BlanNetworkInterface);
 			else
 			{
 				Moto.Log.Error(TAG, "tcmd is null");

@@ -6,7 +6,6 @@ using MeasureProcessing;
 using Pritatro.Parameters.Test;
 using System.Diagnostics;
 using Pritatro.Parameters;
-using testapplication.CommonServices;
 
 namespace BriveDor
 {

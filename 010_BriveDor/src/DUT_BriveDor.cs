@@ -414,7 +414,7 @@ public class ADB_ENABLE : RfTest
         try
         {
             AdbEnableDisableParameters testParameters = new AdbEnableDisableParameters();
-            testParameters.AdbState = testcommandsharp.CRTL_ADB.Data.AdbEnableValue;
+            testParameters.AdbState = testcommandsharp.CRTL_ADB.Data.Enable;
             TestSpec testSpec = new TestSpec();
             // Limits of 0 to 0 accept only a status of exactly zero.
             testSpec.AddLimits(0, 0);

@@ -214,7 +214,7 @@ namespace BriveDor
                 throw new Exception("COM port could not be open.  " + exp.Message);
             }
 
-            status = Status.PASS;
+            status = Status.OKAY;
 
             Log("Startup", String.Format("Finished pre-activation initialization with status of '{0}'.", status),
                TraceEventType.Information);
@@ -224,7 +224,7 @@ namespace BriveDor
 
         public virtual Status PostActivationInit()
         {
-            Status status = Status.PASS;
+            Status status = Status.OKAY;
             
             Log("Startup", "Staring post-activation initialization...", TraceEventType.Information);
 

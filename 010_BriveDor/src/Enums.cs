@@ -140,7 +140,10 @@ namespace BriveDor
         ValueCheck,
         SubstringValueCheck,
         HexValueCheck,
-        SubstringHexValueCheck
+        SubstringHexValueCheck,
+        // Criteria the callers name that had no member.
+        ResponseCheck,
+        SuccessOnly
     }
     /// <summary>
     /// Horizontal is declared second but holds 0, so casting a zero or default value gives

@@ -357,12 +357,7 @@ namespace BriveDor
         NoError = 0
     }
 
-    public enum ReceiverPath
-    {
-        Main, Diversity, Both, SimultaneousVoice, MainWithNoDiversity,
-        // Spellings callers use for the members above (every caller treats them as Both).
-        Auto = Both, AllowModeToDecide = Both, NotSet = Both, None = Both,
-    }
+    public enum ReceiverPath { Main, Diversity, Both, SimultaneousVoice, MainWithNoDiversity }
 
     public enum ROIExpansionMethod { BRIGHT, DARK }
 

@@ -207,7 +207,7 @@ namespace BriveDor
                 }
             }
 
-            if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
+            if (status == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
                 return StepResult.Passed;
             else if (status == -1)
                 return StepResult.Failed;
@@ -227,7 +227,7 @@ namespace BriveDor
         /// </returns>
         private double MeasureCurrent_TEST(Pritatro.Parameters.Test.MeasureCurrentParameters parameters, bool evaluateResult)
         {
-            int result = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;
+            int result = (int)Testapplication_NSFT.GlobalErrorCodes.NoError;
             int readingsCount = 0;
             Stopwatch sw = new Stopwatch();
             double measurement = double.MinValue;
@@ -340,7 +340,7 @@ namespace BriveDor
 
         private int MeasureCurrent_TEST(Pritatro.Parameters.Test.MeasureCurrentParameters parameters)
         {
-            int result = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;
+            int result = (int)Testapplication_NSFT.GlobalErrorCodes.NoError;
             int readingsCount = 0;
             Stopwatch sw = new Stopwatch();
             double measurement = double.MinValue;
@@ -452,10 +452,10 @@ namespace BriveDor
         #region Eval and Log Results
 
 
-        public int EvalAndLogResults(string testName, Pritatro.Parameters.Test.TestSpec spec, double result, out int status,
+        public int EvalAndLogResults(string testName, TestSpec spec, double result, out int status,
                 string szTestTime, string message1, string message2)
         {
-            int globalErrorCode = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;
+            int globalErrorCode = (int)Testapplication_NSFT.GlobalErrorCodes.NoError;
 
             if ((Double.IsPositiveInfinity(result)) || (Double.IsNegativeInfinity(result)))
             {
@@ -473,11 +473,11 @@ namespace BriveDor
             }
 
             if (EvaluateResults(spec, result))
-                status = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;
+                status = (int)Testapplication_NSFT.GlobalErrorCodes.NoError;
             else
                 status = 1;
 
-            if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
+            if (status == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
             {
                 this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Passed);
                 return globalErrorCode;

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Linq;
 using ZendaZa;
+using Log = Moto.Log;
 
 
 

@@ -202,7 +202,7 @@ namespace BriveDor
             MtkMetaDriver.META_RESULT result = MtkMetaDriver.META_RESULT.META_SUCCESS;
 
             //Convert band to LTE number.
-            band = Convert.ToUInt32(parameters.MtkSelectedBand.ToString().Substring(5, parameters.MtkSelectedBand.ToString().Length - 5));
+            band = Convert.ToUInt32(parameters.MtkSelectedBand.ToString().Substring(6, parameters.MtkSelectedBand.ToString().Length - 6));
             // Substring(5) keeps everything after the fifth character of the band name. Text that
             // is not numeric throws FormatException before this check runs, so the check only
             // catches a parsed band of 0.
@@ -225,9 +225,9 @@ namespace BriveDor
             }
 
             //Get Rx Route based on band - Comp route
-            for (byte index = 0; index < 64; index++)
+            for (byte index = 0; index < rfCaConfig.trx_ca_info.rx_type1_ca_info.Length; index++)
             {
-                // Scans the 64 table slots for the first one whose band matches. If none matches,
+                // Scans the table slots for the first one whose band matches. If none matches,
                 // channel_index stays 0, and slot 0's route is used.
                 if (rfCaConfig.trx_ca_info.rx_type1_ca_info[index].band == band)
                 {

@@ -334,7 +334,7 @@ namespace BriveDor
                 parameters.MtkSelectedChannel, ZendaZa.RfDirection.Uplink, out errorStr) * 10);
 
             //Convert band to LTE number.
-            band = (ushort)Convert.ToInt32(parameters.MtkSelectedBand.ToString().Substring(5, parameters.MtkSelectedBand.ToString().Length - 5));
+            band = (ushort)Convert.ToInt32(parameters.MtkSelectedBand.ToString().Substring(6, parameters.MtkSelectedBand.ToString().Length - 6));
 			if (band == 0)
 			{
 				throw new TestApplicationException(TestAppErrorCode.Set_Mtk_Meta_Mode_Error, "Setup LTE Mode Error. Could not convert band number", TraceEventType.Error);
@@ -349,7 +349,7 @@ namespace BriveDor
 			}
 
             //Get Tx Route based on band - Comp route
-            for (byte index = 0; index < 64; index++)
+            for (byte index = 0; index < rfCaConfig.trx_ca_info.tx_type1_ca_info.Length; index++)
 			{
 				// First matching slot wins. If no slot matches, index 0 is used.
 				if (rfCaConfig.trx_ca_info.tx_type1_ca_info[index].band == band)

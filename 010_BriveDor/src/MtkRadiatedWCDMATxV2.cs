@@ -226,13 +226,13 @@ namespace BriveDor
 				case RfBand.WCDMA_BC5:
 					wcdma_band = 7;
 					break;
-				case RfBand.WCDMA_BC6:
+				case RfBand.WCDMA_BC19:
 					wcdma_band = 10;
 					break;
 				case RfBand.WCDMA_BC8:
 					wcdma_band = 3;
 					break;
-				case RfBand.WCDMA_BC6:
+				case RfBand.WCDMA_BC11:
 					wcdma_band = 2;
 					break;
 				case RfBand.WCDMA_BC3:

@@ -319,7 +319,7 @@ namespace BriveDor
                     
                     double uplinkRfPath = double.MinValue;
                     double downlinkRfPath = double.MinValue;
-                    // result1 and result2 are not checked. If no factor is found, the ref value
+                    // The lookups are not checked. If no factor is found, the ref value
                     // stays double.MinValue and is added into the sum below.
                     rfCalTable.GetCalFactor(strModel, SignalType.LTE_FDD.ToString(), parameters.Band.ToString(), (int)parameters.DownlinkChannel, RfDirection.Downlink.ToString(), ref downlinkRfPath);
                     rfCalTable.GetCalFactor(strModel, SignalType.LTE_FDD.ToString(), parameters.Band.ToString(), (int)parameters.UplinkChannel, RfDirection.Uplink.ToString(), ref uplinkRfPath);

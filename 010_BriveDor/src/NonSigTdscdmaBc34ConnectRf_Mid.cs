@@ -59,7 +59,7 @@ namespace BriveDor
             parameters.MeasurePowerVsTime = YesNoParameter.No;
             parameters.MeasureRssi = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
-            parameters.PowerControlStepSize = TdscdmaPowerControlStepSize.OneAndOneQuarterDb;
+            parameters.PowerControlStepSize = TdscdmaPowerControlStepSize.OneDb;
             parameters.ReceiverPath = ReceiverPath.Main;
             // Left connected so a later step can reuse the link without reacquiring.
             parameters.TerminateConnection = YesNoParameter.No;

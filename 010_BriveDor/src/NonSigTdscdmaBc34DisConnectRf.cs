@@ -78,7 +78,7 @@ namespace BriveDor
 
             parameters.MeasureTxPower = YesNoParameter.No;
 
-            parameters.PowerControlStepSize = TdscdmaPowerControlStepSize.Ps1_db;
+            parameters.PowerControlStepSize = TdscdmaPowerControlStepSize.OneDb;
 
             parameters.ReceiverPath = ReceiverPath.Main;
 

@@ -46,9 +46,9 @@ namespace BriveDor
 				parameters.DpchLevel = -10.3;
 				parameters.CpichLevel = -3.3;
 				parameters.SccpchLevel = -5.3;
-				parameters.PowerControlAlgorithm = WcdmaPowerControlAlgorithm.StandardAlgorithm;
+				parameters.PowerControlAlgorithm = WcdmaPowerControlAlgorithm.Closed;
 				parameters.PowerControlStepSize = WcdmaPowerControlStepSize.OneDecibel;
-				parameters.DpchType = WcdmaDpchType.Reference;
+				parameters.DpchType = WcdmaDpchType.P1A16Ksps;
 				parameters.UplinkPowerControl = PowerControlBitsPattern.Normal;
 				parameters.EnableVfs = YesNoParameter.No;
 				parameters.EstablishConnection = YesNoParameter.Yes;

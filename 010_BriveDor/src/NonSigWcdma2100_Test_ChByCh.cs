@@ -65,7 +65,7 @@ namespace BriveDor {
                 parameters.DownlinkPowerForConnection = -65.0;
                 parameters.DpchChannelCode = 9;
                 parameters.DpchLevel = -10.3;
-                parameters.DpchType = WcdmaDpchType.Reference;
+                parameters.DpchType = WcdmaDpchType.P1A16Ksps;
                 parameters.EnableVfs = YesNoParameter.No;
                 parameters.EstablishConnection = YesNoParameter.Yes;
                 parameters.EvaluateAndLogResults = YesNoParameter.Yes;
@@ -82,7 +82,7 @@ namespace BriveDor {
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.PccpchLevel = -8.3;
                 parameters.PichLevel = -8.3;
-                parameters.PowerControlAlgorithm = WcdmaPowerControlAlgorithm.StandardAlgorithm;
+                parameters.PowerControlAlgorithm = WcdmaPowerControlAlgorithm.Closed;
                 parameters.PowerControlStepSize = WcdmaPowerControlStepSize.OneDecibel;
                 parameters.ReceiverPath = ReceiverPath.Main;
                 parameters.SccpchLevel = -5.3;

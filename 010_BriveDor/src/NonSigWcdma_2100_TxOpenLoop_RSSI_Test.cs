@@ -66,7 +66,7 @@ namespace BriveDor
                 parameters.DownlinkPowerForConnection = -65;
                 parameters.DpchChannelCode = 9;
                 parameters.DpchLevel = -10.3;
-                parameters.DpchType = Pritatro.NexTestEquipment.TestSet.WcdmaDpchType.Dpdch;
+                parameters.DpchType = Pritatro.NexTestEquipment.TestSet.WcdmaDpchType.P1A16Ksps;
                 parameters.EnableVfs = YesNoParameter.No;
                 parameters.EstablishConnection = YesNoParameter.No;
                 parameters.EvaluateAndLogResults = YesNoParameter.Yes;
@@ -83,8 +83,8 @@ namespace BriveDor
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.PccpchLevel = -8.3;
                 parameters.PichLevel = -8.3;
-                parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Algorithm2;
-                parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.Db1;
+                parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Open;
+                parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.OneDecibel;
                 parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
                 parameters.SccpchLevel = -5.3;
                 parameters.SchLevel = -8.3;
@@ -398,7 +398,7 @@ namespace BriveDor
                 parameters.DownlinkPowerForConnection = -65;
                 parameters.DpchChannelCode = 9;
                 parameters.DpchLevel = -10.3;
-                parameters.DpchType = Pritatro.NexTestEquipment.TestSet.WcdmaDpchType.Dpdch;
+                parameters.DpchType = Pritatro.NexTestEquipment.TestSet.WcdmaDpchType.P1A16Ksps;
                 parameters.EnableVfs = YesNoParameter.No;
                 parameters.EstablishConnection = YesNoParameter.No;
                 parameters.EvaluateAndLogResults = YesNoParameter.Yes;
@@ -415,8 +415,8 @@ namespace BriveDor
                 parameters.MeasureTxPower = YesNoParameter.Yes;
                 parameters.PccpchLevel = -8.3;
                 parameters.PichLevel = -8.3;
-                parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Algorithm2;
-                parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.Db1;
+                parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Open;
+                parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.OneDecibel;
                 parameters.ReceiverPath = BriveDor.ReceiverPath.Main;
                 parameters.SccpchLevel = -5.3;
                 parameters.SchLevel = -8.3;
@@ -686,9 +686,9 @@ namespace BriveDor
             parameters.DpchLevel = -10.3;
             parameters.CpichLevel = -3.3;
             parameters.SccpchLevel = -5.3;
-            parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Algorithm2;
-            parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.Db1;
-            parameters.DpchType = Pritatro.NexTestEquipment.TestSet.WcdmaDpchType.Dpdch;
+            parameters.PowerControlAlgorithm = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlAlgorithm.Open;
+            parameters.PowerControlStepSize = Pritatro.NexTestEquipment.TestSet.WcdmaPowerControlStepSize.OneDecibel;
+            parameters.DpchType = Pritatro.NexTestEquipment.TestSet.WcdmaDpchType.P1A16Ksps;
             parameters.UplinkPowerControl = Pritatro.NexTestEquipment.TestSet.PowerControlBitsPattern.AllZeros;
             parameters.EnableVfs = YesNoParameter.No;
             parameters.EstablishConnection = YesNoParameter.No;

@@ -64,7 +64,7 @@ namespace BriveDor
                     parameters.DownlinkPowerForConnection = -65;
                     parameters.DpchChannelCode = 9;
                     parameters.DpchLevel = -10.3;
-                    parameters.DpchType = WcdmaDpchType.DpchDpdcch;
+                    parameters.DpchType = WcdmaDpchType.P1A16Ksps;
                     parameters.EnableVfs = YesNoParameter.No;
                     parameters.EstablishConnection = YesNoParameter.Yes;
                     parameters.EvaluateAndLogResults = YesNoParameter.Yes;
@@ -84,8 +84,8 @@ namespace BriveDor
                     parameters.MeasureTxPower = YesNoParameter.Yes;
                     parameters.PccpchLevel = -8.3;
                     parameters.PichLevel = -8.3;
-                    parameters.PowerControlAlgorithm = WcdmaPowerControlAlgorithm.Algorithm2;
-                    parameters.PowerControlStepSize = WcdmaPowerControlStepSize.StepSizeOneDb;
+                    parameters.PowerControlAlgorithm = WcdmaPowerControlAlgorithm.Open;
+                    parameters.PowerControlStepSize = WcdmaPowerControlStepSize.OneDecibel;
                     parameters.ReceiverPath = ReceiverPath.Main;
                     parameters.SccpchLevel = -5.3;
                     parameters.SchLevel = -8.3;

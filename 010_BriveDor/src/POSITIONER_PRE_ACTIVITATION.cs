@@ -3,6 +3,7 @@ using System.Reflection;
 using Pritatro.NexTestEquipment.Positioner;
 using Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner;
 using ZendaZa;
+using Log = Moto.Log;
 using System.Collections.Generic;
 using System.Management;
 

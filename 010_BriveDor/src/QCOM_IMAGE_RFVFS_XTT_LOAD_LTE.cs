@@ -1,9 +1,9 @@
+using Log = Moto.Log;
 using System;
 using System.Windows.Forms;
 using System.Windows.Forms.DataVisualization.Charting; //make sure System.Windows.Forms.Datavisualization is referencedl
 using ZendaZa;
 
-using Pritatro.Mediatek.UutDriver;
 using Pritatro.NexTestEquipment.QualcommQIA;
 
 using System.Runtime.CompilerServices;
@@ -16,7 +16,6 @@ using System.Collections.Generic;
 using System.Xml;
 using System.Xml.XPath;
 
-using QTMInterface;
 
 
 namespace BriveDor

@@ -45,7 +45,7 @@ namespace BriveDor
             }
 
 
-            if (result == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
+            if (result == (int)TestAppErrorCode.NoError)
                 return StepResult.Passed;
             else
                 return StepResult.Failed;

@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 using QualcommCommands;
 using Pritatro.NexTestEquipment.QualcommQIA;
 

@@ -4,7 +4,6 @@ using System.Diagnostics;
 
 using Calc;
 using ZendaZa;
-using QSPRSchedulerWrapper;
 using testapplication;
 using static BriveDor.Testapplication_NSFT;
 

@@ -43,7 +43,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.B36;
+                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
                 wlanTxTestParameters.Channel = 1;
 				wlanTxTestParameters.DisableModule = YesNoParameter.No;
 				wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

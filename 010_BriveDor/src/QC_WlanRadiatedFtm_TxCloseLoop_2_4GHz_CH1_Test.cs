@@ -47,7 +47,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanCwRadiatedTxClosedLoopParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.B36;
+                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
                 wlanTxTestParameters.Channel = 1;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

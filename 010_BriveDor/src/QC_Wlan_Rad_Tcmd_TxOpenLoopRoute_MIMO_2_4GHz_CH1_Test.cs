@@ -43,7 +43,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.B36;
+                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
                 wlanTxTestParameters.WlanChannel = 1;
                 wlanTxTestParameters.DataRate = 5;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;

@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 using ZendaZa;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.QualcommQIA;
@@ -86,12 +87,12 @@ namespace BriveDor
                     plist.Add(pp1);
 
                     testobj.list = plist;
-                    // Both init calls pass only when they return OFFLINE; any other status ends
+                    // Both init calls pass only when they return OKAY; any other status ends
                     // the step as Fail through the catch block.
-                    if (Testapplication_NSFT.QiaInterface.PreActivationInit(testobj, new LoggingHandler(Testapplication_NSFT.LoggingHandler)) != Status.OFFLINE)
+                    if (Testapplication_NSFT.QiaInterface.PreActivationInit(testobj, new LoggingHandler(Testapplication_NSFT.LoggingHandler)) != Status.OKAY)
                         throw new Exception("PreActivationInit offline!");
 
-                    if (Testapplication_NSFT.QiaInterface.PostActivationInit() != Status.OFFLINE)
+                    if (Testapplication_NSFT.QiaInterface.PostActivationInit() != Status.OKAY)
                         throw new Exception("PostActivationInit offline!");
 
                     // An open QPST automation session is closed and cleared after the interface

@@ -20,7 +20,7 @@ namespace BriveDor
 		}
 		/// <summary>
 		/// Read both imeis from phone with ADB test ,save them as
-		/// DeviceDataType.IMEI and DeviceDataType.IMEI_2
+		/// DeviceDataType.Imei and DeviceDataType.Imei2
 		/// </summary>
 		/// <param name="device">Device interface</param>
 		/// <param name="cache">Cache object</param>
@@ -49,8 +49,8 @@ namespace BriveDor
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei2 is " + imei2, System.Diagnostics.TraceEventType.Information);
 				// These are stored only after a successful Execute, so a failed read leaves no
 				// IMEI on the device.
-				device.AddData(DeviceDataType.IMEI, imei1);
-				device.AddData(DeviceDataType.IMEI_2, imei2);
+				device.AddData(DeviceDataType.Imei, imei1);
+				device.AddData(DeviceDataType.Imei2, imei2);
 				return StepResult.Passed;
 			}
 			catch (Exception ex)
@@ -72,7 +72,7 @@ namespace BriveDor
 		}
 		/// <summary>
 		/// Read both imeis from phone whit QMSL test ,save them as
-		/// DeviceDataType.IMEI and DeviceDataType.IMEI_2
+		/// DeviceDataType.Imei and DeviceDataType.Imei2
 		/// </summary>
 		/// <param name="device">Device interface</param>
 		/// <param name="cache">Cache object</param>
@@ -99,7 +99,7 @@ namespace BriveDor
 				// If the first read passes but the second fails, the first IMEI's entries stay
 				// stored even though the step fails.
 				string imei1 = _qmslimeiread.IMEI;
-				device.AddData(DeviceDataType.IMEI, imei1); // Put the toplevel for eqserver.
+				device.AddData(DeviceDataType.Imei, imei1); // Put the toplevel for eqserver.
 				device.AddData(DeviceDataType.COLLECTION_IMEI, imei1); // for SFIS imei collection
 				device.AddData(DeviceDataType.ASSIGNEDID, imei1); // for SFIS QBS/getreservedimei
 				device.AddData(DeviceDataType.ORIGINAL_IMEI, imei1);
@@ -118,7 +118,7 @@ namespace BriveDor
 				}
 				// IMEI is read again from the same property, which now reflects index 1.
 				string imei2 = _qmslimeiread.IMEI;
-				device.AddData(DeviceDataType.IMEI_2, imei2);
+				device.AddData(DeviceDataType.Imei2, imei2);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone imei2 is " + imei2, System.Diagnostics.TraceEventType.Information);
 				return StepResult.Passed;
 			}

@@ -21,7 +21,7 @@ namespace BriveDor
 		}
 		/// <summary>
 		/// Read swVersion from phone,save this data as
-		/// DeviceDataType.FINGERPRINT
+		/// DeviceDataType.Fingerprint
 		/// </summary>
 		/// <param name="device">Device interface</param>
 		/// <param name="cache">Cache object</param>
@@ -47,7 +47,7 @@ namespace BriveDor
 				string fingerPrint = _TestData.TestTextValue;
 				// Running both version steps on one device stores FINGERPRINT twice; what AddData
 				// does with a duplicate key decides which value stays.
-				device.AddData(DeviceDataType.FINGERPRINT, fingerPrint);
+				device.AddData(DeviceDataType.Fingerprint, fingerPrint);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone fingerprint is " + fingerPrint, System.Diagnostics.TraceEventType.Information);
 				return StepResult.Passed;
 			}
@@ -74,7 +74,7 @@ namespace BriveDor
 		}
 		/// <summary>
 		/// Read swVersion from phone,save this data as
-		/// DeviceDataType.FINGERPRINT
+		/// DeviceDataType.Fingerprint
 		/// </summary>
 		/// <param name="device">Device interface</param>
 		/// <param name="cache">Cache object</param>
@@ -96,7 +96,7 @@ namespace BriveDor
 					return StepResult.Failed;
 				}
 				string fingerPrint = _TestData.TestTextValue;
-				device.AddData(DeviceDataType.FINGERPRINT, fingerPrint);
+				device.AddData(DeviceDataType.Fingerprint, fingerPrint);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone fingerprint is " + fingerPrint, System.Diagnostics.TraceEventType.Information);
 				return StepResult.Passed;
 			}

@@ -16,7 +16,7 @@ namespace BriveDor
 		}
 		/// <summary>
 		/// Read trackId from phone whit QMSL test ,save this data as
-		/// DeviceDataType.TRACK_ID
+		/// DeviceDataType.TrackId
 		/// </summary>
 		/// <param name="device">Device interface</param>
 		/// <param name="cache">Cache object</param>
@@ -43,7 +43,7 @@ namespace BriveDor
 				// The track ID comes back in the text field of the parametric data filled by
 				// Execute.
 				string trackId = _TestData.TestTextValue;
-				device.AddData(DeviceDataType.TRACK_ID, trackId);
+				device.AddData(DeviceDataType.TrackId, trackId);
 				testapplication.Testapplication.Logger.LogMessage(TAG, TAG, "Phone trackId is " + trackId, System.Diagnostics.TraceEventType.Information);
 				return StepResult.Passed;
 			}

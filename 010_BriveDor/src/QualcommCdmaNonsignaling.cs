@@ -264,7 +264,7 @@ namespace BriveDor
             // has been applied, Auto is sent explicitly so that an earlier forced chain gets
             // undone.
             if (LastSetRxChainExecuted != null ||
-                parameters.RxChain != QualcommCommands.SetRxChain.ChainType.Auto)
+                parameters.RxChain != QualcommCommands.SetRxChain.ChainType.AllowModemDecide)
             {
                 if (parameters.ReceiverPathControl == ReceiverPathControlType.ControllableByMsOnSameConnection)
                 {
@@ -277,14 +277,14 @@ namespace BriveDor
                     // mode. Any other path reuses the mode left over from an earlier call.
                     if (parameters.ReceiverPath == ReceiverPath.MainWithNoDiversity)
                         secondChainTestCallCmd.RxChainMode = QualcommCommands.SecondChainTestCall.RxChainModeType.DualRxMainRxEnabled;
-                    else if ((parameters.ReceiverPath == ReceiverPath.Both) || (parameters.ReceiverPath == ReceiverPath.Auto) || (parameters.ReceiverPath == ReceiverPath.SimultaneousVoice))
+                    else if ((parameters.ReceiverPath == ReceiverPath.Both) || (parameters.ReceiverPath == ReceiverPath.Both) || (parameters.ReceiverPath == ReceiverPath.SimultaneousVoice))
                         secondChainTestCallCmd.RxChainMode = QualcommCommands.SecondChainTestCall.RxChainModeType.DualRxBothEnabled;
                     else if (parameters.ReceiverPath == ReceiverPath.Diversity)
                         secondChainTestCallCmd.RxChainMode = QualcommCommands.SecondChainTestCall.RxChainModeType.DualRxDiversityEnabled;
 
                     // This repeats the outer condition, so it is always true here.
                     if (LastSetRxChainExecuted != null ||
-                        parameters.RxChain != QualcommCommands.SetRxChain.ChainType.Auto)
+                        parameters.RxChain != QualcommCommands.SetRxChain.ChainType.AllowModemDecide)
                     {
                         Testapplication.Logger.LogMessage(logEquipName, LoggingMethodNames.Connect, string.Format("Configuring Rx chain to {0}...", secondChainTestCallCmd.RxChainMode), System.Diagnostics.TraceEventType.Information);
                         secondChainTestCallCmd.Execute(devicePortNumber, deviceInterfaceType);
@@ -477,7 +477,7 @@ namespace BriveDor
                 // elsewhere. All errors in this block are swallowed, so cleanup never throws.
                 QualcommTest.DisableDiagnosticLogging(this.loggingConfigCmd, (uint)testDLFLHelper.log_diag_id_enum.LOG_FTM_NS_3G_CDMA_SEARCHER_TNG_STATUS_LOG, false);
 
-                if (parameters.ReceiverPath == ReceiverPath.Auto || parameters.ReceiverPath == ReceiverPath.SimultaneousVoice || parameters.ReceiverPath == ReceiverPath.MainWithNoDiversity)
+                if (parameters.ReceiverPath == ReceiverPath.Both || parameters.ReceiverPath == ReceiverPath.SimultaneousVoice || parameters.ReceiverPath == ReceiverPath.MainWithNoDiversity)
                 {
                     QualcommTest.DisableFtmLogging(log_FTM2_id_enum.LOG_FTM_AGC_LOG, this.loggingConfigCmd);
                 }

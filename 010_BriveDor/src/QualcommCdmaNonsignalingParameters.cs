@@ -165,7 +165,7 @@ namespace BriveDor
 				}
 				else if (this.ReceiverPath == BriveDor.ReceiverPath.Both ||
 					this.ReceiverPath == BriveDor.ReceiverPath.SimultaneousVoice ||
-					this.ReceiverPath == BriveDor.ReceiverPath.AllowModeToDecide)
+					this.ReceiverPath == BriveDor.ReceiverPath.Both)
 				{
 
 					// SimultaneousVoice and AllowModeToDecide request both chains here, the same

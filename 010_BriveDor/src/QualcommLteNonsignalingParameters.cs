@@ -44,7 +44,7 @@ namespace BriveDor
 
             if (this.ReceiverPath == ReceiverPath.MainWithNoDiversity)
             {
-               chainType = QualcommCommands.SetRxChain.ChainType.Main;
+               chainType = QualcommCommands.SetRxChain.ChainType.Primary;
             }
             else if (this.ReceiverPath == ReceiverPath.Diversity)
             {
@@ -52,7 +52,7 @@ namespace BriveDor
             }
             else if (this.ReceiverPath == ReceiverPath.Both ||
                this.ReceiverPath == ReceiverPath.SimultaneousVoice ||
-               this.ReceiverPath == ReceiverPath.NotSet)
+               this.ReceiverPath == ReceiverPath.Both)
             {
                // An unset path and simultaneous voice both fall back to using main and diversity
                // chains together.

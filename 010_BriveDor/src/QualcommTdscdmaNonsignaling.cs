@@ -500,7 +500,7 @@ namespace BriveDor
 
             // Configure single-ended BER
             this.berConfigCmd.PnSequence = SingleEndedBerConfig.PnType.Pn15; 
-            this.berConfigCmd.InvertPnSequence = SingleEndedBerConfig.InvertMode.Off;
+            this.berConfigCmd.InvertPnSequence = SingleEndedBerConfig.InvertMode.InvertOff;
             this.berConfigCmd.BerMode = SingleEndedBerConfig.BerModeType.FTM;
             this.berConfigCmd.AcquisitionThreshold = 20;
             this.berConfigCmd.AcquisitionLostThreshold = 30;

@@ -63,10 +63,10 @@ namespace BriveDor
                 // Primary is the result for any ReceiverPath value not matched below.
                 QualcommCommands.SetRxChain.ChainType ret = QualcommCommands.SetRxChain.ChainType.Primary;
                 if (ReceiverPath == ReceiverPath.MainWithNoDiversity)
-                    ret = QualcommCommands.SetRxChain.ChainType.MainWithNoDiv;
+                    ret = QualcommCommands.SetRxChain.ChainType.MainWithNoDiversity;
                 else if (ReceiverPath == ReceiverPath.Diversity)
-                    ret = QualcommCommands.SetRxChain.ChainType.SolelyDiversity;
-                else if (ReceiverPath == ReceiverPath.Both || ReceiverPath == ReceiverPath.SimultaneousVoice || ReceiverPath == ReceiverPath.None)
+                    ret = QualcommCommands.SetRxChain.ChainType.Diversity;
+                else if (ReceiverPath == ReceiverPath.Both || ReceiverPath == ReceiverPath.SimultaneousVoice || ReceiverPath == ReceiverPath.Both)
                     ret = QualcommCommands.SetRxChain.ChainType.Both;
 
                 return ret;

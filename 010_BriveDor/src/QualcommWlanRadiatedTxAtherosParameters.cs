@@ -228,7 +228,7 @@ namespace BriveDor
 
                         // Non-VHT modes not listed above fall back to the band: 4.9 GHz gives a/j,
                         // 2.4 GHz gives g, and anything else gives n.
-                        if (Band == RfBand.WLAN_80211_4_9G)
+                        if (Band == RfBand.WLAN_4_9GHZ)
                         {
                             return WlanStandardType.WLAN_80211_A;
                         }

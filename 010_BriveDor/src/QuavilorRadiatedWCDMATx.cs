@@ -49,7 +49,7 @@ namespace BriveDor
             {
                 this.dutDataTransport = new testcommandsharp.DataTransport();
                 this.dutDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.COM_PORT;
-                this.dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII_STRING_NO_PREFIX;
+                this.dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII;
                 // Each ASCII command sent over the COM port ends with a carriage return. A
                 // received reply ends at a zero byte.
                 this.dutDataTransport.SendStopByte = 0x0D;
@@ -61,8 +61,8 @@ namespace BriveDor
                 this.dutUsbDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.SAT_VIA_USB_NT_INTERFACE;
                 // On the USB network link, commands go out as a hex string while replies come back
                 // as plain ASCII, so the two directions use different formats.
-                this.dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.HEXADECIMAL_STRING;
-                this.dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII_STRING_NO_PREFIX;
+                this.dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.HEX;
+                this.dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII;
                 this.dutUsbDataTransport.SendEnterKey = 0x0D;  //Hex(pc) to HexString(pc) will not need enter key to termiate!!!
                 this.dutUsbDataTransport.ReceiveStopByte = 0x00;//Eg: send "atz\r", dutUsbDataTransport.SendData("atz"). pc will add "\r", and change "atz" to HexString
             }     
@@ -83,7 +83,7 @@ namespace BriveDor
             double calfactor = double.MinValue;
             // The calibration table is keyed by WCDMA_817 and not by the configured signal. Band
             // and channel are passed as strings and parsed back to an int further down.
-            this.LoadCalFactorForCurrentChannel(SignalType.WCDMA_817, this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.Uplink, ref calfactor);
+            this.LoadCalFactorForCurrentChannel(SignalType.WCDMA, this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.Uplink, ref calfactor);
             this.PowerMeter.PowerMeterSetBandAndCalFactor(this.parameters.Band.ToString(), this.parameters.Channel.ToString(), global::ZendaZa.RfDirection.Uplink, calfactor);
             // The frequency uses the configured signal and band, whereas the cal factor above uses
             // the fixed WCDMA_817 key. Errors are reported through the out string instead of an
@@ -96,7 +96,7 @@ namespace BriveDor
                 out rfAnalyzerErrorMessage);
 
             Testapplication.Logger.LogMessage(logEquipName, "Channel parameter = ", this.parameters.TxChannel.ToString(), System.Diagnostics.TraceEventType.Information);
-            Testapplication.Logger.LogMessage(logEquipName, "Signal = ", SignalType.WCDMA_817.ToString(), System.Diagnostics.TraceEventType.Information);
+            Testapplication.Logger.LogMessage(logEquipName, "Signal = ", SignalType.WCDMA.ToString(), System.Diagnostics.TraceEventType.Information);
             Testapplication.Logger.LogMessage(logEquipName, "Calculated Freq = ", calculatedFrequency.ToString(), System.Diagnostics.TraceEventType.Information);
 
             // The frequency is logged before this check, so a bad conversion still shows its value

@@ -72,11 +72,11 @@ namespace BriveDor
                     parameters.outDataResult = outDataResult;
 
                     parameters.InterfaceType = InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.SERIAL_PORT;
-                    parameters.DataFormat = DataFormatType.DataFormat_ASCII;
+                    parameters.DataFormat = DataFormatType.ASCII;
 
                     //input data part
                     parameters.DelayBetweenWriteAndRead = 200;
-                    parameters.inDataType = new GeneralDataType[] { GeneralDataType.DataType_Hex };
+                    parameters.inDataType = new GeneralDataType[] { GeneralDataType.HexVar };
                     // The regex takes the first non-blank token after "OK" and a blank line in the
                     // reply to "SAT".
                     parameters.inExpectedStr = new string[] { "OK<<REGEX@@1@@\\r\\n\\r\\n(\\S+)\\r\\n>>" };

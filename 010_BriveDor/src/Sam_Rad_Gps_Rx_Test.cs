@@ -228,7 +228,7 @@ namespace BriveDor
 
                 // If no row exists, indexing data[0] throws, and the caller records Error for that
                 // channel.
-                data = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GNSS.ToString(), parameters.Band.ToString(),
+                data = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.GPS.ToString(), parameters.Band.ToString(),
                     RfDirection.Downlink, parameters.Channel.ToString(), null);
 
                 string[] tempData = data[0].Split(',');

@@ -7,6 +7,7 @@ using ZendaZa;
 using MeasureProcessing;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
+using testapplication;
 using DataTransport = testcommandsharp.DataTransport;
 namespace BriveDor
 {
@@ -30,7 +31,7 @@ namespace BriveDor
             {
                 dutDataTransport = new DataTransport();
                 dutDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_DESCRIPTOR_TYPE_USB;
-                dutDataTransport.DataFormat = testcommandsharp.DataFormatType.DataFormatTypeString;
+                dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII;
                 // Commands on the plain USB transport are terminated with a carriage return (13).
                 dutDataTransport.SendStopByte = 13;
                 dutDataTransport.ReceiveStopByte = 0;
@@ -41,8 +42,8 @@ namespace BriveDor
                 dutUsbDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_DESCRIPTOR_TYPE_MOTORAZRUSBNET;
                 // The USB-net transport sends as a hex string with no enter key appended, unlike
                 // the plain transport.
-                dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.DataFormatTypeHexString;
-                dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.DataFormatTypeString;
+                dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.HEX;
+                dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII;
                 dutUsbDataTransport.SendEnterKey = 0;
                 dutUsbDataTransport.ReceiveStopByte = 0;
             }
@@ -157,7 +158,7 @@ namespace BriveDor
             // Passes an empty rfPath; LoadRxCorrections does not use it. The channel string must
             // be a valid integer or Convert.ToInt32 throws.
             factor = LoadRxCorrections(signalType.ToString(), band, "", rfDirection, Convert.ToInt32(channel));
-            Log.Info(TAG, "Loaded cal factor :" + factor);
+            Moto.Log.Info(TAG, "Loaded cal factor :" + factor);
         }
 
         private double LoadRxCorrections(string technology, string band, string rfPath, ZendaZa.RfDirection rfDirection, int channel)
@@ -172,8 +173,8 @@ namespace BriveDor
                 // Both defaults are -30.00. Only the one matching rfDirection is stored.
                 double defaultTxCalFactor = -30.00;
                 double defaultRxCalFactor = -30.00;
-                Log.Error(TAG, e.Message);
-                Log.Info(TAG, "No cal factor available in cal file, build default cal factor to set up connection. defaultTxCalFactor:" + defaultTxCalFactor + ",defaultRxCalFactor:" + defaultRxCalFactor);
+                Moto.Log.Error(TAG, e.Message);
+                Moto.Log.Info(TAG, "No cal factor available in cal file, build default cal factor to set up connection. defaultTxCalFactor:" + defaultTxCalFactor + ",defaultRxCalFactor:" + defaultRxCalFactor);
                 BuildInitCalFactorForCurrentChannelAndSaveToCalFile(strModel, technology, band, channel, rfDirection, defaultTxCalFactor, defaultRxCalFactor);
             }
           
@@ -186,21 +187,21 @@ namespace BriveDor
             retList = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString());
             foreach (string item in retList)
             {
-                Log.Info(TAG, "Loaded cal factors from cal table for " + band + " " + channel + " is " + item);
+                Moto.Log.Info(TAG, "Loaded cal factors from cal table for " + band + " " + channel + " is " + item);
             }
 
             // Uses only the first matching entry and takes its second comma field as the factor.
             // For the stored row "model,band,RX,channel,-30.00", that second field is the band, so
             // the row layout decides what is parsed here.
             var ret = Convert.ToDouble(retList[0].Split(',')[1]);
-            Log.Info(TAG, "First loaded cal factor is " + ret);
+            Moto.Log.Info(TAG, "First loaded cal factor is " + ret);
             return ret;
           
         }
 
         private void BuildInitCalFactorForCurrentChannelAndSaveToCalFile(string strModel, string technology, string band, int channel, ZendaZa.RfDirection rfDirection, double defaultTxCalFactor, double defaultRxCalFactor)
         {
-            Log.Info(TAG, "In method " + MethodBase.GetCurrentMethod().Name);
+            Moto.Log.Info(TAG, "In method " + MethodBase.GetCurrentMethod().Name);
             if (rfDirection == ZendaZa.RfDirection.Downlink)
             {
                 // RX rows store the direction as "RX". TX rows store "Uplink" instead of the enum
@@ -214,7 +215,7 @@ namespace BriveDor
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", strModel + "," + band + ",Uplink," + channel + "," + String.Format("{0:0.00}", defaultTxCalFactor), TraceEventType.Information);
                 rfCalTable.StoreCalFactor(strModel + "," + band + ",Uplink," + channel + "," + String.Format("{0:0.00}", defaultTxCalFactor));
             }
-            Log.Info(TAG, "End method " + MethodBase.GetCurrentMethod().Name);
+            Moto.Log.Info(TAG, "End method " + MethodBase.GetCurrentMethod().Name);
         }
 
         public override void DisableRfGenerator()

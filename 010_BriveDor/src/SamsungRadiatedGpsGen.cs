@@ -57,11 +57,11 @@ namespace BriveDor
 
             // The diag port takes plain ASCII commands ended by a carriage return. The USB net
             // port sends commands in BREW hex format and reads ASCII replies.
-            if (parameters.UseMotoUsbNetPortToCommunicateWithPhone == YesNoParameter.No)
+            if (parameters.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.No)
             {
                 dutDataTransport = new testcommandsharp.DataTransport();
                 dutDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG;
-                dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII_COMMAND;
+                dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII;
                 dutDataTransport.SendStopByte = 0x0D;
                 dutDataTransport.ReceiveStopByte = 0x00;
             }
@@ -69,8 +69,8 @@ namespace BriveDor
             {
                 dutUsbDataTransport = new SatViaUsbNetDataTransport();
                 dutUsbDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.BREWMOD;
-                dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.BREW_HEX_COMMAND;
-                dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII_COMMAND;
+                dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.HEX;
+                dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII;
                 dutUsbDataTransport.SendEnterKey = 0;
                 dutUsbDataTransport.ReceiveStopByte = 0;
             }
@@ -100,7 +100,7 @@ namespace BriveDor
                 WaitMonitor.Wait(parameters.DelayBetweenWriteAndRead, "Delay before start GPS module.");
                 readData = "AT+GPSFTTEST=7,1,1";
                 Testapplication.Logger.LogMessage(logEquipName, "", string.Format("Sending data stream '{0}'", readData), TraceEventType.Information);
-                if (YesNoParameter.Yes == parameters.UseMotoUsbNetPortToCommunicateWithPhone)
+                if (YesNoParameter.Yes == parameters.UseTorlalioUsbNetPortToCommunicateWithPhone)
                 {
                     dutUsbDataTransport.SendData(readData, parameters.CommandTimeout);
                     if (parameters.DelayBetweenWriteAndRead > 0)
@@ -155,7 +155,7 @@ namespace BriveDor
             string readData = "AT+GPSFTTEST=6,0,0";
             string response = string.Empty;
             Testapplication.Logger.LogMessage(logEquipName, "", string.Format("Sending data stream '{0}'", readData), TraceEventType.Information);
-            if (YesNoParameter.Yes == parameters.UseMotoUsbNetPortToCommunicateWithPhone)
+            if (YesNoParameter.Yes == parameters.UseTorlalioUsbNetPortToCommunicateWithPhone)
             {
                 dutUsbDataTransport.SendData(readData, parameters.CommandTimeout);
                 if (parameters.DelayBetweenWriteAndRead > 0)
@@ -279,7 +279,7 @@ namespace BriveDor
                 string response = string.Empty;
 
                 Testapplication.Logger.LogMessage(logEquipName, "", string.Format("Sending data stream '{0}'", readData), TraceEventType.Information);
-                if (YesNoParameter.Yes == parameters.UseMotoUsbNetPortToCommunicateWithPhone)
+                if (YesNoParameter.Yes == parameters.UseTorlalioUsbNetPortToCommunicateWithPhone)
                 {
                     dutUsbDataTransport.SendData(readData, parameters.CommandTimeout);
                     if (parameters.DelayBetweenWriteAndRead > 0)

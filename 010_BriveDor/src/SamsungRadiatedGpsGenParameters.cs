@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 using System.Diagnostics;
 using BriveDor;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using MeasureProcessing;
 
 namespace BriveDor

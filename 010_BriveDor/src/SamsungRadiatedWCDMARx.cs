@@ -5,6 +5,7 @@ using System.Reflection;
 using Moto;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using BriveDor;
 using testapplication;
 using testcommandsharp;
@@ -67,7 +68,7 @@ namespace BriveDor
             {
                 this.dutDataTransport = new DataTransport();
                 this.dutDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.SERIAL_PORT;
-                dutDataTransport.DataFormat = DataFormatType.DataFormat_ASCII;
+                dutDataTransport.DataFormat = DataFormatType.ASCII;
                 // 0x0D ends each serial command with a carriage return, which AT commands need to
                 // be run.
                 dutDataTransport.SendStopByte = 0x0D;
@@ -78,8 +79,8 @@ namespace BriveDor
             {
                 this.dutUsbDataTransport = new SatViaUsbNetDataTransport();
                 this.dutUsbDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.VENDOR_SPECIFIC_BULK;
-                dutUsbDataTransport.SendDataFormat = DataFormatType.DataFormat_Hex;
-                dutUsbDataTransport.ReceiveDataFormat = DataFormatType.DataFormat_ASCII;
+                dutUsbDataTransport.SendDataFormat = DataFormatType.HEX;
+                dutUsbDataTransport.ReceiveDataFormat = DataFormatType.ASCII;
 
                 // On the USB link nothing is appended to the command, and zero is the receive stop
                 // byte.

@@ -40,7 +40,7 @@ namespace BriveDor
             {
                 dutDataTransport = new testcommandsharp.DataTransport();
                 dutDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG;
-                dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII_COMMAND;
+                dutDataTransport.DataFormat = testcommandsharp.DataFormatType.ASCII;
                 dutDataTransport.SendStopByte = 0x0D;
                 dutDataTransport.ReceiveStopByte = 0x00;
             }
@@ -48,8 +48,8 @@ namespace BriveDor
             {
                 dutUsbDataTransport = new SatViaUsbNetDataTransport();
                 dutUsbDataTransport.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.BREWMOD;
-                dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.BREW_HEX_COMMAND;
-                dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII_COMMAND;
+                dutUsbDataTransport.SendDataFormat = testcommandsharp.DataFormatType.HEX;
+                dutUsbDataTransport.ReceiveDataFormat = testcommandsharp.DataFormatType.ASCII;
                 dutUsbDataTransport.SendEnterKey = 0;
                 dutUsbDataTransport.ReceiveStopByte = 0;
             }

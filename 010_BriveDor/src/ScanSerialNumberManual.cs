@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using testapplication;
+using Log = Moto.Log;
 
 namespace BriveDor
 {

@@ -51,7 +51,7 @@ namespace BriveDor
 
         public ZendaZa_WCDMA.TdscdmaSignalQualityResults PowerVsTimeResults { get; protected set; }
 
-        public Pritatro.NexTestEquipment.TestSet.TdscdmaSignalQualityResults MeasurementResults { get; protected set; }
+        public ZendaZa_WCDMA.TdscdmaSignalQualityResults MeasurementResults { get; protected set; }
 
         #endregion
 
@@ -77,7 +77,7 @@ namespace BriveDor
             // Stays null unless a waveform reading arrives during MeasureUplinkQuality.
             PowerVsTimeResults = null;
             
-            MeasurementResults = new Pritatro.NexTestEquipment.TestSet.TdscdmaSignalQualityResults();
+            MeasurementResults = new ZendaZa_WCDMA.TdscdmaSignalQualityResults();
         }
 
         public override void SetupTestSetForConnection()
@@ -388,7 +388,7 @@ namespace BriveDor
 
             // The AclrResults shape is fixed at two offsets; index 0 is ±1.6 MHz and index 1 is
             // ±3.2 MHz.
-            MeasurementResults.Aclr = new Pritatro.NexTestEquipment.TestSet.AclrResults(2, 0);
+            MeasurementResults.Aclr = new ZendaZa_WCDMA.AclrResults(2, 0);
             MeasurementResults.Aclr.AclrLowerUtraChannels[0] = AclrMinus1p6MHzMeasProcess.FinalMeasurement;
             MeasurementResults.Aclr.AclrLowerUtraChannels[1] = AclrMinus3p2MHzMeasProcess.FinalMeasurement;
             MeasurementResults.Aclr.AclrUpperUtraChannels[0] = AclrPlus1p6MHzMeasProcess.FinalMeasurement;

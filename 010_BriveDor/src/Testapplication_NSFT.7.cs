@@ -350,7 +350,7 @@ public static int DutDataTransport_TEST(DutDataTransportParameters parameters)
                         loopUntil_Done = true;
                     }
                 }
-                else if (parameters.ResponseValidationCriterias[ctr] == ValidationCriteria.NoCheck && string.IsNullOrEmpty(msg))
+                else if (parameters.ResponseValidationCriterias[ctr] == ValidationCriteria.None && string.IsNullOrEmpty(msg))
                 {
                     loopUntil_Done = true;
                 }
@@ -394,7 +394,7 @@ public static int DutDataTransport_TEST(DutDataTransportParameters parameters)
                 // passing response, or loop mode off, continues with no wait.
                 if (parameters.LoopUntilExpectedResponse == YesNoParameter.Yes && !loopUntil_Done)
                 {
-                    waitmonitor.WaitMonitor.Wait(parameters.LoopDelay, "Wait before next command try.");
+                    WaitMonitor.Wait(parameters.LoopDelay, "Wait before next command try.");
                 }
 
                 #endregion

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using ZendaZa;
+using Log = Moto.Log;
 using System.Diagnostics;
 
 namespace BriveDor

@@ -22,7 +22,7 @@ namespace BriveDor
             try
             {
                 PrintDeviceAllInterfaceType(device);
-                testcommandsharp.WaitForDeviceArrivalParameters parameters = new testcommandsharp.WaitForDeviceArrivalParameters();
+                WaitForDeviceArrivalParameters parameters = new WaitForDeviceArrivalParameters();
                 {
                     parameters.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.ANDROID_USB_INTERFACE;
                     parameters.Retries = 8; 

@@ -22,7 +22,7 @@ namespace BriveDor
             try
             {
                 PrintDeviceAllInterfaceType(device);
-                testcommandsharp.WaitForDeviceArrivalParameters parameters = new testcommandsharp.WaitForDeviceArrivalParameters();
+                WaitForDeviceArrivalParameters parameters = new WaitForDeviceArrivalParameters();
                 {
                     // The settings are kept identical to the _1 step, so a change made there is
                     // not picked up here.

@@ -24,7 +24,7 @@ namespace BriveDor
                 // The interfaces currently present are printed before waiting, which shows in the
                 // log what was there.
                 PrintDeviceAllInterfaceType(device);
-                testcommandsharp.WaitForDeviceArrivalParameters parameters = new testcommandsharp.WaitForDeviceArrivalParameters()
+                WaitForDeviceArrivalParameters parameters = new WaitForDeviceArrivalParameters()
                 {
                    
                     InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QDSS_DIAG_INTERFACE,

@@ -22,7 +22,7 @@ namespace BriveDor
             try
             {
                 PrintDeviceAllInterfaceType(device);
-                testcommandsharp.WaitForDeviceArrivalParameters parameters = new testcommandsharp.WaitForDeviceArrivalParameters()
+                WaitForDeviceArrivalParameters parameters = new WaitForDeviceArrivalParameters()
                 {
 
                     InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE,

@@ -476,7 +476,7 @@ namespace BriveDor
                     // Step down, closed loop, 1 dB step size
                     if (IlpcStartPower > IlpcStopPower && 
                         PowerControlAlgorithm == WcdmaPowerControlAlgorithm.Closed && 
-                        PowerControlStepSize == WcdmaPowerControlStepSize.Step1dB)
+                        PowerControlStepSize == WcdmaPowerControlStepSize.OneDecibel)
                     {
                         segment = WcdmaInnerLoopPowerSegment.TpcType3;
                     }
@@ -484,7 +484,7 @@ namespace BriveDor
                     // Step up, closed loop, 1 dB step size
                     if (IlpcStartPower < IlpcStopPower &&
                         PowerControlAlgorithm == WcdmaPowerControlAlgorithm.Closed && 
-                        PowerControlStepSize == WcdmaPowerControlStepSize.Step1dB)
+                        PowerControlStepSize == WcdmaPowerControlStepSize.OneDecibel)
                     {
                         segment = WcdmaInnerLoopPowerSegment.TpcType4;
                     }
@@ -492,7 +492,7 @@ namespace BriveDor
                     // Step down, closed loop, 2 dB step size
                     if (IlpcStartPower > IlpcStopPower && 
                         PowerControlAlgorithm == WcdmaPowerControlAlgorithm.Closed && 
-                        PowerControlStepSize == WcdmaPowerControlStepSize.Step2dB)
+                        PowerControlStepSize == WcdmaPowerControlStepSize.TwoDecibels)
                     {
                         segment = WcdmaInnerLoopPowerSegment.TpcType5;
                     }
@@ -500,7 +500,7 @@ namespace BriveDor
                     // Step up, closed loop, 2 dB step size
                     if (IlpcStartPower < IlpcStopPower && 
                         PowerControlAlgorithm == WcdmaPowerControlAlgorithm.Closed && 
-                        PowerControlStepSize == WcdmaPowerControlStepSize.Step2dB)
+                        PowerControlStepSize == WcdmaPowerControlStepSize.TwoDecibels)
                     {
                         segment = WcdmaInnerLoopPowerSegment.TpcType6;
                     }

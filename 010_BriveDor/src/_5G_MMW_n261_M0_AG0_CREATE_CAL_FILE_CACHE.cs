@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 using System;
 using System.Linq;
 using ZendaZa;

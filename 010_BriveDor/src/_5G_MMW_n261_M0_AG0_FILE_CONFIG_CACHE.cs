@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 using ZendaZa;
 using System;
 using System.Data.SqlClient;

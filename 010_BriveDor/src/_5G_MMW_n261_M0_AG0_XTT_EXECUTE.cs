@@ -1,3 +1,4 @@
+using Log = Moto.Log;
 using System;
 using ZendaZa;
 using System.Runtime;
@@ -71,7 +72,7 @@ namespace BriveDor
                 parameters.TestName = TAG;
 
                 string AreValidParamValue = string.Empty;
-                if (parameters._AreAllParameterValuesValid(out AreValidParamValue) != ValidationCriteria.None)
+                if (parameters._AreAllParameterValuesValid(out AreValidParamValue) != ParametersValid.Yes)
                 {
 
                     Log.Info(TAG, "AreAllParameterValuesValid:" + AreValidParamValue);

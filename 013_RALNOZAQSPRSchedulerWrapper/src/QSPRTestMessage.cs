@@ -50,9 +50,6 @@ namespace RALNOZA.QSPRSchedulerWrapper
         /// The end of a folder node.
         /// </summary>
         ON_FOLDER_END = 7,
-
-        // Spellings callers use for the members above.
-        UnitStart = ON_UNIT_START, UnitStop = ON_UNIT_END, TestStart = ON_TEST_START, TestStop = ON_TEST_RESULT,
     };
 
     /// <summary>

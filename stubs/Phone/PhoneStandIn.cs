@@ -147,7 +147,7 @@ namespace PhoneStandIn
             }
             if (Tcmd.TryGetValue(opcode + "." + data, out reply) || Tcmd.TryGetValue(opcode, out reply))
                 return Done(reply);
-            return new KeyValuePair<byte, string>(1, string.Empty);
+            return PhonePorts.Answer(this, opcode, data) ?? new KeyValuePair<byte, string>(1, string.Empty);
         }
 
         static KeyValuePair<byte, string> Done(string reply) { return new KeyValuePair<byte, string>(0, reply); }

@@ -25,8 +25,8 @@ namespace Tests.NonSig
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             string settings = Path.Combine(Path.GetTempPath(), "nonsig-test-phone.settings");
             File.WriteAllLines(settings, new[] {
-                "[" + Good + "]", "usb=3-1.1", "ro.serialno=" + Good, "ftm.rxlevel=-70.3",
-                "[" + Bad + "]", "usb=3-1.2", "ro.serialno=" + Bad, "ftm.rxlevel=-20", "ftm.bler=30", "ftm.ber=30", "ftm.fer=30", "ftm.ser=30", "ftm.connect=0" });
+                "[" + Good + "]", "usb=3-1.1", "ro.serialno=" + Good, "ro.product.model=XT2201-1", "ftm.rxlevel=-70.3",
+                "[" + Bad + "]", "usb=3-1.2", "ro.serialno=" + Bad, "ro.product.model=XT2201-1", "ftm.rxlevel=-20", "ftm.bler=30", "ftm.ber=30", "ftm.fer=30", "ftm.ser=30", "ftm.connect=0" });
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;

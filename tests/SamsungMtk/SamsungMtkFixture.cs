@@ -47,6 +47,7 @@ namespace Tests.SamsungMtk
                 SetLimits("WCDMA_" + name, "-100", "100");
             SetLimits("WCDMA_MAX_POWER", "21", "25.7");
             Phone.ModelDetails["Default_Use_Pritatro_Usb_Network_Port_Communication"] = "No";
+            SetLimits("LTE_TX_POWER", "-45", "-35");
 
             Directory.CreateDirectory(ParamFolder);
             File.WriteAllText(Path.Combine(ParamFolder, "port_loss_config.txt"), "[MRT_SETTING]\nTEST=1\n");

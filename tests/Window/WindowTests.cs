@@ -36,7 +36,7 @@ namespace Tests.Window
                 login = Choice(login, "alice", "wrong", true);
                 login = Choice(login, "alice", "secret1", true);
                 statuses[0] = Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
-                tiles = On(main, () => Find(main, "uxUseCasesPanel").Controls.Cast<Control>().Select(c => c.Name).ToArray());
+                tiles = On(main, () => Find(main, "uxUseCasesPanel").Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Name).ToArray());
 
                 // Multi-Up settings of a use case come from the back office's matrix.
                 Tile(main, "uxConfigurationExportPanel");
@@ -57,7 +57,7 @@ namespace Tests.Window
                 Choice(login, "alice", "secret1", false);
                 statuses[1] = Text(main, "uxLoginStatus", s => s.Contains("offline"));
 
-                On(main, () => { ((MenuStrip)Find(main, "uxMenuBar")).Items["uxErrorReportMenu"].PerformClick(); return 0; });
+                main.BeginInvoke((Action)(() => ((MenuStrip)Find(main, "uxMenuBar")).Items["uxErrorReportMenu"].PerformClick()));
                 statuses[2] = Dismiss("Error Report");
             });
 

@@ -384,7 +384,7 @@ public class LteSignalQualityResults : SignalQualityResults
     }
 }
 
-public class AclrResults : ICloneable
+public partial class AclrResults : ICloneable
 {
     public double CarrierChannelPower { get; set; }
 

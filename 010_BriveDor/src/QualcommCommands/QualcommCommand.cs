@@ -292,11 +292,6 @@ namespace QualcommCommands
             Both = 2,
             MainWithNoDiversity = 3,
             AllowModemDecide = 4,
-            // Spellings callers use for the members above.
-            Main = Primary,
-            SolelyDiversity = Diversity,
-            MainWithNoDiv = MainWithNoDiversity,
-            Auto = AllowModemDecide,
         }
 
         public ChainType Chain { get; set; }

@@ -8,13 +8,7 @@ namespace QualcommCommands
     {
         public enum PnType : byte { Pn8 = 0, Pn9 = 1, Pn15 = 2 }
 
-        public enum InvertMode : byte
-        {
-            InvertOff = 0,
-            InvertOn = 1,
-            // Spellings callers use for the members above.
-            Off = InvertOff, On = InvertOn,
-        }
+        public enum InvertMode : byte { InvertOff = 0, InvertOn = 1 }
 
         public enum BerModeType : byte { FTM = 0, BerMeasRequested = 1 }
 

@@ -76,22 +76,10 @@ namespace QualcommCommands
         public enum RmcType : byte { RMC_12_2 = 0, RMC_64 = 1, RMC_144 = 2, RMC_384 = 3 }
 
         /// <summary>Uplink power control algorithm (parsed from the test parameter's name).</summary>
-        public enum PwrCtrlAlg : byte
-        {
-            Algorithm1 = 0,
-            Algorithm2 = 1,
-            // Spellings callers use for the members above.
-            StandardAlgorithm = Algorithm1, Closed = Algorithm1, Open = Algorithm2,
-        }
+        public enum PwrCtrlAlg : byte { Closed = 0, Open = 1 }
 
         /// <summary>Uplink TPC step size (parsed from the test parameter's name).</summary>
-        public enum TpcStepSize : byte
-        {
-            Step1dB = 0,
-            Step2dB = 1,
-            // Spellings callers use for the members above.
-            Db1 = Step1dB, OneDecibel = Step1dB, StepSizeOneDb = Step1dB, TwoDecibels = Step2dB,
-        }
+        public enum TpcStepSize : byte { OneDecibel = 0, TwoDecibels = 1 }
 
         public byte BetaC { get; set; }
         public byte BetaD { get; set; }

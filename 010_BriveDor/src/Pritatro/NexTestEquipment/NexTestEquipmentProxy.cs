@@ -11,10 +11,6 @@ namespace Pritatro.NexTestEquipment
         OKAY,
         CONFIGURATION_FAILURE,
         FAIL,
-
-        // Spellings callers use for the members above.
-        PASS = OKAY,
-        OFFLINE = OKAY,
     }
 
     /// <summary>

@@ -403,7 +403,12 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
 				int hr = this.dispatch.Invoke(dispId, ref dummy, LOCALE_SYSTEM_DEFAULT,
 					(ushort)invokeFlags, ref dispParams, out ret, excepInfo, out notused);
 				IntPtr description = Marshal.ReadIntPtr(excepInfo, (int)Marshal.OffsetOf(typeof(System.Runtime.InteropServices.ComTypes.EXCEPINFO), "bstrDescription"));
-				string bstrDescription = description == IntPtr.Zero ? null : Marshal.PtrToStringBSTR(description);
+				string bstrDescription = null;
+				if (description != IntPtr.Zero)
+				{
+					bstrDescription = Marshal.PtrToStringBSTR(description);
+					Marshal.FreeBSTR(description);
+				}
 
 				// Any nonzero HRESULT becomes an ArgumentException carrying the server's
 				// description. The public wrappers catch it and turn it into -1 plus a message.

@@ -599,7 +599,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
             TestMsgTypes type = (TestMsgTypes)messageType;
             switch (type)
             {
-                case TestMsgTypes.UnitStart:
+                case TestMsgTypes.ON_UNIT_START:
                     {
                         string unitSn = messageData.GetValue("SN");
                         string unitTestCount = messageData.GetValue("TestCount");
@@ -608,7 +608,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                         Log("QIA Unit Start", "Tree contains " + unitTestCount + " tests and was started with serial number: " + unitSn, TraceEventType.Information);
                     }
                     break;
-                case TestMsgTypes.UnitStop:
+                case TestMsgTypes.ON_UNIT_END:
                     {
                         string unitErrorCode = messageData.GetValue("ErrorCode");
                         string unitTestResult = messageData.GetValue("TestResult");
@@ -619,7 +619,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                         xttRunningComplete.Set();
                     }
                     break;
-                case TestMsgTypes.TestStart:
+                case TestMsgTypes.ON_TEST_START:
                     {
                         string testName = messageData.GetValue("TestName");
                         string startTime = messageData.GetValue("StartTime");
@@ -627,7 +627,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                         Log("QIA Test Start", "Test started: " + testName + " at: " + startTime, TraceEventType.Information);
                     }
                     break;
-                case TestMsgTypes.TestStop:
+                case TestMsgTypes.ON_TEST_RESULT:
                     {
                         string testName = messageData.GetValue("TestName");
                         string testResult = messageData.GetValue("TestResult");

@@ -5,27 +5,21 @@ namespace Pritatro.NexTestEquipment.TestSet
     {
         Closed = 0,
         Open = 1,
-        // Spellings callers use for the members above.
-        StandardAlgorithm = Closed, Algorithm2 = Open,
     }
 
     /// <summary>WCDMA uplink TPC step size.</summary>
     public enum WcdmaPowerControlStepSize
     {
-        Step1dB = 0,
-        Step2dB = 1,
-        // Spellings callers use for the members above.
-        Db1 = Step1dB, OneDecibel = Step1dB, StepSizeOneDb = Step1dB, TwoDecibels = Step2dB,
+        OneDecibel = 0,
+        TwoDecibels = 1,
     }
 
-    /// <summary>WCDMA dedicated physical channel: the reference channel and the DPCH slot formats.</summary>
+    /// <summary>WCDMA dedicated physical channel slot formats (P1A16Ksps: the 12.2 kbps reference channel).</summary>
     public enum WcdmaDpchType
     {
         P1A16Ksps = 0,
         P2N20Ksps = 1,
         P3N40Ksps = 2,
-        // Spellings callers use for the members above (the 12.2 kbps reference channel).
-        Reference = P1A16Ksps, Dpdch = P1A16Ksps, DpchDpdcch = P1A16Ksps,
     }
 
     /// <summary>WCDMA inner loop power test segments (3GPP TS 34.121 TPC types).</summary>
@@ -47,8 +41,6 @@ namespace Pritatro.NexTestEquipment.TestSet
         OneDb = 0,
         TwoDb = 1,
         ThreeDb = 2,
-        // Spellings callers use for the members above.
-        Ps1_db = OneDb, OneAndOneQuarterDb = OneDb,
     }
 
     /// <summary>TD-SCDMA dedicated channel: a test loop or a normal channel.</summary>

@@ -158,6 +158,7 @@ namespace Pritatro.NexTestEquipment.TestSet
         Wcdma_2000 = 229,
         Wcdma_850_DC = 230,
         ForwardOnly = 231,
+        WLAN_4_9GHZ = 232,
         NONE = 0xFFFF,
         // Band names of the CMW500 driver (its ToCommandString switches on them and compares them by name), each a value of its own.
         AFCell = 300, AFPCS, AWS1700, B1, B2, B3, BC, BC15, BandClass15, BandClass18, CDMA2100, CHINA, CMMB_I, CMMB_T, Cell, Cellular, DAB,

@@ -88,6 +88,8 @@ namespace Pritatro.NexTestEquipment.TestSet
         ControllableViaNonsignaling,
         ControllableByMsOnSameConnection,
         ControllableByMsFromNewConnection,
+        // The name the CDMA steps' setting CDMA_ReceiverPathControl defaults to (the chain set through the common modem API, on the same connection).
+        CommonModemApi = ControllableByMsOnSameConnection,
     }
 
     /// <summary>

@@ -1,0 +1,67 @@
+// Stand-in for the phone's answers to the test commands that switch its USB ports and drive its
+// radios and modem from the station's RF steps (010's testcommandsharp):
+//   0109 mode: 02 diag mode, 03 TTY mode, else normal; it sets the phone's USB composition
+//        (sys.usb.config, which the station reads to see the phone's interfaces);
+//   0D07 handover block: 00 saves the phone's data to it, 04 checks it was saved;
+//   0110 FTM daemon (00 stop, 01/02 start), 0111 Bluetooth (action byte, HCI packet: answered with
+//        the HCI command complete event), 0112 WLAN transmitter (kept as the phone's wlan.tx state);
+//   0113 data to the modem port: an AT command (ASCII, ended by CR) is answered from the phone's
+//        at.<command> setting, else "OK"; the answer ends with CR LF;
+//   0114 power-up checkpoint: 01 once the phone is up (on and not suspended), else 00.
+// Any other opcode stays unanswered (status 1).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+
+namespace PhoneStandIn
+{
+    public static class PhonePorts
+    {
+        public const string NormalComposition = "adb", DiagComposition = "diag,serial_cdev,rmnet,adb", TtyComposition = "serial_cdev,adb";
+
+        public static KeyValuePair<byte, string>? Answer(Phone phone, string opcode, string data)
+        {
+            switch (opcode)
+            {
+            case "0109":
+                phone.Props["sys.usb.config"] = data == "02" ? DiagComposition : data == "03" ? TtyComposition : NormalComposition;
+                return Done(string.Empty);
+            case "0D07":
+                if (data == "00")
+                {
+                    phone.Props["hob.saved"] = "1";
+                    return Done(string.Empty);
+                }
+                return phone.Prop("hob.saved") == "1" ? Done("00") : new KeyValuePair<byte, string>(1, string.Empty);
+            case "0110":
+                phone.Props["ftm.daemon"] = data == "00" ? "stopped" : "running";
+                return Done(string.Empty);
+            case "0111":
+                if (data.StartsWith("04") && data.Length >= 8) // HCI: command complete for the packet's opcode
+                    return Done("040E0401" + data.Substring(4, 4) + "00");
+                phone.Props["bt.action"] = data.Substring(0, Math.Min(2, data.Length));
+                return Done(string.Empty);
+            case "0112":
+                phone.Props["wlan.tx"] = data;
+                return Done(string.Empty);
+            case "0113":
+                string command = Encoding.ASCII.GetString(Bytes(data)).TrimEnd('\r', '\n');
+                string reply = phone.Prop("at." + command);
+                return Done(Hex((reply == string.Empty ? "OK" : reply) + "\r\n"));
+            case "0114":
+                return Done(phone.On && !phone.Suspended ? "01" : "00");
+            }
+            return null;
+        }
+
+        static KeyValuePair<byte, string> Done(string reply) { return new KeyValuePair<byte, string>(0, reply); }
+
+        static string Hex(string text) { return BitConverter.ToString(Encoding.ASCII.GetBytes(text)).Replace("-", string.Empty); }
+
+        static byte[] Bytes(string hex)
+        {
+            return Enumerable.Range(0, hex.Length / 2).Select(i => Convert.ToByte(hex.Substring(i * 2, 2), 16)).ToArray();
+        }
+    }
+}

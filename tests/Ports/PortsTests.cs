@@ -1,0 +1,118 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using PnPDeviceManagement;
+using testcommandsharp;
+using Xunit;
+using ZendaZa;
+
+namespace Tests.Ports
+{
+    /// <summary>The program's loader over the test folder and the phone stand-in with one phone (adb only).</summary>
+    public class PortsFixture : IDisposable
+    {
+        public const string Serial = "PORTS00001";
+        public readonly IDeviceManager Manager;
+        public Process StandIn;
+        public int Port;
+        private readonly string settings = Path.Combine(Path.GetTempPath(), "ports-test-phone.settings");
+
+        public PortsFixture()
+        {
+            File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=4-1.1", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "sys.usb.config=adb", "at.AT+CGSN=359999000000011" });
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            Port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            Environment.SetEnvironmentVariable("ANDROID_ADB_SERVER_PORT", Port.ToString());
+            Start();
+            new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory).SetStatics();
+            Manager = ZendaZa.Moto.DeviceManager;
+            Manager.Listen();
+            DateTime end = DateTime.Now.AddSeconds(20);
+            while (Manager.Devices.Count < 1 && DateTime.Now < end)
+                Thread.Sleep(100);
+        }
+
+        public void Start()
+        {
+            StandIn = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} \"{2}\"", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PhoneStandIn.exe"), Port, settings)) { UseShellExecute = false });
+        }
+
+        public IDevice Phone { get { return Manager.Devices.Values.First(d => d.SerialNumber == Serial); } }
+
+        public void Dispose()
+        {
+            Manager.Dispose();
+            StandIn.Kill();
+        }
+    }
+
+    [CollectionDefinition("Ports phone stand-in")]
+    public class PortsCollection
+    {
+    }
+
+    [Collection("Ports phone stand-in")]
+    public class PortsTests : IClassFixture<PortsFixture>
+    {
+        private readonly PortsFixture fixture;
+
+        public PortsTests(PortsFixture fixture)
+        {
+            this.fixture = fixture;
+        }
+
+        /// <summary>
+        /// Phone ports: the phone shows its diag port only after the diag mode command, the wait sees
+        /// it arrive; when the phone leaves, the wait times out with its error.
+        /// </summary>
+        [Fact]
+        public void DiagPortArrivesAfterDiagModeAndWaitTimesOutWithoutPhone()
+        {
+            int port = fixture.Phone.PortNumber;
+            testcommandclass.InitializePNPManager(port, null);
+            WaitForDeviceArrival wait = new WaitForDeviceArrival();
+            Assert.Equal(0, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.ADB, 5000));
+            Assert.Equal(1, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE, 500));
+
+            testcommandclass diagMode = new testcommandclass();
+            diagMode.Build("0109", "02");
+            Assert.Equal(0, diagMode.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.USB));
+            Assert.Equal(0, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE, 5000));
+
+            fixture.StandIn.Kill();
+            try
+            {
+                Assert.Equal(0, new WaitForRemoval().Execute(port, 10000));
+                Assert.Equal(1, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE, 1000));
+                Assert.Throws<TestCommandException>(() => diagMode.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.USB));
+            }
+            finally
+            {
+                fixture.Start();
+                Assert.Equal(0, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.ADB, 20000));
+            }
+        }
+
+        /// <summary>TCMD commands: the modem answers an AT command through DataTransport; the power-up checkpoint is reached.</summary>
+        [Fact]
+        public void DataTransportAndPowerUpCheckpoint()
+        {
+            int port = fixture.Phone.PortNumber;
+            testcommandclass.InitializePNPManager(port);
+            DataTransport transport = new DataTransport { DataFormat = DataFormatType.ASCII, SendStopByte = 0x0D, ReceiveStopByte = 0x0D };
+            transport.SendData("AT+CGSN", 5000);
+            Assert.Equal("359999000000011", transport.ReceiveData(0, 5000));
+
+            PWR_UP_CHK check = new PWR_UP_CHK();
+            check.Build();
+            Assert.Equal(0, check.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.USB));
+            Assert.Equal(PWR_UP_CHK.Power_Up_Checkpoint_Status.REACHED, check.Power_Up_Checkpoint_Response_Status);
+        }
+    }
+}

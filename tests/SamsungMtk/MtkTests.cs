@@ -1,0 +1,44 @@
+using BriveDor;
+using Xunit;
+using ZendaZa;
+
+namespace Tests.SamsungMtk
+{
+    /// <summary>
+    /// MediaTek steps through 006's MtkMetaDriver on the META stand-in phone: connect in META mode
+    /// over the phone's kernel port, then the calibration library on that connection.
+    /// </summary>
+    [Collection("Phone stand-in")]
+    public class MtkTests : IClassFixture<SamsungMtkFixture>
+    {
+        private readonly SamsungMtkFixture station;
+
+        public MtkTests(SamsungMtkFixture station)
+        {
+            this.station = station;
+        }
+
+        [Fact]
+        public void ConnectThenTheRadiatedLteTxTestMeasuresThePhone()
+        {
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));
+            Assert.True(Testapplication_NSFT.MtkMetaDrivers.m_bMetaConnected);
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
+
+            SoltaRa.AgilentV3500A meter = new SoltaRa.AgilentV3500A();
+            IPowerMeterV3500 pm = meter;
+            pm.PowerMeterSerialNumber = "1234567";
+            Assert.True(pm.IsEquipmentAvailable());
+            try
+            {
+                ICache cache = station.NewCache();
+                cache.Store<IPowerMeter>("powerMeter", pm);
+                Assert.Equal(StepResult.Passed, new Mtk_Rad_Lte_Bc03_Tx_Test().Run(station.Phone, cache));
+            }
+            finally
+            {
+                pm.ClosePM();
+            }
+        }
+    }
+}
