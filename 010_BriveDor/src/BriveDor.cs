@@ -82,11 +82,11 @@ namespace BriveDor
 
                     this.wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
 
-                    this.wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.TX_RATE_54Mbps;
+                    this.wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211g_54Mbps;
 
-                    this.wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.OPEN_LOOP_POWER_CONTROL;
+                    this.wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.OpenLoop;
 
-                    this.wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_RF_CHAIN_0;
+                    this.wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0_T0_ON;
 
                     this.wlanTxTestParameters.ModulationState = testcommandsharp.OnOff.On;
 
@@ -296,11 +296,11 @@ namespace BriveDor
 
                     this.wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
 
-                    this.wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.TX_RATE_54Mbps;
+                    this.wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211a_54Mbps;
 
-                    this.wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.OPEN_LOOP_POWER_CONTROL;
+                    this.wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.OpenLoop;
 
-                    this.wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_RF_CHAIN_0;
+                    this.wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0_T0_ON;
 
                     this.wlanTxTestParameters.ModulationState = testcommandsharp.OnOff.On;
 
@@ -509,15 +509,15 @@ namespace BriveDor
 
                     this.wlanTxTestParameters.PacketSize = 1500;
 
-                    this.wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.TRANSMIT_CONTINUOUS_PACKET;
+                    this.wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.TX99;
 
-                    this.wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.ANTENNA_0;
+                    this.wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;
 
                     this.wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_G;
 
                     this.wlanTxTestParameters.DataRate = WlanDataRateType.Mbps54;
 
-                    this.wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.TX;
+                    this.wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.OFDM;
 
                     this.wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
 

@@ -58,7 +58,7 @@ namespace BriveDor
                 if (nsftObj.IsRunningCalibration(cache))
                 {
                     //10410687 Refactor: Attempt QIA for CAL xtt 4 times
-                    int retryTimes = GetDefault<int>(device, TAG + "_Retry_Times_For_Cal", 4);
+                    int retryTimes = GetDefault(device, TAG + "_Retry_Times_For_Cal", 4);
 
                     // With the default of 4, the calibration script runs at most four times and
                     // the loop stops at the first attempt that passes the band check.
@@ -106,7 +106,7 @@ namespace BriveDor
                     //To make sure we make a similar recurrence in a shorter step level in Autologger station,
                     //we restore the retry configuration in NSFT VERIFICATION CAL for QSSR V2,
                     //Retry_Times_On_Fail is set to 2, meaning retry QIA step two times.
-                    int retryTimesOnFail = GetDefault<int>(device, this.GetType().Name + "_Retry_Times_On_Fail", 2);
+                    int retryTimesOnFail = GetDefault(device, this.GetType().Name + "_Retry_Times_On_Fail", 2);
                     // With the default of 2 there are at most two attempts, with a one second
                     // pause after each failed one.
                     for (int i = 0; i < retryTimesOnFail; i++)

@@ -31,7 +31,7 @@ namespace BriveDor
                 string cfgPrefix = Testapplication_NSFT.GetCfgNamePrefix(device, cache);
                 // Keys are numbered from 1 to this count inclusive. With the default of 0 the loop
                 // never runs and the step succeeds.
-                int total = GetDefault<int>(device, cfgPrefix + "_Number_Of_ParameterGroup_TobeUpdated", 0);
+                int total = GetDefault(device, cfgPrefix + "_Number_Of_ParameterGroup_TobeUpdated", 0);
 
                 Log.Info(TAG, "Number_Of_ParameterGroup_TobeUpdated to XTT:" + total);
 

@@ -128,10 +128,10 @@ namespace BriveDor
                     wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                     wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
                     wlanTxTestParameters.ExpectedTxPower = 15;
-                    wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.eWLAN_PHY_CHAN_BOND_NONE;
-                    wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.data_rate_6mbps;
-                    wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.eWLAN_PWR_CNTRL_AUTO;
-                    wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.eWLAN_CHAIN_0_AND_1;
+                    wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
+                    wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211a_6Mbps;
+                    wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
+                    wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
                     wlanTxTestParameters.ModulationState = OnOff.ON;
                     wlanTxTestParameters.MeasuredPower = GetTestSpecFromModelDetailFile(device, "WLAN_5GHZ");
 
@@ -341,10 +341,10 @@ namespace BriveDor
                     // Test_No_InitDevice selects ExecuteNoInitDevice below.
                     wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test_No_InitDevice;
                     wlanTxTestParameters.ExpectedTxPower = 15;
-                    wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.eWLAN_PHY_CHAN_BOND_NONE;
-                    wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.data_rate_6mbps;
-                    wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.eWLAN_PWR_CNTRL_AUTO;
-                    wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.eWLAN_CHAIN_0_AND_1;
+                    wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
+                    wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211g_6Mbps;
+                    wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
+                    wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
                     wlanTxTestParameters.ModulationState = OnOff.ON;
                     wlanTxTestParameters.MeasuredPower = GetTestSpecFromModelDetailFile(device, "WLAN_2.4GHZ");
 

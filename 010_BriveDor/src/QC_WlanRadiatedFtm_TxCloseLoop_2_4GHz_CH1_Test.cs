@@ -55,10 +55,10 @@ namespace BriveDor
                 wlanTxTestParameters.MeasuredPower = GetTestSpecFromModelDetailFile(device, "WLAN_2.4GHZ");
 
                 // QC defauts
-                wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.Phy20MHzCenteredOnDC;
-                wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.b1Mbps;
+                wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
+                wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211b_1Mbps;
                 wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
-                wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.B0B1;
+                wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
                 wlanTxTestParameters.ModulationState = OnOff.On;
 
                 // TEST

@@ -48,10 +48,10 @@ namespace BriveDor
         // The limits come from the model detail file instead of being fixed in code, so they
         // change per model.
         wlanTxTestParameters.MeasuredPower = GetTestSpecFromModelDetailFile(device, "WLAN_5GHZ");
-        wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.Secoundary_20MHz;
-        wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.OFDM_6Mbps;
-        wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.TxPower_4_Reference;
-        wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.Chain_2;
+        wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
+        wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211a_6Mbps;
+        wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
+        wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
         wlanTxTestParameters.ModulationState = OnOff.ON;
 
         //

@@ -103,11 +103,11 @@ namespace BriveDor
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
                 wlanTxTestParameters.OutputPower = 15;
                 wlanTxTestParameters.PacketSize = 1500;
-                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.CONTINUOUS_TX;
-                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.TX_FROM_CHAN_1;
+                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.Continuous;
+                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Secondary;
                 wlanTxTestParameters.UseP2kTestCommandRouter = true;
                 wlanTxTestParameters.DataRate = WlanDataRateType.DATA_RATE_6MBPS;
-                wlanTxTestParameters.WlanTxMode =  QualcommCommands.WlanTlv.WlanModeType._OFDM_;
+                wlanTxTestParameters.WlanTxMode =  QualcommCommands.WlanTlv.WlanModeType.OFDM;
 
                 QualcommWlanRadiatedTxAtheros wRcp = new QualcommWlanRadiatedTxAtheros(wlanTxTestParameters);
 

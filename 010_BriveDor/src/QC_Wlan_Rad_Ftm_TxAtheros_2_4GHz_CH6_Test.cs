@@ -56,11 +56,11 @@ namespace BriveDor
 								wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
 								wlanTxTestParameters.OutputPower = 15;
 								wlanTxTestParameters.PacketSize = 1500;
-								wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.Contiguous;
-								wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.ChainsPrimary;
+								wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.Continuous;
+								wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;
 								wlanTxTestParameters.UseP2kTestCommandRouter = true;
 								wlanTxTestParameters.DataRate = Pritatro.NexTestEquipment.TestSet.WlanDataRateType.HT20_MCS12R1C1IREP;
-								wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.HT;
+								wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.HT20;
 
                 // TEST
                 QualcommWlanRadiatedTxAtheros wlanTxTest = new QualcommWlanRadiatedTxAtheros(wlanTxTestParameters);

@@ -61,13 +61,13 @@ namespace BriveDor
                 // ends as ERROR. The value is also the target in the calibration subclass.
                 wlanTxTestParameters.OutputPower = Convert.ToInt16(GetDefault(device, "WLAN_2.4GHZ_Tx_ExpPwr", "15"));
                 wlanTxTestParameters.PacketSize = 1500;
-                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.Tx99;
-                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Chain0;                
+                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.TX99;
+                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;                
                 wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
                 //new parameters for TLV2 test
                 wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_N;
                 wlanTxTestParameters.DataRate = WlanDataRateType.MCS0_20;
-                wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType._80211nan40;
+                wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.HT40;
 
                 QualcommWlanRadiatedTxAtherosV2 testInstance = new QualcommWlanRadiatedTxAtherosV2(wlanTxTestParameters);
                 testInstance.SetPowerMeter(cache.Read<ZendaZa.IPowerMeter>("powerMeter"));

@@ -69,15 +69,15 @@ namespace BriveDor
                 wlanTxTestParameters.PacketSize = 1500;
                 // Tx99 is not Tone, so InitRfAnalyzer sets the meter to WLAN modulation rather
                 // than continuous wave.
-                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.Tx99;
-                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Chain0;                
+                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.TX99;
+                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;                
                 // When the station defines no value for this key, the default true routes the test
                 // commands through the p2k test command router.
                 wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
                 //new parameters for TLV2 test
                 wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_N;
                 wlanTxTestParameters.DataRate = WlanDataRateType.MCS0_20;
-                wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType._80211nan40;
+                wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.HT40;
 
                 // Every setter below must run before Execute, because the test instance uses the
                 // meter, cal table, model, port and interface while it runs.

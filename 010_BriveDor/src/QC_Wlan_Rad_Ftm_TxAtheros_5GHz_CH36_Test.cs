@@ -60,7 +60,7 @@ namespace BriveDor
                 wlanTxTestParameters.Path = WlanTlvTxCommand.TxPathType.Primary;
                 wlanTxTestParameters.UseP2kTestCommandRouter = true;
                 wlanTxTestParameters.DataRate = WlanDataRateType.EIGHTZEROTWOONEONA_24MBPS;
-                wlanTxTestParameters.WlanTxMode = WlanTlv.WlanModeType.Mode80211a;
+                wlanTxTestParameters.WlanTxMode = WlanTlv.WlanModeType.OFDM;
 
                 QualcommWlanRadiatedTxAtheros wlan = new QualcommWlanRadiatedTxAtheros(wlanTxTestParameters);
                 wlan.SetPowerMeter(cache.Read<IPowerMeter>("powerMeter"));

@@ -64,13 +64,13 @@ namespace BriveDor
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
                 wlanTxTestParameters.OutputPower = 15;
                 wlanTxTestParameters.PacketSize = 1500;
-                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.Tx99;
-                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Chain0;                
+                wlanTxTestParameters.TxMode = QualcommCommands.WlanTlvTxCommand.TxModeType.TX99;
+                wlanTxTestParameters.Path = QualcommCommands.WlanTlvTxCommand.TxPathType.Primary;                
                 wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
                 //new parameters for TLV2 test
                 wlanTxTestParameters.Standard = WlanStandardType.WLAN_80211_N;
                 wlanTxTestParameters.DataRate = WlanDataRateType.MCS0_20;
-                wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType._80211nan40;
+                wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.HT40;
 
                 // Every setter below must run before Execute, because the test instance uses them
                 // while it runs.

@@ -115,11 +115,11 @@ namespace BriveDor
                     // ProcessReadings.
                     wlanTxTestParameters.OutputPower = 15;
                     wlanTxTestParameters.PacketSize = 1500;
-                    wlanTxTestParameters.TxMode = WlanTlvTxCommand.TxModeType.Single_tone;
+                    wlanTxTestParameters.TxMode = WlanTlvTxCommand.TxModeType.Tone;
                     wlanTxTestParameters.Path = WlanTlvTxCommand.TxPathType.Oltm_on_2_of_4;
                     wlanTxTestParameters.Standard = WlanStandardType.Off;
                     wlanTxTestParameters.DataRate = WlanDataRateType.Off;
-                    wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.ftm;
+                    wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.OFDM;
 
                     wlanTxTestParameters.UseP2kTestCommandRouter = GetDefault(device, "Wlan_UseP2kTestCommandRouter_true_false", true);
 

@@ -107,7 +107,7 @@ namespace BriveDor
 
                     wlanTxTestParameters.Standard = Pritatro.NexTestEquipment.TestSet.WlanStandardType.WLAN_80211_G;
                     wlanTxTestParameters.DataRate = Pritatro.NexTestEquipment.TestSet.WlanDataRateType._54M;
-                    wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.Mode_80211b;
+                    wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.CCK;
 
                     QualcommWlanRadiatedTxAtherosV2_2 wlanRadRfTest = new QualcommWlanRadiatedTxAtherosV2_2(wlanTxTestParameters);
                     // The power meter is handed to the measurement and also stored on the step
@@ -318,7 +318,7 @@ namespace BriveDor
 
                     wlanTxTestParameters.Standard = Pritatro.NexTestEquipment.TestSet.WlanStandardType.WLAN_80211_G;
                     wlanTxTestParameters.DataRate = Pritatro.NexTestEquipment.TestSet.WlanDataRateType.VHT_MCS0;
-                    wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.Mode_80211a;
+                    wlanTxTestParameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.OFDM;
 
                     QualcommWlanRadiatedTxAtherosV2_2 radiatedTest = new QualcommWlanRadiatedTxAtherosV2_2(wlanTxTestParameters);
                     radiatedTest.SetPowerMeter(cache.Read<IPowerMeter>("powerMeter"));

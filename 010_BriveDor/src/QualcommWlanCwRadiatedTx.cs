@@ -240,12 +240,12 @@ namespace BriveDor
 
             traceDetails = "Sending Enable Chains command to enable TX";
             Testapplication.Logger.LogMessage(logEquipName, "QC WLAN Radiated", traceDetails, TraceEventType.Information);
-            wlanEnableChainsCmd.ChainSelect = QualcommCommands.WlanEnableChains.PhyChainSelect.R0_T0_ON;
+            wlanEnableChainsCmd.ChainSelect = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0_T0_ON;
             wlanEnableChainsCmd.Execute(devicePortNumber, deviceInterfaceType);
 
             traceDetails = "Setting WLAN Channel to " + parameters.WlanChannel;
             Testapplication.Logger.LogMessage(logEquipName, "QC WLAN Radiated", traceDetails, TraceEventType.Information);
-            wlanSetChannelCmd.ChanBondState = QualcommCommands.WlanSetChannel.PhyChanBondState.SINGLE_CHANNEL_CENTERED;
+            wlanSetChannelCmd.ChanBondState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
             // WlanChannel is cast to uint, so a negative value would wrap around to a very large
             // channel number.
             wlanSetChannelCmd.Channel = (uint)parameters.WlanChannel;
@@ -258,7 +258,7 @@ namespace BriveDor
                 {
                     traceDetails = "Setting TX Frame (2.4Ghz) with data rate 3 and preamble 4";
                     Testapplication.Logger.LogMessage(logEquipName, "QC WLAN Radiated", traceDetails, TraceEventType.Information);
-                    wlanSetTxFrameCmd.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.Rate_3;
+                    wlanSetTxFrameCmd.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211b_11Mbps;
                     // The trace text and the value set here do not agree for the 5 GHz preamble
                     // below (text says 2, value is 0). The log is not a reliable record of the
                     // preamble sent.
@@ -268,7 +268,7 @@ namespace BriveDor
                 {
                     traceDetails = "Setting TX Frame (5Ghz) with data rate 23 and preamble 2";
                     Testapplication.Logger.LogMessage(logEquipName, "QC WLAN Radiated", traceDetails, TraceEventType.Information);
-                    wlanSetTxFrameCmd.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType.Rate_23;
+                    wlanSetTxFrameCmd.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211n_MCS3_26Mbps;
                     wlanSetTxFrameCmd.Preamble = 0;
                 }
                 else

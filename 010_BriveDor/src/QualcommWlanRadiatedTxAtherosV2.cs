@@ -123,11 +123,11 @@ namespace BriveDor
 
             // Any path other than Chain0 or Chain1 leaves TxChainPath at its previous or default
             // value.
-            if (parameters.Path == WlanTlvTxCommand.TxPathType.Chain0)
+            if (parameters.Path == WlanTlvTxCommand.TxPathType.Primary)
             {
                 TxCmd.TxChainPath = WlanTlv2TxCommand.TxChain.Zero;
             }
-            else if (parameters.Path == WlanTlvTxCommand.TxPathType.Chain1)
+            else if (parameters.Path == WlanTlvTxCommand.TxPathType.Secondary)
             {
                 TxCmd.TxChainPath = WlanTlv2TxCommand.TxChain.One;
             }

@@ -277,7 +277,7 @@ namespace BriveDor
 
                 // Only Open_Loop and Manual set a power level. With any other power control mode,
                 // packets start at whatever level the DUT already has.
-                if (parameters.PowerControlMode == QualcommCommands.WlanPowerControlMode.PowerControlModeType.Open_Loop)
+                if (parameters.PowerControlMode == QualcommCommands.WlanPowerControlMode.PowerControlModeType.OpenLoop)
                 {
                     // In open-loop mode the DUT is given a target power in dBm, so ExpectedTxPower
                     // is passed. In manual mode the same method takes a raw RF gain instead, so
@@ -375,7 +375,7 @@ namespace BriveDor
                                                                   string.Format("DUT is configured for WLAN {0} power control mode.", parameters.PowerControlMode),
                                                                   TraceEventType.Information);
 
-                if (parameters.PowerControlMode == QualcommCommands.WlanPowerControlMode.PowerControlModeType.Open_Loop)
+                if (parameters.PowerControlMode == QualcommCommands.WlanPowerControlMode.PowerControlModeType.OpenLoop)
                 {
                     testapplication.Testapplication.Logger.LogMessage(this.logEquipName,
                                                                       "DutTxSetup",

@@ -102,7 +102,7 @@ namespace BriveDor
         /// <param name="message1">Additional information about the test result.</param>
         /// <param name="message2">Additional information about the test result.</param>
         /// <returns>0 if the test is executed without error.</returns>
-        public static int EvalAndLogResults(string testName, TestSpec spec, double result, out int status, string szTestTime, string message1, string message2)
+        public static int EvalAndLogResults(string testName, TestSpec spec, double result, out int status, string szTestTime = null, string message1 = null, string message2 = null)
         {
             // Stays 0 on every path, so the return value never signals a failure; the pass/fail
             // result comes back through status.

@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {
@@ -141,7 +142,7 @@ namespace BriveDor
         [TestParameter(Name = "SIGNAL_LEVEL", Units = "dBm", DefaultValue = "", SiteParameter = false, Configurable = true,
             RequiredInDataContainer = true, ValidRangeList = "", DependentParameters = "",
             Description = "Spec token for the power measurement", SpecGroup = SpecGroup.RF_Stat_Analysis)]
-        public TestSpec MeasuredSignalLevel { get; set; }
+        public virtual TestSpec MeasuredSignalLevel { get; set; }
 
         /// <summary>
         /// The downlink power level used by the Rainier.
@@ -174,7 +175,7 @@ namespace BriveDor
         [TestParameter(Name = "SIGNAL_LEVEL", Units = "dBm", DefaultValue = "", SiteParameter = false, Configurable = true, 
             RequiredInDataContainer = true, ValidRangeList = "", DependentParameters = "", 
             Description = "Rx signal level measure parameters.")]
-        public MeasureProcessing.MeasureProcessParameters MeasureProcessRxSignal { get; set; }
+        public virtual MeasureProcessing.MeasureProcessParameters MeasureProcessRxSignal { get; set; }
 
         #endregion
 

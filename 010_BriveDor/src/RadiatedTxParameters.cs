@@ -3,6 +3,7 @@ using System.Linq;
 using System.ComponentModel;
 using testapplication;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using System.Runtime.Serialization;
 
 namespace BriveDor

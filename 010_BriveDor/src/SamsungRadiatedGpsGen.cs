@@ -124,7 +124,7 @@ namespace BriveDor
                 // part of the reply is checked.
                 if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
                 {
-                    throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to enable GPS module", TraceEventType.Error);
+                    throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to enable GPS module", TraceEventType.Error);
                 }
             }
             Testapplication.Logger.LogMessage(logEquipName, "ENTER GPS RF.", "Enter GPS RF Success", TraceEventType.Information);
@@ -178,7 +178,7 @@ namespace BriveDor
 
             if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to Exit GPS RF", TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to Exit GPS RF", TraceEventType.Error);
             }
             Testapplication.Logger.LogMessage(logEquipName, "Exit GPS RF.", "Exit GPS RF Success", TraceEventType.Information);
         }
@@ -231,7 +231,7 @@ namespace BriveDor
             double factor = double.MinValue;
             LoadCalFactorForCurrentChannel(ZendaZa.SignalType.GPS, parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, ref factor);
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, factor);
-            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.NONE.ToString(), "");
+            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.CW.ToString(), "");
             // DownlinkFreqOffset moves the generator away from the nominal GPS frequency. Output
             // is then left off until a later step switches it on.
             RfSignalGenerator.IRfSignalGeneratorSetFrequency(parameters.Frequency + parameters.DownlinkFreqOffset);

@@ -111,7 +111,7 @@ namespace BriveDor
         {
             // Signal and band are fixed here rather than exposed as parameters, so every instance
             // describes the same GPS L1 setup.
-            Signal = SignalType.Gps_Gen;
+            Signal = SignalType.GPS;
             Band = RfBand.GPS;
             // The channel is set to int.MinValue instead of a real channel number; the test is
             // placed by Frequency.

@@ -38,7 +38,7 @@ namespace BriveDor
                     // A delay of zero or less reads immediately after the write.
                     if (parameters.DelayBetweenWriteAndRead > 0)
                     {
-                        waitmonitor.WaitMonitor.Wait(parameters.DelayBetweenWriteAndRead, "Delay between write and read.");
+                        WaitMonitor.Wait(parameters.DelayBetweenWriteAndRead, "Delay between write and read.");
                     }
                     responseString = dt.ReceiveData(0, parameters.Timeout);
                     Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", string.Format("Response '{0}'", responseString), TraceEventType.Information);

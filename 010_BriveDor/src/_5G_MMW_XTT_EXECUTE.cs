@@ -33,7 +33,7 @@ namespace BriveDor
                 QualcommExecuteXttParameters parameters = new QualcommExecuteXttParameters();
 
                 // Note the double underscore in this key name.
-                if (GetDefault<bool>(device, TAG + "__ControlPositionerManually_true_false", false))
+                if (GetDefault(device, TAG + "__ControlPositionerManually_true_false", false))
                 {
                     Log.Info(TAG, "User configured to control positioner to run the test...");
                     // This path expects names like _5G_MMW_n261_M0_AG0_XTT_EXECUTE. Split on '_',
@@ -65,7 +65,7 @@ namespace BriveDor
                     
 
                     // Waits 500 ms by default so the positioner can settle before measuring.
-                    Thread.Sleep(GetDefault<int>(device, "Sleep_After_Move_Robot_Milisec", 500));
+                    Thread.Sleep(GetDefault(device, "Sleep_After_Move_Robot_Milisec", 500));
                     // Strips the leading "M" and "AG". For example, M1 and AG0 give {"Module":
                     // "1", "AG":"0"}.
                     parameters.XmlParameterKeyValuePair = "{\"Module\": " + "\"" + nameInfoArray[4].Substring(1) + "\"" + ", " + "\"AG\":" + "\"" + nameInfoArray[5].Substring(2) + "\"" + "}";
@@ -108,7 +108,7 @@ namespace BriveDor
 
                     // Despite the name, this is the total number of attempts. At 0, retVal stays
                     // -1 and the step fails.
-                    int totalRetries = GetDefault<int>(device, TAG + "_Retry_Times_On_Fail", 2);
+                    int totalRetries = GetDefault(device, TAG + "_Retry_Times_On_Fail", 2);
                     for (int i = 0; i < totalRetries; ++i)
                     {
                         // Results from a failed attempt are cleared, so only the final attempt's

@@ -58,7 +58,7 @@ namespace BriveDor
                 }
 
                 // The default 500 ms settle time lets the move finish before the measurement.
-                Thread.Sleep(GetDefault<int>(device, "Sleep_After_Move_Robot_Milisec", 500));
+                Thread.Sleep(GetDefault(device, "Sleep_After_Move_Robot_Milisec", 500));
 
                 QualcommExecuteXttParameters parameters = new QualcommExecuteXttParameters();
 
@@ -86,7 +86,7 @@ namespace BriveDor
 
                     // This is the total number of attempts, not extra ones. A value of 0 means the
                     // test never runs and the step fails.
-                    int totalRetries = GetDefault<int>(device, TAG + "_Retry_Times_On_Fail", 2);
+                    int totalRetries = GetDefault(device, TAG + "_Retry_Times_On_Fail", 2);
                     for (int i = 0; i < totalRetries; ++i)
                     {
                         retVal = TApp.QualcommExecuteXtt_TEST(parameters);

@@ -277,6 +277,10 @@ namespace PhoneStandIn
             {
                 string request = Read(stream, Convert.ToInt32(Read(stream, 4), 16));
                 string serial = null;
+                // adb clients since 29 ask for a transport by "tport" and are told its id (8 bytes).
+                bool tport = request.StartsWith("host:tport:");
+                if (tport)
+                    request = request == "host:tport:any" ? "host:transport-any" : "host:transport:" + request.Substring(request.LastIndexOf(':') + 1);
                 if (request.StartsWith("host-serial:"))
                 {
                     serial = request.Substring(12, request.IndexOf(':', 12) - 12);
@@ -284,12 +288,21 @@ namespace PhoneStandIn
                 }
                 List<Phone> online = phones.Where(p => p.On).ToList();
                 if (request == "host:version")
+                {
                     Write(stream, "OKAY" + Counted("0029"));
+                    return; // the adb server ends a host query's connection after its answer
+                }
                 else if (request == "host:devices" || request == "host:devices-l")
                 {
                     bool l = request.EndsWith("-l");
                     Write(stream, "OKAY" + Counted(string.Concat(online.Select(p => p.Serial + "\tdevice" +
                         (l ? " usb:" + p.Prop("usb") + " product:" + p.Prop("ro.product.name") + " model:" + p.Prop("ro.product.model").Replace(' ', '_') : string.Empty) + "\n"))));
+                    return;
+                }
+                else if (request == "host:features" || request == "host:host-features")
+                {
+                    Write(stream, "OKAY" + Counted(string.Empty)); // no features: the plain shell: protocol
+                    return;
                 }
                 else if (request == "host:kill")
                 {
@@ -309,7 +322,11 @@ namespace PhoneStandIn
                     }
                     phone = found[0];
                     if (request.StartsWith("host:transport"))
+                    {
                         Write(stream, "OKAY");
+                        if (tport)
+                            stream.Write(BitConverter.GetBytes((long)phones.IndexOf(phone) + 1), 0, 8);
+                    }
                     else if (request == "host:get-serialno")
                         Write(stream, "OKAY" + Counted(phone.Serial));
                     else if (request == "host:get-state")

@@ -14,6 +14,9 @@ namespace testapplication
         /// <summary>Equipment name written with every log line of the test application.</summary>
         public const string EQUIP_NAME_FOR_LOGGING = "Testapplication";
 
+        /// <summary>The status a test returns when it passed: the 0 that its 0..0 status spec accepts.</summary>
+        public const int TEST_RESULT_PASS = 0;
+
         public static LoggingLibrary.LoggingProxy Logger = new LoggingLibrary.LoggingProxy();
 
         /// <summary>Track id of the unit under test; the steps set it from the device serial number.</summary>
