@@ -80,7 +80,11 @@ namespace ZendaZa {
         IdentificationNumber2 = 65,
         PRIMARY_IMEI_NUMBER = 66,
         PHYSICAL_IMEI = 67,
-        DEVICE_IMEI_NUMBER = 68
+        DEVICE_IMEI_NUMBER = 68,
+        COLLECTION_IMEI = 69,
+        ASSIGNEDID = 70,
+        ORIGINAL_IMEI = 71,
+        TESTIMEI = 72
     }
 
     /// <summary>

@@ -64,7 +64,7 @@ namespace BriveDor
                     {
                         tcmd.BTAction = testcommandsharp.BT.Action.Fwdl_TestFw;
                     }
-                    else if (parameters.FirmwareType == BluetoothFirmwareType.Operational)
+                    else if (parameters.FirmwareType == BluetoothFirmwareType.Normal)
                     {
                         tcmd.BTAction = testcommandsharp.BT.Action.Fwdl_OperationalFw;
                     }

@@ -83,7 +83,7 @@ namespace BriveDor
                 // exception rather than returning Fail.
                 throw ex;
             }
-            if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
+            if (status == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
                 return StepResult.Passed;
             else
                 return StepResult.Failed;
@@ -145,7 +145,7 @@ namespace BriveDor
         public int EvalAndLogResults(string testName, TestSpec spec, double result, out int status,
                 string szTestTime, string message1, string message2)
         {
-            int globalErrorCode = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;
+            int globalErrorCode = (int)Testapplication_NSFT.GlobalErrorCodes.NoError;
 
             if ((Double.IsPositiveInfinity(result)) || (Double.IsNegativeInfinity(result)))
             {
@@ -163,11 +163,11 @@ namespace BriveDor
             }
 
             if (EvaluateResults(spec, result))
-                status = (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError;
+                status = (int)Testapplication_NSFT.GlobalErrorCodes.NoError;
             else
                 status = 1;
 
-            if (status == (int)testapplication.Testapplication_NSFT.GlobalErrorCodes.NoError)
+            if (status == (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
             {
                 this.RecordSubResult(this.TAG, spec.HighLimit, spec.LowLimit, result, string.Empty, StepResult.Passed);
                 return globalErrorCode;

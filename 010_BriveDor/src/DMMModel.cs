@@ -5,8 +5,6 @@ namespace BriveDor
     /// </summary>
     public enum DMMModel
     {
-        KeySight34972A_34901A = 0x00, // available in Jelly-1.8.0.0
-        // Spelling InitDigitalMultiMeter uses for the model above.
-        Agilent_34972A = KeySight34972A_34901A
+        KeySight34972A_34901A = 0x00 // available in Jelly-1.8.0.0
     }
 }

@@ -41,7 +41,7 @@ namespace BriveDor
                 String dmmAddress = cache.Read<String>("DMMAddress", string.Empty);
 
                 //new an dmm object base on the model
-                if (dmmModal == DMMModel.Agilent_34972A)
+                if (dmmModal == DMMModel.KeySight34972A_34901A)
                 {
                     // Only the 34972A with a 34901A module is supported; any other model throws.
                     cache.Store<ZendaZa.IDMM_34972A_34901A>("dmm", Torlalio.DMM_34972A_34901A);

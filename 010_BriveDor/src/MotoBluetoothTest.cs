@@ -28,8 +28,8 @@ namespace BriveDor
 			try {
 				MeasureProcessing.MeasureProcessParameters measParams = new MeasureProcessing.MeasureProcessParameters();   
 
-                measParams.MeasureCriteria = Pritatro.NexTestEquipment.Wireless.MeasureProcessing.MeasureCriteria.StableInSpec;   
-                measParams.MeasureReturnType = Pritatro.NexTestEquipment.Wireless.MeasureProcessing.MeasureReturnType.Average;   
+                measParams.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;   
+                measParams.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;   
                 measParams.ProcessName = "TX_POWER";   
                 // Three readings, each within 1.0 of the others, must fall inside ±20 dBm before
                 // the average is taken. The total timeout is 10.
@@ -67,7 +67,7 @@ namespace BriveDor
                 wifitxtest.SetCalTable(rfCalTable);
                 wifitxtest.SetModel(device.Model);
                 wifitxtest.SetPortNumber(device.PortNumber);
-                wifitxtest.SetInterfaceType(device.InterfaceType);
+                wifitxtest.SetInterfaceType(deviceInterfaceType);
                 powerMeter = cache.Read<ZendaZa.IPowerMeter>("powerMeter");
 			    // The return value is discarded. Only side effects of the lookup apply.
 			    GetDefault(device, "BT_Cal_Initial_Level", "-30");
@@ -163,8 +163,8 @@ namespace BriveDor
             {
                 MeasureProcessing.MeasureProcessParameters measParams = new MeasureProcessing.MeasureProcessParameters();
 
-                measParams.MeasureCriteria = Pritatro.NexTestEquipment.Wireless.MeasureProcessing.MeasureCriteria.StableInSpec;
-                measParams.MeasureReturnType = Pritatro.NexTestEquipment.Wireless.MeasureProcessing.MeasureReturnType.Average;
+                measParams.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
+                measParams.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
                 measParams.ProcessName = "TX_POWER";
                 measParams.ReadingsToMeetCriteria = 3;
                 measParams.Resolution = 1.0;
@@ -197,7 +197,7 @@ namespace BriveDor
                 wifitxtest.SetCalTable(rfCalTable);
                 wifitxtest.SetModel(device.Model);
                 wifitxtest.SetPortNumber(device.PortNumber);
-                wifitxtest.SetInterfaceType(device.InterfaceType);
+                wifitxtest.SetInterfaceType(deviceInterfaceType);
                 powerMeter = cache.Read<ZendaZa.IPowerMeter>("powerMeter");
                 GetDefault(device, "BT_Cal_Initial_Level", "-30");
                 if (btTxTestParameters.OperatingMode == RadiatedTxParameters.operatingMode.Test)

@@ -39,13 +39,13 @@ namespace BriveDor
             string errorMessage = string.Empty;
 
             // Set signal type
-            PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WiFi_802_11abg.ToString());
+            PowerMeter.PowerMeterSetSignalType(ZendaZa.SignalType.WLAN.ToString());
 
             // Set frequency
             double loadedCalFactor = double.MinValue;
             // The cal factor is loaded before the band check below, so an invalid band can reach
             // the cal table and even get a default entry written before the exception is thrown.
-            LoadCalFactorForCurrentChannel(SignalType.WiFi_802_11abg, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), RfDirection.Uplink, ref loadedCalFactor);
+            LoadCalFactorForCurrentChannel(SignalType.WLAN, parameters.WlanBand.ToString(), parameters.WlanChannel.ToString(), RfDirection.Uplink, ref loadedCalFactor);
 
             PowerMeter.PowerMeterSetBandAndCalFactor(
                 parameters.WlanBand.ToString(),
@@ -54,7 +54,7 @@ namespace BriveDor
                 loadedCalFactor
             );
 
-            if (!(parameters.WlanBand.ToString().Contains("WLAN_80211")))
+            if (!(parameters.WlanBand.ToString().Contains("WLAN_")))
             {
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue,
                     parameters.WlanBand + " is an invalid band for WLAN testing",
@@ -63,7 +63,7 @@ namespace BriveDor
 
             // Any text in errorMessage is treated as failure, even if a frequency came back.
             double frequency = Conversion.ChannelToFrequency(
-                SignalType.WiFi_802_11abg.ToString(), 
+                SignalType.WLAN.ToString(), 
                 parameters.WlanBand.ToString(), 
                 parameters.WlanChannel, 
                 ZendaZa.RfDirection.Uplink, 

@@ -119,7 +119,7 @@ namespace BriveDor
             : base()
         {
             // Fixes this parameter set to the WLAN continuous-wave transmit signal.
-            Signal = ZendaZa.SignalType.WlanTxCW;
+            Signal = ZendaZa.SignalType.WLAN;
         }
 
         /// <summary>

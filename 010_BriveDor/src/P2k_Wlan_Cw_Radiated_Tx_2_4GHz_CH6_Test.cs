@@ -91,6 +91,6 @@ namespace BriveDor
       return testResult;
     }
 
-    protected SignalType technology = SignalType.WiFi_802_11abg;
+    protected SignalType technology = SignalType.WLAN;
   }
 }

@@ -1,7 +1,6 @@
 using Calc;
 using ZendaZa;
 using Moto;
-using Pritatro.Mediatek.UutDriver;
 using Pritatro.NexTestEquipment.TestSet;
 using testcommandsharp;
 using SignalType = ZendaZa.SignalType;
@@ -99,6 +98,6 @@ namespace BriveDor
       return testResult;
     }
 
-    protected SignalType technology = SignalType.WiFi_802_11abg;
+    protected SignalType technology = SignalType.WLAN;
   }
 }

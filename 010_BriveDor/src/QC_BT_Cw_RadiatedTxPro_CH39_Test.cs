@@ -60,7 +60,7 @@ namespace BriveDor
                 btTxTestParameters.MeasModuleDrain = YesNoParameter.No;
                 btTxTestParameters.MeasTxOffCurrent = YesNoParameter.No;
                 btTxTestParameters.MeasTxOnDeltaCurrent = YesNoParameter.No;
-                btTxTestParameters.OperatingMode = Pritatro.NexTestEquipment.TestSet.RadiatedTxParameters.operatingMode.Test;
+                btTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
 
                 //----- Estabish the measured power spec from the parameters ----
                 TestSpec MeasuredPowerSpec = new TestSpec();

@@ -72,7 +72,7 @@ namespace BriveDor
                 testSet = cache.Read<ITestSet>("testSet");
 
                 //initial cal values
-                string initialCal = GetDefault(device, "BT_Cal_Initial_Level", "-30");
+                double initialCal = GetDefault(device, "BT_Cal_Initial_Level", "-30");
 
                 // Only Test mode runs the measurement; otherwise the reading passed on is whatever
                 // the step holds without executing.

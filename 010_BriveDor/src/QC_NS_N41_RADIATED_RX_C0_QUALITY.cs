@@ -7,27 +7,7 @@ using System.IO.Ports;
 using PnPDeviceManagement;
 using testapplication;
 using QualcommCommands;
-using QualcommCommands.PhoneDirectedRFcal;
-using QualcommCommands.RecommendedRadioAllocation;
-using QualcommCommands.RxFrequencyError;
-using QualcommCommands.RxGainCalMdsp;
-using QualcommCommands.RxGainCalMdspVerif;
-using QualcommCommands.RxIParDcCalMdspVerif;
-using QualcommCommands.RxIParDcOnlyCalMdspVerif;
-using QualcommCommands.RxIParDcOnlyCalMdspVerifQfr;
-using QualcommCommands.RxLutCalMdsp;
-using QualcommCommands.TxDcCalMdsp;
-using QualcommCommands.TxFrequencyErrorAndIqGainImbalance;
-using QualcommCommands.TxLtePowerLimit;
-using QualcommCommands.TxLtePowerLimitVerif;
-using QualcommCommands.TxLutCalMdspLowPower;
-using QualcommCommands.TxOverrideMdsp;
-using QualcommCommands.TxPhoneModePowerLimitMdsp;
-using QualcommCommands.TxRf_alt;
-using QualcommCommands.TxRfAltVerif;
-using QualcommCommands.TxSarFollower;
-using QualcommCommands.TxSarFollowerCal;
-using QualcommCommands.TxSarFollowerConfirmationQpsk;
+using static QualcommCommands.RecommendedRadioAllocation;
 using System.Linq;
 
 namespace BriveDor

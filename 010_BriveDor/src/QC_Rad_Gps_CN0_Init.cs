@@ -132,7 +132,7 @@ namespace BriveDor
             }
             catch (Exception ex)
             {
-                Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
+                Moto.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + ex.Message);
                 // Errors are logged and reported as SR_Error instead of propagating, so the
                 // sequence sees a result either way.
                 status = ZendaZa.StepResult.Failed;

@@ -157,7 +157,7 @@ namespace BriveDor
             }
             else
             {
-                result = StepResult.Passed;
+                result = StepResult.Retried;
             }
             return result;
         }

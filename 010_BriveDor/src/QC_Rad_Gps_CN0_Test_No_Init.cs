@@ -188,9 +188,9 @@ namespace BriveDor
                 }
                 else
                 {
-                    // Continue instead of Fail lets the retry loop try again; after the last
+                    // Retried instead of Failed lets the retry loop try again; after the last
                     // attempt this becomes the step result.
-                    result = StepResult.Passed;
+                    result = StepResult.Retried;
                 }
             }
             return result;

@@ -63,7 +63,7 @@ namespace BriveDor
                 wlanTx.SetInterfaceType(PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.VENDOR_SPECIFIC);
                 powerMeter = cache.Read<IPowerMeter>("powerMeter");
 
-                if (wlanTxTestParameters.OperatingMode == QualcommWlanCwRadiatedTxParameters.operatingMode.Normal)
+                if (wlanTxTestParameters.OperatingMode == QualcommWlanCwRadiatedTxParameters.operatingMode.Test)
                     wlanTx.Execute();
                 else if (wlanTxTestParameters.OperatingMode == QualcommWlanCwRadiatedTxParameters.operatingMode.Test_No_InitDevice)
                     wlanTx.ExecuteNoInitDevice();

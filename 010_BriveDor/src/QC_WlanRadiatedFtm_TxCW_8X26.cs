@@ -2,7 +2,7 @@ namespace BriveDor
 {
     using System;
     using System.Collections.Generic;
-    using Moto;
+    using global::Moto;
     using ZendaZa;
     using System.Threading;
     using Pritatro.NexTestEquipment.TestSet;
@@ -132,7 +132,7 @@ namespace BriveDor
                     wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211a_6Mbps;
                     wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
                     wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
-                    wlanTxTestParameters.ModulationState = OnOff.ON;
+                    wlanTxTestParameters.ModulationState = OnOff.On;
                     wlanTxTestParameters.MeasuredPower = GetTestSpecFromModelDetailFile(device, "WLAN_5GHZ");
 
                     QualcommWlanCwRadiatedTx8X26 QCWlanTx = new QualcommWlanCwRadiatedTx8X26(wlanTxTestParameters);
@@ -345,7 +345,7 @@ namespace BriveDor
                     wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211g_6Mbps;
                     wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
                     wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
-                    wlanTxTestParameters.ModulationState = OnOff.ON;
+                    wlanTxTestParameters.ModulationState = OnOff.On;
                     wlanTxTestParameters.MeasuredPower = GetTestSpecFromModelDetailFile(device, "WLAN_2.4GHZ");
 
                     QualcommWlanCwRadiatedTx8X26 QCWlanTx = new QualcommWlanCwRadiatedTx8X26(wlanTxTestParameters);

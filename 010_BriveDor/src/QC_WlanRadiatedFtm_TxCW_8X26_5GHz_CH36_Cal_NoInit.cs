@@ -28,8 +28,8 @@ namespace BriveDor
 
 
             // These limit strings are fetched but not used below.
-            string LSLvalue = GetLSL(device, "WLAN_5GHZ");
-            string USLvalue = GetUSL(device, "WLAN_5GHZ");
+            double LSLvalue = GetLSL(device, "WLAN_5GHZ");
+            double USLvalue = GetUSL(device, "WLAN_5GHZ");
 
 
             // The target is the same 19 dBm the base step asked the phone to transmit.

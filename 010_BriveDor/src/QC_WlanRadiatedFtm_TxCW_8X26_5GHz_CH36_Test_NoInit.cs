@@ -44,7 +44,7 @@ namespace BriveDor
                     measureProcessTxPowerParameters.Resolution = 1;
                     measureProcessTxPowerParameters.StabilityMaxDeltaAllowed = 2;
                     measureProcessTxPowerParameters.Timeout = 10;
-                    measureProcessTxPowerParameters.LoggingHandler = new MeasLogging(Testapplication.Logger.LogMessage);
+                    measureProcessTxPowerParameters.LoggingHandler = new MeasLogging(testapplication.Testapplication.Logger.LogMessage);
                     measureProcessTxPowerParameters.HighLimit = 36;
                     measureProcessTxPowerParameters.LowLimit = 0;
 
@@ -73,7 +73,7 @@ namespace BriveDor
                     wlan.SetPortNumber(device.PortNumber);
                     wlan.SetInterfaceType(InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QCDM);
                     powerMeter = cache.Read<IPowerMeter>("powerMeter");
-                    String powerSetLevel = GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
+                    double powerSetLevel = GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
 
                     if (wlanTxTestParameters.OperatingMode == RadiatedTxParameters.operatingMode.Test )
                     {

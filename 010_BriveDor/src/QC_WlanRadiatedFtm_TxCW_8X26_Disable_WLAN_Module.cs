@@ -27,7 +27,7 @@ namespace BriveDor
                 try
                 {
                     WlanStartStopModuleQCParameters wlanStartStopModuleQCParameters = new WlanStartStopModuleQCParameters();
-                    wlanStartStopModuleQCParameters.CommandOnOff = testcommandsharp.OnOffState.Off;
+                    wlanStartStopModuleQCParameters.CommandOnOff = OnOffState.Off;
                     wlanStartStopModuleQCParameters.MeasureCurrent = YesNoParameter.No;
 
                     if (WlanStartStopModuleQC_TEST(wlanStartStopModuleQCParameters) == 0)
@@ -73,7 +73,7 @@ namespace BriveDor
             try
             {
                 //Send command
-                if (parameters.CommandOnOff == testcommandsharp.OnOffState.On)
+                if (parameters.CommandOnOff == OnOffState.On)
                 {
                     wlanStartCmd.Build();
                     wlanStartCmd.Execute(devicePortNumber, deviceInterfaceType);

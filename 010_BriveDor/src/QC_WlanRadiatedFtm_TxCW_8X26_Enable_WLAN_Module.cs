@@ -28,7 +28,7 @@ namespace BriveDor
                 try
                 {
                     WlanStartStopModuleQCParameters wlanStartStopModuleQCParameters = new WlanStartStopModuleQCParameters();
-                    wlanStartStopModuleQCParameters.CommandOnOff = testcommandsharp.OnOffState.On;
+                    wlanStartStopModuleQCParameters.CommandOnOff = OnOffState.On;
                     wlanStartStopModuleQCParameters.MeasureCurrent = YesNoParameter.No;
 
                     if (WlanStartStopModuleQC_TEST(wlanStartStopModuleQCParameters) == 0)
@@ -74,7 +74,7 @@ namespace BriveDor
             try
             {
                 //Send command
-                if (parameters.CommandOnOff == testcommandsharp.OnOffState.On)
+                if (parameters.CommandOnOff == OnOffState.On)
                 {
                     wlanStartCmd.Build();
                     wlanStartCmd.Execute(devicePortNumber, deviceInterfaceType);

@@ -42,7 +42,7 @@ namespace BriveDor
                 measurePowerParams.Resolution = 0.1;
                 measurePowerParams.StabilityMaxDeltaAllowed = 0.4;
                 measurePowerParams.Timeout = 5;
-                measurePowerParams.LoggingHandler = Testapplication.Logger.LogMessage;
+                measurePowerParams.LoggingHandler = testapplication.Testapplication.Logger.LogMessage;
 
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanCwRadiatedTxClosedLoopParameters();

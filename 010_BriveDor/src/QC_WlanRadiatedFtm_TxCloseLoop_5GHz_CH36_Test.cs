@@ -3,8 +3,6 @@ using ZendaZa;
 using Moto;
 using Pritatro.NexTestEquipment.TestSet;
 using testcommandsharp;
-using static testcommandsharp.QmscSrlCommands;
-using static testcommandsharp.QualcommCommands;
 using SignalType = ZendaZa.SignalType;
 
 
@@ -52,7 +50,7 @@ namespace BriveDor
         wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211a_6Mbps;
         wlanTxTestParameters.PowerControlMode = QualcommCommands.WlanPowerControlMode.PowerControlModeType.ClosedLoop;
         wlanTxTestParameters.TxRxRfChains = QualcommCommands.WlanEnableChains.PhyChainSelect.PHY_CHAIN_SEL_R0R1_T0_ON;
-        wlanTxTestParameters.ModulationState = OnOff.ON;
+        wlanTxTestParameters.ModulationState = OnOff.On;
 
         //
         // Now we configure the class and measure.
@@ -94,6 +92,6 @@ namespace BriveDor
       return testResult;
     }
 
-    protected SignalType technology = SignalType.WiFi_802_11abg;
+    protected SignalType technology = SignalType.WLAN;
   }
 }

@@ -2,7 +2,7 @@ namespace BriveDor
 {
     using System;
     using System.Collections.Generic;
-    using Moto;
+    using global::Moto;
     using ZendaZa;
     using System.Threading;
     using Pritatro.NexTestEquipment.TestSet;

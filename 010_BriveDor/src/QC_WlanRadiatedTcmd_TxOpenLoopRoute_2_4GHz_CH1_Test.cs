@@ -60,7 +60,7 @@ namespace BriveDor
 
                 this.powerMeter = cache.Read<IPowerMeter>("powerMeter");
                 //Get parameters from model detail file
-                string calibrationPowerdBm = GetDefault(device, "WLAN_2.4GHZ_Cal_Initial_Level", "-30");//2.4GHZ CH1
+                double calibrationPowerdBm = GetDefault(device, "WLAN_2.4GHZ_Cal_Initial_Level", "-30");//2.4GHZ CH1
 
                 wlanTxTest.Execute();
                 

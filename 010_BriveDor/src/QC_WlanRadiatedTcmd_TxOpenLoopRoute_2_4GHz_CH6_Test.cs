@@ -20,7 +20,7 @@ namespace BriveDor
     /// </summary>
     public class QC_WlanRadiatedTcmd_TxOpenLoopRoute_2_4GHz_CH6_Test : RfTest
     {
-        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLANOFDM;
+        protected ZendaZa.SignalType technology = ZendaZa.SignalType.WLAN;
 
         protected ICitUser citUser;
         protected QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters wlanTxTestParameters;

@@ -76,7 +76,7 @@ namespace BriveDor
                 testInstance.SetPortNumber(device.PortNumber);
                 testInstance.SetInterfaceType(deviceInterfaceType);
                 powerMeter = cache.Read<ZendaZa.IPowerMeter>("powerMeter");
-                string labOverride = GetDefault(device, "WLAN_2.4GHZ_Cal_Initial_Level", "-30");
+                double labOverride = GetDefault(device, "WLAN_2.4GHZ_Cal_Initial_Level", "-30");
                 testInstance.Execute();
                 // A calibration subclass overrides ProcessReadings, so this same call stores a new
                 // cal factor.

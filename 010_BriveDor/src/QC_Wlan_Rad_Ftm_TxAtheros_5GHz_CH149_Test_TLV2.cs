@@ -88,7 +88,7 @@ namespace BriveDor
                 testInstance.SetPortNumber(device.PortNumber);
                 testInstance.SetInterfaceType(deviceInterfaceType);
                 powerMeter = cache.Read<ZendaZa.IPowerMeter>("powerMeter");
-                string labOverride = GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
+                double labOverride = GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
                 testInstance.Execute();
                 // powerReading is read only after Execute has returned. A calibration subclass
                 // overrides ProcessReadings here, so this same call stores a new cal factor

@@ -70,7 +70,7 @@ namespace BriveDor
                 wlan.SetInterfaceType(InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QCDM);
                 powerMeter = cache.Read<IPowerMeter>("powerMeter");
                 // The level read here is never used in this method.
-                String powerSetLevel = GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
+                double powerSetLevel = GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
                 wlan.Execute();
 
                 // The calibration flag is taken from the cache, so this same step either checks

@@ -59,7 +59,7 @@ namespace BriveDor
             // The spec's high limit is used as the expected power, so the meter range follows the
             // upper limit of the test.
             PowerMeter.PowerMeterSetExpectedPower(parameters.MeasuredPower.HighLimit);
-            PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.CONTINUOUS.ToString());
+            PowerMeter.PowerMeterSetMeasurementCoordination(ZendaZa.MeasurementCoordinationType.Asynchronous.ToString());
             PowerMeter.PowerMeterSetModulation(Modulation.CW.ToString());
 
             testapplication.Testapplication.Logger.LogMessage(logEquipName, "InitRfAnalyzer for bluetooth power", "Completed InitRfAnalyzer for Blueooth Power.", TraceEventType.Stop);

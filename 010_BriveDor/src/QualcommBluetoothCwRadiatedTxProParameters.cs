@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Linq.Expressions;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {

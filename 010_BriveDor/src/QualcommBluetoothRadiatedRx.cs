@@ -68,7 +68,7 @@ namespace BriveDor
             BluetoothRxBurstConfigCmd.NumberOfPackets = 0;
             BluetoothRxBurstConfigCmd.Execute(devicePortNumber, deviceInterfaceType);
             // A fixed 100 ms pause lets the burst config apply before the burst command goes out.
-            waitmonitor.WaitMonitor.Wait(100, "Wait after Bluetooth Rx burst config command.");
+            testapplication.WaitMonitor.Wait(100, "Wait after Bluetooth Rx burst config command.");
 
             // Set up hopping channels to just be the current channel.
             for (int index = 0; index < BluetoothRxBurstCmd.HopChannels.Length; index++)
@@ -90,7 +90,7 @@ namespace BriveDor
 
             // Issue the command.
             BluetoothRxBurstCmd.Execute(devicePortNumber, deviceInterfaceType);
-            waitmonitor.WaitMonitor.Wait(100, "Wait after Bluetooth Rx burst on command.");
+            testapplication.WaitMonitor.Wait(100, "Wait after Bluetooth Rx burst on command.");
             testapplication.Testapplication.Logger.LogMessage(LogEquipName, "Bluetooth", "Setting up the DUT receiver completed successfully.", System.Diagnostics.TraceEventType.Stop);
         }
 
@@ -107,7 +107,7 @@ namespace BriveDor
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters._band.ToString(), parameters._channel.ToString(), ZendaZa.RfDirection.Downlink, factor);
 
             RfSignalGenerator.IRfSignalGeneratorSetChannel(parameters.Channel);
-            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.UMSK.ToString(), string.Format("Bluetooth_{0}", parameters.PacketType));
+            RfSignalGenerator.IRfSignalGeneratorSetWaveform(ZendaZa.Modulation.GMSK.ToString(), string.Format("Bluetooth_{0}", parameters.PacketType));
             RfSignalGenerator.IRfSignalGeneratorSetAmplitudeOutputPower(parameters.DownlinkLevel);
             testapplication.Testapplication.Logger.LogMessage(LogEquipName, "Bluetooth", "Initializing the RF signal generator completed successfully.", System.Diagnostics.TraceEventType.Stop);
         }

@@ -1,6 +1,7 @@
 using System.Runtime.Serialization;
 using MotoCfc;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {

@@ -173,8 +173,8 @@ namespace BriveDor
             CGpsStartIqTestCmd.SampleCnt1k = parameters.SampleCnt1k;
             CGpsStartIqTestCmd.Integrations = parameters.Integrations;
 
-            MeasureProcess signalMeasureProcess = new MeasureProcess(parameters.MeasureProcessRxSignal);
-            MeasureProcess gpsDownlionkFreqMEasureProcess = new MeasureProcess(parameters.MeasureProcessRxFreq);
+            MeasureProcessing.MeasureProcess signalMeasureProcess = new MeasureProcessing.MeasureProcess(parameters.MeasureProcessRxSignal);
+            MeasureProcessing.MeasureProcess gpsDownlionkFreqMEasureProcess = new MeasureProcessing.MeasureProcess(parameters.MeasureProcessRxFreq);
 
             try
             {

@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Serialization;
 using MeasureProcessing;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 // This is a generated file.
 

@@ -33,7 +33,7 @@ namespace BriveDor
         /// can be read.
         /// </summary>
         protected QualcommWlanCwRadiatedTxParameters parameters;
-        private WlanSignalQualityResults Results;
+        private ZendaZa_WCDMA.WlanSignalQualityResults Results;
 
         public QualcommWlanCwRadiatedTx(QualcommWlanCwRadiatedTxParameters inputParameters)
             : base(inputParameters)
@@ -41,7 +41,7 @@ namespace BriveDor
             Testapplication.Logger.LogMessage(logEquipName, "WLAN Radiated TX Constructor", "Building test object", TraceEventType.Information);
             
             parameters = inputParameters;
-            Results = new WlanSignalQualityResults();
+            Results = new ZendaZa_WCDMA.WlanSignalQualityResults();
 
             wlanStartCmd = new QualcommCommands.WlanStart();
             wlanStopCmd = new QualcommCommands.WlanStop();

@@ -3,6 +3,7 @@ using System.Runtime.Serialization;
 using MeasureProcessing;
 using testcommandsharp;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 namespace BriveDor
 {

@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 using Pritatro.DraleBex.Conversions;
 
 using System.Runtime.Serialization;
@@ -40,7 +41,7 @@ namespace BriveDor
         /// <summary>
         /// WLAN Band.
         /// </summary> 
-        [TestParameter(Name = "BAND", Units = "", DefaultValue = "WLAN_80211_2_4G", SiteParameter = false, Configurable = true,
+        [TestParameter(Name = "BAND", Units = "", DefaultValue = "WLAN_2_4GHZ", SiteParameter = false, Configurable = true,
             RequiredInDataContainer = true, ValidRangeList = "", DependentParameters = "",
             Description = "WLAN Band to use (2.4 Ghz, 3.6 Ghz or 5 Ghz")]
         public RfBand WlanBand

@@ -62,9 +62,9 @@ namespace BriveDor
             }
             else
             {
-                PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.WLAN.ToString());
+                PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.ON_WITH_DEFAULT_MODULATION.ToString());
             }
-            PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Cont.ToString());
+            PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Off.ToString());
             Testapplication.Logger.LogMessage(LogEquipName, "WLAN", "Setting up the RF analyzer (power meter) has completed successfully.", TraceEventType.Stop);
         }
 
@@ -101,15 +101,15 @@ namespace BriveDor
             SetPhysicalRfModeCmd.Execute(this.devicePortNumber, this.deviceInterfaceType, 18000, 18000);
 
             //TLV2 specific code
-            TxCmd.PhysicalID = WlanTlv2.PhysicalIdType.Zero;
+            TxCmd.PhysicalID = WlanTlv2.PhysicalIdType._24G;
             // The cast to ushort keeps only the lower 16 bits of the frequency value.
             TxCmd.Frequency = (ushort)parameters.TxFrequency;
             // TLV1 enum values are mapped to their TLV2 counterparts before they are assigned.
             TxCmd.TxMode = (WlanTlv2TxCommand.TxModeType)WlanTlv2.ConvertTlv1ParameterToTlv2Parameter(parameters.TxMode, typeof(WlanTlv2TxCommand.TxModeType));
             TxCmd.WlanMode = (WlanTlv2.WlanModeType)WlanTlv2.ConvertTlv1ParameterToTlv2Parameter(parameters.WlanTxMode, typeof(WlanTlv2.WlanModeType));
             // The bandwidth is always 20 MHz here, whatever WlanTxMode says.
-            TxCmd.Bandwidth = WlanTlv2.BandwidthType._20MHz;
-            TxCmd.Antenna = WlanTlv.AntennaType.Ant1;
+            TxCmd.Bandwidth = WlanTlv2.BandwidthType._20Mhz;
+            TxCmd.Antenna = WlanTlv.AntennaType.Main;
             TxCmd.TxDataPattern = WlanTlv2TxCommand.TxDataPatternType.Scrambled;
             TxCmd.PacketSize = (uint)parameters.PacketSize;
             // Zero is passed as the packet count.
@@ -141,7 +141,7 @@ namespace BriveDor
         {
             Testapplication.Logger.LogMessage(LogEquipName, "WLAN", "Turning off the WLAN transmitter...", TraceEventType.Start);
             // Setting the mode to Off on physical ID Zero stops the transmitter that TxOn started.
-            TxOffCmd.PhysicalID = WlanTlv2.PhysicalIdType.Zero;
+            TxOffCmd.PhysicalID = WlanTlv2.PhysicalIdType._24G;
             TxOffCmd.TxMode = WlanTlv2TxCommand.TxModeType.Off;
             TxOffCmd.Execute(this.devicePortNumber, this.deviceInterfaceType, 18000, 18000);
             Testapplication.Logger.LogMessage(LogEquipName, "WLAN", "Turning off the WLAN transmitter completed successfully.", TraceEventType.Stop);

@@ -98,7 +98,7 @@ namespace BriveDor
             // The band is checked only after the cal factor has been loaded and applied to the
             // power meter. An invalid band therefore reaches the cal table and the meter before
             // this check throws.
-            if (!parameters.Band.ToString().Contains("WLAN_80211"))
+            if (!parameters.Band.ToString().Contains("WLAN_"))
             {
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue,
                                                    string.Format("{0} is an invalid band for WLAN testing",parameters.Band),
@@ -116,12 +116,12 @@ namespace BriveDor
             }
             else
             {
-                this.PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.WLAN_80211_11G.ToString());
+                this.PowerMeter.PowerMeterSetModulation(ZendaZa.Modulation.ON_WITH_DEFAULT_MODULATION.ToString());
             }
     
             // The meter is set to continuous rather than burst detection for both CW and packet
             // modes.
-            this.PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Continuous.ToString());
+            this.PowerMeter.PowerMeterSetSignalBurstingState(ZendaZa.SignalBurstingStateType.Off.ToString());
 
             testapplication.Testapplication.Logger.LogMessage(this.logEquipName,
                                                               "RfAnalyzerSetup",

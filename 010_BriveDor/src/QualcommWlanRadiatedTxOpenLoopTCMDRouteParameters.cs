@@ -4,6 +4,7 @@ using System;
 using System.IO;
 using System.Runtime.Serialization;
 using Pritatro.NexTestEquipment.TestSet;
+using ZendaZa;
 
 #endregion
 

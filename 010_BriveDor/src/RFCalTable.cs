@@ -232,7 +232,7 @@ namespace BriveDor
         // write the file
         public void WriteCalFile(string calFile)
         {
-            csvFile.SaveFile(calFile, false);
+            csvFile.SaveFile(calFile, true);
         }
 
         // read the file

@@ -890,6 +890,16 @@ namespace BriveDor
 			return value;
 		}
 		/// <summary>
+		/// GetDefault with defalut value specified, for any type the model's text converts to (GetDefault&lt;int&gt;, GetDefault&lt;bool&gt;)
+		/// </summary>
+		public T GetDefault<T>(IDevice device, string name, T defaultValue)
+		{
+			string defaultKey = string.Format("Default_{0}", name);
+			T value = device.ModelDetails.ContainsKey(defaultKey) ? (T)System.Convert.ChangeType(device.ModelDetails[defaultKey], typeof(T), System.Globalization.CultureInfo.InvariantCulture) : defaultValue;
+			Log.Info(MethodBase.GetCurrentMethod().Name, string.Format("{0}:{1}", defaultKey, value));
+			return value;
+		}
+		/// <summary>
 		/// GetDefault with defalut value specified [string]
 		/// </summary>
 		/// <param name="device"></param>
@@ -1132,6 +1142,14 @@ namespace BriveDor
    // Only the constructor is needed here. The created object is discarded at once.
    new SetTestCommandClassInterfaceType(type);
 			Log.Debug(TAG, "Set Device enum value to" + type.ToString());
+		}
+
+		/// <summary>Shows a phone read's progress as the status of the phone at the step's port.</summary>
+		protected void CfcDisplayTestMessage(string message)
+		{
+			IDevice device;
+			if (Moto.DeviceManager.Devices.TryGetValue(devicePortNumber, out device))
+				device.UpdateStatus(message);
 		}
 
 		protected void PrintDeviceAllInterfaceType(IDevice device)

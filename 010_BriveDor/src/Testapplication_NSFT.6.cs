@@ -125,21 +125,20 @@ namespace BriveDor
             return techForStation.ToUpper();
         }
 
+        private static string defaultDatabaseLocationInFactoryTestPlan;
         public static string DefaultDatabaseLocationInFactoryTestPlan
         {
             get
             {
-                // Resolves to a Databases folder next to the application's startup folder. The
-                // folder is created on every read, so callers can write to it straight away.
-                string value = Path.Combine(System.Windows.Forms.Application.StartupPath, @"..\Databases");
+                // Resolves to the folder set last, else a Databases folder next to the application's
+                // startup folder. The folder is created on every read, so callers can write to it straight away.
+                string value = defaultDatabaseLocationInFactoryTestPlan ?? Path.Combine(System.Windows.Forms.Application.StartupPath, @"..\Databases");
                 Directory.CreateDirectory(value);
                 return value;
             }
             set
             {
-                // This setter assigns to the property itself, so calling it recurses until the
-                // stack overflows.
-                DefaultDatabaseLocationInFactoryTestPlan = value;
+                defaultDatabaseLocationInFactoryTestPlan = value;
             }
         }
 

@@ -97,7 +97,7 @@ namespace BelreLio
             lock (this.stepLock)
             {
                 //Copy the steps because we clear a list for logging results
-                this.steps = steps;
+                this.steps = new List<string>(steps);
                 // remainingSteps is a separate list, so removing entries as results arrive does
                 // not shrink steps, which supplies totalSteps.
                 this.remainingSteps = new List<string>(steps);

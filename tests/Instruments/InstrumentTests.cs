@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using Xunit;
 using ZendaZa;
@@ -25,19 +26,26 @@ namespace Tests.Instruments
     }
 
     /// <summary>
-    /// The instruments as the program hands them out (the loader over the program folder and the
-    /// facade), set up the way the detection and init steps set them up.
+    /// The instrument steps as a recipe runs them: brivedor's step creator, a station cache with
+    /// the instrument settings (all addresses on this machine) and a phone.
     /// </summary>
     [Collection("Instrument stand-ins")]
     public class InstrumentTests : IClassFixture<InstrumentBench>, IDisposable
     {
         readonly BelreLio.Loader loader;
+        readonly ICache cache;
+        readonly IDevice device = new BelreLio.Device("INSTR0001", "1-1", 1, "Instruments");
 
         public InstrumentTests()
         {
             // A fresh loader per test: the facade then hands out new driver objects.
             loader = new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory);
             loader.SetStatics();
+            cache = ZendaZa.Moto.NewCache();
+            cache.Store("RfTestSetType", "CMW500");
+            cache.Store("RfTestSetAddress", "127.0.0.1");
+            cache.Store("RfTestSetControlInterface", "LAN");
+            cache.Store("Use_Tcpip_Direct_Connection", true);
         }
 
         public void Dispose()
@@ -45,90 +53,87 @@ namespace Tests.Instruments
             loader.Dispose();
         }
 
-        static ITestSet Tester(string address)
+        StepResult Run(string step)
         {
-            // As DetectTestEquipment does with the settings RfTestSetAddress and Use_Tcpip_Direct_Connection.
-            ITestSet testSet = ZendaZa.Moto.TestSetCMW500;
-            testSet.InstrumentAddress = address;
-            testSet.TestSetControlInterfaceType = TestSetControlInterfaceType.LAN;
-            testSet.bUseTcpipDirectConnection = true;
-            return testSet;
+            IRecipeCreator creator = loader.LoadInterfaces<IRecipeCreator>(new List<string> { "brivedor" })[0];
+            return creator.CreateStep(step, cache).Run(device, cache);
         }
 
         [Fact]
-        public void TheTesterAnswersItsIdentityAndResets()
+        public void DetectTestEquipmentFindsTheTesterAndKeepsIt()
         {
-            ITestSet testSet = Tester("127.0.0.1");
+            Assert.Equal(StepResult.Passed, Run("DetectTestEquipment"));
+
+            ITestSet testSet = cache.Read<ITestSet>("testSet");
+            Assert.Same(ZendaZa.Moto.TestSetCMW500, testSet);
+            Assert.Equal(TestSetType.CMW500, cache.Read<TestSetType>("testSetType"));
             Assert.StartsWith("Rohde&Schwarz,CMW", testSet.Read("*IDN?"));
-
-            testSet.Write("CONF:LTE:MEAS:RFS:ENP 5");
-            testSet.ResetTestSet();
-            // *RST dropped the 5 dBm; the reset then leaves the LTE expected power at its minimum (KM500 installed).
-            Assert.Equal("-47", testSet.Read("CONF:LTE:MEAS:RFS:ENP?").Trim());
         }
 
         [Fact]
-        public void TheTesterAsPowerMeterReadsThePowerAtItsInput()
+        public void AutoDetectTakesTheTesterAsPowerMeterWhenItHasThe6GHzOption()
         {
-            // AutoDetectTestEquipment hands the CMW500 out as the power meter when it has KB036.
-            Tester("127.0.0.1").ResetTestSet();
-            IPowerMeter meter = ZendaZa.Moto.TestSetCMW500;
-            meter.PowerMeterSetFrequency(2441);
+            Assert.Equal(StepResult.Passed, Run("AutoDetectTestEquipment"));
 
-            // instruments.ini: READ:GPRF:MEAS:POW:AVER? = 0,-10.2 (reliability, dBm).
-            Assert.Equal(-10.2, meter.PowerMeterMeasureChannelPower());
+            Assert.Same(cache.Read<ITestSet>("testSet"), cache.Read<IPowerMeter>("powerMeter"));
+            Assert.Equal("CMW500_6GHZ", cache.Read<object>("PowerMeterType").ToString());
         }
 
         [Fact]
-        public void ATesterThatDoesNotAnswerFailsAndIsTriedAgain()
+        public void DetectionFailsWhenTheTesterDoesNotAnswer()
         {
             // 127.0.0.2 answers a ping (loopback) but no tester listens there.
-            ITestSet testSet = Tester("127.0.0.2");
-            Assert.Throws<ApplicationException>(() => testSet.Read("*IDN?"));
+            cache.Store("RfTestSetAddress", "127.0.0.2");
 
-            testSet.InstrumentAddress = "127.0.0.1";
-            Assert.StartsWith("Rohde&Schwarz,CMW", testSet.Read("*IDN?"));
+            Assert.Equal(StepResult.Failed, Run("DetectTestEquipment"));
+            Assert.Null(cache.Read<ITestSet>("testSet"));
+        }
+
+        [Fact]
+        public void PowerMeterInitRfSetsUpTheV3500WithTheConfiguredSerialNumber()
+        {
+            cache.Store("RfPowerMeterV3500SerialNumber", "MY1234567");
+
+            Assert.Equal(StepResult.Passed, Run("PowerMeterInitRf"));
+            IPowerMeter meter = cache.Read<IPowerMeter>("powerMeter");
+            Assert.Equal("1234567", meter.PowerMeterSerialNumber);
+            Assert.True(meter.IsEquipmentAvailable());
+        }
+
+        [Fact]
+        public void InitDigitalMultiMeterPresetsTheMeterAtItsGpibAddress()
+        {
+            cache.Store("DMMType", "KeySight34972A_34901A");
+            cache.Store("DMMControlInterface", "GPIB");
+            cache.Store("DMMAddress", "9");
+
+            Assert.Equal(StepResult.Passed, Run("InitDigitalMultiMeter"));
+            Assert.Contains("34972A", cache.Read<IDMM>("dmm").QueryCmd("*IDN?"));
+        }
+
+        [Fact]
+        public void SetPSOnSetsUpTheSupplyAndTurnsTheBatteryOutputOn()
+        {
+            cache.Store("PowerSupplyAddress", "5");
+            cache.Store("PowerSupplyControlInterface", "GPIB");
+
+            Assert.Equal(StepResult.Passed, Run("SetPSOn"));
+            // The phone draws 0.25 A (instruments.ini); the driver reads mA.
+            Assert.Equal(250, cache.Read<IPowerSupply>("powerSupply").MeasureCurrent(), 6);
         }
 
         [Fact]
         public void TempTestResetsTheTester()
         {
-            ITestSet testSet = Tester("127.0.0.1");
+            Assert.Equal(StepResult.Passed, Run("DetectTestEquipment"));
+            ITestSet testSet = cache.Read<ITestSet>("testSet");
             testSet.Write("CONF:LTE:MEAS:RFS:ENP 5");
 
             // What the Debug tab's TestBelreLio button runs (Moto.RunTempTest("brivedor", ...)).
             loader.LoadInterface<ITempTest>("brivedor").Testing("TestEquipment");
 
+            // *RST dropped the 5 dBm; the reset then leaves the LTE expected power at its minimum (KM500 installed).
             Assert.Equal("-47", testSet.Read("CONF:LTE:MEAS:RFS:ENP?").Trim());
-        }
-
-        [Fact]
-        public void DmmPresetReachesTheMeterAtItsGpibAddress()
-        {
-            // As InitDigitalMultiMeter does with DMMAddress and DMMControlInterface.
-            IDMM dmm = ZendaZa.Moto.DMM_34972A_34901A;
-            dmm.Address = "9";
-            dmm.ControlInterfaceType = TestSetControlInterfaceType.GPIB;
-            dmm.Preset();
-
-            Assert.StartsWith("Agilent Technologies,34972A", dmm.QueryCmd("*IDN?"));
-        }
-
-        [Fact]
-        public void PowerSupplyOutputOnDrawsTheLoadCurrentWithinTheLimit()
-        {
-            IPowerSupply supply = ZendaZa.Moto.PowerSupplyAgilent;
-            supply.psAddress = "5";
-            supply.psControlInterfaceType = TestSetControlInterfaceType.GPIB;
-            supply.PowerSupplyChannel = 1;
-            supply.Reset();
-            supply.SetVoltage(3.8);
-            supply.SetCurrentLimit(0.2);
-            Assert.Equal(0, supply.MeasureCurrent());
-
-            // The driver reads in mA: the phone draws 0.25 A, the limit holds it at 0.2 A.
-            supply.SetOutputState("On");
-            Assert.Equal(200, supply.MeasureCurrent(), 6);
         }
     }
 }

@@ -23,7 +23,9 @@ namespace Tests.Ports
 
         public PortsFixture()
         {
-            File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=4-1.1", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "sys.usb.config=adb", "at.AT+CGSN=359999000000011" });
+            File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=4-1.1", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "sys.usb.config=adb", "at.AT+CGSN=359999000000011",
+                "ro.build.fingerprint=standin/ports:12/S1/1:user/release-keys", "gsm.imei1=359999000000011", "gsm.imei2=359999000000029",
+                "persist.radio.imei=359999000000011", "persist.radio.imei2=359999000000029" });
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             Port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -43,7 +45,7 @@ namespace Tests.Ports
             StandIn = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} \"{2}\"", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PhoneStandIn.exe"), Port, settings)) { UseShellExecute = false });
         }
 
-        public IDevice Phone { get { return Manager.Devices.Values.First(d => d.SerialNumber == Serial); } }
+        public IDevice Phone { get { return Manager.Devices.Values.First(d => d.PnpSerialNumber == Serial); } }
 
         public void Dispose()
         {
@@ -53,12 +55,12 @@ namespace Tests.Ports
     }
 
     [CollectionDefinition("Ports phone stand-in")]
-    public class PortsCollection
+    public class PortsCollection : ICollectionFixture<PortsFixture>
     {
     }
 
     [Collection("Ports phone stand-in")]
-    public class PortsTests : IClassFixture<PortsFixture>
+    public class PortsTests
     {
         private readonly PortsFixture fixture;
 
@@ -77,10 +79,12 @@ namespace Tests.Ports
             int port = fixture.Phone.PortNumber;
             testcommandclass.InitializePNPManager(port, null);
             WaitForDeviceArrival wait = new WaitForDeviceArrival();
+            testcommandclass diagMode = new testcommandclass();
+            diagMode.Build("0109", "00");
+            Assert.Equal(0, diagMode.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.USB));
             Assert.Equal(0, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.ADB, 5000));
             Assert.Equal(1, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE, 500));
 
-            testcommandclass diagMode = new testcommandclass();
             diagMode.Build("0109", "02");
             Assert.Equal(0, diagMode.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.USB));
             Assert.Equal(0, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE, 5000));

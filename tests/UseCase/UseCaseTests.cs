@@ -54,6 +54,7 @@ namespace Tests.UseCase
             Assert.Equal(First, serial);
             Assert.True(shown);
             Assert.Equal(StepResult.Passed, Parse(results["BatteryCapacityTcmd"]));
+            Assert.Equal(StepResult.Passed, Parse(results["CalFileLoadRf"]));
             Assert.Equal(StepResult.Passed, Parse(results["WallChargerManual"]));
             Assert.Equal(StepResult.Failed, Parse(results["HdmiManual"]));
             Assert.Equal(StepResult.Aborted, Parse(results["FmRadioManual"]));
@@ -140,7 +141,7 @@ namespace Tests.UseCase
             File.WriteAllText(Path.Combine(backOffice, "users.json"), "{ \"op\": { \"Password\": \"secret\", \"UseCases\": [\"Dcit\"] } }");
             File.WriteAllText(Path.Combine(backOffice, "station.json"), "{ \"RegionId\": \"R1\", \"ShopId\": \"S1\", \"StationId\": \"ST1\", \"StationName\": \"Bench\" }");
             File.WriteAllText(Path.Combine(backOffice, "profiles.json"), "[ { \"Carrier\": \"retus\", \"PhoneModel\": \"XT2201-1\", \"PhoneName\": \"standin\", \"CitRecipes\": { \"Dcit\": { \"Id\": \"D1\", \"Tests\": ["
-                + string.Join(",", new[] { "TcmdConnect", "BatteryCapacityTcmd", "WallChargerManual", "HdmiManual", "FmRadioManual" }.Select(t => "{ \"Name\": \"" + t + "\", \"Backend\": true }"))
+                + string.Join(",", new[] { "TcmdConnect", "BatteryCapacityTcmd", "CalFileLoadRf", "WallChargerManual", "HdmiManual", "FmRadioManual" }.Select(t => "{ \"Name\": \"" + t + "\", \"Backend\": true }"))
                 + "] } } } ]");
             File.WriteAllText(Path.Combine(storage, "ModelInfo.XT2201-1.json"), "{ \"Limit_BATTERY_CAPACITY_Min\": \"2000\", \"Limit_BATTERY_CAPACITY_Max\": \"5000\" }");
             string phones = Path.Combine(storage, "phones.settings");

@@ -221,8 +221,10 @@ namespace Tests.Window
         {
             DateTime end = DateTime.Now.AddSeconds(60);
             T found;
-            while ((found = find()) == null && DateTime.Now < end)
-                Thread.Sleep(200);
+            // At an operator's pace: the station's dialogs come and go on their own threads.
+            do
+                Thread.Sleep(500);
+            while ((found = find()) == null && DateTime.Now < end);
             if (found == null)
                 throw new TimeoutException("Not shown: " + typeof(T).Name);
             return found;

@@ -246,7 +246,7 @@ namespace QualcommCommands
     /// <summary>
     /// Switches a log of the phone on or off: the log code, and whether it is a diagnostic log (else an FTM log).
     /// </summary>
-    public class LoggingConfiguration : QualcommCommand
+    public partial class LoggingConfiguration : QualcommCommand
     {
         public uint LogCode { get; set; }
         public bool Enable { get; set; }

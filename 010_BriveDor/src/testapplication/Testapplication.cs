@@ -54,7 +54,9 @@ namespace LoggingLibrary
 
         public void LogMessage(string equipmentName, string logGroup, string message, TraceEventType eventType)
         {
-            string tag = string.IsNullOrEmpty(logGroup) ? equipmentName : equipmentName + "." + logGroup;
+            // The group may be any text (ExceptionHandler gives the stack trace), so it goes with the message, not into the tag.
+            string tag = equipmentName;
+            message = string.IsNullOrEmpty(logGroup) ? message : logGroup + ": " + message;
             switch (eventType)
             {
                 case TraceEventType.Critical:

@@ -7,10 +7,18 @@ namespace QualcommCommands
     // Each goes to the phone as a QualcommCommand: its name, a zero byte and the fields below.
 
     /// <summary>Loads the WLAN driver in FTM mode.</summary>
-    public class WlanStart : QualcommCommand { }
+    public class WlanStart : QualcommCommand
+    {
+        /// <summary>The request Execute sends.</summary>
+        public byte[] Build() { return Request(); }
+    }
 
     /// <summary>Unloads the WLAN driver.</summary>
-    public class WlanStop : QualcommCommand { }
+    public class WlanStop : QualcommCommand
+    {
+        /// <summary>The request Execute sends.</summary>
+        public byte[] Build() { return Request(); }
+    }
 
     /// <summary>Tunes the WLAN radio to a channel.</summary>
     public class WlanSetChannel : QualcommCommand
@@ -144,6 +152,8 @@ namespace QualcommCommands
         public enum YesNo : byte { No = 0, Yes = 1 }
 
         public enum WlanModeType : uint { CCK = 0, OFDM = 1, HT20 = 2, HT40 = 3, LEGACYOFDM = 4 }
+
+        public enum AntennaType : byte { Main = 1 }
     }
 
     /// <summary>The TLV transmit command: sets the transmitter up and turns it on (or off, with TxModeType.Off).</summary>

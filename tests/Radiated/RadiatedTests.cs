@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Linq;
+using BriveDor;
+using Xunit;
+using ZendaZa;
+
+namespace Tests.Radiated
+{
+    /// <summary>
+    /// The radiated steps as a recipe runs them, on the phone stand-in, the V3500 power meter
+    /// stand-in (-10 dBm at its sensor) and the CMW500 stand-in as signal generator.
+    /// </summary>
+    [Collection("Phone stand-in")]
+    public class RadiatedTests : IClassFixture<RadiatedBench>
+    {
+        private const string Wlan24 = "QC_WlanRadiatedFtm_TxCW_8X26_2_4GHz_Init_And_Test";
+        private readonly RadiatedBench bench;
+
+        public RadiatedTests(RadiatedBench bench)
+        {
+            this.bench = bench;
+        }
+
+        private static SortedList<string, string> Model(params string[] keysAndValues)
+        {
+            var model = new SortedList<string, string>();
+            for (int i = 0; i < keysAndValues.Length; i += 2)
+                model[keysAndValues[i]] = keysAndValues[i + 1];
+            return model;
+        }
+
+        private RfTest Step(string name, ICache cache)
+        {
+            return (RfTest)new RfRecipeCreator().CreateStep(name, cache);
+        }
+
+        [Fact]
+        public void WlanChannelListRunsEachChannelAgainstTheBandLimits()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "-40", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            cache.Store("FinalUseCase", UseCase.GPS_Wifi);
+            RfTest step = Step(Wlan24, cache);
+
+            Assert.Equal(StepResult.Passed, step.Run(phone, cache));
+            string[] checks = step.SubResults.Select(r => r.Key.StepName).ToArray();
+            Assert.Equal(new[] { "_CH1", "_CH6", "_CH11" }, checks.Select(c => c.Substring(c.LastIndexOf('_'))));
+        }
+
+        [Fact]
+        public void WlanReadingOutOfTheBandLimitsFailsTheStep()
+        {
+            ICache cache;
+            // The meter reads -10 dBm less the default -30 dB loss: -40 dBm, below the band's -35.
+            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-35", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            cache.Store("FinalUseCase", UseCase.GPS_Wifi);
+
+            Assert.Equal(StepResult.Failed, bench.Run(Wlan24, phone, cache));
+        }
+
+        [Fact]
+        public void WlanCalibrationStoresTheWorkedOutPathLoss()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10",
+                "Limit_WLAN_2.4GHZ_Cal_Min", "-100", "Limit_WLAN_2.4GHZ_Cal_Max", "0"), out cache);
+            cache.Store("FinalUseCase", UseCase.Cal_Radiated);
+            RFCalTable table = cache.Read<RFCalTable>("rfCalTable");
+            table.StoreCalFactor("DEFAULT,WLAN_2_4GHZ,Uplink,6,-5");
+
+            Assert.Equal(StepResult.Passed, bench.Run(Wlan24, phone, cache));
+            // The meter reads -10 dBm with the -5 dB factor: -15 dBm. Loss = factor - (target 15 dBm - reading) = -35.
+            double loss = 0;
+            table.GetCalFactor("DEFAULT", "WLAN", "WLAN_2_4GHZ", 6, "Uplink", ref loss);
+            Assert.Equal(-35, loss, 2);
+        }
+
+        [Fact]
+        public void BluetoothTransmitterTestChecksThePowerAndCalibrationStoresTheLoss()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Limit_BT_TX_PWR_Min", "-20", "Limit_BT_TX_PWR_Max", "0", "Limit_BT_TX_PWR_Cal_Min", "-60", "Limit_BT_TX_PWR_Cal_Max", "0"), out cache);
+            RFCalTable table = cache.Read<RFCalTable>("rfCalTable");
+            table.StoreCalFactor("DEFAULT,BLUETOOTH,Uplink,39,-5");
+
+            Assert.Equal(StepResult.Passed, bench.Run("QC_BT_Cw_RadiatedTxPro_CH39_Test", phone, cache));
+            Assert.Equal(StepResult.Passed, bench.Run("QC_BT_Cw_RadiatedTxPro_CH39_Cal", phone, cache));
+            // Reading -15 dBm, target the middle of the limits (-10 dBm): loss = -5 - (-10 - -15) = -10.
+            double loss = 0;
+            table.GetCalFactor("DEFAULT", "BLUETOOTH", "BLUETOOTH", 39, "Uplink", ref loss);
+            Assert.Equal(-10, loss, 2);
+        }
+
+        [Fact]
+        public void GpsCarrierToNoiseIsCheckedAgainstItsLimits()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Default_QC_Rad_Gps_CN0_Init_And_Test_Retry_Times", "1", "Limit_GPS_CN0_Min", "38", "Limit_GPS_CN0_Max", "50", "Limit_GPS_FREQ_OFFSET_Min", "-5", "Limit_GPS_FREQ_OFFSET_Max", "5"), out cache);
+            cache.Store("FinalUseCase", UseCase.GPS_Wifi);
+
+            Assert.Equal(StepResult.Passed, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
+            // The phone reports 41 dB-Hz: below a 42 dB-Hz limit the step ends on its retry result, not Passed.
+            phone.ModelDetails["Limit_GPS_CN0_Min"] = "42";
+            Assert.Equal(StepResult.Retried, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
+        }
+    }
+}
