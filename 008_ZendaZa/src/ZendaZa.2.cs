@@ -103,6 +103,7 @@ namespace ZendaZa
     ON_WITH_DEFAULT_MODULATION,
     // Members the callers name that had none.
     SixteenQAMshiftQPSK,
+    TEST_MODE,
   }
 
   public enum MotoColor

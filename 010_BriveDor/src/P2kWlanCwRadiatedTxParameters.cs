@@ -159,5 +159,12 @@ namespace BriveDor
             MIMO
 
         }
+
+        /// <summary>The DATA_RATE values the steps set, in the 802.11 rate unit of 500 kbit/s.</summary>
+        public enum DataRateType
+        {
+            CCK_2Mbps = 4,
+            OFDM_6Mbps = 12,
+        }
     }
 }

@@ -112,7 +112,7 @@ namespace BriveDor
 
                 parameters.ReportRxLnaGainState = YesNoParameter.No;
 
-                parameters.SignalBandwidth5G = QualcommCommands.FtmRfTestCommand.Nr5gBandwidthType.Mhz10;
+                parameters.SignalBandwidth5G = QualcommCommands.FtmRfTestCommand.Nr5gBandwidthType._10MHz;
                
                 
                 parameters.WhenToReadRfFrontEndSwitchStates = WhenToDoAction.AtStartOfTest;
@@ -190,7 +190,7 @@ namespace BriveDor
             }
             parameters.Signal = ZendaZa.SignalType.LTE_FDD;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
-            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Primary;
+            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Main;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             // The downlink level string, default "-70", also selects the limit element, for
             // example "LTE_RSSI_-70".
@@ -279,7 +279,7 @@ namespace BriveDor
             }
             parameters.Signal = ZendaZa.SignalType.LTE_FDD;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
-            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Secondary;
+            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Diversity;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             parameters.DownlinkLevel = this.GetDefault(device, elementIdDownLinkLevel, "-70");
         }
@@ -308,7 +308,7 @@ namespace BriveDor
             }
             parameters.Signal = ZendaZa.SignalType.LTE_FDD;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC8;
-            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Primary;
+            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Main;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             parameters.DownlinkLevel = this.GetDefault(device, elementIdDownLinkLevel, "-70");
         }
@@ -338,7 +338,7 @@ namespace BriveDor
             }
             parameters.Signal = ZendaZa.SignalType.LTE_FDD;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC8;
-            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Secondary;
+            parameters.DutReceiverPath = QualcommCommands.RecommendedRadioAllocation.RfChainType.Diversity;
             string elementIdDownLinkLevel = "LTE_RxTest_DlLevel";
             parameters.DownlinkLevel = this.GetDefault(device, elementIdDownLinkLevel, "-70");
         }

@@ -75,7 +75,7 @@ namespace BriveDor
                 // waveform.
                 parameters.NumberOfActiveResourceBlocks = 50;
                 parameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
-                parameters.LteSignalWaveform = FtmRfTestCommand.LteTxWaveformType.DFT_S_OFDM;
+                parameters.LteSignalWaveform = FtmRfTestCommand.LteTxWaveformType.PUSCH;
 
                 // Setting version to HERCULES by default
                 parameters.FTM_RF_VERIFICATION_VERSION = GetDefaultString(device, "FTM_RF_VERIFICATION_VERSION", "HERCULES");
@@ -152,7 +152,7 @@ namespace BriveDor
                 txTestChannels = new int[] { 19575 };
             }
 
-            parameters.Signal = SignalType.FTM_LTE;
+            parameters.Signal = SignalType.LTE_FDD;
             parameters.Band = RfBand.LTE_BC3;
             string specLimitSuffix = "LTE_TxTest_ExpectedPower";
             // The expected transmit power defaults to "23" when the model file has no value.
@@ -185,7 +185,7 @@ namespace BriveDor
                 List<string> tempList = new List<string>();
                 // A null chain is passed, so the lookup is not filtered by transmit path. Only the
                 // first match is used, and an empty result throws.
-                string temp = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.FTM_LTE.ToString(),
+                string temp = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, SignalType.LTE_FDD.ToString(),
                     parameters.Band.ToString(), RfDirection.Uplink, parameters.Channel.ToString(), null)[0];
 
                 origCalValue = Convert.ToDouble(temp.Split(',')[1]);
@@ -239,7 +239,7 @@ namespace BriveDor
                 txTestChannels = new int[] { 21625 };
             }
 
-            parameters.Signal = SignalType.FTM_LTE;
+            parameters.Signal = SignalType.LTE_FDD;
             parameters.Band = RfBand.LTE_BC8;
             string specLimitSuffix = "LTE_TxTest_ExpectedPower";
             parameters.ExpectedTxPower = GetDefault(device, specLimitSuffix, "23");

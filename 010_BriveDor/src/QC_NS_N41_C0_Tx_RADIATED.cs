@@ -90,8 +90,8 @@ namespace BriveDor
                 parameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
 
 
-                parameters.SignalBandwidth5G = QualcommCommands.FtmRfTestCommand.Nr5gBandwidthType.Mhz40;
-                parameters.SignalSubCarrierSpace = QualcommCommands.FtmRfTestCommand.Nr5gSubCarrierSpace.Khz30;
+                parameters.SignalBandwidth5G = QualcommCommands.FtmRfTestCommand.Nr5gBandwidthType._40MHz;
+                parameters.SignalSubCarrierSpace = QualcommCommands.FtmRfTestCommand.Nr5gSubCarrierSpace._30kHz;
 
                 parameters.FTM_RF_VERIFICATION_VERSION = GetDefaultString(device, "FTM_RF_VERIFICATION_VERSION", "HERCULES");
 
@@ -183,7 +183,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 txTestChannels = new int[] { 508770 };
             }
-            parameters.Signal = ZendaZa.SignalType.FiveG;
+            parameters.Signal = ZendaZa.SignalType.Nr5g_A;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.NR_N41;
             string elementIdExpectedPower = "NR5GFR1_TxTest_ExpectedPower";
             // Expected transmit power string, default "23".
@@ -267,7 +267,7 @@ namespace BriveDor
                 Moto.Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
                 txTestChannels = new int[] { 633390 };
             }
-            parameters.Signal = ZendaZa.SignalType.FiveG;
+            parameters.Signal = ZendaZa.SignalType.Nr5g_A;
             parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.NR_N78;
             string elementIdExpectedPower = "NR5GFR1_TxTest_ExpectedPower";
             parameters.ExpectedTxPower = this.GetDefault(device, elementIdExpectedPower, "23");

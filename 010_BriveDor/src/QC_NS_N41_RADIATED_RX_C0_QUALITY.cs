@@ -86,9 +86,9 @@ namespace BriveDor
                 parameters.OverrideRxLnaGainState = YesNoParameter.No;
                 parameters.PrimaryAntennaPath = (FtmRfTestCommand.AntennaPathType)(-999);
                 parameters.ReportRxLnaGainState = YesNoParameter.No;
-                parameters.SignalBandwidth5G = FtmRfTestCommand.Nr5gBandwidthType.NR5G_SIGNAL_BW_100MHZ;
+                parameters.SignalBandwidth5G = FtmRfTestCommand.Nr5gBandwidthType._100MHz;
                 parameters.WhenToReadRfFrontEndSwitchStates = WhenToDoAction.Never;
-                parameters.SignalSubCarrierSpace = FtmRfTestCommand.Nr5gSubCarrierSpace.NR5G_SUBCARRIER_SPACE_30KHZ;
+                parameters.SignalSubCarrierSpace = FtmRfTestCommand.Nr5gSubCarrierSpace._30kHz;
                 // Setting version to HERCULES by default
                 parameters.FTM_RF_VERIFICATION_VERSION = GetDefaultString(device, "FTM_RF_VERIFICATION_VERSION", "HERCULES");
                 
@@ -161,9 +161,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 508770 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N41;
-            parameters.DutReceiverPath = RfChainType.TplRf0;
+            parameters.DutReceiverPath = RfChainType.Main;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             // The downlink level is kept as a string. ProcessReadings appends it to the name of
@@ -256,9 +256,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 508770 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N41;
-            parameters.DutReceiverPath = RfChainType.TplRf1;
+            parameters.DutReceiverPath = RfChainType.Diversity;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;
@@ -282,9 +282,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 508770 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N41;
-            parameters.DutReceiverPath = RfChainType.TplRf2;
+            parameters.DutReceiverPath = RfChainType.ChainIndex2;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;
@@ -308,9 +308,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 508770 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N41;
-            parameters.DutReceiverPath = RfChainType.TplRf3;
+            parameters.DutReceiverPath = RfChainType.ChainIndex3;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;
@@ -335,9 +335,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 633390 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N78;
-            parameters.DutReceiverPath = RfChainType.TplRf0;
+            parameters.DutReceiverPath = RfChainType.Main;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;
@@ -361,9 +361,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 633390 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N78;
-            parameters.DutReceiverPath = RfChainType.TplRf1;
+            parameters.DutReceiverPath = RfChainType.Diversity;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;
@@ -387,9 +387,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 633390 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N78;
-            parameters.DutReceiverPath = RfChainType.TplRf2;
+            parameters.DutReceiverPath = RfChainType.ChainIndex2;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;
@@ -413,9 +413,9 @@ namespace BriveDor
                 rxTestChannels = new int[] { 633390 };
             }
 
-            parameters.Signal = SignalType.FTM_NR5G;
+            parameters.Signal = SignalType.Nr5g_A;
             parameters.Band = RfBand.NR_N78;
-            parameters.DutReceiverPath = RfChainType.TplRf3;
+            parameters.DutReceiverPath = RfChainType.ChainIndex3;
 
             string specLimitSuffix = "NR5GFR1_RxTest_DlLevel";
             parameters.DownlinkLevel = GetDefault(device, specLimitSuffix, "-60"); ;

@@ -2,11 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using testapplication;
-using testapplication.QVS_Interfaces;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
-using QTMInterface;
 using QualcommCommands;
 
 namespace BriveDor
@@ -54,7 +52,7 @@ namespace BriveDor
             double calfactor = Double.MinValue;
             LoadCalFactorForCurrentChannel(parameters.Signal,parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, parameters.DutReceiverPath, ref calfactor);
             RfSignalGenerator.IRfSignalGeneratorSetBandAndCalFactor(parameters.Signal.ToString(), parameters.Band.ToString(), parameters.Channel.ToString(), ZendaZa.RfDirection.Downlink, calfactor);
-            if (parameters.Signal == SignalType.NR5G_FR1 || parameters.Signal == SignalType.NR5G_FR2)
+            if (parameters.Signal == SignalType.Nr5g_A || parameters.Signal == SignalType.Nr5g_B)
             {
                 RfSignalGenerator.IRfSignalGeneratorSetFrequency(parameters.NR5G_RxFrequency);
             }
@@ -89,7 +87,7 @@ namespace BriveDor
 
         public override void EnableModule()
         {
-            if (parameters.Signal == SignalType.NR5G_FR1 || parameters.Signal == SignalType.NR5G_FR2)
+            if (parameters.Signal == SignalType.Nr5g_A || parameters.Signal == SignalType.Nr5g_B)
             {
                 Testapplication.Logger.LogMessage(logEquipName, "EnableModule", "Getting RF path info to use such as RF device, signal path and antenna path to use; this is based on given RF scenario to test (signal type, band, channel, etc.).", TraceEventType.Information);
 
@@ -97,7 +95,7 @@ namespace BriveDor
 
                 RecommendedRadioAllocation.PropertyCollection aproPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
                 aproPropertyCollection.SubscriptionIndex = FtmRfTestCommand.SubscriptionIdType.Sub0;
-                aproPropertyCollection.Signal = SignalType.NR5G_FR2;
+                aproPropertyCollection.Signal = SignalType.Nr5g_B;
                 aproPropertyCollection.CarrierIndex = 0;
                 aproPropertyCollection.Band = parameters.RfBand;
                 aproPropertyCollection.Channel = (uint)parameters.RxChannel;
@@ -106,7 +104,7 @@ namespace BriveDor
                 aproPropertyCollection.SubCarrierSpacing = parameters.SignalSubCarrierSpace;
 
                 aproPropertyCollection.RxTxIndicator = RecommendedRadioAllocation.RxTxIndicatorType.Rx;
-                aproPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Primary;
+                aproPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Main;
                 aproPropertyCollection.ReasonType = RecommendedRadioAllocation.ReasonType.FtmRrc;
                 aproPropertyCollection.ResourceType = RecommendedRadioAllocation.ResourceType.RxPath;
                 RecommendedRadioAllocationPrimaryRxProperties = aproPropertyCollection;
@@ -114,7 +112,7 @@ namespace BriveDor
 
                 aproPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
                 aproPropertyCollection.SubscriptionIndex = FtmRfTestCommand.SubscriptionIdType.Sub0;
-                aproPropertyCollection.Signal = SignalType.NR5G_FR2;
+                aproPropertyCollection.Signal = SignalType.Nr5g_B;
                 aproPropertyCollection.CarrierIndex = 0;
                 aproPropertyCollection.Band = parameters.RfBand;
                 aproPropertyCollection.Channel = (uint)parameters.RxChannel;
@@ -133,7 +131,7 @@ namespace BriveDor
  
                     aproPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
                     aproPropertyCollection.SubscriptionIndex = FtmRfTestCommand.SubscriptionIdType.Sub0;
-                    aproPropertyCollection.Signal = SignalType.NR5G_FR2;
+                    aproPropertyCollection.Signal = SignalType.Nr5g_B;
                     aproPropertyCollection.CarrierIndex = 0;
                     aproPropertyCollection.Band = parameters.RfBand;
                     aproPropertyCollection.Channel = (uint)parameters.RxChannel;
@@ -149,7 +147,7 @@ namespace BriveDor
 
                     aproPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
                     aproPropertyCollection.SubscriptionIndex = FtmRfTestCommand.SubscriptionIdType.Sub0;
-                    aproPropertyCollection.Signal = SignalType.NR5G_FR2;
+                    aproPropertyCollection.Signal = SignalType.Nr5g_B;
                     aproPropertyCollection.CarrierIndex = 0;
                     aproPropertyCollection.Band = parameters.RfBand;
                     aproPropertyCollection.Channel = (uint)parameters.RxChannel;
@@ -183,7 +181,7 @@ namespace BriveDor
                 rcPropertyCollection.RxCarrierIndex = RecommendedRadioAllocationPrimaryRxProperties.CarrierIndex;
                 rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationPrimaryRxProperties.RfmDevice;
                 rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationPrimaryRxProperties.SignalPath;
-                if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                 {
                     rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationPrimaryRxProperties.AntennaPath;
                 }
@@ -193,7 +191,7 @@ namespace BriveDor
                 }
                 rcPropertyCollection.Band = parameters.RfBand;
                 rcPropertyCollection.Channel = (uint)parameters.RxChannel;
-                rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.EnableContinuousMode;
+                rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.ContinuousModeFull;
                 rcPropertyCollection.Bandwidth5G = parameters.SignalBandwidth5G;
                 rcPropertyCollection.SubTechnology = 0; //PDC_1_0_0
                 rcPropertyCollection.SubframSymbolConfigaration = 0; //SUBFRAM_SYMBOL_CONFIG_1DL_3UL_10MIXED_CYCLE_ZERO_OFFSET
@@ -214,7 +212,7 @@ namespace BriveDor
                 rcPropertyCollection.RxCarrierIndex = RecommendedRadioAllocationDiversityRxProperties.CarrierIndex;
                 rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationDiversityRxProperties.RfmDevice;
                 rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationDiversityRxProperties.SignalPath;
-                if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                 {
                     rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationDiversityRxProperties.AntennaPath;
                 }
@@ -225,7 +223,7 @@ namespace BriveDor
                 }
                 rcPropertyCollection.Band = parameters.RfBand;
                 rcPropertyCollection.Channel = (uint)parameters.RxChannel;
-                rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.EnableContinuousMode;
+                rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.ContinuousModeFull;
                 rcPropertyCollection.Bandwidth5G = parameters.SignalBandwidth5G;
                 rcPropertyCollection.SubTechnology = 0; //PDC_1_0_0
                 rcPropertyCollection.SubframSymbolConfigaration = 0; //SUBFRAM_SYMBOL_CONFIG_1DL_3UL_10MIXED_CYCLE_ZERO_OFFSET
@@ -245,7 +243,7 @@ namespace BriveDor
                     rcPropertyCollection.RxCarrierIndex = RecommendedRadioAllocationHORxD1RxProperties.CarrierIndex;
                     rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationHORxD1RxProperties.RfmDevice;
                     rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationHORxD1RxProperties.SignalPath;
-                    if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                    if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                     {
                         rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationHORxD1RxProperties.AntennaPath;
                     }
@@ -255,7 +253,7 @@ namespace BriveDor
                     }
                     rcPropertyCollection.Band = parameters.RfBand;
                     rcPropertyCollection.Channel = (uint)parameters.RxChannel;
-                    rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.EnableContinuousMode;
+                    rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.ContinuousModeFull;
                     rcPropertyCollection.Bandwidth5G = parameters.SignalBandwidth5G;
                     rcPropertyCollection.SubTechnology = 0; //PDC_1_0_0
                     rcPropertyCollection.SubframSymbolConfigaration = 0; //SUBFRAM_SYMBOL_CONFIG_1DL_3UL_10MIXED_CYCLE_ZERO_OFFSET
@@ -273,7 +271,7 @@ namespace BriveDor
                     rcPropertyCollection.RxCarrierIndex = RecommendedRadioAllocationHORxD2RxProperties.CarrierIndex;
                     rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationHORxD2RxProperties.RfmDevice;
                     rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationHORxD2RxProperties.SignalPath;
-                    if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                    if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                     {
                         rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationHORxD2RxProperties.AntennaPath;
                     }
@@ -285,7 +283,7 @@ namespace BriveDor
 
                     rcPropertyCollection.Band = parameters.RfBand;
                     rcPropertyCollection.Channel = (uint)parameters.RxChannel;
-                    rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.EnableContinuousMode;
+                    rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.ContinuousModeFull;
                     rcPropertyCollection.Bandwidth5G = parameters.SignalBandwidth5G;
                     rcPropertyCollection.SubTechnology = 0; //PDC_1_0_0
                     rcPropertyCollection.SubframSymbolConfigaration = 0; //SUBFRAM_SYMBOL_CONFIG_1DL_3UL_10MIXED_CYCLE_ZERO_OFFSET
@@ -329,7 +327,7 @@ namespace BriveDor
                 }
 
                 aproPropertyCollection.RxTxIndicator = RecommendedRadioAllocation.RxTxIndicatorType.Rx;
-                aproPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Primary;
+                aproPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Main;
                 aproPropertyCollection.ReasonType = RecommendedRadioAllocation.ReasonType.FtmRrc;
                 aproPropertyCollection.ResourceType = RecommendedRadioAllocation.ResourceType.RxPath;
                 RecommendedRadioAllocationPrimaryRxProperties = aproPropertyCollection;
@@ -413,7 +411,7 @@ namespace BriveDor
                 rcPropertyCollection.RxCarrierIndex = RecommendedRadioAllocationPrimaryRxProperties.CarrierIndex;
                 rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationPrimaryRxProperties.RfmDevice;
                 rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationPrimaryRxProperties.SignalPath;
-                if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                 {
                     rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationPrimaryRxProperties.AntennaPath;
                 }
@@ -425,7 +423,7 @@ namespace BriveDor
                 {
                     rcPropertyCollection.DiversityRfmDevice = RecommendedRadioAllocationDiversityRxProperties.RfmDevice;
                     rcPropertyCollection.DiversitySignalPath = RecommendedRadioAllocationDiversityRxProperties.SignalPath;
-                    if (parameters.DiversityAntennaPath == RfAntennaPath.Undefined)
+                    if (parameters.DiversityAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                     {
                         rcPropertyCollection.DiversityAntennaPath = RecommendedRadioAllocationDiversityRxProperties.AntennaPath;
                     }
@@ -443,7 +441,7 @@ namespace BriveDor
                 {
                     rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationHORxD1RxProperties.RfmDevice;
                     rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationHORxD1RxProperties.SignalPath;
-                    if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                    if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                     {
                         rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationHORxD1RxProperties.AntennaPath;
                     }
@@ -461,7 +459,7 @@ namespace BriveDor
                 {
                     rcPropertyCollection.PrimaryRfmDevice = RecommendedRadioAllocationHORxD2RxProperties.RfmDevice;
                     rcPropertyCollection.PrimarySignalPath = RecommendedRadioAllocationHORxD2RxProperties.SignalPath;
-                    if (parameters.PrimaryAntennaPath == RfAntennaPath.Undefined)
+                    if (parameters.PrimaryAntennaPath == FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse)
                     {
                         rcPropertyCollection.PrimaryAntennaPath = RecommendedRadioAllocationHORxD2RxProperties.AntennaPath;
                     }
@@ -477,16 +475,16 @@ namespace BriveDor
                 
                 rcPropertyCollection.Band = parameters.RfBand;
                 rcPropertyCollection.Channel = (uint)parameters.RxChannel;
-                if (parameters.SignalType == SignalType.LTE_TDD || parameters.SignalType == SignalType.TDSCDMA_Dual || parameters.SignalType == SignalType.TD_SCDMA || parameters.SignalType == SignalType.GSM)
+                if (parameters.SignalType == SignalType.LTE_TDD || parameters.SignalType == SignalType.TD_SCDMA || parameters.SignalType == SignalType.TD_SCDMA || parameters.SignalType == SignalType.GSM)
 
                 {
-                    rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.EnableContinuousMode;
+                    rcPropertyCollection.ContinuousMode = FtmRfTestCommand.ContinuousModeType.ContinuousModeFull;
                 }
                 if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
                 {
                     rcPropertyCollection.Bandwidth = parameters.SignalBandwidth;
                 }
-                if (parameters.SignalType == SignalType.NR5G_FR1 || parameters.SignalType == SignalType.NR5G_FR2)
+                if (parameters.SignalType == SignalType.Nr5g_A || parameters.SignalType == SignalType.Nr5g_B)
                 {
                     rcPropertyCollection.Bandwidth5G = parameters.SignalBandwidth5G;
                 }
@@ -542,7 +540,7 @@ namespace BriveDor
 
             rxmPropertyCollection.RxCarrierIndex = 0;
 
-            if (parameters.DutReceiverPath == RecommendedRadioAllocation.RfChainType.Primary)
+            if (parameters.DutReceiverPath == RecommendedRadioAllocation.RfChainType.Main)
             {
                 rxmPropertyCollection.RfmDevice = RecommendedRadioAllocationPrimaryRxProperties.RfmDevice;
                 rxmPropertyCollection.SignalPath = RecommendedRadioAllocationPrimaryRxProperties.SignalPath;

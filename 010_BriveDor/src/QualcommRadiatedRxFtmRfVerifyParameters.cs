@@ -38,7 +38,7 @@ namespace BriveDor
             // signal types NR5G_RxFrequency keeps its default value of 0. Both constructors call
             // this method after the base constructor has run, so on the serialization path it uses
             // the Signal, Band and Channel values restored by the base class.
-            if (Signal == SignalType.NR5G || Signal == SignalType.NR5G_TW)
+            if (Signal == SignalType.Nr5g_A || Signal == SignalType.Nr5g_B)
             {
                 string errorMsg = string.Empty;
                 // The downlink frequency comes from the channel number for this signal and band,
@@ -104,7 +104,7 @@ namespace BriveDor
         public double FreqOffset { get; set; }
 
         // DUT receiver path to use for this test
-        [TestParameter(Name = "DUT_RECEIVER_PATH", Units = "", DefaultValue = "PrimaryRxTx", SiteParameter = false, Configurable = true, RequiredInDataContainer = true, Description = "DUT receiver path to use for this test.")]
+        [TestParameter(Name = "DUT_RECEIVER_PATH", Units = "", DefaultValue = "Main", SiteParameter = false, Configurable = true, RequiredInDataContainer = true, Description = "DUT receiver path to use for this test.")]
         public QualcommCommands.RecommendedRadioAllocation.RfChainType DutReceiverPath { get; set; }
 
         /// <summary>
@@ -281,12 +281,12 @@ namespace BriveDor
 
             // The LTE and NR5G bandwidth settings are mutually exclusive. Only the one that
             // matches the signal type is shown, so the other cannot be edited by mistake.
-            if (SignalType == SignalType.LTE_FDD || SignalType == SignalType.LTE_TW)
+            if (SignalType == SignalType.LTE_FDD || SignalType == SignalType.LTE_TDD)
             {
                 EnableParameter(Parameters.GetPropertyName(() => this.SignalBandwidth));
                 DisableParameter(Parameters.GetPropertyName(() => this.SignalBandwidth5G));
             }
-            else if (SignalType == SignalType.NR5G || SignalType == SignalType.NR5G_TW)
+            else if (SignalType == SignalType.Nr5g_A || SignalType == SignalType.Nr5g_B)
             {
                 EnableParameter(Parameters.GetPropertyName(() => this.SignalBandwidth5G));
                 DisableParameter(Parameters.GetPropertyName(() => this.SignalBandwidth));
@@ -468,22 +468,22 @@ namespace BriveDor
                 // The primary path maps to "C0" when the antenna follows the RRA command response.
                 // Otherwise it becomes "PRXtoC" followed by the numeric value of the antenna path
                 // enum; for example, a value of 2 gives "PRXtoC2".
-                if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.PrimaryRxTx)
+                if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.Main)
                 {
                     return this.PrimaryAntennaPath == QualcommCommands.FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse ? "C0" : string.Format("PRXtoC{0}", (int)(this.PrimaryAntennaPath));
                 }
-                else if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.DiversityRx)
+                else if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.Diversity)
                 {
                     // The diversity path follows the same rule with "C1" and "DRXtoC", using
                     // DiversityAntennaPath instead of PrimaryAntennaPath.
                     return this.DiversityAntennaPath == QualcommCommands.FtmRfTestCommand.AntennaPathType.Use_RRA_CommandResponse ? "C1" : string.Format("DRXtoC{0}", (int)(this.DiversityAntennaPath));
                 }
-                else if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.PrimaryRx)
+                else if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.ChainIndex2)
                 {
                     // This path and the C3 path below ignore the antenna path overrides entirely.
                     return "C2";
                 }
-                else if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.DiversityRxC3)
+                else if (this.DutReceiverPath == QualcommCommands.RecommendedRadioAllocation.RfChainType.ChainIndex3)
                 {
                     return "C3";
                 }

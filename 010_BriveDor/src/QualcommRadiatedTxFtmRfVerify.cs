@@ -5,7 +5,7 @@ using Pritatro.NexTestEquipment.TestSet;
 using ZendaZa;
 using MeasureProcessing;
 using QualcommCommands;
-using QualcommCommands.FtmRfTestCommand;
+using static QualcommCommands.FtmRfTestCommand;
 
 
 namespace BriveDor
@@ -54,7 +54,7 @@ namespace BriveDor
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, errMsg,
                        TraceEventType.Critical);
             }
-            if (parameters.Signal == SignalType.Waveform5G || parameters.Signal == SignalType.Waveform5GMixedMode)
+            if (parameters.Signal == SignalType.Nr5g_A || parameters.Signal == SignalType.Nr5g_B)
             {
                 PowerMeter.PowerMeterSetFrequency(parameters.NR5G_txFrequency);
             }
@@ -106,7 +106,7 @@ namespace BriveDor
 
             // Let's find a RF path which can work for the given RF scenario to test with.
 
-            if (parameters.Signal == SignalType.Waveform5G || parameters.Signal == SignalType.Waveform5GMixedMode)
+            if (parameters.Signal == SignalType.Nr5g_A || parameters.Signal == SignalType.Nr5g_B)
             {
                 //New method added: Need to get the path when DUT is not booting up
                 testapplication.Testapplication.Logger.LogMessage(logEquipName, "EnableModule", "Getting RF path info to use such as RF device, signal path and antenna path to use; this is based on given RF scenario to test (signal type, band, channel, etc.).", TraceEventType.Information);
@@ -116,11 +116,11 @@ namespace BriveDor
                 RecommendedRadioAllocationCmd.Properties.Clear();
 
                 radioAllocationPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
-                radioAllocationPropertyCollection.SubscriptionIndex = SubscriptionIdType.Subs0;
+                radioAllocationPropertyCollection.SubscriptionIndex = SubscriptionIdType.Sub0;
 
                 // The allocation request always uses Waveform5GMixedMode for both 5G signal types,
                 // while RadioConfig below is sent as Waveform5G.
-                radioAllocationPropertyCollection.Signal = ZendaZa.SignalType.Waveform5GMixedMode;
+                radioAllocationPropertyCollection.Signal = ZendaZa.SignalType.Nr5g_B;
                 radioAllocationPropertyCollection.CarrierIndex = 0;
                 radioAllocationPropertyCollection.Band = parameters.RfBand;
                 // The Rx entry is added first and the Tx entry second; the Rx entry is kept so
@@ -130,16 +130,16 @@ namespace BriveDor
                 radioAllocationPropertyCollection.SubCarrierSpacing = parameters.SignalSubCarrierSpace;
 
                 radioAllocationPropertyCollection.RxTxIndicator = RecommendedRadioAllocation.RxTxIndicatorType.RecommendedAllocation;
-                radioAllocationPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Primary;
+                radioAllocationPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Main;
                 radioAllocationPropertyCollection.ReasonType = RecommendedRadioAllocation.ReasonType.InitialAllocation;
                 radioAllocationPropertyCollection.ResourceType = RecommendedRadioAllocation.ResourceType.RxResource;
 
                 RecommendedRadioAllocationRxProperties = radioAllocationPropertyCollection;
 
                 radioAllocationPropertyCollection = RecommendedRadioAllocationCmd.AddPropertyCollection();
-                radioAllocationPropertyCollection.SubscriptionIndex = SubscriptionIdType.Subs0;
+                radioAllocationPropertyCollection.SubscriptionIndex = SubscriptionIdType.Sub0;
 
-                radioAllocationPropertyCollection.Signal = ZendaZa.SignalType.Waveform5GMixedMode;
+                radioAllocationPropertyCollection.Signal = ZendaZa.SignalType.Nr5g_B;
                 radioAllocationPropertyCollection.CarrierIndex = 0;
                 radioAllocationPropertyCollection.Band = parameters.RfBand;
                 radioAllocationPropertyCollection.Channel = Convert.ToUInt32(parameters.TxChannel);
@@ -148,7 +148,7 @@ namespace BriveDor
                 radioAllocationPropertyCollection.SubCarrierSpacing = parameters.SignalSubCarrierSpace;
 
                 radioAllocationPropertyCollection.RxTxIndicator = RecommendedRadioAllocation.RxTxIndicatorType.Tx;
-                radioAllocationPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Primary;
+                radioAllocationPropertyCollection.ChainIndex = RecommendedRadioAllocation.RfChainType.Main;
                 radioAllocationPropertyCollection.ReasonType = RecommendedRadioAllocation.ReasonType.InitialAllocation;
                 // The Tx entry also asks for RxResource; only RxTxIndicator differs from the Rx
                 // entry.
@@ -167,8 +167,8 @@ namespace BriveDor
                 RadioConfig.PropertyCollection rcPropertyCollection = null;
 
                 RadioConfigCmd.Properties.Clear();
-                RadioConfigCmd.Technology = SignalType.Waveform5G;
-                RadioConfigCmd.SubscriptionId = SubscriptionIdType.Subs0;
+                RadioConfigCmd.Technology = SignalType.Nr5g_A;
+                RadioConfigCmd.SubscriptionId = SubscriptionIdType.Sub0;
 
 
                 rcPropertyCollection = RadioConfigCmd.AddPropertyCollection();
@@ -267,39 +267,39 @@ namespace BriveDor
             RecommendedRadioAllocationCmd.Properties.Clear();
 
             rapc = RecommendedRadioAllocationCmd.AddPropertyCollection();
-            rapc.SubscriptionIndex = SubscriptionIdType.Subs0;
+            rapc.SubscriptionIndex = SubscriptionIdType.Sub0;
 
             rapc.Signal = parameters.SignalType;
             rapc.CarrierIndex = 0;
             rapc.Band = parameters.RfBand;
             rapc.Channel = Convert.ToUInt32(parameters.RxChannel);
             // Bandwidth is only added to the allocation request for LTE signals.
-            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
             {
                 rapc.Bandwidth = parameters.SignalBandwidth; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
 
             rapc.RxTxIndicator = RecommendedRadioAllocation.RxTxIndicatorType.RecommendedAllocation;
-            rapc.ChainIndex = RecommendedRadioAllocation.RfChainType.Primary;
+            rapc.ChainIndex = RecommendedRadioAllocation.RfChainType.Main;
             rapc.ReasonType = RecommendedRadioAllocation.ReasonType.InitialAllocation;
             rapc.ResourceType = RecommendedRadioAllocation.ResourceType.RxResource;
 
             RecommendedRadioAllocationRxProperties = rapc;
 
             rapc = RecommendedRadioAllocationCmd.AddPropertyCollection();
-            rapc.SubscriptionIndex = SubscriptionIdType.Subs0;
+            rapc.SubscriptionIndex = SubscriptionIdType.Sub0;
 
             rapc.Signal = parameters.SignalType;
             rapc.CarrierIndex = 0;
             rapc.Band = parameters.RfBand;
             rapc.Channel = Convert.ToUInt32(parameters.TxChannel);
-            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
             {
                 rapc.Bandwidth = parameters.SignalBandwidth; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
 
             rapc.RxTxIndicator = RecommendedRadioAllocation.RxTxIndicatorType.Tx;
-            rapc.ChainIndex = RecommendedRadioAllocation.RfChainType.Primary;
+            rapc.ChainIndex = RecommendedRadioAllocation.RfChainType.Main;
             rapc.ReasonType = RecommendedRadioAllocation.ReasonType.InitialAllocation;
             rapc.ResourceType = RecommendedRadioAllocation.ResourceType.RxResource;
 
@@ -315,7 +315,7 @@ namespace BriveDor
 
             RadioConfigCmd.Properties.Clear();
             RadioConfigCmd.Technology = parameters.Signal;
-            RadioConfigCmd.SubscriptionId = SubscriptionIdType.Subs0;
+            RadioConfigCmd.SubscriptionId = SubscriptionIdType.Sub0;
 
 
             rcpc = RadioConfigCmd.AddPropertyCollection();
@@ -335,17 +335,17 @@ namespace BriveDor
             // Continuous mode is only set for WCDMA, C2K, DO and GSM; other technologies leave it
             // at its default.
             if (parameters.SignalType == SignalType.WCDMA
-                || parameters.SignalType == SignalType.CDMA2000 || parameters.SignalType == SignalType.DO
+                || parameters.SignalType == SignalType.CDMA2000 || parameters.SignalType == SignalType.EVDO_REV0
                 || parameters.SignalType == SignalType.GSM)
             {
                 rcpc.ContinuousMode = ContinuousModeType.ContinuousModeFull; // Set continuous rx mode by default for WCDMA, C2K, DO and GSM
             }
 
-            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
             {
                 // The LTE RadioConfig always uses 10 MHz, independent of the SignalBandwidth sent
                 // in the allocation request.
-                rcpc.Bandwidth = LteBandwidthType.LteBandwidth10MHz; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
+                rcpc.Bandwidth = LteBandwidthType._10MHz; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
 
             if (parameters.FTM_RF_VERIFICATION_VERSION.Length != 0)
@@ -368,15 +368,15 @@ namespace BriveDor
             rcpc.Band = parameters.RfBand;
             rcpc.Channel = Convert.ToUInt32(parameters.TxChannel);
             if (parameters.SignalType == SignalType.WCDMA
-                || parameters.SignalType == SignalType.CDMA2000 || parameters.SignalType == SignalType.DO
+                || parameters.SignalType == SignalType.CDMA2000 || parameters.SignalType == SignalType.EVDO_REV0
                 || parameters.SignalType == SignalType.GSM)
             {
                 rcpc.ContinuousMode = ContinuousModeType.ContinuousModeFull; // Set continuous rx mode by default for WCDMA, C2K, DO and GSM
             }
 
-            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTEMixedMode)
+            if (parameters.Signal == SignalType.LTE_FDD || parameters.Signal == SignalType.LTE_TDD)
             {
-                rcpc.Bandwidth = LteBandwidthType.LteBandwidth10MHz; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
+                rcpc.Bandwidth = LteBandwidthType._10MHz; // Note: Some Qcom platforms don't accept this parameter for GSM specifically. 
             }
 
             if (parameters.FTM_RF_VERIFICATION_VERSION.Length != 0)
@@ -395,7 +395,7 @@ namespace BriveDor
             // is how the module is disabled.
             RadioConfigCmd.Properties.Clear();
             RadioConfigCmd.Technology = parameters.Signal;
-            RadioConfigCmd.SubscriptionId = SubscriptionIdType.Subs0;
+            RadioConfigCmd.SubscriptionId = SubscriptionIdType.Sub0;
 
             RadioConfigCmd.Execute(devicePortNumber, deviceInterfaceType);
         }
@@ -427,7 +427,7 @@ namespace BriveDor
             // is Waveform5G.
             TxControlCmd.Technology = RadioConfigCmd.Technology;
 
-            if (TxControlCmd.Technology == SignalType.Waveform5G || TxControlCmd.Technology == SignalType.Waveform5GMixedMode)
+            if (TxControlCmd.Technology == SignalType.Nr5g_A || TxControlCmd.Technology == SignalType.Nr5g_B)
             {
                 // Here we are assuming RF configuration active TX has already been configured in EnableModule(), Thus find TX carrier index is 1 and set it to TxControl
                 TxControlCmd.SubscriptionId = RadioConfigCmd.SubscriptionId;
@@ -459,7 +459,7 @@ namespace BriveDor
                 txPropertyCollection.TxCarrierIndex = RadioConfigCmd.Properties[1].TxCarrierIndex.Value;
                 txPropertyCollection.RfmDevice = RecommendedRadioAllocationTxProperties.RfmDevice;
                 txPropertyCollection.TxPower = txPowerLevel;
-                if (parameters.SignalType == SignalType.LTE_FDD || parameters.SignalType == SignalType.LTEMixedMode)
+                if (parameters.SignalType == SignalType.LTE_FDD || parameters.SignalType == SignalType.LTE_TDD)
                 {
                     txPropertyCollection.LteTxWaveform = parameters.LteSignalWaveform;
                     txPropertyCollection.LteStartResourceBlock = parameters.ActiveResourceBlockStartIndex;

@@ -265,7 +265,7 @@ namespace BriveDor
         protected override void CustomInitialize()
         {
             // Derived Tx frequency for 5G signals
-            if (SignalType == SignalType.NR5G || SignalType == SignalType.NR5G_FR2)
+            if (SignalType == SignalType.Nr5g_A || SignalType == SignalType.Nr5g_B)
             {
                 string exceptionString = string.Empty;
                 double TxFrequency = Conversion.ChannelToFrequency(SignalType.ToString(), RfBand.ToString(), TxChannel, RfDirection.Uplink, out exceptionString);
@@ -320,7 +320,7 @@ namespace BriveDor
             // exclusive, and the two checks after them are independent of each other and of the
             // branches.
             if (SignalType == SignalType.LTE_FDD || 
-                SignalType == SignalType.LTE_2 )
+                SignalType == SignalType.LTE_TDD )
             {
                 this.EnableParameter(Parameters.GetPropertyName(() => ActiveResourceBlockStartIndex));
                 this.EnableParameter(Parameters.GetPropertyName(() => NumberOfActiveResourceBlocks));
@@ -331,8 +331,8 @@ namespace BriveDor
                 this.DisableParameter(Parameters.GetPropertyName(() => SignalSubCarrierSpace));
 
             }
-            else if (SignalType == SignalType.NR5G || 
-                     SignalType == SignalType.NR5G_FR2)
+            else if (SignalType == SignalType.Nr5g_A || 
+                     SignalType == SignalType.Nr5g_B)
             {
                 this.EnableParameter(Parameters.GetPropertyName(() => ActiveResourceBlockStartIndex));
                 this.EnableParameter(Parameters.GetPropertyName(() => NumberOfActiveResourceBlocks));
@@ -352,7 +352,7 @@ namespace BriveDor
             }
 
             if (SignalType == SignalType.LTE_FDD ||
-                SignalType == SignalType.LTE_2 ||
+                SignalType == SignalType.LTE_TDD ||
                 SignalType == SignalType.TD_SCDMA)
             {
                 this.EnableParameter(Parameters.GetPropertyName(() => SignalModulation));
@@ -363,7 +363,7 @@ namespace BriveDor
             }
 
             if (SignalType == SignalType.GSM ||
-                SignalType == SignalType.GSM_2)
+                SignalType == SignalType.EDGE)
             {
                 this.EnableParameter(Parameters.GetPropertyName(() => GsmSignalWaveform));
             }

@@ -276,7 +276,7 @@ namespace BriveDor
                 string data2 = data.Substring(data.LastIndexOf("-"));
                 testapplication.Testapplication.Logger.LogMessage(this.logEquipName, "Radiated RX Measure Signal", "main Read: " + data1 + ",div read:" + data2, TraceEventType.Information);
                 // Any antenna setting other than MAIN uses the diversity reading.
-                if(this.parameters.SamsungAntenna == SamsungRadiatedRx.AntennaPara.MAIN)
+                if(this.parameters.SamsungAntenna == SamsungRadiatedWCDMARxParameters.SamAntenna.DEFAULT)
                 {
                     received = data1;
                 }

@@ -225,7 +225,7 @@ namespace BriveDor
             Testapplication.Logger.LogMessage(logEquipName, "Samsung Wcdma Radiated RX", "Frequency being used is " + frequency + " (center freq of channel plus offset, " + parameters.FreqOffset + ")", TraceEventType.Information);
 
             // Apply Signal Type
-            RfSignalGenerator.IRfSignalGeneratorSetSignalType(ZendaZa.SignalType.Dsss.ToString());
+            RfSignalGenerator.IRfSignalGeneratorSetSignalType(ZendaZa.SignalType.WCDMA.ToString());
 
             // Apply RF corrections
             double factor = double.MinValue;

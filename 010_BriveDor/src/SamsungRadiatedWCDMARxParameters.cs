@@ -197,6 +197,14 @@ namespace BriveDor
             /// </summary>
             SimultaneousVoiceForCall = 99
         }
+
+        /// <summary>
+        /// The values of SamsungAntenna (SAMSUNG_LTE_ANTENNA): 0, the main antenna, is the default.
+        /// </summary>
+        public static class SamAntenna
+        {
+            public const int DEFAULT = 0;
+        }
         #endregion
     }
 }

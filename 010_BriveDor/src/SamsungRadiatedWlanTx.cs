@@ -25,7 +25,7 @@ namespace BriveDor
         protected testcommandsharp.DataTransport dutDataTransport;
         protected SatViaUsbNetDataTransport dutUsbDataTransport;
 
-        private WlanSignalQualityResults Results;
+        private ZendaZa_WCDMA.WlanSignalQualityResults Results;
 
         #endregion
 
@@ -72,13 +72,13 @@ namespace BriveDor
             // Only bands whose enum name contains "WLAN_80211" are accepted.
             if (!parameters.WlanBand.ToString().Contains("WLAN_80211"))
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.InvalidParameterValue, parameters.WlanBand + " is an invalid band for WLAN testing", TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, parameters.WlanBand + " is an invalid band for WLAN testing", TraceEventType.Error);
             }
             // Any non-empty retMsg is treated as a conversion failure, whatever value freq holds.
             double freq = Conversion.ChannelToFrequency(ZendaZa.SignalType.WLAN.ToString(), parameters.WlanBand.ToString(), parameters.WlanChannel, ZendaZa.RfDirection.Uplink, out retMsg);
             if (string.IsNullOrEmpty(retMsg) == false)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.InvalidParameterValue, retMsg, TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue, retMsg, TraceEventType.Error);
             }
             PowerMeter.PowerMeterSetFrequency(freq);
             // The meter range is set from the power high limit, so it expects the largest passing
@@ -126,7 +126,7 @@ namespace BriveDor
             // An unstable result fails the test even though a final value was produced.
             if (measureProcess.ReadingsUnstable)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.PowerMeasurementIsUnstable,
+                throw new TestApplicationException(TestAppErrorCode.PowerMeasurementIsUnstable,
                     "Power measurement is unstable", TraceEventType.Error);
             }
 
@@ -173,7 +173,7 @@ namespace BriveDor
 
                 if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
                 {
-                    throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to enable WIFI module", TraceEventType.Error);
+                    throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to enable WIFI module", TraceEventType.Error);
                 }
                 Testapplication.Logger.LogMessage(logEquipName, "Load WLAN Firmware.", "WLAN Firmware Loaded", TraceEventType.Information);
 
@@ -211,7 +211,7 @@ namespace BriveDor
             }
             if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to set to WIFI mode", TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to set to WIFI mode", TraceEventType.Error);
             }
             Testapplication.Logger.LogMessage(logEquipName, "Set to WLAN Mode.", "Set to WLAN Mode.", TraceEventType.Information);
 
@@ -246,7 +246,7 @@ namespace BriveDor
             }
             if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to exit WIFI mode", TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to exit WIFI mode", TraceEventType.Error);
             }
             Testapplication.Logger.LogMessage(logEquipName, "Exit WLAN Mode.", "Exit WLAN Mode.", TraceEventType.Information);
 
@@ -290,7 +290,7 @@ namespace BriveDor
 
                 if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
                 {
-                    throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to Unload WIFI module", TraceEventType.Error);
+                    throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to Unload WIFI module", TraceEventType.Error);
                 }
                 Testapplication.Logger.LogMessage(logEquipName, "UnLoad WLAN Firmware.", "WLAN Firmware UnLoaded", TraceEventType.Information);
             }
@@ -331,7 +331,7 @@ namespace BriveDor
             }
             if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to Stop WIFI Tx", TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to Stop WIFI Tx", TraceEventType.Error);
             }
             Testapplication.Logger.LogMessage(logEquipName, "Stop WLAN Tx.", "Stop WLAN Tx.", TraceEventType.Information);
 
@@ -378,7 +378,7 @@ namespace BriveDor
             }
             if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
             {
-                throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to start WLAN TX", TraceEventType.Error);
+                throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to start WLAN TX", TraceEventType.Error);
             }
             Testapplication.Logger.LogMessage(logEquipName, "Start WLAN Tx.", string.Format("Start WLAN CH{0} Tx ON Success", (uint)parameters.WlanChannel), TraceEventType.Information);
 
@@ -418,7 +418,7 @@ namespace BriveDor
                 }
                 if (string.IsNullOrEmpty(response) || response.Contains("OK") == false)
                 {
-                    throw new TestApplicationException(Global.TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to enable FM module", TraceEventType.Error);
+                    throw new TestApplicationException(TestAppErrorCode.TestCommandResponseDoesNotMatchExpectedResponse, "Error to enable FM module", TraceEventType.Error);
                 }
 
                 Testapplication.Logger.LogMessage(logEquipName, "Stop Wlan Tx", "WLAN Signal Stopped successfully.", TraceEventType.Information);

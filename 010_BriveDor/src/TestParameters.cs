@@ -1723,7 +1723,7 @@ namespace BriveDor
             if (!string.IsNullOrEmpty(testsToExportList))
             {
                 Process exportProcess = new Process();
-                exportProcess.StartInfo.FileName = "TestUserInterface.exe";
+                exportProcess.StartInfo.FileName = BriveDor.ExecuteShell.ResolveProgram("TestUserInterface.exe");
                 exportProcess.StartInfo.Arguments = "\"" + (testConfigurationFilePath ?? string.Empty).Replace("\"", "\\\"") + "\"" + " " + "\"" + testsToExportList.Replace("\"", "\\\"") + "\"";
                 exportProcess.StartInfo.UseShellExecute = false;
                 exportProcess.StartInfo.CreateNoWindow = true;

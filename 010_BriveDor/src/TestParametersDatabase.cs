@@ -1390,7 +1390,7 @@ namespace BriveDor
 			if (!String.IsNullOrEmpty(fileName))
 			{
 				Process process = new Process();
-				process.StartInfo.FileName = "shell.exe";
+				process.StartInfo.FileName = BriveDor.ExecuteShell.ResolveProgram("shell.exe");
 				process.StartInfo.Arguments = "/configOnly:1 /dataFileName:" + fileName;
 
 				// Returns true once the separate process has started, not once the database is

@@ -878,7 +878,7 @@ namespace BriveDor
         {
             // Only these two signal types count as CDMA here. Other multimode types whose names
             // mention CDMA, such as MultimodeCdmaEvdo or MultimodeLteCdma, return false.
-            if (signalType == SignalType.CDMA || signalType == SignalType.MultimodeJcdmaGsmEdge)
+            if (signalType == SignalType.CDMA2000 || signalType == SignalType.MultimodeJcdmaGsmEdge)
             {
                 return true;
             }

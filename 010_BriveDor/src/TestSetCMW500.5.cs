@@ -629,11 +629,11 @@ namespace BriveDor {
             string bandAsString = string.Empty;
 
             switch (band) {
-                case RfBand.BC:
+                case RfBand.CELLULAR_BC0:
                     bandAsString = "USC";
                     break;
 
-                case RfBand.JNAPC:
+                case RfBand.CELLULAR_BC2:
                     bandAsString = "NAPC";
                     break;
 
@@ -653,27 +653,27 @@ namespace BriveDor {
                     bandAsString = "N45T";
                     break;
 
-                case RfBand.OB1:
+                case RfBand.WCDMA_BC1:
                     bandAsString = "OB1";
                     break;
 
-                case RfBand.OB2:
+                case RfBand.WCDMA_BC2:
                     bandAsString = "OB2";
                     break;
 
-                case RfBand.OB3:
+                case RfBand.WCDMA_BC3:
                     bandAsString = "OB3";
                     break;
 
-                case RfBand.OB4:
+                case RfBand.WCDMA_BC4:
                     bandAsString = "OB4";
                     break;
 
-                case RfBand.OB5:
+                case RfBand.WCDMA_BC5:
                     bandAsString = "OB5";
                     break;
 
-                case RfBand.OB8:
+                case RfBand.WCDMA_BC8:
                     bandAsString = "OB8";
                     break;
 
@@ -706,10 +706,10 @@ namespace BriveDor {
                     break;
 
                 default:
-                    // Any band whose name contains BAND_ maps to OB plus the rest of the name, for
-                    // example BAND_7 to OB7. Any other band that is not listed throws.
-                    if (band.ToString().Contains("BAND_")) {
-                        bandAsString = "OB" + band.ToString().Replace("BAND_", "");
+                    // Any LTE band maps to OB plus its number, for example LTE_BC7 to OB7. Any
+                    // other band that is not listed throws.
+                    if (band.ToString().Contains("LTE_BC")) {
+                        bandAsString = "OB" + band.ToString().Replace("LTE_BC", "");
                     }
                     else {
                         throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, String.Format("RF band '{0}' is not a supported band in {1} method.", band, "ToCommandString"), TraceEventType.Critical);

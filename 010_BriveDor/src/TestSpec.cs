@@ -142,6 +142,11 @@ namespace BriveDor
 
         public string Units { get; set; }
 
+        /// <summary>
+        /// The measurements the spec is for; the Samsung radiated steps' object initializers name it.
+        /// </summary>
+        public List<string> Measurements { get; } = new List<string>();
+
         internal Dictionary<string, TestSpecLimits> Limits = new Dictionary<string, TestSpecLimits>(25);
 
         #endregion

@@ -293,7 +293,7 @@ namespace BriveDor
                                     // The parent folder is cut from the full path so nested
                                     // unpacked locations get their directories created before the
                                     // write.
-                                    unZippedFilePathSub = unZippedFilePathSub.Substring(0, unZippedFilePathSub.LastIndexOf('\\'));
+                                    unZippedFilePathSub = unZippedFilePathSub.Substring(0, unZippedFilePathSub.LastIndexOf(Path.DirectorySeparatorChar));
                                     Directory.CreateDirectory(unZippedFilePathSub);
 
                                     // Deleted first for the same reason as the manifest: OpenWrite

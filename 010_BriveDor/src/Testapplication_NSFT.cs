@@ -263,14 +263,14 @@ namespace BriveDor
                 Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, "File Handling", $"Source File Created From QC tool: {"c:\\prod\\temp\\Qualcomm\\Cal\\CalDB_NET.xml"}", TraceEventType.Information);
                 Logger.LogMessage(EQUIP_NAME_FOR_LOGGING, "", $"Copy generated xml loss file from {"c:\\prod\\temp\\Qualcomm\\Cal\\CalDB_NET.xml"} to {parameters.FinalGeneratedPathlossFileLocation}", TraceEventType.Information);
                 
-                if (!FileCopy("c:\\prod\\temp\\Qualcomm\\Cal\\CalDB_NET.xml", parameters.FinalGeneratedPathlossFileLocation, out resultStr))
+                if (!FileCopy(FixedPath.Local("c:\\prod\\temp\\Qualcomm\\Cal\\CalDB_NET.xml"), parameters.FinalGeneratedPathlossFileLocation, out resultStr))
                 {
                     throw new TestApplicationException(TestAppErrorCode.ErrorCopyingFiles, resultStr, TraceEventType.Error);
                 }
 
                 // The intermediate file is deleted only after a successful copy. If the write or
                 // copy fails, the file is left in place.
-                File.Delete("c:\\prod\\temp\\Qualcomm\\Cal\\CalDB_NET.xml");
+                File.Delete(FixedPath.Local("c:\\prod\\temp\\Qualcomm\\Cal\\CalDB_NET.xml"));
             }
             catch (Exception ex)
             {
@@ -297,7 +297,7 @@ namespace BriveDor
             string resultStr = string.Empty;
 
             // Example: prefix "A1" gives c:\prod\temp\Qualcomm\Cal\A1_CalDB_NET.xml.
-            string filenameCalDbNet = $"c:\\prod\\temp\\Qualcomm\\Cal\\{parameters.CalFilePrefix}_CalDB_NET.xml";
+            string filenameCalDbNet = FixedPath.Local($"c:\\prod\\temp\\Qualcomm\\Cal\\{parameters.CalFilePrefix}_CalDB_NET.xml");
 
             Logger.LogHeader(TestParameters.pCDM, EQUIP_NAME_FOR_LOGGING, parameters.TestName);
 

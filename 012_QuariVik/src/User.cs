@@ -20,12 +20,12 @@ namespace QuariVik
 
         public Login ShowLogin(string title, string prompt, string userNameLabel, string passwordLabel, string okLabel, string cancelLabel)
         {
-            return LoginForm.ShowLogin(title, prompt, userNameLabel, passwordLabel, okLabel, cancelLabel);
+            return OnWindowThread(() => LoginForm.ShowLogin(title, prompt, userNameLabel, passwordLabel, okLabel, cancelLabel));
         }
 
         public KeyValuePair<Login, bool> ShowLoginChoice(string title, string prompt, string userNameLabel, string passwordLabel, string defaultChoiceLabel, string alternateChoiceLabel, string cancelLabel)
         {
-            return LoginChoiceForm.ShowLogin(title, prompt, userNameLabel, passwordLabel, defaultChoiceLabel, alternateChoiceLabel, cancelLabel);
+            return OnWindowThread(() => LoginChoiceForm.ShowLogin(title, prompt, userNameLabel, passwordLabel, defaultChoiceLabel, alternateChoiceLabel, cancelLabel));
         }
 
         public List<string> ShowChoices(List<string> choices)
@@ -130,9 +130,21 @@ namespace QuariVik
             }
         }
 
+        /// <summary>
+        /// Shows a dialog on the thread of the first open window (the main window) when called
+        /// from another thread: Mono's X11 driver crashes when two threads draw at once.
+        /// </summary>
+        private static T OnWindowThread<T>(Func<T> show)
+        {
+            Form window = Application.OpenForms.Count > 0 ? Application.OpenForms[0] : null;
+            if (window == null || !window.IsHandleCreated || window.IsDisposed || !window.InvokeRequired)
+                return show();
+            return (T)window.Invoke(show);
+        }
+
         private static ZendaZa.DialogResult Show(string prompt, string title, MessageBoxButtons buttons)
         {
-            switch (MessageBox.Show(prompt, title, buttons))
+            switch (OnWindowThread(() => MessageBox.Show(prompt, title, buttons)))
             {
                 case WinFormsResult.OK: return ZendaZa.DialogResult.OK;
                 case WinFormsResult.Yes: return ZendaZa.DialogResult.Yes;

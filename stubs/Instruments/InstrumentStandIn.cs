@@ -259,6 +259,9 @@ namespace InstrumentStandIn
                 case "*CLS":
                     errors.Clear();
                     return;
+                case "TRIG:GPRF:GEN:ARB:SEGM:MAN:EXEC":   // the ARB goes on to the segment set as next
+                    state["SOUR:GPRF:GEN:ARB:SEGM:CURR"] = state.ContainsKey("SOUR:GPRF:GEN:ARB:SEGM:NEXT") ? state["SOUR:GPRF:GEN:ARB:SEGM:NEXT"] : "0";
+                    return;
             }
             // MIN, MAX and DEF become the instrument's number for that setting, when the file has one.
             string limit = settings.Get(name, header + " " + parameters);

@@ -228,6 +228,9 @@ namespace PhoneStandIn
                 w.Write(rxLevel);
                 w.Write(rxLevel);
                 break;
+            default: // the FTM RF test commands of the radiated steps (PhoneRadiated.cs)
+                PhoneRadiated.Answer(phone, name, r, w);
+                break;
             }
             w.Flush();
             return new KeyValuePair<byte, string>(0, BitConverter.ToString(answer.ToArray()).Replace("-", string.Empty));

@@ -8,6 +8,7 @@
 //   0113 data to the modem port: an AT command (ASCII, ended by CR) is answered from the phone's
 //        at.<command> setting, else "OK"; the answer ends with CR LF;
 //   0114 power-up checkpoint: 01 once the phone is up (on and not suspended), else 00.
+// and the shell's settings command (put keeps a value, get prints it).
 // Any other opcode stays unanswered (status 1).
 using System;
 using System.Collections.Generic;
@@ -53,6 +54,22 @@ namespace PhoneStandIn
                 return Done(phone.On && !phone.Suspended ? "01" : "00");
             }
             return null;
+        }
+
+        /// <summary>The shell's settings command: put keeps a value, get prints it ("null" when never put).</summary>
+        public static string Settings(Phone phone, string[] args)
+        {
+            if (args.Length > 4 && args[1] == "put")
+            {
+                phone.Props["settings." + args[2] + "." + args[3]] = args[4];
+                return string.Empty;
+            }
+            if (args.Length > 3 && args[1] == "get")
+            {
+                string value = phone.Prop("settings." + args[2] + "." + args[3]);
+                return (value == string.Empty ? "null" : value) + "\n";
+            }
+            return string.Empty;
         }
 
         static KeyValuePair<byte, string> Done(string reply) { return new KeyValuePair<byte, string>(0, reply); }

@@ -70,9 +70,10 @@ namespace PhoneStandIn
                 foreach (string file in Files.Keys.Where(f => f.StartsWith(path)).ToList())
                     Files.Remove(file);
                 return string.Empty;
+            case "settings":
+                return PhonePorts.Settings(this, args);
             case "am":
             case "input":
-            case "settings":
             case "svc":
                 return string.Empty;
             case "pm":

@@ -31,9 +31,18 @@ namespace RALNOZA.QsprTestObjects.Parameters
 
     public class ParameterCollection : List<ParameterCls>
     {
+        /// <summary>
+        /// A parameter by its name; a name in words ("Tx Power Max Limit") also finds the .NET test's
+        /// parameter of those words (txPowerMaxLimit).
+        /// </summary>
         public ParameterCls GetParameter(string name)
         {
-            return Find(p => p.Name == name);
+            return Find(p => p.Name == name) ?? Find(p => Words(p.Name) == Words(name));
+        }
+
+        private static string Words(string name)
+        {
+            return name == null ? null : name.Replace(" ", "").ToLowerInvariant();
         }
 
         public bool HasParameter(string name)

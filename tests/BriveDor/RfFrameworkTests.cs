@@ -49,6 +49,27 @@ namespace Tests.BriveDor
         }
 
         [Fact]
+        public void AWrittenLossTableReadsBackWithItsFirstRow()
+        {
+            using (var loader = new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory))
+            {
+                loader.SetStatics();
+                string path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "losses-" + Guid.NewGuid() + ".txt");
+                var written = new RFCalTable();
+                written.StoreCalFactor("XT2201-1,LTE_BC4,Uplink,20175,-25.5");
+                written.StoreCalFactor("XT2201-1,LTE_BC4,Uplink,20300,-26");
+                written.WriteCalFile(path);
+
+                var read = new RFCalTable();
+                read.ReadCalFile(path);
+                string channels = string.Empty, losses = string.Empty;
+                read.GetCalFactor("XT2201-1", "LTE", "LTE_BC4", "Uplink", ref channels, ref losses);
+                Assert.Equal("20175,20300", channels);
+                Assert.Equal("25.5,26", losses);
+            }
+        }
+
+        [Fact]
         public void LimitsAndDefaultsComeFromTheModelFile()
         {
             using (var loader = new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory))

@@ -31,6 +31,8 @@ namespace Tests.Ports
             Port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
             Environment.SetEnvironmentVariable("ANDROID_ADB_SERVER_PORT", Port.ToString());
+            // The adb program reaches the stand-in there and, the address not being "localhost", never starts an adb server of its own.
+            Environment.SetEnvironmentVariable("ADB_SERVER_SOCKET", "tcp:127.0.0.1:" + Port);
             Start();
             new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory).SetStatics();
             Manager = ZendaZa.Moto.DeviceManager;

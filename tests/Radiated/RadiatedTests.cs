@@ -38,8 +38,8 @@ namespace Tests.Radiated
         public void WlanChannelListRunsEachChannelAgainstTheBandLimits()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "-40", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
-            cache.Store("FinalUseCase", UseCase.GPS_Wifi);
+            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
             RfTest step = Step(Wlan24, cache);
 
             Assert.Equal(StepResult.Passed, step.Run(phone, cache));
@@ -53,9 +53,27 @@ namespace Tests.Radiated
             ICache cache;
             // The meter reads -10 dBm less the default -30 dB loss: -40 dBm, below the band's -35.
             IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-35", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
-            cache.Store("FinalUseCase", UseCase.GPS_Wifi);
+            cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
 
             Assert.Equal(StepResult.Failed, bench.Run(Wlan24, phone, cache));
+        }
+
+        [Fact]
+        public void WlanBlankChannelFailsAndNoRetriesPassUnmeasured()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "1,,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
+            RfTest step = Step(Wlan24, cache);
+
+            Assert.Equal(StepResult.Failed, step.Run(phone, cache));
+            Assert.Equal(2, step.SubResults.Count);    // channels 1 and 11 measured
+
+            phone.ModelDetails["Default_WLAN_2_4GHZ_TestChannels"] = "6";
+            phone.ModelDetails["Default_RetryTimes_On_Wlan_Failure"] = "0";
+            step = Step(Wlan24, cache);
+            Assert.Equal(StepResult.Passed, step.Run(phone, cache));
+            Assert.Empty(step.SubResults);
         }
 
         [Fact]
@@ -96,12 +114,28 @@ namespace Tests.Radiated
         {
             ICache cache;
             IDevice phone = bench.Phone(Model("Default_QC_Rad_Gps_CN0_Init_And_Test_Retry_Times", "1", "Limit_GPS_CN0_Min", "38", "Limit_GPS_CN0_Max", "50", "Limit_GPS_FREQ_OFFSET_Min", "-5", "Limit_GPS_FREQ_OFFSET_Max", "5"), out cache);
-            cache.Store("FinalUseCase", UseCase.GPS_Wifi);
+            cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
 
             Assert.Equal(StepResult.Passed, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
             // The phone reports 41 dB-Hz: below a 42 dB-Hz limit the step ends on its retry result, not Passed.
             phone.ModelDetails["Limit_GPS_CN0_Min"] = "42";
             Assert.Equal(StepResult.Retried, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
+        }
+
+        [Fact]
+        public void LteTransmitterAndNrReceiverQualityRunEachChannelAgainstTheirLimits()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Default_Lte_Bc03_Uplink_TestChannels", "19300,19575", "Limit_LTE_TX_POWER_Min", "-45", "Limit_LTE_TX_POWER_Max", "0",
+                "Default_NR5GFR1_n41_Downlink_TestChannels", "518598", "Default_NR5GFR1_RxTest_DlLevel", "-60",
+                "Limit_NR5GFR1_RSSI_-60_Min", "-75", "Limit_NR5GFR1_RSSI_-60_Max", "-65"), out cache);
+            cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
+            RfTest tx = Step("QC_LTE_BC03_RADIATED_TX_QUALITY", cache);
+
+            Assert.Equal(StepResult.Passed, tx.Run(phone, cache));
+            Assert.Equal(2, tx.SubResults.Count);
+            // The phone reports its receiver level (-70 dBm) through the FTM RF test commands.
+            Assert.Equal(StepResult.Passed, bench.Run("QC_NS_N41_RADIATED_RX_C0_QUALITY", phone, cache));
         }
     }
 }

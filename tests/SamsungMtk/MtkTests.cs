@@ -8,7 +8,7 @@ namespace Tests.SamsungMtk
     /// MediaTek steps through 006's MtkMetaDriver on the META stand-in phone: connect in META mode
     /// over the phone's kernel port, then the calibration library on that connection.
     /// </summary>
-    [Collection("Phone stand-in")]
+    [Collection("Station")]
     public class MtkTests : IClassFixture<SamsungMtkFixture>
     {
         private readonly SamsungMtkFixture station;
@@ -25,7 +25,7 @@ namespace Tests.SamsungMtk
             Assert.True(Testapplication_NSFT.MtkMetaDrivers.m_bMetaConnected);
             Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
 
-            SoltaRa.AgilentV3500A meter = new SoltaRa.AgilentV3500A();
+            global::SoltaRa.AgilentV3500A meter = new global::SoltaRa.AgilentV3500A();
             IPowerMeterV3500 pm = meter;
             pm.PowerMeterSerialNumber = "1234567";
             Assert.True(pm.IsEquipmentAvailable());
@@ -37,6 +37,8 @@ namespace Tests.SamsungMtk
             }
             finally
             {
+                // The step left its cal factor on the meter (as a real meter keeps it until reset).
+                meter.SendString("*RST\n");
                 pm.ClosePM();
             }
         }

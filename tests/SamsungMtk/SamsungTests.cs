@@ -1,15 +1,15 @@
 using BriveDor;
-using testcommandsharp;
 using Xunit;
 using ZendaZa;
 
 namespace Tests.SamsungMtk
 {
     /// <summary>
-    /// Samsung radiated steps through the SMTM library (GarteRel.QuavilorRFLibrary) on the
-    /// SMTM_API stand-in: object create and init, then the LTE band 1 and WCDMA 2100 Tx tests.
+    /// Samsung radiated steps, by name as the recipe names them, through the SMTM library
+    /// (GarteRel.QuavilorRFLibrary) on the SMTM_API stand-in: the model's default package
+    /// unpacked, the phone connected, object create and init, then the LTE band 1 and WCDMA 2100 Tx tests.
     /// </summary>
-    [Collection("Phone stand-in")]
+    [Collection("Station")]
     public class SamsungTests : IClassFixture<SamsungMtkFixture>
     {
         private readonly SamsungMtkFixture station;
@@ -17,25 +17,26 @@ namespace Tests.SamsungMtk
         public SamsungTests(SamsungMtkFixture station)
         {
             this.station = station;
-            testcommandclass.MyManager.PortNumberToMonitor = station.Phone.PortNumber;
-            Testapplication_NSFT.ParamFilepath = station.ParamFolder;
         }
 
-        private StepResult Run(RfTest step)
+        private StepResult Run(string step)
         {
-            return step.Run(station.Phone, station.NewCache());
+            ICache cache = station.NewCache();
+            return new RfRecipeCreator().CreateStep(step, cache).Run(station.Phone, cache);
         }
 
         [Fact]
         public void RadiatedTxTestsPassOnTheStandInAndAnOutOfLimitPowerFails()
         {
-            Assert.Equal(StepResult.Passed, Run(new Sam_Rad_Rf_Object_Create()));
-            Assert.Equal(StepResult.Passed, Run(new Sam_Rad_Rf_Object_Init()));
-            Assert.Equal(StepResult.Passed, Run(new Sam_Rad_Lte_Bc01_Tx_Test()));
-            Assert.Equal(StepResult.Passed, Run(new Sam_Rad_Wcdma_2100_Tx_Base_Test()));
+            Assert.Equal(StepResult.Passed, Run("Sam_Rad_Rf_Param_Manager"));
+            Assert.Equal(StepResult.Passed, Run("Sam_Rad_Connect_To_Device"));
+            Assert.Equal(StepResult.Passed, Run("Sam_Rad_Rf_Object_Create"));
+            Assert.Equal(StepResult.Passed, Run("Sam_Rad_Rf_Object_Init"));
+            Assert.Equal(StepResult.Passed, Run("Sam_Rad_Lte_Bc01_Tx_Test"));
+            Assert.Equal(StepResult.Passed, Run("Sam_Rad_Wcdma_2100_Tx_Base_Test"));
 
             station.SetPhoneOutput("LTE", "TX_POWER", "27.5");
-            Assert.Equal(StepResult.Failed, Run(new Sam_Rad_Lte_Bc01_Tx_Test()));
+            Assert.Equal(StepResult.Failed, Run("Sam_Rad_Lte_Bc01_Tx_Test"));
             station.SetPhoneOutput("LTE", "TX_POWER", "23.0");
         }
     }

@@ -12,7 +12,7 @@ using Microsoft.Win32;
 using Xunit;
 using ZendaZa;
 
-namespace Tests.UseCase
+namespace Tests.UseCaseRun
 {
     /// <summary>
     /// Use cases run from the main window as an operator runs them: the program's loader and app,

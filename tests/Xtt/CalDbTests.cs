@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.Xtt
 {
+    [Collection("Station")]
     public class CalDbTests
     {
         private static CalibrationData Read(string file)

@@ -17,11 +17,15 @@ namespace Tests.Xtt
     public static class XttSteps
     {
         public static string CalConfig;
+        private static double txPower, txPowerMaxLimit;
 
-        public static void SetCalConfig(string calConfigName) { CalConfig = calConfigName; }
+        public static void SetCalConfig(string calibrationConfigurationName) { CalConfig = calibrationConfigurationName; }
 
-        /// <summary>Writes the run's suite result XML (NR5G Sub6 Tx power against its max limit) and names it, as QDART's logging step does.</summary>
-        public static void FinalizeDataLogging(double txPower, double txPowerMaxLimit, string resultFolder)
+        /// <summary>Measures the NR5G Sub6 Tx power, kept with its max limit for the result XML.</summary>
+        public static void TxPower(double txPower = 0, double txPowerMaxLimit = 40) { XttSteps.txPower = txPower; XttSteps.txPowerMaxLimit = txPowerMaxLimit; }
+
+        /// <summary>Writes the run's suite result XML (the Tx power against its max limit) and names it, as QDART's logging step does.</summary>
+        public static void FinalizeDataLogging(string resultFolder = "RESULT_FOLDER")
         {
             string file = Path.Combine(resultFolder, "run_" + CalConfig + ".xml");
             string verdict = txPower <= txPowerMaxLimit ? "PASS" : "FAIL";
@@ -38,6 +42,7 @@ namespace Tests.Xtt
         }
     }
 
+    [Collection("Station")]
     public class XttTests : IDisposable
     {
         private readonly string dir = Path.Combine(Path.GetTempPath(), "xtt_" + Guid.NewGuid().ToString("N"));
@@ -46,12 +51,13 @@ namespace Tests.Xtt
 
         public void Dispose() { Directory.Delete(dir, true); }
 
-        /// <summary>An XTT of two .NET tests: NR5G_UTIL_SetCalConfig, then FinalizeDataLogging.</summary>
-        private string MakeXtt()
+        /// <summary>An XTT of three .NET tests: NR5G_UTIL_SetCalConfig, TxPower_OuterFull_QPSK, FinalizeDataLogging.</summary>
+        internal static string MakeXtt(string dir)
         {
             QSPRTestTree tree = new QSPRScheduler(Path.Combine(dir, "plugins")).NewXTT();
             tree.AddDotNetDll(typeof(XttSteps).Assembly.Location);
             tree.GetTestNode("StartUp").AddTest("SetCalConfig", "NR5G_UTIL_SetCalConfig");
+            tree.GetTestNode("StartUp").AddTest("TxPower", "TxPower_OuterFull_QPSK");
             tree.GetTestNode("StartUp").AddTest("FinalizeDataLogging", "FinalizeDataLogging");
             string file = Path.Combine(dir, "cal.xtt");
             tree.SaveAs(file);
@@ -85,20 +91,20 @@ namespace Tests.Xtt
         {
             QualcommQiaInterface qia = StartQia();
             var reported = new List<string>();
-            Assert.True(qia.LoadXtt("QC_QIA_EXECUTE_5G_CAL_XTT", MakeXtt(),
+            Assert.True(qia.LoadXtt("QC_QIA_EXECUTE_5G_CAL_XTT", MakeXtt(dir),
                 (string test, global::BriveDor.TestSpec spec, double result, out int status, string time, string m1, string m2) => { reported.Add(spec.MeasCode + " " + spec.MeasCodeDescription + " " + result); status = 0; return 0; }, 1));
-            Assert.True(qia.UpdateTestParameter("NR5G_UTIL_SetCalConfig", "calConfigName", "NR5G"));
-            Assert.True(qia.UpdateTestParameter("FinalizeDataLogging", "txPower", 23.5));
-            Assert.True(qia.UpdateTestParameter("FinalizeDataLogging", "txPowerMaxLimit", 25.0));
+            Assert.True(qia.UpdateTestParameter("NR5G_UTIL_SetCalConfig", "calibrationConfigurationName", "NR5G"));
+            Assert.True(qia.UpdateTestParameter("TxPower_OuterFull_QPSK", "txPower", 23.5));
+            Assert.True(qia.UpdateTestParameter("TxPower_OuterFull_QPSK", "txPowerMaxLimit", 25.0));
             Assert.True(qia.UpdateTestParameter("FinalizeDataLogging", "resultFolder", dir));
             Assert.False(qia.UpdateTestParameter("NoSuchTest", "txPower", 1));
 
             Assert.True(qia.runTree("QC_QIA_EXECUTE_5G_CAL_XTT", "SN0042"));
             Assert.Equal(Path.Combine(dir, "run_NR5G.xml"), qia.outputXmlFile);
-            Assert.Equal(new[] { "QIAR010000 NR5G_UTIL_SETCALCONFIG 0", "QIAR010001 FINALIZEDATALOGGING 0" }, reported);
+            Assert.Equal(new[] { "QIAR010000 NR5G_UTIL_SETCALCONFIG 0", "QIAR010001 TXPOWER_OUTERFULL_QPSK 0", "QIAR010002 FINALIZEDATALOGGING 0" }, reported);
             Assert.Equal("PASS", Verdict(qia.outputXmlFile));
 
-            Assert.True(qia.UpdateTestParameter("FinalizeDataLogging", "txPowerMaxLimit", 23.0));
+            Assert.True(qia.UpdateTestParameter("TxPower_OuterFull_QPSK", "txPowerMaxLimit", 23.0));
             Assert.True(qia.runTree("QC_QIA_EXECUTE_5G_CAL_XTT", "SN0042"));
             Assert.Equal("FAIL", Verdict(qia.outputXmlFile));
             qia.closeEquipment();

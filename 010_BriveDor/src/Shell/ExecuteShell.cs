@@ -7,9 +7,9 @@ namespace BriveDor
     /// <summary>
     /// Runs a program the station starts (adb.exe, shell.exe, TestUserInterface.exe ...) with its
     /// arguments and keeps what it writes to its standard output and error. The program is found
-    /// through a setting: the environment variable STATION_PROGRAM_&lt;NAME&gt; (the file name in capitals,
-    /// without extension: STATION_PROGRAM_ADB for adb.exe), else the file in the program folder,
-    /// else the name without ".exe" on the PATH (adb).
+    /// through a setting: the environment variable STATION_PROGRAM_&lt;NAME&gt; (the file name without its
+    /// folder and extension, in capitals, other signs as _: STATION_PROGRAM_ADB for adb.exe), else the
+    /// file in the program folder, else the name without ".exe" on the PATH (adb).
     /// </summary>
     public class ExecuteShell
     {
@@ -21,7 +21,8 @@ namespace BriveDor
 
         public static string ResolveProgram(string fileName)
         {
-            string setting = Environment.GetEnvironmentVariable("STATION_PROGRAM_" + Path.GetFileNameWithoutExtension(fileName).ToUpperInvariant());
+            fileName = fileName.Substring(fileName.LastIndexOfAny(new[] { '\\', '/' }) + 1);
+            string setting = Environment.GetEnvironmentVariable("STATION_PROGRAM_" + System.Text.RegularExpressions.Regex.Replace(Path.GetFileNameWithoutExtension(fileName).ToUpperInvariant(), "[^A-Z0-9]", "_"));
             if (!string.IsNullOrEmpty(setting))
             {
                 return setting;

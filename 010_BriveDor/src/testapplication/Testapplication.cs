@@ -75,6 +75,12 @@ namespace LoggingLibrary
             }
         }
 
+        /// <summary>An information message (the form the P2K radiated steps call).</summary>
+        public void LogMessage(string equipmentName, string logGroup, string message)
+        {
+            LogMessage(equipmentName, logGroup, message, TraceEventType.Information);
+        }
+
         public void LogMessage(string logGroup, string message, TraceEventType eventType)
         {
             LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, logGroup, message, eventType);

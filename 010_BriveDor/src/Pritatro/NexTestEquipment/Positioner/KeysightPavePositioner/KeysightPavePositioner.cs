@@ -35,7 +35,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
                 if (Process.GetProcessesByName("Keysight.Solution.AntennaGui").Length == 0)
                 {
                     // start GUI in minimized mode since GUI does not support SCPI remote
-                    Process.Start(@"C:\Program Files\Keysight\Keysight OTA Software\Keysight.Solution.AntennaGui.exe", "-start-minimized");
+                    Process.Start(BriveDor.ExecuteShell.ResolveProgram(@"C:\Program Files\Keysight\Keysight OTA Software\Keysight.Solution.AntennaGui.exe"), "-start-minimized");
                     // Waits only when the GUI was started here, giving it time to come up before
                     // the VISA session is opened.
                     Thread.Sleep(8000);
