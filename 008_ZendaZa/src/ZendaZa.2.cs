@@ -233,8 +233,6 @@ namespace ZendaZa
     Meid,
     Msn,
     Hsn,
-    Escape,
-    Truffle,
   }
 
   public enum ServiceAccessType

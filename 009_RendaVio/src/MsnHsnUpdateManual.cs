@@ -38,7 +38,7 @@ namespace RendaVio
 
                 // Check the scanned serial number
                 validEntry = Moto.Convert.IsSerialNumberValid(msnScanned) &&
-                    (Moto.Convert.ToSerialNumberType(msnScanned) == SerialNumberType.Escape);
+                    (Moto.Convert.ToSerialNumberType(msnScanned) == SerialNumberType.Msn);
 
 
                 if (validEntry)
@@ -86,7 +86,7 @@ namespace RendaVio
 
                 // Check the scanned serial number
                 validEntry = Moto.Convert.IsSerialNumberValid(hsnScanned) &&
-                    (Moto.Convert.ToSerialNumberType(hsnScanned) == SerialNumberType.Truffle);
+                    (Moto.Convert.ToSerialNumberType(hsnScanned) == SerialNumberType.Hsn);
 
 
                 if (validEntry)

@@ -5,6 +5,8 @@ using System.IO;
 using testapplication.CorrelationData;
 using Pritatro.NexTestEquipment;
 using System.Threading;
+using Moto;
+using Pritatro.DraleBex.ModelInfo;
 
 namespace BriveDor {
     /// <summary>

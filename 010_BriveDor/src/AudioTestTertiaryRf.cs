@@ -1,4 +1,5 @@
 using BriveDor;
+using testapplication.CorrelationData;
 
 namespace BriveDor {
     /// <summary>

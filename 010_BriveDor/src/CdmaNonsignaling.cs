@@ -300,7 +300,7 @@ namespace BriveDor
 
                     measurementResult = rfTest.CheckLimits(device, bl.Band.ToString() + "_OPEN_LOOP_POWER_AT_" + expectedOpenLoopPower.ToString() + "dBm_CH" + bl.Channel.ToString()
                         , TxPowerMeasProcess.FinalMeasurement, bl.TxPowerSpec[currentTestNumber].LowLimit, bl.TxPowerSpec[currentTestNumber].HighLimit);
-                    if (measurementResult != StepResult.Unknown)
+                    if (measurementResult != StepResult.Passed)
                     {
                         overallResult = measurementResult;
                     }
@@ -309,7 +309,7 @@ namespace BriveDor
                 {
                     measurementResult = rfTest.CheckLimits(device, "TX_POWER", bl.Band.ToString(),
                         bl.Channel.ToString(), TxPowerMeasProcess.FinalMeasurement);
-                    if (measurementResult != StepResult.Unknown)
+                    if (measurementResult != StepResult.Passed)
                     {
                         overallResult = measurementResult;
                     }
@@ -319,7 +319,7 @@ namespace BriveDor
 
             if (this.bl.MeasureTxCurrent == YesNoParameter.Yes)
             {
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -329,7 +329,7 @@ namespace BriveDor
             {
                 measurementResult = rfTest.CheckLimits(device, "FREQ_ERROR", bl.Band.ToString(),
                     bl.Channel.ToString(), FreqErrorMeasProcess.FinalMeasurement);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -339,7 +339,7 @@ namespace BriveDor
             {
                 measurementResult = rfTest.CheckLimits(device, "TIME_ERROR", bl.Band.ToString(),
                     bl.Channel.ToString(), TimeErrorMeasProcess.FinalMeasurement);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -349,7 +349,7 @@ namespace BriveDor
             {
                 measurementResult = rfTest.CheckLimits(device, "WAVEFORM_QUALITY", bl.Band.ToString(),
                     bl.Channel.ToString(), WaveformQualityMeasProcess.FinalMeasurement);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -359,14 +359,14 @@ namespace BriveDor
             {
                 measurementResult = rfTest.CheckLimits(device, "SPLATTER_HIGH", bl.Band.ToString(),
                     bl.Channel.ToString(), SplatterHighSideMeasProcess.FinalMeasurement);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
 
                 measurementResult = rfTest.CheckLimits(device, "SPLATTER_LOW", bl.Band.ToString(),
                     bl.Channel.ToString(), SplatterLowSideMeasProcess.FinalMeasurement);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -382,7 +382,7 @@ namespace BriveDor
                 measurementResult = rfTest.CheckLimits(device, bl.Band.ToString() + "_RSSI_AT_" + rssiPower.ToString() + "dBm_CH" + bl.Channel.ToString(),
                     this.RssiMeasureProcess.FinalMeasurement, bl.RssiSpec[currentTestNumber].LowLimit,
                     bl.RssiSpec[currentTestNumber].HighLimit);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -392,7 +392,7 @@ namespace BriveDor
             {
                 measurementResult = rfTest.CheckLimits(device, "SER",
                 bl.Band.ToString(), bl.Channel.ToString(), SerFinalReading);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }
@@ -402,7 +402,7 @@ namespace BriveDor
             {
                 measurementResult = rfTest.CheckLimits(device, "FER",
                 bl.Band.ToString(), bl.Channel.ToString(), FerFinalReading);
-                if (measurementResult != StepResult.Unknown)
+                if (measurementResult != StepResult.Passed)
                 {
                     overallResult = measurementResult;
                 }

@@ -19,13 +19,13 @@ namespace BriveDor
         public static SignalType ConvertRfBandToSignalType(string rfBand)
         {
             SignalType signalType = SignalType.DO_NOT_CARE;
-            // "WCDMA" and "TD_SCDMA" both contain "CDMA", so they must be tested before the CDMA
+            // "WCDMA" and "TDSCDMA" both contain "CDMA", so they must be tested before the CDMA
             // branch. Otherwise they would map to CDMA2000.
             if (rfBand.Contains("WCDMA"))
             {
                 signalType = SignalType.WCDMA;
             }
-            else if (rfBand.Contains("TD_SCDMA"))
+            else if (rfBand.Contains("TDSCDMA"))
             {
                 signalType = SignalType.TD_SCDMA;
             }
@@ -37,19 +37,17 @@ namespace BriveDor
             {
                 signalType = SignalType.GSM;
             }
-            else if (rfBand.Contains("BAND_"))
+            else if (rfBand.Contains("LTE_BC"))
             {
                 int band;
-                // The band number must be the second underscore-separated field, as in "BAND_3"
-                // giving 3. A name where BAND_ is not the first field ("X_BAND_3" yields "BAND")
-                // returns UNKNOWN rather than throwing. So does a name with nothing numeric after
-                // the underscore.
-                if (Int32.TryParse(rfBand.Split('_')[1], out band) == false)
+                // The band number follows LTE_BC, as in "LTE_BC3" giving 3. A name with nothing
+                // numeric after it returns UNKNOWN rather than throwing.
+                if (Int32.TryParse(rfBand.Replace("LTE_BC", ""), out band) == false)
                 {
                     return SignalType.DO_NOT_CARE;
                 }
                 // Bands 1 to 32 are LTE-FDD and 33 to 44 are LTE-TDD. Zero, negatives such as
-                // "BAND_-3" and anything above 44 throw, unlike unparsable names, which return
+                // "LTE_BC-3" and anything above 44 throw, unlike unparsable names, which return
                 // UNKNOWN.
                 if ( (band >= 1) &&(band <= 32) )
                 {

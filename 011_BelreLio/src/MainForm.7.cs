@@ -77,6 +77,12 @@ namespace BelreLio
                     : useCase == UseCase.ValidationStatus ? new List<PageType> { PageType.Validation, PageType.MultiUpResults, PageType.DeviceResults }
                     : new List<PageType> { PageType.MultiUpResults, PageType.DeviceResults };
             }
+            // Under Mono, removing the page that holds the focus (e.g. the Login button just
+            // pressed) moves the focus into the emptied tab control, which then fails.
+            if (uxTabPages.TabCount > 0)
+            {
+                uxTabPages.Select();
+            }
             uxTabPages.TabPages.Clear();
             foreach (var page in pages)
             {

@@ -61,6 +61,12 @@ namespace BackOffice
                 {
                     File.Copy(Data.PathOf("profiles.json"), Path.Combine(Local, "profiles.json"), true);
                 }
+                // The server's station configuration (e.g. ConfigInfo.Validation.json: the memory sizes
+                // offered) goes to the station's storage, where the window reads it.
+                foreach (string info in Directory.GetFiles(Data.Folder, "ConfigInfo.*.json"))
+                {
+                    File.Copy(info, Path.Combine(ZendaZa.Moto.File.CommonStorageDir, Path.GetFileName(info)), true);
+                }
                 string[] files = Directory.Exists(Data.PathOf("files")) ? Directory.GetFiles(Data.PathOf("files"), "*", SearchOption.AllDirectories) : new string[0];
                 for (int i = 0; i < files.Length; i++)
                 {

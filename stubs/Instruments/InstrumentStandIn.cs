@@ -172,22 +172,34 @@ namespace InstrumentStandIn
             this.settings = settings;
             kind = settings.Get(name, "kind") ?? "";
             listener = new TcpListener(IPAddress.Loopback, int.Parse(settings.Get(name, "port")));
+            // A bench started again in the same process takes its ports back while the last one's
+            // connections are still closing.
+            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
             listener.Start();
             new Thread(Accept) { IsBackground = true }.Start();
         }
 
+        volatile bool stopped;
+
         public void Stop()
         {
-            listener.Stop();
+            stopped = true;
+            lock (listener)
+                listener.Stop();
         }
 
         void Accept()
         {
             try
             {
-                while (true)
+                // No accept is left blocked on the socket when Stop closes it: under Mono that kept
+                // the port taken for the next bench of the same process.
+                while (!stopped)
                 {
-                    TcpClient client = listener.AcceptTcpClient();
+                    TcpClient client;
+                    lock (listener)
+                        client = !stopped && listener.Pending() ? listener.AcceptTcpClient() : null;
+                    if (client == null) { Thread.Sleep(10); continue; }
                     new Thread(() => Serve(client)) { IsBackground = true }.Start();
                 }
             }

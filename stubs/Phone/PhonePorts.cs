@@ -7,7 +7,8 @@
 //        the HCI command complete event), 0112 WLAN transmitter (kept as the phone's wlan.tx state);
 //   0113 data to the modem port: an AT command (ASCII, ended by CR) is answered from the phone's
 //        at.<command> setting, else "OK"; the answer ends with CR LF;
-//   0114 power-up checkpoint: 01 once the phone is up (on and not suspended), else 00.
+//   0114 power-up checkpoint: 01 once the phone is up (on and not suspended), else 00;
+//   0001 0033 battery ADC, 0C25 factory kill, 0C2F the fuel gauge batch, 0079 a microphone sample (AudioTestRf);
 // and the shell's settings command (put keeps a value, get prints it).
 // Any other opcode stays unanswered (status 1).
 using System;
@@ -52,6 +53,24 @@ namespace PhoneStandIn
                 return Done(Hex((reply == string.Empty ? "OK" : reply) + "\r\n"));
             case "0114":
                 return Done(phone.On && !phone.Suspended ? "01" : "00");
+            case "0001": // 0033: battery ADC, 4 hex digits (adc.battery, else 0400)
+                return data == "0033" ? Done(phone.Prop("adc.battery") == string.Empty ? "0400" : phone.Prop("adc.battery")) : (KeyValuePair<byte, string>?)null;
+            case "0C25": // factory kill: 01006100 enable, 01006101 disable
+                phone.Props["factory.kill"] = data.EndsWith("01") ? "disabled" : "enabled";
+                return Done(string.Empty);
+            case "0C2F": // batch file; Fuel_Gauge.bat answers current, voltage, temperature, interrupts before/after
+                string battery = phone.Prop("fuelgauge");
+                return Done(battery == string.Empty ? "FE0C0F0A00FD00030004" : battery);
+            case "0079": // microphone sample: a status byte, then 320 samples at 16 kHz, 16 bits high byte first
+                StringBuilder samples = new StringBuilder("00");
+                for (int n = 0; n < 320; n++)
+                {
+                    double value = 0; // the chirp's band, 100 to 3900 Hz: every 50 Hz bin, equal level
+                    for (int k = 2; k <= 78; k++)
+                        value += 400 * Math.Cos(2 * Math.PI * k * n / 320 + Math.PI * k * k / 77);
+                    samples.Append(((short)Math.Round(value)).ToString("X4"));
+                }
+                return Done(samples.ToString());
             }
             return null;
         }

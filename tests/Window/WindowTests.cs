@@ -36,6 +36,7 @@ namespace Tests.Window
                 login = Choice(login, "alice", "wrong", true);
                 login = Choice(login, "alice", "secret1", true);
                 statuses[0] = Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
+                Assert.True(On(main, () => main.Enabled));
                 tiles = On(main, () => Find(main, "uxUseCasesPanel").Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Name).ToArray());
 
                 // Multi-Up settings of a use case come from the back office's matrix.
@@ -83,6 +84,78 @@ namespace Tests.Window
             });
 
             Assert.Contains("limit for running offline", locked);
+        }
+
+        [Fact]
+        public void ValidationAndCitAnalyzerTabsKeepTheOperatorsChoice()
+        {
+            string[] sizes = null, rows = null;
+            Run(DateTime.Now.AddHours(-1), storage =>
+            {
+                string backOffice = Path.Combine(storage, "BackOfficeServer");
+                File.WriteAllText(Path.Combine(backOffice, "users.json"), "{ \"alice\": { \"Password\": \"secret1\", \"UseCases\": [\"ConfigurationMake\", \"ValidationStatus\", \"CALCHECK\"] } }");
+                File.WriteAllText(Path.Combine(backOffice, "ConfigInfo.Validation.json"), "{ \"MemorySizes\": \"32GB,64GB\" }");
+                File.WriteAllText(Path.Combine(backOffice, "profiles.json"), File.ReadAllText(Path.Combine(backOffice, "profiles.json"))
+                    .Replace("\"Frontend\": true, \"ComplaintTypes\": [\"Screen\"] }", "\"Frontend\": true, \"ComplaintTypes\": [\"Screen\"] }, { \"Name\": \"Camera\", \"ComplaintTypes\": [\"Photo\"] }"));
+                return null;
+            }, () =>
+            {
+                var main = MainWindow();
+                Choice(null, "alice", "secret1", true);
+                Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
+                Tile(main, "uxValidationStatusPanel");
+                sizes = On(main, () =>
+                {
+                    var box = (ComboBox)Find(main, "uxMemorySizeBox");
+                    box.SelectedItem = "64GB";
+                    return box.Items.Cast<string>().ToArray();
+                });
+                Tile(main, "uxConfigurationMakePanel");
+                rows = On(main, () =>
+                {
+                    ((ComboBox)Find(main, "uxCarrierBox")).SelectedItem = "Retail";
+                    ((ComboBox)Find(main, "uxModelBox")).SelectedItem = "XT2001";
+                    ((Button)Find(main, "uxLoadRecipeButton")).PerformClick();
+                    var list = (ListView)Find(main, "uxAnalyzerList");
+                    string loaded = string.Join(",", list.Items.Cast<ListViewItem>().Select(i => i.SubItems[3].Text + (i.Checked ? "+" : "")));
+                    ((Button)Find(main, "uxToggleButton")).PerformClick();
+                    list.Items[1].Selected = true;
+                    typeof(Control).GetMethod("OnKeyPress", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(list, new object[] { new KeyPressEventArgs('+') });
+                    return new[] { loaded, ZendaZa.Moto.AppOptions.Cache.Read("UserSelectedCitTests", string.Empty), ZendaZa.Moto.AppOptions.Cache.Read("UserSelectedMemorySize", string.Empty) };
+                });
+            });
+
+            Assert.Equal(new[] { "32GB", "64GB" }, sizes);
+            Assert.Equal(new[] { "Display+,Camera", "Camera,Display", "64GB" }, rows);
+        }
+
+        [Fact]
+        public void SerialStepsLookUpTheBackOfficesWarrantyRecords()
+        {
+            string backOffice = Path.Combine(Path.GetTempPath(), "warranty-" + Guid.NewGuid());
+            Directory.CreateDirectory(backOffice);
+            File.WriteAllText(Path.Combine(backOffice, "warranty.json"), "{ \"ZY22000001\": { \"dual_mode_serial_no\": \"ZY22000002\", \"new_serial_no\": \"ZY22000009\" } }");
+            Environment.SetEnvironmentVariable("BACKOFFICE_DATA", backOffice);
+            try
+            {
+                using (var loader = new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory))
+                {
+                    loader.SetStatics();
+                    IRecipeCreator creator = loader.LoadInterfaces<IRecipeCreator>(new System.Collections.Generic.List<string> { "rendavio" })[0];
+                    ICache cache = ZendaZa.Moto.NewCache();
+                    cache.Store<ICitUser>("citUser", new BelreLio.AutoCitUser());
+                    IDevice phone = new BelreLio.Device("ZY22000001", "1-1", 1, "bench") { SerialNumber = "ZY22000001" };
+                    Assert.Equal(StepResult.Passed, creator.CreateStep("DualSerialLookupManual", cache).Run(phone, cache));
+                    Assert.Equal(StepResult.Passed, creator.CreateStep("SerialNumberFetchManual", cache).Run(phone, cache));
+                    // The dual serial has no replacement on record: the step keeps it.
+                    Assert.Equal(new[] { "ZY22000002", "ZY22000009", "ZY22000002" },
+                        new[] { cache.Read("dualSerialNumber", string.Empty), cache.Read("fetchedSerialNumber", string.Empty), cache.Read("fetchedDualSerialNumber", string.Empty) });
+                }
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("BACKOFFICE_DATA", null);
+            }
         }
 
         /// <summary>

@@ -107,7 +107,8 @@ namespace Pritatro.NexTestEquipment.TestSet
     }
 
     /// <summary>
-    /// Signal quality measurements of a UMTS (WCDMA) measure call, combined as bit flags.
+    /// Signal quality measurements of a UMTS (WCDMA) measure call, combined as bit flags (the bits
+    /// WcdmaNonsignalingParameters.UplinkMeasurementFlags sets).
     /// </summary>
     [Flags]
     public enum UMTSMeasureFlags
@@ -115,10 +116,10 @@ namespace Pritatro.NexTestEquipment.TestSet
         MeasureChannelPower = 0x01,
         MeasureFrequencyError = 0x02,
         MeasureRmsAndPeakEvm = 0x04,
-        MeasurePhaseError = 0x08,
-        MeasureIqOriginOffset = 0x10,
-        MeasureIqImbalance = 0x20,
-        MeasureAclr = 0x40,
+        MeasureAclr = 0x08,
+        MeasureIqImbalance = 0x10,
+        MeasureIqOriginOffset = 0x20,
+        MeasurePhaseError = 0x40,
     }
 
     /// <summary>
