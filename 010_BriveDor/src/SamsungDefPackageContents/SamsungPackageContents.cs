@@ -1,6 +1,3 @@
-using System.Collections.Generic;
-using System.Xml;
-using System.Xml.Schema;
 using System.Xml.Serialization;
 
 namespace SamsungDefPackageContents
@@ -15,7 +12,7 @@ namespace SamsungDefPackageContents
         public PackageItems Contents = new PackageItems();
     }
 
-    public class PackageItem
+    public class PackageItem : BriveDor.IPackageItem
     {
         [XmlAttribute]
         public string UnpackedLocation { get; set; }
@@ -27,37 +24,7 @@ namespace SamsungDefPackageContents
     /// <summary>
     /// The package's files by their unpacked location.
     /// </summary>
-    public class PackageItems : Dictionary<string, PackageItem>, IXmlSerializable
+    public class PackageItems : BriveDor.PackageItemDictionary<PackageItem>
     {
-        private static readonly XmlSerializer ItemSerializer = new XmlSerializer(typeof(PackageItem));
-
-        public XmlSchema GetSchema()
-        {
-            return null;
-        }
-
-        public void ReadXml(XmlReader reader)
-        {
-            bool empty = reader.IsEmptyElement;
-            reader.ReadStartElement();
-            if (empty)
-            {
-                return;
-            }
-            while (reader.MoveToContent() == XmlNodeType.Element)
-            {
-                PackageItem item = (PackageItem)ItemSerializer.Deserialize(reader);
-                this[item.UnpackedLocation] = item;
-            }
-            reader.ReadEndElement();
-        }
-
-        public void WriteXml(XmlWriter writer)
-        {
-            foreach (PackageItem item in Values)
-            {
-                ItemSerializer.Serialize(writer, item);
-            }
-        }
     }
 }
