@@ -388,7 +388,10 @@ namespace BriveDor
             {
                 ExecuteShell currShell = new ExecuteShell();
                 currShell.ProcessStartInfoFileName = "adb.exe";
-                currShell.ProcessStartInfoArguments = adbCmd;
+                // adbSn is the phone adb talks to (-s); left empty, it is the step's phone.
+                if (string.IsNullOrEmpty(adbSn) && device != null)
+                    adbSn = device.PnpSerialNumber;
+                currShell.ProcessStartInfoArguments = (string.IsNullOrEmpty(adbSn) ? "" : "-s " + adbSn + " ") + adbCmd;
                 // Limit for a single adb.exe run. The polling loops in the callers use the same
                 // value as their total budget.
                 currShell.WaitTimeoutInMilliSeconds = adbWaitResponseTimeOutMilliSeconds;

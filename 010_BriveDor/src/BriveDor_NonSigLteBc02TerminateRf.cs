@@ -71,7 +71,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SignalType = SignalType.LTE_FDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // This step only closes the link. EstablishConnection is No, so it relies on an
             // earlier connect step having left a connection up.
@@ -165,7 +165,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SignalType = SignalType.LTE_FDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
@@ -256,7 +256,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SignalType = SignalType.LTE_FDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

@@ -268,7 +268,7 @@ namespace BriveDor
       if (this.MeasurementScheme == MeasurementSetupScheme.AllInSync ||
         this.MeasurementScheme == MeasurementSetupScheme.T2CScheme1 ||
         this.MeasurementScheme == MeasurementSetupScheme.AllInSyncLoadNextSet ||
-        this.MeasurementScheme == MeasurementSetupScheme.T2CScheme1 ||
+        this.MeasurementScheme == MeasurementSetupScheme.NewSchemeMultiEvaluation ||
         this.MeasurementScheme == MeasurementSetupScheme.T2CScheme2 ||
         this.MeasurementScheme == MeasurementSetupScheme.AllInSyncInstantaneousLoad)
       {

@@ -81,7 +81,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SignalType = SignalType.LTE_FDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // The connection is left open after this step, so later steps can measure on the same
             // link.

@@ -67,7 +67,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;//**MeasureTxCurrent
             parameters.MeasureTxPower = YesNoParameter.No;//**MeasureTxPower
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE_TDD;
+            parameters.SignalType = SignalType.LTE_FDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;

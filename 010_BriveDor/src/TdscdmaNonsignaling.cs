@@ -464,39 +464,39 @@ namespace BriveDor
             {
                 Moto.Log.Debug("EvaluateAndLogResults", "EvaluateAndLogResults for TX_POWER");
                 stepresult = rfTest.CheckLimits(device, txCalKDM, be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.CarrierChannelPower);
-                // Any result other than NotRun overwrites the overall status, so the last such
+                // A result other than Passed overwrites the overall status, so the last such
                 // check decides what is reported.
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
             }
             
             if (be.MeasureFreqError == YesNoParameter.Yes)
             {
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_FREQ_ERROR", be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.FrequencyErrorInHz);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
             }
 
             if (be.MeasureEvm == YesNoParameter.Yes)
             {
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_EVM", be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.RmsEvm);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
             }
 
             if (be.MeasureAclr == YesNoParameter.Yes)
             {
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_ACLR_+3.2MHz", be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.Aclr.AclrUpperUtraChannels[1]);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_ACLR_+1.6MHZ", be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.Aclr.AclrUpperUtraChannels[0]);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_ACLR_-1.6MHZ", be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.Aclr.AclrLowerUtraChannels[0]);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_ACLR_-3.2MHZ", be.Band.ToString(), be.UplinkChannel.ToString(), MeasurementResults.Aclr.AclrLowerUtraChannels[1]);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
             }
 
@@ -504,20 +504,20 @@ namespace BriveDor
             if (be.MeasureRssi == YesNoParameter.Yes)
             {
                 stepresult = rfTest.CheckLimits(device, rssi_KDM, be.Band.ToString(), be.DownlinkChannel.ToString(), RssiFinalReading);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
             }
 
             if (be.MeasureBer == YesNoParameter.Yes)
             {
                 stepresult = rfTest.CheckLimits(device, "TDSCDMA_BER", be.Band.ToString(), be.DownlinkChannel.ToString(), BerFinalReading);
-                if (stepresult != StepResult.Skipped)
+                if (stepresult != StepResult.Passed)
                     overallStatus = stepresult;
             }
 
             Moto.Log.Debug("EvaluateAndLogResults", "Limit check done for DL:" + be.DownlinkChannel.ToString() + " UL:" + be.UplinkChannel.ToString() + ",OverallStatus:" + overallStatus.ToString());
-            // Every result other than NotRun ends in an exception, so this method returns normally
-            // only when every check gives NotRun.
+            // A check that did not pass ends in an exception, so this method returns normally
+            // only when every check passed.
             if (overallStatus != StepResult.Skipped)
             {
                 string errMsg = "Test overallStatus:" + overallStatus.ToString();

@@ -680,13 +680,13 @@ namespace BriveDor
                     // Band names are matched against the enum's string form. Any band outside
                     // these two groups throws before anything is written, so the instrument
                     // configuration is left unchanged.
-                    if (rfSigAnlzStateBand == RfBand.US800.ToString()
+                    if (rfSigAnlzStateBand == RfBand.CELLULAR_BC0.ToString()
                         || rfSigAnlzStateBand == RfBand.JAPAN.ToString()
                         || rfSigAnlzStateBand == RfBand.KOREA.ToString())
                     {
                         aclrValues = "0.885,1.98,OFF,OFF,OFF,OFF,OFF,OFF,OFF,OFF";
                     }
-                    else if (rfSigAnlzStateBand == RfBand.US1900.ToString()
+                    else if (rfSigAnlzStateBand == RfBand.CELLULAR_BC2.ToString()
                         || rfSigAnlzStateBand == RfBand.AWS1700.ToString()
                         || rfSigAnlzStateBand == RfBand.EUROPE.ToString()
                         || rfSigAnlzStateBand == RfBand.CHINA.ToString())

@@ -705,6 +705,19 @@ namespace BriveDor {
                     bandAsString = "B3";
                     break;
 
+                // TD-SCDMA operating bands 1 to 3: A (2010-2025 MHz), F (1880-1920 MHz), E (2300-2400 MHz).
+                case RfBand.TDSCDMA_BC34:
+                    bandAsString = "OB1";
+                    break;
+
+                case RfBand.TDSCDMA_BC39:
+                    bandAsString = "OB2";
+                    break;
+
+                case RfBand.TDSCDMA_BC40:
+                    bandAsString = "OB3";
+                    break;
+
                 default:
                     // Any LTE band maps to OB plus its number, for example LTE_BC7 to OB7. Any
                     // other band that is not listed throws.

@@ -523,6 +523,11 @@ namespace BriveDor
             arb = new ArbWaveform("Bluetooth_DH5",                              "BT_DH5_BD359CBD359C",                          ArbWaveformFileType.RohdeSchwarz,  "Bluetooth DH5 Rx quality tests", false,    -1);
             arb.BluetoothMacAddress = "BD359CBD359C";
             ArbWaveformMap.Add(arb.VirtualFileName, arb);
+            // The radiated Rx steps ask for the waveform by the phone's payload type (Bluetooth_PRBS9):
+            // the DH5 packets of the same file carry that payload to the same address.
+            arb = new ArbWaveform("Bluetooth_PRBS9",                            "BT_DH5_BD359CBD359C",                          ArbWaveformFileType.RohdeSchwarz,  "Bluetooth PRBS9 Rx quality tests", false,    -1);
+            arb.BluetoothMacAddress = "BD359CBD359C";
+            ArbWaveformMap.Add(arb.VirtualFileName, arb);
         }
 
         private ListMeasurementManagement ListMeasurementManager

@@ -285,6 +285,8 @@ namespace BriveDor
             WriteRfCorrectionsToTestSetForSpecifiedRfPath("", (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), commandLoadCorrection);
       
             this.rfSigGenStateBand = rfBand;  
+            // IRfSignalGeneratorSetChannel works out the frequency from this band.
+            this.band = rfBand;
             testapplication.Testapplication.Logger.LogMessage("MethodEnd", "End IRfSignalGenerator.SetBand", TraceEventType.Information);
        }
 

@@ -98,8 +98,8 @@ namespace BriveDor
                     innerFilePath = Uri.UnescapeDataString(innerFilePath);
                     if (Path.GetFileName(innerFilePath).ToLower().Equals("packagecontents.xml"))
                     {
-                        Directory.CreateDirectory(string.Format(@"C:\prod\temp\{0}\", Testapplication.StationNumber));
-                        unzippedContentsFile = string.Format(@"C:\prod\temp\{0}\{1}", Testapplication.StationNumber, Path.GetFileName(innerFilePath));
+                        Directory.CreateDirectory(FixedPath.Local(string.Format(@"C:\prod\temp\{0}\", Testapplication.StationNumber)));
+                        unzippedContentsFile = FixedPath.Local(string.Format(@"C:\prod\temp\{0}\{1}", Testapplication.StationNumber, Path.GetFileName(innerFilePath)));
                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "DEFAULT", string.Format("unzippedPackageContentsFile = '{0}'...", unzippedContentsFile), TraceEventType.Information);
 
                         // When reuse is allowed, an existing extracted manifest is read as it is.
@@ -259,7 +259,7 @@ namespace BriveDor
 
                     // When reuse is allowed, a file already on disk is not extracted again; its
                     // path is still deposited below.
-                    if (!overwriteLocalFiles && File.Exists(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation))
+                    if (!overwriteLocalFiles && File.Exists(FixedPath.Local(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation)))
                     {
                         alreadyExported = true;
                     }
@@ -270,16 +270,16 @@ namespace BriveDor
                         using (Stream reader = part.GetStream(FileMode.Open, FileAccess.Read))
                         {
                             //need to create a directory path that doesn't exist if it doesn't yet
-                            string dirPath = System.IO.Path.GetFullPath(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation);
-                            dirPath = dirPath.Substring(0, dirPath.LastIndexOf(@"\"));
+                            string dirPath = System.IO.Path.GetFullPath(FixedPath.Local(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation));
+                            dirPath = dirPath.Substring(0, dirPath.LastIndexOf(Path.DirectorySeparatorChar));
                             Directory.CreateDirectory(dirPath);
 
-                            if (File.Exists(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation))
+                            if (File.Exists(FixedPath.Local(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation)))
                             {
-                                File.Delete(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation);
+                                File.Delete(FixedPath.Local(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation));
                             }
 
-                            using (Stream writer = File.OpenWrite(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation))
+                            using (Stream writer = File.OpenWrite(FixedPath.Local(@"C:\prod\temp\" + Testapplication.StationNumber + @"\" + item.UnpackedLocation)))
                             {
                                 byte[] b = new byte[4096];
                                 int read;
@@ -291,7 +291,7 @@ namespace BriveDor
                         }
                     }
 
-                    string fullPath = string.Format(@"C:\prod\temp\{0}\{1}", Testapplication.StationNumber, item.UnpackedLocation);
+                    string fullPath = FixedPath.Local(string.Format(@"C:\prod\temp\{0}\{1}", Testapplication.StationNumber, item.UnpackedLocation));
 
                     // Enum.Parse throws on an ItemType that is not a fileTypes name, and that ends
                     // the whole load.
@@ -354,7 +354,7 @@ namespace BriveDor
         /// </summary>
         private static void EnsureInsideStationTempDir(string unpackedLocation)
         {
-            string stationTempDir = Path.GetFullPath(@"C:\prod\temp\" + Testapplication.StationNumber + @"\");
+            string stationTempDir = Path.GetFullPath(FixedPath.Local(@"C:\prod\temp\" + Testapplication.StationNumber + @"\"));
             string targetPath = Path.GetFullPath(stationTempDir + unpackedLocation);
             if (!targetPath.StartsWith(stationTempDir, StringComparison.OrdinalIgnoreCase))
             {

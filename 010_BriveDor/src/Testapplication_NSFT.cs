@@ -65,9 +65,10 @@ namespace BriveDor
 
             try
             {
-                // Only QUSB_DIAG and CDC_ACM_SERIAL interface types are searched. Any other type
-                // leaves the description and port name empty, so the check below throws.
-                if (parameters.InterfaceType == InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QUSB_DIAG_INTERFACE)
+                // The diag port is searched as a QUSB_DIAG (also the MSM diag port's) or CDC_ACM_SERIAL interface.
+                // Any other type leaves the description and port name empty, so the check below throws.
+                if (parameters.InterfaceType == InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QUSB_DIAG_INTERFACE
+                    || parameters.InterfaceType == InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DM_QC_DIAG_0_ON_MSM2_INTERFACE)
                 {
                     PnPDeviceInterface deviceInterface = testcommandsharp.testcommandclass.GetDeviceInterface(InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.QUSB_DIAG_INTERFACE);
 

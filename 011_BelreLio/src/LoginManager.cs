@@ -372,8 +372,8 @@ namespace BelreLio
                         if (parts.Length == 2)
                         {
                             ZendaZa.StationDescriptor stationDescriptor = ZendaZa.Moto.Rsd.GetStationDescriptor();
-                            string shopId = parts[0];
-                            string regionId = parts[1];
+                            string shopId = parts[1];
+                            string regionId = parts[0];
 
                             ZendaZa.StationDescriptor previousStationDescriptor = new ZendaZa.StationDescriptor(regionId, shopId, stationDescriptor.StationId, stationDescriptor.StationName);
 

@@ -417,11 +417,21 @@ namespace BelreLio
             User.Ok(Moto.Log.OutputMemoryLog(), Moto.Locale.Xlate("Memory Log"));
         }
 
+        /// <summary>
+        /// A fake device goes on the selected port (port 1 when none is), or the next port up with no
+        /// device connected, so it never pushes a phone off its port.
+        /// </summary>
         private void uxFakeDeviceButton_Click(object sender, EventArgs e)
         {
             if (deviceManager != null)
             {
-                deviceManager.AddFakeDevice(selectedDevicePort > 0 ? selectedDevicePort : 1);
+                var devices = deviceManager.Devices;
+                int port = selectedDevicePort > 0 ? selectedDevicePort : 1;
+                while (devices.ContainsKey(port) && !devices[port].Disconnected)
+                {
+                    port++;
+                }
+                deviceManager.AddFakeDevice(port);
             }
         }
 
@@ -460,15 +470,17 @@ namespace BelreLio
         }
 
         /// <summary>
-        /// The CIT prompt waits for its answer, so it runs off the window's thread.
+        /// The CIT form is made on the window's thread, as a use case makes it; its prompt waits
+        /// for the answer, so it runs off that thread.
         /// </summary>
         private void uxTestCitButton_Click(object sender, EventArgs e)
         {
+            ICitUser citUser = Moto.NewCitUser();
             Thread.Run(() =>
             {
-                using (var citUser = Moto.NewCitUser() as IDisposable)
+                using (citUser as IDisposable)
                 {
-                    ((ICitUser)citUser).PassFail(Moto.Locale.Xlate("CIT test prompt"), "CIT");
+                    citUser.PassFail(Moto.Locale.Xlate("CIT test prompt"), "CIT");
                 }
             });
         }

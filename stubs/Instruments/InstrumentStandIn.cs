@@ -294,7 +294,19 @@ namespace InstrumentStandIn
                 return Measure(setting);
             if (parameters.Length == 0 && state.ContainsKey(setting))
                 return state[setting];
-            return settings.Get(name, normalized) ?? settings.Get(name, header);
+            return ListResult(setting, settings.Get(name, normalized) ?? settings.Get(name, header));
+        }
+
+        /// <summary>In list mode (CONF:GPRF:MEAS:POW:LIST ON) a power result gives its values once for each step, STAR to STOP.</summary>
+        string ListResult(string setting, string reply)
+        {
+            string list;
+            int comma = reply == null ? -1 : reply.IndexOf(',');
+            if (comma < 0 || !(setting.StartsWith("FETC:GPRF:MEAS:POW:") || setting.StartsWith("READ:GPRF:MEAS:POW:")) ||
+                !state.TryGetValue("CONF:GPRF:MEAS:POW:LIST", out list) || list != "ON")
+                return reply;
+            int steps = (int)(StateNumber("CONF:GPRF:MEAS:POW:LIST:STOP") - StateNumber("CONF:GPRF:MEAS:POW:LIST:STAR")) + 1;
+            return reply.Substring(0, comma) + string.Concat(Enumerable.Repeat(reply.Substring(comma), Math.Max(steps, 1)));
         }
 
         /// <summary>A supply's output: the set voltage and the load's current within the limit while on, else 0.</summary>

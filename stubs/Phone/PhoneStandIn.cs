@@ -8,7 +8,8 @@
 //    (1 byte, 0 = done), length and data. Utag and element writes are kept and read back; other
 //    opcodes answer the tcmd.<opcode> data of the phone's settings (utag.<tag> gives a tag's first value);
 //  - adb's file sync service (push, pull; PhoneSync.cs) and pm install of a pushed package;
-//  - the station's test app, the comm server on phone port 2631 through an adb forward (PhoneCqa.cs).
+//  - the station's test app, the comm server on phone port 2631 through an adb forward (PhoneCqa.cs);
+//  - a phone in fastboot, over fastboot's TCP transport on its fastboot=<port> (PhoneFastboot.cs).
 // Run: mono PhoneStandIn.exe [-port N] [settings file ...]   (port default 5037, the
 // ANDROID_ADB_SERVER_PORT the station uses; settings default PhoneStandIn.settings beside the exe).
 using System;
@@ -33,7 +34,7 @@ namespace PhoneStandIn
         public SortedDictionary<string, string> Cqa = new SortedDictionary<string, string>();
         public HashSet<string> Activities = new HashSet<string>();
         public Dictionary<string, int> Told = new Dictionary<string, int>();
-        public volatile bool On = true;
+        public volatile bool On = true, Fastboot;
         public bool Suspended;
 
         public string Prop(string name)
@@ -116,7 +117,10 @@ namespace PhoneStandIn
                 return Done(string.Empty);
             case "000D": // mode switch; 01 reboots to fastboot, where adb no longer sees the phone
                 if (data == "01")
+                {
                     On = false;
+                    Fastboot = true;
+                }
                 return Done(string.Empty);
             case "000E": // restart
                 Suspended = false;
@@ -221,6 +225,7 @@ namespace PhoneStandIn
                 files.Add(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "PhoneStandIn.settings"));
             List<Phone> phones = files.SelectMany(Phone.Load).ToList();
             AdbServer server = new AdbServer(port, phones);
+            phones.ForEach(PhoneFastboot.Listen);
             server.listener.Start();
             Console.WriteLine("Phone stand-in: adb server on 127.0.0.1:{0}, phones {1}", port, string.Join(",", phones.Select(p => p.Serial)));
             server.Serve(server.listener, server.Session);

@@ -19,7 +19,7 @@ namespace Tests.Cit
     /// </summary>
     public class FamilyPhones : IDisposable
     {
-        public const string InLimits = "ZY22CIT0001", OutOfLimits = "ZY22CIT0002";
+        public const string InLimits = "ZY22CIT0001", OutOfLimits = "ZY22CIT0002", InFastboot = "ZY22CIT0003";
         public readonly BelreLio.Loader Loader;
         public readonly IDeviceManager Manager;
         public readonly string Storage = Path.Combine(Path.GetTempPath(), "cit-family-tests");
@@ -47,6 +47,13 @@ namespace Tests.Cit
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
+            // A third phone answers fastboot on a free port: the station's setting gives its tcp: address.
+            free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int fastboot = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            File.AppendAllLines(settings, phone(InFastboot, "3-1.3").Concat(new[] { "fastboot=" + fastboot }));
+            Environment.SetEnvironmentVariable("STATION_FASTBOOT_" + InFastboot, "tcp:127.0.0.1:" + fastboot);
             Environment.SetEnvironmentVariable("ANDROID_ADB_SERVER_PORT", port.ToString());
             standIn = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} \"{2}\"", Path.Combine(folder, "PhoneStandIn.exe"), port, settings)) { UseShellExecute = false });
 
@@ -55,7 +62,7 @@ namespace Tests.Cit
             Manager = ZendaZa.Moto.DeviceManager;
             Manager.Listen();
             DateTime end = DateTime.Now.AddSeconds(20);
-            while (Manager.Devices.Values.Count(d => d.Model == "XT2201-9") < 2 && DateTime.Now < end)
+            while (Manager.Devices.Values.Count(d => d.Model == "XT2201-9") < 3 && DateTime.Now < end)
                 Thread.Sleep(100);
         }
 
@@ -199,6 +206,14 @@ namespace Tests.Cit
         public void BenchmarksMeasureTheStation()
         {
             Assert.Equal(new[] { StepResult.Passed, StepResult.Passed }, phones.RunRecipe(FamilyPhones.InLimits, auto, "ProcessorBenchmark", "MemoryBenchmark"));
+        }
+
+        /// <summary>A phone switched to fastboot leaves adb; the test command's fastboot calls still reach it.</summary>
+        [Fact]
+        public void FastbootStepsReachThePhoneOutOfAdbsSight()
+        {
+            Assert.Equal(Enumerable.Repeat(StepResult.Passed, 3).ToArray(),
+                phones.RunRecipe(FamilyPhones.InFastboot, auto, "TcmdConnect", "SwitchModeFastbootTcmd", "FastbootOemLockTcmd"));
         }
     }
 }

@@ -20,6 +20,7 @@ namespace Tests.NonSig
         private const string WcdmaLimits = "WCDMA_RSSI_-90 WCDMA_RSSI_-80 WCDMA_RSSI_-70 WCDMA_RSSI_-60 WCDMA_RSSI_-50 " +
             "WCDMA_OPEN_LOOP_POWER_11dBm WCDMA_OPEN_LOOP_POWER_1dBm WCDMA_OPEN_LOOP_POWER_-9dBm WCDMA_OPEN_LOOP_POWER_-19dBm WCDMA_OPEN_LOOP_POWER_-29dBm";
         private const string CdmaLimits = "TX_POWER RSSI_-45 RSSI_-65 RSSI_-85 RSSI_-95 OPEN_LOOP_POWER_-28dBm OPEN_LOOP_POWER_-8dBm OPEN_LOOP_POWER_12dBm OPEN_LOOP_POWER_22dBm";
+        private const string TdscdmaLimits = "TDSCDMA_MAX_POWER TDSCDMA_FREQ_ERROR TDSCDMA_EVM TDSCDMA_ACLR_+3.2MHz TDSCDMA_ACLR_+1.6MHZ TDSCDMA_ACLR_-1.6MHZ TDSCDMA_ACLR_-3.2MHZ TDSCDMA_BER";
         private readonly NonSigFixture phones;
         private readonly string ini = Path.Combine(Path.GetTempPath(), "nonsig-instruments.ini");
 
@@ -33,8 +34,9 @@ namespace Tests.NonSig
         {
             string p = power.ToString(System.Globalization.CultureInfo.InvariantCulture);
             string[] waveforms = { "LTE_ProductionTest_1_v01", "WCDMA_downlink_RMC12_2_CLP_Normal_QC", "WCDMA_downlink_RMC12_2_CLP_UpArrowsCommand_QC", "RMC12_2_MultiSegment_0_9_A02",
-                "CDMA_downlink_RC1_CLP__11_0_QC", "C2K_Ch387_RC1_L15p6_L16p3_multisegm01" };
-            File.WriteAllText(ini, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini")).Replace("CONFigure:FDCorrection:USAGe? RF1C = \"\",\"\"",
+                "CDMA_downlink_RC1_CLP__11_0_QC", "C2K_Ch387_RC1_L15p6_L16p3_multisegm01", "TDSCDMA_onlyDTCH_PN9_TFCI3_MultiSegmentB" };
+            File.WriteAllText(ini, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini"))
+                .Replace("FETC:GPRF:MEAS:POW:CURR? = 0,-10.2", "FETC:GPRF:MEAS:POW:CURR? = 0," + p).Replace("CONFigure:FDCorrection:USAGe? RF1C = \"\",\"\"",
                 string.Join("\n", "CONFigure:FDCorrection:USAGe? RF1C = \"\",\"\"", "CONFigure:FDCorrection:USAGe? RF3C = \"\",\"\"",
                     "MMEM:CAT? 'D:\\Rohde-Schwarz\\CMW\\Data\\waveform' = 0,0," + string.Join(",", waveforms.Select(w => "\"" + w + ".wv,BIN,1000\"")),
                     // LTE modulation: reliability, EVM rms/peak (2, 3), ..., power (12), IQ offset (14), frequency error (15), power (16, 17).
@@ -46,7 +48,10 @@ namespace Tests.NonSig
                     "FETC:LTE:MEAS:MEV:ESFL:CURR:SCIN? = 0,0,10,20",
                     "FETC:WCDM:MEAS:MEV:MOD:AVER? = 0,3.0,8.0,0,0,1.5,0,-40,-40,10,0," + p + ",0,-30",
                     // CDMA modulation: frequency error (9), time error (10), power (11), waveform quality (13).
-                    "FETC:CDMA:MEAS:MEV:MOD:AVER? = 0,0,0,0,0,0,0,0,0,10,0.1," + p + ",0,0.99")));
+                    "FETC:CDMA:MEAS:MEV:MOD:AVER? = 0,0,0,0,0,0,0,0,0,10,0.1," + p + ",0,0.99",
+                    // TD-SCDMA modulation: EVM rms/peak (1, 2), frequency error (10), power (11); spectrum: power, then the adjacent channels.
+                    "FETC:TDSC:MEAS:MEV:MOD:AVER? = 0,3.0,8.0,0,0,1.5,0,-40,-40,0,10," + p + ",0,-30",
+                    "FETC:TDSC:MEAS:MEV:SPEC:AVER? = 0," + p + ",-40,-35,-35,-40")));
         }
 
         private IDevice Phone(string serial, string limits, out ICache cache, params string[] model)
@@ -163,6 +168,28 @@ namespace Tests.NonSig
                 RfTest step = Step("NonSigCdma800OpenLoopRf", cache);
                 Assert.Equal(StepResult.Failed, step.Run(phone, cache));
                 Assert.Equal(StepResult.Failed, step.SubResults.First().Value);
+            }
+        }
+
+        [Fact]
+        public void TdscdmaCalibrationStoresThePathLossAndTheQualityTestFailsOutOfLimits()
+        {
+            Tester(21.5);
+            using (InstrumentStandIn.Program.Start(ini))
+            {
+                ICache cache;
+                IDevice phone = Phone(NonSigFixture.Good, TdscdmaLimits, out cache);
+                Assert.Equal(StepResult.Passed, Run("NonSigTdscdma_Bc34_Tx_Rx_Cal", phone, cache));
+                // The tester's 21.5 dBm reading of the phone's 24 dBm uplink, through the -30 dB loss the cal starts from.
+                double loss = 0;
+                cache.Read<RFCalTable>("rfCalTable").GetCalFactor("DEFAULT", "TD_SCDMA", "TDSCDMA_BC34", 10054, "Uplink", ref loss);
+                Assert.Equal(-32.5, loss, 2);
+
+                Assert.Equal(StepResult.Passed, Run("NonSigTdscdma_Bc34_TxQuality_RxSensitivity_Test", phone, cache));
+                Model(phone, TdscdmaLimits, "Limit_TDSCDMA_MAX_POWER_Max", "5");
+                RfTest step = Step("NonSigTdscdma_Bc34_TxQuality_RxSensitivity_Test", cache);
+                Assert.Equal(StepResult.Failed, step.Run(phone, cache));
+                Assert.Equal(StepResult.Failed, step.SubResults.First(r => r.Key.StepName.Contains("TDSCDMA_MAX_POWER")).Value);
             }
         }
     }

@@ -25,7 +25,9 @@ namespace Tests.Ports
         {
             File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=4-1.1", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "sys.usb.config=adb", "at.AT+CGSN=359999000000011",
                 "ro.build.fingerprint=standin/ports:12/S1/1:user/release-keys", "gsm.imei1=359999000000011", "gsm.imei2=359999000000029",
-                "persist.radio.imei=359999000000011", "persist.radio.imei2=359999000000029" });
+                "persist.radio.imei=359999000000011", "persist.radio.imei2=359999000000029",
+                // A second phone: adb must be told which phone a step talks to.
+                "[PORTS00002]", "usb=4-1.2", "ro.serialno=PORTS00002", "ro.product.model=XT2201-1", "sys.usb.config=adb" });
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             Port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -38,7 +40,7 @@ namespace Tests.Ports
             Manager = ZendaZa.Moto.DeviceManager;
             Manager.Listen();
             DateTime end = DateTime.Now.AddSeconds(20);
-            while (Manager.Devices.Count < 1 && DateTime.Now < end)
+            while (Manager.Devices.Count < 2 && DateTime.Now < end)
                 Thread.Sleep(100);
         }
 

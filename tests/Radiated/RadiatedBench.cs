@@ -26,13 +26,7 @@ namespace Tests.Radiated
         public RadiatedBench()
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory;
-            // The tester as the radiated signal generator also reports the correction table of its RF3C port
-            // and holds the Bluetooth waveform.
-            string ini = Path.Combine(Path.GetTempPath(), "radiated-instruments.ini");
-            File.WriteAllText(ini, File.ReadAllText(Path.Combine(folder, "instruments.ini")).Replace("CONFigure:FDCorrection:USAGe? RF1C = \"\",\"\"",
-                "CONFigure:FDCorrection:USAGe? RF1C = \"\",\"\"\nCONFigure:FDCorrection:USAGe? RF3C = \"\",\"\"\n" +
-                "MMEM:CAT? 'D:\\Rohde-Schwarz\\CMW\\Data\\waveform' = 2048,1000000,\"Bluetooth_PRBS9.wv,,1024\""));
-            instruments = InstrumentStandIn.Program.Start(ini);
+            instruments = InstrumentStandIn.Program.Start(Path.Combine(folder, "instruments.ini"));
             string settings = Path.Combine(Path.GetTempPath(), "radiated-test-phone.settings");
             File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=3-1.4", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "ftm.gpscn0=41", "ftm.ber=0.05" });
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);

@@ -97,7 +97,8 @@ namespace Tests.Radiated
         public void BluetoothTransmitterTestChecksThePowerAndCalibrationStoresTheLoss()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Limit_BT_TX_PWR_Min", "-20", "Limit_BT_TX_PWR_Max", "0", "Limit_BT_TX_PWR_Cal_Min", "-60", "Limit_BT_TX_PWR_Cal_Max", "0"), out cache);
+            IDevice phone = bench.Phone(Model("Limit_BT_TX_PWR_Min", "-20", "Limit_BT_TX_PWR_Max", "0", "Limit_BT_TX_PWR_Cal_Min", "-60", "Limit_BT_TX_PWR_Cal_Max", "0",
+                "Limit_BT_RX_RSSI_Min", "-80", "Limit_BT_RX_RSSI_Max", "-60"), out cache);
             RFCalTable table = cache.Read<RFCalTable>("rfCalTable");
             table.StoreCalFactor("DEFAULT,BLUETOOTH,Uplink,39,-5");
 
@@ -107,6 +108,8 @@ namespace Tests.Radiated
             double loss = 0;
             table.GetCalFactor("DEFAULT", "BLUETOOTH", "BLUETOOTH", 39, "Uplink", ref loss);
             Assert.Equal(-10, loss, 2);
+            // The receiver test: the tester sends the step's Bluetooth_PRBS9 waveform, the phone reports -70 dBm.
+            Assert.Equal(StepResult.Passed, bench.Run("QC_BT_RadiatedRxQuality_CH39_Test", phone, cache));
         }
 
         [Fact]
@@ -136,6 +139,8 @@ namespace Tests.Radiated
             Assert.Equal(2, tx.SubResults.Count);
             // The phone reports its receiver level (-70 dBm) through the FTM RF test commands.
             Assert.Equal(StepResult.Passed, bench.Run("QC_NS_N41_RADIATED_RX_C0_QUALITY", phone, cache));
+            phone.ModelDetails["Limit_NR5GFR1_RSSI_-60_Min"] = "-68";
+            Assert.Equal(StepResult.Failed, bench.Run("QC_NS_N41_RADIATED_RX_C0_QUALITY", phone, cache));
         }
     }
 }

@@ -22,7 +22,7 @@ namespace Tests.Window
         [Fact]
         public void LoginRefusesWrongPasswordAndCodeThenOnlineAndOfflineAndMenusWork()
         {
-            string reports = null;
+            string reports = null, offlineStation = null;
             string[] statuses = new string[3], tiles = null, carriers = null, models = null, recipes = null;
             Run(DateTime.Now.AddHours(-1), storage =>
             {
@@ -57,6 +57,9 @@ namespace Tests.Window
                 On(main, () => { ((Button)Find(main, "uxLoginButton")).PerformClick(); return 0; });
                 Choice(login, "alice", "secret1", false);
                 statuses[1] = Text(main, "uxLoginStatus", s => s.Contains("offline"));
+                // Offline, the station keeps the region and shop of its last online login.
+                var station = ZendaZa.Moto.Rsd.GetStationDescriptor();
+                offlineStation = station.RegionId + "-" + station.ShopId;
 
                 main.BeginInvoke((Action)(() => ((MenuStrip)Find(main, "uxMenuBar")).Items["uxErrorReportMenu"].PerformClick()));
                 statuses[2] = Dismiss("Error Report");
@@ -68,6 +71,7 @@ namespace Tests.Window
             Assert.Equal(new[] { string.Empty, "XT2001" }, models);
             Assert.Equal(new[] { string.Empty, "ConfigurationExport", "CALCHECK" }, recipes);
             Assert.Equal("Logged in offline as alice", statuses[1]);
+            Assert.Equal("EU-S01", offlineStation);
             Assert.Single(Directory.GetFiles(reports, "*.zip"));
         }
 
@@ -84,6 +88,40 @@ namespace Tests.Window
             });
 
             Assert.Contains("limit for running offline", locked);
+        }
+
+        [Fact]
+        public void DebugTabAnswersTheCitPromptAndPutsFakeDevicesOnFreePorts()
+        {
+            string prompt = null;
+            int[] fakePorts = null;
+            Run(DateTime.Now.AddHours(-1), storage => null, () =>
+            {
+                var main = MainWindow();
+                Choice(null, "alice", "secret1", true);
+                Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
+                On(main, () =>
+                {
+                    ((TabControl)Find(main, "uxTabPages")).SelectedTab = (TabPage)Find(main, "uxDebugPage");
+                    ((Button)Find(main, "uxTestCitButton")).PerformClick();
+                    return 0;
+                });
+                var cit = Until(() => Application.OpenForms.Cast<Form>().OfType<BelreLio.CitForm>().FirstOrDefault(f => f.Visible));
+                // A form whose thread runs no messages never answers.
+                var answer = cit.BeginInvoke((Func<string>)(() =>
+                {
+                    ((Button)Find(cit, "uxPassButton")).PerformClick();
+                    return Find(cit, "uxInsturctionsLabel").Text;
+                }));
+                Assert.True(answer.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(10)));
+                prompt = (string)cit.EndInvoke(answer);
+                Until(() => cit.IsDisposed ? cit : null);
+                On(main, () => { var fake = (Button)Find(main, "uxFakeDeviceButton"); fake.PerformClick(); fake.PerformClick(); return 0; });
+                fakePorts = ZendaZa.Moto.DeviceManager.Devices.Where(d => d.Value.DeviceManagerName == BelreLio.Device.FakeInterfaceName).Select(d => d.Key).ToArray();
+            });
+
+            Assert.Equal("CIT test prompt", prompt);
+            Assert.Equal(2, fakePorts.Length);
         }
 
         [Fact]

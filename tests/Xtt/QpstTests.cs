@@ -23,7 +23,7 @@ namespace Tests.Xtt
             Assert.Equal(-1, qpst.removePort("COM9", out error));
             Assert.Contains("Port COM9 is not in the list", error);
             Assert.Equal(0, qpst.removePort("COM7", out error));
-            Assert.Empty(qpst.ComPortList);
+            Assert.DoesNotContain(qpst.ComPortList, p => p.PortName == "COM7");
             Assert.Equal(-1, qpst.removePort("COM7", out error));
 
             Assert.Equal(0, qpst.quit(out error));

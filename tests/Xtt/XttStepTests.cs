@@ -135,5 +135,25 @@ namespace Tests.Xtt
             Assert.Equal(Path.Combine(dir, "Databases", "calDB_NET.xml"), config.Descendants("Resource").Single().Attribute("config").Value);
             Assert.True(File.Exists(Path.Combine(dir, "Databases", "stationconfig.xml")));
         }
+
+        [Fact]
+        public void NvManagerInitUnpacksTheDefaultPackage_CalXttForTheStation_SubSysDllBesideTheRuntime()
+        {
+            string qia = Path.Combine(dir, "storage", "QualcommQIA"), runtime = Path.Combine(dir, "runtime");
+            Directory.CreateDirectory(qia);
+            Directory.CreateDirectory(runtime);
+            using (var package = System.IO.Packaging.Package.Open(Path.Combine(qia, "cal5g.def_zip"), FileMode.Create))
+                foreach (var part in new[] { Tuple.Create("/packagecontents.xml", "<PackageContents><Contents><PackageItem UnpackedLocation=\"Xtt\\Cal5g.xtt\" ItemType=\"Cal5gXtt\" />"
+                    + "<PackageItem UnpackedLocation=\"Dll\\SubSysRfCal_NET.dll\" ItemType=\"Cal5gSubSysDll\" /></Contents></PackageContents>"), Tuple.Create("/Cal5g.xtt", "<xtt />"), Tuple.Create("/SubSysRfCal_NET.dll", "dll") })
+                    using (var writer = new StreamWriter(package.CreatePart(new Uri(part.Item1, UriKind.Relative), "application/octet-stream").GetStream()))
+                        writer.Write(part.Item2);
+            InStation(new SortedList<string, string> { { "Default_Qspr_Executable_Dll_Location", runtime } },
+                (phone, cache) => Assert.Equal(StepResult.Passed, Run("NV_MANAGER_INIT_5GFR2_SelfCal", phone, cache)));
+
+            Assert.True(testapplication.Testapplication.GlobalDataBank.Withdrawl("Cal5gXtt", out string xtt));
+            Assert.Equal(FixedPath.Local(@"C:\prod\temp\" + testapplication.Testapplication.StationNumber + @"\Xtt\Cal5g.xtt"), xtt);
+            Assert.Equal("<xtt />", File.ReadAllText(xtt));
+            Assert.Equal("dll", File.ReadAllText(Path.Combine(runtime, "SubSysRfCal_NET.dll")));
+        }
     }
 }

@@ -135,7 +135,8 @@ namespace PnPDeviceManagement
                     return pnpDevice;
                 }
             }
-            return null;
+            // A test position with no phone on it has no interfaces.
+            return new PnPDevice { PortNumber = portNumber };
         }
     }
 }

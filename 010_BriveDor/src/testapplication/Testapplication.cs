@@ -55,7 +55,8 @@ namespace LoggingLibrary
         public void LogMessage(string equipmentName, string logGroup, string message, TraceEventType eventType)
         {
             // The group may be any text (ExceptionHandler gives the stack trace), so it goes with the message, not into the tag.
-            string tag = equipmentName;
+            // An instrument that was never activated has no name yet: it logs under the test application's.
+            string tag = equipmentName ?? Testapplication.EQUIP_NAME_FOR_LOGGING;
             message = string.IsNullOrEmpty(logGroup) ? message : logGroup + ": " + message;
             switch (eventType)
             {

@@ -30,6 +30,8 @@ namespace BelreLio
             this.serial = serial;
         }
 
+        public string Serial => serial;
+
         /// <summary>The phone's serial number when adb lists it as attached, else empty.</summary>
         public string FindDevice()
         {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Text;
 using ZendaZa;
 
@@ -98,20 +100,53 @@ namespace BelreLio
             return new List<string>(Ascii(Send(WlanScanOpcode, string.Empty)).Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries));
         }
 
-        /// <summary>A phone in fastboot speaks the fastboot protocol, which this link does not carry.</summary>
         public void FastBootReboot()
         {
-            throw new NotSupportedException("fastboot is not reachable over the test command link");
+            Fastboot("reboot");
         }
 
         public string FastBootSn()
         {
-            throw new NotSupportedException("fastboot is not reachable over the test command link");
+            string output = Fastboot("getvar serialno");
+            int start = output.IndexOf("serialno:");
+            if (start < 0)
+                throw new IOException("fastboot gave no serial number: " + output);
+            return output.Substring(start + 9).Split('\n')[0].Trim();
         }
 
         public string FastBootOem(string command)
         {
-            throw new NotSupportedException("fastboot is not reachable over the test command link");
+            return Fastboot("oem " + command);
+        }
+
+        /// <summary>
+        /// A phone in fastboot speaks the fastboot protocol, not this link: the fastboot program
+        /// (STATION_PROGRAM_FASTBOOT, else fastboot on the PATH) reaches it by its serial number, or by
+        /// the address the setting STATION_FASTBOOT_&lt;serial&gt; gives (tcp:host:port). A phone that
+        /// does not answer within 10 seconds, or a command it refuses, throws.
+        /// </summary>
+        private string Fastboot(string command)
+        {
+            string serial = (comm as Comm)?.Serial ?? string.Empty;
+            string program = Environment.GetEnvironmentVariable("STATION_PROGRAM_FASTBOOT");
+            string address = Environment.GetEnvironmentVariable("STATION_FASTBOOT_" + serial);
+            ProcessStartInfo start = new ProcessStartInfo(string.IsNullOrEmpty(program) ? "fastboot" : program,
+                string.Format("-s {0} {1}", string.IsNullOrEmpty(address) ? serial : address, command))
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            using (Process process = Process.Start(start))
+            {
+                var output = process.StandardOutput.ReadToEndAsync();
+                var error = process.StandardError.ReadToEndAsync();
+                if (!process.WaitForExit(10000))
+                {
+                    process.Kill();
+                    throw new TimeoutException("fastboot " + command + ": " + serial + " does not answer");
+                }
+                string text = output.Result + error.Result;
+                if (process.ExitCode != 0)
+                    throw new IOException("fastboot " + command + " failed: " + text);
+                return text;
+            }
         }
 
         public DeviceFlags ReadFlags()
