@@ -63,7 +63,27 @@ namespace QPSTAtmnServer
                 Port p = Ports.FirstOrDefault(x => string.Equals(x.Name, port, StringComparison.OrdinalIgnoreCase));
                 if (p == null) Ports.Add(p = new Port { Name = port, Type = "Serial" });
                 p.AssignedToQPST = 1;
-                p.DeviceDescription = label;
+                p.DeviceDescription = SystemDescription(port) ?? label;
+            }
+        }
+
+        /// <summary>
+        /// The system's description of a serial port, as QPST lists it: the device at the port's test
+        /// position (COM&lt;n&gt;, the station's device list) with the port's name; null when none is there.
+        /// </summary>
+        private static string SystemDescription(string port)
+        {
+            int position;
+            if (!port.StartsWith("COM", StringComparison.OrdinalIgnoreCase) || !int.TryParse(port.Substring(3), out position))
+                return null;
+            try
+            {
+                ZendaZa.IDevice device = ZendaZa.Moto.DeviceManager.Devices.Values.FirstOrDefault(d => d.PortNumber == position);
+                return device == null ? null : device.DbccName + " (" + port + ")";
+            }
+            catch (Exception)
+            {
+                return null; // no station running in this process
             }
         }
 

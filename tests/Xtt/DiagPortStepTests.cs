@@ -16,10 +16,10 @@ namespace Tests.Xtt
         }
 
         [Fact]
-        public void DiagPortConnectedToQpstThenReleased()
+        public void DiagPortConnectedToQpstThenReleasedFromBoth()
         {
             ICache cache = ZendaZa.Moto.NewCache();
-            foreach (string step in new[] { "CONNECT_TO_QCOM_DIAG_PORT_DEVICE_1", "QC_QPST_CONNECT_MSM_DIAG_DEVICE", "DISCONNECT_FROM_QCOM_DIAG_PORT_DEVICE_1" })
+            foreach (string step in new[] { "CONNECT_TO_QCOM_DIAG_PORT_DEVICE_1", "QC_QPST_CONNECT_MSM_DIAG_DEVICE", "QC_Disconnect_BLAN_Software_Download", "DISCONNECT_FROM_QCOM_DIAG_PORT_DEVICE_1" })
                 Assert.Equal(StepResult.Passed, new RfRecipeCreator().CreateStep(step, cache).Run(fixture.Phone, cache));
         }
     }
