@@ -55,6 +55,8 @@ namespace Tests.Ports
         {
             Manager.Dispose();
             StandIn.Kill();
+            StandIn.WaitForExit();
+            StandIn.Dispose();
         }
     }
 
@@ -94,6 +96,7 @@ namespace Tests.Ports
             Assert.Equal(0, wait.Execute(port, InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.DIAG_INTERFACE, 5000));
 
             fixture.StandIn.Kill();
+            fixture.StandIn.WaitForExit();
             try
             {
                 Assert.Equal(0, new WaitForRemoval().Execute(port, 10000));
