@@ -22,31 +22,18 @@ namespace PhoneStandIn
                 return;
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
-            new Thread(() =>
-            {
-                while (true)
-                {
-                    using (TcpClient client = listener.AcceptTcpClient())
-                    {
-                        try
-                        {
-                            Serve(phone, client.GetStream());
-                        }
-                        catch (IOException) { }
-                    }
-                }
-            }) { IsBackground = true }.Start();
+            new Thread(() => AdbServer.Serve(listener, stream => Serve(phone, stream))) { IsBackground = true }.Start();
         }
 
         static void Serve(Phone phone, NetworkStream stream)
         {
-            if (!phone.Fastboot || Text(Read(stream, 4)) != "FB01")
+            if (!phone.Fastboot || Text(AdbServer.ReadBytes(stream, 4)) != "FB01")
                 return;
             Write(stream, "FB01");
             while (phone.Fastboot)
             {
-                byte[] head = Read(stream, 8);
-                string command = Text(Read(stream, (int)((head[4] << 24) | (head[5] << 16) | (head[6] << 8) | head[7])));
+                byte[] head = AdbServer.ReadBytes(stream, 8);
+                string command = Text(AdbServer.ReadBytes(stream, (int)((head[4] << 24) | (head[5] << 16) | (head[6] << 8) | head[7])));
                 if (command == "getvar:serialno")
                     Write(stream, "OKAY" + phone.Serial, true);
                 else if (command.StartsWith("oem "))
@@ -60,15 +47,6 @@ namespace PhoneStandIn
                 else
                     Write(stream, "FAILunknown command", true);
             }
-        }
-
-        static byte[] Read(Stream stream, int count)
-        {
-            byte[] buffer = new byte[count];
-            for (int got = 0, n; got < count; got += n)
-                if ((n = stream.Read(buffer, got, count - got)) <= 0)
-                    throw new IOException("closed");
-            return buffer;
         }
 
         static string Text(byte[] bytes) { return Encoding.ASCII.GetString(bytes); }

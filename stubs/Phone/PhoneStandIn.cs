@@ -228,10 +228,11 @@ namespace PhoneStandIn
             phones.ForEach(PhoneFastboot.Listen);
             server.listener.Start();
             Console.WriteLine("Phone stand-in: adb server on 127.0.0.1:{0}, phones {1}", port, string.Join(",", phones.Select(p => p.Serial)));
-            server.Serve(server.listener, server.Session);
+            Serve(server.listener, server.Session);
         }
 
-        void Serve(TcpListener on, Action<NetworkStream> session)
+        /// <summary>Serves each client of a listener on a thread of its own.</summary>
+        internal static void Serve(TcpListener on, Action<NetworkStream> session)
         {
             while (true)
             {
@@ -254,7 +255,7 @@ namespace PhoneStandIn
             return Encoding.UTF8.GetString(ReadBytes(stream, count));
         }
 
-        static byte[] ReadBytes(Stream stream, int count)
+        internal static byte[] ReadBytes(Stream stream, int count)
         {
             byte[] buffer = new byte[count];
             for (int got = 0; got < count; )

@@ -66,7 +66,7 @@ namespace PhoneStandIn
                     string file = path.Substring(0, path.LastIndexOf(','));
                     MemoryStream content = new MemoryStream();
                     for (string chunk = Id(stream); chunk == "DATA"; chunk = Id(stream))
-                        Write(content, Read(stream, Int(stream)));
+                        Write(content, AdbServer.ReadBytes(stream, Int(stream)));
                     Int(stream);
                     lock (phone)
                         phone.Files[file] = Bytes.GetString(content.ToArray());
@@ -102,23 +102,10 @@ namespace PhoneStandIn
 
         static void Write(Stream stream, byte[] bytes) { stream.Write(bytes, 0, bytes.Length); }
 
-        static string Id(Stream stream) { return Encoding.ASCII.GetString(Read(stream, 4)); }
+        static string Id(Stream stream) { return Encoding.ASCII.GetString(AdbServer.ReadBytes(stream, 4)); }
 
-        static int Int(Stream stream) { return BitConverter.ToInt32(Read(stream, 4), 0); }
+        static int Int(Stream stream) { return BitConverter.ToInt32(AdbServer.ReadBytes(stream, 4), 0); }
 
-        static string Text(Stream stream, int count) { return Encoding.UTF8.GetString(Read(stream, count)); }
-
-        static byte[] Read(Stream stream, int count)
-        {
-            byte[] buffer = new byte[count];
-            for (int got = 0; got < count; )
-            {
-                int n = stream.Read(buffer, got, count - got);
-                if (n <= 0)
-                    throw new IOException("closed");
-                got += n;
-            }
-            return buffer;
-        }
+        static string Text(Stream stream, int count) { return Encoding.UTF8.GetString(AdbServer.ReadBytes(stream, count)); }
     }
 }
