@@ -85,7 +85,7 @@ namespace BriveDor
                    btCwTxPro.Execute();
                 }
                 // Reached only when Execute does not throw; an exception skips the limit check and
-                // the step returns Error.
+                // the step returns Failed.
                 result = ProcessReadings(btCwTxPro.powerReading, device);
             }
             catch (Exception ex)

@@ -324,7 +324,7 @@ namespace BriveDor
         {
             Moto.Log.Info(MethodInfo.GetCurrentMethod().Name, "Cal factor not found in loss table, Start build initial cal factor...");
 
-            // Only LossTable_8960 writes a five-field row. Every other format gets a six-field row
+            // Only the Legacy (8960) format writes a five-field row. Every other format gets a six-field row
             // with a DUT path.
             if (LossFormat == LossTableFormat.Legacy)
             {

@@ -457,7 +457,7 @@ namespace BriveDor
                     MessageBox.Show(exInfo, "Error", MessageBoxButtons.OK);
                     throw new Exception(exInfo);
                 }
-                String remoteIP = cache.Read("RfTestSetIP", "192.168.1.33"); // the setting points it at the test set (127.0.0.1 for the stand-in)
+                String remoteIP = cache.Read("RfTestSetIP", "192.168.1.33"); // the RfTestSetIP setting points it at the test set
                 if (rfTestSetAddress.ToUpper().StartsWith("TCPIP"))
                 {
                     remoteIP = rfTestSetAddress.Replace("::", ",").Split(',')[1];

@@ -1,5 +1,5 @@
 // Stand-in for the phone's FTM RF test commands of the radiated LTE/NR steps (010's RecommendedRadioAllocation,
-// RadioConfig, RxMeasure; issue 10). A request is a technology, a subscription and property collections
+// RadioConfig, RxMeasure). A request is a technology, a subscription and property collections
 // ("Name=Value;..."); the answer is, per collection, the properties the phone fills:
 //   RecommendedRadioAllocation  RfmDevice, SignalPath, AntennaPath (the collection's index), PLLID 0
 //   RadioConfig                 CenterFrequency (kHz) of a 5G NR channel (NR-ARFCN global raster)

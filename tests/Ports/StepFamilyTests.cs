@@ -12,7 +12,7 @@ using ZendaZa;
 
 namespace Tests.Ports
 {
-    /// <summary>Issue 11's step families run by name through the RF recipe creator on the phone stand-in.</summary>
+    /// <summary>The port, ADB, QMSL/TCMD, current, audio, barometer, positioner and wireless-charger step families run by name through the RF recipe creator on the phone stand-in.</summary>
     [Collection("Ports phone stand-in")]
     public class StepFamilyTests
     {

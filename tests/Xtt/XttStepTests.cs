@@ -10,7 +10,7 @@ using ZendaZa;
 namespace Tests.Xtt
 {
     /// <summary>
-    /// The issue-9 steps as a recipe runs them: made by brivedor's creator, on a phone of a model
+    /// The Qualcomm XTT/QIA steps as a recipe runs them: made by brivedor's creator, on a phone of a model
     /// whose file holds their settings, with the use case in the cache as RecipeManager puts it.
     /// </summary>
     [Collection("Station")]

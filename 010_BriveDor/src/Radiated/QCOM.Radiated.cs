@@ -6,8 +6,8 @@ using ZendaZa;
 
 namespace BriveDor
 {
-    // The WLAN and GPS calls of the older radiated steps (WlanRadiatedTestRf, Wlan5GhzRadiatedTestRf, GpsVerifyRf;
-    // issue 10): each sends the phone's FTM command of the same job through this link.
+    // The WLAN and GPS calls of the older radiated steps (WlanRadiatedTestRf, Wlan5GhzRadiatedTestRf, GpsVerifyRf):
+    // each sends the phone's FTM command of the same job through this link.
     public partial class QCOM
     {
         /// <summary>The band's frame (rate, preamble) and the gains and target power the WLAN calls set.</summary>

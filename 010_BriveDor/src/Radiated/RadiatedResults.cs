@@ -1,6 +1,6 @@
 namespace ZendaZa_WCDMA
 {
-    // The results of the radiated WLAN and Bluetooth transmitter steps (issue 10): the power and
+    // The results of the radiated WLAN and Bluetooth transmitter steps: the power and
     // frequency error the base class holds.
     public class WlanSignalQualityResults : SignalQualityResults { }
 

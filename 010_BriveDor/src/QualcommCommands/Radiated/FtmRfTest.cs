@@ -8,7 +8,7 @@ using ZendaZa;
 
 namespace QualcommCommands
 {
-    // The phone's FTM RF test commands the LTE/NR radiated quality steps send (issue 10), written from their
+    // The phone's FTM RF test commands the LTE/NR radiated quality steps send, written from their
     // callers: a technology, a subscription and property collections. Each collection goes to the phone as
     // "Name=Value;..." of the properties the caller set; the phone answers its filled properties the same way.
 

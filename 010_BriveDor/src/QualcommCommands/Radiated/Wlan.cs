@@ -3,7 +3,7 @@ using testcommandsharp;
 
 namespace QualcommCommands
 {
-    // The phone's WLAN FTM commands the radiated WLAN steps send (issue 10), written from their callers.
+    // The phone's WLAN FTM commands the radiated WLAN steps send, written from their callers.
     // Each goes to the phone as a QualcommCommand: its name, a zero byte and the fields below.
 
     /// <summary>Loads the WLAN driver in FTM mode.</summary>

@@ -5,7 +5,7 @@ using Pritatro.NexTestEquipment.TestSet;
 
 namespace QualcommCommands
 {
-    // The phone's second-generation TLV WLAN commands the radiated Atheros V2 steps send (issue 10),
+    // The phone's second-generation TLV WLAN commands the radiated Atheros V2 steps send,
     // written from their callers.
 
     /// <summary>The values of the TLV2 commands, and the TLV1 value of the same name.</summary>

@@ -3,7 +3,7 @@ using ZendaZa;
 
 namespace Pritatro.DraleBex.Conversions
 {
-    // What the LTE/NR radiated quality parameters (issue 10) ask of Conversion.
+    // What the LTE/NR radiated quality parameters ask of Conversion.
     public static partial class Conversion
     {
         /// <summary>The technology of a band (the test set's mapping of band names).</summary>
