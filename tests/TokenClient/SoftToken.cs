@@ -50,7 +50,7 @@ namespace Tests.TokenClient
         }
 
         /// <summary>An RSA certificate made by openssl, valid from now for the days; self-signed without an issuer.</summary>
-        internal static X509Certificate2 MakeCert(string subject, int days, X509Certificate2 issuer, int serial = 1)
+        internal static X509Certificate2 MakeCert(string subject, int days, X509Certificate2 issuer)
         {
             string name = Path.Combine(Dir, Guid.NewGuid().ToString("N"));
             if (issuer == null)
@@ -62,7 +62,7 @@ namespace Tests.TokenClient
             else
             {
                 Run("req -new -newkey rsa:2048 -nodes -keyout " + name + ".key -out " + name + ".csr -subj /" + subject);
-                Run("x509 -req -in " + name + ".csr -CA " + Dir + "/ca.pem -CAkey " + Dir + "/ca.key -set_serial " + serial + " -days " + days + " -out " + name + ".pem");
+                Run("x509 -req -in " + name + ".csr -CA " + Dir + "/ca.pem -CAkey " + Dir + "/ca.key -set_serial 1 -days " + days + " -out " + name + ".pem");
             }
             Run("x509 -in " + name + ".pem -outform DER -out " + name + ".der");
             return new X509Certificate2(name + ".der");

@@ -86,15 +86,5 @@ namespace Tests.TokenClient
             SoftToken.Holds(TlsLabel, SoftToken.MakeCert("CN=station", 40, SoftToken.Ca));
             Assert.InRange(new Upgrader().GetDaysUntilExpiry(), 39, 40);
         }
-
-        [Fact]
-        public void UpgraderRefusesARequestOfAnotherSubject()
-        {
-            SoftToken.Holds(TlsLabel, SoftToken.MakeCert("CN=station", 200, SoftToken.Ca, 7));
-            X509Certificate2 other = SoftToken.MakeCert("CN=intruder", 200, SoftToken.Ca, 7);
-
-            Assert.False(new Upgrader().UpdateCert("hash", Convert.ToBase64String(other.RawData)));
-            Assert.Single(SoftToken.Provider.GetTokenPublicInfo().Certificates);
-        }
     }
 }

@@ -57,7 +57,7 @@ namespace Seltalin.FieldApps.TokenUpdateHandler
             string serial;
             string subjectName;
             string sAlgorithm;
-            GetPrivateKeyInfo(out serial, out subjectName, out sAlgorithm);
+            retVal = GetPrivateKeyInfo(out serial, out subjectName, out sAlgorithm);
 
             // Validate the cert, if valid then send response back
             status = ProcessCert(retVal, serial, subjectName, sAlgorithm, out privKey);
