@@ -3,7 +3,9 @@
 // the file given as argument) listens on 127.0.0.1:<port> and answers one line per message:
 // common commands (*IDN?, *OPT?, *OPC?, *RST, *CLS), SYST:ERR?, configuration kept as it is set
 // and read back, and every other query from the answers in the file, which is read again when it
-// changes, so a run can be put in or out of limits. Usage: mono InstrumentStandIn.exe [file]
+// changes, so a run can be put in or out of limits. The DMM (34972A) scans: INIT reads each channel
+// of ROUT:SCAN TRIG:COUN times into its memory (the file's current), DATA:POIN? counts the readings
+// and R? hands them over as a definite-length block. Usage: mono InstrumentStandIn.exe [file]
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -165,6 +167,8 @@ namespace InstrumentStandIn
         readonly TcpListener listener;
         readonly Dictionary<string, string> state = new Dictionary<string, string>();
         readonly Queue<string> errors = new Queue<string>();
+        readonly List<string> readings = new List<string>();
+        DateTime scanStart = DateTime.Now;
 
         public Instrument(string name, Settings settings)
         {
@@ -267,12 +271,17 @@ namespace InstrumentStandIn
             {
                 case "*RST":
                     state.Clear();
+                    readings.Clear();
                     return;
                 case "*CLS":
                     errors.Clear();
                     return;
                 case "TRIG:GPRF:GEN:ARB:SEGM:MAN:EXEC":   // the ARB goes on to the segment set as next
                     state["SOUR:GPRF:GEN:ARB:SEGM:CURR"] = state.ContainsKey("SOUR:GPRF:GEN:ARB:SEGM:NEXT") ? state["SOUR:GPRF:GEN:ARB:SEGM:NEXT"] : "0";
+                    return;
+                case "INIT":
+                    if (kind == "dmm")
+                        Scan();
                     return;
             }
             // MIN, MAX and DEF become the instrument's number for that setting, when the file has one.
@@ -292,6 +301,21 @@ namespace InstrumentStandIn
             }
             if (kind == "powersupply" && (setting.StartsWith("MEAS:CURR") || setting.StartsWith("MEAS:VOLT")))
                 return Measure(setting);
+            if (kind == "dmm")
+                switch (header)
+                {
+                    case "STAT:OPER:COND?":   // the scan is done as soon as INIT started it: not measuring
+                        return "+0";
+                    case "SYST:TIME:SCAN?":
+                        return scanStart.ToString("yyyy,MM,dd,HH,mm,ss.fff", CultureInfo.InvariantCulture);
+                    case "DATA:POIN?":
+                        return "+" + readings.Count;
+                    case "R?":
+                        int count = Math.Min(parameters.Length > 0 ? int.Parse(parameters) : readings.Count, readings.Count);
+                        string data = string.Join(",", readings.Take(count));
+                        readings.RemoveRange(0, count);
+                        return "#" + data.Length.ToString().Length + data.Length + data;
+                }
             if (parameters.Length == 0 && state.ContainsKey(setting))
                 return state[setting];
             return ListResult(setting, settings.Get(name, normalized) ?? settings.Get(name, header));
@@ -321,6 +345,44 @@ namespace InstrumentStandIn
                 return StateNumber("VOLT" + channel).ToString(CultureInfo.InvariantCulture);
             double load = double.Parse(settings.Get(name, "load current" + channel) ?? "0", CultureInfo.InvariantCulture);
             return Math.Min(load, StateNumber("CURR" + channel)).ToString(CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
+        /// A DMM scan: every channel of the scan list ("(@121,101:105)") read TRIG:COUN times at the
+        /// file's current (A), each reading with the fields FORM:READ turns on (time, channel, alarm).
+        /// </summary>
+        void Scan()
+        {
+            readings.Clear();
+            scanStart = DateTime.Now;
+            string list;
+            List<int> channels = new List<int>();
+            foreach (string range in (state.TryGetValue("ROUT:SCAN", out list) ? list : "").Trim('(', '@', ')').Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string[] ends = range.Split(':');
+                int first = int.Parse(ends[0]), last = int.Parse(ends[ends.Length - 1]);
+                channels.AddRange(Enumerable.Range(first, last - first + 1));
+            }
+            double current = double.Parse(settings.Get(name, "current") ?? "0", CultureInfo.InvariantCulture);
+            int sweeps = state.ContainsKey("TRIG:COUN") ? (int)StateNumber("TRIG:COUN") : 1;
+            for (int sweep = 0; sweep < sweeps; sweep++)
+                foreach (int channel in channels)
+                {
+                    string reading = current.ToString("+0.00000000E+00;-0.00000000E+00", CultureInfo.InvariantCulture);
+                    if (StateOn("FORM:READ:TIME"))
+                        reading += "," + (DateTime.Now - scanStart).TotalSeconds.ToString("000000000.000", CultureInfo.InvariantCulture);
+                    if (StateOn("FORM:READ:CHAN"))
+                        reading += "," + channel;
+                    if (StateOn("FORM:READ:ALAR"))
+                        reading += ",0";
+                    readings.Add(reading);
+                }
+        }
+
+        bool StateOn(string setting)
+        {
+            string value;
+            return state.TryGetValue(setting, out value) && (value == "ON" || value == "1");
         }
 
         double StateNumber(string setting)

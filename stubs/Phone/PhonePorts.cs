@@ -2,6 +2,7 @@
 // radios and modem from the station's RF steps (010's testcommandsharp):
 //   0109 mode: 02 diag mode, 03 TTY mode, else normal; it sets the phone's USB composition
 //        (sys.usb.config, which the station reads to see the phone's interfaces);
+//   0022 network interface: 01 the BLAN (rndis) composition, 00 the Qualcomm one (diag with rmnet);
 //   0D07 handover block: 00 saves the phone's data to it, 04 checks it was saved;
 //   0110 FTM daemon (00 stop, 01/02 start), 0111 Bluetooth (action byte, HCI packet: answered with
 //        the HCI command complete event), 0112 WLAN transmitter (kept as the phone's wlan.tx state);
@@ -20,7 +21,8 @@ namespace PhoneStandIn
 {
     public static class PhonePorts
     {
-        public const string NormalComposition = "adb", DiagComposition = "diag,serial_cdev,rmnet,adb", TtyComposition = "serial_cdev,adb";
+        public const string NormalComposition = "adb", DiagComposition = "diag,serial_cdev,rmnet,adb", TtyComposition = "serial_cdev,adb",
+            BlanComposition = "rndis,adb";
 
         public static KeyValuePair<byte, string>? Answer(Phone phone, string opcode, string data)
         {
@@ -28,6 +30,9 @@ namespace PhoneStandIn
             {
             case "0109":
                 phone.Props["sys.usb.config"] = data == "02" ? DiagComposition : data == "03" ? TtyComposition : NormalComposition;
+                return Done(string.Empty);
+            case "0022":
+                phone.Props["sys.usb.config"] = data == "01" ? BlanComposition : DiagComposition;
                 return Done(string.Empty);
             case "0D07":
                 if (data == "00")

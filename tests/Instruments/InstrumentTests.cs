@@ -101,7 +101,7 @@ namespace Tests.Instruments
         }
 
         [Fact]
-        public void InitDigitalMultiMeterPresetsTheMeterAtItsGpibAddress()
+        public void InitDigitalMultiMeterPresetsTheMeterAndItsScanChecksTheOffCurrent()
         {
             cache.Store("DMMType", "KeySight34972A_34901A");
             cache.Store("DMMControlInterface", "GPIB");
@@ -109,6 +109,16 @@ namespace Tests.Instruments
 
             Assert.Equal(StepResult.Passed, Run("InitDigitalMultiMeter"));
             Assert.Contains("34972A", cache.Read<IDMM>("dmm").QueryCmd("*IDN?"));
+
+            // Two channels, two sweeps with channel numbers: each reads 25 uA (instruments.ini).
+            device.ModelDetails["Default_34972A_CurrentTest_ScanList"] = "121:122";
+            device.ModelDetails["Default_34972A_CurrentTest_SweepCount"] = "2";
+            device.ModelDetails["Default_34972A_CurrentTest_ReadingFormat_ChannelON"] = "ON";
+            device.ModelDetails["Limit_PCB_Off_Current_uA_Min"] = "20";
+            device.ModelDetails["Limit_PCB_Off_Current_uA_Max"] = "30";
+            Assert.Equal(StepResult.Passed, Run("MeasureOffCurrentVia34972A"));
+            device.ModelDetails["Limit_PCB_Off_Current_uA_Max"] = "24";
+            Assert.Equal(StepResult.Failed, Run("MeasureOffCurrentVia34972A"));
         }
 
         [Fact]

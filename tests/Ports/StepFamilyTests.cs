@@ -12,7 +12,7 @@ using ZendaZa;
 
 namespace Tests.Ports
 {
-    /// <summary>The port, ADB, QMSL/TCMD, current, audio, barometer, positioner and wireless-charger step families run by name through the RF recipe creator on the phone stand-in.</summary>
+    /// <summary>The port, BLAN, ADB, QMSL/TCMD, current, audio, barometer, positioner and wireless-charger step families run by name through the RF recipe creator on the phone stand-in.</summary>
     [Collection("Ports phone stand-in")]
     public class StepFamilyTests
     {
@@ -28,10 +28,14 @@ namespace Tests.Ports
             return new RfRecipeCreator().CreateStep(step, cache).Run(fixture.Phone, cache);
         }
 
+        /// <summary>The BLAN switch (test command 0022) brings the phone's network port, diag mode its diag port.</summary>
         [Fact]
-        public void DiagModeThenDiagPortArrival()
+        public void BlanSwitchThenNetworkArrivalAndDiagModeThenDiagPortArrival()
         {
             ICache cache = ZendaZa.Moto.NewCache();
+            cache.Store<ITestCommand>("tcmd", fixture.Phone.TestCommand());
+            Assert.Equal(StepResult.Passed, Run("ConnectToBlanNetworkInterface", cache));
+            Assert.Equal(StepResult.Passed, Run("WAIT_FOR_BLAN_NETWORK_DEVICE_ARRIVAL", cache));
             Assert.Equal(StepResult.Passed, Run("ENABLE_DIAG_MODE", cache));
             Assert.Equal(StepResult.Passed, Run("WAIT_FOR_QCOM_DIAG_PORT_DEVICE_ARRIVAL_1", cache));
         }
