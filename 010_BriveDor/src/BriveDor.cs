@@ -224,7 +224,7 @@ namespace BriveDor
         }
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_2_4GHZ;
+        protected RfBand wlanBand = RfBand.WLAN_80211_2_4G;
     }
     /// <summary>
     /// This is the 5 GHz version of the 2.4 GHz step. It differs only in the default channel (149),
@@ -418,7 +418,7 @@ namespace BriveDor
         }
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_5GHZ;
+        protected RfBand wlanBand = RfBand.WLAN_80211_5G;
     }
     public class QC_Wlan_Rad_Ftm_TxAtheros_5GHz_Cal_TLV2 : QC_Wlan_Rad_Ftm_TxAtheros_5GHz_Test_TLV2
     {
@@ -633,7 +633,7 @@ namespace BriveDor
         }
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_2_4GHZ;
+        protected RfBand wlanBand = RfBand.WLAN_80211_2_4G;
     }
     /// <summary>
     /// The calibration variant has the same behaviour. It differs only in its class name, so the

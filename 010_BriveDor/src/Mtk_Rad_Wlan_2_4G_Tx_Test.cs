@@ -36,7 +36,7 @@ namespace BriveDor
         /// <returns>Status to notify the scheduler</returns>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            RfBand selectedBand = RfBand.WLAN_2_4GHZ;
+            RfBand selectedBand = RfBand.WLAN_80211_2_4G;
             StepResult res = StepResult.Passed;
 
             testapplication.Testapplication.UnitTrackId = device.SerialNumber;

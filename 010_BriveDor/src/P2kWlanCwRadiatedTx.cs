@@ -54,7 +54,7 @@ namespace BriveDor
                 loadedCalFactor
             );
 
-            if (!(parameters.WlanBand.ToString().Contains("WLAN_")))
+            if (!(parameters.WlanBand.ToString().Contains("WLAN_80211")))
             {
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue,
                     parameters.WlanBand + " is an invalid band for WLAN testing",
@@ -251,7 +251,7 @@ namespace BriveDor
                 Logger.LogMessage(logEquipName, "P2K WLAN Radiated", "Setting TX Band (0 for 2.4GHz and 1 for 5GHz)", System.Diagnostics.TraceEventType.Information);
                 // The band byte is taken from parameters.Band, while the channel and cal lookup
                 // use WlanBand, so both must name the same band.
-                WlanSendCmd.Band = Convert.ToByte(parameters.Band == RfBand.WLAN_2_4GHZ ? 0 : 1);
+                WlanSendCmd.Band = Convert.ToByte(parameters.Band == RfBand.WLAN_80211_2_4G ? 0 : 1);
 
                 Logger.LogMessage(logEquipName, "P2K WLAN Radiated", "Setting TX Path (Primary/MIMO)", System.Diagnostics.TraceEventType.Information);
                 WlanSendCmd.TxPath = (byte)(int)parameters.Path;            

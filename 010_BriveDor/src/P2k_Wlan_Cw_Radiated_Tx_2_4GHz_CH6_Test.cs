@@ -42,7 +42,7 @@ namespace BriveDor
         
         wlanTxTestParameters = new P2kWlanCwRadiatedTxParameters();
         wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPower;
-        wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
+        wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_2_4G;
         wlanTxTestParameters.IsBandAndPathInSendCommand = YesNoParameter.Yes;
         wlanTxTestParameters.WlanChannel = 6;
         wlanTxTestParameters.DataRate = (int)P2kWlanCwRadiatedTxParameters.DataRateType.CCK_2Mbps;

@@ -47,7 +47,7 @@ namespace BriveDor
 
         wlanTxTestParameters = new P2kWlanCwRadiatedTxParameters();
         wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPower;
-        wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
+        wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_5G;
         wlanTxTestParameters.IsBandAndPathInSendCommand = YesNoParameter.Yes;
         wlanTxTestParameters.WlanChannel = 36;
         wlanTxTestParameters.DataRate = (int)P2kWlanCwRadiatedTxParameters.DataRateType.OFDM_6Mbps;

@@ -43,8 +43,8 @@ namespace BriveDor
                 #endregion
                 wlanTxTestParameters = new QualcommWlanCwRadiatedTxParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureProcess;
-                wlanTxTestParameters.Band = RfBand.WLAN_2_4GHZ;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.Band = RfBand.WLAN_80211_2_4G;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.WlanChannel = 1;
                 // Off selects CW, so TxOn sends the waveform and does not start packets.
                 wlanTxTestParameters.WlanModulationState = testcommandsharp.OnOff.Off;

@@ -122,7 +122,7 @@ namespace BriveDor
                     wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
 
                     wlanTxTestParameters.MeasureProcessTxPower = mpp;
-                    wlanTxTestParameters.Band = RfBand.WLAN_5GHZ;
+                    wlanTxTestParameters.Band = RfBand.WLAN_80211_5G;
                     wlanTxTestParameters.Channel = 149;
                     // Yes here makes TestRun switch the module off after a final failure.
                     wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
@@ -333,7 +333,7 @@ namespace BriveDor
                     wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
 
                     wlanTxTestParameters.MeasureProcessTxPower = mpp;
-                    wlanTxTestParameters.Band = RfBand.WLAN_2_4GHZ;
+                    wlanTxTestParameters.Band = RfBand.WLAN_80211_2_4G;
                     wlanTxTestParameters.Channel = 6;
                     // No, so the step after the loop never disables the module for this band; a
                     // failure leaves it enabled.

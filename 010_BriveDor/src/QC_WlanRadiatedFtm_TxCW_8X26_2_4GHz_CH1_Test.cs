@@ -43,7 +43,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.Channel = 1;
 				wlanTxTestParameters.DisableModule = YesNoParameter.No;
 				wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

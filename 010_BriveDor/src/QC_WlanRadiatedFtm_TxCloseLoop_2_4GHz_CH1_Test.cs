@@ -47,7 +47,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanCwRadiatedTxClosedLoopParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.Channel = 1;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

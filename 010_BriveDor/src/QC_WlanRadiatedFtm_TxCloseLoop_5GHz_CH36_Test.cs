@@ -39,7 +39,7 @@ namespace BriveDor
 
         wlanTxTestParameters = new QualcommWlanCwRadiatedTxClosedLoopParameters();
         wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPower;
-        wlanTxTestParameters.Band = RfBand.WLAN_5GHZ;
+        wlanTxTestParameters.Band = RfBand.WLAN_80211_5G;
         wlanTxTestParameters.Channel = 36;
         wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
         wlanTxTestParameters.ExpectedTxPower = 15.0;

@@ -97,7 +97,7 @@ namespace BriveDor
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosParameters();
 
                 wlanTxTestParameters.MeasureProcessTxPower = mpp;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_5G;
                 wlanTxTestParameters.WlanChannel = 149;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

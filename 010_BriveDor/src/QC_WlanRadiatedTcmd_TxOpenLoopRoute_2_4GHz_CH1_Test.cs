@@ -36,7 +36,7 @@ namespace BriveDor
 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = processParameters;
-                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.WlanChannel = 1;
                 wlanTxTestParameters.DataRate = 0x05;
                 wlanTxTestParameters.DisableModule = YesNoParameter.No;         // set to Yes to disable after measurement for debug only

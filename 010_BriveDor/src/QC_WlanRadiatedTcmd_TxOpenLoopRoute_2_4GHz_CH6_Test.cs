@@ -57,7 +57,7 @@ namespace BriveDor
 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureProcess;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.WlanChannel = 6;
                 wlanTxTestParameters.DataRate = 5;
                 wlanTxTestParameters.DisableModule = YesNoParameter.No;

@@ -47,7 +47,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_5GHZ;
+                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_5G;
                 // The Cal subclass keys its cal-table lookup and store on this channel and band.
                 wlanTxTestParameters.WlanChannel = 165;
                 wlanTxTestParameters.DataRate = 8;

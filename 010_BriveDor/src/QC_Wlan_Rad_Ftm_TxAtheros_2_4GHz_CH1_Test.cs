@@ -67,7 +67,7 @@ namespace BriveDor
                 // Must be set before the test object is built, because MeasurePower reads these
                 // settings each time it runs.
                 wlanTxTestParameters.MeasureProcessTxPower = measureProcess;
-                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_2_4G;
                 // Channel 1 on the 2.4 GHz band, which is what the frequency conversion turns into
                 // the carrier in MHz.
                 wlanTxTestParameters.WlanChannel = 1;

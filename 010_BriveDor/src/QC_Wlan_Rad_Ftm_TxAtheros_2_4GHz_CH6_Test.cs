@@ -50,7 +50,7 @@ namespace BriveDor
 								// These parameters are built fresh on every run, so nothing
 								// carries over from an earlier device.
 								wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-								wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
+								wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_2_4G;
 								wlanTxTestParameters.WlanChannel = 6;
 								wlanTxTestParameters.DisableModule = YesNoParameter.No;
 								wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

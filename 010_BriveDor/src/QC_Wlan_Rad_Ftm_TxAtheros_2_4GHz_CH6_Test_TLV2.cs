@@ -44,7 +44,7 @@ namespace BriveDor
 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosV2Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureTxPowerProcess;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.WlanChannel = 6;
                 // The module is not disabled after this test, unlike the 5 GHz tests.
                 wlanTxTestParameters.DisableModule = YesNoParameter.No;

@@ -50,7 +50,7 @@ namespace BriveDor
                 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosV2Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureTxPowerProcess;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_5G;
                 // Channel and band are also the keys used to look up and store the cal factor, so
                 // a calibration subclass reads and writes the entry for this exact channel.
                 wlanTxTestParameters.WlanChannel = 149;

@@ -49,7 +49,7 @@ namespace BriveDor
                 
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosV2Parameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measureTxPowerProcess;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_5GHZ;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_5G;
                 // Channel 36 is also the key used to load this channel's cal factor and to store
                 // the recalculated one.
                 wlanTxTestParameters.WlanChannel = 36;

@@ -29,7 +29,7 @@ namespace BriveDor
         /// <summary>
         /// Current test wlan test band
         /// </summary>
-        protected RfBand wlanBand = RfBand.WLAN_5GHZ;
+        protected RfBand wlanBand = RfBand.WLAN_80211_5G;
 
         /// <summary>
         /// Get log tag.

@@ -29,7 +29,7 @@ namespace BriveDor
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
         protected ZendaZa.SignalType technology = SignalType.WLAN;
 
-        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_2_4GHZ;
+        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_2_4G;
 
         #endregion
 
@@ -257,7 +257,7 @@ namespace BriveDor
         protected QualcommWlanRadiatedTxAtherosV2_2Parameters wlanTxTestParameters;
         protected ZendaZa.SignalType technology = SignalType.WLAN;
 
-        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_5GHZ;
+        protected Pritatro.NexTestEquipment.TestSet.RfBand wlanBand = RfBand.WLAN_80211_5G;
 
         #endregion
 

@@ -43,7 +43,7 @@ namespace BriveDor
                 // PARAMETERS
                 wlanTxTestParameters = new QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters();
                 wlanTxTestParameters.MeasureProcessTxPower = measurePowerParams;
-                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_2_4GHZ;
+                wlanTxTestParameters.WlanBand = Pritatro.NexTestEquipment.TestSet.RfBand.WLAN_80211_2_4G;
                 wlanTxTestParameters.WlanChannel = 1;
                 wlanTxTestParameters.DataRate = 5;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;

@@ -254,7 +254,7 @@ namespace BriveDor
             // The modulated path returns early; the code below it runs only in CW mode.
             if (parameters.WlanModulationState == testcommandsharp.OnOff.On)
             {
-                if (parameters.WlanBand == RfBand.WLAN_2_4GHZ)
+                if (parameters.WlanBand == RfBand.WLAN_80211_2_4G)
                 {
                     traceDetails = "Setting TX Frame (2.4Ghz) with data rate 3 and preamble 4";
                     Testapplication.Logger.LogMessage(logEquipName, "QC WLAN Radiated", traceDetails, TraceEventType.Information);
@@ -264,7 +264,7 @@ namespace BriveDor
                     // preamble sent.
                     wlanSetTxFrameCmd.Preamble = 4;
                 }
-                else if (parameters.WlanBand == RfBand.WLAN_5GHZ)
+                else if (parameters.WlanBand == RfBand.WLAN_80211_5G)
                 {
                     traceDetails = "Setting TX Frame (5Ghz) with data rate 23 and preamble 2";
                     Testapplication.Logger.LogMessage(logEquipName, "QC WLAN Radiated", traceDetails, TraceEventType.Information);

@@ -41,7 +41,7 @@ namespace BriveDor
         /// <summary>
         /// WLAN Band.
         /// </summary> 
-        [TestParameter(Name = "BAND", Units = "", DefaultValue = "WLAN_2_4GHZ", SiteParameter = false, Configurable = true,
+        [TestParameter(Name = "BAND", Units = "", DefaultValue = "WLAN_80211_2_4G", SiteParameter = false, Configurable = true,
             RequiredInDataContainer = true, ValidRangeList = "", DependentParameters = "",
             Description = "WLAN Band to use (2.4 Ghz, 3.6 Ghz or 5 Ghz")]
         public RfBand WlanBand
@@ -229,11 +229,11 @@ namespace BriveDor
 
                         // Non-VHT modes not listed above fall back to the band: 4.9 GHz gives a/j,
                         // 2.4 GHz gives g, and anything else gives n.
-                        if (Band == RfBand.WLAN_4_9GHZ)
+                        if (Band == RfBand.WLAN_80211_4_9G)
                         {
                             return WlanStandardType.WLAN_80211_A;
                         }
-                        else if (Band == RfBand.WLAN_2_4GHZ)
+                        else if (Band == RfBand.WLAN_80211_2_4G)
                         {
                             return WlanStandardType.WLAN_80211_G;
                         }

@@ -98,7 +98,7 @@ namespace BriveDor
             // The band is checked only after the cal factor has been loaded and applied to the
             // power meter. An invalid band therefore reaches the cal table and the meter before
             // this check throws.
-            if (!parameters.Band.ToString().Contains("WLAN_"))
+            if (!parameters.Band.ToString().Contains("WLAN_80211"))
             {
                 throw new TestApplicationException(TestAppErrorCode.InvalidParameterValue,
                                                    string.Format("{0} is an invalid band for WLAN testing",parameters.Band),

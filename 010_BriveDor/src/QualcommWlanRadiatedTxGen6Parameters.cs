@@ -16,7 +16,7 @@ namespace BriveDor
     {
         #region Test Parameters
 
-        [TestParameter("BAND", "", "WLAN_2_4GHZ", false, true, true, "WLAN Band to use (2.4 Ghz, 3.6 Ghz or 5 Ghz")]
+        [TestParameter("BAND", "", "WLAN_80211_2_4G", false, true, true, "WLAN Band to use (2.4 Ghz, 3.6 Ghz or 5 Ghz")]
         public new RfBand Band
         {
             get { return base.Band; }

@@ -23,7 +23,7 @@ namespace BriveDor
         /// This technology value is used as the key for the cal table lookup.
         /// </summary>
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_2_4GHZ;
+        protected RfBand wlanBand = RfBand.WLAN_80211_2_4G;
 
         private string TAG
         {

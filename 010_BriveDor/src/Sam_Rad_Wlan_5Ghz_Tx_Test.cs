@@ -20,7 +20,7 @@ namespace BriveDor
         protected SamsungRadiatedWlanTxParameters wlanTxTestParameters;
 
         protected SignalType technology = SignalType.WLAN;
-        protected RfBand wlanBand = RfBand.WLAN_5GHZ;
+        protected RfBand wlanBand = RfBand.WLAN_80211_5G;
 
         private string TAG
         {

@@ -15,8 +15,8 @@ namespace Tests.BriveDor
         [InlineData("CELLULAR_BC0", 1013, RfDirection.Uplink, 824.7)]
         [InlineData("CELLULAR_BC0", 358, RfDirection.Downlink, 880.74)]
         [InlineData("GSM_1800", 512, RfDirection.Downlink, 1805.2)]
-        [InlineData("WLAN_2_4GHZ", 6, RfDirection.Uplink, 2437)]
-        [InlineData("WLAN_5GHZ", 36, RfDirection.Uplink, 5180)]
+        [InlineData("WLAN_80211_2_4G", 6, RfDirection.Uplink, 2437)]
+        [InlineData("WLAN_80211_5G", 36, RfDirection.Uplink, 5180)]
         public void ChannelToFrequencyFollowsTheBandRaster(string band, int channel, RfDirection direction, double mhz)
         {
             string error;

@@ -38,7 +38,7 @@ namespace Tests.Radiated
         public void WlanChannelListRunsEachChannelAgainstTheBandLimits()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
             RfTest step = Step(Wlan24, cache);
 
@@ -52,7 +52,7 @@ namespace Tests.Radiated
         {
             ICache cache;
             // The meter reads -10 dBm less the default -30 dB loss: -40 dBm, below the band's -35.
-            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-35", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-35", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
 
             Assert.Equal(StepResult.Failed, bench.Run(Wlan24, phone, cache));
@@ -62,14 +62,14 @@ namespace Tests.Radiated
         public void WlanBlankChannelFailsAndNoRetriesPassUnmeasured()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "1,,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
             RfTest step = Step(Wlan24, cache);
 
             Assert.Equal(StepResult.Failed, step.Run(phone, cache));
             Assert.Equal(2, step.SubResults.Count);    // channels 1 and 11 measured
 
-            phone.ModelDetails["Default_WLAN_2_4GHZ_TestChannels"] = "6";
+            phone.ModelDetails["Default_WLAN_80211_2_4G_TestChannels"] = "6";
             phone.ModelDetails["Default_RetryTimes_On_Wlan_Failure"] = "0";
             step = Step(Wlan24, cache);
             Assert.Equal(StepResult.Passed, step.Run(phone, cache));
@@ -80,17 +80,28 @@ namespace Tests.Radiated
         public void WlanCalibrationStoresTheWorkedOutPathLoss()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_WLAN_2_4GHZ_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10",
+            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10",
                 "Limit_WLAN_2.4GHZ_Cal_Min", "-100", "Limit_WLAN_2.4GHZ_Cal_Max", "0"), out cache);
             cache.Store("FinalUseCase", UseCase.Cal_Radiated);
             RFCalTable table = cache.Read<RFCalTable>("rfCalTable");
-            table.StoreCalFactor("DEFAULT,WLAN_2_4GHZ,Uplink,6,-5");
+            table.StoreCalFactor("DEFAULT,WLAN_80211_2_4G,Uplink,6,-5");
 
             Assert.Equal(StepResult.Passed, bench.Run(Wlan24, phone, cache));
             // The meter reads -10 dBm with the -5 dB factor: -15 dBm. Loss = factor - (target 15 dBm - reading) = -35.
             double loss = 0;
-            table.GetCalFactor("DEFAULT", "WLAN", "WLAN_2_4GHZ", 6, "Uplink", ref loss);
+            table.GetCalFactor("DEFAULT", "WLAN", "WLAN_80211_2_4G", 6, "Uplink", ref loss);
             Assert.Equal(-35, loss, 2);
+        }
+
+        [Fact]
+        public void WlanCwStepTakesItsBandAndChecksTheReading()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            RfTest step = Step("QC_WlanRadiatedFtm_TxCW_2_4GHz_CH1_Test", cache);
+
+            Assert.Equal(StepResult.Passed, step.Run(phone, cache));
+            Assert.Single(step.SubResults);
         }
 
         [Fact]

@@ -114,9 +114,9 @@ namespace Pritatro.DraleBex.Conversions
                 case RfBand.TDSCDMA_BC39:
                 case RfBand.TDSCDMA_BC40:
                     return Math.Round(channel / 5.0, 3);
-                case RfBand.WLAN_2_4GHZ:
+                case RfBand.WLAN_80211_2_4G:
                     return channel == 14 ? 2484 : 2407 + 5 * channel;
-                case RfBand.WLAN_5GHZ:
+                case RfBand.WLAN_80211_5G:
                     return 5000 + 5 * channel;
                 case RfBand.BLUETOOTH:
                     return 2402 + channel;
