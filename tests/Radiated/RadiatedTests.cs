@@ -38,7 +38,7 @@ namespace Tests.Radiated
         public void WlanChannelListRunsEachChannelAgainstTheBandLimits()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,6,11", "Limit_WLAN_2.4GHZ_Min", "10", "Limit_WLAN_2.4GHZ_Max", "30"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
             RfTest step = Step(Wlan24, cache);
 
@@ -51,7 +51,7 @@ namespace Tests.Radiated
         public void WlanReadingOutOfTheBandLimitsFailsTheStep()
         {
             ICache cache;
-            // The meter reads -10 dBm less the default -30 dB loss: -40 dBm, below the band's -35.
+            // The meter reads -10 dBm less the default -30 dB loss: 20 dBm, above the band's 10.
             IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "6", "Limit_WLAN_2.4GHZ_Min", "-35", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
 
@@ -62,7 +62,7 @@ namespace Tests.Radiated
         public void WlanBlankChannelFailsAndNoRetriesPassUnmeasured()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,,11", "Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,,11", "Limit_WLAN_2.4GHZ_Min", "10", "Limit_WLAN_2.4GHZ_Max", "30"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
             RfTest step = Step(Wlan24, cache);
 
@@ -87,38 +87,42 @@ namespace Tests.Radiated
             table.StoreCalFactor("DEFAULT,WLAN_80211_2_4G,Uplink,6,-5");
 
             Assert.Equal(StepResult.Passed, bench.Run(Wlan24, phone, cache));
-            // The meter reads -10 dBm with the -5 dB factor: -15 dBm. Loss = factor - (target 15 dBm - reading) = -35.
+            // The meter reads -10 dBm less the -5 dB factor: -5 dBm. Loss = factor - (target 15 dBm - reading) = -25.
             double loss = 0;
             table.GetCalFactor("DEFAULT", "WLAN", "WLAN_80211_2_4G", 6, "Uplink", ref loss);
-            Assert.Equal(-35, loss, 2);
+            Assert.Equal(-25, loss, 2);
         }
 
         [Fact]
         public void WlanCwStepTakesItsBandAndChecksTheReading()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Limit_WLAN_2.4GHZ_Min", "-45", "Limit_WLAN_2.4GHZ_Max", "10"), out cache);
+            IDevice phone = bench.Phone(Model("Limit_WLAN_2.4GHZ_Min", "10", "Limit_WLAN_2.4GHZ_Max", "30", "Limit_WLAN_2.4GHZ_Cal_Min", "-100", "Limit_WLAN_2.4GHZ_Cal_Max", "0"), out cache);
+            cache.Read<RFCalTable>("rfCalTable").StoreCalFactor("DEFAULT,WLAN_80211_2_4G,Uplink,1,-25");
+            // The meter reads -10 dBm less the -25 dB loss: 15 dBm. The calibration moves the loss to -30, so the
+            // test step then reads the target in the middle of the limits, 20 dBm.
+            Assert.Equal(StepResult.Passed, bench.Run("QC_WlanRadiatedFtm_TxCW_2_4GHz_CH1_Cal", phone, cache));
             RfTest step = Step("QC_WlanRadiatedFtm_TxCW_2_4GHz_CH1_Test", cache);
 
             Assert.Equal(StepResult.Passed, step.Run(phone, cache));
-            Assert.Single(step.SubResults);
+            Assert.Equal(20, step.SubResults.Single().Key.TestValue, 1);
         }
 
         [Fact]
         public void BluetoothTransmitterTestChecksThePowerAndCalibrationStoresTheLoss()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Limit_BT_TX_PWR_Min", "-20", "Limit_BT_TX_PWR_Max", "0", "Limit_BT_TX_PWR_Cal_Min", "-60", "Limit_BT_TX_PWR_Cal_Max", "0",
+            IDevice phone = bench.Phone(Model("Limit_BT_TX_PWR_Min", "0", "Limit_BT_TX_PWR_Max", "20", "Limit_BT_TX_PWR_Cal_Min", "-60", "Limit_BT_TX_PWR_Cal_Max", "0",
                 "Limit_BT_RX_RSSI_Min", "-80", "Limit_BT_RX_RSSI_Max", "-60"), out cache);
             RFCalTable table = cache.Read<RFCalTable>("rfCalTable");
-            table.StoreCalFactor("DEFAULT,BLUETOOTH,Uplink,39,-5");
+            table.StoreCalFactor("DEFAULT,BLUETOOTH,Uplink,39,-25");
 
             Assert.Equal(StepResult.Passed, bench.Run("QC_BT_Cw_RadiatedTxPro_CH39_Test", phone, cache));
             Assert.Equal(StepResult.Passed, bench.Run("QC_BT_Cw_RadiatedTxPro_CH39_Cal", phone, cache));
-            // Reading -15 dBm, target the middle of the limits (-10 dBm): loss = -5 - (-10 - -15) = -10.
+            // Reading -10 dBm less -25 dB: 15 dBm, target the middle of the limits (10 dBm): loss = -25 - (10 - 15) = -20.
             double loss = 0;
             table.GetCalFactor("DEFAULT", "BLUETOOTH", "BLUETOOTH", 39, "Uplink", ref loss);
-            Assert.Equal(-10, loss, 2);
+            Assert.Equal(-20, loss, 2);
             // The receiver test: the tester sends the step's Bluetooth_PRBS9 waveform, the phone reports -70 dBm.
             Assert.Equal(StepResult.Passed, bench.Run("QC_BT_RadiatedRxQuality_CH39_Test", phone, cache));
         }
@@ -140,7 +144,7 @@ namespace Tests.Radiated
         public void LteTransmitterAndNrReceiverQualityRunEachChannelAgainstTheirLimits()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_Lte_Bc03_Uplink_TestChannels", "19300,19575", "Limit_LTE_TX_POWER_Min", "-45", "Limit_LTE_TX_POWER_Max", "0",
+            IDevice phone = bench.Phone(Model("Default_Lte_Bc03_Uplink_TestChannels", "19300,19575", "Limit_LTE_TX_POWER_Min", "10", "Limit_LTE_TX_POWER_Max", "30",
                 "Default_NR5GFR1_n41_Downlink_TestChannels", "518598", "Default_NR5GFR1_RxTest_DlLevel", "-60",
                 "Limit_NR5GFR1_RSSI_-60_Min", "-75", "Limit_NR5GFR1_RSSI_-60_Max", "-65"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);

@@ -50,7 +50,7 @@ namespace Tests.SamsungMtk
                 SetLimits("WCDMA_" + name, "-100", "100");
             SetLimits("WCDMA_MAX_POWER", "21", "25.7");
             Phone.ModelDetails["Default_Use_Pritatro_Usb_Network_Port_Communication"] = "No";
-            SetLimits("LTE_TX_POWER", "-45", "-35");
+            SetLimits("LTE_TX_POWER", "15", "25");
 
             ParamFolder = Path.Combine(ZendaZa.Moto.File.CommonStorageDir, "PARAM");
             string package = Path.Combine(ZendaZa.Moto.File.CommonStorageDir, "RFDefaultFiles", DefaultFile);

@@ -93,8 +93,8 @@ namespace Tests.SoltaRa
             {
                 pm.PowerMeterSetFrequency(2412);
                 Assert.Equal("2412000000", meter.SendString("SENS:FREQ?\n"));
-                pm.PowerMeterSetBandAndCalFactor("B1", "10700", ZendaZa.RfDirection.Uplink, 1.5);
-                Assert.Equal(-8.5, pm.PowerMeterReadPower());
+                pm.PowerMeterSetBandAndCalFactor("B1", "10700", ZendaZa.RfDirection.Uplink, -30);
+                Assert.Equal(20.0, pm.PowerMeterReadPower());    // the sensor's -10 dBm less the -30 dB path loss
                 pm.PowerMeterClearRfCorrections("", "Uplink");
                 Assert.Equal(-10.0, pm.PowerMeterMeasureChannelPower());
             }

@@ -6,7 +6,8 @@ namespace SoltaRa
     /// <summary>
     /// The station's side of the meter: ZendaZa.IPowerMeterV3500, which the loader serves to
     /// Moto.PowerMeterV3500. The port is opened on the first command and again after ClosePM.
-    /// Frequencies come in MHz; the meter takes Hz. A cal factor is the meter's offset in dB.
+    /// Frequencies come in MHz; the meter takes Hz. A cal factor is a path loss in the 8960 way
+    /// (negative dB), so the meter's offset is its opposite: a reading is the sensor's power less the factor.
     /// </summary>
     public partial class AgilentV3500A : ZendaZa.IPowerMeterV3500
     {
@@ -57,7 +58,7 @@ namespace SoltaRa
 
         public void PowerMeterSetBandAndCalFactor(string band, string channel, ZendaZa.RfDirection rfDirection, double factor)
         {
-            Command("SENS:CORR:GAIN2 " + Num(factor));
+            Command("SENS:CORR:GAIN2 " + Num(-factor));
         }
 
         public void PowerMeterSetBandAndCalFactor(string technology, string band, string channel, ZendaZa.RfDirection rfDirection, double factor)
