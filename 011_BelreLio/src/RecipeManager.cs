@@ -368,6 +368,8 @@ namespace BelreLio
     void RunSteps(UseCase useCase, IDeviceManager deviceManager, IDevice device, List<string> stepNames, UseCase originalUseCase, StepResultCallback callback, DataCallback dataCallback, UseCaseData useCaseData, ICache options)
     {
       var startTime = DateTime.Now;
+      // The steps' adb commands on this thread go to this device's phone.
+      Adb.RecipeSerial = device.PnpSerialNumber;
       string logId = useCase.ToString();
       string recipeName = options.Read("recipeName", useCase.ToString());
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -20,16 +21,23 @@ namespace Tests.Device
         public const string Serial = "ZY22TEST0001", Second = "ZY22TEST0002", Third = "ZY22TEST0003";
         public readonly BelreLio.Loader Loader;
         public readonly IDeviceManager Manager;
+        public readonly string Storage = Path.Combine(Path.GetTempPath(), "device-tests");
         private readonly Process standIn;
 
         public PhoneFixture()
         {
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             string settings = Path.Combine(Path.GetTempPath(), "device-test-phone.settings");
+            Directory.CreateDirectory(Path.Combine(Storage, "Rsd"));
+            Environment.SetEnvironmentVariable("STATION_STORAGE", Storage);
+            File.WriteAllText(Path.Combine(Storage, "ModelInfo.XT9999-2.json"), "{ \"Limit_BATTERY_CAPACITY_Min\": \"1\", \"Limit_BATTERY_CAPACITY_Max\": \"3000\" }");
+            File.WriteAllText(Path.Combine(Storage, "Rsd", "profiles.json"),
+                "[ { \"PhoneModel\": \"XT9999-2\", \"CitRecipes\": { \"Dcit\": { \"Id\": \"D1\", \"Tests\": [ { \"Name\": \"BatteryCapacityAdb\", \"Backend\": true } ] } } } ]");
             File.WriteAllLines(settings, new[] {
                 "[" + Serial + "]", "usb=2-1.4", "ro.serialno=" + Serial, "ro.product.model=XT9999-2", "ro.carrier=reteu",
-                "persist.radio.imei=359999000000011", "utag.0009=01",
-                "[" + Second + "]", "usb=2-1.3", "ro.serialno=" + Second, "[" + Third + "]", "usb=2-1.2", "ro.serialno=" + Third });
+                "persist.radio.imei=359999000000011", "utag.0009=01", "/sys/class/power_supply/battery/cycle_count=12",
+                "[" + Second + "]", "usb=2-1.3", "ro.serialno=" + Second, "ro.product.model=XT9999-2",
+                "/sys/class/power_supply/battery/cycle_count=9000", "[" + Third + "]", "usb=2-1.2", "ro.serialno=" + Third });
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;
@@ -63,6 +71,7 @@ namespace Tests.Device
         {
             Manager.Dispose();
             standIn.Kill();
+            Environment.SetEnvironmentVariable("STATION_STORAGE", null);
         }
     }
 
@@ -142,6 +151,54 @@ namespace Tests.Device
             {
                 using (RegistryKey key = Registry.LocalMachine.OpenSubKey(BelreLio.DeviceManager.PortKey, true))
                     key.DeleteValue(device.UsbPath, false);
+            }
+        }
+
+        /// <summary>
+        /// Both phones' recipes run at once (Process All): each step's adb command reaches the phone of
+        /// its own recipe, whatever ANDROID_SERIAL names. The second phone's battery is out of limits.
+        /// </summary>
+        [Fact]
+        public void RecipesOfTwoPhonesAtOnceReachTheirOwnPhones()
+        {
+            var results = new SortedList<string, StepResult>();
+            var recipes = new BelreLio.RecipeManager();
+            Func<bool> done = () => { lock (results) return results.Keys.Count(k => k.EndsWith("Dcit")) == 2; };
+            // As the window does: the recipes start on one thread, whose messages serve their CIT forms.
+            ZendaZa.Moto.Thread.RunAndWait(() =>
+            {
+                foreach (string serial in new[] { PhoneFixture.Serial, PhoneFixture.Second })
+                {
+                    ICache options = ZendaZa.Moto.AppOptions.Cache.Clone();
+                    options.Store("StationLogPath", phone.Storage);
+                    recipes.RunRecipe(phone.Manager, UseCase.Dcit, phone.Manager.Devices.Values.First(d => d.PnpSerialNumber == serial).PortNumber,
+                        (step, result) => { lock (results) results[serial + step.StepName] = result; }, (name, value) => { }, options);
+                }
+                for (DateTime end = DateTime.Now.AddSeconds(30); !done() && DateTime.Now < end; Thread.Sleep(10))
+                    System.Windows.Forms.Application.DoEvents();
+                return 0;
+            }, true);
+            Assert.True(done());
+            Assert.Equal(StepResult.Passed, results[PhoneFixture.Serial + "BatteryCapacityAdb"]);
+            Assert.Equal(StepResult.Failed, results[PhoneFixture.Second + "BatteryCapacityAdb"]);
+        }
+
+        /// <summary>A phone back while a recipe holds its device (e.g. from fastboot) is connected again on that device.</summary>
+        [Fact]
+        public void PhoneBackDuringARecipeIsConnectedAgainOnTheDeviceItHolds()
+        {
+            IDevice device = phone.Manager.Devices[1];
+            device.UpdateState("Dcit", true);
+            try
+            {
+                phone.Manager.RemoveDevice(device);
+                Assert.True(PhoneFixture.Until(() => phone.Manager.Devices.ContainsKey(1)));
+                Assert.Same(device, phone.Manager.Devices[1]);
+                Assert.False(device.Disconnected);
+            }
+            finally
+            {
+                device.UpdateState(string.Empty, false);
             }
         }
 

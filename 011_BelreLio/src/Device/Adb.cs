@@ -11,14 +11,19 @@ namespace BelreLio
     /// The Android Debug Bridge of the station: runs adb command lines (devices, get-serialno, shell,
     /// forward, uninstall, reboot; push, pull and install through AdbSync) through the adb server's
     /// host protocol on this machine. The
-    /// server's port is ANDROID_ADB_SERVER_PORT (default 5037) and the phone is ANDROID_SERIAL, or
-    /// the one phone attached, as with the adb tool.
+    /// server's port is ANDROID_ADB_SERVER_PORT (default 5037) and the phone is the one whose recipe
+    /// the calling thread runs (RecipeSerial); outside a recipe ANDROID_SERIAL, or the one phone
+    /// attached, as with the adb tool.
     /// </summary>
     public class Adb : IAdb
     {
         private static string TAG => typeof(Adb).FullName;
 
         public static readonly TimeSpan DefaultTimeout = TimeSpan.FromSeconds(30);
+
+        /// <summary>The adb serial of the phone whose recipe steps this thread runs; null outside a recipe.</summary>
+        [ThreadStatic]
+        public static string RecipeSerial;
 
         public static int ServerPort
         {
@@ -46,7 +51,7 @@ namespace BelreLio
         {
             try
             {
-                return Run(Environment.GetEnvironmentVariable("ANDROID_SERIAL"), command, timeout);
+                return Run(string.IsNullOrEmpty(RecipeSerial) ? Environment.GetEnvironmentVariable("ANDROID_SERIAL") : RecipeSerial, command, timeout);
             }
             catch (Exception e) when (suppressErrors)
             {

@@ -67,9 +67,10 @@ namespace BelreLio
             stream = client.GetStream();
         }
 
+        /// <summary>A link the phone closed (it rebooted) reads as ready with nothing to read: not connected.</summary>
         public bool IsConnected()
         {
-            return client != null && client.Connected;
+            return client != null && client.Connected && !(client.Client.Poll(0, SelectMode.SelectRead) && client.Available == 0);
         }
 
         public void SendCommand(string command)

@@ -10,7 +10,8 @@ namespace BelreLio
     /// The phones on the station's ports. Listen asks the adb server every second which phones are
     /// attached: a new phone ready for adb is read and put on the port its hub position is assigned
     /// to (PortUtil's registry key), else on the lowest free port; a phone adb sees but cannot use
-    /// yet is kept apart; a phone that is gone leaves its port, disconnected.
+    /// yet is kept apart; a phone that is gone leaves its port, disconnected (connected again on the
+    /// same device when it comes back while a recipe runs on it).
     /// </summary>
     public class DeviceManager : IDeviceManager
     {
@@ -21,6 +22,7 @@ namespace BelreLio
 
         private readonly SortedList<int, IDevice> devices = new SortedList<int, IDevice>();
         private readonly SortedList<int, IDevice> ignoredDevices = new SortedList<int, IDevice>();
+        private readonly List<IDevice> goneDevices = new List<IDevice>();
         private readonly DeviceDataReader dataReader = new DeviceDataReader();
         private readonly object devicesLock = new object();
         private readonly object pollLock = new object();
@@ -97,6 +99,23 @@ namespace BelreLio
                 foreach (KeyValuePair<string, KeyValuePair<string, string>> phone in attached)
                 {
                     bool ready = phone.Value.Key == "device";
+                    IDevice held;
+                    lock (devicesLock)
+                    {
+                        goneDevices.RemoveAll(d => !d.Locked);
+                        held = goneDevices.FirstOrDefault(d => ready && d.PnpSerialNumber == phone.Key && d.UsbPath == phone.Value.Value && !devices.ContainsKey(d.PortNumber));
+                        if (held != null)
+                        {
+                            goneDevices.Remove(held);
+                            devices[held.PortNumber] = held;
+                            held.Disconnected = false;
+                        }
+                    }
+                    if (held != null)
+                    {
+                        ZendaZa.Moto.Log.Info(TAG, string.Format("Device {0} back on port {1}", held.PnpSerialNumber, held.PortNumber));
+                        continue;
+                    }
                     Device device = new Device(phone.Key, phone.Value.Value, 0, Device.AdbInterfaceName);
                     device.UpdateState(ready ? string.Empty : phone.Value.Key, false);
                     if (ready)
@@ -193,6 +212,8 @@ namespace BelreLio
                     if (index >= 0)
                         list.RemoveAt(index);
                 }
+                if (device.Locked && !goneDevices.Contains(device))
+                    goneDevices.Add(device);
             }
             device.Disconnected = true;
         }
