@@ -22,7 +22,7 @@ namespace BelreLio
         /// <summary>
         ///     Default BelreLio Application Options
         /// </summary>
-        private static ICache DefaultOptions
+        internal static ICache DefaultOptions
         {
             // Builds a new cache on every get, so callers never share or change one set of
             // defaults.
@@ -59,6 +59,10 @@ namespace BelreLio
 
                 // Stored as a double percentage, so 10.0 means ten in a hundred.
                 opt.Store("StationAuditPercentage", 10.0);
+
+                // Setup tab links (Support and FAQ, Submit a Problem Report); blank opens nothing.
+                opt.Store("SupportLink", String.Empty);
+                opt.Store("ProblemLink", String.Empty);
 
                 // Cit Station
                 opt.Store("CitStationType", "Backend");

@@ -14,6 +14,8 @@ namespace BelreLio
 
         private bool offlineLockout = false;
 
+        private int loginThread;
+
         private string TAG
         {
             get { return GetType().FullName; }
@@ -53,7 +55,25 @@ namespace BelreLio
 
         public void ShowLogin()
         {
-            Moto.Thread.Run(LoginThread);
+            // One login thread at a time: loggingIn is set only once a thread asks for the login,
+            // too late for two calls made together (a locked station's start).
+            if (Interlocked.CompareExchange(ref loginThread, 1, 0) != 0)
+            {
+                Moto.Log.Debug(TAG, "Ignoring multiple logins");
+                return;
+            }
+
+            Moto.Thread.Run(() =>
+            {
+                try
+                {
+                    LoginThread();
+                }
+                finally
+                {
+                    loginThread = 0;
+                }
+            });
         }
 
         public bool SecurityCheck()

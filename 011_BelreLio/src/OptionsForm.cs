@@ -8,8 +8,9 @@ using ZendaZa;
 namespace BelreLio
 {
     /// <summary>
-    /// The station options: every setting of the options cache as a name and a value the user
-    /// may change. OK stores the changed values (in the type each had) and saves the options.
+    /// The station options: every setting AppOptions' defaults define (not the login state kept in
+    /// the same cache) as a name and a value the user may change. OK stores the changed values (in
+    /// the type each had) and saves the options; a value that does not convert is refused.
     /// </summary>
     public class OptionsForm : Form
     {
@@ -18,6 +19,7 @@ namespace BelreLio
         private readonly Button cancelButton = new Button();
         private readonly Button portSetupButton = new Button();
         private readonly bool firstSetup;
+        private readonly ICache defaults = AppOptions.DefaultOptions;
 
         public OptionsForm(bool firstSetup)
         {
@@ -36,9 +38,9 @@ namespace BelreLio
             grid.Columns.Add("Name", Moto.Locale.Xlate("Name"));
             grid.Columns.Add("Value", Moto.Locale.Xlate("Value"));
             grid.Columns[0].ReadOnly = true;
-            foreach (var pair in Moto.AppOptions.Cache.Table)
+            foreach (var pair in defaults.Table)
             {
-                grid.Rows.Add(pair.Key, ToText(pair.Value));
+                grid.Rows.Add(pair.Key, ToText(Moto.AppOptions.Cache.Read(pair.Key, pair.Value)));
             }
 
             portSetupButton.Text = Moto.Locale.Xlate("Port Setup");
@@ -47,7 +49,7 @@ namespace BelreLio
             portSetupButton.Click += (s, e) => PortUtil.ShowPortSetup(MainForm.PortCount);
             okButton.Text = Moto.Locale.Xlate("OK");
             okButton.Location = new Point(440, 400);
-            okButton.Click += (s, e) => { Store(); DialogResult = System.Windows.Forms.DialogResult.OK; };
+            okButton.Click += (s, e) => { if (Store()) DialogResult = System.Windows.Forms.DialogResult.OK; };
             cancelButton.Text = Moto.Locale.Xlate("Cancel");
             cancelButton.Location = new Point(530, 400);
             cancelButton.DialogResult = System.Windows.Forms.DialogResult.Cancel;
@@ -72,18 +74,31 @@ namespace BelreLio
             }
         }
 
-        private void Store()
+        private bool Store()
         {
             ICache cache = Moto.AppOptions.Cache;
+            var changed = new SortedList<string, object>();
             foreach (DataGridViewRow row in grid.Rows)
             {
                 string name = (string)row.Cells[0].Value;
                 string text = Convert.ToString(row.Cells[1].Value) ?? string.Empty;
-                object old = cache.Table[name];
+                object old = cache.Read(name, defaults.Table[name]);
                 if (text != ToText(old))
                 {
-                    cache.Store(name, old == null || old is string ? text : System.Convert.ChangeType(text, old.GetType(), CultureInfo.InvariantCulture));
+                    try
+                    {
+                        changed[name] = old == null || old is string ? text : System.Convert.ChangeType(text, old.GetType(), CultureInfo.InvariantCulture);
+                    }
+                    catch (Exception e) when (e is FormatException || e is OverflowException)
+                    {
+                        Moto.User.Ok(string.Format(Moto.Locale.Xlate("{0}: \"{1}\" is not a {2} value."), name, text, old.GetType().Name), Text);
+                        return false;
+                    }
                 }
+            }
+            foreach (var pair in changed)
+            {
+                cache.Store(pair.Key, pair.Value);
             }
             if (firstSetup)
             {
@@ -91,6 +106,7 @@ namespace BelreLio
                 cache.Store("StationAssignedPorts", PortUtil.PortsSet());
             }
             Moto.AppOptions.Save();
+            return true;
         }
 
         private static string ToText(object value)

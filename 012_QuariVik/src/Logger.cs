@@ -365,7 +365,7 @@ namespace QuariVik
 
         public void ShowLogViewer()
         {
-            Moto.Thread.RunThread(this.LogView);
+            this.LogView();
         }
 
         private void LogView()

@@ -21,14 +21,13 @@ namespace Tests.Core
         [Fact]
         public void StartShowsWindowAndLoginChoiceAndCancelCloses()
         {
-            // A station that has been set up (options and an assigned port) and logged in an hour ago.
+            // A station that has been set up (options and an assigned port) and has no online login yet.
             string storage = Path.Combine(Path.GetTempPath(), "core-start-" + Guid.NewGuid());
             Directory.CreateDirectory(storage);
             File.WriteAllText(Path.Combine(storage, "BelreLioOptions.json"), JsonConvert.SerializeObject(new
             {
                 StationFinishedSetup = true,
                 StationAssignedPorts = true,
-                StationLastLoginSuccess = DateTime.Now.AddHours(-1),
                 StationTranslationFile = string.Empty,
             }));
             Environment.SetEnvironmentVariable("STATION_STORAGE", storage);
@@ -43,6 +42,7 @@ namespace Tests.Core
             {
                 try
                 {
+                    StationLogin.Answer("Station Locked", System.Windows.Forms.DialogResult.OK);
                     var loginChoice = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is QuariVik.LoginChoiceForm));
                     mainForm = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is BelreLio.MainForm && f.Visible));
                     mainForm.Invoke((Action)(() =>

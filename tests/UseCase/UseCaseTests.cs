@@ -129,9 +129,9 @@ namespace Tests.UseCaseRun
         }
 
         /// <summary>
-        /// Runs the program on a set-up station logged in online as op, with the two phones (the
-        /// second one's serial number given) and CitStopOnFail/CitStopOnAbort as given; driver
-        /// runs on its own thread, then the window is closed.
+        /// Runs the program on a set-up station with no online login yet, with the two phones (the
+        /// second one's serial number given) and CitStopOnFail/CitStopOnAbort as given; logs in
+        /// online as op, driver runs on its own thread, then the window is closed.
         /// </summary>
         void Run(bool stopOnFail, string secondSerial, Action<Form> driver)
         {
@@ -164,15 +164,7 @@ namespace Tests.UseCaseRun
             {
                 try
                 {
-                    var login = Until(() => Application.OpenForms.Cast<Form>().OfType<QuariVik.LoginChoiceForm>().FirstOrDefault(f => f.Visible));
-                    On(login, () =>
-                    {
-                        Find(login, "uxUserNameBox").Text = "op";
-                        Find(login, "uxPasswordBox").Text = "secret";
-                        ((Button)Find(login, "uxDefaultChoiceButton")).PerformClick();
-                        return 0;
-                    });
-                    var main = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is BelreLio.MainForm));
+                    var main = StationLogin.Online("op", "secret");
                     Text(main, "uxDeviceSerialNumberLabel2", t => t != string.Empty);
                     driver(main);
                     On(main, () => { main.Close(); return 0; });
@@ -192,8 +184,6 @@ namespace Tests.UseCaseRun
                     {
                         StationFinishedSetup = true,
                         StationAssignedPorts = true,
-                        StationLastLoginSuccess = DateTime.Now.AddHours(-1),
-                        StationLastLoginInfo = ZendaZa.Moto.Security.Hash("opsecret"),
                         StationTranslationFile = string.Empty,
                         StationLogPath = Path.Combine(storage, "logs"),
                         StationXmlLogging = true,

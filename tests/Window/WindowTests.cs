@@ -24,17 +24,19 @@ namespace Tests.Window
         {
             string reports = null, offlineStation = null;
             string[] statuses = new string[3], tiles = null, carriers = null, models = null, recipes = null;
-            Run(DateTime.Now.AddHours(-1), storage =>
+            Run(storage =>
             {
                 reports = Path.Combine(storage, "reports");
                 return new { ErrorReportPath = reports };
             }, () =>
             {
+                Dismiss("Station Locked");
                 var main = MainWindow();
                 var login = Choice(null, "code", "20991231-00000000", true);
                 Dismiss("Invalid Code");
                 login = Choice(login, "alice", "wrong", true);
                 login = Choice(login, "alice", "secret1", true);
+                StationLogin.Confirm();
                 statuses[0] = Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
                 Assert.True(On(main, () => main.Enabled));
                 tiles = On(main, () => Find(main, "uxUseCasesPanel").Controls.Cast<Control>().Where(c => c.Visible).Select(c => c.Name).ToArray());
@@ -79,8 +81,17 @@ namespace Tests.Window
         public void OfflineLimitLocksStationUntilLogin()
         {
             string locked = null;
-            Run(DateTime.Now.AddDays(-9), storage => null, () =>
+            string[] rows = null;
+            Run(storage => new { StationLastLoginSuccess = DateTime.Now.AddDays(-9), StationFinishedSetup = false }, () =>
             {
+                // The Station Setup (the Options form) comes first; the login state is no option.
+                var setup = Until(() => Application.OpenForms.Cast<Form>().OfType<BelreLio.OptionsForm>().FirstOrDefault(f => f.Visible));
+                rows = On(setup, () =>
+                {
+                    var names = setup.Controls.OfType<DataGridView>().First().Rows.Cast<DataGridViewRow>().Select(r => (string)r.Cells[0].Value).ToArray();
+                    setup.CancelButton.PerformClick();
+                    return names;
+                });
                 locked = Dismiss("Station Locked");
                 var login = Until(() => Application.OpenForms.Cast<Form>().OfType<QuariVik.LoginChoiceForm>().FirstOrDefault(f => f.Visible));
                 On(login, () => { ((Button)Find(login, "uxCancelButton")).PerformClick(); return 0; });
@@ -88,6 +99,8 @@ namespace Tests.Window
             });
 
             Assert.Contains("limit for running offline", locked);
+            Assert.Contains("SupportLink", rows);
+            Assert.DoesNotContain("StationLastLoginSuccess", rows);
         }
 
         [Fact]
@@ -95,11 +108,9 @@ namespace Tests.Window
         {
             string prompt = null;
             int[] fakePorts = null;
-            Run(DateTime.Now.AddHours(-1), storage => null, () =>
+            Run(storage => null, () =>
             {
-                var main = MainWindow();
-                Choice(null, "alice", "secret1", true);
-                Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
+                var main = StationLogin.Online("alice", "secret1");
                 On(main, () =>
                 {
                     ((TabControl)Find(main, "uxTabPages")).SelectedTab = (TabPage)Find(main, "uxDebugPage");
@@ -128,7 +139,7 @@ namespace Tests.Window
         public void ValidationAndCitAnalyzerTabsKeepTheOperatorsChoice()
         {
             string[] sizes = null, rows = null;
-            Run(DateTime.Now.AddHours(-1), storage =>
+            Run(storage =>
             {
                 string backOffice = Path.Combine(storage, "BackOfficeServer");
                 File.WriteAllText(Path.Combine(backOffice, "users.json"), "{ \"alice\": { \"Password\": \"secret1\", \"UseCases\": [\"ConfigurationMake\", \"ValidationStatus\", \"CALCHECK\"] } }");
@@ -138,9 +149,7 @@ namespace Tests.Window
                 return null;
             }, () =>
             {
-                var main = MainWindow();
-                Choice(null, "alice", "secret1", true);
-                Text(main, "uxLoginStatus", s => s.StartsWith("Logged in"));
+                var main = StationLogin.Online("alice", "secret1");
                 Tile(main, "uxValidationStatusPanel");
                 sizes = On(main, () =>
                 {
@@ -197,11 +206,11 @@ namespace Tests.Window
         }
 
         /// <summary>
-        /// Runs the program on a station set up with its ports, last online login (alice's hash)
-        /// at lastLogin and the options options(storage) gives, and a back office that knows
-        /// alice; driver runs on its own thread and ends with the window closed.
+        /// Runs the program on a station set up with its ports, no online login yet and the
+        /// options options(storage) gives, and a back office that knows alice; driver runs on its
+        /// own thread and ends with the window closed.
         /// </summary>
-        static void Run(DateTime lastLogin, Func<string, object> options, Action driver)
+        static void Run(Func<string, object> options, Action driver)
         {
             string storage = Path.Combine(Path.GetTempPath(), "window-" + Guid.NewGuid());
             string backOffice = Path.Combine(storage, "BackOfficeServer");
@@ -215,9 +224,6 @@ namespace Tests.Window
             {
                 StationFinishedSetup = true,
                 StationAssignedPorts = true,
-                StationLastLoginSuccess = lastLogin,
-                StationLastLoginInfo = new BelreLio.SecurityService().Hash("alicesecret1"),
-                StationMascInfo = "EU|S01",
                 StationTranslationFile = string.Empty,
             });
             var extra = options(storage);

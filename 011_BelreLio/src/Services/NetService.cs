@@ -48,10 +48,14 @@ namespace BelreLio
             }
         }
 
+        /// <summary>
+        /// Opens url with the system's opener: the shell on Windows, xdg-open on the PATH elsewhere
+        /// (Mono's shell start of a link does not reach it).
+        /// </summary>
         public void Browser(string url)
         {
             if (!string.IsNullOrEmpty(url))
-                Process.Start(url);
+                Process.Start(Environment.OSVersion.Platform == PlatformID.Unix ? new ProcessStartInfo("xdg-open", "\"" + url + "\"") { UseShellExecute = false } : new ProcessStartInfo(url));
         }
 
         public long CheckSize(string url)
