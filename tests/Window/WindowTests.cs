@@ -293,12 +293,16 @@ namespace Tests.Window
         static string Dismiss(string title)
         {
             var box = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && (title == null || f.Text == title)));
-            return On(box, () =>
+            string shown = On(box, () =>
             {
                 string text = string.Join("\n", box.Controls.Cast<Control>().Select(c => c.Text).Concat(new[] { box.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(box) as string }));
                 box.Close();
                 return text;
             });
+            // Mono runs the next Invoke inside the box's modal loop until that loop ends; a window
+            // closed there posts its quit to that loop, and the program's loop never ends.
+            Until(() => box.Modal ? null : box);
+            return shown;
         }
 
         static string Text(Form form, string name, Func<string, bool> done)
