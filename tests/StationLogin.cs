@@ -48,7 +48,10 @@ namespace Tests
             box.Invoke((Action)(() => box.DialogResult = answer));
         }
 
-        static T Until<T>(Func<T> find) where T : class
+        /// <summary>
+        /// Waits, at an operator's pace, until find finds what the station shows.
+        /// </summary>
+        internal static T Until<T>(Func<T> find) where T : class
         {
             DateTime end = DateTime.Now.AddSeconds(60);
             T found;

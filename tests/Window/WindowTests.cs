@@ -7,6 +7,7 @@ using Microsoft.Win32;
 using Newtonsoft.Json;
 using Xunit;
 using ZendaZa;
+using static Tests.StationLogin;
 
 namespace Tests.Window
 {
@@ -336,19 +337,6 @@ namespace Tests.Window
         static T On<T>(Control control, Func<T> action)
         {
             return (T)control.Invoke(action);
-        }
-
-        static T Until<T>(Func<T> find) where T : class
-        {
-            DateTime end = DateTime.Now.AddSeconds(60);
-            T found;
-            // At an operator's pace: the station's dialogs come and go on their own threads.
-            do
-                Thread.Sleep(500);
-            while ((found = find()) == null && DateTime.Now < end);
-            if (found == null)
-                throw new TimeoutException("Not shown: " + typeof(T).Name);
-            return found;
         }
     }
 }
