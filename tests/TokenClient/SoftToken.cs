@@ -56,8 +56,11 @@ namespace Tests.TokenClient
             if (issuer == null)
             {
                 Run("req -x509 -newkey rsa:2048 -nodes -keyout " + name + ".key -out " + name + ".pem -days " + days + " -subj \"/" + subject + "\"");
-                File.Copy(name + ".key", Path.Combine(Dir, "ca.key"), true);
-                File.Copy(name + ".pem", Path.Combine(Dir, "ca.pem"), true);
+                if (Ca == null)
+                {   // the first is the tests' CA
+                    File.Copy(name + ".key", Path.Combine(Dir, "ca.key"), true);
+                    File.Copy(name + ".pem", Path.Combine(Dir, "ca.pem"), true);
+                }
             }
             else
             {

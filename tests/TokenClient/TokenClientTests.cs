@@ -1,6 +1,11 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography.X509Certificates;
+using System.Threading;
 using BELVENIA.SDK.TLSClient;
 using Seltalin.FieldApps.PKCS11;
 using Seltalin.FieldApps.TokenUpdateHandler;
@@ -78,6 +83,55 @@ namespace Tests.TokenClient
             Assert.ThrowsAny<Exception>(() => handler.UpdateCert(3));
             Assert.Equal(ClientSideTokenUpdateStatus.OtherException, RenewalHandler.UpdateStatus);
             Assert.Equal(current.RawData, SoftToken.Provider.GetTokenPublicInfo().Certificates[TlsLabel]);
+        }
+
+        /// <summary>
+        /// Renewal through the service (stand-in on this machine): none for the serial, then one of another CA, keep
+        /// the token's certificate; one issued by the token's CA replaces it. Each outcome is logged with the server.
+        /// </summary>
+        [Fact]
+        public void RenewalInstallsOnlyACertificateOfTheTokensCa()
+        {
+            X509Certificate2 current = SoftToken.MakeCert("CN=card01", 30, SoftToken.Ca);
+            SoftToken.Holds(TlsLabel, current, CaLabel, SoftToken.Ca);
+            var free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            int port = ((IPEndPoint)free.LocalEndpoint).Port;
+            free.Stop();
+            string folder = Path.Combine(SoftToken.Dir, "renewal");
+            Directory.CreateDirectory(folder);
+            Process server = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" -port {1} \"{2}\"", Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "TokenRenewalStandIn.exe"), port, folder)) { UseShellExecute = false });
+            try
+            {
+                Thread.Sleep(1500);
+                var handler = new RenewalHandler("127.0.0.1:" + port, new TokenCertificateRenewer(SoftToken.Provider));
+                string serial = handler.GetPublicInfo().SerialNumber;
+                string offered = Path.Combine(folder, serial + ".cer");
+                Assert.False(handler.UpdateCertWithUrl(handler.URL));
+                Assert.Equal(ClientSideTokenUpdateStatus.CertNotReceived, RenewalHandler.UpdateStatus);
+
+                File.WriteAllBytes(offered, SoftToken.MakeCert("CN=card01", 400, null).RawData);
+                Assert.False(handler.UpdateCertWithUrl(handler.URL));
+                Assert.Equal(ClientSideTokenUpdateStatus.VerificationFailed, RenewalHandler.UpdateStatus);
+                Assert.Equal(current.RawData, SoftToken.Provider.GetTokenPublicInfo().Certificates[TlsLabel]);
+
+                X509Certificate2 renewed = SoftToken.MakeCert("CN=card01", 400, SoftToken.Ca);
+                File.WriteAllBytes(offered, renewed.RawData);
+                Assert.True(handler.UpdateCertWithUrl(handler.URL));
+                TokenPublicInfo info = SoftToken.Provider.GetTokenPublicInfo();
+                Assert.Equal(renewed.RawData, info.Certificates[TlsLabel]);
+                Assert.Equal(new[] { CaLabel, TlsLabel }, info.Certificates.Keys.OrderBy(k => k));
+
+                string calls = File.ReadAllText(Path.Combine(folder, "calls.log"));
+                Assert.Contains("GetCertificate serialNumber=" + serial, calls);
+                Assert.Contains("status=CertNotReceived", calls);
+                Assert.Contains("status=ValidateSignatureFailure", calls);
+                Assert.Contains("status=Success", calls);
+            }
+            finally
+            {
+                server.Kill();
+            }
         }
 
         [Fact]

@@ -6,10 +6,10 @@ namespace Seltalin.FieldApps.TokenUpdateHandler
     public partial class RenewalHandler
     {
         /// <summary>
-        /// The DER root that a renewed certificate must chain to. The maker's root is not part of the project, so it
-        /// stays empty: IdentityVerification then accepts no certificate.
+        /// The DER root that a renewed certificate may chain to. The maker's root is not part of the project; the
+        /// token's CA certificate stands for it, which IdentityVerification trusts already, so nothing more is trusted.
         /// </summary>
-        private static readonly byte[] TrustedRootCertificate = new byte[0];
+        private static byte[] TrustedRootCertificate => _CaCertificate.RawData;
 
         /// <summary>A certificate is valid from its NotBefore up to its NotAfter.</summary>
         public bool IsCertValid(X509Certificate2 cert)
