@@ -53,8 +53,7 @@ namespace TokenRenewalStandIn
             XmlElement call = request.GetElementsByTagName("Body", "http://schemas.xmlsoap.org/soap/envelope/")[0].ChildNodes.OfType<XmlElement>().First();
             string line = DateTime.Now.ToString("s") + " " + call.LocalName + " " + string.Join(" ", call.ChildNodes.OfType<XmlElement>().Select(v => v.LocalName + "=" + v.InnerText));
             Console.WriteLine(line);
-            lock (typeof(TokenRenewalServer))
-                File.AppendAllText(Path.Combine(folder, "calls.log"), line + Environment.NewLine);
+            File.AppendAllText(Path.Combine(folder, "calls.log"), line + Environment.NewLine);
             string result = string.Empty;
             if (call.LocalName == "GetCertificate")
             {
