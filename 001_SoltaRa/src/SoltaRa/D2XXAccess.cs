@@ -531,7 +531,7 @@ namespace SoltaRa
         }
         /// <summary>
         /// Always returns true, even when the count query fails; a failure shows up only as empty
-        /// lists. DevicesListedByLocation is never filled here.
+        /// lists. DevicesListedByLocation is filled only by a location query.
         /// </summary>
         private unsafe bool ListUnopenDevices()
         {
@@ -550,6 +550,7 @@ namespace SoltaRa
 
             DevicesListedByNumber.Clear();
             DevicesListedByName.Clear();
+            DevicesListedByLocation.Clear();
             
             // Need to find out how many devices are attached to create
             // arrays in memory which provide the required level of information.  The following
@@ -586,8 +587,8 @@ namespace SoltaRa
                         fixed (byte* pPtr = bArray)
                         {
                             // A location query writes a number into location rather than text into
-                            // the buffer. The buffer then stays zeroed, so this branch adds an
-                            // empty string to DevicesListedByName.
+                            // the buffer. The buffer then stays zeroed, so this branch records
+                            // the location in DevicesListedByLocation instead.
                             if (dwListDescFlags == (FT_LIST_BY_INDEX | FT_OPEN_BY_LOCATION))
                                 ftStatus = FT_ListDevices((UInt32)(i), ref location, dwListDescFlags);
                             else
@@ -605,7 +606,10 @@ namespace SoltaRa
                                 // Remove the '\0' character that is appended to the Bytes by default.
                                 string sResult2 = sResult.Trim(sString.ToCharArray());
 
-                                DevicesListedByName.Add(sResult2);
+                                if (dwListDescFlags == (FT_LIST_BY_INDEX | FT_OPEN_BY_LOCATION))
+                                    DevicesListedByLocation.Add(location);
+                                else
+                                    DevicesListedByName.Add(sResult2);
                             }
                         }
                     }
