@@ -42,6 +42,7 @@ enum { FT_OK, FT_INVALID_HANDLE, FT_DEVICE_NOT_FOUND, FT_DEVICE_NOT_OPENED, FT_I
 
 /* Same layout as D2xx_Win32.FT_PROGRAM_DATA */
 typedef struct {
+    uint32_t Signature1, Signature2, Version;
     uint16_t VendorId, ProductId;
     char *Manufacturer, *ManufacturerId, *Description, *SerialNumber;
     uint16_t MaxPower, PnP, SelfPowered, RemoteWakeup;

@@ -98,6 +98,18 @@ namespace SoltaRa
         public unsafe struct FT_PROGRAM_DATA
         {
             /// <summary>
+            /// Header - must be 0x00000000.
+            /// </summary>
+            internal uint Signature1;
+            /// <summary>
+            /// Header - must be 0xffffffff.
+            /// </summary>
+            internal uint Signature2;
+            /// <summary>
+            /// Header - structure version.
+            /// </summary>
+            internal uint Version;
+            /// <summary>
             /// The vendor ID.
             /// </summary>
             internal ushort VendorId;
@@ -308,7 +320,7 @@ namespace SoltaRa
         /// <param name="lpCommTimeouts">A pointer to a COMMTIMEOUTS structure in which the device's time-out
         /// values are returned. </param>
         /// <returns>True if the function succeeds, false otherwise.</returns>
-        [DllImport("FTD2XX.dll", SetLastError = true)]
+        [DllImport("FTD2XX.dll", SetLastError = true, EntryPoint = "FT_W32_GetCommTimeouts")]
         internal static extern Boolean FT_W32_GetCommTimeOuts(IntPtr ftHandle, out Win32Com.COMMTIMEOUTS lpCommTimeouts);
 
         /// <summary>
