@@ -74,6 +74,28 @@ namespace Tests.SoltaRa
         }
 
         [Fact]
+        public void StoresASixtyFourCharacterDescriptionCutTo63()
+        {
+            PMV3500A_InternalDriver pm = new PMV3500A_InternalDriver("1234567");
+            try
+            {
+                D2xx_Win32 e2 = new D2xx_Win32();
+                e2.LoadStructureFromDevice(pm.PortHandle);
+                e2.SetDescription(new string('D', 64));
+                Assert.Equal("OK", e2.StoreStructureToDevice(pm.PortHandle));
+                D2xx_Win32 again = new D2xx_Win32();
+                again.LoadStructureFromDevice(pm.PortHandle);
+                Assert.Equal(new string('D', 63), again.GetDescription());
+                e2.SetDescription("V3500A Power Meter");
+                e2.StoreStructureToDevice(pm.PortHandle);
+            }
+            finally
+            {
+                pm.Close();
+            }
+        }
+
+        [Fact]
         public void ReadsSettingsFileValuesInOrder()
         {
             string dir = Path.GetTempPath();

@@ -330,6 +330,7 @@ namespace SoltaRa
                             TestByte = *E2Data.ManufacturerId;
                             E2Data.Description = Desc;
                             E2Data.SerialNumber = SerNo;
+                            E2Data.Signature2 = 0xffffffff;
 
                             // Read data from the A/D's EEPROM and write to 'E2Data' (unsafe) (union FT_PROGRAM_DATA) structure
                             FTStatus = FT_EE_Read(hPort, ref E2Data);
@@ -521,6 +522,7 @@ namespace SoltaRa
         {
             return new FT_PROGRAM_DATA()
             {
+                Signature2 = 0xffffffff,
                 VendorId = SafeData.VendorId,
                 ProductId = SafeData.ProductId,
                 MaxPower = SafeData.MaxPower,
@@ -560,9 +562,8 @@ namespace SoltaRa
 
 
         /// <summary>
-        /// Copies at most OutBytes.Length bytes and then writes a zero just after them. The string
-        /// must be shorter than the buffer, so at most 63 characters for a 64-byte buffer; with 64
-        /// or more the zero is written one past the end and the array access throws.
+        /// Copies at most OutBytes.Length - 1 bytes and then writes a zero just after them, so a
+        /// longer string is cut to 63 characters for a 64-byte buffer.
         /// </summary>
         private void StringToByteArray(String InString, ref byte[] OutBytes)
         {
@@ -571,7 +572,7 @@ namespace SoltaRa
 
             ReturnBytes = enc.GetBytes(InString);
 
-            int MinLength = Math.Min(ReturnBytes.Length, OutBytes.Length);
+            int MinLength = Math.Min(ReturnBytes.Length, OutBytes.Length - 1);
             int count;
             for (count = 0; count < MinLength; count++)
             {
