@@ -111,13 +111,14 @@ namespace SoltaRa
         {
             // One command gets one reply: the call blocks until a full line arrives or the user
             // cancels. After a cancel the port is closed and the reply returned may be empty.
-            Send(InputString);
-            WaitForReply();
-            string RtrnStr = PpmMessage;
             // Clears the reply and the received flag before the next command, so an old reply
             // cannot be returned twice.
             PpmMessage = "";
             MessageReceived = false;
+            WaitARE.Reset();
+            Send(InputString);
+            WaitForReply();
+            string RtrnStr = PpmMessage;
             sg.Set();
             return RtrnStr;
         }   // SendString(InputString)
