@@ -113,7 +113,7 @@ namespace BELVENIA.SDK.TLSClient
         {
             // Checked without the lock first; the second check inside the lock stops two threads
             // from both creating the provider.
-            if (Token.CryptoProvider != null)
+            if (Token.CryptoProvider != null && tokenObjectManager != null)
             {
                 return;
             }
@@ -155,6 +155,10 @@ namespace BELVENIA.SDK.TLSClient
                     // The handler is decided once per process, after login, because it needs the
                     // private active key to decrypt the seed.
                     TlsDefaults.Handler = DetermineHandler();
+                }
+                else if (tokenObjectManager == null)
+                {
+                    tokenObjectManager = new TokenObjectManager(Token.CryptoProvider);
                 }
             }
         }
@@ -1100,7 +1104,7 @@ namespace BELVENIA.SDK.TLSClient
 
                 byte flag = (byte)(TlsDefaults.IsEnabled ? 0 : 1);
                 // decrypted[position] throws if the block ends at the nonce. That exception is
-                // caught below and logged, and status keeps whatever value it had before.
+                // caught below, logged, and the response is marked not valid.
                 if (!flag.Equals(decrypted[position]))
                 {
                     LogInvalidField(StringTable.Get(4104));
@@ -1112,6 +1116,7 @@ namespace BELVENIA.SDK.TLSClient
             {
                 ManagedLogger.LogError(StringTable.Get(4108));
                 ManagedLogger.LogDebug(e.ToString());
+                status = TokenStatus.RESPONSE_NOT_VALID;
             }
 
             ExtractFieldFromTNL(tnlResponse, FieldTags.RequestInfo, ref offset, true);
