@@ -46,9 +46,9 @@ namespace Pritatro.DraleBex.Calc.Charts
             // The directory name is joined directly to the file name, so it must end with a path
             // separator.
             if (!Directory.Exists(directory)) { Directory.CreateDirectory(directory); }
-            // The file is written with ASCII encoding, so non-ASCII characters in the chart data
-            // do not survive.
-            using (XmlTextWriter xmlWriter = new XmlTextWriter(directory + chartFileName + ".xml", System.Text.Encoding.ASCII))
+            // The file is written with UTF-8 encoding, so non-ASCII characters in the chart data
+            // are kept.
+            using (XmlTextWriter xmlWriter = new XmlTextWriter(directory + chartFileName + ".xml", System.Text.Encoding.UTF8))
             {
                 // An existing file of the same name is overwritten.
                 chartToSerialize.Serializer.Save(xmlWriter);
