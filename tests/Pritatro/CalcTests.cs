@@ -48,16 +48,16 @@ namespace Tests.Pritatro
             ConfidenceInterval.GetWald(out lower, out upper, 5, 100, 0.95);
             Assert.Equal(0.0072836, lower, 6);
             Assert.Equal(0.0927164, upper, 6);
-            // p = (5 + z) / (100 + z^2) = 0.067025, spread z * sqrt(p(1 - p) / 100).
+            // p = (5 + z^2/2) / (100 + z^2) = 0.066647, spread z * sqrt(p(1 - p) / (100 + z^2)).
             ConfidenceInterval.GetAdjustedWald(out lower, out upper, 5, 100, 0.95);
-            Assert.Equal(0.0180130, lower, 6);
-            Assert.Equal(0.1160368, upper, 6);
+            Assert.Equal(0.0186764, lower, 6);
+            Assert.Equal(0.1146178, upper, 6);
             // The exact interval for 5 of 100.
             ConfidenceInterval.GetClopperPearson(out lower, out upper, 5, 100, 0.95);
             Assert.Equal(0.0164319, lower, 6);
             Assert.Equal(0.1128349, upper, 6);
             ConfidenceInterval.Get(out lower, out upper, 5, 100, 0.95);
-            Assert.Equal(0.0180130, lower, 6);
+            Assert.Equal(0.0186764, lower, 6);
             Assert.Equal(0.1128349, upper, 6);
         }
 

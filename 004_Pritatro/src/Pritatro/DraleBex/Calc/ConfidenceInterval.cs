@@ -171,15 +171,15 @@ namespace Pritatro.DraleBex.Calc
 
             Chart chart = new Chart();
             double z_alpha_over_2 = -chart.DataManipulator.Statistics.InverseNormalDistribution((100 - confidencePercent * 100) / 200);
-            // Adds z to x and z² to n before computing the proportion. At 0.95, x = 0 and n = 10
-            // give p ≈ 1.96/13.84 ≈ 0.14.
-            double x_adj = x + z_alpha_over_2;
+            // Adds z²/2 to x and z² to n before computing the proportion. At 0.95, x = 0 and n = 10
+            // give p ≈ 1.92/13.84 ≈ 0.14.
+            double x_adj = x + Math.Pow(z_alpha_over_2, 2) / 2;
             double n_adj = n + Math.Pow(z_alpha_over_2, 2);
 
             double p_adj = x_adj / n_adj;
-            // The spread still divides by the raw n, not n_adj.
-            lower = p_adj - z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / (double)n);
-            upper = p_adj + z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / (double)n);
+            // The spread divides by n_adj.
+            lower = p_adj - z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / n_adj);
+            upper = p_adj + z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / n_adj);
             if (lower < 0)
             {
                 lower = 0;
