@@ -77,10 +77,10 @@ namespace Pritatro.DraleBex.Calc
             foreach (var requestXpoint in requestX)
             {
                 temp_y = 0;
-                for (int i = 0; i < coeffs.Count; i++)
+                for (int i = 1; i < coeffs.Count; i++)
                 {
-                    // At i = 0 the factor i is zero, so the x^-1 term adds nothing unless x is 0,
-                    // where Pow gives infinity and 0 * infinity is NaN.
+                    // The i = 0 term is constant with zero slope, so it is skipped; x^-1 is
+                    // never evaluated, which keeps x = 0 well defined.
                     temp_y += coeffs[i] * i * Math.Pow(requestXpoint, (i-1));
                 }
                 calcSlopes.Add(temp_y);
