@@ -94,6 +94,14 @@ namespace Tests.Pritatro
         }
 
         [Fact]
+        public void ThdOfAToneWhoseHarmonicsPassHalfTheSampleRate()
+        {
+            // 1 kHz plus a 0.1 V second harmonic at 8 kHz: the 4th and 5th harmonics reach fs/2 and read as zero.
+            var tone = Enumerable.Range(0, 800).Select(i => Math.Sin(2 * Math.PI * 1000 * i / 8000) + 0.1 * Math.Sin(2 * Math.PI * 2000 * i / 8000)).ToList();
+            Assert.Equal(110, new DiscreteFourierTransform<double>(tone, 8000, WindowFunction.NONE).THD(1000), 6);
+        }
+
+        [Fact]
         public void FftFindsThePeakWithAndWithoutWindow()
         {
             var plain = new FastFourierTransform<double>(Tone(), 1024, WindowFunction.NONE);

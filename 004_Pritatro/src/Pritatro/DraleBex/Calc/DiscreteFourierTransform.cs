@@ -245,6 +245,7 @@ namespace Pritatro.DraleBex.Calc
         public double AmplitudeAtFrequency(double lfFrequency)
         {
             int rmsIndex = FrequencyToIndex(lfFrequency);
+            if (rmsIndex >= RmsAmplitudes.Count) { return 0.0; }
             return RmsAmplitudes[rmsIndex];
         }
 
@@ -382,8 +383,7 @@ namespace Pritatro.DraleBex.Calc
             double dTotal = 0.0;
             double F0 = 0.0;
             double dNextFreq = 0.0;
-            // The /2 cancels in the ratio. The harmonics need to lie below fs/2, or the lookup
-            // goes out of range.
+            // The /2 cancels in the ratio. Harmonics at or above fs/2 read as zero.
             F0 = AmplitudeAtFrequency(lfFrequency) / 2;
             // The loop starts at i = 0, so the DC bin and the fundamental (i = 1) are also added
             // to the total. The result therefore already includes 100% for the fundamental.
