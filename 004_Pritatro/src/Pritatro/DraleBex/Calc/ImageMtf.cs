@@ -1942,8 +1942,6 @@ namespace Pritatro.DraleBex.Calc
                 throw new Exception("Cannot find any or all regions");
             }
 
-            OpenCvSharp.Cv.ReleaseMemStorage(storage);     // Release memory storage.
-
             // Locate the 5 regions and save. 
             MtfRegion[] mtfRegions = new MtfRegion[iContourCount];  // Used to store the regions that we are interested in. 
             for (int n = 0; n < iContourCount; n++)
@@ -1976,6 +1974,8 @@ namespace Pritatro.DraleBex.Calc
                                                          OpenCvSharp.CvScalar.ScalarAll(0), 4, OpenCvSharp.LineType.Link4, 0);
                 con = con.HNext;
             }
+
+            OpenCvSharp.Cv.ReleaseMemStorage(storage);     // Release memory storage.
 
             // Find the block closest to the image center and use it as the reference
             bool bLandscape = true;
@@ -2053,9 +2053,9 @@ namespace Pritatro.DraleBex.Calc
                         {
                             region[Actidx].blackX = (int)((mtfRegions[i].StartX + mtfRegions[i].EndX) * 0.5 - searchData.X_Search);
                             region[Actidx].whiteX = (int)((mtfRegions[i].StartX + mtfRegions[i].EndX) * 0.5 + (searchData.X_BlockShift * 0.5));
-                            // In landscape, blackY here is offset by half of X_Search, while the
-                            // centre block uses half of Y_Search.
-                            region[Actidx].blackY = (int)((mtfRegions[i].StartY + mtfRegions[i].EndY) * 0.5 - (searchData.X_Search * 0.5));
+                            // In landscape, blackY here is offset by half of Y_Search, as for the
+                            // centre block.
+                            region[Actidx].blackY = (int)((mtfRegions[i].StartY + mtfRegions[i].EndY) * 0.5 - (searchData.Y_Search * 0.5));
                             region[Actidx].whiteY = region[Actidx].blackY;
                         }
                         else
