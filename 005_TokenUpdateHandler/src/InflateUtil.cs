@@ -372,8 +372,17 @@ internal sealed class InflateUtil
 
         internal void ReadBytes(byte[] buffer, int offset, int count)
         {
-            int read = stream.Read(buffer, offset, count);
-            BitsRead += read << 3;
+            int total = 0;
+            while (total < count)
+            {
+                int read = stream.Read(buffer, offset + total, count - total);
+                if (read <= 0)
+                {
+                    throw new EndOfStreamException();
+                }
+                total += read;
+            }
+            BitsRead += total << 3;
         }
     }
 
@@ -406,7 +415,7 @@ internal sealed class InflateUtil
 
             if (count >= size)
             {
-                Array.Copy(data, offset, buffer, 0, size);
+                Array.Copy(data, offset + count - size, buffer, 0, size);
                 position = 0;
                 return;
             }
