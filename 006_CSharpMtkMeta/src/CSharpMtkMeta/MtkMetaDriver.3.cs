@@ -539,9 +539,9 @@ namespace CSharpMtkMeta
             public byte pwr_start_idx;	// index of the results		
             // [MR2] E+E Mode Setting
             // 96 = MAX_FHR_NO * MAX_BAND_NO * MAX_FREQ_SUB_BAND_NO
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 400)]	
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 400)]	
             public Int16[] rssi;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 40)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 40)]
             public short[] pwr_det_value;
         }
 
@@ -758,7 +758,7 @@ namespace CSharpMtkMeta
             /// num_cell is a byte and tells how many entries of cpich_result the modem filled in.
             /// </summary>
             public byte num_cell;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 32)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 32)]
             public UL1TST_cpich_result_T[]	cpich_result; // RSCP results
         };
 
@@ -771,7 +771,7 @@ namespace CSharpMtkMeta
             /// num_freq is a byte and tells how many of the dl_freq and rssi entries carry data.
             /// </summary>
             public byte  num_freq;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 36)]//sizeof(UINT16)*UL1D_RF_S_ELNA_FREQ
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]//sizeof(UINT16)*UL1D_RF_S_ELNA_FREQ
             public short[] dl_freq;
             /// <summary>
             /// Fixed-size inline array of 36 32-bit values. The native struct reserves exactly this
@@ -788,15 +788,15 @@ namespace CSharpMtkMeta
             /// num_freq gives how many positions across the per-frequency arrays below carry data.
             /// </summary>
             public byte num_freq;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 36)]//sizeof(UINT16)*UL1D_RF_S_ELNA_FREQ
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]//sizeof(UINT16)*UL1D_RF_S_ELNA_FREQ
             public short[] dl_freq; 
-            [MarshalAs(UnmanagedType.U4)]//sizeof(UINT32)*UL1D_RF_S_ELNA_FREQ
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]//sizeof(UINT32)*UL1D_RF_S_ELNA_FREQ
             public int[] rx_rssi;  
-            [MarshalAs(UnmanagedType.U4)]//sizeof(UINT32)*UL1D_RF_S_ELNA_FREQ
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]//sizeof(UINT32)*UL1D_RF_S_ELNA_FREQ
             public int[] rxd_rssi;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 36)]//sizeof(UINT8)*UL1D_RF_S_ELNA_FREQ
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]//sizeof(UINT8)*UL1D_RF_S_ELNA_FREQ
             public byte[] rx_LNAmode;    /* bit[7..0] = mode */
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 36)]//sizeof(UINT8)*UL1D_RF_S_ELNA_FREQ
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 36)]//sizeof(UINT8)*UL1D_RF_S_ELNA_FREQ
             public byte[] rxd_LNAmode;   /* bit[7..0] = mode */
         };
 
@@ -808,15 +808,15 @@ namespace CSharpMtkMeta
         {
             public byte     status;
             public byte     current_idx;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 100)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 100)]
             public short[] total_bits;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 100)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 100)]
             public short[] error_bits;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 150)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 150)]
             public short[] rssi;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 150)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 150)]
             public short[] rssi_rxd;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 3)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 3)]
             public byte[] lnamode;         // index of ELNA mode  
  
         };
@@ -866,18 +866,18 @@ namespace CSharpMtkMeta
             // MAX_EL1TST_FHC_FREQ_NO 5 MAX_EL1TST_FHC_PWR_LV_NO 30
             // [MR2] E+E Mode Setting
             // 96 = MAX_FHR_NO * MAX_BAND_NO * MAX_FREQ_SUB_BAND_NO
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 400)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 400)]
             public byte[] rx_lna_mode;     /*[FREQ (mode elna main) , mode(rssiL/M/H), FreqSubBand, Freq, fixAGC] fix AGC is 0/1 */
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 400)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 400)]
             public Int16[] rssi;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 120)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 120)]
             public Int16[] pwr_det_value;    /*[ rssi,band,mode/FreqSubBand,freq, pa pwr idx] */
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 40)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 40)]
             public Int16[] Gbb_Offset;
             //DIV 
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 40)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 40)]
             public byte[] rxd_lna_mode;     /*[FREQ (mode elna main) , mode(rssiL/M/H), FreqSubBand, Freq, fixAGC] fix AGC is 0/1 */
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 40)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 40)]
             public Int16[] rxd_rssi;
         };
 
@@ -946,7 +946,7 @@ namespace CSharpMtkMeta
         /////////////////////////////
 
         [UnmanagedFunctionPointer(CallingConvention.StdCall)]
-        public delegate int SP_CALLBACK_SLA_CHALLENGE(IntPtr usr_arg, [MarshalAs(UnmanagedType.LPArray)] byte[] p_challenge_in, uint challenge_in_len, ref string pp_challenge_out, ref int p_challenge_out_len);
+        public delegate int SP_CALLBACK_SLA_CHALLENGE(IntPtr usr_arg, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 2)] byte[] p_challenge_in, uint challenge_in_len, ref string pp_challenge_out, ref int p_challenge_out_len);
 
         /// <summary>
         /// Both challenge delegates use stdcall to match the native pointer type. A delegate
