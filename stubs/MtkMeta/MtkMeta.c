@@ -223,10 +223,10 @@ char *SP_META_GetErrorString(int code)
     static const char *names[] = { "META_SUCCESS", "META_FAILED", "META_COMM_FAIL", "META_NORESPONSE", "META_EBOOT_FAILED",
         "META_BUFFER_LEN", "META_FILE_BAD", "META_LID_INVALID", "META_INTERNAL_DB_ERR", "META_NO_MEMORY",
         "META_INVALID_ARGUMENTS", "META_TIMEOUT", "META_BUSY", "META_INVALID_HANDLE" };
-    char buf[64];
-    if (code >= 0 && code < (int)(sizeof names / sizeof *names)) return strdup(names[code]);   /* the marshaller frees it */
+    static char buf[64];
+    if (code >= 0 && code < (int)(sizeof names / sizeof *names)) return (char *)names[code];   /* static text: the caller copies it */
     snprintf(buf, sizeof buf, "META error %d", code);
-    return strdup(buf);
+    return buf;
 }
 
 /* ---- METACalibrationLibrary.dll ---- */

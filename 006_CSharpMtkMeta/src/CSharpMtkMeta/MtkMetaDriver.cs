@@ -281,8 +281,14 @@ namespace CSharpMtkMeta
         [DllImport(METACORE_DLL_PATH,
               CallingConvention = CallingConvention.StdCall,
               EntryPoint = "SP_META_GetErrorString", CharSet = CharSet.Ansi)]
-        public static extern string SP_META_GetErrorString(
+        private static extern IntPtr SP_META_GetErrorString_Native(
           META_RESULT ErrCode);
+
+        public static string SP_META_GetErrorString(
+          META_RESULT ErrCode)
+        {
+            return Marshal.PtrToStringAnsi(SP_META_GetErrorString_Native(ErrCode));
+        }
 
         // META_RESULT SP_META_GetTargetVerInfoV2_r()
         [DllImport(METACORE_DLL_PATH,
@@ -341,7 +347,12 @@ namespace CSharpMtkMeta
         [DllImport(METACORE_DLL_PATH,
               CallingConvention = CallingConvention.StdCall,
               EntryPoint = "META_GetErrorString", CharSet = CharSet.Ansi)]
-        public static extern string META_GetErrorString(META_RESULT ErrCode);
+        private static extern IntPtr META_GetErrorString_Native(META_RESULT ErrCode);
+
+        public static string META_GetErrorString(META_RESULT ErrCode)
+        {
+            return Marshal.PtrToStringAnsi(META_GetErrorString_Native(ErrCode));
+        }
 
         // META_GetTargetVerInfoEx2_r()
         [DllImport(METACORE_DLL_PATH,
@@ -916,7 +927,7 @@ Add for FT project from METACalibrationLibrary.DLL
         /// Takes the narrow COMMON_CFG_T rather than the TW struct held in m_rCommonCfg, so that
         /// field cannot be passed here.
         /// </summary>
-        [DllImport(METACALIBRATIONLIBRARY_DLL_PATH, CharSet = CharSet.Unicode,
+        [DllImport(METACALIBRATIONLIBRARY_DLL_PATH, CharSet = CharSet.Unicode, ExactSpelling = true,
         CallingConvention = CallingConvention.StdCall)]
         public static extern E_METACalibrationLibrary_RESULT METACalibrationLibrary_StartWithRetrunedStatusCodeForMultiThread
                                                 (int meta_handle,
