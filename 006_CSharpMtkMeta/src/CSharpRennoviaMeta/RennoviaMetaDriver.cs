@@ -206,7 +206,7 @@ namespace CSharpMtkMeta
         [StructLayout(LayoutKind.Sequential)]
         public struct BT_TX_ACCESS_CODE
         {
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 8)]
+            [MarshalAs(UnmanagedType.ByValArray, SizeConst = 8)]
             public byte[] uc_access_code;
         }
 
