@@ -129,7 +129,7 @@ namespace ZendaZa {
         /// each recipe entry, takes part.
         /// </summary>
         public override bool Equals(object obj) {
-            return this.ToString().Equals(obj.ToString());
+            return obj != null && this.ToString().Equals(obj.ToString());
         }
 
         public override int GetHashCode() {
@@ -213,7 +213,7 @@ namespace ZendaZa {
             #region Overrides
 
             public override bool Equals(object obj) {
-                return this.ToString().Equals(obj.ToString());
+                return obj != null && this.ToString().Equals(obj.ToString());
             }
 
             public override int GetHashCode() {
@@ -274,7 +274,7 @@ namespace ZendaZa {
             #region Overrides
 
             public override bool Equals(object obj) {
-                return this.ToString().Equals(obj.ToString());
+                return obj != null && this.ToString().Equals(obj.ToString());
             }
 
             public override int GetHashCode() {
@@ -312,7 +312,7 @@ namespace ZendaZa {
                 #region Overrides
 
                 public override bool Equals(object obj) {
-                    return this.ToString().Equals(obj.ToString());
+                    return obj != null && this.ToString().Equals(obj.ToString());
                 }
 
                 public override int GetHashCode() {

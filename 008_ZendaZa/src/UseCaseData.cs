@@ -79,7 +79,7 @@ namespace ZendaZa {
         /// so ConfigId, Technology, SerialNumber, WorkOrder and the other later fields are ignored.
         /// </summary>
         public override bool Equals(object obj) {
-            return this.ToString().Equals(obj.ToString());
+            return obj != null && this.ToString().Equals(obj.ToString());
         }
 
         public override int GetHashCode() {

@@ -499,7 +499,7 @@ namespace QuariVik
 
             public override bool Equals(object obj)
             {
-                return this.ToString().Equals(obj.ToString());
+                return obj != null && this.ToString().Equals(obj.ToString());
             }
 
             public override int GetHashCode()
