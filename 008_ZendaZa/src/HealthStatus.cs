@@ -98,7 +98,7 @@ namespace ZendaZa {
         }
 
         public override bool Equals(object obj) {
-            return this.ToString().Equals(obj.ToString());
+            return obj != null && this.ToString().Equals(obj.ToString());
         }
 
         public override int GetHashCode() {
