@@ -199,8 +199,7 @@ public abstract class MotoLink: ZendaZa.ZendaZa
     }
 
     /// <summary>
-    /// The cache key is only the interface name, so the first appName asked for wins and later
-    /// calls with another appName get that same instance.
+    /// Cached per interface name and appName, so each appName gets its own instance.
     /// </summary>
     public ZendaZa.IAppOptions appOptions(string appName)
     {
@@ -261,7 +260,7 @@ public abstract class MotoLink: ZendaZa.ZendaZa
 
     protected InterfaceType CachedInterface<InterfaceType>(string assemblyName)
     {
-        return LoadCached<InterfaceType>(typeof(InterfaceType).Name, LoadMethod<InterfaceType>(assemblyName));
+        return LoadCached<InterfaceType>(typeof(InterfaceType).Name + "|" + assemblyName, LoadMethod<InterfaceType>(assemblyName));
     }
 
     /// <summary>

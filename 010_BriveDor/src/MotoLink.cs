@@ -182,8 +182,7 @@ internal abstract class MotoLink : ZendaZa.ZendaZa
 	/// <returns>The application options interface</returns>
 	public ZendaZa.IAppOptions appOptions(string appName)
     {
-        // The cache key is the interface type name only, so the appName passed on the first call
-        // decides which IAppOptions every later call gets, whatever name those later calls pass.
+        // Cached per interface type name and appName, so each appName gets its own instance.
         return CachedInterface<ZendaZa.IAppOptions>(appName);
     }
 
@@ -273,9 +272,8 @@ internal abstract class MotoLink : ZendaZa.ZendaZa
 	/// <returns>The interface</returns>
 	protected InterfaceType CachedInterface<InterfaceType>(string assemblyName)
 	{
-		// The assembly name is used only to load on the first miss and is not part of the key, so
-		// it cannot select between different instances of one interface.
-		return LoadCached(typeof(InterfaceType).Name, LoadMethod<InterfaceType>(assemblyName));
+		// The assembly name is part of the key, so each assembly name keeps its own instance.
+		return LoadCached(typeof(InterfaceType).Name + "|" + assemblyName, LoadMethod<InterfaceType>(assemblyName));
 	}
 
 	/// <summary>

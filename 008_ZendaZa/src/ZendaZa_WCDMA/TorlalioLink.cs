@@ -59,8 +59,7 @@ internal abstract class TorlalioLink : ZendaZa.ZendaZa
 
     public IAppOptions appOptions(string appName)
     {
-        // Cached per interface type, not per appName, so only the first appName passed takes
-        // effect.
+        // Cached per interface type and appName, so each appName gets its own instance.
         return CachedInterface<IAppOptions>(appName);
     }
 
@@ -112,12 +111,12 @@ internal abstract class TorlalioLink : ZendaZa.ZendaZa
     }
 
     /// <summary>
-    /// The cache key is still the type name alone, so the first assembly name used for a given
-    /// interface decides which instance every later call receives.
+    /// The cache key combines the type name and the assembly name, so each assembly name used for a
+    /// given interface keeps its own instance.
     /// </summary>
     protected InterfaceType CachedInterface<InterfaceType>(string assemblyName)
     {
-        return LoadCached<InterfaceType>(typeof(InterfaceType).Name, LoadMethod<InterfaceType>(assemblyName));
+        return LoadCached<InterfaceType>(typeof(InterfaceType).Name + "|" + assemblyName, LoadMethod<InterfaceType>(assemblyName));
     }
 
     protected LoadObject<InterfaceType> LoadMethod<InterfaceType>()
@@ -132,7 +131,7 @@ internal abstract class TorlalioLink : ZendaZa.ZendaZa
 
     /// <summary>
     /// The lock makes the check and the add one step, so two threads asking for the same interface
-    /// at once load it only once. Entries are keyed by interface type name and never removed.
+    /// at once load it only once. Entries are keyed by the given name and never removed.
     /// </summary>
     protected InterfaceType LoadCached<InterfaceType>(string name, LoadObject<InterfaceType> load)
     {
