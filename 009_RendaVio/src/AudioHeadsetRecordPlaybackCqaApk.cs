@@ -29,8 +29,8 @@ namespace RendaVio
             // settings are applied after it.
             var prompt = AuditCheck(promptBuilder.ToString(), DefaultAuditSetup, DefaultAuditTeardown);
             Tell("SET_AUDIO_SETTINGS", "AUDIO_INPUT", "HEADSET");
-            // Output is set to the earpiece route while the prompt asks about the headset speaker.
-            Tell("SET_AUDIO_SETTINGS", "AUDIO_OUTPUT", "EARPIECE");
+            // Output is set to the headset route, matching the prompt about the headset speaker.
+            Tell("SET_AUDIO_SETTINGS", "AUDIO_OUTPUT", "HEADSET");
             // Both volumes go to 100 so the playback can be heard; the private setup sets them
             // back to 0.
             Tell("SET_AUDIO_SETTINGS", "MEDIA_VOLUME", "100");
