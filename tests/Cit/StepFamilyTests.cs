@@ -38,7 +38,7 @@ namespace Tests.Cit
             File.WriteAllLines(settings, phone(InLimits, "3-1.1").Concat(new[] {
                 "tcmd.0001.0054=0190", "tcmd.0085.040006=0A8C", "/sys/class/power_supply/battery/cycle_count=12",
                 "cqa.BatteryInfo.GET_BATTERY_LEVEL.BATTERY_LEVEL=87", "cqa.BatteryInfo.GET_BATTERY_TEMPERATURE.BATTERY_TEMPERATURE=25",
-                "cqa.BatteryInfo.GET_BATTERY_HEALTH.nack=2" })
+                "cqa.BatteryInfo.GET_BATTERY_HEALTH.nack=2", "cqa.SIM_Card.GET_SIM_CARD_STATUS.SIM_STATE=READY" })
                 .Concat(phone(OutOfLimits, "3-1.2")).Concat(new[] {
                 "tcmd.0001.0054=0064", "tcmd.0085.040006=0FA0", "/sys/class/power_supply/battery/cycle_count=9000",
                 "cqa.BatteryInfo.GET_BATTERY_LEVEL.BATTERY_LEVEL=5", "cqa.BatteryInfo.GET_BATTERY_TEMPERATURE.BATTERY_TEMPERATURE=61",
@@ -128,6 +128,22 @@ namespace Tests.Cit
         }
     }
 
+    /// <summary>The operator clicks FAIL when a waited-for check does not pass at once; the rest as AutoCitUser.</summary>
+    public class Hasty : RealProxy
+    {
+        private readonly BelreLio.AutoCitUser auto = new BelreLio.AutoCitUser();
+
+        public Hasty() : base(typeof(ICitUser)) { }
+
+        public override IMessage Invoke(IMessage message)
+        {
+            IMethodCallMessage call = (IMethodCallMessage)message;
+            object value = call.MethodName != "WaitFail" ? call.MethodBase.Invoke(auto, call.Args)
+                : (bool)((Delegate)call.Args[2]).DynamicInvoke() ? DialogResult.Pass : DialogResult.Fail;
+            return new ReturnMessage(value, null, 0, call.LogicalCallContext, call);
+        }
+    }
+
     [Collection("Phone stand-in")]
     public class StepFamilyTests : IClassFixture<FamilyPhones>
     {
@@ -176,6 +192,12 @@ namespace Tests.Cit
             // A passed collect run clears the results from the phone; the failed one keeps them.
             Assert.Throws<IOException>(() => ZendaZa.Moto.Adb.SendCommand("-s " + FamilyPhones.InLimits + " pull /sdcard/Android/data/com.pritatro.powertest " + phones.Storage));
             ZendaZa.Moto.Adb.SendCommand("-s " + FamilyPhones.OutOfLimits + " pull /sdcard/Android/data/com.pritatro.powertest " + phones.Storage);
+            // A collect run that throws (the phone has only a log, no results yet) keeps that log on the phone.
+            string log = Path.Combine(phones.Storage, "log_1.csv");
+            File.WriteAllText(log, "Scenario,Current\n");
+            ZendaZa.Moto.Adb.SendCommand(string.Format("-s {0} push \"{1}\" /sdcard/Android/data/com.pritatro.powertest/files/", FamilyPhones.InLimits, log));
+            Assert.Equal(new[] { StepResult.Unknown }, phones.RunRecipe(FamilyPhones.InLimits, Operator.Answering(DialogResult.No), "PowerAdb"));
+            ZendaZa.Moto.Adb.SendCommand("-s " + FamilyPhones.InLimits + " pull /sdcard/Android/data/com.pritatro.powertest " + phones.Storage);
         }
 
         /// <summary>PowerAdb's install run installs both packages of the program's folder on the phone.</summary>
@@ -191,6 +213,14 @@ namespace Tests.Cit
             string packages = ZendaZa.Moto.Adb.SendCommand("shell pm list packages");
             Assert.Contains("package:PowerTest", packages);
             Assert.Contains("package:StabilityTest", packages);
+        }
+
+        /// <summary>A SIM card inserted and never taken out fails the insert-then-remove check.</summary>
+        [Fact]
+        public void SimCardStepWaitsForTheRemoval()
+        {
+            Assert.Equal(new[] { StepResult.Passed, StepResult.Passed, StepResult.Failed, StepResult.Passed }, phones.RunRecipe(FamilyPhones.InLimits,
+                (ICitUser)new Hasty().GetTransparentProxy(), "CommServerReRouteAdb", "CqaApkConnect", "SimCardCqaApk", "CqaApkDisconnect"));
         }
 
         [Fact]
