@@ -24,10 +24,10 @@ namespace RendaVio
       string prompt = Locale.Xlate("Ensure that no HDMI cable is connected to the device.");
       prompt += $"\n{Locale.Xlate("Click FAIL if test does not continue")}";
 
-      // Any result other than Fail ends the test, so only a confirmed no-cable state reaches the
+      // Any result other than Pass ends the test, so only a confirmed no-cable state reaches the
       // connect step.
       DialogResult result = citUser.WaitFail(prompt, PromptTitle, () => CheckRemoved(device));
-      if (result != DialogResult.Fail)
+      if (result != DialogResult.Pass)
       {
         return ToTestResult(result);
       }
