@@ -28,10 +28,10 @@ namespace RendaVio
       string prompt = Moto.Locale.Xlate("1. Place the device under bright to normal light condition.");
       prompt += $"\n{Moto.Locale.Xlate("Click FAIL if test does not continue")}";
 
-      // Any result other than Fail ends the test, so only a device-confirmed bright reading
+      // Any result other than Pass ends the test, so only a device-confirmed bright reading
       // reaches step two.
       DialogResult result = citUser.WaitFail(prompt, PromptTitle, () => CheckBrightResult(device));
-      if (result != DialogResult.Fail)
+      if (result != DialogResult.Pass)
       {
         return ToTestResult(result);
       }
