@@ -236,6 +236,11 @@ namespace RendaVio
 
                 return result;
             }
+            catch
+            {
+                result = StepResult.Failed;
+                throw;
+            }
             finally
             {
                 // If total result is Fail then don't clean up - keep logs on phone for debugging and further testing
