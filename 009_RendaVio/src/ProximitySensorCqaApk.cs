@@ -25,10 +25,10 @@ namespace RendaVio
       string prompt = Moto.Locale.Xlate("1. Use your finger to cover the proximity sensor on the top part of the phone near the ear piece speaker.");
       prompt += $"\n{Moto.Locale.Xlate("Click FAIL if test does not continue")}";
 
-      // Any result other than Fail ends the test, so only a device-confirmed cover reaches step
+      // Any result other than Pass ends the test, so only a device-confirmed cover reaches step
       // two.
       DialogResult result = citUser.WaitFail(prompt, PromptTitle, () => CheckCoveredResult(device));
-      if (result != DialogResult.Fail)
+      if (result != DialogResult.Pass)
       {
         return ToTestResult(result);
       }
