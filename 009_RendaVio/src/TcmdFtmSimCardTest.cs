@@ -27,7 +27,7 @@ namespace RendaVio
             string prompt = InsertPrompt;
             prompt += "\n" + Locale.Xlate("Click FAIL if test does not continue");
             DialogResult result = citUser.WaitFail(prompt, PromptTitle, () => CheckInserted(device));
-            if (result != DialogResult.Fail)
+            if (result != DialogResult.Pass)
                 return ToTestResult(result);
             prompt = RemovePrompt;
             prompt += "\n" + Locale.Xlate("Click FAIL if test does not continue");
