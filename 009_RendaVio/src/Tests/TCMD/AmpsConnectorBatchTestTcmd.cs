@@ -39,8 +39,8 @@ namespace RendaVio.Tests.TCMD
 		private TimeSpan DEFAULT_TIMEOUT = TimeSpan.FromSeconds(120);
 
 		/// <summary>
-		/// These static arrays are overwritten in place from config, so overrides persist across
-		/// runs in the same process.
+		/// These static arrays are overwritten in place from config; each run first restores the
+		/// defaults, so overrides do not persist across runs in the same process.
 		/// </summary>
 		private static byte[] CWIRE_MSM_GPIO44_HIGH = { 0x01 };
 		private static int[] AMPS_AIN0_LOW_VOLTAGE = { 0, 200000 };
@@ -66,6 +66,16 @@ namespace RendaVio.Tests.TCMD
 		private static int[] AMPS_AIN3_VOLTAGE = { 2408000, 3453000 };
 		private static byte[] AMPS_I2S_STATE = { 0x00 };
 		private static byte[] AMPS_SPI_STATE = { 0x00 };
+
+		// Copies of the defaults above, taken before any config values are applied.
+		private static readonly byte[][] DEFAULT_GPIO_STATES = new[] { CWIRE_MSM_GPIO44_HIGH, CWIRE_MSM_GPIO44_LOW,
+				AMPS_AIN1_C1_GPIO_STATES, AMPS_AIN1_C2_GPIO_STATES, AMPS_AIN1_C3_GPIO_STATES, AMPS_AIN1_C4_GPIO_STATES,
+				AMPS_AIN1_C5_GPIO_STATES, AMPS_AIN1_C6_GPIO_STATES, AMPS_AIN1_C7_GPIO_STATES, AMPS_AIN1_C8_GPIO_STATES,
+				AMPS_I2S_STATE, AMPS_SPI_STATE }.Select(a => (byte[])a.Clone()).ToArray();
+		private static readonly int[][] DEFAULT_AIN_VOLTAGES = new[] { AMPS_AIN0_LOW_VOLTAGE, AMPS_AIN0_HIGH_VOLTAGE,
+				AMPS_AIN1_C1_VOLTAGE, AMPS_AIN1_C2_VOLTAGE, AMPS_AIN1_C3_VOLTAGE, AMPS_AIN1_C4_VOLTAGE, AMPS_AIN1_C5_VOLTAGE,
+				AMPS_AIN1_C6_VOLTAGE, AMPS_AIN1_C7_VOLTAGE, AMPS_AIN1_C8_VOLTAGE, AMPS_AIN2_VOLTAGE,
+				AMPS_AIN3_VOLTAGE }.Select(a => (int[])a.Clone()).ToArray();
 
 		private IDevice mDevice;
 
@@ -203,6 +213,7 @@ namespace RendaVio.Tests.TCMD
 			for (int i = 0; i < AMPS_GPIO_STATE_STRINGS.Length; i++)
 			{
 				string stateKey = string.Format("State_{0}", AMPS_GPIO_STATE_STRINGS[i]);
+				Array.Copy(DEFAULT_GPIO_STATES[i], AMPS_GPIO_STATES[i], AMPS_GPIO_STATES[i].Length);
 				if (mDevice.ModelDetails.ContainsKey(stateKey))
 				{
 					string[] values = mDevice.ModelDetails[stateKey].Split(',');
@@ -216,6 +227,7 @@ namespace RendaVio.Tests.TCMD
 			for (int i = 0; i < AMPS_AIN_VOLTAGE_STRINGS.Length; i++)
 			{
 				string minKey = string.Format("Limit_{0}_Min", AMPS_AIN_VOLTAGE_STRINGS[i]);
+				Array.Copy(DEFAULT_AIN_VOLTAGES[i], AMPS_AIN_VOLTAGES[i], AMPS_AIN_VOLTAGES[i].Length);
 				string maxKey = string.Format("Limit_{0}_Max", AMPS_AIN_VOLTAGE_STRINGS[i]);
 				if (mDevice.ModelDetails.ContainsKey(minKey))
 				{
