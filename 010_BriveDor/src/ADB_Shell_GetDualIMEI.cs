@@ -94,7 +94,7 @@ namespace BriveDor
 
 				sw.Reset();
 				sw.Start();
-				while (sw.ElapsedMilliseconds <= ADB_Test1.adbWaitResponseTimeOutMilliSeconds)
+				while (stepResult == StepResult.Passed && sw.ElapsedMilliseconds <= ADB_Test1.adbWaitResponseTimeOutMilliSeconds)
 				{
 					ADB_Test1.TestRun(device, cache);
 					List<string> adbResponse = ADB_Test1.adbStandardResponse.Split("\r\n".ToArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
