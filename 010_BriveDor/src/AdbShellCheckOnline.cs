@@ -73,12 +73,12 @@ namespace BriveDor
                                 Log.Warning(TAG, "More than one adb devices found. Will only get the 1st adb device.");
                             }
 							// Only the second line is used, even when several devices are listed.
-							// Its text before the tab is the serial; a device listed as
-							// unauthorized still has a serial here and passes.
+							// Its text before the tab is the serial; it is used only when the
+							// state after the tab is device.
 							string[] str_1=adbResponse[1].Split(new string[] { "\t" }, StringSplitOptions.RemoveEmptyEntries);
 							adb_SN = str_1[0].Trim();
 							Log.Warning(TAG, "Final Device adb SN to be used:" + adb_SN);
-							if (adb_SN.Length > 0)
+							if (adb_SN.Length > 0 && str_1.Length > 1 && str_1[1].Trim() == "device")
                             {
                                 Testapplication.UnitTrackId = adb_SN;
                                 stepResult = StepResult.Passed;
