@@ -54,9 +54,9 @@ namespace BriveDor
                     ADB_Test1.TestRun(device, cache);
                     List<string> adbResponseMsgToBeVerified_0 = ADB_Test1.adbStandardResponse.Split("\r\n".ToArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                    // Only lines that are exactly error or fail block success. The first reply
+                    // Any line that contains error or fail blocks success. The first reply
                     // that has neither passes at once.
-                    if (!adbResponseMsgToBeVerified_0.Contains("error") && !adbResponseMsgToBeVerified_0.Contains("fail"))
+                    if (!adbResponseMsgToBeVerified_0.Any(line => line.Contains("error") || line.Contains("fail")))
                     {
                         stepResult = StepResult.Passed;
                         break;
