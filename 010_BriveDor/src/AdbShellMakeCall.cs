@@ -77,9 +77,9 @@ namespace BriveDor
                     ADB_Test1.TestRun(device, cache);
                     List<string> adbResponseMsgToBeVerified_0 = ADB_Test1.adbStandardResponse.Split("\r\n".ToArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                    // List.Contains matches whole lines only, so an output line that merely
-                    // includes the word error still counts as success.
-                    if (!adbResponseMsgToBeVerified_0.Contains("error") && !adbResponseMsgToBeVerified_0.Contains("fail"))
+                    // Any output line that includes the word error or fail, in any case,
+                    // means the call was not started.
+                    if (!adbResponseMsgToBeVerified_0.Any(line => line.IndexOf("error", StringComparison.OrdinalIgnoreCase) >= 0 || line.IndexOf("fail", StringComparison.OrdinalIgnoreCase) >= 0))
                     {
                         stepResult = StepResult.Passed;
                         break;
