@@ -26,7 +26,7 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// Result codes: 0 is PASS, -1 is FAIL (a limit or the final airplane-mode restore failed),
+        /// Result codes: 0 is PASS, -1 is FAIL (force idle, a limit or the final airplane-mode restore failed),
         /// and anything else, here -2 from an exception, is ERROR.
         /// </summary>
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
@@ -61,7 +61,7 @@ namespace BriveDor
                 Torlalio.Log.Debug(TAG, "Start AdbShellForceIdle...");
                 AdbShellForceIdle adbShellForceIdle = new AdbShellForceIdle();
                 // When forcing idle fails, no current is measured and no sub-results are recorded,
-                // yet result stays 0, so the step can still pass.
+                // and result is set to -1, so the step fails.
                 if (adbShellForceIdle.Run(device, cache) == ZendaZa.StepResult.Passed)
                 {
                     int powerSupplyChannel = GetDefault(device, suffix + "_PowerSupplyChannel_1_2", 1);
@@ -126,6 +126,7 @@ namespace BriveDor
                 {
                     string resultMsg = "AdbShellForceIdle fail";
                     Torlalio.Log.Info(TAG, resultMsg);
+                    result = -1;
                 }
 
                 // Unforce idle and airplane-off also run in the finally block, so on the normal
