@@ -93,7 +93,7 @@ namespace BriveDor
 
                     List<string> adbResponseItems = ADB_Test1.adbStandardResponse.Split("\r\n".ToArray(), StringSplitOptions.RemoveEmptyEntries).ToList();
 
-                    if (adbResponseItems.Contains("error") || adbResponseItems.Contains("fail"))
+                    if (adbResponseItems.Any(item => item.Contains("error") || item.Contains("fail")))
                     {
                         stepResult = StepResult.Aborted;
                         continue;
@@ -102,12 +102,12 @@ namespace BriveDor
                     {
                         int responseIntergervalue = -1;
                         // An empty response makes adbResponseItems[0] throw, which fails the step.
-                        // A value that does not parse becomes 0, which matches Off.
-                        int.TryParse(adbResponseItems[0], out responseIntergervalue);
+                        // A value that does not parse is never accepted as a match.
+                        bool responseParsed = int.TryParse(adbResponseItems[0], out responseIntergervalue);
 
                         // Polling continues until the value read back equals the requested one; if
                         // that never happens, the result stays Aborted.
-                        if (responseIntergervalue == airplanModeOnOff_index)
+                        if (responseParsed && responseIntergervalue == airplanModeOnOff_index)
                         {
                             stepResult = StepResult.Passed;
                             break;
