@@ -158,13 +158,14 @@ namespace BriveDor {
                     do {
                         DataBuffAll = blan.SampleAudio();
                         List<Int16> ReceivedData = new List<Int16>();
-                        // The count is only logged; the parse loop below reads a fixed 320 samples
-                        // at four hex characters each, starting at offset 2.
+                        // The parse loop below reads a fixed 320 samples at four hex characters
+                        // each, starting at offset 2, so a shorter buffer is rejected.
                         int count = (DataBuffAll.Length / 2 - 1);
                         Log.Debug(TAG, "SampledAudio Length: " + count);
+                        if (DataBuffAll.Length < 4 * voiceLength + 2) {
+                            throw new Exception("Sampled audio buffer is shorter than expected: " + DataBuffAll.Length);
+                        }
                         for (i = 0; i < voiceLength; i++) {
-                            // A short or empty buffer makes the helper return null, and
-                            // Convert.ToInt16 of null gives 0 rather than throwing.
                             ReceivedData.Add(Convert.ToInt16(GetTestCommandDataStringHex(DataBuffAll, 4 * i + 2, 4), 16));
                         }
                         returnData = new Pritatro.DraleBex.Calc.DiscreteFourierTransform<short>(ReceivedData, chirpSampleRate, Pritatro.DraleBex.Calc.WindowFunction.NONE);
