@@ -62,10 +62,13 @@ namespace BriveDor
                         break;
                 }
 
-                ValidateAndSetInstrumentAddress(cache, ref testSet);
+                if (testSet != null)
+                {
+                    ValidateAndSetInstrumentAddress(cache, ref testSet);
 
-                // If Connection_Type = TCP/IP then set testSet.bUseTcpIp = true;
-                testSet.bUseTcpipDirectConnection = DetermineLANConnectionType(cache);
+                    // If Connection_Type = TCP/IP then set testSet.bUseTcpIp = true;
+                    testSet.bUseTcpipDirectConnection = DetermineLANConnectionType(cache);
+                }
 
                 String idn = String.Empty;
                 try
@@ -87,9 +90,9 @@ namespace BriveDor
                 {
                     Log.Warning(TAG, "No test set identified, please kindly check the connection.");
                     testSet = null;
-                    // Defaults to true, so an undetected test set aborts the step unless the
-                    // setting is turned off.
-                    if (GetDefault(device, "Throw_Excpetion_If_TestSet_Not_Detected_true_false", true))
+                    // Defaults to true, so an undetected recognised test set aborts the step unless
+                    // the setting is turned off.
+                    if ((tstSetTypeStr.Equals("8960") || tstSetTypeStr.Equals("CMW500")) && GetDefault(device, "Throw_Excpetion_If_TestSet_Not_Detected_true_false", true))
                     {
                         throw new Exception("Test set " + tstSetTypeStr + " not detected.");
                     }

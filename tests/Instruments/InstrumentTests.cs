@@ -80,6 +80,17 @@ namespace Tests.Instruments
         }
 
         [Fact]
+        public void AutoDetectWithNoTesterTypeStillTakesTheV3500()
+        {
+            cache.Store("RfTestSetType", "");
+            cache.Store("RfPowerMeterV3500SerialNumber", "MY1234567");
+
+            Assert.Equal(StepResult.Passed, Run("AutoDetectTestEquipment"));
+            Assert.Null(cache.Read<ITestSet>("testSet"));
+            Assert.Equal("AGILENT_V3500", cache.Read<object>("PowerMeterType").ToString());
+        }
+
+        [Fact]
         public void DetectionFailsWhenTheTesterDoesNotAnswer()
         {
             // 127.0.0.2 answers a ping (loopback) but no tester listens there.
