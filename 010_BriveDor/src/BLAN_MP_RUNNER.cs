@@ -151,7 +151,7 @@ namespace BriveDor
                 DutDataTransportParameters DDTPara = new DutDataTransportParameters();
                 DDTPara.AddFilesToLogPackage = YesNoParameter.No;
                 DDTPara.AppendTrackIdDateTimeToSendData = YesNoParameter.No;
-                DDTPara.DataFormat = DataFormatType.HEX;
+                DDTPara.DataFormat = DataFormatType.ASCII;
                 DDTPara.DelayBetweenWriteAndRead = 0;
                 DDTPara.ExpectedResponses = new string[1] { "" };
                 DDTPara.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_DESCRIPTOR_TYPE_RNDIS;
@@ -208,7 +208,7 @@ namespace BriveDor
                 DutDataTransportParameters DDTPara = new DutDataTransportParameters();
                 DDTPara.AddFilesToLogPackage = YesNoParameter.No;
                 DDTPara.AppendTrackIdDateTimeToSendData = YesNoParameter.No;
-                DDTPara.DataFormat = DataFormatType.HEX;
+                DDTPara.DataFormat = DataFormatType.ASCII;
                 DDTPara.DelayBetweenWriteAndRead = 0;
                 DDTPara.ExpectedResponses = new string[1] { "" };
                 DDTPara.InterfaceType = PnPDeviceManagement.InterfaceDescriptorTypeHelper.INTERFACE_DESCRIPTOR_TYPE.INTERFACE_DESCRIPTOR_TYPE_RNDIS;
