@@ -39,8 +39,15 @@ namespace BriveDor
 				{
 					Druck8100BarometerControl druck8100 = new Druck8100BarometerControl(com,new Pritatro.NexTestEquipment.LoggingHandler(Testapplication_NSFT.LoggingHandler));
 					mutex.WaitOne();//防止多品并行测试时冲突.
-					double PressureFromReferenceBoardInPa = druck8100.ReadPressureInPa(com);
-					mutex.ReleaseMutex();	
+					double PressureFromReferenceBoardInPa;
+					try
+					{
+						PressureFromReferenceBoardInPa = druck8100.ReadPressureInPa(com);
+					}
+					finally
+					{
+						mutex.ReleaseMutex();
+					}
 
 					// For example 101325.4 Pa becomes 10132540 (0.01 Pa), hex "9A9BFC", padded to
 					// 8 digits as "009A9BFC".
@@ -78,6 +85,10 @@ namespace BriveDor
 			{
 				Torlalio.Log.Debug(TAG, " Exception found " + ex.Message + Environment.NewLine + ex.StackTrace);
 				BarometerCal = -1;
+			}
+			finally
+			{
+				mutex.Dispose();
 			}
 			
 			if (BarometerCal == 0)
