@@ -48,12 +48,19 @@ namespace BriveDor
                 for (int i = 0; i < RetryOnTag; i++)
                 {
                     Druck8100BarometerControl Druck8100BarometerInst = new Druck8100BarometerControl(Druck8100ComPort, new Pritatro.NexTestEquipment.LoggingHandler(Testapplication_NSFT.LoggingHandler));
-                    // The mutex is held only around the serial-number and unit reads; an exception
-                    // there skips ReleaseMutex.
+                    // The mutex is held only around the serial-number and unit reads; it is
+                    // released even when they throw.
                     Mutex.WaitOne();
-                    Torlalio.Log.Info(System.Reflection.MethodInfo.GetCurrentMethod().Name, "Barometer SN:" + Druck8100BarometerInst.GetSerialNumber());
-                    string index = Druck8100BarometerInst.ReadUnit(Druck8100ComPort);
-                    Mutex.ReleaseMutex();
+                    string index;
+                    try
+                    {
+                        Torlalio.Log.Info(System.Reflection.MethodInfo.GetCurrentMethod().Name, "Barometer SN:" + Druck8100BarometerInst.GetSerialNumber());
+                        index = Druck8100BarometerInst.ReadUnit(Druck8100ComPort);
+                    }
+                    finally
+                    {
+                        Mutex.ReleaseMutex();
+                    }
                     string ExpectedUnit = GetDefaultString(device, "Expected_Presure_Unit", "Pa");
 
                     if (!index.Equals(ExpectedUnit, StringComparison.OrdinalIgnoreCase))

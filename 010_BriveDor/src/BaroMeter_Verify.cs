@@ -44,11 +44,17 @@ namespace BriveDor
 				{
 					Druck8100BarometerControl druck8100 = new Druck8100BarometerControl(com,new Pritatro.NexTestEquipment.LoggingHandler(Testapplication_NSFT.LoggingHandler));
 					// The named mutex is shared by every process on the machine, so parallel
-					// stations take turns on the gauge. An exception before ReleaseMutex leaves it
-					// held by this thread.
+					// stations take turns on the gauge. It is released even when the read throws.
+					double PressureFromReferenceBoardInPa;
 					mutex.WaitOne();//防止多品并行测试时冲突.
-					double PressureFromReferenceBoardInPa = druck8100.ReadPressureInPa(com);
-					mutex.ReleaseMutex();		
+					try
+					{
+						PressureFromReferenceBoardInPa = druck8100.ReadPressureInPa(com);
+					}
+					finally
+					{
+						mutex.ReleaseMutex();
+					}
 					Torlalio.Log.Debug(TAG, "Pressure read from Druck8100 in Pa:" + PressureFromReferenceBoardInPa);
 						
 					//Pressure$04	$01	Controling of streaming pressure values	M	20	0x0098	d4	id[4byte],rs8=01	ack[3byte],rs16:pressure in hPa,rf8=FF
