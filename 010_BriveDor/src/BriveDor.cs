@@ -109,10 +109,9 @@ namespace BriveDor
                     // The same meter that the command measures with is also kept on this step.
                     this.powerMeter = cache.Read<IPowerMeter>("powerMeter");
 
-                    // With RetryTimes_On_Wlan_Failure set to zero or less, no attempt runs,
-                    // tempResult stays at its initial PASS, and the channel counts as passed
-                    // without being measured.
-                    for (int retry = 0; retry < RetryTimesOnWlanFailure; retry++)
+                    // With RetryTimes_On_Wlan_Failure set to zero or less, one attempt still runs,
+                    // so the channel is always measured.
+                    for (int retry = 0; retry < Math.Max(RetryTimesOnWlanFailure, 1); retry++)
                     {
                         try
                         {
@@ -321,9 +320,9 @@ namespace BriveDor
                     this.powerMeter = cache.Read<IPowerMeter>("powerMeter");
 
                     // The retry rules are the same as in the 2.4 GHz step. A loop count of zero
-                    // leaves the channel as PASS, and any result other than PASS triggers a module
+                    // still runs one attempt, and any result other than PASS triggers a module
                     // reset that is allowed to fail silently.
-                    for (int retry = 0; retry < RetryTimesOnWlanFailure; retry++)
+                    for (int retry = 0; retry < Math.Max(RetryTimesOnWlanFailure, 1); retry++)
                     {
                         try
                         {

@@ -59,7 +59,7 @@ namespace Tests.Radiated
         }
 
         [Fact]
-        public void WlanBlankChannelFailsAndNoRetriesPassUnmeasured()
+        public void WlanBlankChannelFailsAndNoRetriesStillMeasureOnce()
         {
             ICache cache;
             IDevice phone = bench.Phone(Model("Default_WLAN_80211_2_4G_TestChannels", "1,,11", "Limit_WLAN_2.4GHZ_Min", "10", "Limit_WLAN_2.4GHZ_Max", "30"), out cache);
@@ -73,7 +73,7 @@ namespace Tests.Radiated
             phone.ModelDetails["Default_RetryTimes_On_Wlan_Failure"] = "0";
             step = Step(Wlan24, cache);
             Assert.Equal(StepResult.Passed, step.Run(phone, cache));
-            Assert.Empty(step.SubResults);
+            Assert.Single(step.SubResults);    // channel 6 measured once
         }
 
         [Fact]
