@@ -35,6 +35,7 @@ namespace BriveDor
             catch (Exception ex)
             {
                 Torlalio.Log.Debug(TAG, "Exception: " + ex.Message);
+                throw;
             }
 
             cache.Store("rfCalTable", rfCalTable);
