@@ -18,7 +18,7 @@ namespace BriveDor
 
             rfCalTable.CalFilePath = Torlalio.File.ResourceNameToFilePath("RFFiles.CalFile", ".txt");// you can use the full path.
 
-            // A read failure is only logged. The table is still cached and the step passes.
+            // A read failure is logged and rethrown, so no table is cached and the step does not pass.
             try
             {
                 rfCalTable.ReadCalFile(rfCalTable.CalFilePath);
@@ -26,6 +26,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Torlalio.Log.Debug(TAG, "Exception: " + e.Message);
+                throw;
             }
 
             
