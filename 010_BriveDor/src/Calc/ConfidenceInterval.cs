@@ -149,16 +149,16 @@ namespace Calc
 
 
 
-            // The estimate adds z to the count and z² to the sample size, about 2 and 4 at 95%
+            // The estimate adds z²/2 to the count and z² to the sample size, about 2 and 4 at 95%
             // confidence.
-            double pTildeNumerator = (double)x + z;
+            double pTildeNumerator = (double)x + (Math.Pow(z, 2) / 2);
             double pTildeDeneominator = (double)n + Math.Pow(z, 2);
 
             double pTilde = pTildeNumerator / pTildeDeneominator;
 
-            // The spread still divides by n, not by the adjusted denominator.
-            lower = pTilde - (z * Math.Sqrt((pTilde * (1 - pTilde)) / n));
-            upper = pTilde + (z * Math.Sqrt((pTilde * (1 - pTilde)) / n));
+            // The spread divides by the adjusted denominator.
+            lower = pTilde - (z * Math.Sqrt((pTilde * (1 - pTilde)) / pTildeDeneominator));
+            upper = pTilde + (z * Math.Sqrt((pTilde * (1 - pTilde)) / pTildeDeneominator));
 
             lower = (lower < 0) ? 0 : lower;
             upper = (upper > 1) ? 1 : upper;
