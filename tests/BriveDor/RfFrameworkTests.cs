@@ -88,5 +88,15 @@ namespace Tests.BriveDor
                 Assert.Equal(StepResult.Failed, step.SubResults.Single(r => r.Key.StepName == "CalFileLoadRf-LimitCheckTxPower").Value);
             }
         }
+
+        /// <summary>An index in the upper half of the spectrum reads its mirror bin: a 50 Hz tone shows at bin 1024 - 50 too.</summary>
+        [Fact]
+        public void DftAmplitudeAtAnUpperHalfIndexIsItsMirrorBin()
+        {
+            var tone = Enumerable.Range(0, 1024).Select(i => Math.Sin(2 * Math.PI * 50 * i / 1024)).ToList();
+            var dft = new global::Calc.DiscreteFourierTransform<double>(tone, 1024, global::Calc.WindowFunction.NONE);
+            Assert.Equal(Math.Sqrt(0.5), dft.AmplitudeAtIndex(50), 9);
+            Assert.Equal(Math.Sqrt(0.5), dft.AmplitudeAtIndex(1024 - 50), 9);
+        }
     }
 }

@@ -216,9 +216,9 @@ namespace Calc
         /// <returns>amplitude at that frequency index, not the frequency!</returns>
         public double AmplitudeAtIndex(int nIndex)
         {
-            nIndex %= DataSize; //make sure we wrap around correctly
+            nIndex = ((nIndex % DataSize) + DataSize) % DataSize; //make sure we wrap around correctly
 
-            return RmsAmplitudes[nIndex];
+            return Magnitudes[nIndex] * Math.Sqrt(2);
         }
 
         /// <summary>
