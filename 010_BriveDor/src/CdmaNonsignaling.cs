@@ -40,7 +40,7 @@ namespace BriveDor
             {
                 //store the cal data from the dictionary
                 bl.ChannelIndex = 0;
-                while (bl.ChannelIndex < bl.TotalChannels)
+                while (bl.EnableCalibration == YesNoParameter.Yes && bl.ChannelIndex < bl.TotalChannels)
                 {
                     TempRxVal = defaultCalFactor;
                     TempTxVal = defaultCalFactor;
