@@ -77,7 +77,7 @@ namespace BriveDor
 			SiteParameter = false,
 			Configurable = true,
 			RequiredInDataContainer = false,
-			ValidRangeList = ">=0",
+			ValidRangeList = ">=-1",
 			DependentParameters = "",
 			Description = "Timeout to use on subsequent tries if first connection failed.  Only used if COORDINATION is set to Asynchronous and first connection failed.  Set to -1 to use TIMEOUT parameter value for all tries.")]
 		public int TimeoutAfterFailure { get; set; }
