@@ -84,6 +84,10 @@ public class AdbShellSetDisplayOnOff : RfTest
                     }
                 }
             }
+            if (ExpectedMatchFound)
+            {
+                results = ZendaZa.StepResult.Passed;
+            }
             // Key event 26 is the Android power key, which toggles the screen. It is sent at most
             // once, and only when the first check missed the wanted state.
             if (ExpectedMatchFound == false)
@@ -992,9 +996,10 @@ public class DutDataTransportParameters
         {
             foreach (var r  in ResponseValidationCriterias)
             {
-                // Only SubstringExactMatch and SubstringValueCheck enable the substring parameters
-                // here.
-                if ((r == ValidationCriteria.SubstringExactMatch) || (r == ValidationCriteria.SubstringValueCheck))
+                // SubstringExactMatch, SubstringValueCheck and SubstringHexValueCheck enable the
+                // substring parameters here.
+                if ((r == ValidationCriteria.SubstringExactMatch) || (r == ValidationCriteria.SubstringValueCheck) ||
+                    (r == ValidationCriteria.SubstringHexValueCheck))
                 {
                     enableResponseValidationSubstringParameters = true;
                     break;
