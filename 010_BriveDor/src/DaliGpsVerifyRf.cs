@@ -131,7 +131,7 @@ namespace BriveDor
             }
             else
             {
-                Jitter_dc = Jitter / 100;
+                Jitter_dc = (double)Jitter / 100;
             }
 
             StepResult gpsCNResult = CheckLimits(device, "GPS_CN0", CN0_dc);
