@@ -30,7 +30,7 @@ namespace GarteRel
         static private SatViaUsbNetDataTransport dutDataTransport = null;
 
         //store the test engine line index to init targer test equipments
-        static private int LineLNx = 1;      
+        private int LineLNx = 1;      
         //Quavilor Test Parameters config folder
         static string testParamFolder = string.Empty;
 
@@ -80,11 +80,12 @@ namespace GarteRel
             //init Quavilor Themakrs API object
             if (smtmAPI == null)
             {
-                // The API object and callback table are built only while the static smtmAPI is
-                // null. That is the first construction, or the first after the finalizer has
-                // cleared it. Later instances reuse the static engine and leave their own callback
-                // fields unset.
+                // The API object is built only while the static smtmAPI is null. That is the
+                // first construction, or the first after the finalizer has cleared it. Every
+                // instance builds its own callback table below.
                 smtmAPI = new SMTMAPI();
+            }
+            {
                 //Quavilor Test API callback functions
                 log = new GetLog(DoLog);
                 result = new GetResult(DoResult);
@@ -760,6 +761,8 @@ namespace GarteRel
                 // Serializes spec building, result storage and limit evaluation against other
                 // callback threads. The same mutex guards logging in DoLog.
                 mutex.WaitOne();
+                try
+                {
 
                 TestSpec spec = new TestSpec();
                 spec.Group = SpecGroup.RF_Stat_Analysis;
@@ -964,7 +967,11 @@ namespace GarteRel
                 {
                     bLimitFail = true;
                 }
-                mutex.ReleaseMutex();
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
             }
             #endregion
         }
@@ -1008,6 +1015,8 @@ namespace GarteRel
 
                 int iStart = strItemName.IndexOf(keyStart) + keyStart.Length;
                 int iEnd = strItemName.LastIndexOf(keyEnd);
+                if (iEnd <= iStart)
+                    return;
 
                 // Takes the text after "+RXRSSIGET:" up to one character before the last "OK",
                 // dropping the separator. For example, "+RXRSSIGET: -60,-62\nOK" gives "-60,-62".
