@@ -108,7 +108,7 @@ namespace BriveDor
             }
             else
             {
-                FreqOffset_dc = FreqOffset / 1000;
+                FreqOffset_dc = (double)FreqOffset / 1000;
             }
 
             StepResult gpsCN0 = CheckLimits(device, "GPS_CN0", CN0_dc);
