@@ -24,8 +24,7 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// Failures are logged and swallowed, and an empty string is returned. Callers cannot tell
-        /// a failed query from an empty reply.
+        /// Failures are logged and the exception is passed on to the caller.
         /// </summary>
         public string Query(String strOutput)
         {
@@ -41,6 +40,7 @@ namespace BriveDor
             catch (Exception err)
             {
                 Moto.Log.Error(System.Reflection.MethodBase.GetCurrentMethod().Name, err.Message + Environment.NewLine + err.StackTrace);
+                throw;
             }
 
             return strReturn;
