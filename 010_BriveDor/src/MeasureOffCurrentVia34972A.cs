@@ -260,7 +260,7 @@ namespace BriveDor
                                 results[i + k] = (9.9E+37).ToString();
                             }
 
-                            measurementValues[j] += Convert.ToDouble(results[i + k]);
+                            measurementValues[j] += Convert.ToDouble(results[i + k].Trim().Split(' ')[0]);
                             j++;
                         }
                     }
