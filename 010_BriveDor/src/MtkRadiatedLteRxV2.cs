@@ -258,7 +258,7 @@ namespace BriveDor
                     // Holds the DL frequency times 10, so 1950.0 becomes 19500. The UInt16 cast
                     // limits this to frequencies up to 6553.5 in the same units.
                     setRxLevelRequest.DlFrequency = channel;
-                    setRxLevelRequest.usRouteNo = rfCaConfig.trx_ca_info.tx_type1_ca_info[channel_index].comp_route_idx[0];
+                    setRxLevelRequest.usRouteNo = rfCaConfig.trx_ca_info.rx_type1_ca_info[channel_index].comp_route_idx[0];
 
                     result = MtkMetaDriver.METAAPP_ERf_StartRssiV3(Testapplication_NSFT.MtkMetaDrivers.m_hMeta, parameters.TestTimeout, ref setRxLevelRequest, ref setRxLevel);
                     if (result != MtkMetaDriver.META_RESULT.META_SUCCESS)
