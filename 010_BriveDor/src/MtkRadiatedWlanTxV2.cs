@@ -359,9 +359,9 @@ namespace BriveDor
             Packet.bufSize = 1024;
             Packet.bLongPreamble = 0;
 
-            // The packet rate is fixed at this code regardless of MtkWlanRate. Casting it to int
-            // wraps it to a negative value.
-            ulong rate = Convert.ToUInt64(2147483655);
+            // The packet rate uses the same driver rate code that was mapped from MtkWlanRate.
+            // Casting it to int wraps codes above Int32.MaxValue to a negative value.
+            ulong rate = wlanRate;
             Packet.txRate = (int)rate;
             // With pktCount at 0 the packet transmission keeps running until TxOff puts the radio
             // into standby.
