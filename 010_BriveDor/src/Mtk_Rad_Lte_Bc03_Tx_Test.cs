@@ -214,9 +214,12 @@ namespace BriveDor
                 Log.Debug(TAG, "Calibrate-Target = " + targetPower);
                 Log.Debug(TAG, "Calibrate-Calculated loss = " + calFactorToStore);
 
-                // The result of this range check is not used, so an out-of-range factor is still
-                // stored below.
-                CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.MtkSelectedBand.ToString(), RfDirection.Uplink.ToString(), parameters.MtkSelectedChannel.ToString()), calFactorToStore, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                // An out-of-range factor is not stored and the range check result is returned.
+                StepResult calCheck = CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", parameters.MtkSelectedBand.ToString(), RfDirection.Uplink.ToString(), parameters.MtkSelectedChannel.ToString()), calFactorToStore, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                if (calCheck != StepResult.Passed)
+                {
+                    return calCheck;
+                }
                 // The record is stored as model,band,Uplink,channel,factor, the same field order
                 // the lookup above splits on.
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.MtkSelectedBand + ",Uplink," + parameters.MtkSelectedChannel + "," + calFactorToStore);
