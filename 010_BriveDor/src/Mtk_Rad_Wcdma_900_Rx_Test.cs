@@ -106,7 +106,7 @@ namespace BriveDor
                     // "WCDMA_RSSI_-70". Changing it therefore means the model limits need new
                     // keys.
                     parameters.DownlinkLevel = -70.0;
-                    parameters.MtkSelectedBand = RfBand.WCDMA_BC1;
+                    parameters.MtkSelectedBand = RfBand.WCDMA_BC8;
                     parameters.MtkAntenna = 0;
                     parameters.MtkSelectedChannel = Convert.ToInt32(channelValues[i]);
                     parameters.MTKRSSIHwAGC = 0;

@@ -124,7 +124,7 @@ namespace BriveDor
                     parameters.MeasModuleDrain = YesNoParameter.No;
                     parameters.MeasTxOffCurrent = YesNoParameter.No;
                     parameters.MeasTxOnDeltaCurrent = YesNoParameter.No;
-                    parameters.MtkSelectedBand = RfBand.WCDMA_BC1;
+                    parameters.MtkSelectedBand = RfBand.WCDMA_BC8;
                     parameters.MtkSelectedChannel = Convert.ToInt32(channelValues[i]);
                     // MtkDac and Mtkidx are passed through unchanged to MtkRadiatedWCDMATxV2.
                     parameters.MtkDac = 0;
