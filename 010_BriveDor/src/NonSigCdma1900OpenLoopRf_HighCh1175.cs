@@ -17,11 +17,11 @@ namespace BriveDor
         /// <summary>
         /// Builds a fresh parameter set and runs the test up to RetryTimes_On_Cdma_Failure times,
         /// stopping at the first run that completes without throwing. If the setting is zero or
-        /// negative the loop never runs and the step returns Passed untouched.
+        /// negative the loop never runs and the step returns Failed.
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Passed;
+            StepResult result = StepResult.Failed;
             // This value counts total attempts, not extra ones, so the default of 1 means a single
             // try and no retry.
             int retryAttempts = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);

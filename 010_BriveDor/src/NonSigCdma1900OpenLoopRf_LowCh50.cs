@@ -14,11 +14,11 @@ namespace BriveDor
 
         /// <summary>
         /// Retries the whole setup and run up to RetryTimes_On_Cdma_Failure times. A count of zero
-        /// or less skips the loop and returns Passed.
+        /// or less skips the loop and returns Failed.
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            StepResult result = StepResult.Passed;
+            StepResult result = StepResult.Failed;
             // This is the total number of attempts, so the default of 1 gives no retries.
             int retryAttempts = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);
 

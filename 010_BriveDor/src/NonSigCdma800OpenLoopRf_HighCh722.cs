@@ -35,8 +35,8 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             // If RetryTimes_On_Cdma_Failure is 0 or negative the loop never runs and this initial
-            // value is returned.
-            StepResult rf_result = StepResult.Passed;
+            // Failed is returned.
+            StepResult rf_result = StepResult.Failed;
 
             // Total number of attempts, not extra retries: the default of 1 means a single try.
             int reTestTimes = GetDefault(device, "RetryTimes_On_Cdma_Failure", 1);

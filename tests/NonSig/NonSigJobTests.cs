@@ -172,6 +172,18 @@ namespace Tests.NonSig
         }
 
         [Fact]
+        public void CdmaOpenLoopWithNoAttemptsConfiguredDoesNotPass()
+        {
+            Tester(21.5);
+            using (InstrumentStandIn.Program.Start(ini))
+            {
+                ICache cache;
+                IDevice phone = Phone(NonSigFixture.Good, CdmaLimits, out cache, "Default_RetryTimes_On_Cdma_Failure", "0");
+                Assert.Equal(StepResult.Failed, Run("NonSigCdma1900OpenLoopRf_LowCh50", phone, cache));
+            }
+        }
+
+        [Fact]
         public void TdscdmaCalibrationStoresThePathLossAndTheQualityTestFailsOutOfLimits()
         {
             Tester(21.5);
