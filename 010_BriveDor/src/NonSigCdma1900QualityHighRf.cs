@@ -18,14 +18,13 @@ namespace BriveDor
 
         /// <summary>
         /// Runs up to retryTimes attempts and returns the result of the last one. If retryTimes is
-        /// zero or negative, the loop body never runs and Success is returned without measuring
-        /// anything.
+        /// zero or negative, a single attempt is made.
         /// </summary>
         protected override ZendaZa.StepResult TestRun(ZendaZa.IDevice device, ZendaZa.ICache cache)
         {
             ZendaZa.StepResult testStepResult = ZendaZa.StepResult.Passed;
             // The fallback of 1 means a single attempt with no retry.
-            int retryTimes = this.GetDefault(device, "RetryTimes_On_Cdma_Failure", 1); ;
+            int retryTimes = Math.Max(1, this.GetDefault(device, "RetryTimes_On_Cdma_Failure", 1)); ;
             for (int index = 0; index < retryTimes; index++)
             {
                 // This value is read again on every attempt, so each retry starts from a freshly

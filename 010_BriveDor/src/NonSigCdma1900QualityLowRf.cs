@@ -20,9 +20,8 @@ namespace BriveDor
         {
             ZendaZa.StepResult testStepResult = ZendaZa.StepResult.Passed;
             // Runs up to retryTimes attempts and returns the result of the last one. If retryTimes
-            // is zero or negative, the loop body never runs and Success is returned without
-            // measuring anything.
-            int retryTimes = this.GetDefault(device, "RetryTimes_On_Cdma_Failure", 1); ;
+            // is zero or negative, a single attempt is made.
+            int retryTimes = Math.Max(1, this.GetDefault(device, "RetryTimes_On_Cdma_Failure", 1)); ;
             for (int index = 0; index < retryTimes; index++)
             {
                 // This value is read again on every attempt, so each retry starts from a freshly
