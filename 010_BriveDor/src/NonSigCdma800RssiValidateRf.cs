@@ -27,7 +27,7 @@ namespace BriveDor
             parameters.DownlinkPowerForConnection = -70;
             // Four downlink levels are used, and the RSSI and transmit power spec arrays below
             // hold four entries each. Keep the three counts in step if any one changes.
-            parameters.DownlinkPowersForMeasurements = new double[4] { -95, -105, -110, -115 };
+            parameters.DownlinkPowersForMeasurements = new double[4] { -45, -65, -85, -95 };
             parameters.EnableVfs = YesNoParameter.No;
             // No call is set up here, and line 62 does not terminate one either.
             parameters.EstablishConnection = YesNoParameter.No;
