@@ -176,11 +176,10 @@ namespace BriveDor
             TestSpec EvmSpec = new TestSpec();
             // Upper limit 12.5 and lower limit 0 for EVM.
             EvmSpec.AddLimits(12.50, 0);
-            // The EVM spec array is created with one empty slot; the EvmSpec object is written
-            // into TxPowerSpec index 0 instead, replacing the 15 to 26 power limits.
+            // The EVM spec array is created with one slot, which holds the EvmSpec object.
             parameters.EvmSpec = new TestSpec[1];
 
-            parameters.TxPowerSpec[0] = EvmSpec;
+            parameters.EvmSpec[0] = EvmSpec;
         }
     }
 }
