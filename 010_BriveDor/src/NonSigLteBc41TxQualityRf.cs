@@ -161,10 +161,9 @@ namespace BriveDor
 
             TestSpec EvmSpec = new TestSpec();
             EvmSpec.AddLimits(12.50, (Double)0);
-            // As in the calibration class, the EVM spec array stays with one empty slot and the
-            // EvmSpec object goes into TxPowerSpec index 0, replacing the 20 to 25 power window.
+            // The EVM spec array holds one slot, filled with the EvmSpec object.
             parameters.EvmSpec = new TestSpec[1];
-            parameters.TxPowerSpec[0] = EvmSpec;
+            parameters.EvmSpec[0] = EvmSpec;
 
             TestSpec EvmLteSpectrumFlatnessRange1RippleSpec = new TestSpec();
             // Spectrum flatness limits are set even though MeasureSpectrumFlatness is off; they
