@@ -148,9 +148,9 @@ namespace BriveDor
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];
-				parameters.DownlinkChannels[0] = Convert.ToUInt16(1537);
+				parameters.DownlinkChannels[0] = Convert.ToUInt16(1638);
 				parameters.UplinkChannels = new ushort[1];
-				parameters.UplinkChannels[0] = Convert.ToUInt16(1312);
+				parameters.UplinkChannels[0] = Convert.ToUInt16(1413);
 				double[] downlinkPowersForMeasurements = new double[1] {-65.0 };
 				parameters.DownlinkPowersForMeasurements = downlinkPowersForMeasurements;
 			}
@@ -188,9 +188,9 @@ namespace BriveDor
 
 				//define W chanmel for call connection
 				parameters.DownlinkChannels = new ushort[1];
-				parameters.DownlinkChannels[0] = Convert.ToUInt16(4458);
+				parameters.DownlinkChannels[0] = Convert.ToUInt16(4408);
 				parameters.UplinkChannels = new ushort[1];
-				parameters.UplinkChannels[0] = Convert.ToUInt16(4233);
+				parameters.UplinkChannels[0] = Convert.ToUInt16(4183);
 				double[] downlinkPowersForMeasurements = new double[1] { -65.0 };
 				parameters.DownlinkPowersForMeasurements = downlinkPowersForMeasurements;
 			}
