@@ -40,8 +40,9 @@ namespace BriveDor
             Moto.Log.Debug(TAG, "Calibrate-Calculated loss = " + resultValue);
 
             result = CheckLimits(device, "WLAN_2.4GHZ_Cal", resultValue);
-            // The entry is stored even when the limit check did not pass.
-            rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + resultValue);
+            // The entry is stored only when the limit check passed.
+            if (result == StepResult.Passed)
+                rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + resultValue);
 
             return result;
         }

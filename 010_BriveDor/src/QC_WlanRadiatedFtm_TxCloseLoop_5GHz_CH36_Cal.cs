@@ -41,9 +41,10 @@ namespace BriveDor
       Log.Debug(TAG, "Calibrate-Calculated loss = " + calFactor);
       testResult = CheckLimits(device, "WLAN_5GHZ_Cal", calFactor);
 
-      // The factor is stored even when CheckLimits fails, and it is written without two-decimal
+      // The factor is stored only when CheckLimits passes, and it is written without two-decimal
       // formatting.
-      rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.Band + ",Uplink," + wlanTxTestParameters.Channel + "," + calFactor); 
+      if (testResult == StepResult.Passed)
+        rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.Band + ",Uplink," + wlanTxTestParameters.Channel + "," + calFactor); 
       return testResult;
     }
   }

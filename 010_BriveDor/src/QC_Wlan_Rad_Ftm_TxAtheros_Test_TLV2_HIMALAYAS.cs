@@ -220,10 +220,10 @@ namespace BriveDor
                 Moto.Log.Debug(TAG, "Calibrate-Target = " + desiredPower);
                 Moto.Log.Debug(TAG, "Calibrate-Calculated loss = " + newCalFactor);
 
-                // The new factor is stored even when it fails its limits. Only the returned result
-                // reflects the limit check.
+                // The new factor is stored only when it passes its limits.
                 returnResult = CheckLimits(device, "WLAN_2.4GHZ_Cal", wlanTxTestParameters.Band.ToString(), wlanTxTestParameters.Channel.ToString(), newCalFactor);
-                rfCalTable.StoreCalFactor(device.Model + "," +
+                if (returnResult == StepResult.Passed)
+                    rfCalTable.StoreCalFactor(device.Model + "," +
                                   wlanTxTestParameters.WlanBand + ",Uplink," +
                                   wlanTxTestParameters.WlanChannel + "," +
                                   newCalFactor);
@@ -403,9 +403,10 @@ namespace BriveDor
                 Moto.Log.Debug(TAG, "Calibrate-Target = " + targetPower);
                 Moto.Log.Debug(TAG, "Calibrate-Calculated loss = " + calculatedLoss);
 
-                // The factor is stored whether or not it is within limits.
+                // The factor is stored only when it is within limits.
                 returnResult = CheckLimits(device, "WLAN_5GHZ_Cal", wlanTxTestParameters.Band.ToString(), wlanTxTestParameters.Channel.ToString(), calculatedLoss);
-                rfCalTable.StoreCalFactor(device.Model + "," +
+                if (returnResult == StepResult.Passed)
+                    rfCalTable.StoreCalFactor(device.Model + "," +
                                   wlanTxTestParameters.WlanBand + ",Uplink," +
                                   wlanTxTestParameters.WlanChannel + "," +
                                   calculatedLoss);
