@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.Linq;
 using System.Net.Sockets;
 using NationalInstruments.NI4882;
@@ -14,13 +15,13 @@ namespace BriveDor
     {
         public string SerialNumber { get; set; }
 
-        public int GpibAddress { get; set; }
+        public int GpibAddress { get; set; } = 5;
 
         protected double OverVoltageProtectionOffset = 6;
 
         /// <summary>
-        /// Runs Init at most once per instance. The flag is set even when Init caught an exception,
-        /// so a failed start-up is not retried on later calls.
+        /// Runs Init until it succeeds once per instance. The flag is set only when Init completes,
+        /// so a failed start-up is retried on later calls.
         /// </summary>
         protected void CheckInit()
         {
@@ -33,8 +34,8 @@ namespace BriveDor
 
         /// <summary>
         /// Brings the supply to a known state: reset, identify, clear status, then mask service
-        /// requests and event reporting. Any failure is only logged to the console and never
-        /// reaches the caller.
+        /// requests and event reporting. Any failure is logged to the console and rethrown to the
+        /// caller.
         /// </summary>
         protected void Init()
         {
@@ -44,7 +45,7 @@ namespace BriveDor
                 // calls.
                 if (device == null)
                 {
-                    device = new Device(0, 5, 0);
+                    device = new Device(0, (byte)GpibAddress, 0);
                 }
 
                 // Reset the device
@@ -82,6 +83,7 @@ namespace BriveDor
             {
                 Console.WriteLine("Exception caught while initializing Power Supply");
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
 
@@ -104,8 +106,8 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// Sends one command without reading a reply. Failures are logged and swallowed, so a
-        /// caller cannot tell whether the command reached the supply.
+        /// Sends one command without reading a reply. Failures are logged and rethrown to the
+        /// caller.
         /// </summary>
         public void Write(string strOutput)
         {
@@ -126,6 +128,7 @@ namespace BriveDor
             {
                 Console.WriteLine("Exception caught while Writting to TestSet");
                 Console.WriteLine(e.Message);
+                throw;
             }
         }
 
@@ -164,7 +167,7 @@ namespace BriveDor
 
         /// <summary>
         /// Blocks on *OPC? until the supply reports the previous command complete. A reply without
-        /// "1" raises an exception, but the catch below logs it and returns the reply anyway.
+        /// "1" raises an exception, which the catch below logs and rethrows.
         /// </summary>
         public string ReadOPC()
         {
@@ -198,6 +201,7 @@ namespace BriveDor
             {
                 Console.WriteLine("Exception caught while Reading from TestSet");
                 Console.WriteLine(e.Message);
+                throw;
             }
             return strResponse;
         }
@@ -251,16 +255,16 @@ namespace BriveDor
         public virtual void SetVoltage(double volt)
         {
             CheckInit();
-            // The number is formatted with the current culture. A locale that uses a comma as
-            // decimal separator would send "VOLT 3,8".
-            Write("VOLT " + volt);
+            // The number is formatted with the invariant culture, so a decimal point is always
+            // sent.
+            Write("VOLT " + volt.ToString(CultureInfo.InvariantCulture));
             ReadOPC();
         }
 
         public void SetCurrent(double current)
         {
             CheckInit();
-            Write("CURR " + current);
+            Write("CURR " + current.ToString(CultureInfo.InvariantCulture));
             ReadOPC();
         }
 
