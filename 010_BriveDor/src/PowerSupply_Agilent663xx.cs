@@ -357,7 +357,7 @@ namespace BriveDor
             CheckInit();
             if (pwrSupplyStateOutputVoltage != voltage)
             {
-                string cmd = ":VOLT" + pwrSupplyStateChannel + " " + voltage.ToString();
+                string cmd = ":VOLT" + pwrSupplyStateChannel + " " + voltage.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 WriteWithOpcVerify(cmd, -9019998);
                 pwrSupplyStateOutputVoltage = voltage;
 
@@ -394,7 +394,7 @@ namespace BriveDor
                     VerifyParameterIsInRange("Current limit", currentLimit, 0, 1.52, -9019988);
                 }
 
-                string cmd = "CURR" + pwrSupplyStateChannel + " " + currentLimit.ToString();
+                string cmd = "CURR" + pwrSupplyStateChannel + " " + currentLimit.ToString(System.Globalization.CultureInfo.InvariantCulture);
                 WriteWithOpcVerify(cmd, -9019989);
 
                 pwrSupplyStateCurrentLimit = currentLimit;
@@ -669,7 +669,7 @@ namespace BriveDor
             }
             if (pwrSupplyStateMeasurementSampleRate != sampleRate)
             {
-                Write(string.Format("SENS:SWE:TINT {0}", sampleRate), -9019977);
+                Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "SENS:SWE:TINT {0}", sampleRate), -9019977);
                 pwrSupplyStateMeasurementSampleRate = sampleRate;
             }
 
@@ -779,7 +779,7 @@ namespace BriveDor
                 // The offset must be 0 to 22 V. It is applied only on channel 1, and a value
                 // outside that range throws during Reset.
                 VerifyParameterIsInRange("Over-voltage protection offset", protectionVoltageOffset, 0, 22, -9019979);
-                Write(":VOLT:PROT " + protectionVoltageOffset.ToString(), -9019980);
+                Write(":VOLT:PROT " + protectionVoltageOffset.ToString(System.Globalization.CultureInfo.InvariantCulture), -9019980);
                 pwrSupplyStateOverVoltageProtectionOffset = protectionVoltageOffset;
             }
 
