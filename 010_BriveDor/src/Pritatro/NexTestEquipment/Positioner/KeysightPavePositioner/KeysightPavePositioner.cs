@@ -148,8 +148,8 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
             // move to X-Y-Roll if X-Y-Roll are within valid limits
             if ( this.positionWithinLimits(x, y, roll) )
             {
-                this.Write(string.Format("POS:MOVE:LOC:X {0};Y {1}", x, y), -789992);
-                this.Write(string.Format("POS:MOVE:ROLL {0}", roll), -789992);
+                this.Write(string.Format(CultureInfo.InvariantCulture, "POS:MOVE:LOC:X {0};Y {1}", x, y), -789992);
+                this.Write(string.Format(CultureInfo.InvariantCulture, "POS:MOVE:ROLL {0}", roll), -789992);
                 // X/Y and roll targets are written first, and this command then starts the motion.
                 this.Write("POS:MOVE:INIT", -789991);
                 
