@@ -205,7 +205,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
             // GetDirectoryName returns an empty string for a bare file name, and
             // Directory.Exists("") is false.
             string dir = Path.GetDirectoryName(qcCalDataName);
-            if (!Directory.Exists(dir))
+            if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
             {
                 Directory.CreateDirectory(dir);
             }
