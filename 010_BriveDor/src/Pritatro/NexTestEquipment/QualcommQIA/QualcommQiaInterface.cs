@@ -75,6 +75,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 }
 
                 NexTestEquipmentProxy.PARAMETERSPROXY param;
+                int comPort;
                 param = proxy.list.FirstOrDefault(paramproxy => paramproxy.token.Equals("EQUIPMENT_NAME"));
                 if (!string.IsNullOrEmpty(param.value))
                 {
@@ -120,7 +121,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 param = proxy.list.FirstOrDefault(paramProxy => paramProxy.token.Equals("PRIMARY_MODEM_COM_PORT"));
                 if (!string.IsNullOrEmpty(param.value))
                 {
-                    if (File.Exists(param.value))
+                    if (Int32.TryParse(param.value, out comPort))
                     {
                         primaryModemComPort = Int32.Parse(param.value);
                         Log("Startup", string.Format("PRIMARY MODEM COM PORT: {0}", param.value), TraceEventType.Error);
@@ -135,7 +136,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 param = proxy.list.FirstOrDefault(paramProxy => paramProxy.token.Equals("SECONDARY_MODEM_COM_PORT"));
                 if (!string.IsNullOrEmpty(param.value))
                 {
-                    if (File.Exists(param.value))
+                    if (Int32.TryParse(param.value, out comPort))
                     {
                         secondaryModemComPort = Int32.Parse(param.value);
                         Log("Startup", string.Format("SECONDARY MODEM COM PORT: {0}", param.value), TraceEventType.Error);
@@ -571,7 +572,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                     Log("QIA_DEBUG - " + strWin, entry, ttype);
                 }
 
-                specificMessageHandler(Results.CurrentTest, entry);
+                specificMessageHandler(Results != null ? Results.CurrentTest : null, entry);
             }
         }
 
