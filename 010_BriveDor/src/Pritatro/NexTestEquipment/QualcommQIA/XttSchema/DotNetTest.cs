@@ -386,13 +386,29 @@ namespace Pritatro.NexTestEquipment.QualcommQIA.XttSchema
             // Only one patch can be open at a time; close or abort it first.
             if (this.Patch != null) throw new PatchApiException("A patch is currently open.");
             this.Patch = XTT_PATCH.Parse(patchFileName);
-            OpenPatch();
+            try
+            {
+                OpenPatch();
+            }
+            catch
+            {
+                DiscardOpenPatch();
+                throw;
+            }
         }
         public void OpenPatch(XTT_PATCH patch)
         {
             if (this.Patch != null) throw new PatchApiException("A patch is currently open.");
             this.Patch = patch;
-            OpenPatch();
+            try
+            {
+                OpenPatch();
+            }
+            catch
+            {
+                DiscardOpenPatch();
+                throw;
+            }
         }
 
         public void ApplyPatch()
@@ -463,6 +479,19 @@ namespace Pritatro.NexTestEquipment.QualcommQIA.XttSchema
             }
         }
 
+        private void DiscardOpenPatch()
+        {
+            foreach (ParamData pd in this.Patch.ParamData)
+            {
+                if (pd.XttParamData != null)
+                {
+                    pd.XttParamData.PatchValue = "";
+                    pd.XttParamData = null;
+                }
+            }
+            this.Patch = null;
+        }
+
         private void OpenPatch()
         {
             if (Patch.Xtt == this.XttFileName)
@@ -480,7 +509,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA.XttSchema
                     else
                     {
                         // Tells a missing test from a missing parameter for a clearer error; the
-                        // patch stays open after either throw.
+                        // public OpenPatch discards the patch after either throw.
                         if (!AllTests.AllTests.Contains(pd.TestName)){
                             throw new PatchApiException(string.Format("XTT Patch could not be applied - Test '{0}' not found.", pd.TestName));
                         }
