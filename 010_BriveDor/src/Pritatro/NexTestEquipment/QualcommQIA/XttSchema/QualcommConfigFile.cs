@@ -89,8 +89,8 @@ namespace Pritatro.NexTestEquipment.QualcommQIA.XttSchema
             // false.
             TestName = testNames.GetUniqName(TestName);
             // Parameters comes from an XmlArray. When the element is absent it can be null, and
-            // this loop would then throw.
-            foreach (var param in Parameters)
+            // is then treated as empty.
+            foreach (var param in Parameters ?? new ParameterCls[0])
             {
                 // Each parameter is given this node as its owner and is added to the shared
                 // allParams and paramNames collections.
