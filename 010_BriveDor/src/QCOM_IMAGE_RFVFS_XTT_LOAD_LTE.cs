@@ -127,8 +127,8 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// Rewrites the XTT file line by line, replacing the text between the first '&gt;' and the
-        /// last '&lt;' on each line that contains QSEQ_DeviceConfig, matched without regard to
+        /// Rewrites the XTT file line by line, replacing the text between the first '"' and the
+        /// last '"' on each line that contains QSEQ_DeviceConfig, matched without regard to
         /// case.
         /// </summary>
         private void UpdateQseqCfgFileNameToXtt(string qseqConfigFileAbsLocation, string xttFileAbsLocation)
@@ -140,13 +140,13 @@ namespace BriveDor
                 string currentLine = string.Empty;
                 while ((currentLine = CfgFile.ReadLine()) != null)
                 {
-                    // Example: "<a>old</a>" with path P becomes "<a>P</a>". A line with no '<'
+                    // Example: <a value="old" /> with path P becomes <a value="P" />. A line with no '"'
                     // makes LastIndexOf return -1 and Substring throw.
                     if (currentLine.ToUpper().Contains("QSEQ_DeviceConfig".ToUpper()))
                     {
                         //<QSEQ_DeviceConfig_Filepath value="C:\QualcommQIA\myqseqconfig.xml" />
                         Torlalio.Log.Info(System.Reflection.MethodBase.GetCurrentMethod().Name, "Found line:" + currentLine);
-                        currentLine = currentLine.Substring(0, currentLine.IndexOf(">") + 1) + qseqConfigFileAbsLocation + currentLine.Substring(currentLine.LastIndexOf("<"));
+                        currentLine = currentLine.Substring(0, currentLine.IndexOf("\"") + 1) + qseqConfigFileAbsLocation + currentLine.Substring(currentLine.LastIndexOf("\""));
                     }
                     lsString.Add(currentLine);
                 }
