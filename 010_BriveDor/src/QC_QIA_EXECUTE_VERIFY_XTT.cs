@@ -195,8 +195,8 @@ namespace BriveDor
                     if (tech.Equals("LTE", StringComparison.OrdinalIgnoreCase) 
                         || tech.Equals("WCDMA", StringComparison.OrdinalIgnoreCase) )
                     {
-                        // The match is on substrings, so band "B1" also matches keys that contain
-                        // "B12" or "B13". For example, "LTE_B13_TX" counts as a test of band 1.
+                        // The band must not be followed by another digit in the key, so band "B1"
+                        // does not match keys that contain "B12" or "B13".
                         expectedTechBandPairlist.Add(tech + "," + "B" + band);
                     }
                     else if (tech.Equals("CDMA", StringComparison.OrdinalIgnoreCase))
@@ -233,7 +233,7 @@ namespace BriveDor
                 {
                     string testItem = item.Key;
 
-                    if (testItem.Contains(tech) && testItem.Contains(band))
+                    if (testItem.Contains(tech) && Regex.IsMatch(testItem, Regex.Escape(band) + @"(?!\d)"))
                     {
                         // The prefixes are used as regular expressions, so any regex
                         // metacharacters in the configured values take effect. A key that matches
