@@ -279,7 +279,7 @@ namespace BriveDor
             {
                 for (int i = 0; i < list.Count; i++)
                 {
-                    XmlNodeList nList = list[i].ChildNodes;
+                    XmlNodeList nList = list[i].SelectNodes("Device | Devices/Device");
                     for (int j = 0; j < nList.Count; j++)
                     {
                         if (nList[j].Name == "Device")

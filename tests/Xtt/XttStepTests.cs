@@ -137,6 +137,26 @@ namespace Tests.Xtt
         }
 
         [Fact]
+        public void RfvfsSetupFindsTheTestSetInADevicesElement()
+        {
+            string qseq = Path.Combine(dir, "QSEQ_DeviceConfig_RFVFS.xml"), station = Path.Combine(dir, "stationconfig.xml");
+            var config = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "QualcommQIA", "QSEQ_DeviceConfig_RFVFS.xml"));
+            var device = config.Descendants("Device").Single();
+            device.ReplaceWith(new System.Xml.Linq.XElement("Devices", device));
+            config.Save(qseq);
+            File.WriteAllText(station, "<StationConfig />");
+            var model = new SortedList<string, string> {
+                { "Default_MmWave_Rad_Calib_QSEQ_DeviceConfig_File_Path_Under_QualcommQIA", qseq },
+                { "Default_MmWave_Rad_Calib_SourceStationConfigFile_Path_Under_QualcommQIA", station } };
+            InStation(model, (phone, cache) =>
+            {
+                cache.Store("RfTestSetAddress", "TCPIP0::localhost::inst0::INSTR");
+                Assert.Equal(StepResult.Passed, Run("QC_RFVFS_Setup_Xml_Files", phone, cache));
+            });
+            Assert.Equal("VISA=TCPIP0::localhost::inst0::INSTR", System.Xml.Linq.XDocument.Load(qseq).Descendants("ConfigString").Single().Value);
+        }
+
+        [Fact]
         public void NvManagerInitUnpacksTheDefaultPackage_CalXttForTheStation_SubSysDllBesideTheRuntime()
         {
             string qia = Path.Combine(dir, "storage", "QualcommQIA"), runtime = Path.Combine(dir, "runtime");
