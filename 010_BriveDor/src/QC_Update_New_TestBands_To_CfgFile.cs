@@ -14,7 +14,7 @@ namespace BriveDor
 {
     /// <summary>
     /// Rewrites the enabled flags of single-carrier bands in the .xrfver input configuration files,
-    /// so that only the configured bands of one tech stay on.
+    /// so that only the configured bands of the configured techs stay on.
     /// </summary>
     public class QC_Update_New_TestBands_To_CfgFile : RfTest
     {
@@ -25,6 +25,8 @@ namespace BriveDor
                 return GetType().Name;
             }
         }
+
+        private List<string> configuredTechs = new List<string>();
 
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
@@ -94,14 +96,14 @@ namespace BriveDor
                 string inputCfgfilePath = inputConfigurationFolder;
 
                 string[] techAndBandsToBeUpdatedArray = techAndBandsToBeUpdated.Split(';');
+                configuredTechs = techAndBandsToBeUpdatedArray.Select(t => t.Split(':')[0]).ToList();
                 foreach(string techAndBands in techAndBandsToBeUpdatedArray)
                 {
                     // Each entry needs a ':'. Otherwise index 1 throws and the step fails.
                     string[] techAndBandsArray = techAndBands.Split(':');
                     Log.Debug(TAG, string.Format("Enable test bands {0} for Tech {1}", techAndBandsArray[1], techAndBandsArray[0]));
-                    // Every entry rewrites all the files. The tech of a later entry disables every
-                    // other tech, including bands enabled by an earlier entry, so only the last
-                    // entry's tech stays enabled.
+                    // Every entry rewrites all the files. Techs named by other entries are left
+                    // as they are, so the bands of every configured tech stay enabled.
                     UpdateTestBandToInputConfigurationFile(inputCfgfilePath, techAndBandsArray[0], techAndBandsArray[1].Split(','));
                 }
             }
@@ -176,12 +178,12 @@ namespace BriveDor
                             {
                                 techName = "NR5GFR1";
                             }
-                            if (techName != techToBeTested)
+                            if (techName != techToBeTested && !configuredTechs.Contains(techName))
                             {
                                 Log.Warning(TAG, String.Format("{0} test not confogured, will set all test bands to false.", techName));
                                 node.Attributes["enabled"].Value = "false";
                             }
-                            else
+                            else if (techName == techToBeTested)
                             {
                                 string bandNumber = node.Attributes["number"].Value;
                                 // Band numbers are compared as exact strings, so "077" does not
