@@ -134,7 +134,7 @@ namespace BriveDor
                 {
                     // The inputConfiguration folder sits beside the folder holding the record:
                     // "<root>\testRecord\TestRecord.xtr" gives "<root>\inputConfiguration".
-                    DirectoryInfo qsettings = new DirectoryInfo(Path.GetDirectoryName(qia_parameters.XtrfilePath)).Parent;
+                    DirectoryInfo qsettings = new DirectoryInfo(Directory.Exists(qia_parameters.XtrfilePath) ? qia_parameters.XtrfilePath : Path.GetDirectoryName(qia_parameters.XtrfilePath)).Parent;
                     string inputCfgfilePath = Path.Combine(qsettings.FullName, "inputConfiguration");
                     EnableTestBandInInputConfigurationFile(inputCfgfilePath, device,cache);
                 }
@@ -681,7 +681,7 @@ namespace BriveDor
                 xtrFileList.Add(xtrfile);
             }
 
-            string defalutLimitName = "<UlPowerDelta values=\"3\";<UlPowerDelta values=\"4\"#<UlPowerDelta values=\"2\";<UlPowerDelta values=\"4\"#<RxLevelDelta values=\"3\";<RxLevelDelta values=\"5\"#<RxLevelDelta values=\"2\";<RxLevelDelta values=\"5\"#<UlPowerDelta values=\"2 2 10\";<UlPowerDelta values=\"3 3 10\"#enabled=\"true\">WCDMA_PwrSweep;enabled=\"false\">WCDMA_PwrSweep#<UlPowerUpperDelta values=\"2\";<UlPowerUpperDelta values=\"4\"#<UlPowerLowerDelta values=\"2\";<UlPowerLowerDelta values=\"4\"#<UlPowerUpperDelta values=\"2 3\";<UlPowerLowerDelta values=\"4 3\"";
+            string defalutLimitName = "<UlPowerDelta values=\"3\";<UlPowerDelta values=\"4\"#<UlPowerDelta values=\"2\";<UlPowerDelta values=\"4\"#<RxLevelDelta values=\"3\";<RxLevelDelta values=\"5\"#<RxLevelDelta values=\"2\";<RxLevelDelta values=\"5\"#<UlPowerDelta values=\"2 2 10\";<UlPowerDelta values=\"3 3 10\"#enabled=\"true\">WCDMA_PwrSweep;enabled=\"false\">WCDMA_PwrSweep#<UlPowerUpperDelta values=\"2\";<UlPowerUpperDelta values=\"4\"#<UlPowerLowerDelta values=\"2\";<UlPowerLowerDelta values=\"4\"#<UlPowerUpperDelta values=\"2 3\";<UlPowerUpperDelta values=\"4 3\"";
             string limitFilter = GetDefaultString(device, "Limit_Name_ToBeUpdated_InXtr", defalutLimitName);
 
             Log.Info(MethodBase.GetCurrentMethod().Name, "Default limit to be updated:" + defalutLimitName);
