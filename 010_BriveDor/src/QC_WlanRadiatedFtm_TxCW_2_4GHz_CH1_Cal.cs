@@ -42,8 +42,9 @@ namespace BriveDor
       Log.Debug(TAG, "Calibrate-Calculated loss = " + calFactor);
       testResult = CheckLimits(device, "WLAN_2.4GHZ_Cal", calFactor);
 
-      // The new factor is stored whatever the limit check returns.
-      rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + calFactor);
+      // The new factor is stored only when the limit check passes.
+      if (testResult == StepResult.Passed)
+        rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + calFactor);
       return testResult;
     }
   }
