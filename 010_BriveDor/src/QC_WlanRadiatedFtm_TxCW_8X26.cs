@@ -126,7 +126,7 @@ namespace BriveDor
                     wlanTxTestParameters.Channel = 149;
                     // Yes here makes TestRun switch the module off after a final failure.
                     wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
-                    wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;
+                    wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test_No_InitDevice;
                     wlanTxTestParameters.ExpectedTxPower = 15;
                     wlanTxTestParameters.ChannelBondingState = QualcommCommands.WlanSetChannel.PhyChanBondState.PHY_SINGLE_CHANNEL_CENTERED;
                     wlanTxTestParameters.DataRate = QualcommCommands.WlanSetTxFrame.DataRateType._80211a_6Mbps;
@@ -147,8 +147,9 @@ namespace BriveDor
                     // method.
                     GetDefault(device, "WLAN_5GHZ_Cal_Initial_Level", "-30");
 
-                    // In this class the mode is always Test, so only the Execute branch runs; the
-                    // other branches would apply only if the mode were changed.
+                    // In this class the mode is always Test_No_InitDevice, so only the
+                    // ExecuteNoInitDevice branch runs; the other branches would apply only if the
+                    // mode were changed.
                     if (wlanTxTestParameters.OperatingMode == RadiatedTxParameters.operatingMode.Test)
                     {
                         QCWlanTx.Execute();
