@@ -37,7 +37,7 @@ namespace BriveDor
             double calFactor = -99.9;
             double oldCalFactor = -99.9;
             List<string> cal = new List<string>();
-            oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), ZendaZa.RfDirection.Downlink, wlanTxTestParameters.Channel.ToString(), null)[0].Split(',')[1]);
+            oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), ZendaZa.RfDirection.Uplink, wlanTxTestParameters.Channel.ToString(), null)[0].Split(',')[1]);
             Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + oldCalFactor);
             Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
             // Example: old 40.0, target 19, measured 17 gives 40.0 - 2 = 38.0.
@@ -47,8 +47,9 @@ namespace BriveDor
 
             stepResult = CheckLimits(device, "WLAN_5GHZ_Cal", calFactor);
 
-            // Stored regardless of the limit result, and with the Uplink direction.
-            rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.Band + ",Uplink," + wlanTxTestParameters.Channel + "," + calFactor);
+            // Stored only when within the limits, and with the Uplink direction.
+            if (stepResult == StepResult.Passed)
+                rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.Band + ",Uplink," + wlanTxTestParameters.Channel + "," + calFactor);
 
             return stepResult;
         }
