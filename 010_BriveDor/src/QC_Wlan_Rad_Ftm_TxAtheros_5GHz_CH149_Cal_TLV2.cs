@@ -27,7 +27,7 @@ namespace BriveDor
             List<string> cal = new List<string>();
             // An empty cal-table result or a malformed entry throws here before anything is
             // stored.
-            oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Downlink, wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(',')[1]);
+            oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(',')[1]);
             Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + oldCalFactor);
             Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
             calFactor = oldCalFactor - (targetLvl - TxPower);
