@@ -95,10 +95,10 @@ namespace BriveDor
                 double calFactor = -99.9;
                 double oldCalFactor = -99.9;
                 List<string> cal = new List<string>();
-                // Reads the stored Downlink factor for model, band and channel; the value is the
+                // Reads the stored Uplink factor for model, band and channel; the value is the
                 // second comma-separated field of the first entry. An empty result or a
                 // non-numeric field throws.
-                oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Downlink, wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(',')[1]);
+                oldCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), ZendaZa.RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString(), null)[0].Split(',')[1]);
                 Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + oldCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
                 // New loss is the old loss minus the shortfall. Example: old 30.0, target 15,
@@ -110,8 +110,8 @@ namespace BriveDor
                 // The limits are checked against the computed factor, not the raw power.
                 stepResult = CheckLimits(device, "WLAN_5GHZ_Cal", calFactor);
 
-                // The factor is stored even when the limit check fails, and under Uplink though it
-                // was read as Downlink.
+                // The factor is stored even when the limit check fails, under Uplink as it was
+                // read.
                 rfCalTable.StoreCalFactor(device.Model + "," + wlanTxTestParameters.WlanBand + ",Uplink," + wlanTxTestParameters.WlanChannel + "," + calFactor);
             }
             else
