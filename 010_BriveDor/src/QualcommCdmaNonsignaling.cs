@@ -1076,15 +1076,15 @@ namespace BriveDor
         public override void ReadDutReportLogs()
         {
             //Enable CDMA AGC FTM Log
-            QualcommTest.EnableFtmLogging(log_FTM2_id_enum.LOG_FTM_AGC_LOG, this.loggingConfigCmd);
+            QualcommTest.EnableFtmLogging(parameters.ReceiverPath == ReceiverPath.Diversity ? log_FTM2_id_enum.LOG_FTM_AGC_DIVERSITY_LOG : log_FTM2_id_enum.LOG_FTM_AGC_LOG, this.loggingConfigCmd);
 
-            // The AGC log read waits up to 30000, presumably milliseconds. The non-diversity AGC
-            // log is always used here, even though the constructor picks a diversity log type for
+            // The AGC log read waits up to 30000, presumably milliseconds. The AGC log enabled
+            // here follows the receiver path, matching the log type the constructor picks for
             // the diversity path.
             cdmaAgcFtmLog.ExecuteAsynchronousRead(30000);
 
             //Disable CDMA AGC FTM Log
-            QualcommTest.DisableFtmLogging(log_FTM2_id_enum.LOG_FTM_AGC_LOG, this.loggingConfigCmd);
+            QualcommTest.DisableFtmLogging(parameters.ReceiverPath == ReceiverPath.Diversity ? log_FTM2_id_enum.LOG_FTM_AGC_DIVERSITY_LOG : log_FTM2_id_enum.LOG_FTM_AGC_LOG, this.loggingConfigCmd);
         }
 
         protected override bool RetryPerformance(Exception failureException, int executionNumber)
