@@ -314,7 +314,7 @@ namespace BriveDor
                     this.CheckLteConnectionState(true);
                     enableSecondaryCellCmd.Execute(devicePortNumber, deviceInterfaceType);
                     this.CheckLteConnectionState(true);
-                    LastCaSccEnableExecuted = enableSecondaryCellCmd;
+                    LastCaSccEnableExecuted = (QualcommCommands.LteNonSignalingEnableSecondaryCell)enableSecondaryCellCmd.Clone();
                     Testapplication.Logger.LogMessage(logEquipName, "Connect", "Enabled DUT for carrier aggregation secondary component carrier.", TraceEventType.Information);
                 }
             }
