@@ -190,16 +190,22 @@ namespace BriveDor
                                             double dlCalValue = dlPrevLoss + dlLoss;
                                             double ulCalValue = ulPrevLoss + ulLoss;
 
+                                            if (parameters.IsDownlinkBeingMeasured)
+                                            {
                                             testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", device.Model + "," + parameters.Band.ToString() + "," + "Downlink" + "," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}", dlCalValue),
                                                 System.Diagnostics.TraceEventType.Information);
                                             // Record is "model,band,direction,channel,value" with
                                             // the value rounded to two decimals; the uplink record
                                             // uses the uplink channel.
                                             this.rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band.ToString() + "," + "Downlink" + "," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}", dlCalValue));
+                                            }
 
+                                            if (parameters.IsUplinkBeingMeasured)
+                                            {
                                             testapplication.Testapplication.Logger.LogMessage(logEquipName, "RF_CAL", device.Model + "," + parameters.Band.ToString() + "," + "Uplink" + "," + parameters.UplinkChannel + "," + String.Format("{0:0.00}", ulCalValue),
                                                 System.Diagnostics.TraceEventType.Information);
                                             this.rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band.ToString() + "," + "Uplink" + "," + parameters.UplinkChannel + "," + String.Format("{0:0.00}", ulCalValue));
+                                            }
 
                                         }
                                     }
