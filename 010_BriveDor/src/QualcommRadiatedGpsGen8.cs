@@ -83,6 +83,7 @@ namespace BriveDor
             // The timer entry is dropped so a later step re-enters verify mode instead of reusing
             // a stale time.
             testapplication.Testapplication.GlobalDataBank.Remove(EnterGpsVerifyModeTimerLookupKey);
+            EnterGpsVerifyModeTimer = null;
             CGpsSaRfVerifModeSwitchCmd.flag = QualcommCommands.CGpsSaRfVerifModeSwitch.flags.ModeExit;
             CGpsSaRfVerifModeSwitchCmd.Execute(devicePortNumber, deviceInterfaceType);
         }
@@ -202,6 +203,7 @@ namespace BriveDor
                         gpsDownlionkFreqMEasureProcess.ProcessNextReading(freqOffset);
                     }
                 } while (!signalMeasureProcess.MeasurementDone || !gpsDownlionkFreqMEasureProcess.MeasurementDone);
+                freqOffset = gpsDownlionkFreqMEasureProcess.FinalMeasurement;
 
                 if (YesNoParameter.Yes == parameters.ReadPgaGain)
                 {
