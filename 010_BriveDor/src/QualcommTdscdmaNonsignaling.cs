@@ -380,8 +380,8 @@ namespace BriveDor
                     else if (this.parameters.BerCoordination == EventCoordination.Synchronous)
                     {
                         this.berGetSyncStatusCmd.Execute(Nonsignaling.devicePortNumber, Nonsignaling.deviceInterfaceType);
-                        totalBitsErrored += (int)this.berGetSyncStatusCmd.TotalBitErrors;
-                        totalBitsMeasured += (int)this.berGetSyncStatusCmd.TotalBits;
+                        totalBitsErrored = (int)this.berGetSyncStatusCmd.TotalBitErrors;
+                        totalBitsMeasured = (int)this.berGetSyncStatusCmd.TotalBits;
                     }
 
                     // On the first reads totalBitsMeasured may be 0, giving NaN (0/0) or Infinity;
