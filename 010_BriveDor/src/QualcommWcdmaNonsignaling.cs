@@ -566,13 +566,13 @@ namespace BriveDor
                     else if (parameters.BerCoordination == EventCoordination.Synchronous)
                     {
                         berGetSyncStatusCmd.Execute(devicePortNumber, deviceInterfaceType);
-                        totalBitErrors = totalBitErrors + (int)berGetSyncStatusCmd.TotalBitErrors;
-                        totalBits = totalBits + (int)berGetSyncStatusCmd.TotalBits;
+                        totalBitErrors = (int)berGetSyncStatusCmd.TotalBitErrors;
+                        totalBits = (int)berGetSyncStatusCmd.TotalBits;
                     }
 
                     // Cumulative BER in percent over every bit counted since the last reset, not
                     // just this packet. Example: 3 errors in 1500 bits gives 0.2. Both counters
-                    // are int, so each sync-status read is cast down to int before it is added.
+                    // are int, so each sync-status read is cast down to int before it is used.
                     percentError = ((double)totalBitErrors / (double)totalBits) * 100.0;
                     logPacketNumber++;
 
