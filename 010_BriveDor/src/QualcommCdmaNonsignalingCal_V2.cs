@@ -73,14 +73,14 @@ namespace BriveDor
                         device.Model + "," + parameters.Band + ",Uplink" + "," + parameters.Channel + "," +
                         string.Format("{0:0.00}", newTxcalF), System.Diagnostics.TraceEventType.Information);
                     // The limit check runs before the store, using the same band, direction and
-                    // channel that name the stored entry.
-                    rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" +
-                        RFdirection + "_" + parameters.Channel,
-                        newTxcalF, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                    // channel that name the stored entry; the factor is stored only when it passes.
                     // Stored as "Model,Band,Uplink,Channel,value" with the value rounded to two
                     // decimals, for example "...,1.70".
-                    rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Uplink" + "," +
-                        parameters.Channel + "," + string.Format("{0:0.00}", newTxcalF));
+                    if (rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" +
+                        RFdirection + "_" + parameters.Channel,
+                        newTxcalF, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR) == ZendaZa.StepResult.Passed)
+                        rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Uplink" + "," +
+                            parameters.Channel + "," + string.Format("{0:0.00}", newTxcalF));
                 }
 
                 // The downlink factor is updated only when RSSI is measured. The quality steps
@@ -107,12 +107,12 @@ namespace BriveDor
                         string.Format("{0:0.00}", newRxcalF), System.Diagnostics.TraceEventType.Information);
 
                     // The same range check as uplink is applied before storing.
-                    rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" +
-                        RFdirection + "_" + parameters.Channel,
-                        newRxcalF, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
                     // Stored as "Model,Band,Downlink,Channel,value" with two decimals.
-                    rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink" + "," +
-                        parameters.Channel + "," + string.Format("{0:0.00}", newRxcalF));
+                    if (rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" +
+                        RFdirection + "_" + parameters.Channel,
+                        newRxcalF, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR) == ZendaZa.StepResult.Passed)
+                        rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink" + "," +
+                            parameters.Channel + "," + string.Format("{0:0.00}", newRxcalF));
                 }
             }
 

@@ -52,11 +52,11 @@ namespace BriveDor
                 Moto.Log.Debug(TAG, device.Model + "," + parameters.Band.ToString() + ",Uplink," + parameters.UplinkChannel + "," + String.Format("{0:0.00}", NewCalFactor));
 
                 // The limit check runs before the store, against the table's allowed range, keyed
-                // by band, direction and channel.
-                rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band.ToString() + "_" + strUplink + "_" + parameters.UplinkChannel, NewCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                // by band, direction and channel; the factor is stored only when it passes.
                 // Stored record is "model,band,Uplink,channel,factor" with two decimals; keep it
                 // in step with the debug line above.
-                rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band.ToString() + ",Uplink," + parameters.UplinkChannel + "," + String.Format("{0:0.00}", NewCalFactor));
+                if (rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band.ToString() + "_" + strUplink + "_" + parameters.UplinkChannel, NewCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR) == StepResult.Passed)
+                    rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band.ToString() + ",Uplink," + parameters.UplinkChannel + "," + String.Format("{0:0.00}", NewCalFactor));
             }
 
             if (parameters.MeasureRssi == YesNoParameter.Yes)
@@ -73,8 +73,8 @@ namespace BriveDor
                 Moto.Log.Debug(TAG, "FINAL RX Cal Factor = " + newCalFactor);
                 Moto.Log.Debug(TAG, device.Model + "," + parameters.Band.ToString() + ",Downlink," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}", newCalFactor));
 
-                rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band.ToString() + "_" + strDownlink + "_" + parameters.DownlinkChannel, newCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
-                rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band.ToString() + ",Downlink," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}", newCalFactor));
+                if (rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band.ToString() + "_" + strDownlink + "_" + parameters.DownlinkChannel, newCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR) == StepResult.Passed)
+                    rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band.ToString() + ",Downlink," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}", newCalFactor));
             }
             Moto.Log.Debug(TAG, "Store cal factor done.");
         }

@@ -51,12 +51,13 @@ namespace BriveDor
 
                     Torlalio.Log.Debug(TAG, device.Model + "," + parameters.Band + ",Uplink," + parameters.UplinkChannel + "," + String.Format("{0:0.00}", newTxCalFactor));
 
-                    // The result of the limit check is ignored. The factor is stored even when it
-                    // is out of range, and retStatus does not change.
-                    rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" + direction + "_" + parameters.UplinkChannel, newTxCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                    // The factor is stored only when it passes the limit check, and the check
+                    // result is kept in retStatus.
+                    retStatus = rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" + direction + "_" + parameters.UplinkChannel, newTxCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
 					// The record is "model,band,direction,channel,factor" with two decimals, so
 					// the stored value is rounded relative to the one that was checked.
-					rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Uplink," + parameters.UplinkChannel + "," + String.Format("{0:0.00}",newTxCalFactor));
+					if (retStatus == StepResult.Passed)
+						rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Uplink," + parameters.UplinkChannel + "," + String.Format("{0:0.00}",newTxCalFactor));
 				}
 
                 if (parameters.MeasureFreqError == YesNoParameter.Yes)
@@ -97,8 +98,9 @@ namespace BriveDor
 
 
                     Torlalio.Log.Debug(TAG, device.Model + "," + parameters.Band + ",Downlink," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}", newRxCalFactor));
-                    rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" + direction + "_" + parameters.DownlinkChannel, newRxCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
-                    rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}",newRxCalFactor));
+                    retStatus = rfTest.CheckLimits(device, "Pathloss_For_" + parameters.Band + "_" + direction + "_" + parameters.DownlinkChannel, newRxCalFactor, rfCalTable.MIN_ALLOWED_CAL_FACTOR, rfCalTable.MAX_ALLOWED_CAL_FACTOR);
+                    if (retStatus == StepResult.Passed)
+                        rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink," + parameters.DownlinkChannel + "," + String.Format("{0:0.00}",newRxCalFactor));
 				}
 
 				if (parameters.MeasureBer == YesNoParameter.Yes)
