@@ -26,7 +26,12 @@ namespace BriveDor
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
             string pesn = ReadSerial();
-            // Stored even when empty, because ReadSerial returns an empty string on any failure.
+            // ReadSerial returns an empty string on any failure, so an empty value is not stored.
+            if (string.IsNullOrEmpty(pesn))
+            {
+                Log.Debug("ESN", "Read pESN (from unit) failed");
+                return StepResult.Failed;
+            }
             cache.Store<string>("readpESN", pesn);
             Log.Debug("ESN", string.Format("Read pESN (from unit): {0}", pesn));
             return StepResult.Passed;
