@@ -1410,14 +1410,14 @@ namespace BriveDor
 			{
 				try
 				{
-					GetDefault(device, "Wcdma_850_Uplink_TestChannels", out txTestChannels);
-					GetDefault(device, "Wcdma_850_Downlink_TestChannels", out rxTestChannels);
+					GetDefault(device, band + "_Uplink_TestChannels", out txTestChannels);
+					GetDefault(device, band + "_Downlink_TestChannels", out rxTestChannels);
 				}
 				catch (Exception)
 				{
 					Log.Error(TAG, "Test Channel may not set in Model Info File, build default test channels...");
-					txTestChannels = new int[] { 4233, 4133, 4184 };
-					rxTestChannels = new int[] { 4458, 4358, 4409 };
+					txTestChannels = new int[] { 4188, 4162, 4175 };
+					rxTestChannels = new int[] { 4413, 4387, 4400 };
 				}
 			}
 			else if (band == RfBand.WCDMA_BC8)
