@@ -225,10 +225,11 @@ namespace BriveDor
         {
             StepResult measStatus = StepResult.Failed;
 
-            // In calibration mode the result stays Fail even after the factor is stored, so the
-            // caller records a failure.
+            // In calibration mode the result is Pass once the factor is stored; a failed read or
+            // store throws to the caller.
             if (isCalibration)
             {
+                measStatus = StepResult.Passed;
                 double calibrationTargetLocal = calibrationTarget;
                 double calculatedLoss = -99.9;
                 double factor = -99.9;
