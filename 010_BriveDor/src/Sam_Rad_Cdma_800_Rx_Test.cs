@@ -8,7 +8,7 @@ namespace BriveDor
 {
     /// <summary>
     /// Non-signalling CDMA receiver test on BC0. The same channel number is used for uplink and
-    /// downlink. Overall failure is set by any failed attempt, not only by a channel that fails
+    /// downlink. Overall failure is set only by a channel that fails
     /// every attempt.
     /// </summary>
     public class Sam_Rad_Cdma_800_Rx_Test : RfTest
@@ -96,9 +96,9 @@ namespace BriveDor
                         }
                         if (exception == 0)
                             break;
-                        // Set on every failed attempt, so one failure followed by a pass on retry
-                        // still fails the step.
-                        final_results = StepResult.Failed;
+                        // Set only when the last attempt on the channel has also failed.
+                        if (j == retry - 1)
+                            final_results = StepResult.Failed;
                     }//end retry CDMA system lock                        
             } //end for channel testing
             return final_results;

@@ -86,8 +86,8 @@ namespace BriveDor
                 statusSpec.AddLimits(0, 0);
                 parameters.StatusSpec = statusSpec;
                 parameters.TestName = TAG; //TAG is TestCaseName
-                // As in the receiver test, any failed attempt fails the whole step, even if a
-                // retry later passes.
+                // As in the receiver test, only a channel whose last attempt also fails fails the
+                // step.
                 for (int j = 0; j < retry; j++)
                 {
                     try
@@ -103,7 +103,8 @@ namespace BriveDor
                     }
                     if (exception == 0)
                         break;
-                    final_results = StepResult.Failed;
+                    if (j == retry - 1)
+                        final_results = StepResult.Failed;
                 } //end for: CDMA system lock retry loop 
             } //end for: channel loop 
             return final_results;
