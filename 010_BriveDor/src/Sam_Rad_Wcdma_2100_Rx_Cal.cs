@@ -249,8 +249,7 @@ namespace BriveDor
         //                 we can call base implementation without knowing target power level info (such as parameters.DownlinkLevel)
         protected virtual StepResult ProcessReadings(double rssi, double calibrationTarget, IDevice device, bool isCalibration)
         {
-            // The result starts at Fail and the calibration branch never changes it, so this path
-            // always stores the factor and returns Fail.
+            // The result starts at Fail; the calibration branch returns Pass once the factor is stored.
             StepResult readingsStatus = StepResult.Failed;
             if (isCalibration == true)
             {
@@ -282,6 +281,7 @@ namespace BriveDor
                 Log.Debug(TAG, "Calibrate-Calculated loss = " + calibratedResult);
 
                 rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink," + parameters.Channel + "," + calibratedResult);
+                readingsStatus = StepResult.Passed;
             }
             else
             {

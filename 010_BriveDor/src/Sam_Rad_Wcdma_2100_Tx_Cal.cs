@@ -162,7 +162,7 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// In calibration mode the result stays Fail even after the factor is stored.
+        /// In calibration mode the result is Pass once the factor is stored.
         /// </summary>
         protected virtual StepResult ProcessReadings(double TxPower, IDevice device, bool isCalibration)
         {
@@ -192,6 +192,7 @@ namespace BriveDor
               
                 rfCalTable.StoreCalFactor(device.Model + "," +
                         parameters.Band + ",Uplink," + parameters.Channel + "," + calculatedLoss);
+                measStatus = StepResult.Passed;
             }
             else
             {
