@@ -138,8 +138,8 @@ namespace BriveDor
         public bool IsValidToShowForFilterSelection(Dictionary<string, string> filters)
         {
             bool retVal = true;
-            // Declared outside the loop, so a key without a branch below reuses the value from the
-            // previous key.
+            // Declared outside the loop and reset for each key, so a key without a branch below
+            // skips its filter.
             string filterValue = null;
 
             if (filters == null)
@@ -150,6 +150,7 @@ namespace BriveDor
             foreach (KeyValuePair<string, string> pair in filters)
             {
                 bool filterIncludesEmptyStrings = false;
+                filterValue = null;
 
                 // If filter is not empty
                 if (!String.IsNullOrEmpty(pair.Value))
