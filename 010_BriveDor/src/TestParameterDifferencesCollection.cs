@@ -51,24 +51,27 @@ namespace BriveDor
 
             if (dataGridView.Rows.Count > 0)
             {
-                if (this.Filters == null)
+                if (this.FilterSelections != null)
                 {
-                    this.Filters = new Dictionary<string, string>();
-                }
-                else
-                {
-                    this.Filters.Clear();
-                }
+                    if (this.Filters == null)
+                    {
+                        this.Filters = new Dictionary<string, string>();
+                    }
+                    else
+                    {
+                        this.Filters.Clear();
+                    }
 
-                // Requires that every filter cell in row 0 has a value. The combo boxes default to
-                // "(Filter Off)". ParameterName has no filter cell, so it is never filtered.
-                this.Filters.Add("ParameterType", dataGridView["ParameterType", 0].Value.ToString());
-                this.Filters.Add("Product", dataGridView["Product", 0].Value.ToString());
-                this.Filters.Add("ModelVersion", dataGridView["ModelVersion", 0].Value.ToString());
-                this.Filters.Add("System", dataGridView["System", 0].Value.ToString());
-                this.Filters.Add("Feature", dataGridView["Feature", 0].Value.ToString());
-                this.Filters.Add("ThisValue", dataGridView["ThisValue", 0].Value.ToString());
-                this.Filters.Add("ComparingValue", dataGridView["ComparingValue", 0].Value.ToString());
+                    // Requires that every filter cell in row 0 has a value. The combo boxes default to
+                    // "(Filter Off)". ParameterName has no filter cell, so it is never filtered.
+                    this.Filters.Add("ParameterType", dataGridView["ParameterType", 0].Value.ToString());
+                    this.Filters.Add("Product", dataGridView["Product", 0].Value.ToString());
+                    this.Filters.Add("ModelVersion", dataGridView["ModelVersion", 0].Value.ToString());
+                    this.Filters.Add("System", dataGridView["System", 0].Value.ToString());
+                    this.Filters.Add("Feature", dataGridView["Feature", 0].Value.ToString());
+                    this.Filters.Add("ThisValue", dataGridView["ThisValue", 0].Value.ToString());
+                    this.Filters.Add("ComparingValue", dataGridView["ComparingValue", 0].Value.ToString());
+                }
 
                 // Stops at i > 0 so that the filter row and its combo boxes survive.
                 for (int i = dataGridView.Rows.Count - 1; i > 0; i--)
