@@ -286,6 +286,10 @@ namespace BriveDor
                 Add(testToExport, exportTestParametersDatabase, exportTestRecipeCollection, false);
                 testToExport.SynchronizeTestSpecs(SyncTestSpecsOperation.TransferLocalSpecToGlobalSpec, exportTestSpecsCollection,
                     out syncErrorMessage);
+                if (!string.IsNullOrEmpty(syncErrorMessage))
+                {
+                    errorMessage = errorMessage + syncErrorMessage + Environment.NewLine;
+                }
                 // Let the Test UI know we finish exporting this test.
                 if (backgroundWorker != null)
                 {
