@@ -72,7 +72,9 @@ namespace BriveDor
 				{
 					// Connection exists, but you want to change the connectionPooling setting.
 					// Dispose of existing connection and create new one.
-					Dispose();
+					DataBaseConnection.Close();
+					DataBaseConnection.Dispose();
+					DataBaseConnection = null;
 				}
 
 				// When the file is missing, no connection is made and State stays Broken, so the
@@ -1358,6 +1360,7 @@ namespace BriveDor
 			// Only rows changed above are written, through the commands the builder attached to
 			// TestParametersAdapter in GetData. FindAndReplaceDataTable is disposed afterwards, so
 			// the find step must run again before another save.
+			TestParametersAdapter.UpdateCommand = null;
 			TestParametersAdapter.Update(FindAndReplaceDataTable);
 
 			FindAndReplaceDataTable.Dispose();
@@ -1391,7 +1394,7 @@ namespace BriveDor
 			{
 				Process process = new Process();
 				process.StartInfo.FileName = BriveDor.ExecuteShell.ResolveProgram("shell.exe");
-				process.StartInfo.Arguments = "/configOnly:1 /dataFileName:" + fileName;
+				process.StartInfo.Arguments = "/configOnly:1 /dataFileName:\"" + fileName + "\"";
 
 				// Returns true once the separate process has started, not once the database is
 				// open in it. A cancelled dialog returns false.
@@ -1475,7 +1478,7 @@ namespace BriveDor
 
 						// Compare Test Site Parameters
 						thisTestParameters = GetTestSiteParameters(testName, -1, null);
-						comparingTestParameters = comparingDatabase.GetTestSiteParameters(testName, -1, null);
+						comparingTestParameters = comparingDatabase.GetTestSiteParameters(comparingTestName, -1, null);
 						CompareTest(testName, thisTestParameters, comparingTestParameters, null, null, true, allTestDifferences);
 					}
 					else if (comparingTestParameters.Rows.Count < 1 && thisTestParameters.Rows.Count > 0)
@@ -1635,7 +1638,7 @@ namespace BriveDor
 					continue;
 				}
 
-				if (CompareTestSpecParameter(testName, comparingParameter.Key, null, comparingParameter.Value, thisTestSpecsCollection, comparingTestSpecsCollection, out testParameterSpecDifferences))
+				if (!isSiteParameters && CompareTestSpecParameter(testName, comparingParameter.Key, null, comparingParameter.Value, thisTestSpecsCollection, comparingTestSpecsCollection, out testParameterSpecDifferences))
 				{
 					foreach (TestParameterDifference testParameterSpecDifference in testParameterSpecDifferences)
 					{

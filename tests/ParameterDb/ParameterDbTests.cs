@@ -212,6 +212,34 @@ namespace Tests.ParameterDb
         }
 
         [Fact]
+        public void ReopeningWithConnectionPoolingKeepsTheDatabase()
+        {
+            TestParametersDatabase database = TestParameters.CreateEmptyCollection();
+            database.Open();
+            Assert.Equal(ConnectionState.Open, database.Open(true));
+            Assert.True(File.Exists(database.DatabasePath));
+            database.Dispose();
+        }
+
+        [Fact]
+        public void MergingASpecWithNoLimitsChangesNothing()
+        {
+            TestSpec spec = new TestSpec { MeasCode = "TXPWR0001", MeasCodeDescription = "Tx power" };
+            spec.AddLimits(24.5, 20.0);
+            TestSpec cleared = new TestSpec { MeasCode = "TXPWR0001", MeasCodeDescription = "Tx power" };
+            cleared.RemoveAllLimits();
+            Assert.False(spec.Merge(cleared, null));
+            Assert.Equal(24.5, spec.GetAllLimits()[0].HighLimit);
+        }
+
+        [Fact]
+        public void ProductFilterKeepsARowWithoutLimitsVisible()
+        {
+            TestParameterDifference difference = new TestParameterDifference("Leakage", "TX_CHANNEL", TestParameterDifference.DifferenceType.Modified, "512", "700", false);
+            Assert.True(difference.IsValidToShowForFilterSelection(new Dictionary<string, string> { { "ParameterName", "TX_*" }, { "Product", "P1" } }));
+        }
+
+        [Fact]
         public void LoadingATestsConfigurationsFileThatDoesNotExist()
         {
             string errorMessage, warningMessage;
