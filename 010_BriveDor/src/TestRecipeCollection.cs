@@ -165,11 +165,18 @@ namespace BriveDor
                         if (tr.IsModified)
                         {
                             // Each modified recipe is validated against the scheme names of its
-                            // own recipe, and LocationOfInvalidForSaving is filled from that call.
+                            // own recipe; the first failing result fills errorMessage and
+                            // LocationOfInvalidForSaving.
                             // A non-empty result does not stop the loop; the sequence table is
                             // still rewritten, and the message only holds back
                             // ClearModifiedTestRecipes and Load at the end.
-                            errorMessage = tr.IsValidToSave(this.GetSamplerSchemeNames(tr.Name), true, out LocationOfInvalidForSaving);
+                            List<string> invalidLocations;
+                            String validationError = tr.IsValidToSave(this.GetSamplerSchemeNames(tr.Name), true, out invalidLocations);
+                            if (string.IsNullOrEmpty(errorMessage))
+                            {
+                                errorMessage = validationError;
+                                LocationOfInvalidForSaving = invalidLocations;
+                            }
                             // If test recipe is modified and it has a test sequence then delete all steps and recreate them
                             if (tr.TestSequences != null)
                             {
