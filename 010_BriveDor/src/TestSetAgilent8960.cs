@@ -24,6 +24,11 @@ namespace BriveDor
         /// </summary>
         protected const double EXPECTED_POWER_ADJUSTMENT = 10.0; // dB
 
+        /// <summary>
+        /// Carrier level on which the last absolute AWGN power was based.
+        /// </summary>
+        private double awgnCarrierAmplitude = double.NaN;
+
         private string TAG
         {
             get
@@ -85,6 +90,7 @@ namespace BriveDor
             catch ( Exception e )
             {
                 Moto.Log.Error(MethodInfo.GetCurrentMethod().Name, e.Message + Environment.NewLine + e.StackTrace);
+                throw;
             }
             return strReadValue;
         }
@@ -130,6 +136,7 @@ namespace BriveDor
             catch (Exception e)
             {
                 Moto.Log.Error(MethodInfo.GetCurrentMethod().Name, e.Message + Environment.NewLine + e.StackTrace);
+                throw;
             }
             return strReadValue;
         }
@@ -560,8 +567,9 @@ namespace BriveDor
             }
 
             // AwgnRfOutputAmplitude stores the relative level requested, not the absolute dBm
-            // sent, so a change in RfOutputAmplitude alone does not resend the AWGN level.
-            if (awgnLevel != AwgnRfOutputAmplitude)
+            // sent, and the carrier level used is kept too, so a change in RfOutputAmplitude
+            // resends the AWGN level.
+            if (awgnLevel != AwgnRfOutputAmplitude || RfOutputAmplitude != awgnCarrierAmplitude)
             {
                 //The =actual level= of AWGN is set to the expected power of the instrument + the desired =relative= AWGN level rather than
                 //just setting it to the desired =relative= AWGN level to avoid overdriving the instrument input.
@@ -570,6 +578,7 @@ namespace BriveDor
                 Write(String.Format("CALL:AWGN:POW:AMPL {0} DBM", power));
                 ReadOPC();
                 AwgnRfOutputAmplitude = awgnLevel;
+                awgnCarrierAmplitude = RfOutputAmplitude;
             }
         }
 
@@ -2168,8 +2177,8 @@ namespace BriveDor
                 return false;
             }
 
-            // A reply shorter than five characters, including the empty string that Read returns
-            // on failure, counts as no instrument.
+            // A reply shorter than five characters, including an empty reply, counts as no
+            // instrument.
             if (rxData.Length < 5)
             {
                 Moto.Log.Warning(TAG, "No test set identified, please kindly check the connection.");
