@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Runtime.CompilerServices;
 using ZendaZa;
 using Pritatro.DraleBex.Conversions;
@@ -43,10 +44,10 @@ namespace BriveDor
         /// </summary>
         private string Convert8960CalFactorToCMWCalFactor(string calFactor)
         {
-            double num = Convert.ToDouble(calFactor);
+            double num = Convert.ToDouble(calFactor, CultureInfo.InvariantCulture);
             if (num <= 0.0)
             {
-                return Math.Abs(num).ToString();
+                return Math.Abs(num).ToString(CultureInfo.InvariantCulture);
             }
             return "-" + calFactor;
         }
@@ -147,14 +148,14 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// The call is skipped when the type equals the cached technology, so the instrument is
-        /// only reconfigured on an actual change.
+        /// The call is skipped when the type equals the type last applied to the generator, so the
+        /// instrument is only reconfigured on an actual change.
         /// </summary>
         public override void IRfSignalGeneratorSetSignalType(string strSignalType)
         {
             Torlalio.Log.Info(this.TAG, "Signal Generator Set SignalT ype:" + strSignalType);
             this.CheckInit();
-            if (this.technology == strSignalType)
+            if (this.rfSigGenStateSignalType.ToString() == strSignalType)
             {
                 return;
             }
