@@ -317,7 +317,7 @@ namespace BriveDor {
                 expectedPowerRetryAdjustRange = expectedPowerRetryAdjustRange * 0.75f;
 
                 Logger.LogMessage("AdjustExpectedPower", String.Format("Calculated expected power of {0:0.00}dBm is above the min expected power with under range of {1:0.00}dBm found in early measurement try.  Using new adjustment factor of {2:0.00}dB.", newExpectedPower, minExpectedPowerToTry, expectedPowerRetryAdjustRange), TraceEventType.Error);
-                newExpectedPower = maxExpectedPowerToTry + expectedPowerRetryAdjustRange;
+                newExpectedPower = minExpectedPowerToTry - expectedPowerRetryAdjustRange;
             }
 
             // lets make sure we have not tried this expected power before and if so then adjust by just 1dB down or up to try something different
