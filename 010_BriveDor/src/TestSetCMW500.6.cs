@@ -6,6 +6,7 @@ namespace BriveDor
     using System.Threading;
     using System.Collections.Generic;
     using System.Diagnostics;
+    using System.Globalization;
     using Pritatro.NexTestEquipment.TestSet;
     using Pritatro.DraleBex.Conversions;
 
@@ -567,7 +568,7 @@ namespace BriveDor
             List<string> rfCalDataList = new List<string>();
             // One frequency,factor pair in the 8960 layout; for example, frequency 1950 with
             // factor 0.5 gives "1950,0.5".
-            rfCalDataList.Add(freqForBand.ToString() + ',' + calFactorForCurrentChannel.ToString());
+            rfCalDataList.Add(freqForBand.ToString(CultureInfo.InvariantCulture) + ',' + calFactorForCurrentChannel.ToString(CultureInfo.InvariantCulture));
 
             // Convert cal data to CMW format
             rfCalDataList = Convert8960CalFactorToCMWCalFactor(rfCalDataList);

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using Pritatro.DraleBex.Conversions;
 using Pritatro.NexTestEquipment;
 using Pritatro.NexTestEquipment.TestSet;
@@ -30,7 +31,7 @@ namespace BriveDor
             List<string> loadCorrectionList = new List<string>();    
             // One entry holding the frequency and the cal factor. It is then turned into the form
             // the CMW expects and joined into a single command argument.
-            loadCorrectionList.Add(centerFrequency.ToString() + "," + calFactorForCurrentChannel.ToString());
+            loadCorrectionList.Add(centerFrequency.ToString(CultureInfo.InvariantCulture) + "," + calFactorForCurrentChannel.ToString(CultureInfo.InvariantCulture));
 
             loadCorrectionList = Convert8960CalFactorToCMWCalFactor(loadCorrectionList);
 
@@ -275,7 +276,7 @@ namespace BriveDor
 
             double centerFrequency = Conversion.ChannelToFrequency(rfSigGenStateSignalType.ToString(), rfBand, System.Convert.ToInt32(channel),  (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), out status);
             List<string> loadCorrectionList = new List<string>();
-            loadCorrectionList.Add(centerFrequency.ToString() + "," + calFactorForCurrentChannel.ToString());
+            loadCorrectionList.Add(centerFrequency.ToString(CultureInfo.InvariantCulture) + "," + calFactorForCurrentChannel.ToString(CultureInfo.InvariantCulture));
 
             loadCorrectionList = Convert8960CalFactorToCMWCalFactor(loadCorrectionList);
 
@@ -301,7 +302,7 @@ namespace BriveDor
             // the stored generator signal type.
             double centerFrequency = Conversion.ChannelToFrequency(technology, rfBand, System.Convert.ToInt32(channel), (ZendaZa.RfDirection)System.Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), out status);
             List<string> loadCorrectionList = new List<string>();
-            loadCorrectionList.Add(centerFrequency.ToString() + "," + calFactorForCurrentChannel.ToString());
+            loadCorrectionList.Add(centerFrequency.ToString(CultureInfo.InvariantCulture) + "," + calFactorForCurrentChannel.ToString(CultureInfo.InvariantCulture));
 
             loadCorrectionList = Convert8960CalFactorToCMWCalFactor(loadCorrectionList);
 
