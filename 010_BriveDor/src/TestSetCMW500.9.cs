@@ -1084,13 +1084,13 @@ namespace BriveDor
 
             testapplication.Testapplication.Logger.LogMessage("ListMode", "Step\tMeasPower(dBm)\tExpectedPower(dBm)", TraceEventType.Information);
 
-            // The step count is the field count minus 2. The loop below then fills only stepCount
-            // - 1 entries, so the final array element keeps its default value of 0.
+            // The step count is the field count minus 2. The loop below then fills all stepCount
+            // entries.
             int stepCount = resultsQuery.Split(',').Length - 2;
 
             double[] results = new double[stepCount];
 
-            for (int stepIndex = 0; stepIndex < stepCount - 1; stepIndex++)
+            for (int stepIndex = 0; stepIndex < stepCount; stepIndex++)
             {
 
                 results[stepIndex] = ParseValueFromList(resultsQuery, parserIndex, ref queryAsStringArray);
