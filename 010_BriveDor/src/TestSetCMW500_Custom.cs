@@ -633,6 +633,7 @@ namespace BriveDor
                     // here. If the caller passes NaN, measureLength becomes NaN, and the NaN fails
                     // none of the <= or > checks below.
                     measureLength = (double)stepLength - (triggerOffset/1000000 * 2);
+                    maxExtensionGap = stepLength / 2;
                 }
                 else
                     throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("Signal type '{0}' is not supported in ConfigureGprfMeasurement function.", signalType), TraceEventType.Critical);
@@ -727,6 +728,7 @@ namespace BriveDor
                     // microseconds. The offset command below sends it unscaled.
                     if (double.IsNaN(triggerOffset))
                         triggerOffset = 700;
+                    maxExtensionGap = stepLength / 2;
                 }
                 else
                     throw new TestSetException(TestSetErrorCode.MeasurementConfigurationIsNotSupported, string.Format("Signal type '{0}' is not supported in ConfigureGprfMeasurement function.", signalType), TraceEventType.Critical);
