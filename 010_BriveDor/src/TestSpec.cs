@@ -305,10 +305,10 @@ namespace BriveDor
 
         public TestSpecLimits[] GetAllLimits()
         {
-            // Returns null, not an empty array, when the dictionary is empty, e.g. after
+            // Returns an empty array when the dictionary is empty, e.g. after
             // RemoveAllLimits(). Callers such as InsertInDataTable and Merge iterate over the
-            // result, so they need at least one entry.
-            TestSpecLimits[] allLimits = null;
+            // result.
+            TestSpecLimits[] allLimits = new TestSpecLimits[0];
             int count = this.Limits.Values.Count;
 
             if (count > 0)
