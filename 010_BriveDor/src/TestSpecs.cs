@@ -134,7 +134,7 @@ namespace BriveDor
                     }
 
                     //Only cache the test spec objects when the collection is not being edited.
-                    if (!IsReadyForEditing)
+                    if (!IsReadyForEditing && containsKey)
                     {
                         if (containsKey)
                         {
@@ -243,7 +243,7 @@ namespace BriveDor
             {
                 try
                 {
-                    TestSpecsTable.DefaultView.RowFilter = string.Format("MeasCodeDescription LIKE '{0}' AND Product LIKE '{1}' AND ModelVersion LIKE '{2}' AND System LIKE '{3}' AND Feature LIKE '{4}'", measCodeDescription, product, modelVersion, system, feature);
+                    TestSpecsTable.DefaultView.RowFilter = string.Format("MeasCodeDescription LIKE '{0}' AND Product LIKE '{1}' AND ModelVersion LIKE '{2}' AND System LIKE '{3}' AND Feature LIKE '{4}'", measCodeDescription.Replace("'", "''"), product.Replace("'", "''"), modelVersion.Replace("'", "''"), system.Replace("'", "''"), feature.Replace("'", "''"));
                 }
                 catch (EvaluateException ex)
                 {
@@ -545,7 +545,12 @@ namespace BriveDor
                         memoryStreamOfCompressedData.Position = 0;
                         using (GZipStream decompressor = new GZipStream(memoryStreamOfCompressedData, CompressionMode.Decompress))
                         {
-                            decompressor.Read(decompressedMemStream.GetBuffer(), 0, (int)testSpecsDataTableByteArrayLength);
+                            int totalRead = 0;
+                            int bytesRead;
+                            while (totalRead < (int)testSpecsDataTableByteArrayLength && (bytesRead = decompressor.Read(decompressedMemStream.GetBuffer(), totalRead, (int)testSpecsDataTableByteArrayLength - totalRead)) > 0)
+                            {
+                                totalRead += bytesRead;
+                            }
                             decompressor.Close();
                             decompressor.Dispose();
                         }
@@ -570,6 +575,7 @@ namespace BriveDor
                 }
                 else
                 {
+                    GetMeasCodesFromTable();
                     //Put the file system into random access file mode to minimize the memory consumption...
                     string filePath = null;
                     string rafFilePath = string.Format("{0}\\{1}.raf", Path.GetDirectoryName(cacheFilePath), Path.GetFileNameWithoutExtension(cacheFilePath));
@@ -856,7 +862,11 @@ namespace BriveDor
                 //For older enhanced limits scripts added/opened in Multi-FIT when this was instantiated in MultiFIT.  May take another look at this later, but perhaps default product is not the best idea (but this works).
                 if (limits != null)
                 {
-                    row = Parameters.FindDataGridViewRow("Product", limits.Product, dataGridView, rowIndex);
+                    DataGridViewRow productRow = Parameters.FindDataGridViewRow("Product", limits.Product, dataGridView, rowIndex);
+                    if (productRow != null)
+                    {
+                        row = productRow;
+                    }
                 }
 
                 dataGridView.FirstDisplayedScrollingRowIndex = rowIndex;
