@@ -110,6 +110,13 @@ namespace BriveDor
 
                     double calibrateLimit = Convert.ToDouble(RSSIValue.ToString());
 
+                    if (limitNameAndValue.Count == 0)
+                    {
+                        Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName,
+                            "There is no Rssi value returned by SMTM API!", System.Diagnostics.TraceEventType.Error);
+                        overallStatus = ZendaZa.StepResult.Failed;
+                    }
+
                     foreach (KeyValuePair<string, double> pair in limitNameAndValue)
                     {
                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName,
