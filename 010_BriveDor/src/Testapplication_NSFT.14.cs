@@ -316,9 +316,8 @@ namespace BriveDor
                                         }
                                     }
                                     // A size mismatch stops the second pass at once and leaves the
-                                    // remaining items unextracted; DEFAULT_FILE is still deposited
-                                    // below, so a later call with the same name may skip files
-                                    // that are already on disk.
+                                    // remaining items unextracted; DEFAULT_FILE is then cleared
+                                    // below, so a later call with the same name extracts again.
                                     if (sizeCount != packageItem.ByteSize)
                                     {
                                         Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "DEFAULT",
@@ -333,7 +332,7 @@ namespace BriveDor
                     zp.Close();
                     // Recording the file name after a full pass is what lets the next call with
                     // the same name take the skip paths above.
-                    Testapplication.GlobalDataBankPreserved.Deposit("DEFAULT_FILE", fileName);
+                    Testapplication.GlobalDataBankPreserved.Deposit("DEFAULT_FILE", ret ? fileName : string.Empty);
                 }
             }
             catch (Exception e)
