@@ -79,6 +79,9 @@ namespace BriveDor
                 string[] losses = strLosses.Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
                 int ii = chs.Length;
+                if (ii == 0)
+                    throw new Exception(string.Format("Technology {0} Band {1} has no channels for loss values",
+                        signalType.ToString(), band.ToString()));
                 for (int jj = 0; jj < ii; jj++)
                 {
 
@@ -98,7 +101,7 @@ namespace BriveDor
                                                     rfDirection.ToString(), Convert.ToInt32(chs[jj]),
                                                    freq, strLoss), TraceEventType.Information);
                     // The written value is the plain mean loss. For example, losses 1.2 and 1.6
-                    // give 1.400. If there are no channels, ii is 0 and the mean is NaN.
+                    // give 1.400. If there are no channels, an exception is thrown and nothing is written.
                     strLossSum += strLoss;
                 }
 
