@@ -49,10 +49,10 @@ namespace BriveDor
                 }
 
                 testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, "DEFAULT", "Loading default file '" + fileName + "'...", TraceEventType.Information);
-                // The package is always opened from the RFDefaultFiles folder under common
-                // storage, built from RfDefaultFileName. For example, a name "x.def_zip" gives
-                // "<CommonStorageDir>\RFDefaultFiles\x.def_zip".
-                string zipFilePath = Path.Combine(Path.Combine(Moto.File.CommonStorageDir, "RFDefaultFiles"), parameters.RfDefaultFileName);
+                // The package is opened from the RFDefaultFiles folder under common storage,
+                // built from fileName. For example, a name "x.def_zip" gives
+                // "<CommonStorageDir>\RFDefaultFiles\x.def_zip". A full path is used as it is.
+                string zipFilePath = Path.Combine(Path.Combine(Moto.File.CommonStorageDir, "RFDefaultFiles"), fileName);
                 // A false return means the package is missing, did not unpack, or a file size did
                 // not match. All of these are turned into a failing result here.
                 if (!loadDefinedZipFile(zipFilePath, parameters))
@@ -235,9 +235,10 @@ namespace BriveDor
                         }
                     }
                     package.Close();
-                    // The path is stored only after both passes finish without an exception. A
-                    // later call with the same path then reuses the files already on disk.
-                    testapplication.Testapplication.GlobalDataBankPreserved.Deposit("DEFAULT_FILE", fileName);
+                    // The path is stored only after both passes finish without an exception and
+                    // every size matched; otherwise the entry is cleared. A later call with the
+                    // same path then reuses the files already on disk.
+                    testapplication.Testapplication.GlobalDataBankPreserved.Deposit("DEFAULT_FILE", loadDefSucc ? fileName : string.Empty);
                 }
             }
             catch (Exception ex)
