@@ -216,6 +216,9 @@ namespace BriveDor
                                 }
                             } while (!GlobalMutexAq);
 
+                            try
+                            {
+
                             //if do write return true
                             if (checkIfFileShouldWrite("SubSysRfCal_NET.dll"))
                             {
@@ -251,8 +254,12 @@ namespace BriveDor
                                 }
                             }
 
+                            }
+                            finally
+                            {
                             //write done, release our lock.
                             GlobalMutex.ReleaseMutex();
+                            }
                         }
                         alreadyExported = true;
                     }
@@ -378,7 +385,7 @@ namespace BriveDor
             // Only the first call per process negotiates; later calls skip to returning false.
             if (!Testapplication.GlobalDataBankPreserved.ContainsKey(masterMutexName))
             {
-                using (Mutex Mm = new Mutex(false, masterMutexName))
+                Mutex Mm = new Mutex(false, masterMutexName);
                 {
                     bool Wm = false;
                     try
@@ -401,7 +408,7 @@ namespace BriveDor
                         //mutex s now available, since the other mutex was effectively abandoned.
                         ((Mutex)commonDataMutex).ReleaseMutex();
                         Testapplication.GlobalDataBankPreserved.Remove(slaveMutexName);
-                        // Mm is stored here, but the using block still disposes it on exit.
+                        // Mm is stored here and kept for the rest of the run.
                         Testapplication.GlobalDataBankPreserved.Add(masterMutexName, Mm);
                     }
                     else if (Wm)
@@ -431,10 +438,11 @@ namespace BriveDor
                     }
                     else
                     {
+                        Mm.Dispose();
                         //if master mutex doesn't exist, the the slave mutex and data need to exist
                         if (!Testapplication.GlobalDataBankPreserved.ContainsKey(slaveMutexName))
                         {
-                            using (Mutex Ss = new Mutex(false, slaveMutexName))
+                            Mutex Ss = new Mutex(false, slaveMutexName);
                             {
                                 bool Ws = false;
                                 try
@@ -448,6 +456,7 @@ namespace BriveDor
                                 if (!Ws)
                                 {
                                     //can't aquire the slave mutex
+                                    Ss.Dispose();
                                     throw new TestApplicationException(TestAppErrorCode.DefZipMutexHandlingError, string.Format("Unable to acquire secondary/slave mutex for {0} file, cannot continue", tag), TraceEventType.Error);
                                 }
                                 else
