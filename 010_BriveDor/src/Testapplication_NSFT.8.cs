@@ -11,6 +11,8 @@ namespace BriveDor
 {
     public partial class Testapplication_NSFT
     {
+        private static string dutDataTransportPreviousResponse = string.Empty;
+
         public static int DutDataTransportCheckVariableResponses_TEST(DutDataTransportCheckVariableResponsesParameters parameters)
         {
             int error = (int)TestAppErrorCode.PassResult;
@@ -41,10 +43,12 @@ namespace BriveDor
                         WaitMonitor.Wait(parameters.DelayBetweenWriteAndRead, "Delay between write and read.");
                     }
                     responseString = dt.ReceiveData(0, parameters.Timeout);
+                    dutDataTransportPreviousResponse = responseString;
                     Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", string.Format("Response '{0}'", responseString), TraceEventType.Information);
                 }
                 else
                 {
+                    responseString = dutDataTransportPreviousResponse;
                     Testapplication.Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, "", string.Format("Command to send is blank so use previous response data stream '{0}'", responseString), TraceEventType.Information);
                 }
 
