@@ -201,11 +201,15 @@ namespace BriveDor
                 System.Threading.Thread.Sleep(1000);
                 qcom.DisableGPSLogging();
                 qcom.GPSExitSA();
-                // Reached only if the steps above succeed; otherwise the generator keeps
-                // transmitting.
+                // Reached only if the steps above succeed; otherwise the catch turns the
+                // generator off.
                 SetGeneratorOFF();
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                Moto.Log.Debug(TAG, "GPS_TEST" + "\t" + "FAIL" + "\r\n");
+                SetGeneratorOFF();
+            }
         }
         private void buttonGPS_Click(object sender, EventArgs e)
         {
@@ -321,12 +325,17 @@ namespace BriveDor
                         Moto.Log.Debug(TAG, "WLAN_2.4GHZ_RAD_MEAS_CW_POW_LCH01" + "\t" + Power + "\t" + "FAIL" + "\r\n");
                 }
 
-                // If any earlier step throws, the catch is reached and the transmitter and module
-                // are left enabled.
+                // If any earlier step throws, the catch logs FAIL and disables the transmitter
+                // and module.
                 qcom.WLAN_Disable_Transmitter();
                 qcom.WLAN_Disable_Module();
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                Moto.Log.Debug(TAG, "WLAN_24GHZ_TEST" + "\t" + "FAIL" + "\r\n");
+                try { qcom.WLAN_Disable_Transmitter(); qcom.WLAN_Disable_Module(); }
+                catch (Exception) { }
+            }
         }
 
         private void TestWLAN5(Boolean Calibrate)
@@ -379,11 +388,16 @@ namespace BriveDor
                         Moto.Log.Debug(TAG, "WLAN_5.0GHZ_RAD_MEAS_CW_POW_LCH165_CL" + "\t" + Power + "\t" + "FAIL" + "\r\n");
                 }
 
-                // Teardown runs only when every earlier step succeeded.
+                // If an earlier step throws, the catch logs FAIL and runs the same teardown.
                 qcom.WLAN_Disable_Transmitter();
                 qcom.WLAN_Disable_Module();
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                Moto.Log.Debug(TAG, "WLAN_5GHZ_TEST" + "\t" + "FAIL" + "\r\n");
+                try { qcom.WLAN_Disable_Transmitter(); qcom.WLAN_Disable_Module(); }
+                catch (Exception) { }
+            }
         }
         #endregion
 
