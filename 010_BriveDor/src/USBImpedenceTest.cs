@@ -254,11 +254,11 @@ namespace BriveDor
 
                         string[] results = specifierAndData.Split(',');
                         int numberOfValuesForEachSweep = NumberOfSlots * numberOfElementsReturnedForEachChannel;
-                        // A length mismatch is only logged; parsing still runs and can index past
-                        // the array if fewer readings came back.
+                        // A length mismatch is logged and reported as a test error before parsing.
                         if (results.Length != (numberOfValuesForEachSweep * sweepCount))
                         {
                             Log.Error(TAG, "Readings from test set doesn't meet required length:" + (numberOfValuesForEachSweep * sweepCount));
+                            return StepResult.Failed;
                         }
                         for (int i = 0; i < results.Length; i += numberOfValuesForEachSweep)
                         {
@@ -266,6 +266,7 @@ namespace BriveDor
                             for (int k = 0; k < numberOfValuesForEachSweep; k += numberOfElementsReturnedForEachChannel)
                             {
                                 Log.Verbose(TAG, "Processing reading value:" + results[i + k]);
+                                results[i + k] = results[i + k].Trim().Split(' ')[0];
                                 // Overload or any "E+37" reading is replaced by 9.9E+37 so that
                                 // channel fails its limit.
                                 if ((results[i + k]).ToUpper().Contains("OVLD") 
@@ -306,7 +307,7 @@ namespace BriveDor
             }
 
             // Current runs as a nested step with its own limit check turned off; its result then
-            // replaces any impedance result in res.
+            // replaces res unless the impedance measurement already failed.
             if (isCurrentRequired)
             {
                 MeasureOffCurrentVia34972A testReadingSample = new MeasureOffCurrentVia34972A();
@@ -314,7 +315,16 @@ namespace BriveDor
                 testReadingSample.Run(device, cache);
                 
                 // If the nested run fails before reading data, measurementValues is still null.
-                res = ProcessCurrentReadings(testReadingSample.measurementValues, device);
+                if (testReadingSample.measurementValues == null)
+                {
+                    Log.Error(TAG, "Failed to get current readings from test set.");
+                    return StepResult.Failed;
+                }
+                StepResult currentRes = ProcessCurrentReadings(testReadingSample.measurementValues, device);
+                if (!isImpedanceRequired || res == StepResult.Passed)
+                {
+                    res = currentRes;
+                }
             }
 
             return res;
