@@ -53,6 +53,7 @@ namespace BriveDor
             }
             catch (Exception e)
             {
+                try { blan.WLAN_Xplay_Tx(1, 1, false); } catch (Exception) { }
                 // Exceptions are only logged here. No operator dialog is shown.
                 Torlalio.Log.Debug(TAG, " Exception found during Wlan5GhzRadiatedTestRf " + e.Message);
                 functionResult = ZendaZa.StepResult.Failed;

@@ -53,6 +53,7 @@ namespace BriveDor
             }
             catch (Exception e)
             {
+                try { blan.WLAN_Xplay_Tx(1, 0, false); } catch (Exception) { }
                 Torlalio.Log.Debug(TAG, " Exception found during WlanRadiatedRf " + e.Message);
                 functionResult = ZendaZa.StepResult.Failed;
                 if (e.Message.Contains("BLANK SERIAL NUMBER"))
