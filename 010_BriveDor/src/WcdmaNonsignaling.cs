@@ -202,7 +202,8 @@ namespace BriveDor
             bool mobilePowerIsValid = false;
 
             // Determine if we really need to measure power: I can save time!
-            if (bf.MeasureTxPower == YesNoParameter.No && uplinkMeasurementFlags == 0x01)
+            if ((bf.MeasureTxPower == YesNoParameter.No && uplinkMeasurementFlags == 0x01) ||
+                (uplinkMeasurementFlags & 0x01) == 0x00)
             {
                 mobilePowerIsValid = true;
                 UplinkPowerIsValidEvent.Set();
