@@ -49,10 +49,9 @@ namespace BriveDor
                 // family can point at its own file.
                 string defaultEquipConfigSourceLocationUnderQIA = GetDefaultString(device, Testapplication_NSFT.GetCfgNamePrefix(device, cache) + "_EquipConfigXmlSourceLocation_Under_QualcommQIA", "");
 
-                // File.Exists is checked on the raw setting as it stands, before it is combined
-                // with the QIA folder. A relative value is checked against the working directory,
-                // not against QualcommQIA.
-                if (string.IsNullOrEmpty(defaultEquipConfigSourceLocationUnderQIA) || !System.IO.File.Exists(defaultEquipConfigSourceLocationUnderQIA))
+                // File.Exists is checked on the setting combined with the QIA folder, so a
+                // relative value is checked against QualcommQIA.
+                if (string.IsNullOrEmpty(defaultEquipConfigSourceLocationUnderQIA) || !System.IO.File.Exists(System.IO.Path.Combine(defaultSourceQiaFilepath, defaultEquipConfigSourceLocationUnderQIA)))
                 {
                     throw new Exception("EquipConfigXmlSourceLocation_Under_QualcommQIA not configured.");
                 }
@@ -66,9 +65,9 @@ namespace BriveDor
                 }
 
                 // The same lookup rules as for the equipment file apply: prefix-based name, empty
-                // means missing, and existence is checked before combining.
+                // means missing, and existence is checked on the path combined with the QIA folder.
                 string stationConfigFile = GetDefaultString(device, Testapplication_NSFT.GetCfgNamePrefix(device, cache) + "_StationConfigXmlSourceLocation_Path_Under_QualcommQIA", "");
-                if (string.IsNullOrEmpty(stationConfigFile) || !System.IO.File.Exists(stationConfigFile))
+                if (string.IsNullOrEmpty(stationConfigFile) || !System.IO.File.Exists(System.IO.Path.Combine(defaultSourceQiaFilepath, stationConfigFile)))
                 {
                     throw new Exception("SourceStationConfigFile under QIA is not configured.");
                 }
