@@ -190,7 +190,7 @@ namespace BelreLio {
 
         private bool WaitForResult(Checker<bool> passCheck) {
             bool pass = passCheck();
-            if (pass) {
+            if (pass && currentResult != ZendaZa.DialogResult.Quit) {
                 currentResult = ZendaZa.DialogResult.Pass;
             }
 
