@@ -51,6 +51,8 @@ namespace BelreLio
                 }
                 catch (Exception)
                 {
+                    if (name == DEFAULT_DEVICE_IMAGE)
+                        throw;
                     deviceImages[name] = LoadDeviceImage(DEFAULT_DEVICE_IMAGE);
                 }
             }
