@@ -101,6 +101,10 @@ namespace BelreLio {
                 int nextUncheckedIndex = -1;
                 foreach (string test in desiredList) {
 
+                    // A saved name the recipe no longer has claims no slot.
+                    if (! uxAnalyzerList.Items.Cast<ListViewItem>().Any(it => it.SubItems[3].Text == test))
+                        continue;
+
                     ListViewItem item = null;
                     do {
                         nextUncheckedIndex++;
@@ -112,8 +116,7 @@ namespace BelreLio {
                         item = uxAnalyzerList.Items[nextUncheckedIndex];
                     } while (! item.Checked);
 
-                    // Fewer checked rows than saved names (a saved test the recipe no longer has)
-                    // ends the reordering.
+                    // Running out of checked rows ends the reordering.
                     if (item == null) break;
 
                     // The checked row already at this slot but with another name means the saved
