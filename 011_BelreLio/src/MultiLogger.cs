@@ -129,6 +129,7 @@ namespace BelreLio
 
             // The upgrade logger is opened first so that RsdLogId is available as soon as Open
             // returns.
+            loggers.Clear();
             UpgradeLogger upgradeLogger = new UpgradeLogger();
             upgradeLogger.Open(useCase, device, defaultPath);
             this.RsdLogId = upgradeLogger.RsdLogId;
@@ -164,8 +165,8 @@ namespace BelreLio
         {
             lock (this.stepLock)
             {
-                // A list with only one step counts as not ready, the same as an empty list.
-                return this.steps.Count > 1;
+                // An empty list counts as not ready.
+                return this.steps.Count > 0;
             }
         }
 

@@ -128,6 +128,21 @@ namespace Tests.UseCaseRun
             Environment.SetEnvironmentVariable("STATION_STORAGE", null);
         }
 
+        [Fact]
+        public void ALogOfOneEntryGivesItsResultToTheCallbackAtOnce()
+        {
+            Environment.SetEnvironmentVariable("STATION_STORAGE", Path.Combine(Path.GetTempPath(), "usecase-" + Guid.NewGuid()));
+            using (var loader = new BelreLio.Loader(AppDomain.CurrentDomain.BaseDirectory))
+            {
+                loader.SetStatics();
+                StepResult? seen = null;
+                var log = new BelreLio.MultiLogger(new List<string> { "Dcit" }, null, null, (step, result) => seen = result, null);
+                log.LogStep(new StepInfo("Dcit", "Dcit", UseCaseData.Empty), StepResult.Passed);
+                Assert.Equal(StepResult.Passed, seen);
+            }
+            Environment.SetEnvironmentVariable("STATION_STORAGE", null);
+        }
+
         /// <summary>
         /// Runs the program on a set-up station with no online login yet, with the two phones (the
         /// second one's serial number given) and CitStopOnFail/CitStopOnAbort as given; logs in
