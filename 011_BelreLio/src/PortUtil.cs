@@ -301,6 +301,12 @@ namespace BelreLio
             {
                 components.Dispose();
             }
+            if (disposing && deviceCheck != null)
+            {
+                deviceCheck.Stop();
+                deviceCheck.Tick -= DeviceCheck_Tick;
+                deviceCheck.Dispose();
+            }
             base.Dispose(disposing);
         }
 
