@@ -92,7 +92,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
         protected override Boolean TryExecuteTaskInline(Task task, Boolean taskWasPreviouslyQueued)
         {
             //if were processing items then execute the task
-            if (processingItems)
+            if (processingItems && TaskScheduler.Current == this)
             {
                 if (taskWasPreviouslyQueued)
                 {
