@@ -899,15 +899,11 @@ namespace RALNOZA.QSPRSchedulerWrapper
             }
             else if (AddAsNext == true)
             {
-                // Here ParentNode is still the drop node. When that drop node is a folder, the new
-                // node's Parent is set to the folder itself, while the node is inserted into the
-                // folder's parent list. The BaseTest overload instead always uses the drop node's
-                // parent.
+                // Here ParentNode is still the drop node. The new node is inserted into the drop
+                // node's parent list, and its Parent is set to that same parent, as in the
+                // BaseTest overload.
                 ParentNode.Parent.TestList.Insert(pos, NewNode);
-                if (ParentNode is FolderTest)
-                    NewNode.Parent = (FolderTest)ParentNode;
-                else
-                    NewNode.Parent = ParentNode.Parent;
+                NewNode.Parent = ParentNode.Parent;
             }
             else
             {
