@@ -1239,6 +1239,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                 }
 
                 parent.TestList.Add(test);
+                InitializeParent(root);
             }
             catch (System.Exception excep)
             {
