@@ -34,6 +34,8 @@ namespace RALNOZA.QSPRSchedulerWrapper
             }
         }
         Queue mQueue = new Queue();
+        // Held apart from mQueue, so a batch sent to both types is held once for each.
+        Queue mDebugQueue = new Queue();
         private Dictionary<BasePlugin, PluginMessenger> messengersByPlugin = new Dictionary<BasePlugin, PluginMessenger>();
 
         public QsprPluginManager(QSPRScheduler qsprScheduler, string pluginDirectory)
@@ -57,9 +59,9 @@ namespace RALNOZA.QSPRSchedulerWrapper
         #region Generic Message Handling
         void scheduler_OnRealTimeParamMessage(string messageType, string id, string name = "", string value = "", string units = "", string lowerLimit = "", string upperLimit = "", byte pluginTypes = (byte)PluginType.All, string pluginNames = "")
         {
-            // Because of the else-if, a message flagged for both types (such as PluginType.All)
-            // reaches only the test-result plugins when they are loaded; debug plugins get it only
-            // when test results are not flagged or not loaded.
+            // Both flags are checked independently, so a message flagged for both types (such as
+            // PluginType.All) reaches the loaded test-result plugins and then the loaded debug
+            // plugins.
             if ((pluginTypes & (byte)PluginType.TestResult) == (byte)PluginType.TestResult  && testResultPlugins != null)
             {
                 foreach (TestResultPlugin plugin in testResultPlugins)
@@ -67,7 +69,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                     plugin.OnGenericParamMessage(messageType, id, name, value, units, lowerLimit, upperLimit);
                 }
             }
-            else if ((pluginTypes & (byte)PluginType.DebugWindow) == (byte)PluginType.DebugWindow && debugPlugins != null)
+            if ((pluginTypes & (byte)PluginType.DebugWindow) == (byte)PluginType.DebugWindow && debugPlugins != null)
             {
                 foreach (DebugWindowPlugIn plugin in debugPlugins)
                 {
@@ -86,7 +88,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                     plugin.OnGenericMessage(messageType, data);
                 }
             }
-            else if ((pluginTypes & (byte)PluginType.DebugWindow) == (byte)PluginType.DebugWindow && debugPlugins != null)
+            if ((pluginTypes & (byte)PluginType.DebugWindow) == (byte)PluginType.DebugWindow && debugPlugins != null)
             {
                 foreach (DebugWindowPlugIn plugin in debugPlugins)
                 {
@@ -105,7 +107,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                     plugin.OnCustomMessage(messageData);
                 }
             }
-            else if ((pluginTypes & (byte)PluginType.DebugWindow) == (byte)PluginType.DebugWindow && debugPlugins != null)
+            if ((pluginTypes & (byte)PluginType.DebugWindow) == (byte)PluginType.DebugWindow && debugPlugins != null)
             {
                 foreach (DebugWindowPlugIn plugin in debugPlugins)
                 {
@@ -200,8 +202,8 @@ namespace RALNOZA.QSPRSchedulerWrapper
                                     pluginMessages.Add(pluginMessage);
                             }
                         }
-                        // pluginMessages only decides whether to send; what goes out is a copy of
-                        // the current messageQueue only.
+                        // What goes out is a copy of the collected pluginMessages from all held
+                        // batches.
                         if (pluginMessages.Count > 0)
                         {
                             if (testResultPlugins != null)
@@ -217,7 +219,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
 
                                     // Each plugin gets its own shallow copy of the list, since the
                                     // sends run on background threads after this method returns.
-                                    pluginMessageCopy = (ArrayList)messageQueue.Clone();
+                                    pluginMessageCopy = (ArrayList)pluginMessages.Clone();
                                     SendMessageToPlugin(pluginMessageCopy, _plugin);
                                 }
                             }
@@ -281,15 +283,15 @@ namespace RALNOZA.QSPRSchedulerWrapper
                 //user interface
                 if (scheduler.QTMData.WConfig.DebugWindowUpdateOption != "Auto Update")
                 {
-                    mQueue.Enqueue(messageQueue);
+                    mDebugQueue.Enqueue(messageQueue);
                     if (lastMessage.msgType == TestMsgType.EndTest ||
                       lastMessage.msgType == TestMsgType.EndGroup)
                     {
                         pluginMessages = new ArrayList();
                         //the queue can contain more than one end test/group
-                        while (mQueue.Count > 0)
+                        while (mDebugQueue.Count > 0)
                         {
-                            queueMsg = (ArrayList)mQueue.Dequeue();
+                            queueMsg = (ArrayList)mDebugQueue.Dequeue();
                             foreach (MsgData pluginMessage in queueMsg)
                             {
                                 if (!pluginMessage.DoNotSendToPlugins)
@@ -304,7 +306,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                                 {
                                     // Same batching rule as test results, but driven by
                                     // DebugWindowUpdateOption.
-                                    pluginMessageCopy = (ArrayList)messageQueue.Clone();
+                                    pluginMessageCopy = (ArrayList)pluginMessages.Clone();
                                     SendMessageToPlugin(pluginMessageCopy, _plugin);
                                 }
                             }

@@ -105,6 +105,35 @@ namespace Tests.Qspr
         }
 
         [Fact]
+        public void ResultPluginHeldUntilTheTestEnds_GetsEveryHeldMessage()
+        {
+            File.WriteAllText(Path.Combine(dir, "workspace.xml"), "<WorkspaceConfig><TestResultMessageProcessingOption>On Test End</TestResultMessageProcessingOption></WorkspaceConfig>");
+            scheduler.LoadWorkspaceConfig(Path.Combine(dir, "workspace.xml"));
+            string file = MakeTree();
+            scheduler.QSPRPluginMgr.LoadTestResultPlugins();
+            TestMsgType drained;
+            while (QsprRecordingPlugin.Received.TryDequeue(out drained)) { }
+
+            Run(scheduler.OpenXTT(file), t => t.RunTree());
+            Assert.True(SpinWait.SpinUntil(() => QsprRecordingPlugin.Received.Contains(TestMsgType.TEST_MSG_ENDED), 5000));
+            Assert.Contains(TestMsgType.TEST_PHONE_STARTED, QsprRecordingPlugin.Received);
+        }
+
+        [Fact]
+        public void TestAddedFromXmlCanBeDeleted()
+        {
+            var folder = new System.Text.StringBuilder();
+            using (var writer = System.Xml.XmlWriter.Create(folder, new System.Xml.XmlWriterSettings { OmitXmlDeclaration = true }))
+                new System.Xml.Serialization.XmlSerializer(typeof(RALNOZA.QsprTestObjects.Tests.Base.FolderTest)).Serialize(writer, new RALNOZA.QsprTestObjects.Tests.Base.FolderTest("Extra"));
+            string xml = Path.Combine(dir, "extra.xml");
+            File.WriteAllText(xml, "<Spec><TestContainers /><Test>" + folder + "</Test></Spec>");
+
+            QSPRTestTree tree = scheduler.NewXTT();
+            Assert.Equal(1, tree.AddTestXml("Imported", xml));
+            Assert.Equal(1, tree.DeleteTest("Extra"));
+        }
+
+        [Fact]
         public void TreeSavedAsXttAndCompressedCxtt_OpensAgainWithItsEdits()
         {
             Assert.Equal(0, scheduler.NewXTT().Save());
