@@ -26,7 +26,7 @@ namespace DalbeVan
         {
             base.Add(row);
 
-            // Throws when the row is empty; Load also passes null rows here for lines that are
+            // Throws when the row is empty; Load skips the null rows it gets for lines that are
             // neither TR1 nor TH4.
             if (row[0] == "TH4")
                 Filename = MakeFileName(row[CsvRow.TH4_TRACKID], row[CsvRow.TH4_DATETIME]);
@@ -43,7 +43,11 @@ namespace DalbeVan
             using (StreamReader sr = new StreamReader(path))
             {
                 while ((line = sr.ReadLine()) != null)
-                    Add(CsvRow.MakeCsvRow(line));
+                {
+                    CsvRow row = CsvRow.MakeCsvRow(line);
+                    if (row != null)
+                        Add(row);
+                }
             }
         }
 
@@ -110,6 +114,9 @@ namespace DalbeVan
         {
             // A valid name splits into six parts: id, "rslt", date, and then hour, minute and
             // second.
+            if (Filename == null)
+                return false;
+
             string[] parts = Filename.Split('.');
 
             if (parts.Length != 6)
