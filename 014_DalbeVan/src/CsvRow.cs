@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace DalbeVan
 {
@@ -69,6 +70,9 @@ namespace DalbeVan
                 if (temp[0] == "TH4")
                     row = new TH4Record();
 
+            if (row == null)
+                return row;
+
             // Starts at 1 because the subclass constructor is expected to set field 0, the type.
             for (int i = 1; i < temp.Length; i++)
                 row[i] = temp[i];
@@ -102,10 +106,10 @@ namespace DalbeVan
             }
 
             row.Testcode = result.ParameterName;
-            row.Value = result.Result.ToString();
+            row.Value = result.Result.ToString(CultureInfo.InvariantCulture);
             row.Passfail = result.Status[0].ToString();
-            row.Lowerlimit = result.LL.ToString();
-            row.Upperlimit = result.UL.ToString();
+            row.Lowerlimit = result.LL.ToString(CultureInfo.InvariantCulture);
+            row.Upperlimit = result.UL.ToString(CultureInfo.InvariantCulture);
             row.Attempts = "";
             row.Measunits = "";
             row.Retestflag = "";
@@ -138,13 +142,13 @@ namespace DalbeVan
         }
 
         /// <summary>
-        /// Formatting uses the current culture, so in some locales a comma decimal separator can
-        /// split the field when the row is written.
+        /// Formatting uses the invariant culture, so the decimal separator never splits the field
+        /// when the row is written.
         /// </summary>
         protected static string DoubleToString(double value)
         {
             if (!Double.IsNaN(value))
-                return value.ToString();
+                return value.ToString(CultureInfo.InvariantCulture);
             else
                 return "";
         }
