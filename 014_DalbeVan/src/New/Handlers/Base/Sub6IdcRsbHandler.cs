@@ -67,6 +67,10 @@ namespace DalbeVan.New.Handlers.Base
                 {
                     _calRequired = false;
                 }
+                else
+                {
+                    _calRequired = true;
+                }
             }
             catch (ParseErrorException e) when (e.ParseError.Message.Contains("CALStatus"))
             {
