@@ -75,6 +75,22 @@ namespace Tests.DalbeVan
             Assert.Equal(new[] { "LTE_RFVFS_B7_CH21100_QPSK_RB0_25_SIGPATH_Tx_4_AVG_TX_PWR|21|25|22.9|PASS" }, Run("rfvfs.xml"));
         }
 
+        // NSVFS Tx quality: each spectrum flatness range of a data set and the inband emission margin are reported.
+        [Fact]
+        public void NsvfsTxQuality()
+        {
+            string rfvfs = File.ReadAllText(Data("rfvfs.xml")).Replace("LTE_RFVFS", "LTE_NSVFS");
+            string ds(string dsc, string input, string outputs) => $"<DataSetCollection><Name>{dsc}</Name><DataSet><Inputs>{input}</Inputs><Outputs>{outputs}</Outputs></DataSet></DataSetCollection>";
+            string di(string n, string v) => $"<DI><N>{n}</N><V>{v}</V></DI>";
+            string result(string n, string v) => $"<Result>{di(n, v)}</Result>";
+            string ul = di("UL_Desc", "QPSK");
+            string xml = rfvfs.Substring(0, rfvfs.IndexOf("<Test ")) + "<Test index=\"0\"><Name>LTE_TxQuality</Name><ExtendedName>LTE_TxQuality</ExtendedName>"
+                + ds("LTE_TxQuality", di("Band", "7") + di("Ch_BW", "10"), "") + ds("Spectrum Flatness", ul, result("Spec Flat R1", "-3.5") + result("Spec Flat R2", "-4.5"))
+                + ds("Inband Emissions", ul, result("_IBE_Worst_Margin_", "12")) + "</Test></TestCollection></source>";
+            Assert.Equal(new[] { "LTE_NSVFS_B7_QPSK_SPEC_FLAT_R1|-200|99999999|-3.5|PASS", "LTE_NSVFS_B7_QPSK_SPEC_FLAT_R2|-200|99999999|-4.5|PASS",
+                "LTE_NSVFS_B7_QPSKIBE_WORST_MARGIN|-99999999|200|12|PASS" }, Run(SUITE_XML_Schema.LoadDataFromXMLString(xml), out string err));
+        }
+
         // No limits in the file: the handler's lower limit of -120 decides, and one FAIL fails the run.
         [Fact]
         public void ValueOutsideLimitsFailsOverall()

@@ -31,7 +31,7 @@ namespace DalbeVan.New.Handlers
                 {"EVM", _doSimple},
                 {"Origin Offset", _doSimple},
                 {"Spectrum Flatness", _doSpectrumFlatness},
-                {"InbandEmissions", _doSimple},
+                {"Inband Emissions", _doSimple},
             };
             ParseDscs(DscHandlers, out results);
         }
@@ -63,19 +63,25 @@ namespace DalbeVan.New.Handlers
             // still keeps the others.
             foreach (DataSet ds in dsc.DataSet)
             {
+                res = null;
                 try
                 { 
                     res = nameTemplate.GetResultItem(ds, $"_SPEC_FLAT_R1[[Spec Flat R1]]", -200);
+                    if (res != null)
+                        results.Add(res);
+                    res = null;
                 }
                 catch (ParseErrorException e)
                 {
                     Console.WriteLine(e.Message);
                 }
-                // Each successful call replaces res, so only the last range found for this data
-                // set is added below.
+                // Each range found is added as soon as it is read; the last one is added below.
                 try
                 {
                     res = nameTemplate.GetResultItem(ds, $"_SPEC_FLAT_R2[[Spec Flat R2]]", -200);
+                    if (res != null)
+                        results.Add(res);
+                    res = null;
                 }
                 catch (ParseErrorException)
                 { }
@@ -83,6 +89,9 @@ namespace DalbeVan.New.Handlers
                 try
                 {
                     res = nameTemplate.GetResultItem(ds, $"_SPEC_FLAT_R12[[Spec Flat R12]]", -200);
+                    if (res != null)
+                        results.Add(res);
+                    res = null;
                 }
                 catch (ParseErrorException)
                 { }
@@ -94,8 +103,7 @@ namespace DalbeVan.New.Handlers
                 catch (ParseErrorException)
                 { }
 
-                // When no range is found for the first data set, res stays null; for later data
-                // sets it still holds the previous row's item.
+                // When the last range is not found for this data set, res stays null.
                 if (res != null)
                 {
                     results.Add(res);
@@ -130,8 +138,7 @@ namespace DalbeVan.New.Handlers
                         case "Origin Offset":
                             res = nameTemplate.GetResultItem(ds, $"_AVG_ORIGIN_OFFSET[[_AvgOrigOffset_]]", -999);
                             break;
-                        // This label differs from the "InbandEmissions" key mapped in Run, so that
-                        // collection reaches the default branch.
+                        // This label matches the "Inband Emissions" key mapped in Run.
                         case "Inband Emissions":
                             res = nameTemplate.GetResultItem(ds, $"IBE_WORST_MARGIN[[_IBE_Worst_Margin_]]", null, 200);
                             break;
