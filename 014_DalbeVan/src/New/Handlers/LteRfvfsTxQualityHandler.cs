@@ -35,7 +35,7 @@ namespace DalbeVan.New.Handlers
                 {"EVM", this._doSimple},
                 {"Origin Offset", this._doSimple},
                 {"Spectrum Flatness", this._doSpectrumFlatness},
-                {"InbandEmissions", this._doSimple}
+                {"Inband Emissions", this._doSimple}
             };
 
             this.ParseDscs(handlers, out results);
