@@ -49,9 +49,9 @@ namespace DalbeVan
         [XmlIgnore()]
         public string Status
         {
-            // With no limits a non-numeric value passes; with limits but no pass/fail entry it
-            // passes with a message; otherwise the file's pass/fail value is used unless
-            // ApplyLimits set a status.
+            // With no limits a non-numeric value passes and a numeric one is checked against LL
+            // and UL; with limits but no pass/fail entry it passes with a message; otherwise the
+            // file's pass/fail value is used unless ApplyLimits set a status.
             get
             {
                 if (Limits == null)
@@ -66,6 +66,8 @@ namespace DalbeVan
                     _status = "PASS";
                 }
 
+                if (_status == null && Limits == null)
+                    return (Value < LL || Value > UL) ? "FAIL" : "PASS";
                 return _status ?? Limits.PassFail.DI.V;
             }
         }
