@@ -159,7 +159,7 @@ namespace DalbeVan
             get
             {
                 // Only the sentinel 0 is present, so nothing has been flagged.
-                if (_invalidRows.Count == 0)
+                if (_invalidRows.Count <= 1)
                     return null;
                 return _invalidRows.ToArray();
             }
@@ -183,7 +183,7 @@ namespace DalbeVan
         {
             get
             {
-                if (_failedTests.Count == 0)
+                if (_failedTests.Count <= 1)
                     return null;
 
                 return _failedTests.ToArray();
