@@ -119,17 +119,9 @@ namespace Tests.Xtt
         [Fact]
         public void RfvfsSetupPointsTheQseqConfigAtTheStationsTestSetAndCalDb()
         {
-            string qseq = Path.Combine(dir, "QSEQ_DeviceConfig_RFVFS.xml"), station = Path.Combine(dir, "stationconfig.xml");
+            string qseq = Path.Combine(dir, "QSEQ_DeviceConfig_RFVFS.xml");
             File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "QualcommQIA", "QSEQ_DeviceConfig_RFVFS.xml"), qseq);
-            File.WriteAllText(station, "<StationConfig />");
-            var model = new SortedList<string, string> {
-                { "Default_MmWave_Rad_Calib_QSEQ_DeviceConfig_File_Path_Under_QualcommQIA", qseq },
-                { "Default_MmWave_Rad_Calib_SourceStationConfigFile_Path_Under_QualcommQIA", station } };
-            InStation(model, (phone, cache) =>
-            {
-                cache.Store("RfTestSetAddress", "TCPIP0::localhost::inst0::INSTR");
-                Assert.Equal(StepResult.Passed, Run("QC_RFVFS_Setup_Xml_Files", phone, cache));
-            });
+            RunRfvfsSetup(qseq);
             var config = System.Xml.Linq.XDocument.Load(qseq).Root.Element("DeviceConfigSession");
             Assert.Equal("VISA=TCPIP0::localhost::inst0::INSTR", config.Descendants("ConfigString").Single().Value);
             Assert.Equal(Path.Combine(dir, "Databases", "calDB_NET.xml"), config.Descendants("Resource").Single().Attribute("config").Value);
@@ -139,11 +131,22 @@ namespace Tests.Xtt
         [Fact]
         public void RfvfsSetupFindsTheTestSetInADevicesElement()
         {
-            string qseq = Path.Combine(dir, "QSEQ_DeviceConfig_RFVFS.xml"), station = Path.Combine(dir, "stationconfig.xml");
+            string qseq = Path.Combine(dir, "QSEQ_DeviceConfig_RFVFS.xml");
             var config = System.Xml.Linq.XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources", "QualcommQIA", "QSEQ_DeviceConfig_RFVFS.xml"));
             var device = config.Descendants("Device").Single();
             device.ReplaceWith(new System.Xml.Linq.XElement("Devices", device));
             config.Save(qseq);
+            RunRfvfsSetup(qseq);
+            Assert.Equal("VISA=TCPIP0::localhost::inst0::INSTR", System.Xml.Linq.XDocument.Load(qseq).Descendants("ConfigString").Single().Value);
+        }
+
+        /// <summary>
+        /// Runs QC_RFVFS_Setup_Xml_Files on the QSEQ config at qseq, with an empty station config beside it and the
+        /// station's test set at TCPIP0::localhost::inst0::INSTR; the step passes.
+        /// </summary>
+        void RunRfvfsSetup(string qseq)
+        {
+            string station = Path.Combine(dir, "stationconfig.xml");
             File.WriteAllText(station, "<StationConfig />");
             var model = new SortedList<string, string> {
                 { "Default_MmWave_Rad_Calib_QSEQ_DeviceConfig_File_Path_Under_QualcommQIA", qseq },
@@ -153,7 +156,6 @@ namespace Tests.Xtt
                 cache.Store("RfTestSetAddress", "TCPIP0::localhost::inst0::INSTR");
                 Assert.Equal(StepResult.Passed, Run("QC_RFVFS_Setup_Xml_Files", phone, cache));
             });
-            Assert.Equal("VISA=TCPIP0::localhost::inst0::INSTR", System.Xml.Linq.XDocument.Load(qseq).Descendants("ConfigString").Single().Value);
         }
 
         [Fact]

@@ -385,16 +385,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA.XttSchema
         {
             // Only one patch can be open at a time; close or abort it first.
             if (this.Patch != null) throw new PatchApiException("A patch is currently open.");
-            this.Patch = XTT_PATCH.Parse(patchFileName);
-            try
-            {
-                OpenPatch();
-            }
-            catch
-            {
-                DiscardOpenPatch();
-                throw;
-            }
+            OpenPatch(XTT_PATCH.Parse(patchFileName));
         }
         public void OpenPatch(XTT_PATCH patch)
         {
