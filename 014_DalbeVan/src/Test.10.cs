@@ -47,7 +47,6 @@ namespace DalbeVan
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return (new List<ResultItem>());
                     }
-                    return (new List<ResultItem>());
                 }
             }
 
@@ -61,8 +60,8 @@ namespace DalbeVan
             for (Int32 parameterDataSetIndex = 0; parameterDataSetIndex < numDataSets; ++parameterDataSetIndex)
             {
                 // Each Rx Gain parameters collection is looked up by tag from its base name and
-                // index.
-                String curParametersTag = DalbeVan.DataSetCollection.BuildTag(dscName, parameterDataSetIndex);
+                // index, or by its base name alone when it is the only one.
+                String curParametersTag = DalbeVan.DataSetCollection.BuildTag(dscName, numDataSets > 1 ? parameterDataSetIndex : (int?)null);
                 int Band;
                 if (!tryGetInputItem<Int32>(curParametersTag, 0, "Band", out Band, out errorMessage))
                 {
@@ -83,7 +82,7 @@ namespace DalbeVan
                 }
                 // Results are paired with parameters by index, so results collection N must belong
                 // to parameters collection N.
-                String curResultsTag = DalbeVan.DataSetCollection.BuildTag("MEASUREMENTS: Rx Gain Calibration Results", parameterDataSetIndex);
+                String curResultsTag = DalbeVan.DataSetCollection.BuildTag("MEASUREMENTS: Rx Gain Calibration Results", numDataSets > 1 ? parameterDataSetIndex : (int?)null);
                 // Indexing the dictionary throws KeyNotFoundException if no results collection
                 // exists for this index.
                 Int32 numResults = DataSetCollectionDictionary[curResultsTag].NumDataSets;
