@@ -111,7 +111,6 @@ namespace DalbeVan
                     // The name combines the summary row's inputs with one detail output. The four
                     // outputs give four items per row.
                     string cName = ParamName.MakeName("CDMA", "RFVFS", acpr_summary.Inputs, cl, "");
-                    returnlist.Add(new ResultItem(UniqueName, cName, cl.XmlResult, null, cl.LowerLimitOverride, cl.UpperLimitOverride));
                     Report(returnlist, UniqueName, cName, cl.XmlResult, null, cl.LowerLimitOverride, cl.UpperLimitOverride);
                 }
             }
@@ -344,7 +343,8 @@ namespace DalbeVan
             gsmMods.Inputs.Add(new DsItemName("Offset", "OFFSET"));
             gsmMods.Outputs.Add(new DsItemName("ORFS_Mod", "ORFS_MOD", -100, null));
             // The loop count comes from the detail data set alone, not the summary.
-            int dataSetCount = DataSetCollectionDictionary[gsmMods.Name].DataSet.Length;
+            int dataSetCount = GetDataSetCount(gsmMods.Name, out errorMessage);
+            if (dataSetCount < 0) { ParseErrorList.Add(new ParseError(ExtendedName, errorMessage)); return new List<ResultItem>(); }
             // Each detail row contributes its offset to the name, so every offset gets its own
             // item.
             for (int i = 0; i < dataSetCount; i++)
@@ -394,9 +394,10 @@ namespace DalbeVan
             DscData gsmMods = new DscData("ORFS_Sw_Detail");
             gsmMods.Inputs.Add(new DsItemName("Offset", "OFFSET"));
             gsmMods.Outputs.Add(new DsItemName("ORFS_Sw", "ORFS_SW", -100, null));
-            // The loop count comes from the detail data set. The detail name must be present in
-            // the dictionary before this line.
-            int dataSetCount = DataSetCollectionDictionary[gsmMods.Name].DataSet.Length;
+            // The loop count comes from the detail data set. A missing detail data set is
+            // recorded as a parse error.
+            int dataSetCount = GetDataSetCount(gsmMods.Name, out errorMessage);
+            if (dataSetCount < 0) { ParseErrorList.Add(new ParseError(ExtendedName, errorMessage)); return new List<ResultItem>(); }
             for (int i = 0; i < dataSetCount; i++)
             {
                 GetInputs(gsmMods, i, out errorMessage);
