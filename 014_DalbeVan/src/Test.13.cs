@@ -372,7 +372,7 @@ namespace DalbeVan
             {
                 TestItem testItem;
                 ResultItem earlyReturnResult;
-                if (!GatherCommonTestData(curName, 0, out testItem, out earlyReturnResult, out errorMessage))
+                if (!GatherCommonTestData(curName, i, out testItem, out earlyReturnResult, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem>();
