@@ -428,11 +428,16 @@ namespace DalbeVan
 
             // Get the runInfoData inputs
             GetInputs(runInfoData, 0, out errorMessage);
+            if (!string.IsNullOrEmpty(errorMessage))
+            {
+                ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
+                return new List<ResultItem>();
+            }
 
             // Find the correct APT/NONAPT DSC name in the given XML Test node
             Regex pattern = new Regex(sweepData.Name);
-            // This call overwrites errorMessage, so any error from the runInfoData GetInputs call
-            // above is lost and never logged.
+            // This call overwrites errorMessage; any error from the runInfoData GetInputs call
+            // above has already been logged.
             sweepData.Name = FindDataSetCollectionName(pattern, out errorMessage, dscIndex);
 
             if (sweepData.Name == null)
@@ -823,7 +828,7 @@ namespace DalbeVan
             string tdsc = DalbeVan.DataSetCollection.BuildTag("Rx Measurements");
 
             // Just 1 tdsc expected, exception out if not 1. No data is a valid case.
-            int numTdsc = NumDataCollections(stageDsc);
+            int numTdsc = NumDataCollections(tdsc);
             if (numTdsc == 0)
             {
                 // The bad data case
@@ -831,14 +836,13 @@ namespace DalbeVan
             }
             else if (numTdsc != 1)
             {
-                errorMessage = "Unexpected number of \"" + stageDsc + "\" DataSetCollections in GsmEstimatedSensitivityTest test";
+                errorMessage = "Unexpected number of \"" + tdsc + "\" DataSetCollections in GsmEstimatedSensitivityTest test";
                 ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                 return new List<ResultItem>();
             }
 
             int txTokenCount = this.DataSetCollectionDictionary[stageDsc].DataSet.Length;
-            // Throws KeyNotFoundException if the Rx Measurements tag is absent, since its presence
-            // was never checked.
+            // The Rx Measurements tag is present here, since its count was checked above.
             int dsCount = this.DataSetCollectionDictionary[tdsc].DataSet.Length;
             int txLevel = -1;
             int channel = -1;
