@@ -541,9 +541,9 @@ namespace DalbeVan
                 return new List<ResultItem>();
             }
 
-            // The outputs are read from the built tag even when the unnamed collection was
-            // substituted above, so the fallback only affects the common data and Tx Level.
-            string tag = DalbeVan.DataSetCollection.BuildTag("GSMPhaseAndFreqErr");
+            // The outputs are read from the same collection as the common data and Tx Level,
+            // including the unnamed collection when it was substituted above.
+            string tag = dataSetCollectionName;
             if (!TryGetOutputResult(tag, 0, "maxFreqErr", out Result result, out errorMessage))
             {
                 ParseError pe = new ParseError(ExtendedName, errorMessage);
