@@ -274,15 +274,15 @@ namespace DalbeVan
                 if (numOfDataSetCollections > 1)
                     tempDscTag = DalbeVan.DataSetCollection.BuildTag(dscKey, dscIndex);
 
-                // When the overall result parsed without error (numResults is 1), this condition
-                // is always false, so the else branch runs and no per-receiver sensitivity items
-                // are produced for any collection.
-                if(!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 0", out Result tempresult, out errorMessage) && numResults != 1)    
+                // When the overall result parsed without error (numResults is 1), a collection
+                // without the RX 0 output goes to the else branch instead of being reported as
+                // a parse error.
+                if(TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 0", out Result tempresult, out errorMessage) || numResults != 1)    
                 {
                     // This repeats the same lookup; a second read of the same tag, index and name
                     // can give a different outcome only if TryGetOutputResult depends on state
                     // beyond its arguments.
-                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 0", out tempresult, out errorMessage) && numResults != 1)
+                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 0", out tempresult, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return new List<ResultItem>();
@@ -292,7 +292,7 @@ namespace DalbeVan
                     // together with testItem.
                     report.Add(new ResultItem(UniqueName, name, tempresult, testItem, -120));
 
-                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 1", out tempresult, out errorMessage)  && numResults != 1)
+                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 1", out tempresult, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return new List<ResultItem>();
@@ -300,7 +300,7 @@ namespace DalbeVan
                     name = $"NR5GSUB6_{band}_EST_SENSITIVITY_RX1_CH{testItem.Arfcn}_{ulofdm}_{modType}_RB{testItem.NumRB}_{testItem.StartRB}";
                     report.Add(new ResultItem(UniqueName, name, tempresult, testItem, -120));
 
-                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 2", out tempresult, out errorMessage)  && numResults != 1)
+                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 2", out tempresult, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return new List<ResultItem>();
@@ -308,7 +308,7 @@ namespace DalbeVan
                     name = $"NR5GSUB6_{band}_EST_SENSITIVITY_RX2_CH{testItem.Arfcn}_{ulofdm}_{modType}_RB{testItem.NumRB}_{testItem.StartRB}";
                     report.Add(new ResultItem(UniqueName, name, tempresult, testItem, -120));
 
-                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 3", out tempresult, out errorMessage)  && numResults != 1)
+                    if (!TryGetOutputResult(tempDscTag, 0, "Est Sensitivity RX 3", out tempresult, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return new List<ResultItem>();
