@@ -254,10 +254,7 @@ namespace DalbeVan
                 // get common test data
                 TestItem testItem;
                 ResultItem OverallResultItem;
-                // The common data is always read from dataset 0, so testItem, and with it the
-                // channel, is the same on every pass of this loop. Only the band and the
-                // measurement are read per dataset j.
-                if (! GatherCommonTestData(dataSetCollectionName, 0, out testItem, out OverallResultItem, out errorMessage))
+                if (! GatherCommonTestData(dataSetCollectionName, j, out testItem, out OverallResultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();
@@ -346,7 +343,7 @@ namespace DalbeVan
                 // get common test data
                 TestItem testItem;
                 ResultItem OverallResultItem;
-                if (! GatherCommonTestData(dataSetCollectionName, 0, out testItem, out OverallResultItem, out errorMessage))
+                if (! GatherCommonTestData(dataSetCollectionName, j, out testItem, out OverallResultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();
@@ -424,7 +421,6 @@ namespace DalbeVan
 
             // #not using the band, instead using channel number
             string band = "";
-            // The channel is taken from dataset 0's common data on every pass.
             int channel = -1; //-1 as it should be populated valid at some point, and if not we need to keep this unique.
             string overallRfCalVerificationResultNameWhichIsCheckableInTestCfgAndSpecFile = "";
             // we will collect overall pass/fail for this dataset
@@ -435,7 +431,7 @@ namespace DalbeVan
                 // get common test data
                 TestItem testItem;
                 ResultItem OverallResultItem;
-                if (! GatherCommonTestData(dataSetCollectionName, 0, out testItem, out OverallResultItem, out errorMessage))
+                if (! GatherCommonTestData(dataSetCollectionName, j, out testItem, out OverallResultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();
@@ -555,7 +551,7 @@ namespace DalbeVan
                 // get common test data
                 TestItem testItem;
                 ResultItem OverallResultItem;
-                if (! GatherCommonTestData(dataSetCollectionName, 0, out testItem, out OverallResultItem, out errorMessage))
+                if (! GatherCommonTestData(dataSetCollectionName, j, out testItem, out OverallResultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();
@@ -643,9 +639,7 @@ namespace DalbeVan
                 // get common test data
                 TestItem testItem;
                 ResultItem OverallResultItem;
-                // The common data is always read from dataset 0, so the channel is shared by all
-                // datasets.
-                if (! GatherCommonTestData(dataSetCollectionName, 0, out testItem, out OverallResultItem, out errorMessage))
+                if (! GatherCommonTestData(dataSetCollectionName, j, out testItem, out OverallResultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();
@@ -807,9 +801,7 @@ namespace DalbeVan
                 // get common test data
                 TestItem testItem;
                 ResultItem OverallResultItem;
-                // The common data is always read from dataset 0, so the channel is the same on
-                // every pass.
-                if (! GatherCommonTestData(dataSetCollectionName, 0, out testItem, out OverallResultItem, out errorMessage))
+                if (! GatherCommonTestData(dataSetCollectionName, j, out testItem, out OverallResultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();

@@ -856,9 +856,7 @@ namespace DalbeVan
                 // Inputs
                 TestItem testItem;
                 ResultItem noDataResult;
-                // Common test data is read from DataSet 0 on every pass, so every Tx level shares
-                // one testItem and one channel.
-                bool found = GatherCommonTestData(stageDsc, 0, out testItem, out noDataResult, out errorMessage);
+                bool found = GatherCommonTestData(stageDsc, i, out testItem, out noDataResult, out errorMessage);
                 if (!found)
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));

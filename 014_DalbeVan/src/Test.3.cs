@@ -614,9 +614,7 @@ namespace DalbeVan
 
             for (int i = 0; i < k; i++)
             {
-                // Common data is always read from data set 0, so each iteration gets the same
-                // testItem and channel; only Tx Level, Rx Power and the outputs vary with i.
-                if (!GatherCommonTestData(dataSetCollectionName, 0, out TestItem testItem, out ResultItem failResultItem, out errorMessage))
+                if (!GatherCommonTestData(dataSetCollectionName, i, out TestItem testItem, out ResultItem failResultItem, out errorMessage))
                 {
                     ParseError pe = new ParseError(ExtendedName, errorMessage);
                     ParseErrorList.Add(pe);

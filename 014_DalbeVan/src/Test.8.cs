@@ -38,9 +38,7 @@ namespace DalbeVan
             {
                 TestItem tcr;
                 ResultItem ri;
-                // Common data is always read from data set 0, so tcr and channel are the same for
-                // every data set in the loop.
-                if (!GatherCommonTestData(tag, 0, out tcr, out ri, out errorMessage))
+                if (!GatherCommonTestData(tag, index1, out tcr, out ri, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(this.ExtendedName, errorMessage));
                     return new List<ResultItem>();

@@ -65,9 +65,9 @@ namespace DalbeVan
             //// Defining RX Measurements DataSetCollection
             string RXDCT = DalbeVan.DataSetCollection.BuildTag("Rx Measurements", null);
 
-            // This count is taken on SETUPDCT and not on RXDCT. So the Rx Measurements collection
-            // is never checked for existence or uniqueness before it is indexed below.
-            int numRxMeasureDataSetCollection = NumDataCollections(SETUPDCT);
+            // This count is taken on RXDCT, so the Rx Measurements collection is checked for
+            // existence and uniqueness before it is indexed below.
+            int numRxMeasureDataSetCollection = NumDataCollections(RXDCT);
             if (numRxMeasureDataSetCollection == 0)
             {
                 return NoData(out errorMessage);
@@ -75,7 +75,7 @@ namespace DalbeVan
 
             if (numRxMeasureDataSetCollection != 1)
             {
-                errorMessage = "Unexpected number of \"" + SETUPDCT + "\" DataSetCollections in GsmEstimatedSensitivityTest test";
+                errorMessage = "Unexpected number of \"" + RXDCT + "\" DataSetCollections in GsmEstimatedSensitivityTest test";
                 ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                 return new List<ResultItem> { };
             }
@@ -94,10 +94,9 @@ namespace DalbeVan
 
             for (int r = 0; r < numRows; r++)
             {
-                // Every pass of this loop reads the shared fields from data set 0, not row r. So
-                // item.Channel, and every channel in the names built below, is the same for every
-                // row.
-                if (!GatherCommonTestData(SETUPDCT, 0, out item, out resultItem, out errorMessage))
+                // Every pass of this loop reads the shared fields from row r. So item.Channel, and
+                // every channel in the names built below, follows the current row.
+                if (!GatherCommonTestData(SETUPDCT, r, out item, out resultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem> { };
@@ -204,9 +203,8 @@ namespace DalbeVan
             string ParamName = "";
             for (int r = 0; r < numRows; r++)
             {
-                // As in the sensitivity handler, the shared data comes from data set 0 on every
-                // row.
-                if (!GatherCommonTestData(SETUPDCT, 0, out item, out resultItem, out errorMessage))
+                // As in the sensitivity handler, the shared data comes from the current row.
+                if (!GatherCommonTestData(SETUPDCT, r, out item, out resultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem> { };
@@ -243,8 +241,8 @@ namespace DalbeVan
                 else
                 {
                     channel = item.Channel;
-                    // Each row reuses the same channel, so rows of one band produce the same
-                    // parameter name more than once.
+                    // Rows of one band on the same channel produce the same parameter name more
+                    // than once.
                     ParamName = string.Format(@"QC_CDMA{0}_MAX_POWER_CH{1}", band, channel);
                     list.Add(new ResultItem(UniqueName, ParamName, result, item));
                 }
@@ -288,7 +286,7 @@ namespace DalbeVan
             string ParamName = "";
             for (int r = 0; r < numRows; r++)
             {
-                if (!GatherCommonTestData(SETUPDCT, 0, out item, out resultItem, out errorMessage))
+                if (!GatherCommonTestData(SETUPDCT, r, out item, out resultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem> { };
@@ -370,7 +368,7 @@ namespace DalbeVan
             {
                 // This handler never checks resultItem. An exception record in the file does not
                 // stop the per-row results, and no overall result is added.
-                if (!GatherCommonTestData(SETUPDCT, 0, out item, out resultItem, out errorMessage))
+                if (!GatherCommonTestData(SETUPDCT, r, out item, out resultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem> { };
@@ -467,7 +465,7 @@ namespace DalbeVan
             string ParamName = "";
             for (int r = 0; r < numRows; r++)
             {
-                if (!GatherCommonTestData(SETUPDCT, 0, out item, out resultItem, out errorMessage))
+                if (!GatherCommonTestData(SETUPDCT, r, out item, out resultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem> { };
@@ -605,7 +603,7 @@ namespace DalbeVan
             string ParamName = "";
             for (int r = 0; r < numRows; r++)
             {
-                if (!GatherCommonTestData(SETUPDCT, 0, out item, out resultItem, out errorMessage))
+                if (!GatherCommonTestData(SETUPDCT, r, out item, out resultItem, out errorMessage))
                 {
                     ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                     return new List<ResultItem> { };
