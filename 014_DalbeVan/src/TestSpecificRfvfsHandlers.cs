@@ -165,7 +165,7 @@ namespace DalbeVan
             DscData.Inputs.Add(new DsItemName("UL_ModulationType"));
             DscData.Inputs.Add(new DsItemName("UL StartRB", "RB"));
             DscData.Inputs.Add(new DsItemName("UL NumRB"));
-            DscData.Outputs.Add(new DsItemName("OBW", "TX_MIN_POWER"));
+            DscData.Outputs.Add(new DsItemName("OBW", "TX_OBW"));
 
             // One item is produced per data set row, and any row that fails to parse discards all
             // items for the test. A missing data set throws on the dictionary lookup.
