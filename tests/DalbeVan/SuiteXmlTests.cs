@@ -168,5 +168,67 @@ namespace Tests.DalbeVan
             back[1][CsvRow.TR1_PASSFAIL] = "X";
             Assert.False(back.IsValid());
         }
+
+        // The header of a data file (its "_SFT" version renamed to mode) with one passing test made of the given
+        // collections; Ds(null, ...) is the unnamed collection.
+        static List<string> RunTest(string file, string name, string ext, string collections, string mode = "SFT")
+        {
+            string xml = File.ReadAllText(Data(file)).Replace("_SFT</N>", $"_{mode}</N>");
+            xml = xml.Substring(0, xml.IndexOf("<Test ")) + $"<Test index=\"0\"><Name>{name}</Name><ExtendedName>{ext}</ExtendedName>"
+                + $"<PassFail>{Di("PassFail", "PASS")}</PassFail>{collections}</Test></TestCollection></source>";
+            var items = Run(SUITE_XML_Schema.LoadDataFromXMLString(xml), out string err);
+            Assert.Equal("", err);
+            return items;
+        }
+        static string Di(string n, object v) => $"<DI><N>{n}</N><V>{v}</V></DI>";
+        static string Res(string n, object v) => $"<Result>{Di(n, v)}</Result>";
+        static string Row(string inputs, string outputs = "") => $"<DataSet><Inputs>{inputs}</Inputs><Outputs>{outputs}</Outputs></DataSet>";
+        static string Ds(string name, params string[] rows) => "<DataSetCollection>" + (name == null ? "" : $"<Name>{name}</Name>") + string.Concat(rows) + "</DataSetCollection>";
+        const string NoLimits = "|-2147483648|2147483647|";
+
+        // Connected Rx gain calibration: each results collection row gives a QSC_..._RX_LNA_..._FREQ_... item.
+        [Fact]
+        public void QscConnectedRxGainCal()
+        {
+            string par = "PARAMETERS: Rx Gain Calibration Parameters", mes = "MEASUREMENTS: Rx Gain Calibration Results";
+            string m(int freq, double agc) => Row(Di("Frequency", freq) + Di("LNA State", 1), Res("AGC Offset", agc));
+            Assert.Equal(new[] { "QSC_78_0_C_2_RX_LNA_1_FREQ_3500" + NoLimits + "12.5|PASS", "QSC_78_0_C_2_RX_LNA_1_FREQ_3600" + NoLimits + "13.5|PASS",
+                "NR5G_Sub6_N78_0_Connected|0|0|0|PASS" }, RunTest("sub6.xml", "QSC", "Sub6_N78_0_Connected",
+                Ds("PARAMETERS: FBRx Gain", Row(Di("Band", 78))) + Ds(par, Row(Di("Band", 78) + Di("Sub Band", 0) + Di("Signal Path", 2))) + Ds(mes, m(3500, 12.5), m(3600, 13.5))));
+        }
+
+        // NR5G SUB6 estimated sensitivity: the overall item and one item per receiver RX0..RX3.
+        [Fact]
+        public void Nr5gSub6EstimatedSensitivity()
+        {
+            string setup = Di("Band", "n78") + Di("TX BEAM ID", 0) + Di("UL_ModulationType", "QPSK") + Di("UL OFDM", "CP")
+                + Di("UL Center Channel ARFCN", 636666) + Di("UL StartRB", 0) + Di("UL NumRB", 10);
+            string rx = string.Concat(Enumerable.Range(0, 4).Select(i => Res($"Est Sensitivity RX {i}", -95 - i)));
+            Assert.Equal(new[] { "NR5G_EstimatedSensitivity|0|0|0|PASS" }.Concat(Enumerable.Range(0, 4).Select(i =>
+                $"NR5GSUB6_n78_EST_SENSITIVITY_RX{i}_CH636666_CP_QPSK_RB10_0|-120|2147483647|{-95 - i}|PASS")),
+                RunTest("sub6.xml", "NR5G_EstimatedSensitivity", "NR5G_EstimatedSensitivity", Ds(null, Row(setup)) + Ds("Rx Measurements Beam ID 0", Row("", rx))));
+        }
+
+        // CDMA sensitivity: each setup row names its items with its own channel, the overall item with the last row's.
+        [Fact]
+        public void CdmaSensitivityChannelPerRow() => Assert.Equal(new[] {
+            "QC_CDMA800_0_SENSITIVITY_CH384|-120|2147483647|-119.5|PASS", "QC_CDMA800_1_SENSITIVITY_CH384|-120|2147483647|-118.2|PASS",
+            "QC_CDMA800_0_SENSITIVITY_CH777|-120|2147483647|-119.5|PASS", "QC_CDMA800_1_SENSITIVITY_CH777|-120|2147483647|-118.2|PASS",
+            "QC_CDMA800_SENSITIVITY_CH777|0|0|0|PASS" }, Run(SUITE_XML_Schema.LoadDataFromXMLString(File.ReadAllText(Data("cdma.xml"))
+                .Replace("</Inputs></DataSet></DataSetCollection>", "</Inputs></DataSet>" + Row(Di("BAND", "BC0 800") + Di("CHANNEL", 777)) + "</DataSetCollection>")), out string err));
+
+        // GSM phase/frequency error without a "GSMPhaseAndFreqErr" collection: inputs and outputs come from the unnamed one.
+        [Fact]
+        public void GsmPhaseAndFreqErrUnnamedCollection() => Assert.Equal(new[] {
+            "QC_GSM_FREQ_ERROR_PS5_CH62|0|2147483647|45|PASS", "QC_GSM_RMS_ERROR_5_CH62|0|2147483647|1.5|PASS", "QC_GSM_PHASE_FREQ_ERROR_PS5_CH62|0|0|0|PASS" },
+            RunTest("gsm.xml", "GSMPhaseAndFreqErr", "GSM PhaseAndFreqErr", Ds(null, Row(Di("Channel", 62) + Di("Tx Level", 5), Res("maxFreqErr", 45) + Res("avgRMSPhErr", 1.5)))));
+
+        // CDMA RFVFS ACPR: the four detail powers of a row are each reported once.
+        [Fact]
+        public void CdmaRfvfsAcprItemsOnce() => Assert.Equal(new[] { "LOWER_ALT_CH_PWR|-60", "LOWER_ADJ_CH_PWR|-45", "UPPER_ADJ_CH_PWR|-46", "UPPER_ALT_CH_PWR|-61" }
+            .Select(s => "CDMA_RFVFS_BC0_CH384_CELL_PWR-80_" + s.Replace("|", "|-999|2147483647|") + "|PASS"),
+            RunTest("cdma.xml", "CDMA2000ACPR", "CDMA2000ACPR", Ds("ACPR_Summary", Row(Di("Band", "BC0") + Di("Channel", 384) + Di("Cell Power", -80)))
+                + Ds("ACPR_Detail", Row("", Res("Lower Alternate channel power", -60) + Res("Lower Adjacent channel Power", -45)
+                + Res("Upper Adjacent Channel Power", -46) + Res("Upper Alternate channel Power", -61))), "RFVFS"));
     }
 }
