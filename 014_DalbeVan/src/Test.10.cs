@@ -61,7 +61,8 @@ namespace DalbeVan
             {
                 // Each Rx Gain parameters collection is looked up by tag from its base name and
                 // index, or by its base name alone when it is the only one.
-                String curParametersTag = DalbeVan.DataSetCollection.BuildTag(dscName, numDataSets > 1 ? parameterDataSetIndex : (int?)null);
+                int? tagIndex = numDataSets > 1 ? parameterDataSetIndex : (int?)null;
+                String curParametersTag = DalbeVan.DataSetCollection.BuildTag(dscName, tagIndex);
                 int Band;
                 if (!tryGetInputItem<Int32>(curParametersTag, 0, "Band", out Band, out errorMessage))
                 {
@@ -82,7 +83,7 @@ namespace DalbeVan
                 }
                 // Results are paired with parameters by index, so results collection N must belong
                 // to parameters collection N.
-                String curResultsTag = DalbeVan.DataSetCollection.BuildTag("MEASUREMENTS: Rx Gain Calibration Results", numDataSets > 1 ? parameterDataSetIndex : (int?)null);
+                String curResultsTag = DalbeVan.DataSetCollection.BuildTag("MEASUREMENTS: Rx Gain Calibration Results", tagIndex);
                 // Indexing the dictionary throws KeyNotFoundException if no results collection
                 // exists for this index.
                 Int32 numResults = DataSetCollectionDictionary[curResultsTag].NumDataSets;

@@ -80,13 +80,10 @@ namespace Tests.DalbeVan
         public void NsvfsTxQuality()
         {
             string rfvfs = File.ReadAllText(Data("rfvfs.xml")).Replace("LTE_RFVFS", "LTE_NSVFS");
-            string ds(string dsc, string input, string outputs) => $"<DataSetCollection><Name>{dsc}</Name><DataSet><Inputs>{input}</Inputs><Outputs>{outputs}</Outputs></DataSet></DataSetCollection>";
-            string di(string n, string v) => $"<DI><N>{n}</N><V>{v}</V></DI>";
-            string result(string n, string v) => $"<Result>{di(n, v)}</Result>";
-            string ul = di("UL_Desc", "QPSK");
+            string ul = Di("UL_Desc", "QPSK");
             string xml = rfvfs.Substring(0, rfvfs.IndexOf("<Test ")) + "<Test index=\"0\"><Name>LTE_TxQuality</Name><ExtendedName>LTE_TxQuality</ExtendedName>"
-                + ds("LTE_TxQuality", di("Band", "7") + di("Ch_BW", "10"), "") + ds("Spectrum Flatness", ul, result("Spec Flat R1", "-3.5") + result("Spec Flat R2", "-4.5"))
-                + ds("Inband Emissions", ul, result("_IBE_Worst_Margin_", "12")) + "</Test></TestCollection></source>";
+                + Ds("LTE_TxQuality", Row(Di("Band", "7") + Di("Ch_BW", "10"))) + Ds("Spectrum Flatness", Row(ul, Res("Spec Flat R1", "-3.5") + Res("Spec Flat R2", "-4.5")))
+                + Ds("Inband Emissions", Row(ul, Res("_IBE_Worst_Margin_", "12"))) + "</Test></TestCollection></source>";
             Assert.Equal(new[] { "LTE_NSVFS_B7_QPSK_SPEC_FLAT_R1|-200|99999999|-3.5|PASS", "LTE_NSVFS_B7_QPSK_SPEC_FLAT_R2|-200|99999999|-4.5|PASS",
                 "LTE_NSVFS_B7_QPSKIBE_WORST_MARGIN|-99999999|200|12|PASS" }, Run(SUITE_XML_Schema.LoadDataFromXMLString(xml), out string err));
         }
