@@ -2,7 +2,7 @@
 // plays the stimulus to the phone's microphone). There is no sound device here: the outputs are only
 // recorded (Playing). The microphone calibration file (<program>/Resources/RFFiles/nextest2010audiocal.cfg,
 // lines <Mic>_Volume=, <Mic>_<Hz>= or <Mic>_Factor= in dB) and the correlation file are read and written
-// for real. Compiled into brivedor (it uses 010's GENDEVPROXY, LoggingHandler and CorrelationData).
+// for real. Compiled into brivedor (it uses BriveDor's GENDEVPROXY, LoggingHandler and CorrelationData).
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -1,5 +1,5 @@
 /* Stand-in for kernel32's GetPrivateProfileString and WritePrivateProfileString (Windows INI
- * files), which the Samsung steps of 010_BriveDor call on the *_final_param.txt files and which the
+ * files), which the Samsung steps of BriveDor call on the *_final_param.txt files and which the
  * SMTM_API stand-in reads too. Not here on Linux: this keeps the INI format ([section], key=value,
  * section and key names matched without case) in plain files. Backslashes in a path are taken as
  * folder separators. */

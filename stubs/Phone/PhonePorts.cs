@@ -1,5 +1,5 @@
 // Stand-in for the phone's answers to the test commands that switch its USB ports and drive its
-// radios and modem from the station's RF steps (010's testcommandsharp):
+// radios and modem from the station's RF steps (BriveDor's testcommandsharp):
 //   0109 mode: 02 diag mode, 03 TTY mode, else normal; it sets the phone's USB composition
 //        (sys.usb.config, which the station reads to see the phone's interfaces);
 //   0022 network interface: 01 the BLAN (rndis) composition, 00 the Qualcomm one (diag with rmnet);

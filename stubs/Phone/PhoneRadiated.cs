@@ -1,4 +1,4 @@
-// Stand-in for the phone's FTM RF test commands of the radiated LTE/NR steps (010's RecommendedRadioAllocation,
+// Stand-in for the phone's FTM RF test commands of the radiated LTE/NR steps (BriveDor's RecommendedRadioAllocation,
 // RadioConfig, RxMeasure). A request is a technology, a subscription and property collections
 // ("Name=Value;..."); the answer is, per collection, the properties the phone fills:
 //   RecommendedRadioAllocation  RfmDevice, SignalPath, AntennaPath (the collection's index), PLLID 0

@@ -1,4 +1,4 @@
-/* Stand-in for SMTM_API.dll, the vendor's non-signalling RF test engine that 010_BriveDor's
+/* Stand-in for SMTM_API.dll, the vendor's non-signalling RF test engine that BriveDor's
  * SMTM_SHARP_DEMO.SMTMAPI calls (through GarteRel.QuavilorRFLibrary). The engine, the test set it
  * drives and the phone are not here. This keeps one test environment per index (parameter folder,
  * log and result callbacks, device adapter, attenuation table per RAT) and runs the test calls the

@@ -1,5 +1,5 @@
 // Stand-in for the generated SOAP proxies of the token renewal web services (the rest of the web reference whose
-// Reference.cs part sits in 005_TokenUpdateHandler). The servers are not part of the project: these are plain
+// Reference.cs part sits in TokenUpdateHandler). The servers are not part of the project: these are plain
 // SOAP 1.1 clients that post to whatever server Url names. They are written over HttpWebRequest rather than
 // SoapHttpClientProtocol, whose Mono version swaps the program's configuration system for the web one.
 // Compiled into TokenUpdateHandler, like the generated proxy, because they share ClientSideTokenUpdateStatus.

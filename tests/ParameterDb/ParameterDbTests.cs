@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.ParameterDb
 {
-    // The parameter, recipe and spec databases of 010 (TestParameters and friends) on the Jet stand-in (stubs/JetOleDb).
+    // The parameter, recipe and spec databases of BriveDor (TestParameters and friends) on the Jet stand-in (stubs/JetOleDb).
     // They share TestParameters' static collections, so they run one after another in this class.
     public class ParameterDbTests : IDisposable
     {

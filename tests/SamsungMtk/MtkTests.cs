@@ -5,7 +5,7 @@ using ZendaZa;
 namespace Tests.SamsungMtk
 {
     /// <summary>
-    /// MediaTek steps through 006's MtkMetaDriver on the META stand-in phone: connect in META mode
+    /// MediaTek steps through CSharpMtkMeta's MtkMetaDriver on the META stand-in phone: connect in META mode
     /// over the phone's kernel port, then the calibration library on that connection.
     /// </summary>
     [Collection("Station")]

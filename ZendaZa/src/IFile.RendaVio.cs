@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ZendaZa
 {
     /// <summary>
-    /// File calls 009 (RendaVio) makes (PowerAdb, MicSealAdb).
+    /// File calls RendaVio makes (PowerAdb, MicSealAdb).
     /// </summary>
     public partial interface IFile
     {

@@ -1,5 +1,5 @@
-// The service facade under the names 010 calls it: Moto.X, Torlalio.X and MotoCfc.Moto.X are the
-// one facade of 008 (ZendaZa.Moto); static members are inherited.
+// The service facade under the names BriveDor calls it: Moto.X, Torlalio.X and MotoCfc.Moto.X are the
+// one facade ZendaZa.Moto; static members are inherited.
 namespace BriveDor
 {
     internal class Moto : ZendaZa.Moto { }

@@ -5,10 +5,10 @@ using ZendaZa;
 
 namespace Moto
 {
-    // `using Moto;` names this namespace, and 009's files then call the facade's services by their bare
+    // `using Moto;` names this namespace, and RendaVio's files then call the facade's services by their bare
     // names (Thread.Wait, Adb.SendCommand, File.TempFolder, Convert.HexToBytes ...). Each class forwards
-    // the members 009 calls that way to ZendaZa.Moto, as 008's Moto.Log and Moto.Locale do. Web and Rsd
-    // here hide 008's classes of that name inside rendavio only, for the members PowerAdb names.
+    // the members RendaVio calls that way to ZendaZa.Moto, as ZendaZa's Moto.Log and Moto.Locale do. Web and Rsd
+    // here hide ZendaZa's classes of that name inside rendavio only, for the members PowerAdb names.
 
     internal static class Thread
     {

@@ -1,7 +1,7 @@
 namespace ZendaZa
 {
     /// <summary>
-    /// Checks 010 (BriveDor) makes on the instrument addresses of its options.
+    /// Checks BriveDor makes on the instrument addresses of its options.
     /// </summary>
     public partial interface IConvert
     {

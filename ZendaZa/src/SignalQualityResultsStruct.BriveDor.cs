@@ -1,6 +1,6 @@
 namespace ZendaZa_WCDMA
 {
-    // The TD-SCDMA results 010's CMW500 driver fills: modulation, ACLR and power versus time.
+    // The TD-SCDMA results BriveDor's CMW500 driver fills: modulation, ACLR and power versus time.
     public partial class TdscdmaSignalQualityResults
     {
         public double RmsEvm { get; set; }

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ZendaZa
 {
     /// <summary>
-    /// Conversions 009 (RendaVio) makes on TCMD replies and scanned serial numbers. Byte arrays are
+    /// Conversions RendaVio makes on TCMD replies and scanned serial numbers. Byte arrays are
     /// big-endian (the first byte is the most significant), as the phone sends them.
     /// </summary>
     public partial interface IConvert

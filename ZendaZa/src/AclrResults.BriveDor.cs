@@ -1,6 +1,6 @@
 namespace ZendaZa_WCDMA
 {
-    // What 010's CMW500 driver calls on the ACLR results: an empty instance, then one sized for the
+    // What BriveDor's CMW500 driver calls on the ACLR results: an empty instance, then one sized for the
     // measured UTRA and E-UTRA offsets.
     public partial class AclrResults
     {

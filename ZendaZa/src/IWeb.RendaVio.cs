@@ -3,7 +3,7 @@ using System.Collections.Generic;
 namespace ZendaZa
 {
     /// <summary>
-    /// Back-office calls 009 (RendaVio) makes (serial number lookups and updates).
+    /// Back-office calls RendaVio makes (serial number lookups and updates).
     /// </summary>
     public partial interface IWeb
     {

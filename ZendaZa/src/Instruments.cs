@@ -1,7 +1,7 @@
 namespace ZendaZa
 {
     // The instruments the facade hands out by model (MotoLink.powerMeterV3500 ...). Their drivers
-    // (001_SoltaRa, 010_BriveDor) implement them and may add members here or in new partial files.
+    // (SoltaRa, BriveDor) implement them and may add members here or in new partial files.
     public partial interface IPowerMeterV3500 : IPowerMeter { }
     public partial interface ITestSetCMW500 : ITestSet { }
     public partial interface ITestSetAgilent8960 : ITestSet { }
