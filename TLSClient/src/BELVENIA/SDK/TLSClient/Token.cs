@@ -318,11 +318,11 @@ namespace BELVENIA.SDK.TLSClient
 
             if (timeout <= 0)
             {
-                ManagedLogger.LogError(ManagedLogger.FormatErrorMessage(TokenStatus.ArgumentException, "Token.OpenSocket", 1, string.Format(ManagedError.ErrorTable[106003], (object)serverIP, (object)serverPort), ""));
+                ManagedLogger.LogError(ManagedLogger.FormatErrorMessage(TokenStatus.ArgumentException, "Token.OpenSocket", 1, string.Format(ManagedError.ErrorTable[106003], serverIP, serverPort), ""));
                 return TokenStatus.ArgumentException;
             }
 
-            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.OpenSocket", 1, string.Format("Entry: server={0}:{1}, timeout={2}", (object)serverIP, (object)serverPort, (object)timeout)));
+            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.OpenSocket", 1, string.Format("Entry: server={0}:{1}, timeout={2}", serverIP, serverPort, timeout)));
 
             // The host identity is checked again on every open, not only during Init.
             TokenStatus tokenStatus = CheckConfiguredHostName();
@@ -432,13 +432,13 @@ namespace BELVENIA.SDK.TLSClient
                 return TokenStatus.ArgumentException;
             }
 
-            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Send", 1, string.Format("Entry: server={0}, timeout={1}", (object)this.Connection.Target, (object)timeout)));
+            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Send", 1, string.Format("Entry: server={0}, timeout={1}", this.Connection.Target, timeout)));
 
             try
             {
                 lock (Token.SyncLock) // prioritize token usage before entering mutually excluding zone
                 {
-                    ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Send", 2, string.Format("Sending {0} bytes...", (object)this.Connection.Target, (object)request.Length)));
+                    ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Send", 2, string.Format("Sending {0} bytes...", this.Connection.Target, request.Length)));
                     Connection.Send(request, timeout);
                 }
             }
@@ -454,7 +454,7 @@ namespace BELVENIA.SDK.TLSClient
             }
 
             // success
-            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Send", 0, string.Format("data sent; server={0}, bytes={1}", (object)this.Connection.Target, (object)request.Length)));
+            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Send", 0, string.Format("data sent; server={0}, bytes={1}", this.Connection.Target, request.Length)));
             return TokenStatus.Success;
         }
         #endregion
@@ -506,7 +506,7 @@ namespace BELVENIA.SDK.TLSClient
                 return TokenStatus.ArgumentException;
             }
 
-            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Receive", 1, string.Format("Entry: server={0}, timeout={1}", (object)this.Connection.Target, (object)timeout)));
+            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Receive", 1, string.Format("Entry: server={0}, timeout={1}", this.Connection.Target, timeout)));
 
             try
             {
@@ -535,7 +535,7 @@ namespace BELVENIA.SDK.TLSClient
                 return TokenStatus.NoDataReceived;
             }
 
-            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Receive", 0, string.Format("data rceived; server={0}, bytes={1}", (object)this.Connection.Target, (object)response.Length)));
+            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Receive", 0, string.Format("data rceived; server={0}, bytes={1}", this.Connection.Target, response.Length)));
             return TokenStatus.Success;
         }
         #endregion
@@ -799,7 +799,7 @@ namespace BELVENIA.SDK.TLSClient
 
             // The byte arrays are formatted with string.Format, so only their type name reaches
             // the log, not their contents.
-            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Decrypt", 0, string.Format("Entry: cipherText={0}", (object)cipherText)));
+            ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Decrypt", 0, string.Format("Entry: cipherText={0}", cipherText)));
 
             if (State < TokenState.Initialized)
             {
@@ -815,7 +815,7 @@ namespace BELVENIA.SDK.TLSClient
 
             if (tokenStatus == TokenStatus.Success)
             {
-                ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Decrypt", 0, string.Format("SUCCESS, {0}", (object)clearText)));
+                ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.Decrypt", 0, string.Format("SUCCESS, {0}", clearText)));
             }
             else
             {
@@ -1212,9 +1212,9 @@ namespace BELVENIA.SDK.TLSClient
                 ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.MTLSProvisioningClientCN", 1, "identity 2 selected"));
                 clientIdentity = "IDENTITY_2";
                 IsFlagged = true;
-                ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.MTLSProvisioningClientCN", 2, string.Format("flagged={0}", (object)IsFlagged)));
+                ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.MTLSProvisioningClientCN", 2, string.Format("flagged={0}", IsFlagged)));
                 HasSubjectMarker = Certificate.Subject.Contains("IBS");
-                ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.MTLSProvisioningClientCN", 3, string.Format("marker={0}", (object)HasSubjectMarker)));
+                ManagedLogger.LogDebug(ManagedLogger.FormatDebugMessage("Token.MTLSProvisioningClientCN", 3, string.Format("marker={0}", HasSubjectMarker)));
             }
             else if (Certificate.Subject.Contains("MARKER_3"))
             {
