@@ -33,132 +33,132 @@ namespace DalbeVan
         }
         public string Th4
         {
-            get { return this[0]; }
-            set { this[0] = Truncate(value, 3); }
+            get { return this[TYPE]; }
+            set { this[TYPE] = Truncate(value, 3); }
         }
         public string Trackid
         {
-            get { return this[1]; }
-            set { this[1] = Truncate(value, 50); }
+            get { return this[TH4_TRACKID]; }
+            set { this[TH4_TRACKID] = Truncate(value, 50); }
         }
         public string SubAssm
         {
-            get { return this[2]; }
-            set { this[2] = Truncate(value, 50); }
+            get { return this[TH4_SUBASSM]; }
+            set { this[TH4_SUBASSM] = Truncate(value, 50); }
         }
         public string Datetime
         {
-            get { return this[3]; }
+            get { return this[TH4_DATETIME]; }
             // 19 characters fits a date and time such as "12/31/2024 23:59:59", the longest form
             // the datetime pattern is checked against.
-            set { this[3] = Truncate(value, 19); }
+            set { this[TH4_DATETIME] = Truncate(value, 19); }
         }
         public string Processcode
         {
-            get { return this[4]; }
-            set { this[4] = Truncate(value, 50); }
+            get { return this[TH4_PROCESS]; }
+            set { this[TH4_PROCESS] = Truncate(value, 50); }
         }
         public string Stationcode
         {
-            get { return this[5]; }
-            set { this[5] = Truncate(value, 50); }
+            get { return this[TH4_STATION]; }
+            set { this[TH4_STATION] = Truncate(value, 50); }
         }
         public string Fixture
         {
-            get { return this[6]; }
-            set { this[6] = Truncate(value, 50); }
+            get { return this[TH4_FIXTURE]; }
+            set { this[TH4_FIXTURE] = Truncate(value, 50); }
         }
         public string Modelnum
         {
-            get { return this[7]; }
-            set { this[7] = Truncate(value, 50); }
+            get { return this[TH4_MODELNUM]; }
+            set { this[TH4_MODELNUM] = Truncate(value, 50); }
         }
         public string Duration
         {
-            get { return this[8]; }
-            set { this[8] = Truncate(value, 38); }
+            get { return this[TH4_DURATION]; }
+            set { this[TH4_DURATION] = Truncate(value, 38); }
         }
         public string Passfail
         {
-            get { return this[9]; }
+            get { return this[TH4_PASSFAIL]; }
             // Keeps only the first character, so "PASS" is stored as "P" and "FAIL" as "F". An
             // empty string throws here, and a null throws NullReferenceException.
-            set { this[9] = value[0].ToString(); }
+            set { this[TH4_PASSFAIL] = value[0].ToString(); }
         }
         public string ShopOrder
         {
-            get { return this[10]; }
-            set { this[10] = Truncate(value, 50); }
+            get { return this[TH4_SHOPORDER]; }
+            set { this[TH4_SHOPORDER] = Truncate(value, 50); }
         }
         public string UnitId
         {
-            get { return this[11]; }
-            set { this[11] = Truncate(value, 50); }
+            get { return this[TH4_UNITID]; }
+            set { this[TH4_UNITID] = Truncate(value, 50); }
         }
         public string CarrierId
         {
-            get { return this[12]; }
-            set { this[12] = Truncate(value, 50); }
+            get { return this[TH4_CARRIERID]; }
+            set { this[TH4_CARRIERID] = Truncate(value, 50); }
         }
         public string CarrierSite
         {
-            get { return this[13]; }
-            set { this[13] = Truncate(value, 50); }
+            get { return this[TH4_CARRIERSITE]; }
+            set { this[TH4_CARRIERSITE] = Truncate(value, 50); }
         }
         public string FailedTestCode
         {
-            get { return this[14]; }
-            set { this[14] = Truncate(value, 100); }
+            get { return this[TH4_FAILEDTEST]; }
+            set { this[TH4_FAILEDTEST] = Truncate(value, 100); }
         }
         public string TestSwVer
         {
-            get { return this[15]; }
-            set { this[15] = Truncate(value, 50); }
+            get { return this[TH4_TESTSWVER]; }
+            set { this[TH4_TESTSWVER] = Truncate(value, 50); }
         }
         public string failureDesc
         {
-            get { return this[16]; }
-            set { this[16] = Truncate(value, 255); }
+            get { return this[TH4_FAILDESC]; }
+            set { this[TH4_FAILDESC] = Truncate(value, 255); }
         }
         public string Level2ModelDesc
         {
-            get { return this[17]; }
-            set { this[17] = Truncate(value, 50); }
+            get { return this[TH4_LEVEL2MODELDESC]; }
+            set { this[TH4_LEVEL2MODELDESC] = Truncate(value, 50); }
         }
         public string Level1ModelDesc
         {
-            get { return this[18]; }
-            set { this[18] = Truncate(value, 50); }
+            get { return this[TH4_LEVEL1MODELDESC]; }
+            set { this[TH4_LEVEL1MODELDESC] = Truncate(value, 50); }
         }
         public string DetailedDesc
         {
-            get { return this[19]; }
-            set { this[19] = Truncate(value, 255); }
+            get { return this[TH4_DETAIL]; }
+            set { this[TH4_DETAIL] = Truncate(value, 255); }
         }
         public string Level2Cat
         {
-            get { return this[20]; }
-            set { this[20] = Truncate(value, 100); }
+            get { return this[TH4_LEVEL2CAT]; }
+            set { this[TH4_LEVEL2CAT] = Truncate(value, 100); }
         }
         public string Level1Cat
         {
-            get { return this[21]; }
-            set { this[21] = Truncate(value, 100); }
+            get { return this[TH4_LEVEL1CAT]; }
+            set { this[TH4_LEVEL1CAT] = Truncate(value, 100); }
         }
         public string errorCode
         {
-            get { return this[22]; }
-            set { this[22] = Truncate(value, 25); }
+            get { return this[TH4_ERRORCODE]; }
+            set { this[TH4_ERRORCODE] = Truncate(value, 25); }
         }
         public string EquipId
         {
-            get { return this[23]; }
-            set { this[23] = Truncate(value, 32); }
+            get { return this[TH4_EQUIPID]; }
+            set { this[TH4_EQUIPID] = Truncate(value, 32); }
         }
         public string SwId
         {
-            get { return this[24]; }
-            set { this[24] = Truncate(value, 32); }
+            get { return this[TH4_SWID]; }
+            set { this[TH4_SWID] = Truncate(value, 32); }
         }
 
     }

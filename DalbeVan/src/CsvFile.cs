@@ -28,7 +28,7 @@ namespace DalbeVan
 
             // Throws when the row is empty; Load skips the null rows it gets for lines that are
             // neither TR1 nor TH4.
-            if (row[0] == "TH4")
+            if (row[CsvRow.TYPE] == "TH4")
                 Filename = MakeFileName(row[CsvRow.TH4_TRACKID], row[CsvRow.TH4_DATETIME]);
         }
 
@@ -79,12 +79,12 @@ namespace DalbeVan
                 {
                     string errorMessage;
 
-                    if (row[0] == "TR1")
+                    if (row[CsvRow.TYPE] == "TR1")
                     {
                         if (!_tr1v.IsValid(i, row[i], out errorMessage))
                             return false;
                     }
-                    else if (row[0] == "TH4")
+                    else if (row[CsvRow.TYPE] == "TH4")
                     {
                         if (!_th4v.IsValid(i, row[i], out errorMessage))
                             return false;

@@ -64,10 +64,10 @@ namespace DalbeVan
             CsvRow row = null;
             string[] temp = line.Split(',');
 
-            if (temp[0] == "TR1")
+            if (temp[TYPE] == "TR1")
                 row = new TR1Record();
             else
-                if (temp[0] == "TH4")
+                if (temp[TYPE] == "TH4")
                     row = new TH4Record();
 
             if (row == null)

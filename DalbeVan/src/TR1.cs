@@ -21,103 +21,103 @@ namespace DalbeVan
 
         public string Tr1
         {
-            get { return this[0]; }
-            set { this[0] = Truncate(value, 3); }
+            get { return this[TYPE]; }
+            set { this[TYPE] = Truncate(value, 3); }
         }
         public string Trackid
         {
-            get { return this[1]; }
-            set { this[1] = Truncate(value, 50); }
+            get { return this[TR1_TRACKID]; }
+            set { this[TR1_TRACKID] = Truncate(value, 50); }
         }
         public string Datetime
         {
-            get { return this[2]; }
-            set { this[2] = Truncate(value, 19); }
+            get { return this[TR1_DATETIME]; }
+            set { this[TR1_DATETIME] = Truncate(value, 19); }
         }
         public string Testcode
         {
-            get { return this[3]; }
-            set { this[3] = Truncate(value, 100); }
+            get { return this[TR1_TESTCODE]; }
+            set { this[TR1_TESTCODE] = Truncate(value, 100); }
         }
         public string Channel
         {
-            get { return this[4]; }
-            set { this[4] = Truncate(value, 38); }
+            get { return this[TR1_CHANNEL]; }
+            set { this[TR1_CHANNEL] = Truncate(value, 38); }
         }
         public string Value
         {
-            get { return this[5]; }
-            set { this[5] = Truncate(value, 38); }
+            get { return this[TR1_VALUE]; }
+            set { this[TR1_VALUE] = Truncate(value, 38); }
         }
         public string Freq
         {
-            get { return this[6]; }
-            set { this[6] = Truncate(value, 38); }
+            get { return this[TR1_FREQUENCY]; }
+            set { this[TR1_FREQUENCY] = Truncate(value, 38); }
         }
         public string Passfail
         {
-            get { return this[7]; }
-            set { this[7] = Truncate(value, 1); }
+            get { return this[TR1_PASSFAIL]; }
+            set { this[TR1_PASSFAIL] = Truncate(value, 1); }
         }
         public string Voltage
         {
-            get { return this[8]; }
-            set { this[8] = Truncate(value, 38); }
+            get { return this[TR1_VOLTAGE]; }
+            set { this[TR1_VOLTAGE] = Truncate(value, 38); }
         }
         public string Lowerlimit
         {
-            get { return this[9]; }
-            set { this[9] = Truncate(value, 38); }
+            get { return this[TR1_LOWLIMIT]; }
+            set { this[TR1_LOWLIMIT] = Truncate(value, 38); }
         }
         public string Upperlimit
         {
-            get { return this[10]; }
-            set { this[10] = Truncate(value, 38); }
+            get { return this[TR1_HIGHLIMIT]; }
+            set { this[TR1_HIGHLIMIT] = Truncate(value, 38); }
         }
         public string Testtime
         {
-            get { return this[11]; }
-            set { this[11] = Truncate(value, 38); }
+            get { return this[TR1_TESTTIME]; }
+            set { this[TR1_TESTTIME] = Truncate(value, 38); }
         }
         public string Attempts
         {
-            get { return this[12]; }
-            set { this[12] = Truncate(value, 38); }
+            get { return this[TR1_ATTEMPTS]; }
+            set { this[TR1_ATTEMPTS] = Truncate(value, 38); }
         }
         public string Measunits
         {
-            get { return this[13]; }
-            set { this[13] = Truncate(value, 38); }
+            get { return this[TR1_MEASUNITS]; }
+            set { this[TR1_MEASUNITS] = Truncate(value, 38); }
         }
         public string Retestflag
         {
-            get { return this[14]; }
-            set { this[14] = Truncate(value, 1); }
+            get { return this[TR1_RETESTFLAG]; }
+            set { this[TR1_RETESTFLAG] = Truncate(value, 1); }
         }
         public string Index
         {
-            get { return this[15]; }
-            set { this[15] = Truncate(value, 38); }
+            get { return this[TR1_INDEX]; }
+            set { this[TR1_INDEX] = Truncate(value, 38); }
         }
         public string Detaildesc
         {
-            get { return this[16]; }
-            set { this[16] = Truncate(value, 255); }
+            get { return this[TR1_DETAIL]; }
+            set { this[TR1_DETAIL] = Truncate(value, 255); }
         }
         public string Level2cat
         {
-            get { return this[17]; }
-            set { this[17] = Truncate(value, 100); }
+            get { return this[TR1_LEVEL2CAT]; }
+            set { this[TR1_LEVEL2CAT] = Truncate(value, 100); }
         }
         public string Level1cat
         {
-            get { return this[18]; }
-            set { this[18] = Truncate(value, 100); }
+            get { return this[TR1_LEVEL1CAT]; }
+            set { this[TR1_LEVEL1CAT] = Truncate(value, 100); }
         }
         public string Textvalue
         {
-            get { return this[19]; }
-            set { this[19] = Truncate(value, 60); }
+            get { return this[TR1_TEXTVALUE]; }
+            set { this[TR1_TEXTVALUE] = Truncate(value, 60); }
         }
     }
 
