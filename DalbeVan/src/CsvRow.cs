@@ -62,20 +62,20 @@ namespace DalbeVan
         public static CsvRow MakeCsvRow(string line)
         {
             CsvRow row = null;
-            string[] temp = line.Split(',');
+            string[] fields = line.Split(',');
 
-            if (temp[TYPE] == "TR1")
+            if (fields[TYPE] == "TR1")
                 row = new TR1Record();
             else
-                if (temp[TYPE] == "TH4")
+                if (fields[TYPE] == "TH4")
                     row = new TH4Record();
 
             if (row == null)
                 return row;
 
             // Starts at 1 because the subclass constructor is expected to set field 0, the type.
-            for (int i = 1; i < temp.Length; i++)
-                row[i] = temp[i];
+            for (int i = 1; i < fields.Length; i++)
+                row[i] = fields[i];
 
             return row;
         }

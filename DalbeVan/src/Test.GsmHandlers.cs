@@ -404,7 +404,7 @@ namespace DalbeVan
                 resultItemList.Add(new ResultItem(UniqueName, ulModName, result, testItem, -100,
                     null, null, null));
             }
-            string temp = "";
+            string overallErrorMessage = "";
             if (ExtendedName.Contains("EDGE"))
             {
                 ulModName = string.Format("QC_EDGE_ModRel_PS{0}_CH{1}", txPowerThres, ulCh);
@@ -413,12 +413,12 @@ namespace DalbeVan
             {
                 ulModName = string.Format("QC_GSM_ModRel_PS{0}_CH{1}", txPowerThres, ulCh);
             }
-            // The overall result's error goes into temp and is appended to errorMessage, so a
+            // The overall result's error is appended to errorMessage, so a
             // failure there does not discard the per-offset results.
-            resultItemList.Add(GetOverallResult(dataSetCollectionName, out temp, ulModName));
-            if (!String.IsNullOrEmpty(temp))
+            resultItemList.Add(GetOverallResult(dataSetCollectionName, out overallErrorMessage, ulModName));
+            if (!String.IsNullOrEmpty(overallErrorMessage))
             {
-                errorMessage = util.errorBuilder(errorMessage, temp);
+                errorMessage = util.errorBuilder(errorMessage, overallErrorMessage);
             }
             return resultItemList;
         }
@@ -489,7 +489,7 @@ namespace DalbeVan
                 resultItemList.Add(new ResultItem(UniqueName, ulModName, result, testItem, -100,
                     null, null, null));
             }
-            string temp = "";
+            string overallErrorMessage = "";
             if (ExtendedName.Contains("EDGE"))
             {
                 ulModName = string.Format("QC_EDGE_SwiAbs_PS{0}_CH{1}", txPowerThres, ulCh);
@@ -498,10 +498,10 @@ namespace DalbeVan
             {
                 ulModName = string.Format("QC_GSM_SwiAbs_PS{0}_CH{1}", txPowerThres, ulCh);
             }
-            resultItemList.Add(GetOverallResult(dataSetCollectionName, out temp, ulModName));
-            if (!String.IsNullOrEmpty(temp))
+            resultItemList.Add(GetOverallResult(dataSetCollectionName, out overallErrorMessage, ulModName));
+            if (!String.IsNullOrEmpty(overallErrorMessage))
             {
-                errorMessage = util.errorBuilder(errorMessage, temp);
+                errorMessage = util.errorBuilder(errorMessage, overallErrorMessage);
             }
             return resultItemList;
         }
@@ -571,11 +571,11 @@ namespace DalbeVan
                         null, null, null));
 
             testName = string.Format("QC_GSM_PHASE_FREQ_ERROR_PS{0}_CH{1}", txPowerThres, ulCh);
-            string temp = "";
-            resultItemList.Add(GetOverallResult(dataSetCollectionName, out temp, testName));
-            if (!String.IsNullOrEmpty(temp))
+            string overallErrorMessage = "";
+            resultItemList.Add(GetOverallResult(dataSetCollectionName, out overallErrorMessage, testName));
+            if (!String.IsNullOrEmpty(overallErrorMessage))
             {
-                errorMessage = util.errorBuilder(errorMessage, temp);
+                errorMessage = util.errorBuilder(errorMessage, overallErrorMessage);
             }
             return resultItemList;
         }

@@ -767,13 +767,13 @@ namespace DalbeVan
             // counted, so keys "X[0]" and "X[1]" for a lookup of "X" give 2.
             if (DataSetCollectionDictionary.ContainsKey(dataCollectionName))
                 return 1;
-            int num = 0;
+            int count = 0;
             foreach (string dataCollectionNameP in DataSetCollectionDictionary.Keys)
             {
                 if (dataCollectionNameP.StartsWith(dataCollectionName))
-                    num++;
+                    count++;
             }
-            return num;
+            return count;
         }
 
         /// <summary>

@@ -100,15 +100,15 @@ namespace DalbeVan.New
                     }
                 }
             }
-            var list = SUITE_XML_Schema.Aliases[name];
-            if (list.Count() == 1)
+            var aliases = SUITE_XML_Schema.Aliases[name];
+            if (aliases.Count() == 1)
             {
-                errorMessage = "Unable to find " + list[0];
+                errorMessage = "Unable to find " + aliases[0];
             }
             else
             {
                 string msg = "";
-                foreach (var n in list)
+                foreach (var n in aliases)
                 {
                     msg += n + ",";
                 }
