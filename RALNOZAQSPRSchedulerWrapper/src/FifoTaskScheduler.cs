@@ -57,10 +57,9 @@ namespace RALNOZA.QSPRSchedulerWrapper
         {
             //lock the list because this method can be called from several threads
             Boolean lockTaken = false;
-            var list = default(LinkedList<Task>);
             try
             {
-                Monitor.Enter(list = taskList, ref lockTaken);
+                Monitor.Enter(taskList, ref lockTaken);
                 //Add the task to the list of tasks
                 taskList.AddLast(task);
 
@@ -80,7 +79,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                 //make sure the lock is released before exiting the method
                 if (lockTaken)
                 {
-                    Monitor.Exit(list);
+                    Monitor.Exit(taskList);
                 }
             }
         }
