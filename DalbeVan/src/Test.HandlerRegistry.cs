@@ -515,8 +515,8 @@ namespace DalbeVan
 
         }
         /// <summary>
-        /// Runs the exception check first. A handler is invoked only when no exception was found. A
-        /// QSPR exception message switches to the overall result. Handler results are appended
+        /// Runs TestRunner's handlers first. The registered handler is invoked only when none of them
+        /// matched. A QSPR exception message switches to the overall result. Handler results are appended
         /// after the ones Run returned.
         /// </summary>
         public List<ResultItem> getResults(out string errorMessage)
@@ -524,11 +524,11 @@ namespace DalbeVan
             errorMessage = string.Empty;
             string xErrorMessage = string.Empty;
             List<ResultItem> results = new List<ResultItem>();
-            TestRunner exception = new TestRunner(this);
-            ParseError runRes = null;
+            TestRunner runner = new TestRunner(this);
+            ParseError parseError = null;
             // Run overwrites results, so the list created above is replaced and never used.
-            bool exceptionFound = exception.Run(out results, out runRes);
-            if(!exceptionFound)
+            bool handlerMatched = runner.Run(out results, out parseError);
+            if(!handlerMatched)
             {
                 if (getTestResults != null)
                 {
@@ -548,12 +548,12 @@ namespace DalbeVan
             }
             else
             {
-                if(runRes != null)
+                if(parseError != null)
                 {
                     // Recorded in the shared static list as well as returned, so callers can
                     // collect errors across tests.
-                    ParseErrorList.Add(runRes);
-                    errorMessage = runRes.Message;
+                    ParseErrorList.Add(parseError);
+                    errorMessage = parseError.Message;
                 }
             }
 
