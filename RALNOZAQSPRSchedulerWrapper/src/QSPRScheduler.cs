@@ -256,15 +256,14 @@ namespace RALNOZA.QSPRSchedulerWrapper
 
 				// A missing file or a failure while reading gives a default WorkspaceConfig, so
 				// WConfig is never left unset.
-				XmlSerializer x = new XmlSerializer(typeof(WorkspaceConfig));
+				XmlSerializer serializer = new XmlSerializer(typeof(WorkspaceConfig));
 				if (File.Exists(wsConfigFileName))
 				{
 					streamReader = new FileStream(wsConfigFileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 					if (streamReader != null)
 					{
 						TraceMessage.WriteAlways("RALNOZA.QSPRSchedulerWrapper.QSPRScheduler.LoadWorkspaceConfig", "Loading config from " + wsConfigFileName);
-						WorkspaceConfig tc = (WorkspaceConfig)x.Deserialize(streamReader);
-						this._scheduler.QTMData.WConfig = tc;
+						this._scheduler.QTMData.WConfig = (WorkspaceConfig)serializer.Deserialize(streamReader);
 						streamReader.Close();
 					}
 				}
@@ -300,8 +299,8 @@ namespace RALNOZA.QSPRSchedulerWrapper
 		{
 			// The file is created or overwritten with the config serialized as XML.
 			TextWriter tw = new StreamWriter(wsConfigFileName);
-			XmlSerializer x = new XmlSerializer(typeof(WorkspaceConfig));
-			x.Serialize(tw, this._scheduler.QTMData.WConfig);
+			XmlSerializer serializer = new XmlSerializer(typeof(WorkspaceConfig));
+			serializer.Serialize(tw, this._scheduler.QTMData.WConfig);
 			tw.Close();
 		}
 

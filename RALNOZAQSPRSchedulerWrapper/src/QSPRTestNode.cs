@@ -1035,10 +1035,10 @@ namespace RALNOZA.QSPRSchedulerWrapper
                     {
                         System.Windows.Forms.PropertyGrid browser = new System.Windows.Forms.PropertyGrid();
                         browser.SelectedObject = testNode.Properties;
-                        Attribute[] array = new Attribute[browser.BrowsableAttributes.Count];
-                        browser.BrowsableAttributes.CopyTo(array, 0);
-                        PropertyDescriptor p = browser.SelectedTab.GetProperties(browser.SelectedObject, array)[propertyName];
-                        returnValue = p.GetValue(browser.SelectedObject);
+                        Attribute[] browsableAttributes = new Attribute[browser.BrowsableAttributes.Count];
+                        browser.BrowsableAttributes.CopyTo(browsableAttributes, 0);
+                        PropertyDescriptor property = browser.SelectedTab.GetProperties(browser.SelectedObject, browsableAttributes)[propertyName];
+                        returnValue = property.GetValue(browser.SelectedObject);
 
                         // A null property value combined with convertToString 1 throws here, so
                         // that case also returns null with lastError set.
@@ -1078,13 +1078,13 @@ namespace RALNOZA.QSPRSchedulerWrapper
                     {
                         System.Windows.Forms.PropertyGrid browser = new System.Windows.Forms.PropertyGrid();
                         browser.SelectedObject = tmpTest.Properties;
-                        Attribute[] array = new Attribute[browser.BrowsableAttributes.Count];
-                        browser.BrowsableAttributes.CopyTo(array, 0);
-                        PropertyDescriptor p = browser.SelectedTab.GetProperties(browser.SelectedObject, array)[propertyName];
-                        p.GetValue(browser.SelectedObject);
+                        Attribute[] browsableAttributes = new Attribute[browser.BrowsableAttributes.Count];
+                        browser.BrowsableAttributes.CopyTo(browsableAttributes, 0);
+                        PropertyDescriptor property = browser.SelectedTab.GetProperties(browser.SelectedObject, browsableAttributes)[propertyName];
+                        property.GetValue(browser.SelectedObject);
 
                         string valueString = value.ToString();
-                        TypeConverter converter = TypeDescriptor.GetConverter(p.PropertyType);
+                        TypeConverter converter = TypeDescriptor.GetConverter(property.PropertyType);
                         // COM callers often send 0 or 1 for booleans. BooleanConverter parses only
                         // "True" or "False", so these two values are mapped first.
                         if (converter is BooleanConverter)
@@ -1100,7 +1100,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                         }
 
                         object cVal = converter.ConvertFromString(valueString);
-                        p.SetValue(browser.SelectedObject, cVal);
+                        property.SetValue(browser.SelectedObject, cVal);
 
                         try
                         {
@@ -1111,14 +1111,14 @@ namespace RALNOZA.QSPRSchedulerWrapper
                             {
                             }
 
-                            GridItem gridItem = rootGridItem.GridItems[p.Category].GridItems[propertyName];
+                            GridItem gridItem = rootGridItem.GridItems[property.Category].GridItems[propertyName];
                             if (gridItem != null)
                             {
                                 gridItem.Select();
                             }
                             else
                             {
-                                lastError = "TestProperty not found: Category=" + p.Category + " PropertyName=" + propertyName;
+                                lastError = "TestProperty not found: Category=" + property.Category + " PropertyName=" + propertyName;
                                 errorsExist = true;
                             }
                         }

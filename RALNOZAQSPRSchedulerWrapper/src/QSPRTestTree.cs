@@ -1170,32 +1170,32 @@ namespace RALNOZA.QSPRSchedulerWrapper
             
 
                 // if all tests added successfully lets now create the test that was specified in the Test node.
-                string ser = TestNode.FirstNode.ToString();
+                string testXml = TestNode.FirstNode.ToString();
                 System.Xml.Serialization.XmlSerializer deserializerForTest;
 
                 // The test type is taken from the first element's name, so the first node inside
                 // Test must be the test element and not a comment.
-                if (ser.StartsWith("<FolderTest"))
+                if (testXml.StartsWith("<FolderTest"))
                 {
                     deserializerForTest = new System.Xml.Serialization.XmlSerializer(typeof(FolderTest));
                 }
-                else if (ser.StartsWith("<DotNetTest"))
+                else if (testXml.StartsWith("<DotNetTest"))
                 {
                     deserializerForTest = new System.Xml.Serialization.XmlSerializer(typeof(DotNetTest));
                 }
-                else if (ser.StartsWith("<TestCaseTest"))
+                else if (testXml.StartsWith("<TestCaseTest"))
                 {
                     deserializerForTest = new System.Xml.Serialization.XmlSerializer(typeof(TestCaseTest));
                 }
-                else if (ser.StartsWith("<HiveTest"))
+                else if (testXml.StartsWith("<HiveTest"))
                 {
                     deserializerForTest = new System.Xml.Serialization.XmlSerializer(typeof(HiveTest));
                 }
-                else if (ser.StartsWith("<ScriptTest"))
+                else if (testXml.StartsWith("<ScriptTest"))
                 {
                     deserializerForTest = new System.Xml.Serialization.XmlSerializer(typeof(ScriptTest));
                 }
-                else if (ser.StartsWith("<LabVIEWTest"))
+                else if (testXml.StartsWith("<LabVIEWTest"))
                 {
                     deserializerForTest = new System.Xml.Serialization.XmlSerializer(typeof(LabVIEWTest));
                 }
@@ -1209,7 +1209,7 @@ namespace RALNOZA.QSPRSchedulerWrapper
                 // if we reached here we have a valid test. now we just create the test from the spec provided. 
                 // this also includes children of the test too.
                 BaseTest test = null;
-                using (StringReader str = new StringReader(ser))
+                using (StringReader str = new StringReader(testXml))
                 {
                     test = (BaseTest)deserializerForTest.Deserialize(str);
                 }
@@ -1260,8 +1260,8 @@ namespace RALNOZA.QSPRSchedulerWrapper
             int indexFound = -1;
             for (int i = 0; i < qtmData.WConfig.DLLPaths.Count; ++i )
             {
-                string ps1 = path.Trim('\\');
-                if(string.Compare(ps1, qtmData.WConfig.DLLPaths[i].Trim('\\'), true) == 0)
+                string trimmedPath = path.Trim('\\');
+                if(string.Compare(trimmedPath, qtmData.WConfig.DLLPaths[i].Trim('\\'), true) == 0)
                 {
                     indexFound = i;
                     break;
@@ -1278,10 +1278,10 @@ namespace RALNOZA.QSPRSchedulerWrapper
         {
             for (int i = 0; i < qtmData.WConfig.DLLPaths.Count; ++i)
             {
-                string ps1 = path.Trim('\\');
+                string trimmedPath = path.Trim('\\');
                 // After a RemoveAt the loop still steps i forward, so an adjacent matching entry
                 // is skipped; a single call may leave duplicates behind.
-                if (string.Compare(ps1, qtmData.WConfig.DLLPaths[i].Trim('\\'), true) == 0)
+                if (string.Compare(trimmedPath, qtmData.WConfig.DLLPaths[i].Trim('\\'), true) == 0)
                 {
                     qtmData.WConfig.DLLPaths.RemoveAt(i);
                 }
