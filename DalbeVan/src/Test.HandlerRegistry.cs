@@ -247,32 +247,31 @@ namespace DalbeVan
                     // Unlike the "TDS" key in techs, this branch compares against the full
                     // "TDSCDMA" name, so getTechnology must return that spelling for the branch to
                     // be taken.
-                    string val = technology;
-                    if (val == "WCDMA")
+                    if (technology == "WCDMA")
                     {
                         if (MyTestCollection.IsRFVFS)
                             getTestResults = WcdmaRfvfsEstimatedSensitivityTestHandler;
                         else
                             getTestResults = WcdmaEstimatedSensitivityTestHandler;
                     }
-                    else if (val == "CDMA")
+                    else if (technology == "CDMA")
                     {
                         if (MyTestCollection.IsRFVFS)
                             getTestResults = CdmaRfvfsEstimatedSensitivityTestHandler;
                         else
                             getTestResults = CdmaEstimatedSensitivityTestHandler;
                     }
-                    else if (val == "GSM")
+                    else if (technology == "GSM")
                     {
                         getTestResults = GsmEstimatedSensitivityTestHandler;
                     }
-                    else if(val == "LTE")
+                    else if(technology == "LTE")
                     {
                         // In RFVFS mode an LTE capture gets no handler, not even the overall one.
                         if (!MyTestCollection.IsRFVFS)
                             getTestResults = LteEstimatedSensitivity;
                     }
-                    else if (val == "TDSCDMA")
+                    else if (technology == "TDSCDMA")
                     {
                         if (MyTestCollection.IsRFVFS)
                             getTestResults = TdsRfvfsEstSensitivityTestHandler;
