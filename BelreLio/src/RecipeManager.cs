@@ -63,33 +63,33 @@ namespace BelreLio
       // Any other use case throws IOException.
       if (!deviceManager.Devices.TryGetValue(portNumber, out device))
       {
-        if ((int)useCase == 94 ||
-            (int)useCase == 106 ||
-            (int)useCase == 98 ||
-            (int)useCase == 105 ||
-            (int)useCase == 112 ||
-            (int)useCase == 113 ||
-            (int)useCase == 91 ||
-            (int)useCase == 114 ||
-            (int)useCase == 117 ||
-            (int)useCase == 123 ||
-            (int)useCase == 126 ||
-            (int)useCase == 133 ||
-            (int)useCase == 151 ||
-            (int)useCase == 152 ||
-            (int)useCase == 174)
+        if (useCase == UseCase.EnhancedFlash ||
+            useCase == UseCase.MMRequest ||
+            useCase == UseCase.BackToFactory ||
+            useCase == UseCase.L4Wipe ||
+            useCase == UseCase.Battery_Link ||
+            useCase == UseCase.Kill_Switch ||
+            useCase == UseCase.BoardSwap ||
+            useCase == UseCase.PCB_Programming ||
+            useCase == UseCase.NewPhoneSwap ||
+            useCase == UseCase.L4Rework ||
+            useCase == UseCase.BlankFlash ||
+            useCase == UseCase.Device_Info ||
+            useCase == UseCase.Off_Current_Test ||
+            useCase == UseCase.USB_Impedance_Test ||
+            useCase == UseCase.Phone_Current_Test)
         {
           deviceManager.AddFastbootDevice(portNumber);
           device = deviceManager.Devices[portNumber];
         }
-        else if ((int)useCase == 109 ||
-            (int)useCase == 104 ||
-            (int)useCase == 122 ||
-            (int)useCase == 121 ||
-            (int)useCase == 173 ||
-            (int)useCase == 177 ||
-            (int)useCase == 178 ||
-            (int)useCase == 181)
+        else if (useCase == UseCase.Cal_Radiated ||
+            useCase == UseCase.GPS_Wifi ||
+            useCase == UseCase.LTE_Calibration ||
+            useCase == UseCase.LTE_Test ||
+            useCase == UseCase.MmWave_Selfcalib ||
+            useCase == UseCase.mmWave_Radiation_Test ||
+            useCase == UseCase.Barometer_Sensor_Calib ||
+            useCase == UseCase.MmWave_Rad_Calib)
         {
           deviceManager.AddFastbootDevice(portNumber);
           device = deviceManager.Devices[portNumber];
@@ -225,13 +225,13 @@ namespace BelreLio
       LogOptions(useCase, multiLog, options);
       Moto.Log.Verbose(TAG, "Running recipe with options: " + options.ToString());
 
-      // (UseCase)0 means no redirection. For the listed use cases, the recipe actually run is
+      // UseCase.None means no redirection. For the listed use cases, the recipe actually run is
       // parsed from the UserSelectedRecipe name. Enum.Parse throws on an unknown name.
-      var originalUseCase = (UseCase)0;
-      if ((int)useCase == 94 ||
-          (int)useCase == 98 ||
-          (int)useCase == 105 ||
-          (int)useCase == 126)
+      var originalUseCase = UseCase.None;
+      if (useCase == UseCase.EnhancedFlash ||
+          useCase == UseCase.BackToFactory ||
+          useCase == UseCase.L4Wipe ||
+          useCase == UseCase.BlankFlash)
       {
         originalUseCase = useCase;
         string recipeName = options.Read<string>("UserSelectedRecipe");
@@ -255,19 +255,19 @@ namespace BelreLio
       options.Store("allowSkip", allowSkip);
 
       // For these use cases RunSteps skips ReadDeviceData after the run.
-      if ((int)useCase == 117 ||
-          (int)useCase == 118 ||
-          (int)useCase == 152 ||
-          (int)useCase == 151 ||
-          (int)useCase == 109 ||
-          (int)useCase == 104 ||
-          (int)useCase == 121 ||
-          (int)useCase == 122 ||
-         (int)useCase == 173 ||
-         (int)useCase == 174 ||
-         (int)useCase == 177 ||
-         (int)useCase == 178 ||
-         (int)useCase == 181
+      if (useCase == UseCase.NewPhoneSwap ||
+          useCase == UseCase.TorlalioTest ||
+          useCase == UseCase.USB_Impedance_Test ||
+          useCase == UseCase.Off_Current_Test ||
+          useCase == UseCase.Cal_Radiated ||
+          useCase == UseCase.GPS_Wifi ||
+          useCase == UseCase.LTE_Test ||
+          useCase == UseCase.LTE_Calibration ||
+         useCase == UseCase.MmWave_Selfcalib ||
+         useCase == UseCase.Phone_Current_Test ||
+         useCase == UseCase.mmWave_Radiation_Test ||
+         useCase == UseCase.Barometer_Sensor_Calib ||
+         useCase == UseCase.MmWave_Rad_Calib
           )
       {
         options.Store("reReadDevice", false);
@@ -398,7 +398,7 @@ namespace BelreLio
         string sn = device.SerialNumber;
 
         // Reset logId if useCase value has changed
-        if (originalUseCase != (UseCase)0)
+        if (originalUseCase != UseCase.None)
           logId = originalUseCase.ToString();
 
         var stepName = logId;
@@ -584,13 +584,13 @@ namespace BelreLio
       // Code from here on is skipped if the finally block itself throws.
       device.UpdateStatus(string.Empty);
 
-      if ((int)useCase == 95 && stepResult == StepResult.Passed)
+      if (useCase == UseCase.CITTest && stepResult == StepResult.Passed)
       {
         device.AddData(DeviceDataType.FullSerialNumber, Moto.Convert.GenerateCode(device.SerialNumber));
       }
 
-      // Skipped when reReadDevice is false or for use case 133.
-      if (reReadDevice && (int)useCase != 133)
+      // Skipped when reReadDevice is false or for Device_Info.
+      if (reReadDevice && useCase != UseCase.Device_Info)
       {
         deviceManager.ReadDeviceData(device);
         Moto.Log.Info(TAG, "Device info updated:" + device.ToString());
@@ -600,11 +600,11 @@ namespace BelreLio
       dataCallback.Invoke("PhysicalSnEnd", device.SerialNumber);
       dataCallback.Invoke("PhysicalSnEnd2", GetSn2(device));
 
-      if ((int)useCase != 98
-          && (int)useCase != 151
-          && (int)useCase != 152
-          && (int)useCase != 174
-          && (int)useCase != 178
+      if (useCase != UseCase.BackToFactory
+          && useCase != UseCase.Off_Current_Test
+          && useCase != UseCase.USB_Impedance_Test
+          && useCase != UseCase.Phone_Current_Test
+          && useCase != UseCase.Barometer_Sensor_Calib
           )
       {
         int attempt = 0;
@@ -625,11 +625,11 @@ namespace BelreLio
 
     void LogOptions(UseCase useCase, IResultLogger logger, ICache options)
     {
-      switch ((int)useCase)
+      switch (useCase)
       {
-        case 91:
-        case 94:
-        case 111:
+        case UseCase.BoardSwap:
+        case UseCase.EnhancedFlash:
+        case UseCase.China_SN_Programming:
           // A missing or empty EnableBoardSwap logs NewSerialNumber.
           if (options.Read("EnableBoardSwap", string.Empty) == string.Empty)
           {
