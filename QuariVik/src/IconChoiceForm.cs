@@ -63,13 +63,13 @@ namespace QuariVik {
                 }
                 form.ShowDialog();
                 // Keys come back sorted, not in choice order.
-                var ret = new List<string>();
+                var checkedChoices = new List<string>();
                 foreach (var kvp in form.Checked) {
                     if (kvp.Value) {
-                        ret.Add(kvp.Key);
+                        checkedChoices.Add(kvp.Key);
                     }
                 }
-                return ret;
+                return checkedChoices;
             }
         }
 
@@ -139,7 +139,6 @@ namespace QuariVik {
         private void SetCheckBoxes() {
             foreach (string key in Checked.Keys) {
                 if (checkBoxes.ContainsKey(key)) {
-                    var cb = checkBoxes[key];
                     // Keeps these assignments from re-entering CheckedChanged and the callback.
                     disableEvents = true;
                     checkBoxes[key].Checked = Checked[key];

@@ -74,10 +74,9 @@ namespace QuariVik
 				return;
 			}
 
-			var txt = Moto.File.ReadText(logPath);
-			entries = Logger.LogEntry.ParseAll(txt);
-			var toSet = PrintLog();
-			uxLogBox.Text = toSet;
+			var logText = Moto.File.ReadText(logPath);
+			entries = Logger.LogEntry.ParseAll(logText);
+			uxLogBox.Text = PrintLog();
 		}
 
 		private string PrintLog()

@@ -470,13 +470,13 @@ namespace QuariVik
                 int second = int.Parse(match.Groups["second"].Value);
                 int millisecond = int.Parse(match.Groups["millisecond"].Value);
                 var timestamp = new DateTime(year, month, day, hour, minute, second);
-                var timestamp2 = new DateTime(timestamp.Ticks + millisecond * 1000);
+                var preciseTimestamp = new DateTime(timestamp.Ticks + millisecond * 1000);
                 var threadId = match.Groups["threadid"].Value;
                 var tag = match.Groups["tag"].Value;
                 var levelString = match.Groups["level"].Value;
                 var level = (LogLevel)Enum.Parse(typeof(LogLevel), levelString);
                 var message = match.Groups["message"].Value;
-                return new LogEntry(level, tag, message, threadId, timestamp2);
+                return new LogEntry(level, tag, message, threadId, preciseTimestamp);
             }
 
             public static List<LogEntry> ParseAll(string fullLogText)
