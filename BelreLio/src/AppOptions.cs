@@ -44,9 +44,9 @@ namespace BelreLio
                 opt.Store("StationTextLogging", false);
                 opt.Store("StationTextLogPath", Moto.File.CommonStorageDir);
 
-                var txlate_file = Moto.File.ResourceNameToFilePath("default_xlate", ".json");
+                var translationFile = Moto.File.ResourceNameToFilePath("default_xlate", ".json");
 
-                opt.Store("StationTranslationFile", txlate_file);
+                opt.Store("StationTranslationFile", translationFile);
 
                 opt.Store("StationSerialNumberValidation", false);
 

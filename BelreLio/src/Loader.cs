@@ -84,7 +84,7 @@ namespace BelreLio
         /// </summary>
         public List<InterfaceType> LoadInterfaces<InterfaceType>(List<string> assemblyNames)
         {
-            var list = new List<InterfaceType>();
+            var interfaces = new List<InterfaceType>();
             foreach (string name in assemblyNames)
             {
                 Assembly assembly;
@@ -94,9 +94,9 @@ namespace BelreLio
                     Moto.Log.Debug(TAG, "No " + typeof(InterfaceType).Name + " in assembly " + name);
                     continue;
                 }
-                list.Add((InterfaceType)found);
+                interfaces.Add((InterfaceType)found);
             }
-            return list;
+            return interfaces;
         }
 
         public object UnWrap(object wrapper)

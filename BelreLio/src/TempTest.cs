@@ -45,7 +45,7 @@ namespace BelreLio
       }
 
       var tempDir = new DirectoryInfo("C:\\MQS Temp Mod");
-      string[] array = new string[] { "TestRegion", "OtherRegion" };
+      string[] processes = new string[] { "TestRegion", "OtherRegion" };
 
       var stations = new SortedList<string, string>();
       foreach (string name in logs.Keys)
@@ -69,7 +69,7 @@ namespace BelreLio
           }
           else if (pair.Key == "PROCESS")
           {
-            process = RandomChoice(array);
+            process = RandomChoice(processes);
             headerList.Add(new KeyValuePair<string, string>("PROCESS", process));
           }
           else if (pair.Key == "STATION")

@@ -48,10 +48,10 @@ namespace BelreLio
         {
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
-            int local = ((IPEndPoint)free.LocalEndpoint).Port;
+            int localPort = ((IPEndPoint)free.LocalEndpoint).Port;
             free.Stop();
-            Adb.Run(serial, string.Format("forward tcp:{0} tcp:{1}", local, TcmdPort), Adb.DefaultTimeout);
-            Open(IPAddress.Loopback.ToString(), local);
+            Adb.Run(serial, string.Format("forward tcp:{0} tcp:{1}", localPort, TcmdPort), Adb.DefaultTimeout);
+            Open(IPAddress.Loopback.ToString(), localPort);
         }
 
         public void Connect(string ipAddress)

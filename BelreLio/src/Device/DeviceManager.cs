@@ -57,18 +57,18 @@ namespace BelreLio
                 return;
             try
             {
-                string list;
+                string adbDevices;
                 try
                 {
-                    list = Adb.Query("host:devices-l", TimeSpan.FromSeconds(5));
+                    adbDevices = Adb.Query("host:devices-l", TimeSpan.FromSeconds(5));
                 }
                 catch (Exception e)
                 {
                     ZendaZa.Moto.Log.Verbose(TAG, "adb server not answering: " + e.Message);
-                    list = string.Empty;
+                    adbDevices = string.Empty;
                 }
                 SortedList<string, KeyValuePair<string, string>> attached = new SortedList<string, KeyValuePair<string, string>>();
-                foreach (string line in list.Split('\n'))
+                foreach (string line in adbDevices.Split('\n'))
                 {
                     string[] fields = line.Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries);
                     if (fields.Length < 2)
