@@ -408,7 +408,7 @@ namespace BelreLio
             // Ports 1 to 8 are the slots shown. A port with no device has its results and summary
             // row removed. A locked device is left untouched so that a running procedure keeps its
             // display.
-            foreach (var portNumber in Enumerable.Range(1, 8))
+            foreach (var portNumber in Enumerable.Range(1, PortCount))
             {
                 if (!devices.ContainsKey(portNumber))
                 {
