@@ -21,20 +21,20 @@ namespace BriveDor
         /// </summary>
         private List<string> Convert8960CalFactorToCMWCalFactor(List<string> correctionList)
         {
-            List<string> list = new List<string>();
-            foreach (string text in correctionList)
+            List<string> cmwCorrections = new List<string>();
+            foreach (string correction in correctionList)
             {
-                string cmwcalFactor = text.Split(new char[]
+                string cmwcalFactor = correction.Split(new char[]
                 {
                     ','
                 })[1];
                 cmwcalFactor = this.Convert8960CalFactorToCMWCalFactor(cmwcalFactor);
-                list.Add(text.Split(new char[]
+                cmwCorrections.Add(correction.Split(new char[]
                 {
                     ','
                 })[0] + "," + cmwcalFactor);
             }
-            return list;
+            return cmwCorrections;
         }
 
         /// <summary>
@@ -44,10 +44,10 @@ namespace BriveDor
         /// </summary>
         private string Convert8960CalFactorToCMWCalFactor(string calFactor)
         {
-            double num = Convert.ToDouble(calFactor, CultureInfo.InvariantCulture);
-            if (num <= 0.0)
+            double factor = Convert.ToDouble(calFactor, CultureInfo.InvariantCulture);
+            if (factor <= 0.0)
             {
-                return Math.Abs(num).ToString(CultureInfo.InvariantCulture);
+                return Math.Abs(factor).ToString(CultureInfo.InvariantCulture);
             }
             return "-" + calFactor;
         }
@@ -59,47 +59,47 @@ namespace BriveDor
         /// </summary>
         private string BuldRfCorrectionList(RfDirection direction, string SFR, string SGA)
         {
-            string text = string.Empty;
-            string[] array = SFR.Split(new char[]
+            string corrections = string.Empty;
+            string[] frequencies = SFR.Split(new char[]
             {
                 ','
             });
-            string[] array2 = SGA.Split(new char[]
+            string[] losses = SGA.Split(new char[]
             {
                 ','
             });
             // Integer division means an odd trailing item in SFR is ignored. For example, 5 items
             // give 2 pairs.
-            int num = array.Length / 2;
-            double num2 = double.MinValue;
+            int pairCount = frequencies.Length / 2;
+            double loss = double.MinValue;
             // With a single item, such as SFR "1950" and SGA "0.8", there are no pairs, so the
             // first frequency and loss are used whatever the direction.
-            if (num == 0)
+            if (pairCount == 0)
             {
-                num2 = Convert.ToDouble(array2[0]);
+                loss = Convert.ToDouble(losses[0]);
                 // Math.Sqrt(x*x) is the absolute value, so losses are always written as
                 // non-negative. For example, -0.8 becomes 0.8.
-                num2 = Math.Sqrt(num2 * num2);
-                text = array[0] + "," + Math.Sqrt(num2 * num2).ToString();
-                return text;
+                loss = Math.Sqrt(loss * loss);
+                corrections = frequencies[0] + "," + Math.Sqrt(loss * loss).ToString();
+                return corrections;
             }
             if (direction == RfDirection.Downlink)
             {
                 // Rx takes the even indices, 0, 2, 4 and so on. With SFR "f1r,f1t,f2r,f2t" and SGA
                 // "a,b,c,d", the result is "f1r,|a|,f2r,|c|".
-                for (int i = 0; i < num; i++)
+                for (int i = 0; i < pairCount; i++)
                 {
-                    num2 = Convert.ToDouble(array2[i * 2]);
-                    num2 = Math.Sqrt(num2 * num2);
+                    loss = Convert.ToDouble(losses[i * 2]);
+                    loss = Math.Sqrt(loss * loss);
                     // Only the last pair skips the trailing comma, so the list has no dangling
                     // separator.
-                    if (i == num - 1)
+                    if (i == pairCount - 1)
                     {
-                        text = text + array[i * 2] + "," + num2.ToString();
+                        corrections = corrections + frequencies[i * 2] + "," + loss.ToString();
                     }
                     else
                     {
-                        text = text + array[i * 2] + "," + num2.ToString() + ",";
+                        corrections = corrections + frequencies[i * 2] + "," + loss.ToString() + ",";
                     }
                 }
             }
@@ -107,21 +107,21 @@ namespace BriveDor
             {
                 // Tx takes the odd indices, 1, 3 and so on. From the same example it yields
                 // "f1t,|b|,f2t,|d|".
-                for (int j = 0; j < num; j++)
+                for (int j = 0; j < pairCount; j++)
                 {
-                    num2 = Convert.ToDouble(array2[j * 2 + 1]);
-                    num2 = Math.Sqrt(num2 * num2);
-                    if (j == num - 1)
+                    loss = Convert.ToDouble(losses[j * 2 + 1]);
+                    loss = Math.Sqrt(loss * loss);
+                    if (j == pairCount - 1)
                     {
-                        text = text + array[j * 2 + 1] + "," + num2.ToString();
+                        corrections = corrections + frequencies[j * 2 + 1] + "," + loss.ToString();
                     }
                     else
                     {
-                        text = text + array[j * 2 + 1] + "," + num2.ToString() + ",";
+                        corrections = corrections + frequencies[j * 2 + 1] + "," + loss.ToString() + ",";
                     }
                 }
             }
-            return text;
+            return corrections;
         }
 
         /// <summary>
@@ -131,18 +131,18 @@ namespace BriveDor
         private string GetRfCorrectionsTableName(int rfPort, RfDirection rfDirection)
         {
             string result = string.Empty;
-            string text = string.Empty;
+            string portName = string.Empty;
             if (rfDirection == RfDirection.Downlink)
             {
                 // The int port is cast to the direction's own enum, so the same number maps to
                 // different ports for Rx and Tx.
-                text = ToCommandString((RxRfPort)rfPort);
-                result = "Rx_" + text + "_instr" + this.GetInstrumentNumber();
+                portName = ToCommandString((RxRfPort)rfPort);
+                result = "Rx_" + portName + "_instr" + this.GetInstrumentNumber();
             }
             else if (rfDirection == RfDirection.Uplink)
             {
-                text = ToCommandString((TxRfPort)rfPort);
-                result = "Tx_" + text + "_instr" + this.GetInstrumentNumber();
+                portName = ToCommandString((TxRfPort)rfPort);
+                result = "Tx_" + portName + "_instr" + this.GetInstrumentNumber();
             }
             return result;
         }
@@ -190,7 +190,7 @@ namespace BriveDor
         /// </summary>
         private void IRfSignalGeneratorSetWaveform(Modulation modulation, string arbWaveformFile)
         {
-            string str = string.Empty;
+            string command = string.Empty;
             ArbWaveform arbWaveform = null;
             Torlalio.Log.Info("MethodStart", string.Concat(string.Format("Start IRfSignalGenerator.SetWaveform with modulation = {0}, arbWaveformFile = {1}", modulation, arbWaveformFile), TraceEventType.Information));
             if (!string.IsNullOrEmpty(arbWaveformFile))
@@ -247,15 +247,15 @@ namespace BriveDor
                         }
                         // Baseband, repetition, list mode and triggers are sent as one chained
                         // command, which gets one OPC wait.
-                        str = "SOUR:GPRF:GEN:BBM ARB";
-                        str += ";:SOUR:GPRF:GEN:ARB:REP CONT";
-                        str += ";:SOUR:GPRF:GEN:LIST OFF";
-                        str += ";:TRIG:GPRF:GEN:ARB:RETR ON";
-                        str += ";:TRIG:GPRF:GEN:ARB:AUT ON";
+                        command = "SOUR:GPRF:GEN:BBM ARB";
+                        command += ";:SOUR:GPRF:GEN:ARB:REP CONT";
+                        command += ";:SOUR:GPRF:GEN:LIST OFF";
+                        command += ";:TRIG:GPRF:GEN:ARB:RETR ON";
+                        command += ";:TRIG:GPRF:GEN:ARB:AUT ON";
                         if (arbWaveform.MultiSegment)
                         {
-                            str += ";:TRIG:GPRF:GEN:ARB:SEGM:MODE CSE";
-                            this.WriteWithOpcVerify(str, -9029992, 60000);
+                            command += ";:TRIG:GPRF:GEN:ARB:SEGM:MODE CSE";
+                            this.WriteWithOpcVerify(command, -9029992, 60000);
                             // The segment is only switched while RF is on. Otherwise it is left
                             // for a later step.
                             if (this.rfSigGenStateRfOutputState == RfOutputState.On)
@@ -265,7 +265,7 @@ namespace BriveDor
                         }
                         else
                         {
-                            this.WriteWithOpcVerify(str, -9029992, 60000);
+                            this.WriteWithOpcVerify(command, -9029992, 60000);
                         }
                         this.CheckForSystemError("Set waveform", TestSetErrorCode.SelectArbWaveformFailed);
                         // Remembers the last waveform without AWGN when switching to a waveform
@@ -339,8 +339,8 @@ namespace BriveDor
             this.CheckInit();
             this.clearRfCorrections(this.rfSigGenStatePrimaryRfPath, RfDirection.Downlink.ToString());
             this.clearRfCorrections(this.rfSigAnlzStatePrimaryRfPath, RfDirection.Uplink.ToString());
-            double num = Math.Sqrt(calFactor * calFactor);
-            string correctionList = freq.ToString() + "," + num.ToString();
+            double absoluteCalFactor = Math.Sqrt(calFactor * calFactor);
+            string correctionList = freq.ToString() + "," + absoluteCalFactor.ToString();
             this.WriteRfCorrectionsToTestSetForSpecifiedRfPath(this.rfSigGenStatePrimaryRfPath, RfDirection.Downlink, correctionList);
             this.band = strBand;
         }
@@ -365,10 +365,10 @@ namespace BriveDor
         {
             Torlalio.Log.Debug(this.TAG, "TestSet->IRfSignalGeneratorSetChannel " + Channel.ToString());
             this.CheckInit();
-            string s;
+            string error;
             // The frequency comes from the cached technology and band, so signal type and band
             // must be set before the channel.
-            double freq = Conversion.ChannelToFrequency(this.technology, this.band, Channel, RfDirection.Downlink, out s);
+            double freq = Conversion.ChannelToFrequency(this.technology, this.band, Channel, RfDirection.Downlink, out error);
             string message = "Channel: " + Channel.ToString() + "\t\tFreq: " + freq.ToString();
             Console.WriteLine(this.ReplaceCommonEscapeSequences(message) + Environment.NewLine);
             this.IRfSignalGeneratorSetFrequency(freq);
@@ -433,10 +433,10 @@ namespace BriveDor
                 this.ClearSystemErrors();
                 // NaN lets ConvertBandwidth pick the default for the type. LTE types skip that
                 // step and keep NaN, which then falls to the LTE branch, where NaN becomes 10.
-                double num = double.NaN;
+                double bandwidth = double.NaN;
                 if (!base.DoesSignalTypeHaveLte(signalType))
                 {
-                    this.ConvertBandwidth(signalType, ref num);
+                    this.ConvertBandwidth(signalType, ref bandwidth);
                 }
                 // The type is set before the bandwidth calls, because
                 // IRfSignalAnalyzerSetBandwidth reads rfSigAnlzStateSignalType.
@@ -453,31 +453,31 @@ namespace BriveDor
                 }
                 else if (base.DoesSignalTypeHaveCdma(signalType))
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                 }
                 else if (base.DoesSignalTypeHaveWcdma(signalType))
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                 }
                 else if (signalType == SignalType.GSM || signalType == SignalType.EDGE)
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                 }
                 else if (signalType == SignalType.ST_OFDM)
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                 }
                 else if (signalType == SignalType.DOCSIS31)
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                 }
                 else if (signalType == SignalType.DOCSIS30 || signalType == SignalType.CW || signalType == SignalType.CW)
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                 }
                 else if (signalType == SignalType.TD_SCDMA)
                 {
-                    this.IRfSignalAnalyzerSetBandwidth(num);
+                    this.IRfSignalAnalyzerSetBandwidth(bandwidth);
                     if (IsTestingSupported(SignalType.TD_SCDMA))
                     {
                         // Requires the TD-SCDMA measurement module at v3.2.70 or later before the
@@ -514,19 +514,19 @@ namespace BriveDor
         {
             // Quotes and newlines are stripped from the reply before parsing, so only the bare
             // version text remains.
-            string s = this.Query(string.Format("SYST:BASE:OPT:VERS? '{0}'", module), -9029919);
-            s = s.Replace("\n", "");
-            s = s.Replace("\"", "");
+            string version = this.Query(string.Format("SYST:BASE:OPT:VERS? '{0}'", module), -9029919);
+            version = version.Replace("\n", "");
+            version = version.Replace("\"", "");
             // Both versions are parsed the same way into doubles, and the check compares those
             // values.
-            double num = Conversion.VersionStringToDouble(s, 2, -1);
-            double num2 = Conversion.VersionStringToDouble(minimumAllowedVersionString, 2, -1);
-            if (num < num2)
+            double installedVersion = Conversion.VersionStringToDouble(version, 2, -1);
+            double minimumVersion = Conversion.VersionStringToDouble(minimumAllowedVersionString, 2, -1);
+            if (installedVersion < minimumVersion)
             {
                 throw new TestSetException(TestSetErrorCode.QueryFailed, string.Format("R&S CMW500 module '{0}' firmware version '{1}' is invalid for testing.  The minimum version allowed is '{2}'.  Please upgrade to this version.  Refer to '\\prod\\help\\R&S CMW500 Update Firmware Procedure.mht' document for upgrade procedures.", new object[]
                 {
                     module,
-                    s,
+                    version,
                     minimumAllowedVersionString
                 }), TraceEventType.Critical);
             }
