@@ -919,8 +919,8 @@ namespace BriveDor
                 }
                 else if (parameter is TestSpec[])
                 {
-                    TestSpec[] list = (TestSpec[])parameter;
-                    foreach (TestSpec collectedSpec in list)
+                    TestSpec[] specs = (TestSpec[])parameter;
+                    foreach (TestSpec collectedSpec in specs)
                     {
                         if (testSpecsNeededMeasurementProcess.ContainsKey(collectedSpec.MeasCode) == false
                             && TestSpec.IsNullOrEmpty(collectedSpec) == false)
@@ -960,8 +960,8 @@ namespace BriveDor
                 }
                 else if (parameter is TestSpec[])
                 {
-                    TestSpec[] list = (TestSpec[])parameter;
-                    foreach (TestSpec collectedSpec in list)
+                    TestSpec[] specs = (TestSpec[])parameter;
+                    foreach (TestSpec collectedSpec in specs)
                     {
                         testSpecs.Add(collectedSpec);
                     }

@@ -574,22 +574,22 @@ namespace BriveDor
                     int onFailGoto = -1;
                     int stepIndex = -1;
 
-                    object obj = testSequence["FailRecycles"];
-                    if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                    object cellValue = testSequence["FailRecycles"];
+                    if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                     {
-                        failRecycles = Convert.ToInt32(obj);
+                        failRecycles = Convert.ToInt32(cellValue);
                     }
 
-                    obj = testSequence["OnFailGoto"];
-                    if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                    cellValue = testSequence["OnFailGoto"];
+                    if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                     {
-                        onFailGoto = Convert.ToInt32(obj);
+                        onFailGoto = Convert.ToInt32(cellValue);
                     }
 
-                    obj = testSequence["Step"];
-                    if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                    cellValue = testSequence["Step"];
+                    if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                     {
-                        stepIndex = Convert.ToInt32(obj);
+                        stepIndex = Convert.ToInt32(cellValue);
                     }
 
                     // set value if FailRecycles is not found or is negative
@@ -691,8 +691,8 @@ namespace BriveDor
             foreach (DataRow row in this.TestSequences.Rows)
             {
                 string errorMessageRow = null;
-                object obj = row["TestName"];
-                if (obj == null || String.IsNullOrEmpty(obj.ToString()))
+                object cellValue = row["TestName"];
+                if (cellValue == null || String.IsNullOrEmpty(cellValue.ToString()))
                 {
                     errormessage = String.Format("{0}\r\n\r\nTest step [{1}] is blank.", errormessage, row["Step"]);
 
@@ -703,14 +703,14 @@ namespace BriveDor
                 }
                 else
                 {
-                    errorMessageRow = obj.ToString();
+                    errorMessageRow = cellValue.ToString();
                 }
 
                 string testFunction = null;
-                obj = row["TestFunction"];
-                if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                cellValue = row["TestFunction"];
+                if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                 {
-                    testFunction = obj.ToString();
+                    testFunction = cellValue.ToString();
                     // errorMessageRow is null when TestName is blank, so a blank async start or
                     // wait row throws here instead of adding a message.
                     if (testFunction.Equals(AsyncTestInfo.ASYNC_TEST_START_FUNCTION) && 
@@ -742,22 +742,22 @@ namespace BriveDor
                 int onFailGotoTestIndex = -1;
                 int stepIndex = -1;
 
-                obj = row["FailRecycles"];
-                if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                cellValue = row["FailRecycles"];
+                if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                 {
-                    failRecycles = Convert.ToInt32(obj);
+                    failRecycles = Convert.ToInt32(cellValue);
                 }
 
-                obj = row["OnFailGoto"];
-                if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                cellValue = row["OnFailGoto"];
+                if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                 {
-                    onFailGotoTestIndex = Convert.ToInt32(obj);
+                    onFailGotoTestIndex = Convert.ToInt32(cellValue);
                 }
 
-                obj = row["Step"];
-                if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                cellValue = row["Step"];
+                if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                 {
-                    stepIndex = Convert.ToInt32(obj);
+                    stepIndex = Convert.ToInt32(cellValue);
                 }
 
                 // The two FailRecycles checks are exclusive. A positive count without a fail jump
@@ -782,10 +782,10 @@ namespace BriveDor
                     }
                 }
 
-                obj = row["SamplerScheme"];
-                if (obj != null && !String.IsNullOrEmpty(obj.ToString()))
+                cellValue = row["SamplerScheme"];
+                if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                 {
-                    string samplerScheme = obj.ToString();
+                    string samplerScheme = cellValue.ToString();
                     if (!samplerSchemesInRecipeTable.ContainsKey(samplerScheme))
                     {
                         errormessage = String.Format("{0}\r\n\r\nTest step [{1}] sampler scheme '{2}' does not exist in test recipe sampler table.", errormessage, row["Step"], samplerScheme);
