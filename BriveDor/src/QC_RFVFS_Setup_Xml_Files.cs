@@ -270,16 +270,16 @@ namespace BriveDor
             XmlDocument xmlDoc = new XmlDocument();
             xmlDoc.Load(qseqConfigFile);
 
-            XmlNodeList list = xmlDoc.SelectNodes("root/DeviceConfigSession/DeviceGroups/DeviceGroup");
+            XmlNodeList deviceGroups = xmlDoc.SelectNodes("root/DeviceConfigSession/DeviceGroups/DeviceGroup");
 
             string testSetType = GetDefaultString(device, "Test_Set_Type_In_QseqConfigXml", "QSEQ_DEVICE_ROHDESCHWARZ_CMW");
 
             bool nodeUpdated = false;
-            if (list.Count > 0)
+            if (deviceGroups.Count > 0)
             {
-                for (int i = 0; i < list.Count; i++)
+                for (int i = 0; i < deviceGroups.Count; i++)
                 {
-                    XmlNodeList nList = list[i].SelectNodes("Device | Devices/Device");
+                    XmlNodeList nList = deviceGroups[i].SelectNodes("Device | Devices/Device");
                     for (int j = 0; j < nList.Count; j++)
                     {
                         if (nList[j].Name == "Device")

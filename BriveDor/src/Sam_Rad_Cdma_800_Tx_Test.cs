@@ -124,13 +124,13 @@ namespace BriveDor
             if (!tmp.ToString().Split(',').Contains(bandname))
             {
                 // If the list is empty, the result starts with a comma, for example ",X".
-                string s = tmp.ToString() + "," + bandname;
-                Testapplication_NSFT.WritePrivateProfileString("CDMA_COMMON", "Test_Band", s, Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
+                string testBands = tmp.ToString() + "," + bandname;
+                Testapplication_NSFT.WritePrivateProfileString("CDMA_COMMON", "Test_Band", testBands, Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
                 tmp = new StringBuilder(255);
                 Testapplication_NSFT.GetPrivateProfileString("CDMA_COMMON", "Num_Test_Band", "", tmp, tmp.Capacity, Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
                 // An empty or non-numeric Num_Test_Band throws FormatException at this point.
-                int num = Convert.ToInt32(tmp.ToString()) + 1;
-                Testapplication_NSFT.WritePrivateProfileString("CDMA_COMMON", "Num_Test_Band", num.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
+                int bandCount = Convert.ToInt32(tmp.ToString()) + 1;
+                Testapplication_NSFT.WritePrivateProfileString("CDMA_COMMON", "Num_Test_Band", bandCount.ToString(), Path.Combine(Testapplication_NSFT.ParamFilepath, "lte_final_param.txt"));
             }
         }
 

@@ -30,15 +30,15 @@ namespace BriveDor
             int ret = -1;
             Testapplication.UnitTrackId = device.SerialNumber;
 
-            Testapplication_NSFT obj = new Testapplication_NSFT();
+            Testapplication_NSFT nsft = new Testapplication_NSFT();
 
-            obj.SetCalTable(rfCalTable);
+            nsft.SetCalTable(rfCalTable);
 
-            obj.SetDevice(device);
+            nsft.SetDevice(device);
 
-            obj.SetRfTest(this);
+            nsft.SetRfTest(this);
 
-            obj.ClearTestItem_TestResult_Dictionary();
+            nsft.ClearTestItem_TestResult_Dictionary();
 
 
             try

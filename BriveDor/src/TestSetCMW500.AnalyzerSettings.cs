@@ -32,9 +32,9 @@ namespace BriveDor
             throw new TestSetException(TestSetErrorCode.ChannelToFrequencyConversionFailed, errorMessage, TraceEventType.Critical);
          }
 
-         string s = "Channel: " + Convert.ToString(channel) + "\t\tFreq: " + Convert.ToString(frequency);
+         string message = "Channel: " + Convert.ToString(channel) + "\t\tFreq: " + Convert.ToString(frequency);
          // Escape sequences are replaced before the text is written to the console.
-         Console.WriteLine(ReplaceCommonEscapeSequences(s) + Environment.NewLine);
+         Console.WriteLine(ReplaceCommonEscapeSequences(message) + Environment.NewLine);
 
          signalAnalyzerSetFrequency(frequency);
 
