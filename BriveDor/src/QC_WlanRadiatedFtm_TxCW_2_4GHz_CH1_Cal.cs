@@ -29,7 +29,6 @@ namespace BriveDor
       double calFactor = -99.9;
       double newCalFactor = -99.9;
 
-      List<string> list = new List<string>();
       newCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString())[0].Split(',')[1]);
       Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + newCalFactor);
       Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);

@@ -28,7 +28,6 @@ namespace BriveDor
 
       double calFactor = -99.9;
       double newCalFactor = -99.9;
-      List<string> list = new List<string>();
 
       newCalFactor = Convert.ToDouble(rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), RfDirection.Uplink, wlanTxTestParameters.Channel.ToString())[0].Split(',')[1]);
       Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + newCalFactor);
