@@ -57,7 +57,7 @@ namespace BriveDor
                 // the verification loop sleeps between attempts.
                 if (nsftObj.IsRunningCalibration(cache))
                 {
-                    //10410687 Refactor: Attempt QIA for CAL xtt 4 times
+                    //Attempt QIA for CAL xtt 4 times
                     int retryTimes = GetDefault(device, TAG + "_Retry_Times_For_Cal", 4);
 
                     // With the default of 4, the calibration script runs at most four times and

@@ -40,10 +40,10 @@ namespace BriveDor
                 // fresh one.
                 try
                 {
-                    //10411571 0x0029 Unknown Error when retrying QIA station after cal failing when load cal db
+                    //0x0029 Unknown Error when retrying QIA station after cal failing when load cal db
                     //Because unit is not removed from fixture, in 130.9.p, after QIA at cal failed on LTE1992, continue retesting Cal2010 a second time only includes LTE17, the caldb generated does not include LTE1992-NB RX0,2
 
-                    //10411540, in 130.9.p, the tx power changes because the cal db is reused (in 131.1.p, no such issue due to the optimization of TestApplication, cal db is updated every time...)
+                    //In 130.9.p, the tx power changes because the cal db is reused (in 131.1.p, no such issue due to the optimization of TestApplication, cal db is updated every time...)
                     //As the etcal_II_diag method currently works, when the unit does not come out of the fixture between the main QIA_VERIFY_CAL station and the retest at the end macro QIA_VERIFY_CAL_MACRO, it is not possible.
                     if (File.Exists(calinfoToCalDBParams.QcCalDBPath))
                     {

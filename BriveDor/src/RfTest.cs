@@ -428,7 +428,7 @@ namespace BriveDor
   }
 
 		/// <summary>
-		/// V4.0.26.93 EXPAND PR139476 and PR139476: - Special for RSSI test. RSSI has different limit for each frequency.
+		/// Special for RSSI test. RSSI has different limit for each frequency.
 		/// </summary>		
 		protected StepResult CheckLimits(IDevice device, string name, double frequency, double value)
 		{
@@ -459,7 +459,6 @@ namespace BriveDor
 		/// <param name="Channel">Channel</param>
 		/// <param name="value">value</param>
 		/// <returns>StepResult</returns>
-		//V4.0.29.99 - PR139219
 		public StepResult CheckLimits(IDevice device, string name, string Band, string Channel, double value)
 		{
 			string minKey = string.Format("Limit_{0}_Min", name);
@@ -1168,7 +1167,7 @@ namespace BriveDor
 		}
 
 		/// <summary>
-		/// V4.0.34.71 EXPAND PR151813 - Start - API for Default Test Channels V2
+		/// API for Default Test Channels V2
 		/// Read Default Test Channels from Model_Info File
 		/// </summary>
 		/// <param name="device"></param>
@@ -1635,7 +1634,7 @@ namespace BriveDor
 			}
 		}
 		/// <summary>
-		/// V4.0.34.71 EXPAND PR151813 - End - API for Default Test Channels V2
+		/// End of the API for Default Test Channels V2
 		/// </summary>
 	}
 
