@@ -149,7 +149,7 @@ namespace BriveDor
                 }
 
                 TestSpec specLimits = new TestSpec();
-                specLimits.AddLimits((double)0, (double)0);
+                specLimits.AddLimits(0, 0);
                 qia_parameters.StatusSpec = specLimits;
 
                 qia_parameters.TestName = TAG;

@@ -70,7 +70,7 @@ namespace BriveDor
         else if (wlanTxTestParameters.OperatingMode == RadiatedTxParameters.operatingMode.Test_No_InitDevice)
           wlanTxTest.ExecuteNoInitDevice();
         else
-          throw new TestApplicationException(TestAppErrorCode.UnSupportedFeatureOrFunction, string.Format("Operating mode '{0}' is not supported", (object)wlanTxTestParameters.OperatingMode),
+          throw new TestApplicationException(TestAppErrorCode.UnSupportedFeatureOrFunction, string.Format("Operating mode '{0}' is not supported", wlanTxTestParameters.OperatingMode),
               System.Diagnostics.TraceEventType.Critical);
 
         result = ProcessReadings(wlanTxTest.powerReading, device);

@@ -134,7 +134,7 @@ namespace BriveDor
             {
                 // The ZendaZa direction enum is converted to the TestSet enum by name, so both
                 // enums must share member names such as UPLINK and DOWNLINK.
-                calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+                calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
             catch(Exception ex)
             {
@@ -152,7 +152,7 @@ namespace BriveDor
             calFactorPairs.Clear();
             // This second read runs on both paths and is not wrapped in a try block. If it still
             // fails or returns nothing, the exception propagates to the caller.
-            calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, (string)technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
+            calFactorPairs = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(strModel, technology.ToString(), band, (global::ZendaZa.RfDirection)Enum.Parse(typeof(global::ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
 
             foreach (string calFactorPair in calFactorPairs)
             {

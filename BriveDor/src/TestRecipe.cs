@@ -421,7 +421,7 @@ namespace BriveDor
                             columnWithError = "OnNotSampleGotoTestName";
                         }
 
-                        locationOfError = SetLocationOfError((string)row["Step"].ToString(), columnWithError);
+                        locationOfError = SetLocationOfError(row["Step"].ToString(), columnWithError);
                     }
                 }
             }

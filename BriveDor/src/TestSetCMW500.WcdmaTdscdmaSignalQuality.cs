@@ -577,7 +577,7 @@ namespace BriveDor
 				// Initiate. Only Fetch and Read collect results, so the other actions return null.
 				if (measureAction != MeasureAction.Fetch)
 				{
-					var mscMeasurementSelection = (GeneralPurposeMeasurementStateControl)(object)MeasurementStateControl.Create(this.rfSigAnlzStateSignalType);
+					var mscMeasurementSelection = (GeneralPurposeMeasurementStateControl)MeasurementStateControl.Create(this.rfSigAnlzStateSignalType);
 					mscMeasurementSelection.DoChannelPower = true;
 					List<UplinkParameter> uplinkParameters = UplinkParameter.ToList(numberOfReadings,
 																	rfSigAnlzStateSignalType,

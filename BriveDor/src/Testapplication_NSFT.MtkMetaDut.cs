@@ -490,11 +490,11 @@ namespace BriveDor
                     {
                         // The index subtracts 66 from the enum value. It must land in 0..2 for the
                         // three-entry LTETDD_band and LTETDD_support arrays.
-                        SecKey = string.Format("TDSCDMA_{0}_{1}", LTETDD_band[(int)TDSCDMA_num - (int)66], WhichDirection[i]);
+                        SecKey = string.Format("TDSCDMA_{0}_{1}", LTETDD_band[(int)TDSCDMA_num - 66], WhichDirection[i]);
                         MtkAttenuatValueWrite(TDSCDMA_num, port2tsPort, SignalType.TD_SCDMA, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
                         if (WhichDirection[i] == "TX")
                         {
-                            LTETDD_sum += LTETDD_support[(int)TDSCDMA_num - (int)66];
+                            LTETDD_sum += LTETDD_support[(int)TDSCDMA_num - 66];
                         }
                     }
                 }
@@ -508,7 +508,7 @@ namespace BriveDor
                     {
 
                         // CDMA_band has five names, so BC0..BC1X must give indices 0..4.
-                        SecKey = string.Format("CDMA2000_{0}_{1}", CDMA_band[(int)CDMA_num - (int)0], WhichDirection[i]);
+                        SecKey = string.Format("CDMA2000_{0}_{1}", CDMA_band[(int)CDMA_num - 0], WhichDirection[i]);
                         MtkAttenuatValueWrite(CDMA_num, port2tsPort, SignalType.CDMA, CalType[i], CalDir[i], RF_direction[i], MtkDefInstRfPort, lsSec, SecKey, MtkCfgFile);
 
                     }

@@ -30,7 +30,7 @@ namespace BriveDor
                     Timeout = 15
                 };
                 TestSpec STATUS = new TestSpec();
-                STATUS.AddLimits((double)0, (double)0);  //status spec pass fail, do not change.
+                STATUS.AddLimits(0, 0);  //status spec pass fail, do not change.
                 parameters.StatusSpec = STATUS;
                 parameters.TestName = TAG;
                 parameters.DeviceAssignedUsbPortNumber = device.PortNumber;
