@@ -3304,9 +3304,9 @@ namespace BriveDor
         {
             byte[] length = new byte[4];
             stream.Read(length, 0, 4);
-            byte[] text = new byte[BitConverter.ToInt32(length, 0)];
-            stream.Read(text, 0, text.Length);
-            return new System.Text.ASCIIEncoding().GetString(text);
+            byte[] textBytes = new byte[BitConverter.ToInt32(length, 0)];
+            stream.Read(textBytes, 0, textBytes.Length);
+            return new System.Text.ASCIIEncoding().GetString(textBytes);
         }
         #endregion
         #endregion
