@@ -957,7 +957,7 @@ namespace BriveDor
 
                     SetupWcdmaMeasurements();
 
-                    WriteWithOpcVerify("INIT:" + cmdStack.ToString(), -9029807);
+                    WriteWithOpcVerify("INIT:" + cmdStack.ToString(), (int)TestSetErrorCode.MeasureWcdmaSignalQualityFailed);
                 }
 
                 if (action == MeasureAction.Fetch || action == MeasureAction.Read)
@@ -991,7 +991,7 @@ namespace BriveDor
                         if (doneInitStatus == "WCP\n")
                         {
                             // fetch WCP
-                            measureResult = Query("FETC:WCP?", -9029952);
+                            measureResult = Query("FETC:WCP?", (int)TestSetErrorCode.ReadingChannelPowerMeasurementFailed);
                             respStackIndex++;
 
                             integrityValue = (int)ParseValueFromList(measureResult, 0);
@@ -1015,7 +1015,7 @@ namespace BriveDor
                         else if (doneInitStatus == "WWQ\n")
                         {
                             // fetch WWQ
-                            measureResult = Query("FETC:WWQ?", -9029808);
+                            measureResult = Query("FETC:WWQ?", (int)TestSetErrorCode.ReadingWcdmaTxSignalQualityMeasurementFailed);
                             respStackIndex++;
 
                             integrityValue = (int)ParseValueFromList(measureResult, 0);
@@ -1037,7 +1037,7 @@ namespace BriveDor
                         else if (doneInitStatus == "WACL\n")
                         {
                             // fetch WACL
-                            measureResult = Query("FETC:WACL?", -9029815);
+                            measureResult = Query("FETC:WACL?", (int)TestSetErrorCode.ReadingWcdmaAclrMeasurementFailed);
                             respStackIndex++;
 
                             integrityValue = (int)ParseValueFromList(measureResult, 0);
@@ -1168,7 +1168,7 @@ namespace BriveDor
             {
                 // The poll repeats every 50 ms until an exact match or the timeout. The last reply
                 // is always returned through lastResponse so the caller can branch on it.
-                response = Query(command, -9029879);
+                response = Query(command, (int)TestSetErrorCode.QueryFailed);
 
                 foreach (string check in responseList)
                 {

@@ -418,31 +418,31 @@ namespace BriveDor
          {
             // Every measurement application that is supported is routed to the same connector on
             // RX1, so the applications stay consistent.
-            WriteWithOpcVerify("ROUT:GPRF:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+            WriteWithOpcVerify("ROUT:GPRF:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
 
             if (IsTestingSupported(SignalType.LTE_FDD))
             {
-               WriteWithOpcVerify("ROUT:LTE:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+               WriteWithOpcVerify("ROUT:LTE:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
             }
             if (IsTestingSupported(SignalType.CDMA))
             {
-               WriteWithOpcVerify("ROUT:CDMA:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+               WriteWithOpcVerify("ROUT:CDMA:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
             }
             if (IsTestingSupported(SignalType.WCDMA))
             {
-               WriteWithOpcVerify("ROUT:WCDM:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+               WriteWithOpcVerify("ROUT:WCDM:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
             }
             if (IsTestingSupported(SignalType.GSM))
             {
-               WriteWithOpcVerify("ROUT:GSM:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+               WriteWithOpcVerify("ROUT:GSM:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
             }
             if (IsTestingSupported(SignalType.TD_SCDMA))
             {
-               WriteWithOpcVerify("ROUT:TDSC:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+               WriteWithOpcVerify("ROUT:TDSC:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
             }
             if (IsTestingSupported(SignalType.WLAN))
             {
-               WriteWithOpcVerify("ROUT:WLAN:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", -9029963);
+               WriteWithOpcVerify("ROUT:WLAN:MEAS:SCEN:SAL " + ToCommandString(rfPort) + ",RX1", (int)TestSetErrorCode.SetRfSignalAnalyzerPrimaryRfPortFailed);
             }
 
             rfSigAnlzStatePrimaryRfPort = rfPort;

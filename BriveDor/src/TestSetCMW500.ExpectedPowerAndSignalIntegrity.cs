@@ -431,7 +431,7 @@ namespace BriveDor {
                 // When no branch applied, no write happens, but the stored expected power is still
                 // updated.
                 if (!commandStack.IsEmpty())
-                    WriteWithOpcVerify(commandStack.ToString(), -9029943);
+                    WriteWithOpcVerify(commandStack.ToString(), (int)TestSetErrorCode.SetExpectedPowerFailed);
 
                 rfSigAnlzStateExpectedPower = expectedPower;
             }
@@ -600,10 +600,10 @@ namespace BriveDor {
                     integrity = 3;
                 }
                 else if (powerReadingState == "INV") {
-                    integrity = -9029748;
+                    integrity = (int)TestSetErrorCode.MeasurementIntegrityErrorInvalidReading;
                 }
                 else if (powerReadingState == "NAV") {
-                    integrity = -9029747;
+                    integrity = (int)TestSetErrorCode.MeasurementIntegrityErrorReadingNotAvailable;
                 }
             }
 

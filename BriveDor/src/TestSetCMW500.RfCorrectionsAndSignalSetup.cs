@@ -238,10 +238,10 @@ namespace BriveDor
                         // Errors are cleared first, so CheckForSystemError below only reports
                         // errors raised by this load.
                         this.ClearSystemErrors();
-                        this.WriteWithOpcVerify("SOUR:GPRF:GEN:ARB:FILE '" + this.ArbWaveformDirectory + arbWaveform.FileName + ".wv'", -9029994, 30000);
+                        this.WriteWithOpcVerify("SOUR:GPRF:GEN:ARB:FILE '" + this.ArbWaveformDirectory + arbWaveform.FileName + ".wv'", (int)TestSetErrorCode.SetRfSignalGeneratorSignalTypeFailed, 30000);
                         // Reading back the selected file confirms the load. An OPC completion
                         // alone does not prove the file was accepted.
-                        if (!this.Query("SOUR:GPRF:GEN:ARB:FILE?", -9029992).Contains(arbWaveform.FileName))
+                        if (!this.Query("SOUR:GPRF:GEN:ARB:FILE?", (int)TestSetErrorCode.SetArbModulationStateFailed).Contains(arbWaveform.FileName))
                         {
                             throw new TestSetException(TestSetErrorCode.TestSetEquipmentParameterIsInvalidOrMissing, "Could not load ARB file '" + arbWaveform.FileName + "'.", TraceEventType.Error);
                         }
@@ -255,7 +255,7 @@ namespace BriveDor
                         if (arbWaveform.MultiSegment)
                         {
                             command += ";:TRIG:GPRF:GEN:ARB:SEGM:MODE CSE";
-                            this.WriteWithOpcVerify(command, -9029992, 60000);
+                            this.WriteWithOpcVerify(command, (int)TestSetErrorCode.SetArbModulationStateFailed, 60000);
                             // The segment is only switched while RF is on. Otherwise it is left
                             // for a later step.
                             if (this.rfSigGenStateRfOutputState == RfOutputState.On)
@@ -265,7 +265,7 @@ namespace BriveDor
                         }
                         else
                         {
-                            this.WriteWithOpcVerify(command, -9029992, 60000);
+                            this.WriteWithOpcVerify(command, (int)TestSetErrorCode.SetArbModulationStateFailed, 60000);
                         }
                         this.CheckForSystemError("Set waveform", TestSetErrorCode.SelectArbWaveformFailed);
                         // Remembers the last waveform without AWGN when switching to a waveform
@@ -315,7 +315,7 @@ namespace BriveDor
             {
                 // Clearing the active waveform makes the next power set with non-CW modulation
                 // activate a default waveform.
-                this.WriteWithOpcVerify("SOUR:GPRF:GEN:BBM CW", -9029991);
+                this.WriteWithOpcVerify("SOUR:GPRF:GEN:BBM CW", (int)TestSetErrorCode.SetModulationStateFailed);
                 this.rfSigGenStateActiveArbWaveform = null;
             }
             else
@@ -402,7 +402,7 @@ namespace BriveDor
             // differing value resends it.
             if (amplitude != this.rfSigGenStateRfOutputAmplitude)
             {
-                this.WriteWithOpcVerify("SOUR:GPRF:GEN1:RFS:LEV " + amplitude.ToString() + " dBm", -9029983);
+                this.WriteWithOpcVerify("SOUR:GPRF:GEN1:RFS:LEV " + amplitude.ToString() + " dBm", (int)TestSetErrorCode.SetAmplitudeOutputPowerFailed);
                 this.rfSigGenStateRfOutputAmplitude = amplitude;
             }
             testapplication.Testapplication.Logger.LogMessage("MethodEnd", "", "End IRfSignalGenerator.IRfSignalGeneratorSetAmplitudeOutputPower", TraceEventType.Information);
@@ -484,7 +484,7 @@ namespace BriveDor
                         // TD-SCDMA settings are sent. It throws otherwise.
                         this.CheckModuleFirmwareVersion(TestSetCMW500.CmwModule.CMW_TDSCDMA_Meas, "v3.2.70");
                         string cmdString = "CONF:TDSC:MEAS:UES:CIM AUTO";
-                        this.WriteWithOpcVerify(cmdString, -9029771);
+                        this.WriteWithOpcVerify(cmdString, (int)TestSetErrorCode.SetTdscdmaConfigurationFailed);
                         this.IRfSignalAnalyzerSetModulation(Modulation._8PSK.ToString());
                     }
                 }
@@ -514,7 +514,7 @@ namespace BriveDor
         {
             // Quotes and newlines are stripped from the reply before parsing, so only the bare
             // version text remains.
-            string version = this.Query(string.Format("SYST:BASE:OPT:VERS? '{0}'", module), -9029919);
+            string version = this.Query(string.Format("SYST:BASE:OPT:VERS? '{0}'", module), (int)TestSetErrorCode.EquipmentFirmwareIsInvalidForOperation);
             version = version.Replace("\n", "");
             version = version.Replace("\"", "");
             // Both versions are parsed the same way into doubles, and the check compares those

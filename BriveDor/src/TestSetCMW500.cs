@@ -247,7 +247,7 @@ namespace BriveDor
         {
             if (systemState_InstrumentNumber == int.MinValue)
             {
-                string response = Query("*DEV?", -9029882);
+                string response = Query("*DEV?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                 systemState_InstrumentNumber = Convert.ToInt32(response);
             }
             return systemState_InstrumentNumber;
@@ -479,11 +479,11 @@ namespace BriveDor
             {
                 try
                 {
-                    WriteWithOpcVerify("CONF:GSM:MEAS:RFS:ENP MAX", -9029962);
-                    minResponse = Query("CONF:GSM:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:GSM:MEAS:RFS:ENP MAX", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:GSM:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForGsm = Convert.ToDouble(minResponse);
-                    WriteWithOpcVerify("CONF:GSM:MEAS:RFS:ENP MIN", -9029962);
-                    minResponse = Query("CONF:GSM:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:GSM:MEAS:RFS:ENP MIN", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:GSM:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForGsm = Convert.ToDouble(minResponse);
                 }
                 catch (Exception e)
@@ -499,11 +499,11 @@ namespace BriveDor
             {
                 try
                 {
-                    WriteWithOpcVerify("CONF:WCDM:MEAS:RFS:ENP MAX", -9029962);
-                    minResponse = Query("CONF:WCDM:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:WCDM:MEAS:RFS:ENP MAX", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:WCDM:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForWcdma = Convert.ToDouble(minResponse);
-                    WriteWithOpcVerify("CONF:WCDM:MEAS:RFS:ENP MIN", -9029962);
-                    minResponse = Query("CONF:WCDM:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:WCDM:MEAS:RFS:ENP MIN", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:WCDM:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForWcdma = Convert.ToDouble(minResponse);
                 }
                 catch (Exception e)
@@ -520,11 +520,11 @@ namespace BriveDor
             {
                 try
                 {
-                    WriteWithOpcVerify("CONF:CDMA:MEAS:RFS:ENP MAX", -9029962);
-                    minResponse = Query("CONF:CDMA:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:CDMA:MEAS:RFS:ENP MAX", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:CDMA:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForCdma = Convert.ToDouble(minResponse);
-                    WriteWithOpcVerify("CONF:CDMA:MEAS:RFS:ENP MIN", -9029962);
-                    minResponse = Query("CONF:CDMA:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:CDMA:MEAS:RFS:ENP MIN", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:CDMA:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForCdma = Convert.ToDouble(minResponse);
                 }
                 catch (Exception e)
@@ -541,11 +541,11 @@ namespace BriveDor
             {
                 try
                 {
-                    WriteWithOpcVerify("CONF:LTE:MEAS:RFS:ENP MAX", -9029962);
-                    minResponse = Query("CONF:LTE:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:LTE:MEAS:RFS:ENP MAX", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:LTE:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForLte = Convert.ToDouble(minResponse);
-                    WriteWithOpcVerify("CONF:LTE:MEAS:RFS:ENP MIN", -9029962);
-                    minResponse = Query("CONF:LTE:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:LTE:MEAS:RFS:ENP MIN", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:LTE:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForLte = Convert.ToDouble(minResponse);
                 }
                 catch (Exception e)
@@ -561,11 +561,11 @@ namespace BriveDor
             {
                 try
                 {
-                    WriteWithOpcVerify("CONF:GPRF:MEAS:RFS:ENP MAX", -9029962);
-                    minResponse = Query("CONF:GPRF:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:GPRF:MEAS:RFS:ENP MAX", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:GPRF:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForGprf = Convert.ToDouble(minResponse);
-                    WriteWithOpcVerify("CONF:GPRF:MEAS:RFS:ENP MIN", -9029962);
-                    minResponse = Query("CONF:GPRF:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:GPRF:MEAS:RFS:ENP MIN", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:GPRF:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForGprf = Convert.ToDouble(minResponse);
                 }
                 catch (Exception e)
@@ -581,11 +581,11 @@ namespace BriveDor
             {
                 try
                 {
-                    WriteWithOpcVerify("CONF:TDSC:MEAS:RFS:ENP MAX", -9029962);
-                    minResponse = Query("CONF:TDSC:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:TDSC:MEAS:RFS:ENP MAX", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:TDSC:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMaximumAllowedExpectedPowerWithoutUserMarginForTdscdma = Convert.ToDouble(minResponse);
-                    WriteWithOpcVerify("CONF:TDSC:MEAS:RFS:ENP MIN", -9029962);
-                    minResponse = Query("CONF:TDSC:MEAS:RFS:ENP?", -9029882);
+                    WriteWithOpcVerify("CONF:TDSC:MEAS:RFS:ENP MIN", (int)TestSetErrorCode.SetRfSignalAnalyzerFrequencyFailed);
+                    minResponse = Query("CONF:TDSC:MEAS:RFS:ENP?", (int)TestSetErrorCode.SystemErrorQueryFailure);
                     rfSigAnlzStateMinimumAllowedExpectedPowerWithoutUserMarginForTdscdma = Convert.ToDouble(minResponse);
                 }
                 catch (Exception e)
@@ -620,34 +620,34 @@ namespace BriveDor
         void GetInstalledOptionsInformation()
         {
             //Get the installed options.  
-            testSetSystemState_InstalledOptionsList = Query("SYSTem:BASE:OPTion:LIST? ALL", -9029882);
+            testSetSystemState_InstalledOptionsList = Query("SYSTem:BASE:OPTion:LIST? ALL", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of all installed options: {0}", testSetSystemState_InstalledOptionsList), TraceEventType.Start);
 
-            testSetSystemState_InstalledSoftwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? SWOPtion", -9029882);
+            testSetSystemState_InstalledSoftwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? SWOPtion", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of installed SOFTWARE options: {0}", testSetSystemState_InstalledSoftwareOptionsList), TraceEventType.Start);
 
-            testSetSystemState_ValidSoftwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? SWOPtion, VALid", -9029882);
+            testSetSystemState_ValidSoftwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? SWOPtion, VALid", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testSetSystemState_ValidSoftwareOptions = ParseOptionsList(testSetSystemState_ValidSoftwareOptionsList);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of installed and valid (licensed) SOFTWARE options: {0}", testSetSystemState_ValidSoftwareOptionsList), TraceEventType.Start);
 
-            testSetSystemState_InstalledHardwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? HWOPtion", -9029882);
+            testSetSystemState_InstalledHardwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? HWOPtion", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of installed HARDWARE options: {0}", testSetSystemState_InstalledHardwareOptionsList), TraceEventType.Start);
 
-            testSetSystemState_FunctionalHardwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? HWOPtion, FUNCtional", -9029882);
+            testSetSystemState_FunctionalHardwareOptionsList = Query("SYSTem:BASE:OPTion:LIST? HWOPtion, FUNCtional", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testSetSystemState_FunctionalHardwareOptions = ParseOptionsList(testSetSystemState_FunctionalHardwareOptionsList);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of functional (usable) HARDWARE options: {0}", testSetSystemState_FunctionalHardwareOptionsList), TraceEventType.Start);
 
-            testSetSystemState_InstalledFirmwareApplicationsList = Query("SYSTem:BASE:OPTion:LIST? FWA", -9029882);
+            testSetSystemState_InstalledFirmwareApplicationsList = Query("SYSTem:BASE:OPTion:LIST? FWA", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of installed firmware applications: {0}", testSetSystemState_InstalledFirmwareApplicationsList), TraceEventType.Start);
 
-            testSetSystemState_FunctionalFirmwareApplicationsList = Query("SYSTem:BASE:OPTion:LIST? FWA, FUNCtional", -9029882);
+            testSetSystemState_FunctionalFirmwareApplicationsList = Query("SYSTem:BASE:OPTion:LIST? FWA, FUNCtional", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testSetSystemState_FunctionalFirmwareApplications = ParseOptionsList(testSetSystemState_FunctionalFirmwareApplicationsList);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of functional (usable) firmware applications: {0}", testSetSystemState_FunctionalFirmwareApplicationsList), TraceEventType.Start);
 
-            testSetSystemState_InstalledSoftwarePackagesList = Query("SYSTem:BASE:OPTion:LIST? SWPackage", -9029882);
+            testSetSystemState_InstalledSoftwarePackagesList = Query("SYSTem:BASE:OPTion:LIST? SWPackage", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of installed software packages: {0}", testSetSystemState_InstalledSoftwarePackagesList), TraceEventType.Start);
 
-            testSetSystemState_OptionsVersionList = Query("SYSTem:BASE:OPTion:VERSion?", -9029882);
+            testSetSystemState_OptionsVersionList = Query("SYSTem:BASE:OPTion:VERSion?", (int)TestSetErrorCode.SystemErrorQueryFailure);
             testapplication.Testapplication.Logger.LogMessage("Options", string.Format("List of each options version: {0}", testSetSystemState_OptionsVersionList), TraceEventType.Start);
 
             // The array is sized from both lists' counts, so it holds every parsed entry,
@@ -741,7 +741,7 @@ namespace BriveDor
             if (!string.IsNullOrEmpty(rfPath) && rfPort != -1)
             {
                 string tableName = GetRfCorrectionsTableName(rfPort, rfDirection);
-                WriteWithOpcVerify("CONFigure:BASE:FDCorrection:CTABle:DELete '" + tableName + "'", -9029956);
+                WriteWithOpcVerify("CONFigure:BASE:FDCorrection:CTABle:DELete '" + tableName + "'", (int)TestSetErrorCode.ClearRfCorrectionsFailed);
                 clearRfCorrections(rfPort, rfDirection);
             }
             else

@@ -443,7 +443,7 @@ namespace BriveDor
             int intTotalRetries = 15;
             bool boolTryAgain = false;
             int iIntegrityErrorCode = int.MinValue;
-            TestSetErrorCode integrityResult = (TestSetErrorCode)0;
+            TestSetErrorCode integrityResult = TestSetErrorCode.NoError;
             TestSetException integrityTestSetException = null;
             // The list of expected powers tried starts empty on each call, so AdjustExpectedPower
             // only sees the attempts made in this measurement.
