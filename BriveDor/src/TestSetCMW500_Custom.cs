@@ -564,7 +564,7 @@ namespace BriveDor
                     triggerOffset = 20E-6;
                     // The measure window is the step minus a trigger offset at each end. For
                     // example, 1 ms - 2 x 20 us = 0.96 ms.
-                    measureLength = (double)stepLength - (triggerOffset * 2);
+                    measureLength = stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
                 else if (signalType == SignalType.CDMA)
@@ -574,7 +574,7 @@ namespace BriveDor
                     stepLength = 1.25E-3;
                     triggerThreshold = -30;
                     triggerOffset = 25E-6;
-                    measureLength = (double)stepLength - (triggerOffset * 2);
+                    measureLength = stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
                 else if (signalType == SignalType.WCDMA)
@@ -584,7 +584,7 @@ namespace BriveDor
                     stepLength = 0.667E-3;
                     triggerThreshold = -30;
                     triggerOffset = 25E-6;
-                    measureLength = (double)stepLength - (triggerOffset * 2);
+                    measureLength = stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
                 else if (signalType == SignalType.GSM)
@@ -622,7 +622,7 @@ namespace BriveDor
                     stepLength = 1E-3;
                     triggerThreshold = -30;
                     triggerOffset = 0;
-                    measureLength = (double)stepLength - (triggerOffset * 2);
+                    measureLength = stepLength - (triggerOffset * 2);
                     maxExtensionGap = stepLength / 2;
                 }
                 else if (signalType == SignalType.Nr5g_A || signalType == SignalType.Nr5g_B)
@@ -632,7 +632,7 @@ namespace BriveDor
                     // For NR the offset is divided by 1,000,000, so it is taken as microseconds
                     // here. If the caller passes NaN, measureLength becomes NaN, and the NaN fails
                     // none of the <= or > checks below.
-                    measureLength = (double)stepLength - (triggerOffset/1000000 * 2);
+                    measureLength = stepLength - (triggerOffset/1000000 * 2);
                     maxExtensionGap = stepLength / 2;
                 }
                 else
@@ -741,7 +741,7 @@ namespace BriveDor
                     if (stepLength <= 1E-03)
                         triggerOffset = 100E-6;
 
-                    measureLength = (double)stepLength - (triggerOffset * 2);
+                    measureLength = stepLength - (triggerOffset * 2);
                 }
             }
 

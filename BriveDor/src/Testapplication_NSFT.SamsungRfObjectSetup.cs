@@ -68,9 +68,9 @@ namespace BriveDor
                         // Target is the midpoint of the limit window, LSL + (USL - LSL) / 2. With
                         // LSL 21 and USL 25 the target is 23.0, so a reading of 20.5 gives a loss
                         // of -2.5.
-                        double target = ((double)rfTest.GetUSL(device, "LTE_" + tempLimitValue.Key.ToUpper())
-                                           - (double)rfTest.GetLSL(device, "LTE_" + tempLimitValue.Key.ToUpper())) / 2.0
-                                           + (double)rfTest.GetLSL(device, "LTE_" + tempLimitValue.Key.ToUpper());
+                        double target = (rfTest.GetUSL(device, "LTE_" + tempLimitValue.Key.ToUpper())
+                                           - rfTest.GetLSL(device, "LTE_" + tempLimitValue.Key.ToUpper())) / 2.0
+                                           + rfTest.GetLSL(device, "LTE_" + tempLimitValue.Key.ToUpper());
                         Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "Calibrate-Target = " + target.ToString(), TraceEventType.Information);
                         Logger.LogMessage(Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName, "FINAL TX Meas = " + tempLimitValue.Value, TraceEventType.Information);
                         double new_loss = tempLimitValue.Value - target;
