@@ -3,7 +3,7 @@
  * each attached "chip" is an FTDI USB serial chip with its EEPROM, and behind it a stand-in
  * V3500A USB power meter that answers the SCPI lines the SoltaRa driver sends.
  * Only the entry points the SoltaRa code calls are here; the names and argument shapes follow
- * its [DllImport] declarations (D2XXAccess.cs, D2xx_Win32.2.cs).
+ * its [DllImport] declarations (D2XXAccess.cs, D2xx_Win32.NativeMethods.cs).
  *
  * Settings (environment, read on first use):
  *   FTD2XX_STUB_METERS     serial numbers of the attached meters, comma separated (default 1234567)
