@@ -120,9 +120,9 @@ namespace Pritatro.DraleBex.Calc
             // positive z. At 0.95, z ≈ 1.96.
             double z_alpha_over_2 = -chart.DataManipulator.Statistics.InverseNormalDistribution((100 - confidencePercent * 100) / 200);
             // n = 0 gives 0/0 = NaN here. The clamps below do not catch NaN.
-            double p_adj = (double)x / (double)n;
-            lower = p_adj - z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / (double)n);
-            upper = p_adj + z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / (double)n);
+            double p_adj = (double)x / n;
+            lower = p_adj - z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / n);
+            upper = p_adj + z_alpha_over_2 * Math.Sqrt((p_adj * (1 - p_adj)) / n);
 
             if (lower < 0)
             {

@@ -213,7 +213,7 @@ namespace Pritatro.DraleBex.Calc
             // Bins above N/2 map to negative frequencies. With fs = 1000 and N = 8, bin 6 gives
             // 750 - 1000 = -250.
             nIndex %= DataSize;
-            double frequency = (double)(SampleFrequency * nIndex) / (DataSize);
+            double frequency = SampleFrequency * nIndex / (DataSize);
             if (nIndex > (DataSize / 2)) // Nyquist limit, the 'negative' frequencies..
             {
                 return (frequency - SampleFrequency);

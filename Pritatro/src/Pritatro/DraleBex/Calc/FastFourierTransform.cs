@@ -197,7 +197,7 @@ namespace Pritatro.DraleBex.Calc
         /// <returns>The frequency of the maximum amplitude wave</returns>
         public double maxAmplitudeFrequency()
         {
-            return maxAmplitudeFrequency((double)Frequencies.Max(), (double)Frequencies.Min());
+            return maxAmplitudeFrequency(Frequencies.Max(), Frequencies.Min());
         }
 
         /// <summary>

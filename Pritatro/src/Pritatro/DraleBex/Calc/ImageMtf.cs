@@ -355,7 +355,7 @@ namespace Pritatro.DraleBex.Calc
 
                 // Flag 256 means the angle is steep enough that fewer than OS lines cover one
                 // pixel step, so the bins are not all filled evenly.
-                if ((int)Math.Abs(1.0 / (double)tan) < OS)
+                if ((int)Math.Abs(1.0 / tan) < OS)
                     region[index].errorCode = region[index].errorCode | 256;
 
                 slope = OS * tan;
@@ -426,7 +426,7 @@ namespace Pritatro.DraleBex.Calc
                 if (tan == 0.0)
                     tan = 0.000001;
 
-                if ((int)Math.Abs(1.0 / (double)tan) < OS)
+                if ((int)Math.Abs(1.0 / tan) < OS)
                     region[index].errorCode = region[index].errorCode | 256;
 
                 slope = OS * tan;
@@ -1630,8 +1630,8 @@ namespace Pritatro.DraleBex.Calc
                             }
                         }
 
-                        Pixel_Average_Temp = (double)partial_Sum / sizeInPixels;
-                        Pixel_Temp = Math.Sqrt(Math.Abs((double)partial_Square_Sum / sizeInPixels - Pixel_Average_Temp * Pixel_Average_Temp));
+                        Pixel_Average_Temp = partial_Sum / sizeInPixels;
+                        Pixel_Temp = Math.Sqrt(Math.Abs(partial_Square_Sum / sizeInPixels - Pixel_Average_Temp * Pixel_Average_Temp));
 
                         if (flag_Begin)
                         {
