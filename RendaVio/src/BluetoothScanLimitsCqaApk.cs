@@ -49,7 +49,7 @@ namespace RendaVio {
             // Int32.Parse throws on a non-numeric reading, which ends the scan instead of skipping
             // it.
             int rssi = Int32.Parse( results [ rssiKey ] );
-            if ( ZendaZa.StepResult.Passed == CheckLimits( device, "BLUETOOTH_RSSI", (double)rssi ) ) {
+            if ( ZendaZa.StepResult.Passed == CheckLimits( device, "BLUETOOTH_RSSI", rssi ) ) {
               return true;
             }
           }

@@ -147,7 +147,7 @@ namespace RendaVio
 
                 // The cache value is a percent; 10 becomes 0.1. There is a floor of 2.5%, and only
                 // the disable flag sets it to zero.
-                auditPercentage = (double) cache.Read<double>("StationAuditPercentage", 10) / 100;
+                auditPercentage = cache.Read<double>("StationAuditPercentage", 10) / 100;
                 if(auditPercentage < 0.025)
                     auditPercentage = 0.025;
 

@@ -76,20 +76,20 @@ namespace RendaVio.Tests.TCMD {
             }
 
             //Process raw data
-            var HPLED1_ISN_AVG = HPLED1_ISN.Sum() / (double)NumTests;
+            var HPLED1_ISN_AVG = HPLED1_ISN.Sum() / NumTests;
             // The sum is an int and the divisor a double, so the average keeps its fraction, for
             // example 325 × 100 / 100.0 = 325.0.
-            var HPLED2_ISN_AVG = HPLED2_ISN.Sum() / (double)NumTests;
-            var HPLED3_ISN_AVG = HPLED3_ISN.Sum() / (double)NumTests;
-            var HPLED23_ISN_AVG = HPLED23_ISN.Sum() / (double)NumTests;
+            var HPLED2_ISN_AVG = HPLED2_ISN.Sum() / NumTests;
+            var HPLED3_ISN_AVG = HPLED3_ISN.Sum() / NumTests;
+            var HPLED23_ISN_AVG = HPLED23_ISN.Sum() / NumTests;
 
-            var LPLED1_ISN_AVG = LPLED1_ISN.Sum() / (double)NumTests;
-            var LPLED2_ISN_AVG = LPLED2_ISN.Sum() / (double)NumTests;
-            var LPLED3_ISN_AVG = LPLED3_ISN.Sum() / (double)NumTests;
-            var LPLED23_ISN_AVG = LPLED23_ISN.Sum() / (double)NumTests;
+            var LPLED1_ISN_AVG = LPLED1_ISN.Sum() / NumTests;
+            var LPLED2_ISN_AVG = LPLED2_ISN.Sum() / NumTests;
+            var LPLED3_ISN_AVG = LPLED3_ISN.Sum() / NumTests;
+            var LPLED23_ISN_AVG = LPLED23_ISN.Sum() / NumTests;
 
             // The average of the truncated ambient values.
-            var AMBIENT_ISN_AVG = AMBIENT_ISN.Sum() / (double)NumTests;
+            var AMBIENT_ISN_AVG = AMBIENT_ISN.Sum() / NumTests;
 
 
             // Delta is the peak-to-peak spread of the raw readings; Max and Min throw on an empty
@@ -128,16 +128,16 @@ namespace RendaVio.Tests.TCMD {
             /*--------------------------------------------------------------------------------------------*/
             /* Process Adjusted Data */
             /*--------------------------------------------------------------------------------------------*/
-            var HPLED1_AAN_AVG = HPLED1_AAN.Sum() / (double)NumTests;
+            var HPLED1_AAN_AVG = HPLED1_AAN.Sum() / NumTests;
             // The adjusted averages use the same NumTests divisor as the raw ones.
-            var HPLED2_AAN_AVG = HPLED2_AAN.Sum() / (double)NumTests;
-            var HPLED3_AAN_AVG = HPLED3_AAN.Sum() / (double)NumTests;
-            var HPLED23_AAN_AVG = HPLED23_AAN.Sum() / (double)NumTests;
+            var HPLED2_AAN_AVG = HPLED2_AAN.Sum() / NumTests;
+            var HPLED3_AAN_AVG = HPLED3_AAN.Sum() / NumTests;
+            var HPLED23_AAN_AVG = HPLED23_AAN.Sum() / NumTests;
 
-            var LPLED1_AAN_AVG = LPLED1_AAN.Sum() / (double)NumTests;
-            var LPLED2_AAN_AVG = LPLED2_AAN.Sum() / (double)NumTests;
-            var LPLED3_AAN_AVG = LPLED3_AAN.Sum() / (double)NumTests;
-            var LPLED23_AAN_AVG = LPLED23_AAN.Sum() / (double)NumTests;
+            var LPLED1_AAN_AVG = LPLED1_AAN.Sum() / NumTests;
+            var LPLED2_AAN_AVG = LPLED2_AAN.Sum() / NumTests;
+            var LPLED3_AAN_AVG = LPLED3_AAN.Sum() / NumTests;
+            var LPLED23_AAN_AVG = LPLED23_AAN.Sum() / NumTests;
 
 
             // The adjusted spread can differ from the raw spread because ambient varies from
