@@ -16,7 +16,7 @@ namespace RendaVio.Tests.TCMD
 			// before summing. For example, eight readings of 32 add 4 each, giving 32.
 			int count = 8;
 			int average = 0;
-			foreach (int num in Enumerable.Range(1, count))
+			foreach (int sample in Enumerable.Range(1, count))
 			{
 				string response = tcmd.Send("008F", "00020000");
 				byte[] bytes = Moto.Convert.HexToBytes(response);

@@ -261,8 +261,8 @@ namespace RendaVio.Tests.TCMD {
                 byte[] bytes = Convert.HexToBytes(value);
                 // The value depends on BytesToUShort reading the first byte as the high byte, so
                 // "0145" gives 325.
-                int num = Convert.BytesToUShort(bytes);
-                output.Add(num);
+                int parsedValue = Convert.BytesToUShort(bytes);
+                output.Add(parsedValue);
                 stringIndex += bytesForValue;
             }
 
