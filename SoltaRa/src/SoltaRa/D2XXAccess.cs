@@ -138,18 +138,18 @@ namespace SoltaRa
         /// </summary>
         public const uint FT_OPEN_BY_LOCATION = 4;
     
-        public const byte FT_BITS_8 = ((byte)8);
-        public const byte FT_BITS_7 = ((byte)7);
-        public const byte FT_BITS_6 = ((byte)6);
-        public const byte FT_BITS_5 = ((byte)5);
-        public const byte FT_STOP_BITS_1 = ((byte)0);
-        public const byte FT_STOP_BITS_1_5 = ((byte)1);
-        public const byte FT_STOP_BITS_2 = ((byte)2);
-        public const byte FT_PARITY_NONE = ((byte)0);
-        public const byte FT_PARITY_ODD = ((byte)1);
-        public const byte FT_PARITY_EVEN = ((byte)2);
-        public const byte FT_PARITY_MARK = ((byte)3);
-        public const byte FT_PARITY_SPACE = ((byte)4);
+        public const byte FT_BITS_8 = 8;
+        public const byte FT_BITS_7 = 7;
+        public const byte FT_BITS_6 = 6;
+        public const byte FT_BITS_5 = 5;
+        public const byte FT_STOP_BITS_1 = 0;
+        public const byte FT_STOP_BITS_1_5 = 1;
+        public const byte FT_STOP_BITS_2 = 2;
+        public const byte FT_PARITY_NONE = 0;
+        public const byte FT_PARITY_ODD = 1;
+        public const byte FT_PARITY_EVEN = 2;
+        public const byte FT_PARITY_MARK = 3;
+        public const byte FT_PARITY_SPACE = 4;
         /// <summary>
         /// These four are bit values inside a 16-bit field and are meant to be used one at a time,
         /// not combined.
