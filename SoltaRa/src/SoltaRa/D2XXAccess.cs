@@ -590,9 +590,9 @@ namespace SoltaRa
                             // the buffer. The buffer then stays zeroed, so this branch records
                             // the location in DevicesListedByLocation instead.
                             if (dwListDescFlags == (FT_LIST_BY_INDEX | FT_OPEN_BY_LOCATION))
-                                ftStatus = FT_ListDevices((UInt32)(i), ref location, dwListDescFlags);
+                                ftStatus = FT_ListDevices(i, ref location, dwListDescFlags);
                             else
-                                ftStatus = FT_ListDevices((UInt32)(i), (void*)pPtr, dwListDescFlags);
+                                ftStatus = FT_ListDevices(i, pPtr, dwListDescFlags);
 
                             if (ftStatus == FT_STATUS.FT_OK)
                             {
@@ -655,7 +655,7 @@ namespace SoltaRa
 
                             dwListDescFlags = FT_LIST_BY_INDEX | FT_OPEN_BY_DESCRIPTION;
 
-                            ftStatus = FT_ListDevices(i, (void*)pPtr, dwListDescFlags);
+                            ftStatus = FT_ListDevices(i, pPtr, dwListDescFlags);
 
                             if (ftStatus == FT_STATUS.FT_OK)
                             {
@@ -674,7 +674,7 @@ namespace SoltaRa
                                      // Two queries are made for the same index i. If devices are
                                      // attached or removed between them, the serial number can
                                      // belong to a different device.
-                                     ftStatus = FT_ListDevices(i, (void*)pPtr, FT_LIST_BY_INDEX | FT_OPEN_BY_SERIAL_NUMBER);
+                                     ftStatus = FT_ListDevices(i, pPtr, FT_LIST_BY_INDEX | FT_OPEN_BY_SERIAL_NUMBER);
 
                                     if (ftStatus == FT_STATUS.FT_OK)
                                     {
