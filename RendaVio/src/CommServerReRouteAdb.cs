@@ -32,10 +32,10 @@ namespace RendaVio
         {
             // Port 0 lets the OS pick a free loopback port; the listener is closed at once, so the
             // port could be taken before adb binds it.
-            var l = new TcpListener(IPAddress.Loopback, 0);
-            l.Start();
-            var port = ((IPEndPoint)l.LocalEndpoint).Port;
-            l.Stop();
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            var port = ((IPEndPoint)listener.LocalEndpoint).Port;
+            listener.Stop();
 
             return port;
         }

@@ -76,8 +76,8 @@ namespace RendaVio
                     // Installed before the PowerTest package. Both installs are always attempted,
                     // and their results are checked only after the settings navigation.
                     string PowerTestApkFilePath = File.ResourceNameToFilePath("CitFiles.StabilityTest", ".apk"); //required for power test to work
-                    bool res = InstallApk(PowerTestApkFilePath, trackId, 10);
-                    bool res2 = InstallApk(apkFilePath, trackId, 10);
+                    bool stabilityApkInstalled = InstallApk(PowerTestApkFilePath, trackId, 10);
+                    bool powerTestApkInstalled = InstallApk(apkFilePath, trackId, 10);
 
                     //Please enter airplane mode
                     resp = Adb.SendCommand("shell am start -a android.settings.AIRPLANE_MODE_SETTINGS", TimeSpan.FromSeconds(30), true);
@@ -105,7 +105,7 @@ namespace RendaVio
 
                     // Pass needs both installs to succeed. The navigation steps above have no
                     // effect on the result.
-                    if (res & res2)
+                    if (stabilityApkInstalled & powerTestApkInstalled)
                         return StepResult.Passed;
 
                     return StepResult.Failed;

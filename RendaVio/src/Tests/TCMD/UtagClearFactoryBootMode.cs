@@ -10,10 +10,10 @@ namespace RendaVio.Tests.TCMD
 
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
-			string s = tcmd.Utag("0100090000");
-			Moto.Log.Debug(TAG, "UtagClearFactoryBootMode response: " + s);
+			string response = tcmd.Utag("0100090000");
+			Moto.Log.Debug(TAG, "UtagClearFactoryBootMode response: " + response);
 			// A null or blank reply counts as success; any returned text fails the step.
-			return ToTestResult(s == null || s.Trim() == string.Empty);
+			return ToTestResult(response == null || response.Trim() == string.Empty);
 		}
 	}
 }

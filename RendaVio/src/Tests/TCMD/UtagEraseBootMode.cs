@@ -11,9 +11,9 @@ namespace RendaVio.Tests.TCMD
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
 			// Success is an empty or null reply; any other text fails.
-			string s = tcmd.Utag("010009000100");
-            Moto.Log.Debug(TAG, "UtagEraseBootMode response: " + s);
-			return ToTestResult(s == null || s.Trim() == string.Empty);
+			string response = tcmd.Utag("010009000100");
+            Moto.Log.Debug(TAG, "UtagEraseBootMode response: " + response);
+			return ToTestResult(response == null || response.Trim() == string.Empty);
 		}
 	}
 }

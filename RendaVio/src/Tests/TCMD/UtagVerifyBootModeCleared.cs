@@ -9,10 +9,10 @@ namespace RendaVio.Tests.TCMD
 
 		protected override StepResult TestRun(IDevice device, ICache cache)
 		{
-			string s = tcmd.Utag("000009");
-            Moto.Log.Debug(TAG, "UtagVerifyBootModeCleared response: " + s);
+			string response = tcmd.Utag("000009");
+            Moto.Log.Debug(TAG, "UtagVerifyBootModeCleared response: " + response);
 			// Only the exact reply "0000" passes.
-			return ToTestResult(s == "0000");
+			return ToTestResult(response == "0000");
 		}
 	}
 }
