@@ -86,8 +86,7 @@ namespace Pritatro.DraleBex.Calc
             SampleFrequency = sampleFrequency;
             foreach (T sample in Samples)
             {
-                var temp = sample;
-                SampleList.Add(Convert.ToDouble(temp, CultureInfo.InvariantCulture));
+                SampleList.Add(Convert.ToDouble(sample, CultureInfo.InvariantCulture));
             }
             Frequencies = new List<float>();
             // The window has to run first: ConvertToFrequencyDomain reads WindowedSampleList.
