@@ -58,12 +58,12 @@ namespace Pritatro.DraleBex.Calc
         /// </summary>
         public static List<double> polynomial(List<double> measX, List<double> measY, double requestX, out double calcY, int order)
         {
-            List<double> ls_temp = new List<double>();
-            ls_temp.Add(requestX);
-            List<double> ls_temp2;
-            var temp =  polynomial(measX, measY, ls_temp, out ls_temp2, order);
-            calcY = ls_temp2[0];
-            return temp;
+            List<double> requestXList = new List<double>();
+            requestXList.Add(requestX);
+            List<double> calcYList;
+            var coefficients =  polynomial(measX, measY, requestXList, out calcYList, order);
+            calcY = calcYList[0];
+            return coefficients;
         }
 
         /// <summary>
@@ -108,11 +108,11 @@ namespace Pritatro.DraleBex.Calc
         }
         public static void exponential(List<double> measX, List<double> measY, double requestX, out double calcY, out double aParam, out double bParam)
         {
-            List<double> ls_temp = new List<double>();
-            ls_temp.Add(requestX);
-            List<double> ls_temp2;
-             exponential(measX, measY, ls_temp, out ls_temp2, out aParam, out bParam);
-             calcY = ls_temp2[0];
+            List<double> requestXList = new List<double>();
+            requestXList.Add(requestX);
+            List<double> calcYList;
+             exponential(measX, measY, requestXList, out calcYList, out aParam, out bParam);
+             calcY = calcYList[0];
              return;
         }
 
