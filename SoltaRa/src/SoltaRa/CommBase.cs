@@ -139,12 +139,12 @@ namespace SoltaRa
                 D2xx_Win32.FT_W32_CloseHandle(h);
                 return PortStatus.available;
             }
-            D2XXAccess List = new D2XXAccess();
+            D2XXAccess devices = new D2XXAccess();
             if (NameIsSerialNumber)
-                List.ListDevicesBySerialNumber();
+                devices.ListDevicesBySerialNumber();
             else
-                List.ListDevicesByDescription();
-            return List.DevicesListedByName.Contains(PortName) ? PortStatus.unavailable : PortStatus.absent;
+                devices.ListDevicesByDescription();
+            return devices.DevicesListedByName.Contains(PortName) ? PortStatus.unavailable : PortStatus.absent;
         }
 
         /// <summary>
