@@ -35,7 +35,7 @@ namespace QuadaRio
              });
             // Requests the connection point for the event interface identified by riid.
             m_ConnectionPointContainer.FindConnectionPoint(ref riid, out point);
-            this.m_ConnectionPoint = (IConnectionPoint)point;
+            this.m_ConnectionPoint = point;
             this.m_aEventSinkHelpers = new ArrayList();
         }
 
