@@ -466,8 +466,7 @@ namespace SoltaRa
             {
                 stringBuilder.Append((char)InString[count]);
             }
-            string DataString = stringBuilder.ToString();
-            return DataString;
+            return stringBuilder.ToString();
         }
 
 
@@ -485,8 +484,7 @@ namespace SoltaRa
                 stringBuilder.Append((char)*working);
                 working++;
             }
-            string DataString = stringBuilder.ToString();
-            return DataString;
+            return stringBuilder.ToString();
         }
 
         private unsafe FT_PROGRAM_DATA ConvertProgramStructToUnsafe_Old(FT_PROGRAM_DATA_SAFE SafeData)
