@@ -601,12 +601,12 @@ namespace SoltaRa
 
             for (uint WordOffset = 0; WordOffset < TotalBytes; WordOffset++)
             {
-                uint TempByte;
-                FT_STATUS FTStatus = FT_ReadEE(hPort, WordOffset, out TempByte);
+                uint Word;
+                FT_STATUS FTStatus = FT_ReadEE(hPort, WordOffset, out Word);
 
                 if (FTStatus == FT_STATUS.FT_OK)
                 {
-                    BytesOut[WordOffset] = TempByte;
+                    BytesOut[WordOffset] = Word;
                 }
                 else
                 {
