@@ -92,8 +92,7 @@ namespace SolvaBex
 			}
             else ParameterString = String.Copy(ParsedLine);
    
-            double DoubleValue =  Convert.ToDouble(ParameterString);
-            return DoubleValue;
+            return Convert.ToDouble(ParameterString);
     
 		}
 
