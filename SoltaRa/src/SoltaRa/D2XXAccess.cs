@@ -504,8 +504,7 @@ namespace SoltaRa
         public bool ListDevicesByNumber()
         {
             dwListDescFlags = FT_LIST_ALL;
-            bool result = ListUnopenDevices();
-            return result;
+            return ListUnopenDevices();
         }
         
         public bool ListDevicesBySerialNumber()
@@ -514,20 +513,17 @@ namespace SoltaRa
             // chooses its query by comparing against these exact combinations. A new combination
             // would fall through to the string query.
             dwListDescFlags = FT_LIST_BY_INDEX | FT_OPEN_BY_SERIAL_NUMBER;
-            bool result = ListUnopenDevices();
-            return result;
+            return ListUnopenDevices();
         }
         public bool ListDevicesByDescription()
         {
             dwListDescFlags = FT_LIST_BY_INDEX | FT_OPEN_BY_DESCRIPTION;
-            bool result = ListUnopenDevices();
-            return result;
+            return ListUnopenDevices();
         }
         public bool ListDevicesByLocation()
         {
             dwListDescFlags = FT_LIST_BY_INDEX | FT_OPEN_BY_LOCATION;
-            bool result = ListUnopenDevices();
-            return result;
+            return ListUnopenDevices();
         }
         /// <summary>
         /// Always returns true, even when the count query fails; a failure shows up only as empty
