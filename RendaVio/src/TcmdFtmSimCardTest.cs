@@ -132,8 +132,7 @@ namespace RendaVio
                     int startPos = numIdField * 2 + NUM_APPS_SIZE * 2;
                     int dataLength = numApps * 200 * 2;
 
-                    bool tooLong = startPos + dataLength > responseHex.Length;
-                    if (tooLong)
+                    if (startPos + dataLength > responseHex.Length)
                     {
                         Log.Debug(TAG, "Response length is incorrect: " + responseHex.Length);
                         dataLength = responseHex.Length - startPos;
