@@ -893,7 +893,7 @@ namespace CSharpMtkMeta
             /// Fixed 256-character inline buffer. The marshaler writes a terminator inside it, so
             /// at most 255 characters of a message survive, and longer text is cut off.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = ERROR_MSG)]
             public string	m_cErrorMsgbuf;			/* to indicate if esdFail */
         };
 

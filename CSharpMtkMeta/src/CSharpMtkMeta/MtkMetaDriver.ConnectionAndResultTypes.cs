@@ -302,7 +302,7 @@ namespace CSharpMtkMeta
             public string IP;
             [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 96)]
             public string pcbSn;
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 260)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = MAX_PATH)]
             public string logSavePath;
         };
 
