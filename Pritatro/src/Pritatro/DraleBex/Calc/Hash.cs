@@ -62,9 +62,7 @@ namespace Pritatro.DraleBex.Calc
 
             // XOR folds the two 8-byte halves into one value, so strings with different 128-bit
             // digests can share a 64-bit result.
-            ulong HashWrapped64Bit = HashHigh ^ HashLow;
-
-            return (HashWrapped64Bit);
+            return HashHigh ^ HashLow;
         }
 
         /// <summary>
@@ -79,9 +77,7 @@ namespace Pritatro.DraleBex.Calc
 
             // Convert the input string to a byte array and compute the hash.
             byte[] StringToCalcBuffer = Encoding.ASCII.GetBytes(stringToCalcHashFor);
-            byte[] HashBuffer = Md5Hasher.ComputeHash(StringToCalcBuffer);
-
-            return HashBuffer;
+            return Md5Hasher.ComputeHash(StringToCalcBuffer);
         }
 
 
