@@ -112,9 +112,7 @@ namespace RendaVio.Tests.TCMD {
             }
             // The result depends on BytesToInt reading tempBuffer[0] as the most significant byte,
             // which is what the sign fill in byte 0 assumes.
-            var reading = Convert.BytesToInt(tempBuffer);
-
-            return reading;
+            return Convert.BytesToInt(tempBuffer);
         }
     }
 }
