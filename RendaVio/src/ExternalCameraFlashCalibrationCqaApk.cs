@@ -83,8 +83,8 @@ namespace RendaVio
 
 			foreach(string value in paramsSplited)
 			{
-				const int LEDmax = 0;
-				const int LED_1 = 1;
+				const int LED1 = 0;
+				const int LED2 = 1;
 				const int BOTH = 2;
 
 				// "led1 1000" marks the LED1-only shot and "led1 0" the LED2-only shot. Any other
@@ -93,13 +93,13 @@ namespace RendaVio
 				{
 					if (value.Contains("led1 1000"))
 					{
-						led = LEDmax;
+						led = LED1;
 					}
 					else
 					{
 						if (value.Contains("led1 0"))
 						{
-							led = LED_1;
+							led = LED2;
 						}
 						else
 						{
@@ -115,7 +115,7 @@ namespace RendaVio
 
 				if (name.Trim().ToLowerInvariant() == "rg_ratio".ToLowerInvariant())
 				{
-					if(led < LED_1)
+					if(led < LED2)
 					{
 						results["BACK_LED1_RG_RATIO"] = _value;
 					}
@@ -134,7 +134,7 @@ namespace RendaVio
 
 				if (name.Trim().ToLowerInvariant() == "bg_ratio".ToLowerInvariant())
 				{
-					if (led < LED_1)
+					if (led < LED2)
 					{
 						results["BACK_LED1_BG_RATIO"] = _value;
 					}
