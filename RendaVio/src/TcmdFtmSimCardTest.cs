@@ -107,11 +107,11 @@ namespace RendaVio
 
                 // Get the "NumApps" field
                 numIdField = clientId;
-                String gsm_str = responseHex.Substring(numIdField * 2, NUM_APPS_SIZE * 2);
+                String numAppsHex = responseHex.Substring(numIdField * 2, NUM_APPS_SIZE * 2);
 
                 // NumApps is little-endian, so it is byte-swapped before conversion. Example:
                 // "02000000" gives 2. Zero means removed, and more than 100 throws.
-                responseBytes = Convert.HexToBytes(gsm_str);
+                responseBytes = Convert.HexToBytes(numAppsHex);
                 responseBytesSwapped = Convert.ByteSwap(responseBytes);
 
                 numApps = Convert.BytesToInt(responseBytesSwapped);
@@ -159,27 +159,27 @@ namespace RendaVio
                             break;
                         }
 
-                        String bin_rtn = responseHexTruncated.Substring(loc, loc_size * 2);
+                        String slotId = responseHexTruncated.Substring(loc, loc_size * 2);
 
-                        if (bin_rtn == SIM1_ID)
+                        if (slotId == SIM1_ID)
                         {
                             if (!firstFoundSim1)
                             {
-                                Log.Debug(TAG, "SIM 1 Found: " + bin_rtn);
+                                Log.Debug(TAG, "SIM 1 Found: " + slotId);
                                 firstFoundSim1 = true;
                             }
                         }
-                        else if (bin_rtn == SIM2_ID)
+                        else if (slotId == SIM2_ID)
                         {
                             if (!firstFoundSim2)
                             {
-                                Log.Debug(TAG, "SIM 2 Found: " + bin_rtn);
+                                Log.Debug(TAG, "SIM 2 Found: " + slotId);
                                 firstFoundSim2 = true;
                             }
                         }
                         else
                         {
-                            Log.Warning(TAG, "Could not recognize SIM FTM ID: " + bin_rtn);
+                            Log.Warning(TAG, "Could not recognize SIM FTM ID: " + slotId);
                         }
                     }
 
