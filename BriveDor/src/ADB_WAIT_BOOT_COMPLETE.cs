@@ -45,7 +45,7 @@ namespace BriveDor
                     parameters.Timeout = 5000; //milliseconds
 
                     TestSpec STATUS = new TestSpec();
-                    STATUS.AddLimits((double)0, (double)0);  //status spec pass fail, do not change.
+                    STATUS.AddLimits(0, 0);  //status spec pass fail, do not change.
                     parameters.StatusSpec = STATUS;
                     parameters.TestName = TAG;
                     testcommandsharp.testcommandclass.InitializePNPManager(device.PortNumber, null);

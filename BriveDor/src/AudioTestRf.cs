@@ -148,7 +148,7 @@ namespace BriveDor {
                             audioGenerator.StartSoundCardOutput();
                         } else {
                             audioGenerator.SetPlayingVolume(micOriginalVol);
-                            audioGenerator.SetChirpParameters((double)(lowFreq * 32767.0), toneLowPassFrequency, toneHighPassFrequency, (double)outputDurationSeconds);
+                            audioGenerator.SetChirpParameters(lowFreq * 32767.0, toneLowPassFrequency, toneHighPassFrequency, (double)outputDurationSeconds);
                             audioGenerator.StartChirpOutput();
                         }
                         #endregion

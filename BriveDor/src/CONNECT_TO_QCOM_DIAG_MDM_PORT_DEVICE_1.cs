@@ -43,7 +43,7 @@ namespace BriveDor
                     TestSpec STATUS = new TestSpec();
                     // The pass window is exactly 0 to 0, matching the rule that only a 0 status
                     // counts as a pass.
-                    STATUS.AddLimits((double)0, (double)0);  //status spec pass fail, do not change.
+                    STATUS.AddLimits(0, 0);  //status spec pass fail, do not change.
                     parameters.StatusSpec = STATUS;
                     parameters.TestName = TAG;
 

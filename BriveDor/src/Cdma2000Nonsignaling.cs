@@ -241,7 +241,7 @@ namespace BriveDor
         {
             // This passes a null list, so the array must already be filled or the Split call
             // fails.
-            return ParseValueFromList((string)null, valueIndex, ref valueArray); ;
+            return ParseValueFromList(null, valueIndex, ref valueArray);
         }
         /// <summary>
         /// This method parses a list and gets a value for the specified index.

@@ -562,10 +562,10 @@ namespace BriveDor
                     stepResult = rfTest.CheckLimits(device,"LTE_SF_R2MIN_SUBCARRIER", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange2MinPowerSubcarrier);
                     if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
-                    stepResult = rfTest.CheckLimits(device,"LTE_SF_R1MAX_R2MIN_DIFF", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange1MaxPowerRange2MinPowerDifference);
+                    stepResult = rfTest.CheckLimits(device,"LTE_SF_R1MAX_R2MIN_DIFF", bm.Band.ToString(), bm.UplinkChannel.ToString(), SpectrumFlatnessResults.EvmSpectrumFlatnessRange1MaxPowerRange2MinPowerDifference);
                     if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
-                    stepResult = rfTest.CheckLimits(device,"LTE_SF_R2MAX_R1MIN_DIFF", bm.Band.ToString(), bm.UplinkChannel.ToString(), (double)SpectrumFlatnessResults.EvmSpectrumFlatnessRange2MaxPowerRange1MinPowerDifference);
+                    stepResult = rfTest.CheckLimits(device,"LTE_SF_R2MAX_R1MIN_DIFF", bm.Band.ToString(), bm.UplinkChannel.ToString(), SpectrumFlatnessResults.EvmSpectrumFlatnessRange2MaxPowerRange1MinPowerDifference);
                     if (stepResult != StepResult.Passed)
                         finalStepResults = stepResult;
                 }

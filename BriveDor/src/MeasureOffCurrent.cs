@@ -302,7 +302,7 @@ namespace BriveDor
                 }
                 while (!currentMeasureProcess.MeasurementDone);
 
-                measurement = (double)currentMeasureProcess.FinalMeasurement * 1000;
+                measurement = currentMeasureProcess.FinalMeasurement * 1000;
                 Moto.Log.Info(TAG, "Final current in uA:" + measurement);
                 if (currentMeasureProcess.ReadingsUnstable)
                 {
@@ -415,7 +415,7 @@ namespace BriveDor
                 }
                 while (!currentMeasureProcess.MeasurementDone);
 
-                measurement = (double)currentMeasureProcess.FinalMeasurement * 1000;
+                measurement = currentMeasureProcess.FinalMeasurement * 1000;
                 Moto.Log.Info(TAG, "Final current in uA:" + measurement);
                 if (currentMeasureProcess.ReadingsUnstable)
                 {

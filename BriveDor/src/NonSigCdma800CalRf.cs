@@ -86,7 +86,7 @@ namespace BriveDor
             // The wait time is passed as a string, so a configured value must parse the way the
             // calibration object expects, such as "1.7".
             foundryNonSigCDMAParams.AdditionalWaitTimeSec = GetDefault(device, "Cdma_Cal_Test_Additional_Wait_Time_Sec", "1.7");
-            foundryNonSigCDMAParams.DoCdmaEventDetection = (bool)GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
+            foundryNonSigCDMAParams.DoCdmaEventDetection = GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
 
             // The 40 and -70 here are only the window each reading must fall inside before it
             // counts. The pass/fail limits are in TxPowerSpec below.

@@ -72,7 +72,7 @@ namespace BriveDor
 
             #region Calibration Parameters
             foundryNonSigCDMAParams.EnableCalibration = YesNoParameter.No;
-            foundryNonSigCDMAParams.DoCdmaEventDetection = (bool)GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
+            foundryNonSigCDMAParams.DoCdmaEventDetection = GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
 
             #endregion
 

@@ -82,7 +82,7 @@ namespace BriveDor
                 #region Calibration Parameters
                 foundryNonSigCDMAParams.EnableCalibration = YesNoParameter.No;
                 foundryNonSigCDMAParams.AdditionalWaitTimeSec = GetDefault(device, "Cdma_Test_Additional_Wait_Time_Sec", "0");
-                foundryNonSigCDMAParams.DoCdmaEventDetection = (bool)GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
+                foundryNonSigCDMAParams.DoCdmaEventDetection = GetDefault(device, "Do_Cdma_Event_Detection_true_false", true);
                 #endregion
 
                 MeasureProcessing.MeasureProcessParameters txPowerMp = new MeasureProcessing.MeasureProcessParameters();

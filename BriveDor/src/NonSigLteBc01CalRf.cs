@@ -120,10 +120,10 @@ namespace BriveDor
            parameters.TxPowerMeasureProcess = powMeasProc;
             parameters.RssiMeasureProcess = rssiProc;
             TestSpec rssiSpec = new TestSpec();
-            rssiSpec.AddLimits((double)-67, (double)-73);
+            rssiSpec.AddLimits(-67, -73);
             parameters.RssiSpec = new[] { rssiSpec };
             TestSpec txSpec = new TestSpec();
-            txSpec.AddLimits((double)26, (double)15);
+            txSpec.AddLimits(26, 15);
             parameters.TxPowerSpec = new[] { txSpec };
 
             //Measure parameters
@@ -157,7 +157,7 @@ namespace BriveDor
             parameters.EvmMeasureProcess = evmProcess;
 
             TestSpec evmSpec = new TestSpec();
-            evmSpec.AddLimits((double)12.5, 0);
+            evmSpec.AddLimits(12.5, 0);
             parameters.EvmSpec = new[] { evmSpec };
 
         }

@@ -94,7 +94,7 @@ namespace BriveDor
 
             TestSpec testSpec25 = new TestSpec();
             // AddLimits takes the upper limit first, then the lower: 20..25 dBm here.
-            testSpec25.AddLimits((double)25, (double)20);
+            testSpec25.AddLimits(25, 20);
 
             lteParam.TxPowerMeasureProcess = txPwrMeasProcess;
             lteParam.TxPowerSpec = new TestSpec[] { testSpec25 };
@@ -158,7 +158,7 @@ namespace BriveDor
 
             TestSpec testSpecBler = new TestSpec();
             // BLER error rate must fall between 0 and 5.
-            testSpecBler.AddLimits((double)5, (double)0);
+            testSpecBler.AddLimits(5, 0);
 
             lteParam.BlerSpec = new TestSpec[] { testSpecBler };
 

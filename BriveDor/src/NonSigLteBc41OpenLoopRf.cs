@@ -97,7 +97,7 @@ namespace BriveDor
 
             // nLevel must be between 1 and 5: the level tables below hold five entries, so a
             // larger default throws IndexOutOfRangeException, and 0 leaves every array empty.
-            int nLevel = (int)GetDefault(device, "Lte_Tdd_Number_Of_Downlink_Level_For_Rssi_Test", 4);
+            int nLevel = GetDefault(device, "Lte_Tdd_Number_Of_Downlink_Level_For_Rssi_Test", 4);
 
             //Limits
             parameters.UplinkActiveResourceBlockStartIndexes = new Int32[nLevel];

@@ -115,7 +115,7 @@ namespace BriveDor
             TestSpec txPowerSpec = new TestSpec();
             // AddLimits takes the high limit first and the low limit second, so this spec passes
             // 20 to 25.
-            txPowerSpec.AddLimits((double)25, (double)20);
+            txPowerSpec.AddLimits(25, 20);
             parameters.TxPowerSpec = new[] { txPowerSpec };
 
             //Measure parameters
@@ -134,22 +134,22 @@ namespace BriveDor
             TestSpec aclrLowerEutra1spec = new TestSpec();
             // Every ACLR spec uses a floor of -100, which effectively leaves only the upper limit
             // in force.
-            aclrLowerEutra1spec.AddLimits((double)-33, (double)-100);
+            aclrLowerEutra1spec.AddLimits(-33, -100);
             parameters.AclrLowerEutra1Spec = new[] { aclrLowerEutra1spec };
             TestSpec aclrLowerUtra1spec = new TestSpec();
-            aclrLowerUtra1spec.AddLimits((double)-36, (double)-100);
+            aclrLowerUtra1spec.AddLimits(-36, -100);
             parameters.AclrLowerUtra1Spec = new[] { aclrLowerUtra1spec };
             TestSpec aclrLowerUtra2spec = new TestSpec();
-            aclrLowerUtra2spec.AddLimits((double)-39, (double)-100);
+            aclrLowerUtra2spec.AddLimits(-39, -100);
             parameters.AclrLowerUtra2Spec = new[] { aclrLowerUtra2spec };
             TestSpec aclrUpperEutra1spec = new TestSpec();
-            aclrUpperEutra1spec.AddLimits((double)-33, (double)-100);
+            aclrUpperEutra1spec.AddLimits(-33, -100);
             parameters.AclrUpperEutra1Spec = new[] { aclrUpperEutra1spec };
             TestSpec aclrUpperUtra1spec = new TestSpec();
-            aclrUpperUtra1spec.AddLimits((double)-36, (double)-100);
+            aclrUpperUtra1spec.AddLimits(-36, -100);
             parameters.AclrUpperUtra1Spec = new[] { aclrUpperUtra1spec };
             TestSpec aclrUpperUtra2spec = new TestSpec();
-            aclrUpperUtra2spec.AddLimits((double)-36, (double)-100);
+            aclrUpperUtra2spec.AddLimits(-36, -100);
             parameters.AclrUpperUtra2Spec = new[] { aclrUpperUtra2spec };
 
             MeasureProcessParameters evmProcess = default(MeasureProcessParameters);
@@ -164,12 +164,12 @@ namespace BriveDor
             parameters.EvmMeasureProcess = evmProcess;
 
             TestSpec evmSpec = new TestSpec();
-            evmSpec.AddLimits((double)12.5, 0);
+            evmSpec.AddLimits(12.5, 0);
             parameters.EvmSpec = new[] { evmSpec };
 
             // The BLER limit is 0 to 5, judged over the 700 blocks set above.
             TestSpec blerSpec = new TestSpec();
-            blerSpec.AddLimits((double)5, 0);
+            blerSpec.AddLimits(5, 0);
             parameters.BlerSpec = new[] { blerSpec };
 
             MeasureProcessParameters rssiProcess = default(MeasureProcessParameters);
@@ -188,7 +188,7 @@ namespace BriveDor
             parameters.RssiMeasureProcess = rssiProcess;
 
             TestSpec rssiSpec = new TestSpec();
-            rssiSpec.AddLimits((double)-67, (double)-73);
+            rssiSpec.AddLimits(-67, -73);
             parameters.RssiSpec = new[] { rssiSpec };
             #endregion
         }

@@ -439,7 +439,7 @@ namespace MeasureProcessing
             {
                 // initValues[0] must be a MeasLoggingHandler or null; any other type throws
                 // InvalidCastException, and an empty array throws IndexOutOfRangeException.
-                this.LoggingHandler = (MeasLoggingHandler)(object)initValues[0];
+                this.LoggingHandler = (MeasLoggingHandler)initValues[0];
 
                 if (initValues.Length > 1 && initValues[1] != null)
                 {

@@ -95,7 +95,7 @@ namespace SMTM_SHARP_DEMO
         {
             // All six arrays must be allocated even when unused, because ByValArray marshalling
             // needs exactly SizeConst elements.
-            num_loss_tx = (int)numtx;
+            num_loss_tx = numtx;
             tx_freqmhz = new float[100];
             tx_lossvalue = new float[100];
 
@@ -114,7 +114,7 @@ namespace SMTM_SHARP_DEMO
         /// </summary>
         public atten_set_table(int numtx, int numrx)
         {
-            num_loss_tx = (int)numtx;
+            num_loss_tx = numtx;
             tx_freqmhz = new float[100];
             tx_lossvalue = new float[100];
 
