@@ -62,8 +62,8 @@ namespace BriveDor
         /// Deserialization constructor needed by [Serializable] ISerializable types; the base
         /// restores the stored values.
         /// </summary>
-        public CalDBToRFVFSParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public CalDBToRFVFSParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

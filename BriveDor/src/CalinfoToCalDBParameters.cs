@@ -48,8 +48,8 @@ namespace BriveDor
         /// <summary>
         /// Deserialization constructor; the base restores the stored parameter values.
         /// </summary>
-        public CalinfoToCalDBParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public CalinfoToCalDBParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -335,7 +335,7 @@ namespace BriveDor
   /// Only forwards to the base constructor; this class adds no serialization handling of its own.
   /// </summary>
   public Cdma2000NonsignalingParameters(SerializationInfo info,
-   StreamingContext text) : base(info, text)
+   StreamingContext context) : base(info, context)
   {
   }
 

@@ -73,7 +73,7 @@ namespace BriveDor
         /// All state restoration is handed to the base constructor. This class adds nothing of its
         /// own during deserialization.
         /// </summary>
-        public CdmaNonsignalingParameters(SerializationInfo info, StreamingContext text) : base(info, text){}
+        public CdmaNonsignalingParameters(SerializationInfo info, StreamingContext context) : base(info, context){}
 
         public override bool IsDownlinkBeingMeasured
         {

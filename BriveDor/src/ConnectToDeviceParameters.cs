@@ -254,8 +254,8 @@ namespace BriveDor
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public ConnectToDeviceParameters(SerializationInfo info, StreamingContext text)
-			: base(info, text)
+		public ConnectToDeviceParameters(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 			// Deserialization constructor. It calls CustomInitialize after the base class has
 			// restored the values, like the default constructor does.

@@ -496,8 +496,8 @@ public class AdbEnableDisableParameters
     ///  Serialization constructor for AdbEnableDisableParameters
     /// </summary>
     ////////////////////////////////////////////////////////////////////////////////
-    public AdbEnableDisableParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-        : base(info, text)
+    public AdbEnableDisableParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        : base(info, context)
     {
         // Same setup as the default constructor, applied after the base class restores the
         // serialized values.
@@ -844,8 +844,8 @@ public class DutDataTransportParameters
     ///  Serialization constructor for DutDataTransportParameters
     /// </summary>
     ////////////////////////////////////////////////////////////////////////////////
-    public DutDataTransportParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-        : base(info, text)
+    public DutDataTransportParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+        : base(info, context)
     {
         // Runs after the base class restores values, so deserialized objects register the sizing
         // parameter too.

@@ -114,7 +114,7 @@ namespace BriveDor
         /// Used when deserializing. All stored state is passed to the base constructor, and this
         /// class reads none of it itself.
         /// </summary>
-        public DisconnectFromDeviceParameters(System.Runtime.Serialization.SerializationInfo info,StreamingContext text) : base(info, text)
+        public DisconnectFromDeviceParameters(System.Runtime.Serialization.SerializationInfo info,StreamingContext context) : base(info, context)
         {
             
         }

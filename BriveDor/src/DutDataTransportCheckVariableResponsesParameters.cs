@@ -253,8 +253,8 @@ namespace BriveDor
 		/// <summary>
 		/// Constructor.
 		/// </summary>
-		public DutDataTransportCheckVariableResponsesParameters(SerializationInfo info, StreamingContext text)
-			: base(info, text)
+		public DutDataTransportCheckVariableResponsesParameters(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 			// Runs after the base class has restored the saved values. The feature-selector column
 			// is therefore the deserialized one, not a default.

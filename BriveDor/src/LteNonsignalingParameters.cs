@@ -379,8 +379,8 @@ namespace BriveDor
         /// Deserialization contructor.
         /// </summary>
         /// <param name="info"></param>
-        /// <param name="text"></param>
-        public LteNonsignalingParameters(SerializationInfo info, StreamingContext text) : base(info, text) { }
+        /// <param name="context"></param>
+        public LteNonsignalingParameters(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
         #region Conversion
 

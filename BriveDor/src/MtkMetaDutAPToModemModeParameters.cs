@@ -35,8 +35,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public MtkMetaDutAPToModemModeParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkMetaDutAPToModemModeParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -110,8 +110,8 @@ namespace BriveDor
         /// <summary>
         /// Deserialization path also runs CustomInitialize, which sets nothing here.
         /// </summary>
-        public MtkMetaDutConnectParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkMetaDutConnectParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

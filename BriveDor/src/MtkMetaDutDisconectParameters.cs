@@ -42,8 +42,8 @@ namespace BriveDor
         /// <summary>
         /// Deserialization path also runs CustomInitialize, which sets nothing here.
         /// </summary>
-        public MtkMetaDutDisconectParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkMetaDutDisconectParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -35,8 +35,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public MtkMetaDutModemToAPParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkMetaDutModemToAPParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

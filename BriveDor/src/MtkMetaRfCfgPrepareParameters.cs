@@ -71,7 +71,7 @@ namespace BriveDor
         /// Serialization constructor; it must run CustomInitialize as the default constructor does,
         /// so both construction paths end in the same state.
         /// </summary>
-        public MtkMetaRfCfgPrepareParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public MtkMetaRfCfgPrepareParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

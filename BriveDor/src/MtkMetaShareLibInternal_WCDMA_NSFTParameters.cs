@@ -45,7 +45,7 @@ namespace BriveDor
         /// <summary>
         /// Serialization constructor; it calls CustomInitialize to match the default constructor.
         /// </summary>
-        public MtkMetaShareLibInternal_WCDMA_NSFTParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public MtkMetaShareLibInternal_WCDMA_NSFTParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

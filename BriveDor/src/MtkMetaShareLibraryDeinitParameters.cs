@@ -30,7 +30,7 @@ namespace BriveDor
         /// <summary>
         /// Serialization constructor; it calls CustomInitialize to match the default constructor.
         /// </summary>
-        public MtkMetaShareLibraryDeinitParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public MtkMetaShareLibraryDeinitParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -533,13 +533,13 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// Serialization constructor required by the Serializable pattern; base(info, text)
+        /// Serialization constructor required by the Serializable pattern; base(info, context)
         /// restores the stored values before CustomInitialize runs.
         /// </summary>
         public MtkMetaShareLibraryStartV2Parameters(
             System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -63,13 +63,13 @@ namespace BriveDor
         }
 
         /// <summary>
-        /// Serialization constructor; base(info, text) restores values before CustomInitialize
+        /// Serialization constructor; base(info, context) restores values before CustomInitialize
         /// runs.
         /// </summary>
         public MtkMeta_WCDMA_UBin_SetupParameters(
             System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

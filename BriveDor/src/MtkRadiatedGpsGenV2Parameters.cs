@@ -110,8 +110,8 @@ namespace BriveDor
         /// the defaults set there replace any restored Signal, Band, Channel, Frequency and command
         /// timeout.
         /// </summary>
-        public MtkRadiatedGpsGenV2Parameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkRadiatedGpsGenV2Parameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -180,8 +180,8 @@ namespace BriveDor
             CustomInitialize();
         }
 
-        public MtkRadiatedLteRxV2Parameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkRadiatedLteRxV2Parameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -76,8 +76,8 @@ namespace BriveDor
         /// <summary>
         /// Used for deserialization; CustomInitialize runs after the base restores its state.
         /// </summary>
-        public MtkRadiatedLteTxV2Parameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkRadiatedLteTxV2Parameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

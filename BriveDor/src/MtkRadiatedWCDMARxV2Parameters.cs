@@ -163,8 +163,8 @@ namespace BriveDor
         /// <summary>
         /// Deserialization path; it reruns CustomInitialize just like the default constructor.
         /// </summary>
-        public MtkRadiatedWCDMARxV2Parameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkRadiatedWCDMARxV2Parameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -113,8 +113,8 @@ namespace BriveDor
             CustomInitialize();
         }
 
-        public MtkRadiatedWCDMATxV2Parameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public MtkRadiatedWCDMATxV2Parameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -14,7 +14,7 @@ namespace BriveDor
     {
         
         public MtkRadiatedWlanTxV2Parameters() : base() { CustomInitialize(); }
-        public MtkRadiatedWlanTxV2Parameters(SerializationInfo info, StreamingContext text) : base(info, text) { CustomInitialize(); }
+        public MtkRadiatedWlanTxV2Parameters(SerializationInfo info, StreamingContext context) : base(info, context) { CustomInitialize(); }
 
         [TestParameter(Name = "STATUS", Units = "P/F", DefaultValue = "",
            SiteParameter = false, Configurable = true, RequiredInDataContainer = true,

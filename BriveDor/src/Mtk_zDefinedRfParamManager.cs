@@ -106,8 +106,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
         public zDefinedRfParamManagerParameters
-                    (System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+                    (System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

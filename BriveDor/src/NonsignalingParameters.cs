@@ -193,8 +193,8 @@ namespace BriveDor
         /// <summary>
         /// Deserialization constructor; all state is restored by the base class.
         /// </summary>
-        public NonsignalingParameters(SerializationInfo info, StreamingContext text)
-      : base(info, text)
+        public NonsignalingParameters(SerializationInfo info, StreamingContext context)
+      : base(info, context)
         {
         }
 

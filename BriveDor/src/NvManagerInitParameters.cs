@@ -93,7 +93,7 @@ namespace BriveDor
             CustomInitialize();
         }
 
-        public NvManagerInitParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public NvManagerInitParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -126,8 +126,8 @@ namespace BriveDor
         /// Deserializing constructor; it adds nothing to what the base reads from info and does not
         /// set Signal.
         /// </summary>
-        public P2kWlanCwRadiatedTxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public P2kWlanCwRadiatedTxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
 
         }

@@ -1463,7 +1463,7 @@ namespace BriveDor
         /// is for custom serialization and deserialization.  This method basically sets only parameters that are
         /// found and have the correct values (as defined by the parameters object itself).
         /// </summary>
-        public Parameters(SerializationInfo info, StreamingContext text)
+        public Parameters(SerializationInfo info, StreamingContext context)
         {
             ulong thisTestVersion = 0;
             string fileVersion = string.Empty;

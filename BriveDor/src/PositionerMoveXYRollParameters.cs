@@ -51,7 +51,7 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public PositionerMoveXYRollParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public PositionerMoveXYRollParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -143,7 +143,7 @@ namespace BriveDor
         /// <summary>
         /// Deserialization constructor; it runs the same custom setup as the default one.
         /// </summary>
-        public bluetoothCommonInitParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public bluetoothCommonInitParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

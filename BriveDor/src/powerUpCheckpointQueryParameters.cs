@@ -100,8 +100,8 @@ namespace BriveDor
         /// Deserialization calls this constructor through reflection. It must keep this signature
         /// and forward to the base constructor, or the parameters cannot be rebuilt from a stream.
         /// </summary>
-        public powerUpCheckpointQueryParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public powerUpCheckpointQueryParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
 
         }

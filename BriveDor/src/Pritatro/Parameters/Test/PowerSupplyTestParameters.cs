@@ -66,10 +66,10 @@ namespace Pritatro.Parameters.Test
         /// Constructor used in serialization / deserialization.
         /// </summary>
         /// <param name="info">Serialization Info.</param>
-        /// <param name="text">StreamingContext.</param>
+        /// <param name="context">StreamingContext.</param>
         public ConfigurePowerSupplyParameters(System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-             : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+             : base(info, context)
         { }
 
         #endregion
@@ -131,10 +131,10 @@ namespace Pritatro.Parameters.Test
         /// Constructor used in serialization / deserialization.
         /// </summary>
         /// <param name="info">Serialization Info.</param>
-        /// <param name="text">StreamingContext.</param>
+        /// <param name="context">StreamingContext.</param>
         public MeasureCurrentParameters(System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-             : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+             : base(info, context)
         { }
 
         #endregion
