@@ -216,7 +216,7 @@ namespace BriveDor
         {
             Log.Info(System.Reflection.MethodBase.GetCurrentMethod().Name, string.Format("Upload StyleSheets file path {0} to QSEQ Cfg file {1}", styleSheetsFile, qseqConfigFile));
 
-            List<string> list = new List<string>();
+            List<string> lines = new List<string>();
 
             // Read & Update
             using (StreamReader reader = new StreamReader(qseqConfigFile))
@@ -232,13 +232,13 @@ namespace BriveDor
                         // the element sits on a single line.
                         line = line.Substring(0, line.IndexOf(">") + 1) + styleSheetsFile + line.Substring(line.LastIndexOf("<"));
                     }
-                    list.Add(line);
+                    lines.Add(line);
                 }
             }
             // Write
             using (StreamWriter writer = new StreamWriter(qseqConfigFile))
             {
-                foreach (string line in list)
+                foreach (string line in lines)
                 {
                     writer.WriteLine(line);
                 }
