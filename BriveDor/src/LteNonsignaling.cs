@@ -230,9 +230,9 @@ namespace BriveDor
         {
             Testapplication.Logger.LogMessage(logEquipName, "", "Setting up test set for measurement...", TraceEventType.Information);
 
-            // Any value other than 65535 moves the generator to the secondary component carrier
+            // Any band other than NONE moves the generator to the secondary component carrier
             // band and channel. The band is set with empty SFR and SGA strings.
-            if ((int)bm.CaSccBand != 65535)
+            if (bm.CaSccBand != RfBand.NONE)
             {
                 Testapplication.Logger.LogMessage(logEquipName, "Connect", "Setting generator to carrier aggregation secondary component carrier...", TraceEventType.Information);
                 ((ZendaZa.IRfSignalGenerator)testSet).IRfSignalGeneratorSetBand(bm.CaSccBand.ToString(), "", "");

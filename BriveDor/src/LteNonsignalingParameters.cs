@@ -990,9 +990,8 @@ namespace BriveDor
             else
                 this.EnableParameter(Parameters.GetPropertyName(() => this.ThroughputSpec)); 
             
-            // The band is cast to int and compared with ushort.MaxValue. Any other band value
-            // makes the SCC downlink channel editable.
-            if((int)this.CaSccBand == ushort.MaxValue)
+            // Any band other than NONE makes the SCC downlink channel editable.
+            if(this.CaSccBand == RfBand.NONE)
                 this.DisableParameter(Parameters.GetPropertyName(() => this.CaSccDownlinkChannel));
             else
                 this.EnableParameter(Parameters.GetPropertyName(() => this.CaSccDownlinkChannel)); 
