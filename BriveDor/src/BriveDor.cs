@@ -184,7 +184,7 @@ namespace BriveDor
                 var USL = GetUSL(device, "WLAN_2.4GHZ");
                 double Expected_Power_txntg;
                 double lossValue = -99.9;
-                double NtGorigC = -99.9;
+                double originalCalFactor = -99.9;
                 List<string> ListDataCal;
 
                 Expected_Power_txntg = wlanTxTestParameters.ExpectedTxPower;            //Expected Tx Power
@@ -193,15 +193,15 @@ namespace BriveDor
                 // Only the first returned entry is used, and its second comma field is taken as
                 // the factor. An empty list or an entry without a comma throws here, and the
                 // caller turns that into ERROR for this attempt.
-                NtGorigC = Convert.ToDouble(ListDataCal[0].Split(',')[1]);
+                originalCalFactor = Convert.ToDouble(ListDataCal[0].Split(',')[1]);
 
-                Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + NtGorigC);
+                Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + originalCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
 
                 // Loss is the stored cal factor corrected by how far the reading fell short of the
                 // target. Example: stored factor 20, target 15, reading 12 gives 20 - (15 - 12) =
                 // 17.
-                lossValue = NtGorigC - (Expected_Power_txntg - TxPower);
+                lossValue = originalCalFactor - (Expected_Power_txntg - TxPower);
 
                 Log.Debug(TAG, "Calibrate-Target = " + Expected_Power_txntg);
                 Log.Debug(TAG, "Calibrate-Calculated loss = " + lossValue);
@@ -383,21 +383,21 @@ namespace BriveDor
                 var USL = GetUSL(device, "WLAN_5GHZ");
                 double Expected_Power_txntg;
                 double lossValue = -99.9;
-                double NtGorigC = -99.9;
+                double originalCalFactor = -99.9;
                 List<string> ListDataCal;
 
                 Expected_Power_txntg = wlanTxTestParameters.ExpectedTxPower;            //Expected Tx Power
 
                 ListDataCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.Band.ToString(), RfDirection.Uplink, wlanTxTestParameters.Channel.ToString(), null);
-                NtGorigC = Convert.ToDouble(ListDataCal[0].Split(',')[1]);
+                originalCalFactor = Convert.ToDouble(ListDataCal[0].Split(',')[1]);
 
-                Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + NtGorigC);
+                Log.Debug(TAG, "Calibrate-Original WLAN5 CAL Factor = " + originalCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
 
                 // Loss is the stored cal factor corrected by how far the reading fell short of the
                 // target. Example: stored factor 20, target 15, reading 13.5 gives 20 - (15 -
                 // 13.5) = 18.5.
-                lossValue = NtGorigC - (Expected_Power_txntg - TxPower);
+                lossValue = originalCalFactor - (Expected_Power_txntg - TxPower);
 
                 Log.Debug(TAG, "Calibrate-Target = " + Expected_Power_txntg);
                 Log.Debug(TAG, "Calibrate-Calculated loss = " + lossValue);
@@ -596,21 +596,21 @@ namespace BriveDor
             {
                 double Expected_Power_txntg;
                 double lossValue = -99.9;
-                double NtGorigC = -99.9;
+                double originalCalFactor = -99.9;
                 List<string> ListDataCal;
 
                 Expected_Power_txntg = wlanTxTestParameters.OutputPower;            //Expected Tx Power
 
                 ListDataCal = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(device.Model, technology.ToString(), wlanTxTestParameters.WlanBand.ToString(), RfDirection.Uplink, wlanTxTestParameters.WlanChannel.ToString(), null);
-                NtGorigC = Convert.ToDouble(ListDataCal[0].Split(',')[1]);
+                originalCalFactor = Convert.ToDouble(ListDataCal[0].Split(',')[1]);
 
-                Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + NtGorigC);
+                Log.Debug(TAG, "Calibrate-Original WLAN24 CAL Factor = " + originalCalFactor);
                 Log.Debug(TAG, "Calibrate-TX measurement = " + TxPower);
 
                 // Loss is the stored cal factor corrected by the gap between OutputPower and the
                 // reading. Example: stored factor 20, target 15, reading 16 gives 20 - (15 - 16) =
                 // 21, so a reading above target raises the factor.
-                lossValue = NtGorigC - (Expected_Power_txntg - TxPower);
+                lossValue = originalCalFactor - (Expected_Power_txntg - TxPower);
 
                 Log.Debug(TAG, "Calibrate-Target = " + Expected_Power_txntg);
                 Log.Debug(TAG, "Calibrate-Calculated loss = " + lossValue);
