@@ -154,34 +154,34 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.No;
 
-            TestSpec item2 = new TestSpec();
+            TestSpec spec = new TestSpec();
 
 
-            MeasureProcessing.MeasureProcessParameters measureProcess4 = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters rssiMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
             // BLER passes from 0 to 5. This is measured over the 700 blocks set above, with the
             // 95% confidence option off.
-            item2.AddLimits(5.0, 0.0);
-            this.parameters.BlerSpec = new TestSpec[] { item2 };
+            spec.AddLimits(5.0, 0.0);
+            this.parameters.BlerSpec = new TestSpec[] { spec };
 
-            measureProcess4.HighLimit = -10.0;
-            measureProcess4.LowLimit = -110.0;
+            rssiMeasureProcess.HighLimit = -10.0;
+            rssiMeasureProcess.LowLimit = -110.0;
             // RSSI must settle as 3 readings within 1.0 of each other inside -110 to -10 before
             // averaging, within 5 seconds.
-            measureProcess4.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
-            measureProcess4.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcess4.ProcessName = "RSSI";
-            measureProcess4.ReadingsToMeetCriteria = 3;
-            measureProcess4.Resolution = 0.1;
-            measureProcess4.StabilityMaxDeltaAllowed = 1.0;
-            measureProcess4.Timeout = 5.0;
-            measureProcess4.LoggingHandler = Testapplication.Logger.LogMessage;
-            this.parameters.RssiMeasureProcess = measureProcess4;
+            rssiMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
+            rssiMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            rssiMeasureProcess.ProcessName = "RSSI";
+            rssiMeasureProcess.ReadingsToMeetCriteria = 3;
+            rssiMeasureProcess.Resolution = 0.1;
+            rssiMeasureProcess.StabilityMaxDeltaAllowed = 1.0;
+            rssiMeasureProcess.Timeout = 5.0;
+            rssiMeasureProcess.LoggingHandler = Testapplication.Logger.LogMessage;
+            this.parameters.RssiMeasureProcess = rssiMeasureProcess;
 
 
-            item2 = new TestSpec();
+            spec = new TestSpec();
             // RSSI passes only in a 6-wide window from -73 to -67.
-            item2.AddLimits(-67.0, -73.0);
-            this.parameters.RssiSpec = new TestSpec[] { item2 };
+            spec.AddLimits(-67.0, -73.0);
+            this.parameters.RssiSpec = new TestSpec[] { spec };
 
 
 

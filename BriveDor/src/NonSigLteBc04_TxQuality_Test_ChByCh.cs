@@ -165,18 +165,18 @@ namespace BriveDor
             this.parameters.MeasureTxCurrent = YesNoParameter.No;
             this.parameters.MeasureTxPower = YesNoParameter.Yes;
 
-            MeasureProcessing.MeasureProcessParameters measureProcess = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters txPowerMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
             // Tx power is reported as the average once 3 readings agree within 0.4 of each other,
             // at 0.1 resolution. The process gives up after 20 seconds.
-            measureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
-            measureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcess.ProcessName = "TX_POWER";
-            measureProcess.ReadingsToMeetCriteria = 3;
-            measureProcess.Resolution = 0.1;
-            measureProcess.StabilityMaxDeltaAllowed = 0.4;
-            measureProcess.Timeout = 20.0;
-            measureProcess.LoggingHandler = Testapplication.Logger.LogMessage;
-            parameters.TxPowerMeasureProcess = measureProcess;
+            txPowerMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            txPowerMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            txPowerMeasureProcess.ProcessName = "TX_POWER";
+            txPowerMeasureProcess.ReadingsToMeetCriteria = 3;
+            txPowerMeasureProcess.Resolution = 0.1;
+            txPowerMeasureProcess.StabilityMaxDeltaAllowed = 0.4;
+            txPowerMeasureProcess.Timeout = 20.0;
+            txPowerMeasureProcess.LoggingHandler = Testapplication.Logger.LogMessage;
+            parameters.TxPowerMeasureProcess = txPowerMeasureProcess;
 
             TestSpec item = new TestSpec();
             // Tx power must fall between 20 and 25. The expected power set in
@@ -184,17 +184,17 @@ namespace BriveDor
             item.AddLimits(25.0, 20.0);
             this.parameters.TxPowerSpec = new TestSpec[1];
             this.parameters.TxPowerSpec[0] = item;    
-            MeasureProcessing.MeasureProcessParameters measureProcess2 = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters aclrMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
             // ACLR takes a single reading and reports it as is, with no stability check.
-            measureProcess2.MeasureCriteria = MeasureProcessing.MeasureCriteria.ReadingCount;
-            measureProcess2.MeasureReturnType = MeasureProcessing.MeasureReturnType.LastOne;
-            measureProcess2.ProcessName = "ACLR";
-            measureProcess2.ReadingsToMeetCriteria = 1;
-            measureProcess2.Resolution = 0.1;
-            measureProcess2.StabilityMaxDeltaAllowed = 0.0;
-            measureProcess2.Timeout = 20.0;
-            measureProcess2.LoggingHandler = Testapplication.Logger.LogMessage;
-            this.parameters.AlcrMeasureProcess = measureProcess2;
+            aclrMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.ReadingCount;
+            aclrMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.LastOne;
+            aclrMeasureProcess.ProcessName = "ACLR";
+            aclrMeasureProcess.ReadingsToMeetCriteria = 1;
+            aclrMeasureProcess.Resolution = 0.1;
+            aclrMeasureProcess.StabilityMaxDeltaAllowed = 0.0;
+            aclrMeasureProcess.Timeout = 20.0;
+            aclrMeasureProcess.LoggingHandler = Testapplication.Logger.LogMessage;
+            this.parameters.AlcrMeasureProcess = aclrMeasureProcess;
 
 
             item = new TestSpec();
@@ -224,17 +224,17 @@ namespace BriveDor
             item.AddLimits(-39.0, -100.0);
             this.parameters.AclrUpperUtra2Spec = new TestSpec[] { item };
 
-            MeasureProcessing.MeasureProcessParameters measureProcess3 = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters evmMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
             // EVM is averaged over 2 readings allowed to differ by up to 3.0.
-            measureProcess3.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
-            measureProcess3.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcess3.ProcessName = "EVM";
-            measureProcess3.ReadingsToMeetCriteria = 2;
-            measureProcess3.Resolution = 0.1;
-            measureProcess3.StabilityMaxDeltaAllowed = 3.0;
-            measureProcess3.Timeout = 20.0;
-            measureProcess3.LoggingHandler = Testapplication.Logger.LogMessage;
-            this.parameters.EvmMeasureProcess = measureProcess3;
+            evmMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            evmMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            evmMeasureProcess.ProcessName = "EVM";
+            evmMeasureProcess.ReadingsToMeetCriteria = 2;
+            evmMeasureProcess.Resolution = 0.1;
+            evmMeasureProcess.StabilityMaxDeltaAllowed = 3.0;
+            evmMeasureProcess.Timeout = 20.0;
+            evmMeasureProcess.LoggingHandler = Testapplication.Logger.LogMessage;
+            this.parameters.EvmMeasureProcess = evmMeasureProcess;
 
 
             item = new TestSpec();
@@ -269,18 +269,18 @@ namespace BriveDor
             item.AddLimits(599.0, 0.0);
             this.parameters.EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec = new TestSpec[] { item };
 
-            MeasureProcessing.MeasureProcessParameters measureProcess4 = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters freqErrorMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
             // Frequency error needs 2 readings within 0.05 of each other. The resolution is 0.001
             // because the pass window below is only 0.2 wide.
-            measureProcess4.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
-            measureProcess4.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcess4.ProcessName = "FREQ_ERROR";
-            measureProcess4.ReadingsToMeetCriteria = 2;
-            measureProcess4.Resolution = 0.001;
-            measureProcess4.StabilityMaxDeltaAllowed = 0.05;
-            measureProcess4.Timeout = 20.0;
-            measureProcess4.LoggingHandler = Testapplication.Logger.LogMessage;
-            this.parameters.FreqErrorMeasureProcess = measureProcess4;
+            freqErrorMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            freqErrorMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            freqErrorMeasureProcess.ProcessName = "FREQ_ERROR";
+            freqErrorMeasureProcess.ReadingsToMeetCriteria = 2;
+            freqErrorMeasureProcess.Resolution = 0.001;
+            freqErrorMeasureProcess.StabilityMaxDeltaAllowed = 0.05;
+            freqErrorMeasureProcess.Timeout = 20.0;
+            freqErrorMeasureProcess.LoggingHandler = Testapplication.Logger.LogMessage;
+            this.parameters.FreqErrorMeasureProcess = freqErrorMeasureProcess;
 
             item = new TestSpec();
             // A pass requires frequency error from -0.1 to 0.1.
