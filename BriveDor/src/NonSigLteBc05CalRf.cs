@@ -85,70 +85,70 @@ namespace BriveDor
             parameters.UplinkActiveResourceBlockStartIndexes = new int[1];
             parameters.UplinkPowerControlState = OnOffState.On;
 
-            MeasureProcessing.MeasureProcessParameters measureProcessParameters1 = new MeasureProcessing.MeasureProcessParameters();
+            MeasureProcessing.MeasureProcessParameters txPowerMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
             // With StableInSpec, TX power readings outside -70.0 to 40.0 are not counted toward
             // the 3 stable readings.
-            measureProcessParameters1.HighLimit = 40.0;
-            measureProcessParameters1.LowLimit = -70.0;
-            measureProcessParameters1.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
-            measureProcessParameters1.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcessParameters1.ProcessName = "OPEN_LOOP_POWER";
-            measureProcessParameters1.ReadingsToMeetCriteria = 3;
-            measureProcessParameters1.Resolution = 0.1;
-            measureProcessParameters1.StabilityMaxDeltaAllowed = 0.3;
-            measureProcessParameters1.Timeout = 5.0;
-            measureProcessParameters1.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            MeasureProcessing.MeasureProcessParameters measureProcessParameters5 = new MeasureProcessing.MeasureProcessParameters();
-            measureProcessParameters5.HighLimit = -10.0;
-            measureProcessParameters5.LowLimit = -110.0;
-            measureProcessParameters5.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
-            measureProcessParameters5.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcessParameters5.ProcessName = "RSSI";
-            measureProcessParameters5.ReadingsToMeetCriteria = 3;
-            measureProcessParameters5.Resolution = 0.1;
-            measureProcessParameters5.StabilityMaxDeltaAllowed = 1.0;
-            measureProcessParameters5.Timeout = 5.0;
-            measureProcessParameters5.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            txPowerMeasureProcess.HighLimit = 40.0;
+            txPowerMeasureProcess.LowLimit = -70.0;
+            txPowerMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
+            txPowerMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            txPowerMeasureProcess.ProcessName = "OPEN_LOOP_POWER";
+            txPowerMeasureProcess.ReadingsToMeetCriteria = 3;
+            txPowerMeasureProcess.Resolution = 0.1;
+            txPowerMeasureProcess.StabilityMaxDeltaAllowed = 0.3;
+            txPowerMeasureProcess.Timeout = 5.0;
+            txPowerMeasureProcess.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            MeasureProcessing.MeasureProcessParameters rssiMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            rssiMeasureProcess.HighLimit = -10.0;
+            rssiMeasureProcess.LowLimit = -110.0;
+            rssiMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.StableInSpec;
+            rssiMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            rssiMeasureProcess.ProcessName = "RSSI";
+            rssiMeasureProcess.ReadingsToMeetCriteria = 3;
+            rssiMeasureProcess.Resolution = 0.1;
+            rssiMeasureProcess.StabilityMaxDeltaAllowed = 1.0;
+            rssiMeasureProcess.Timeout = 5.0;
+            rssiMeasureProcess.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
             // The process object named OPEN_LOOP_POWER is stored as the TX power process, so its
             // settings drive the TX power measurement.
-            this.parameters.TxPowerMeasureProcess = measureProcessParameters1;
-            this.parameters.RssiMeasureProcess = measureProcessParameters5;
-            TestSpec testSpec21 = new TestSpec();
-            testSpec21.AddLimits(-67.0, -73.0);
-            this.parameters.RssiSpec = new TestSpec[1] { testSpec21 };
-            TestSpec testSpec1 = new TestSpec();
+            this.parameters.TxPowerMeasureProcess = txPowerMeasureProcess;
+            this.parameters.RssiMeasureProcess = rssiMeasureProcess;
+            TestSpec rssiSpec = new TestSpec();
+            rssiSpec.AddLimits(-67.0, -73.0);
+            this.parameters.RssiSpec = new TestSpec[1] { rssiSpec };
+            TestSpec txPowerSpec = new TestSpec();
             // TX power passes between 15.0 and 26.0, wider than the 20.0 to 25.0 window in the
             // Bc03 receive test.
-            testSpec1.AddLimits(26.0, 15.0);
-            this.parameters.TxPowerSpec = new TestSpec[1] { testSpec1 };
-            MeasureProcessing.MeasureProcessParameters measureProcessParameters4 = new MeasureProcessing.MeasureProcessParameters();
-            measureProcessParameters4.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
-            measureProcessParameters4.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcessParameters4.ProcessName = "FREQ_ERROR";
-            measureProcessParameters4.ReadingsToMeetCriteria = 3;
+            txPowerSpec.AddLimits(26.0, 15.0);
+            this.parameters.TxPowerSpec = new TestSpec[1] { txPowerSpec };
+            MeasureProcessing.MeasureProcessParameters freqErrorMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            freqErrorMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            freqErrorMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            freqErrorMeasureProcess.ProcessName = "FREQ_ERROR";
+            freqErrorMeasureProcess.ReadingsToMeetCriteria = 3;
             // Frequency error is read to 0.001 with readings at most 0.05 apart, to fit its narrow
             // pass window of -0.1 to 0.1.
-            measureProcessParameters4.Resolution = 0.001;
-            measureProcessParameters4.StabilityMaxDeltaAllowed = 0.05;
-            measureProcessParameters4.Timeout = 20.0;
-            measureProcessParameters4.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            this.parameters.FreqErrorMeasureProcess = measureProcessParameters4;
-            TestSpec testSpec27 = new TestSpec();
-            testSpec27.AddLimits(0.1, -0.1);
-            this.parameters.FreqErrorSpec = new TestSpec[1] { testSpec27 };
-            MeasureProcessing.MeasureProcessParameters measureProcessParameters3 = new MeasureProcessing.MeasureProcessParameters();
-            measureProcessParameters3.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
-            measureProcessParameters3.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
-            measureProcessParameters3.ProcessName = "EVM";
-            measureProcessParameters3.ReadingsToMeetCriteria = 2;
-            measureProcessParameters3.Resolution = 0.1;
-            measureProcessParameters3.StabilityMaxDeltaAllowed = 3.0;
-            measureProcessParameters3.Timeout = 20.0;
-            measureProcessParameters3.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            this.parameters.EvmMeasureProcess = measureProcessParameters3;
-            TestSpec testSpec8 = new TestSpec();
-            testSpec8.AddLimits(12.5, 0.0);
-            this.parameters.EvmSpec = new TestSpec[1] { testSpec8 };
+            freqErrorMeasureProcess.Resolution = 0.001;
+            freqErrorMeasureProcess.StabilityMaxDeltaAllowed = 0.05;
+            freqErrorMeasureProcess.Timeout = 20.0;
+            freqErrorMeasureProcess.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            this.parameters.FreqErrorMeasureProcess = freqErrorMeasureProcess;
+            TestSpec freqErrorSpec = new TestSpec();
+            freqErrorSpec.AddLimits(0.1, -0.1);
+            this.parameters.FreqErrorSpec = new TestSpec[1] { freqErrorSpec };
+            MeasureProcessing.MeasureProcessParameters evmMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
+            evmMeasureProcess.MeasureCriteria = MeasureProcessing.MeasureCriteria.Stable;
+            evmMeasureProcess.MeasureReturnType = MeasureProcessing.MeasureReturnType.Average;
+            evmMeasureProcess.ProcessName = "EVM";
+            evmMeasureProcess.ReadingsToMeetCriteria = 2;
+            evmMeasureProcess.Resolution = 0.1;
+            evmMeasureProcess.StabilityMaxDeltaAllowed = 3.0;
+            evmMeasureProcess.Timeout = 20.0;
+            evmMeasureProcess.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            this.parameters.EvmMeasureProcess = evmMeasureProcess;
+            TestSpec evmSpec = new TestSpec();
+            evmSpec.AddLimits(12.5, 0.0);
+            this.parameters.EvmSpec = new TestSpec[1] { evmSpec };
 
 
 

@@ -150,43 +150,43 @@ namespace BriveDor
             parameters.AlcrMeasureProcess = measureprocessparameters2;
 
 
-            TestSpec testspec10 = new TestSpec();
+            TestSpec aclrLowerEutra1Spec = new TestSpec();
             // All ACLR lower limits are -100, so in effect only the upper ceilings (-33, -36 and
             // -39) can fail a unit. The lower and upper sides use the same ceilings.
-            testspec10.AddLimits(-33.0, -100.0);
+            aclrLowerEutra1Spec.AddLimits(-33.0, -100.0);
             parameters.AclrLowerEutra1Spec = new TestSpec[]
 			{
-				testspec10
+				aclrLowerEutra1Spec
 			};
-            TestSpec testspec9 = new TestSpec();
-            testspec9.AddLimits(-36.0, -100.0);
+            TestSpec aclrLowerUtra1Spec = new TestSpec();
+            aclrLowerUtra1Spec.AddLimits(-36.0, -100.0);
             parameters.AclrLowerUtra1Spec = new TestSpec[]
 			{
-				testspec9
+				aclrLowerUtra1Spec
 			};
-            TestSpec testspec8 = new TestSpec();
-            testspec8.AddLimits(-39.0, -100.0);
+            TestSpec aclrLowerUtra2Spec = new TestSpec();
+            aclrLowerUtra2Spec.AddLimits(-39.0, -100.0);
             parameters.AclrLowerUtra2Spec = new TestSpec[]
 			{
-				testspec8
+				aclrLowerUtra2Spec
 			};
-            TestSpec testspec7 = new TestSpec();
-            testspec7.AddLimits(-33.0, -100.0);
+            TestSpec aclrUpperEutra1Spec = new TestSpec();
+            aclrUpperEutra1Spec.AddLimits(-33.0, -100.0);
             parameters.AclrUpperEutra1Spec = new TestSpec[]
 			{
-				testspec7
+				aclrUpperEutra1Spec
 			};
-            TestSpec testspec6 = new TestSpec();
-            testspec6.AddLimits(-36.0, -100.0);
+            TestSpec aclrUpperUtra1Spec = new TestSpec();
+            aclrUpperUtra1Spec.AddLimits(-36.0, -100.0);
             parameters.AclrUpperUtra1Spec = new TestSpec[]
 			{
-				testspec6
+				aclrUpperUtra1Spec
 			};
-            TestSpec testspec5 = new TestSpec();
-            testspec5.AddLimits(-39.0, -100.0);
+            TestSpec aclrUpperUtra2Spec = new TestSpec();
+            aclrUpperUtra2Spec.AddLimits(-39.0, -100.0);
             parameters.AclrUpperUtra2Spec = new TestSpec[]
 			{
-				testspec5
+				aclrUpperUtra2Spec
 			};
             #endregion
 
@@ -205,61 +205,61 @@ namespace BriveDor
 
 
 
-            TestSpec testspec15 = new TestSpec();
-            testspec15.AddLimits(12.5, 0.0);
+            TestSpec evmSpec = new TestSpec();
+            evmSpec.AddLimits(12.5, 0.0);
             parameters.EvmSpec = new TestSpec[]
 			{
-				testspec15
+				evmSpec
 			};
-            TestSpec testspec14 = new TestSpec();
-            testspec14.AddLimits(4.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange1RippleSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange1RippleSpec.AddLimits(4.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange1RippleSpec = new TestSpec[]
 			{
-				testspec14
+				evmLteSpectrumFlatnessRange1RippleSpec
 			};
-            TestSpec testspec19 = new TestSpec();
-            testspec19.AddLimits(5.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec.AddLimits(5.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec = new TestSpec[]
 			{
-				testspec19
+				evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec
 			};
-            TestSpec testspec18 = new TestSpec();
+            TestSpec evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec = new TestSpec();
             // The subcarrier-position limits of 599 to 0 are much wider than the ripple limits, so
             // they act as a range check on the subcarrier index rather than a tight limit.
-            testspec18.AddLimits(599.0, 0.0);
+            evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec.AddLimits(599.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec = new TestSpec[]
 			{
-				testspec18
+				evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec
 			};
-            TestSpec testspec17 = new TestSpec();
-            testspec17.AddLimits(599.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec.AddLimits(599.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec = new TestSpec[]
 			{
-				testspec17
+				evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec
 			};
-            TestSpec testspec16 = new TestSpec();
-            testspec16.AddLimits(8.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange2RippleSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2RippleSpec.AddLimits(8.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange2RippleSpec = new TestSpec[]
 			{
-				testspec16
+				evmLteSpectrumFlatnessRange2RippleSpec
 			};
-            TestSpec testspec24 = new TestSpec();
-            testspec24.AddLimits(7.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec.AddLimits(7.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec = new TestSpec[]
 			{
-				testspec24
+				evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec
 			};
-            TestSpec testspec23 = new TestSpec();
-            testspec23.AddLimits(599.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec.AddLimits(599.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec = new TestSpec[]
 			{
-				testspec23
+				evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec
 			};
-            TestSpec testspec22 = new TestSpec();
-            testspec22.AddLimits(599.0, 0.0);
+            TestSpec evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec.AddLimits(599.0, 0.0);
             parameters.EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec = new TestSpec[]
 			{
-				testspec22
+				evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec
 			};
             #endregion
 
@@ -277,11 +277,11 @@ namespace BriveDor
             parameters.FreqErrorMeasureProcess = measureprocessparameters4;
 
 
-            TestSpec testspec27 = new TestSpec();
-            testspec27.AddLimits(0.1, -0.1);
+            TestSpec freqErrorSpec = new TestSpec();
+            freqErrorSpec.AddLimits(0.1, -0.1);
             parameters.FreqErrorSpec = new TestSpec[]
 			{
-				testspec27
+				freqErrorSpec
 			};
             #endregion 
         }

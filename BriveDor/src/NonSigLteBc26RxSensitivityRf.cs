@@ -118,24 +118,24 @@ namespace BriveDor
             parameters.AlcrMeasureProcess = aclrMeasureProcess;
 
             // Test specs
-            TestSpec testSpec1 = new TestSpec();
-            testSpec1.AddLimits(-33, -100);
-            parameters.AclrLowerEutra1Spec = new TestSpec[1] { testSpec1 };
-            TestSpec testSpec2 = new TestSpec();
-            testSpec2.AddLimits(-36, -100);
-            parameters.AclrLowerUtra1Spec = new TestSpec[1] { testSpec2 };
-            TestSpec testSpec3 = new TestSpec();
-            testSpec3.AddLimits(-39, -100);
-            parameters.AclrLowerUtra2Spec = new TestSpec[1] { testSpec3 };
-            TestSpec testSpec4 = new TestSpec();
-            testSpec4.AddLimits(-33, -100);
-            parameters.AclrUpperEutra1Spec = new TestSpec[1] { testSpec4 };
-            TestSpec testSpec5 = new TestSpec();
-            testSpec5.AddLimits(-36, -100);
-            parameters.AclrUpperUtra1Spec = new TestSpec[1] { testSpec5 };
-            TestSpec testSpec6 = new TestSpec();
-            testSpec6.AddLimits(-36, -100);
-            parameters.AclrUpperUtra2Spec = new TestSpec[1] { testSpec6 };
+            TestSpec aclrLowerEutra1Spec = new TestSpec();
+            aclrLowerEutra1Spec.AddLimits(-33, -100);
+            parameters.AclrLowerEutra1Spec = new TestSpec[1] { aclrLowerEutra1Spec };
+            TestSpec aclrLowerUtra1Spec = new TestSpec();
+            aclrLowerUtra1Spec.AddLimits(-36, -100);
+            parameters.AclrLowerUtra1Spec = new TestSpec[1] { aclrLowerUtra1Spec };
+            TestSpec aclrLowerUtra2Spec = new TestSpec();
+            aclrLowerUtra2Spec.AddLimits(-39, -100);
+            parameters.AclrLowerUtra2Spec = new TestSpec[1] { aclrLowerUtra2Spec };
+            TestSpec aclrUpperEutra1Spec = new TestSpec();
+            aclrUpperEutra1Spec.AddLimits(-33, -100);
+            parameters.AclrUpperEutra1Spec = new TestSpec[1] { aclrUpperEutra1Spec };
+            TestSpec aclrUpperUtra1Spec = new TestSpec();
+            aclrUpperUtra1Spec.AddLimits(-36, -100);
+            parameters.AclrUpperUtra1Spec = new TestSpec[1] { aclrUpperUtra1Spec };
+            TestSpec aclrUpperUtra2Spec = new TestSpec();
+            aclrUpperUtra2Spec.AddLimits(-36, -100);
+            parameters.AclrUpperUtra2Spec = new TestSpec[1] { aclrUpperUtra2Spec };
 
             // Measure Process Parameters
             MeasureProcessing.MeasureProcessParameters evmMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
@@ -150,13 +150,13 @@ namespace BriveDor
             parameters.EvmMeasureProcess = evmMeasureProcess;
 
             // Test specs
-            TestSpec testSpec7 = new TestSpec();
-            testSpec7.AddLimits(12.5, 0.0);
-            parameters.EvmSpec = new TestSpec[1] { testSpec7 };
-            TestSpec testSpec8 = new TestSpec();
-            testSpec8.AddLimits(5.0, 0.0);
+            TestSpec evmSpec = new TestSpec();
+            evmSpec.AddLimits(12.5, 0.0);
+            parameters.EvmSpec = new TestSpec[1] { evmSpec };
+            TestSpec blerSpec = new TestSpec();
+            blerSpec.AddLimits(5.0, 0.0);
             // BLER passes from 0.0 up to 5.0, and it is judged over the 700 blocks set above.
-            parameters.BlerSpec = new TestSpec[1] { testSpec8 };
+            parameters.BlerSpec = new TestSpec[1] { blerSpec };
 
             // Measure Process Parameters
             MeasureProcessing.MeasureProcessParameters rssiMeasureProcess = new MeasureProcessing.MeasureProcessParameters();
@@ -175,9 +175,9 @@ namespace BriveDor
             parameters.RssiMeasureProcess = rssiMeasureProcess;
 
             // Test specs
-            TestSpec testSpec9 = new TestSpec();
-            testSpec9.AddLimits(-67, -73);
-            parameters.RssiSpec = new TestSpec[1] { testSpec9 };
+            TestSpec rssiSpec = new TestSpec();
+            rssiSpec.AddLimits(-67, -73);
+            parameters.RssiSpec = new TestSpec[1] { rssiSpec };
         }
 	}
 }

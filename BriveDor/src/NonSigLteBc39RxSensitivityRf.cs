@@ -110,106 +110,106 @@ namespace BriveDor
             parameters.TxPowerSpec = new TestSpec[1];
             parameters.TxPowerSpec[0] = spec;
 
-            MeasureProcessParameters mp1;
-            mp1 = new MeasureProcessParameters();
-            mp1.MeasureCriteria = MeasureCriteria.ReadingCount;
-            mp1.MeasureReturnType = MeasureReturnType.LastOne;
-            mp1.ProcessName = "ACLR";
-            mp1.ReadingsToMeetCriteria = 1;
-            mp1.Resolution = 0.1;
-            mp1.StabilityMaxDeltaAllowed = 0;
-            mp1.Timeout = 20;
-            mp1.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            parameters.AlcrMeasureProcess = mp1;
+            MeasureProcessParameters aclrMeasureProcess;
+            aclrMeasureProcess = new MeasureProcessParameters();
+            aclrMeasureProcess.MeasureCriteria = MeasureCriteria.ReadingCount;
+            aclrMeasureProcess.MeasureReturnType = MeasureReturnType.LastOne;
+            aclrMeasureProcess.ProcessName = "ACLR";
+            aclrMeasureProcess.ReadingsToMeetCriteria = 1;
+            aclrMeasureProcess.Resolution = 0.1;
+            aclrMeasureProcess.StabilityMaxDeltaAllowed = 0;
+            aclrMeasureProcess.Timeout = 20;
+            aclrMeasureProcess.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            parameters.AlcrMeasureProcess = aclrMeasureProcess;
 
-            TestSpec spec1;
-            spec1 = new TestSpec();
-            spec1.AddLimits(-33, -100);
+            TestSpec aclrLowerEutra1Spec;
+            aclrLowerEutra1Spec = new TestSpec();
+            aclrLowerEutra1Spec.AddLimits(-33, -100);
             parameters.AclrLowerEutra1Spec = new TestSpec[1];
-            parameters.AclrLowerEutra1Spec[0] = spec1;
+            parameters.AclrLowerEutra1Spec[0] = aclrLowerEutra1Spec;
 
-            TestSpec spec2;
-            spec2 = new TestSpec();
-            spec2.AddLimits(-36, -100);
+            TestSpec aclrLowerUtra1Spec;
+            aclrLowerUtra1Spec = new TestSpec();
+            aclrLowerUtra1Spec.AddLimits(-36, -100);
             parameters.AclrLowerUtra1Spec = new TestSpec[1];
-            parameters.AclrLowerUtra1Spec[0] = spec2;
+            parameters.AclrLowerUtra1Spec[0] = aclrLowerUtra1Spec;
 
-            TestSpec spec3;
-            spec3 = new TestSpec();
-            spec3.AddLimits(-39, -100);
+            TestSpec aclrLowerUtra2Spec;
+            aclrLowerUtra2Spec = new TestSpec();
+            aclrLowerUtra2Spec.AddLimits(-39, -100);
             parameters.AclrLowerUtra2Spec = new TestSpec[1];
-            parameters.AclrLowerUtra2Spec[0] = spec3;
+            parameters.AclrLowerUtra2Spec[0] = aclrLowerUtra2Spec;
 
 
-            TestSpec spec4;
-            spec4 = new TestSpec();
-            spec4.AddLimits(-33, -100);
+            TestSpec aclrUpperEutra1Spec;
+            aclrUpperEutra1Spec = new TestSpec();
+            aclrUpperEutra1Spec.AddLimits(-33, -100);
             parameters.AclrUpperEutra1Spec = new TestSpec[1];
-            parameters.AclrUpperEutra1Spec[0] = spec4;
+            parameters.AclrUpperEutra1Spec[0] = aclrUpperEutra1Spec;
 
-            TestSpec spec5;
-            spec5 = new TestSpec();
-            spec5.AddLimits(-36, -100);
+            TestSpec aclrUpperUtra1Spec;
+            aclrUpperUtra1Spec = new TestSpec();
+            aclrUpperUtra1Spec.AddLimits(-36, -100);
             parameters.AclrUpperUtra1Spec = new TestSpec[1];
-            parameters.AclrUpperUtra1Spec[0] = spec5;
+            parameters.AclrUpperUtra1Spec[0] = aclrUpperUtra1Spec;
 
-            TestSpec spec6;
-            spec6 = new TestSpec();
+            TestSpec aclrUpperUtra2Spec;
+            aclrUpperUtra2Spec = new TestSpec();
             // The upper second UTRA limit is -36 here, where the transmit-quality test uses -39.
-            spec6.AddLimits(-36, -100);
+            aclrUpperUtra2Spec.AddLimits(-36, -100);
             parameters.AclrUpperUtra2Spec = new TestSpec[1];
-            parameters.AclrUpperUtra2Spec[0] = spec6;
+            parameters.AclrUpperUtra2Spec[0] = aclrUpperUtra2Spec;
 
 
-            MeasureProcessParameters mp2;
-            mp2 = new MeasureProcessParameters();
-            mp2.MeasureCriteria = MeasureCriteria.Stable;
-            mp2.MeasureReturnType = MeasureReturnType.Average;
-            mp2.ProcessName = "EVM";
-            mp2.ReadingsToMeetCriteria = 2;
-            mp2.Resolution = 0.1;
-            mp2.StabilityMaxDeltaAllowed = 3;
-            mp2.Timeout = 20;
-            mp2.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            parameters.EvmMeasureProcess = mp2;
+            MeasureProcessParameters evmMeasureProcess;
+            evmMeasureProcess = new MeasureProcessParameters();
+            evmMeasureProcess.MeasureCriteria = MeasureCriteria.Stable;
+            evmMeasureProcess.MeasureReturnType = MeasureReturnType.Average;
+            evmMeasureProcess.ProcessName = "EVM";
+            evmMeasureProcess.ReadingsToMeetCriteria = 2;
+            evmMeasureProcess.Resolution = 0.1;
+            evmMeasureProcess.StabilityMaxDeltaAllowed = 3;
+            evmMeasureProcess.Timeout = 20;
+            evmMeasureProcess.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            parameters.EvmMeasureProcess = evmMeasureProcess;
 
-            TestSpec spec7;
-            spec7 = new TestSpec();
-            spec7.AddLimits(12.5, 0);
+            TestSpec evmSpec;
+            evmSpec = new TestSpec();
+            evmSpec.AddLimits(12.5, 0);
             parameters.EvmSpec = new TestSpec[1];
-            parameters.EvmSpec[0] = spec7;
+            parameters.EvmSpec[0] = evmSpec;
 
 
-            TestSpec spec8;
-            spec8 = new TestSpec();
+            TestSpec blerSpec;
+            blerSpec = new TestSpec();
             // BLER passes from 0 to 5.
-            spec8.AddLimits(5, 0);
+            blerSpec.AddLimits(5, 0);
             parameters.BlerSpec = new TestSpec[1];
-            parameters.BlerSpec[0] = spec8;
+            parameters.BlerSpec[0] = blerSpec;
 
 
-            MeasureProcessParameters mp3;
-            mp3 = new MeasureProcessParameters();
-            mp3.HighLimit = -10;
-            mp3.LowLimit = -110;
+            MeasureProcessParameters rssiMeasureProcess;
+            rssiMeasureProcess = new MeasureProcessParameters();
+            rssiMeasureProcess.HighLimit = -10;
+            rssiMeasureProcess.LowLimit = -110;
             // RSSI readings must stay between -110 and -10 and within 1 of each other for 3
             // readings.
-            mp3.MeasureCriteria = MeasureCriteria.StableInSpec;
-            mp3.MeasureReturnType = MeasureReturnType.Average;
-            mp3.ProcessName = "RSSI";
-            mp3.ReadingsToMeetCriteria = 3;
-            mp3.Resolution = 0.1;
-            mp3.StabilityMaxDeltaAllowed = 1;
-            mp3.Timeout = 5;
-            mp3.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            parameters.RssiMeasureProcess = mp3;
+            rssiMeasureProcess.MeasureCriteria = MeasureCriteria.StableInSpec;
+            rssiMeasureProcess.MeasureReturnType = MeasureReturnType.Average;
+            rssiMeasureProcess.ProcessName = "RSSI";
+            rssiMeasureProcess.ReadingsToMeetCriteria = 3;
+            rssiMeasureProcess.Resolution = 0.1;
+            rssiMeasureProcess.StabilityMaxDeltaAllowed = 1;
+            rssiMeasureProcess.Timeout = 5;
+            rssiMeasureProcess.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            parameters.RssiMeasureProcess = rssiMeasureProcess;
 
-            TestSpec spec9;
-            spec9 = new TestSpec();
+            TestSpec rssiSpec;
+            rssiSpec = new TestSpec();
             // RSSI passes from -73 to -67.
-            spec9.AddLimits(-67, -73);
+            rssiSpec.AddLimits(-67, -73);
             parameters.RssiSpec = new TestSpec[1];
-            parameters.RssiSpec[0] = spec9;
+            parameters.RssiSpec[0] = rssiSpec;
         }
     }
 }

@@ -123,155 +123,155 @@ namespace BriveDor
             parameters.TxPowerSpec = new TestSpec[1];
             parameters.TxPowerSpec[0] = spec;
 
-            MeasureProcessParameters mp1;
-            mp1 = new MeasureProcessParameters();
+            MeasureProcessParameters aclrMeasureProcess;
+            aclrMeasureProcess = new MeasureProcessParameters();
             // ReadingCount with one reading and LastOne: the first ACLR reading is used as is, so
             // StabilityMaxDeltaAllowed of 0 has no effect.
-            mp1.MeasureCriteria = MeasureCriteria.ReadingCount;
-            mp1.MeasureReturnType = MeasureReturnType.LastOne;
-            mp1.ProcessName = "ACLR";
-            mp1.ReadingsToMeetCriteria = 1;
-            mp1.Resolution = 0.1;
-            mp1.StabilityMaxDeltaAllowed = 0;
-            mp1.Timeout = 20;
-            mp1.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            parameters.AlcrMeasureProcess = mp1;
+            aclrMeasureProcess.MeasureCriteria = MeasureCriteria.ReadingCount;
+            aclrMeasureProcess.MeasureReturnType = MeasureReturnType.LastOne;
+            aclrMeasureProcess.ProcessName = "ACLR";
+            aclrMeasureProcess.ReadingsToMeetCriteria = 1;
+            aclrMeasureProcess.Resolution = 0.1;
+            aclrMeasureProcess.StabilityMaxDeltaAllowed = 0;
+            aclrMeasureProcess.Timeout = 20;
+            aclrMeasureProcess.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            parameters.AlcrMeasureProcess = aclrMeasureProcess;
 
-            TestSpec spec1;
-            spec1 = new TestSpec();
+            TestSpec aclrLowerEutra1Spec;
+            aclrLowerEutra1Spec = new TestSpec();
             // The -100 lower bound only fences off bad readings; the real check is the upper
             // bound. E-UTRA adjacent channel must be at or below -33 dB.
-            spec1.AddLimits(-33, -100);
+            aclrLowerEutra1Spec.AddLimits(-33, -100);
             parameters.AclrLowerEutra1Spec = new TestSpec[1];
-            parameters.AclrLowerEutra1Spec[0] = spec1;
+            parameters.AclrLowerEutra1Spec[0] = aclrLowerEutra1Spec;
 
-            TestSpec spec2;
-            spec2 = new TestSpec();
-            spec2.AddLimits(-36, -100);
+            TestSpec aclrLowerUtra1Spec;
+            aclrLowerUtra1Spec = new TestSpec();
+            aclrLowerUtra1Spec.AddLimits(-36, -100);
             parameters.AclrLowerUtra1Spec = new TestSpec[1];
-            parameters.AclrLowerUtra1Spec[0] = spec2;
+            parameters.AclrLowerUtra1Spec[0] = aclrLowerUtra1Spec;
 
-            TestSpec spec3;
-            spec3 = new TestSpec();
+            TestSpec aclrLowerUtra2Spec;
+            aclrLowerUtra2Spec = new TestSpec();
             // Second UTRA channel is held 3 dB tighter than the first: -39 against -36.
-            spec3.AddLimits(-39, -100);
+            aclrLowerUtra2Spec.AddLimits(-39, -100);
             parameters.AclrLowerUtra2Spec = new TestSpec[1];
-            parameters.AclrLowerUtra2Spec[0] = spec3;
+            parameters.AclrLowerUtra2Spec[0] = aclrLowerUtra2Spec;
 
 
             // Upper-side ACLR limits mirror the lower side: -33, -36, -39.
-            TestSpec spec4;
-            spec4 = new TestSpec();
-            spec4.AddLimits(-33, -100);
+            TestSpec aclrUpperEutra1Spec;
+            aclrUpperEutra1Spec = new TestSpec();
+            aclrUpperEutra1Spec.AddLimits(-33, -100);
             parameters.AclrUpperEutra1Spec = new TestSpec[1];
-            parameters.AclrUpperEutra1Spec[0] = spec4;
+            parameters.AclrUpperEutra1Spec[0] = aclrUpperEutra1Spec;
 
-            TestSpec spec5;
-            spec5 = new TestSpec();
-            spec5.AddLimits(-36, -100);
+            TestSpec aclrUpperUtra1Spec;
+            aclrUpperUtra1Spec = new TestSpec();
+            aclrUpperUtra1Spec.AddLimits(-36, -100);
             parameters.AclrUpperUtra1Spec = new TestSpec[1];
-            parameters.AclrUpperUtra1Spec[0] = spec5;
+            parameters.AclrUpperUtra1Spec[0] = aclrUpperUtra1Spec;
 
-            TestSpec spec6;
-            spec6 = new TestSpec();
-            spec6.AddLimits(-39, -100);
+            TestSpec aclrUpperUtra2Spec;
+            aclrUpperUtra2Spec = new TestSpec();
+            aclrUpperUtra2Spec.AddLimits(-39, -100);
             parameters.AclrUpperUtra2Spec = new TestSpec[1];
-            parameters.AclrUpperUtra2Spec[0] = spec6;
+            parameters.AclrUpperUtra2Spec[0] = aclrUpperUtra2Spec;
 
 
-            MeasureProcessParameters mp2;
-            mp2 = new MeasureProcessParameters();
-            mp2.MeasureCriteria = MeasureCriteria.Stable;
-            mp2.MeasureReturnType = MeasureReturnType.Average;
-            mp2.ProcessName = "EVM";
-            mp2.ReadingsToMeetCriteria = 2;
-            mp2.Resolution = 0.1;
+            MeasureProcessParameters evmMeasureProcess;
+            evmMeasureProcess = new MeasureProcessParameters();
+            evmMeasureProcess.MeasureCriteria = MeasureCriteria.Stable;
+            evmMeasureProcess.MeasureReturnType = MeasureReturnType.Average;
+            evmMeasureProcess.ProcessName = "EVM";
+            evmMeasureProcess.ReadingsToMeetCriteria = 2;
+            evmMeasureProcess.Resolution = 0.1;
             // EVM readings may differ by up to 3 between the 2 readings and still count as stable.
-            mp2.StabilityMaxDeltaAllowed = 3;
-            mp2.Timeout = 20;
-            mp2.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            parameters.EvmMeasureProcess = mp2;
+            evmMeasureProcess.StabilityMaxDeltaAllowed = 3;
+            evmMeasureProcess.Timeout = 20;
+            evmMeasureProcess.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            parameters.EvmMeasureProcess = evmMeasureProcess;
 
-            TestSpec spec7;
-            spec7 = new TestSpec();
+            TestSpec evmSpec;
+            evmSpec = new TestSpec();
             // EVM passes from 0 to 12.5.
-            spec7.AddLimits(12.5, 0);
+            evmSpec.AddLimits(12.5, 0);
             parameters.EvmSpec = new TestSpec[1];
-            parameters.EvmSpec[0] = spec7;
+            parameters.EvmSpec[0] = evmSpec;
 
 
-            TestSpec spec8;
-            spec8 = new TestSpec();
-            spec8.AddLimits(4, 0);
+            TestSpec evmLteSpectrumFlatnessRange1RippleSpec;
+            evmLteSpectrumFlatnessRange1RippleSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange1RippleSpec.AddLimits(4, 0);
             // Flatness specs are set even though MeasureSpectrumFlatness is off above; they only
             // take effect if that switch is turned on.
             parameters.EvmLteSpectrumFlatnessRange1RippleSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange1RippleSpec[0] = spec8;
+            parameters.EvmLteSpectrumFlatnessRange1RippleSpec[0] = evmLteSpectrumFlatnessRange1RippleSpec;
 
-            TestSpec spec9;
-            spec9 = new TestSpec();
-            spec9.AddLimits(5, 0);
+            TestSpec evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec;
+            evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec.AddLimits(5, 0);
             parameters.EvmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec[0] = spec9;
+            parameters.EvmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec[0] = evmLteSpectrumFlatnessRange1MaxRange2MinDiffSpec;
 
-            TestSpec spec10;
-            spec10 = new TestSpec();
+            TestSpec evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec;
+            evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec = new TestSpec();
             // A limit of 599 with a lower bound of 0 accepts any subcarrier index in that range.
-            spec10.AddLimits(599, 0);
+            evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec.AddLimits(599, 0);
             parameters.EvmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec[0] = spec10;
+            parameters.EvmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec[0] = evmLteSpectrumFlatnessRange1MaxPwrSubcarrierSpec;
 
-            TestSpec spec11;
-            spec11 = new TestSpec();
-            spec11.AddLimits(599, 0);
+            TestSpec evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec;
+            evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec.AddLimits(599, 0);
             parameters.EvmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec[0] = spec11;
+            parameters.EvmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec[0] = evmLteSpectrumFlatnessRange1MinPwrSubcarrierSpec;
 
-            TestSpec spec12;
-            spec12 = new TestSpec();
-            spec12.AddLimits(8, 0);
+            TestSpec evmLteSpectrumFlatnessRange2RippleSpec;
+            evmLteSpectrumFlatnessRange2RippleSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2RippleSpec.AddLimits(8, 0);
             parameters.EvmLteSpectrumFlatnessRange2RippleSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange2RippleSpec[0] = spec12;
+            parameters.EvmLteSpectrumFlatnessRange2RippleSpec[0] = evmLteSpectrumFlatnessRange2RippleSpec;
 
-            TestSpec spec13;
-            spec13 = new TestSpec();
-            spec13.AddLimits(7, 0);
+            TestSpec evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec;
+            evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec.AddLimits(7, 0);
             parameters.EvmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec[0] = spec13;
+            parameters.EvmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec[0] = evmLteSpectrumFlatnessRange2MaxRange1MinDiffSpec;
 
-            TestSpec spec14;
-            spec14 = new TestSpec();
-            spec14.AddLimits(599, 0);
+            TestSpec evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec;
+            evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec.AddLimits(599, 0);
             parameters.EvmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec[0] = spec14;
+            parameters.EvmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec[0] = evmLteSpectrumFlatnessRange2MaxPwrSubcarrierSpec;
 
-            TestSpec spec15;
-            spec15 = new TestSpec();
-            spec15.AddLimits(599, 0);
+            TestSpec evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec;
+            evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec = new TestSpec();
+            evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec.AddLimits(599, 0);
             parameters.EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec = new TestSpec[1];
-            parameters.EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec[0] = spec15;
+            parameters.EvmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec[0] = evmLteSpectrumFlatnessRange2MinPwrSubcarrierSpec;
 
 
-            MeasureProcessParameters mp3;
-            mp3 = new MeasureProcessParameters();
-            mp3.MeasureCriteria = MeasureCriteria.Stable;
-            mp3.MeasureReturnType = MeasureReturnType.Average;
-            mp3.ProcessName = "FREQ_ERROR";
-            mp3.ReadingsToMeetCriteria = 2;
+            MeasureProcessParameters freqErrorMeasureProcess;
+            freqErrorMeasureProcess = new MeasureProcessParameters();
+            freqErrorMeasureProcess.MeasureCriteria = MeasureCriteria.Stable;
+            freqErrorMeasureProcess.MeasureReturnType = MeasureReturnType.Average;
+            freqErrorMeasureProcess.ProcessName = "FREQ_ERROR";
+            freqErrorMeasureProcess.ReadingsToMeetCriteria = 2;
             // Finer resolution than the other processes, because the frequency error limit is only
             // ±0.1.
-            mp3.Resolution = 0.001;
-            mp3.StabilityMaxDeltaAllowed = 0.05;
-            mp3.Timeout = 20;
-            mp3.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
-            parameters.FreqErrorMeasureProcess = mp3;
+            freqErrorMeasureProcess.Resolution = 0.001;
+            freqErrorMeasureProcess.StabilityMaxDeltaAllowed = 0.05;
+            freqErrorMeasureProcess.Timeout = 20;
+            freqErrorMeasureProcess.LoggingHandler = new MeasLoggingHandler(Testapplication.Logger.LogMessage);
+            parameters.FreqErrorMeasureProcess = freqErrorMeasureProcess;
 
-            TestSpec spec16;
-            spec16 = new TestSpec();
+            TestSpec freqErrorSpec;
+            freqErrorSpec = new TestSpec();
             // Symmetric window: passes from -0.1 to +0.1.
-            spec16.AddLimits(0.1, -0.1);
+            freqErrorSpec.AddLimits(0.1, -0.1);
             parameters.FreqErrorSpec = new TestSpec[1];
-            parameters.FreqErrorSpec[0] = spec16;
+            parameters.FreqErrorSpec[0] = freqErrorSpec;
         }
     }
 }
