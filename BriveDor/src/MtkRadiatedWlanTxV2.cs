@@ -83,11 +83,11 @@ namespace BriveDor
                 calFactors = rfCalTable.GetAllCalFactorForSpecifiedTechAndBandAndChannel(
                     strModel, technology.ToString(), band, (ZendaZa.RfDirection)Enum.Parse(typeof(ZendaZa.RfDirection), rfDirection.ToString()), channel.ToString(), null);
             }
-            catch (Exception ex1)
+            catch (Exception ex)
             {
                 double defaultTxCalFactor = -30.0;
                 double defaultRxCalFactor = -30.0;
-                Moto.Log.Error(TAG, ex1.Message);
+                Moto.Log.Error(TAG, ex.Message);
                 Moto.Log.Info(TAG, "No cal factor available in cal file, build default cal factor to set up connection. defaultTxCalFactor:" + defaultTxCalFactor + 
                     ",defaultRxCalFactor:" + defaultRxCalFactor);
                 // This writes a row into the cal table so that the second lookup below can

@@ -321,22 +321,22 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
 
         private void ExceptionHandler(QcQiaInterfaceErrorCode errorCode, Exception ex)
         {
-            QcQiaInterfaceException ex2 = null;
+            QcQiaInterfaceException interfaceException = null;
 
             // An interface exception keeps its own priority level. Any other exception is wrapped
             // with Error level and kept as the inner exception.
             if (ex is QcQiaInterfaceException)
             {
-                ex2 = new QcQiaInterfaceException(errorCode, ex.Message, ((QcQiaInterfaceException)ex).ExceptionPriorityLevel);
+                interfaceException = new QcQiaInterfaceException(errorCode, ex.Message, ((QcQiaInterfaceException)ex).ExceptionPriorityLevel);
             }
             else
             {
                 string loggingMessage = "Low level exception occurred.";
 
-                ex2 = new QcQiaInterfaceException(errorCode, loggingMessage, TraceEventType.Error, ex);
+                interfaceException = new QcQiaInterfaceException(errorCode, loggingMessage, TraceEventType.Error, ex);
             }
 
-            throw ex2;
+            throw interfaceException;
         }
 
         //Subscribe the next available XTT explicitly
