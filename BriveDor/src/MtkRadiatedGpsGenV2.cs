@@ -303,7 +303,7 @@ namespace BriveDor
                     Thread.Sleep(100);
                     Testapplication.Logger.LogMessage(this.logEquipName,
                                 "MeasureSignal:MTK Phone GPS",
-                                string.Format("Send start GPS cmd ", new object[0]),
+                                string.Format("Send start GPS cmd "),
                                 TraceEventType.Information);
 
                     // Send the commands

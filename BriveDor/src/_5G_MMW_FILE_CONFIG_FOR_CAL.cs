@@ -269,7 +269,7 @@ namespace BriveDor
             {
                 for (int equipCounter = 0; equipCounter < equipNodes.Count; equipCounter++)
                 {
-                    Log.Warning(TAG, string.Format("Right now only support CMW500.", new object[] { }));
+                    Log.Warning(TAG, string.Format("Right now only support CMW500."));
                     if (equipNodes[equipCounter].Attributes["name"].Value == "CMW500") //hard coded tag for CMW500
                     {
                         equipNodes[equipCounter].Attributes["ip"].Value = testSetIpAddress;
