@@ -163,7 +163,7 @@ namespace BriveDor
             paramproxy = proxy.list.FirstOrDefault(paramproxy1 => paramproxy1.token.Equals("VIRTUAL_MODE"));
             if (!String.IsNullOrEmpty(paramproxy.value))
             {
-                strValue = paramproxy.value.ToString();
+                strValue = paramproxy.value;
                 // Only "yes" in any letter case turns virtual mode on. Any other value leaves the
                 // flag as it was.
                 if (strValue.ToLower() == "yes")
@@ -178,7 +178,7 @@ namespace BriveDor
             paramproxy = proxy.list.FirstOrDefault(paramproxy1 => paramproxy1.token.Equals("COM_PORT"));
             if (!String.IsNullOrEmpty(paramproxy.value))
             {
-                strValue = paramproxy.value.ToString();
+                strValue = paramproxy.value;
                 // An empty COM_PORT keeps the port given to the constructor. A value that is not
                 // an integer stops initialisation with an exception.
                 if (Int32.TryParse(strValue, out iValue))

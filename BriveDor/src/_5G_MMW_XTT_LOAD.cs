@@ -63,11 +63,11 @@ namespace BriveDor
                 bool frameSynchXTT_Coexist_XTT_DecompressedLocation_TrueFalse = GetDefault(device, "Decompress_cxtt_to_xtt_true_false", true);
 
                 //decompress the file to get the xtt if needed
-                if (strXttFilePathName.ToString().EndsWith(".cxtt") && frameSynchXTT_Coexist_XTT_DecompressedLocation_TrueFalse)
+                if (strXttFilePathName.EndsWith(".cxtt") && frameSynchXTT_Coexist_XTT_DecompressedLocation_TrueFalse)
                 {
                     // The decompressed path replaces the original one. Parameter updates and
                     // loading then act on the decompressed file, not on the .cxtt.
-                    strXttFilePathName = Testapplication_NSFT.DecompressXttFile(strXttFilePathName.ToString());
+                    strXttFilePathName = Testapplication_NSFT.DecompressXttFile(strXttFilePathName);
 
                 }
 

@@ -84,7 +84,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
 
                 param = proxy.list.FirstOrDefault(paramproxy => paramproxy.token.Equals("VIRTUAL_MODE"));
                 // Only "yes", in any letter case, turns on virtual mode.
-                if (!string.IsNullOrEmpty(param.value) && param.value.ToString().ToLower() == "yes")
+                if (!string.IsNullOrEmpty(param.value) && param.value.ToLower() == "yes")
                 {
                     VirtualMode = true;
                     Log("Startup", "Running in virtual mode.", TraceEventType.Information);
@@ -254,7 +254,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 _scheduler = new QSPRScheduler(pluginDirectory);
 
                 param = proxy.list.FirstOrDefault(paramProxy => paramProxy.token.Equals("ENABLE_TPL_PLUGIN_LOGGING"));
-                if (!string.IsNullOrEmpty(param.value) && param.value.ToString().ToLower() == "yes")
+                if (!string.IsNullOrEmpty(param.value) && param.value.ToLower() == "yes")
                 {
                     List<string> pluginNames = new List<string> { "TPL2Coll" };
                     //Enable debugging plugins
@@ -272,7 +272,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
                 _scheduler.OnGlobalVariableChanged += new QSPRScheduler.OnGlobalVariableChangedEventHandler(_scheduler_OnGlobalVariableChanged);
 
                 param = proxy.list.FirstOrDefault(paramProxy => paramProxy.token.Equals("ENABLE_TPL_CALLBACK_LOGGING"));
-                if (!string.IsNullOrEmpty(param.value) && param.value.ToString().ToLower() == "yes")
+                if (!string.IsNullOrEmpty(param.value) && param.value.ToLower() == "yes")
                 {
                     _scheduler.OnTplMessage += _scheduler_OnOnTplMessageEventHandler;
                 }
