@@ -228,7 +228,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
         {
             return
                 Query("*IDN?",
-                      -789999);
+                      (int)PositionerErrorCode.QueryFailed);
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
         {
             return
                 Query("*OPT?",
-                      -789999
+                      (int)PositionerErrorCode.QueryFailed
                 ).Split(',');
         }
 
@@ -248,7 +248,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
             // Uses an *OPC? check so the call blocks until the reset finishes and fails if the
             // reply is not 1.
             WriteWithOpcVerify("*RST",
-                               -789998);
+                               (int)PositionerErrorCode.ResetPositionerFailed);
         }
 
 

@@ -51,8 +51,8 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
 
                 // Clears the instrument status and error queue so later SYST:ERR? checks report
                 // only errors raised from here on.
-                this.Write("*CLS", -789979);
-                string currConfiguration = this.Query("EQU:CONF?", -789999);
+                this.Write("*CLS", (int)PositionerErrorCode.ClsScpiCommandFailed);
+                string currConfiguration = this.Query("EQU:CONF?", (int)PositionerErrorCode.QueryFailed);
                 Log("PAVE", string.Format("Current conf: {0}", currConfiguration), TraceEventType.Information);
 
                 //ConfigurationString@CalibratedSystem@Calibration@POSSerialPort@Return
@@ -60,8 +60,8 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
                 Log("PAVE", string.Format("Updated conf: {0}", newConfiguration), TraceEventType.Information);
                 // The error check follows both the configuration write and EQU:UPD, so a rejected
                 // configuration is reported as ConfigurePaveApplicationFailed.
-                this.Write(newConfiguration, -789980);
-                this.Write(@"EQU:UPD", -789980);
+                this.Write(newConfiguration, (int)PositionerErrorCode.ConfigurePaveApplicationFailed);
+                this.Write(@"EQU:UPD", (int)PositionerErrorCode.ConfigurePaveApplicationFailed);
                 this.checkSystemErrors(PositionerErrorCode.ConfigurePaveApplicationFailed);
 
                 this.Log("", "Pre-activation passed", TraceEventType.Start);                
@@ -117,20 +117,20 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
 
             // The response ends with a line terminator, which must be trimmed or the comparison
             // with "0" never matches.
-            if (this.Query("POS:ABS:STAT?", -789981).TrimEnd(Environment.NewLine.ToCharArray()).Equals("0"))
+            if (this.Query("POS:ABS:STAT?", (int)PositionerErrorCode.QueryPositionerStatusFailed).TrimEnd(Environment.NewLine.ToCharArray()).Equals("0"))
             {
                 // delta mode move to hardware home then new home
-                this.Write("POS:BOR:INIT", -789998);
+                this.Write("POS:BOR:INIT", (int)PositionerErrorCode.ResetPositionerFailed);
                 // The zero reset is issued only after the bore-sight motion has finished.
                 this.waitForMovementToComplete(timeoutSeconds);
 
-                this.Write("POS:ZERO:RES", -789998);
+                this.Write("POS:ZERO:RES", (int)PositionerErrorCode.ResetPositionerFailed);
                 this.checkSystemErrors(PositionerErrorCode.MoveToHomePositionFailed);
             }
             else
             {
                 // preform AGS move to home
-                this.Write("POS:ZERO:GOTO", -789996);
+                this.Write("POS:ZERO:GOTO", (int)PositionerErrorCode.MoveToHomePositionFailed);
                 this.waitForMovementToComplete(timeoutSeconds);
                 this.checkSystemErrors(PositionerErrorCode.MoveToHomePositionFailed);
             }
@@ -148,10 +148,10 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
             // move to X-Y-Roll if X-Y-Roll are within valid limits
             if ( this.positionWithinLimits(x, y, roll) )
             {
-                this.Write(string.Format(CultureInfo.InvariantCulture, "POS:MOVE:LOC:X {0};Y {1}", x, y), -789992);
-                this.Write(string.Format(CultureInfo.InvariantCulture, "POS:MOVE:ROLL {0}", roll), -789992);
+                this.Write(string.Format(CultureInfo.InvariantCulture, "POS:MOVE:LOC:X {0};Y {1}", x, y), (int)PositionerErrorCode.PositionMoveCommandFailed);
+                this.Write(string.Format(CultureInfo.InvariantCulture, "POS:MOVE:ROLL {0}", roll), (int)PositionerErrorCode.PositionMoveCommandFailed);
                 // X/Y and roll targets are written first, and this command then starts the motion.
-                this.Write("POS:MOVE:INIT", -789991);
+                this.Write("POS:MOVE:INIT", (int)PositionerErrorCode.MovementInitiateCommandFailed);
                 
                 this.waitForMovementToComplete(timeoutSeconds);
             }
@@ -171,15 +171,15 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
 
             // Each limit query returns "min,max". Parsing uses the invariant culture so a '.'
             // decimal point is read the same on any locale.
-            queriedValues = this.Query("POS:LIM:ROLL?", -789985).Split(',');                                                 // ret deg  min,max
+            queriedValues = this.Query("POS:LIM:ROLL?", (int)PositionerErrorCode.QueryPositionerLimitsFailed).Split(',');                                                 // ret deg  min,max
             this.positionerState.MinRoll = Convert.ToDouble(queriedValues[0], CultureInfo.InvariantCulture);
             this.positionerState.MaxRoll = Convert.ToDouble(queriedValues[1], CultureInfo.InvariantCulture);
 
-            queriedValues = this.Query("POS:LIM:X?", -789985).Split(',');                                                    // ret mm   min,max
+            queriedValues = this.Query("POS:LIM:X?", (int)PositionerErrorCode.QueryPositionerLimitsFailed).Split(',');                                                    // ret mm   min,max
             this.positionerState.MinX = Convert.ToDouble(queriedValues[0], CultureInfo.InvariantCulture);
             this.positionerState.MaxX = Convert.ToDouble(queriedValues[1], CultureInfo.InvariantCulture);
 
-            queriedValues = this.Query("POS:LIM:Y?", -789985).Split(',');                                                    // ret mm   min,max
+            queriedValues = this.Query("POS:LIM:Y?", (int)PositionerErrorCode.QueryPositionerLimitsFailed).Split(',');                                                    // ret mm   min,max
             this.positionerState.MinY = Convert.ToDouble(queriedValues[0], CultureInfo.InvariantCulture);
             this.positionerState.MaxY = Convert.ToDouble(queriedValues[1], CultureInfo.InvariantCulture);
         }
@@ -187,19 +187,19 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
 
         void IPositioner.setMaxRollSpeed(double degreesPerSecond)
         {
-            this.Write(string.Format(@"POS:SPE:ROT:MAX:ROLL {0}", degreesPerSecond), -789983);
+            this.Write(string.Format(@"POS:SPE:ROT:MAX:ROLL {0}", degreesPerSecond), (int)PositionerErrorCode.SetMaxSpeedCommandFailure);
         }
 
 
         void IPositioner.setMaxXSpeed(double mmPerSecond)
         {
-            this.Write(string.Format(@"POS:SPE:TRAV:MAX:X {0}", mmPerSecond), -789983);
+            this.Write(string.Format(@"POS:SPE:TRAV:MAX:X {0}", mmPerSecond), (int)PositionerErrorCode.SetMaxSpeedCommandFailure);
         }
 
 
         void IPositioner.setMaxYSpeed(double mmPerSecond)
         {
-            this.Write(string.Format(@"POS:SPE:TRAV:MAX:Y {0}", mmPerSecond), -789983);
+            this.Write(string.Format(@"POS:SPE:TRAV:MAX:Y {0}", mmPerSecond), (int)PositionerErrorCode.SetMaxSpeedCommandFailure);
         }
 
 
@@ -224,7 +224,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
             else
             {
                 // The response is read in x,y,roll order.
-                string[] queriedValues = this.Query("POS:CURR:MOT?", -789982).Split(',');
+                string[] queriedValues = this.Query("POS:CURR:MOT?", (int)PositionerErrorCode.QueryCurrentPositionFailed).Split(',');
                 
                 x    = Convert.ToDouble(queriedValues[0], CultureInfo.InvariantCulture);
                 y    = Convert.ToDouble(queriedValues[1], CultureInfo.InvariantCulture);
@@ -245,7 +245,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
             // still queued after that are left for the next call.
             do
             {
-                errorResponse = this.Query("SYST:ERR?", -789999).Split(',');                
+                errorResponse = this.Query("SYST:ERR?", (int)PositionerErrorCode.QueryFailed).Split(',');                
                 // no error
                 if (errorResponse[0].Equals("0"))
                 {                   
@@ -271,7 +271,7 @@ namespace Pritatro.NexTestEquipment.Positioner.KeysightPavePositioner
             sw.Start();
             do
             {
-                string operationEventStat = this.Query(@"STAT:OPER:COND?", -789995).TrimEnd(Environment.NewLine.ToCharArray());
+                string operationEventStat = this.Query(@"STAT:OPER:COND?", (int)PositionerErrorCode.StatusQueryFailed).TrimEnd(Environment.NewLine.ToCharArray());
 
                 int intvalue;
                 if (Int32.TryParse(operationEventStat, out intvalue))
