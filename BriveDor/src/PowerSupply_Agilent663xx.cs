@@ -358,18 +358,18 @@ namespace BriveDor
             if (pwrSupplyStateOutputVoltage != voltage)
             {
                 string cmd = ":VOLT" + pwrSupplyStateChannel + " " + voltage.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                WriteWithOpcVerify(cmd, -9019998);
+                WriteWithOpcVerify(cmd, (int)PowerSupplyErrorCode.SetVoltageFailed);
                 pwrSupplyStateOutputVoltage = voltage;
 
                 // Over-voltage protection is turned off for 0 V, presumably so an output at zero
                 // does not trip it.
                 if (voltage > 0)
                 {
-                    Write("VOLT:PROT:STAT 1", -9019980);
+                    Write("VOLT:PROT:STAT 1", (int)PowerSupplyErrorCode.SetOverVoltageProtectionFailed);
                 }
                 else
                 {
-                    Write("VOLT:PROT:STAT 0", -9019980);
+                    Write("VOLT:PROT:STAT 0", (int)PowerSupplyErrorCode.SetOverVoltageProtectionFailed);
                 }
             }
 
@@ -387,15 +387,15 @@ namespace BriveDor
                 // 1.52 A on the others. A value out of range throws before anything is sent.
                 if (pwrSupplyStateChannel == "1")
                 {
-                    VerifyParameterIsInRange("Current limit", currentLimit, 0, 3.07, -9019988);
+                    VerifyParameterIsInRange("Current limit", currentLimit, 0, 3.07, (int)PowerSupplyErrorCode.SetCurrentLimitIsOutOfRange);
                 }
                 else
                 {
-                    VerifyParameterIsInRange("Current limit", currentLimit, 0, 1.52, -9019988);
+                    VerifyParameterIsInRange("Current limit", currentLimit, 0, 1.52, (int)PowerSupplyErrorCode.SetCurrentLimitIsOutOfRange);
                 }
 
                 string cmd = "CURR" + pwrSupplyStateChannel + " " + currentLimit.ToString(System.Globalization.CultureInfo.InvariantCulture);
-                WriteWithOpcVerify(cmd, -9019989);
+                WriteWithOpcVerify(cmd, (int)PowerSupplyErrorCode.SetCurrentLimitFailed);
 
                 pwrSupplyStateCurrentLimit = currentLimit;
             }
@@ -445,7 +445,7 @@ namespace BriveDor
             if (pwrSupplyStateOutputState != outputState)
             {
                 string cmd = "OUTP" + pwrSupplyStateChannel + " " + outputState.ToString();
-                WriteWithOpcVerify(cmd, -9019991);
+                WriteWithOpcVerify(cmd, (int)PowerSupplyErrorCode.SetOutputStateFailed);
                 pwrSupplyStateOutputState = outputState;
             }
 
@@ -485,7 +485,7 @@ namespace BriveDor
                     cmd = string.Format("OUTP:TYPE {0}", loadCapacitanceCompensation.ToString().ToUpper());
                 }
              
-                WriteWithOpcVerify(cmd, -9019968);
+                WriteWithOpcVerify(cmd, (int)PowerSupplyErrorCode.SetLoadCapacitanceCompensationFailed);
                 pwrSupplyStateLoadCapacitanceCompensation = loadCapacitanceCompensation;
             }
 
@@ -519,7 +519,7 @@ namespace BriveDor
                 }
                 if (!String.IsNullOrEmpty(cmd))
                 {
-                    WriteWithOpcVerify(cmd, -9019987);
+                    WriteWithOpcVerify(cmd, (int)PowerSupplyErrorCode.SetCurrentMeasureRangeFailed);
                 }
                 if(currentMeasureRange == ZendaZa.CurrentMeasureRange.Auto)
                 {
@@ -563,7 +563,7 @@ namespace BriveDor
             // Applied on every call, but it writes to the instrument only when the cached sample
             // settings differ.
             ConfigureMeasurementSampleSettings();
-            currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", -9019992), System.Globalization.CultureInfo.InvariantCulture);
+            currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", (int)PowerSupplyErrorCode.MeasureCurrentQueryFailed), System.Globalization.CultureInfo.InvariantCulture);
             Logger.LogMessage(TAG, System.Reflection.MethodInfo.GetCurrentMethod().Name, "1st attempt current readings:" + currentReading, TraceEventType.Information);
 
             // While the range is still Auto, as after Reset, neither branch matches. The first
@@ -576,14 +576,14 @@ namespace BriveDor
                     Logger.LogMessage(TAG, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Need to set current measurement range to high.", TraceEventType.Information);
                     this.SetCurrentMeasureRange(CurrentMeasureRange.High.ToString());
                     pwrSupplyStateCurrentMeasureRangeChangeIfNecessary = true;
-                    currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", -9019992), System.Globalization.CultureInfo.InvariantCulture);
+                    currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", (int)PowerSupplyErrorCode.MeasureCurrentQueryFailed), System.Globalization.CultureInfo.InvariantCulture);
                 }
                 else if (pwrSupplyStateCurrentMeasureRange == ZendaZa.CurrentMeasureRange.High && Math.Abs(currentReading) <= 0.020)
                 {//if measured current reading is less than 20mA at High measurement value, we need to switch current measurement mode to Low to increase the measurement resolution.
                     Logger.LogMessage(TAG, System.Reflection.MethodInfo.GetCurrentMethod().Name, "Need to set current measurement range to low.", TraceEventType.Information);
                     SetCurrentMeasureRange(CurrentMeasureRange.Low.ToString());
                     pwrSupplyStateCurrentMeasureRangeChangeIfNecessary = true;
-                    currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", -9019992), System.Globalization.CultureInfo.InvariantCulture);
+                    currentReading = System.Convert.ToDouble(Query("MEAS:CURR" + pwrSupplyStateChannelCmd + "?", (int)PowerSupplyErrorCode.MeasureCurrentQueryFailed), System.Globalization.CultureInfo.InvariantCulture);
                 }
             }
             else
@@ -664,12 +664,12 @@ namespace BriveDor
 
             if (pwrSupplyStateNumberOfSamplePoints != numberOfSamplePoints)
             {
-                Write(string.Format("SENS:SWE:POIN {0}", numberOfSamplePoints), -9019977);
+                Write(string.Format("SENS:SWE:POIN {0}", numberOfSamplePoints), (int)PowerSupplyErrorCode.SetIntegrationRateFailed);
                 pwrSupplyStateNumberOfSamplePoints = numberOfSamplePoints;
             }
             if (pwrSupplyStateMeasurementSampleRate != sampleRate)
             {
-                Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "SENS:SWE:TINT {0}", sampleRate), -9019977);
+                Write(string.Format(System.Globalization.CultureInfo.InvariantCulture, "SENS:SWE:TINT {0}", sampleRate), (int)PowerSupplyErrorCode.SetIntegrationRateFailed);
                 pwrSupplyStateMeasurementSampleRate = sampleRate;
             }
 
@@ -685,8 +685,8 @@ namespace BriveDor
             // whole instrument. A channel-2 instance just clears its cache.
             if (PowerSupplyChannel == 1)
             {
-                WriteWithOpcVerify("*RST", -9019993);
-                WriteWithOpcVerify("*CLS", -9019993);
+                WriteWithOpcVerify("*RST", (int)PowerSupplyErrorCode.ResetPowerSupplyFailed);
+                WriteWithOpcVerify("*CLS", (int)PowerSupplyErrorCode.ResetPowerSupplyFailed);
             }
 
             // This must happen before SetStartupSettings. Otherwise the cached values would
@@ -741,10 +741,10 @@ namespace BriveDor
             SetDisplayState(displayState);
             // Turns off overcurrent protection, so the current limit regulates the output instead
             // of shutting it down.
-            Write("CURR:PROT:STAT 0", -9019990);
-            Write("INST:COUP:OUTP:STAT NONE", -9019991);
+            Write("CURR:PROT:STAT 0", (int)PowerSupplyErrorCode.SetCurrentLimitTypeFailed);
+            Write("INST:COUP:OUTP:STAT NONE", (int)PowerSupplyErrorCode.SetOutputStateFailed);
             ConfigureMeasurementSampleSettings();
-            Write("TRIG:ACQ:SOUR INT", -9019993);
+            Write("TRIG:ACQ:SOUR INT", (int)PowerSupplyErrorCode.ResetPowerSupplyFailed);
             SetOverVoltageProtection(this.OverVoltageProtectionOffset);
 
             Logger.LogMessage(TAG, System.Reflection.MethodInfo.GetCurrentMethod().Name, "End.", TraceEventType.Information);
@@ -758,11 +758,11 @@ namespace BriveDor
             {
                 if (displayState == DisplayState.On)
                 {
-                    Write(":DISP:WIND:STAT 1", -9019983);
+                    Write(":DISP:WIND:STAT 1", (int)PowerSupplyErrorCode.SetDisplayStateFailed);
                 }
                 else if (displayState == DisplayState.Off)
                 {
-                    Write(":DISP:WIND:STAT 0", -9019983);
+                    Write(":DISP:WIND:STAT 0", (int)PowerSupplyErrorCode.SetDisplayStateFailed);
                 }
                 pwrSupplyStateDisplayState = displayState;
             }
@@ -778,8 +778,8 @@ namespace BriveDor
             {
                 // The offset must be 0 to 22 V. It is applied only on channel 1, and a value
                 // outside that range throws during Reset.
-                VerifyParameterIsInRange("Over-voltage protection offset", protectionVoltageOffset, 0, 22, -9019979);
-                Write(":VOLT:PROT " + protectionVoltageOffset.ToString(System.Globalization.CultureInfo.InvariantCulture), -9019980);
+                VerifyParameterIsInRange("Over-voltage protection offset", protectionVoltageOffset, 0, 22, (int)PowerSupplyErrorCode.SetOverVoltageProtectionOffsetIsOutOfRange);
+                Write(":VOLT:PROT " + protectionVoltageOffset.ToString(System.Globalization.CultureInfo.InvariantCulture), (int)PowerSupplyErrorCode.SetOverVoltageProtectionFailed);
                 pwrSupplyStateOverVoltageProtectionOffset = protectionVoltageOffset;
             }
 
