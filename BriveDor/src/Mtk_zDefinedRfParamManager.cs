@@ -127,8 +127,7 @@ namespace BriveDor
         public override bool ValidateArraySizes(out string errorMessage)
         {
             errorMessage = string.Empty;
-            bool isValid = true;
-            return isValid;
+            return true;
         }
 
         protected override void AutoBuildTestSpecMeasCodes()

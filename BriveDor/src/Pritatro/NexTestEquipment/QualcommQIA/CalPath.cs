@@ -48,8 +48,7 @@ namespace Pritatro.NexTestEquipment.QualcommQIA
         public int GetNumber()
         {
             // Throws if number is null or not an integer.
-            int value = int.Parse(number);
-            return value;
+            return int.Parse(number);
         }
 
         public void ToXmlfile(StreamWriter writer, int indentLevel)
