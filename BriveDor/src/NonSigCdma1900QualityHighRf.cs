@@ -156,12 +156,12 @@ namespace BriveDor
                 calPar.SplatterMeasureProcess = SplatterMeasureProcessParameters;
                 calPar.RssiMeasureProcess = RssiMeasureProcessParameters;
 
-                TestSpec testSpec1 = new TestSpec();
+                TestSpec serSpec = new TestSpec();
                 // This single spec applies to SER, the one limit set in this step. Its array
                 // length matches the single channel and downlink power.
-                testSpec1.AddLimits(10.5, 0);
+                serSpec.AddLimits(10.5, 0);
                 calPar.SerSpec = new TestSpec[1];
-                calPar.SerSpec[0] = testSpec1;
+                calPar.SerSpec[0] = serSpec;
                 try
                 {
                     string pEsn = MotoCfc.Moto.Convert.ToPEsn(device.SerialNumber);
