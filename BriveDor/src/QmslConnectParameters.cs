@@ -78,8 +78,8 @@ namespace BriveDor
         /// Deserialization constructor; base restores the saved values first, then CustomInitialize
         /// runs so its settings survive a reload.
         /// </summary>
-        public QmslConnectParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QmslConnectParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

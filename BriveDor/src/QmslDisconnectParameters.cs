@@ -35,8 +35,8 @@ namespace BriveDor
         /// Deserialization constructor; CustomInitialize runs after base restores the stored
         /// values.
         /// </summary>
-        public QmslDisconnectParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QmslDisconnectParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -92,7 +92,7 @@ namespace BriveDor
         /// </summary>
         public QualcommBluetoothCwRadiatedTxProParameters(
             System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text) : base(info, text)
+            System.Runtime.Serialization.StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -128,7 +128,7 @@ namespace BriveDor
             CustomInitialize();
         }
 
-        public QualcommBluetoothRadiatedRxParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public QualcommBluetoothRadiatedRxParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

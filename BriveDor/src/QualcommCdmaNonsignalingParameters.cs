@@ -57,10 +57,10 @@ namespace BriveDor
 		/// </summary>
 		/// <param name="info">A SerializationInfo object containing the information required to serialize the new
 		/// object.</param>
-		/// <param name="text">A StreamingContext object containing the source and destination of the serialized
+		/// <param name="context">A StreamingContext object containing the source and destination of the serialized
 		/// stream associated with the new object.</param>
-		public QualcommCdmaNonsignalingParameters(SerializationInfo info, StreamingContext text)
-			: base(info, text)
+		public QualcommCdmaNonsignalingParameters(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{ }
 
 

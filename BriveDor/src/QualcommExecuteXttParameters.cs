@@ -126,8 +126,8 @@ namespace BriveDor
             return avail;
         }
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
-        public QualcommExecuteXttParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommExecuteXttParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -39,8 +39,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
-        public QualcommLoadXttDefaultParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommLoadXttDefaultParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

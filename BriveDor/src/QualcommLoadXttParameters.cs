@@ -44,8 +44,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
-        public QualcommLoadXttParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommLoadXttParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -29,7 +29,7 @@ namespace BriveDor
       /// Restores saved settings; only the base class's fields are read.
       /// </summary>
       public QualcommLteNonsignalingParameters(
-         SerializationInfo info, StreamingContext text) : base(info, text)
+         SerializationInfo info, StreamingContext context) : base(info, context)
       {
       }
 

@@ -79,8 +79,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
-        public QualcommQpstConnectBlanParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommQpstConnectBlanParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

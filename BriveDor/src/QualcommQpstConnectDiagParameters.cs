@@ -161,9 +161,9 @@ namespace BriveDor
         /// Constructor required by serialization - generated code
         /// </summary>
         /// <param name="info"></param>
-        /// <param name="text"></param>
-        public QualcommQpstConnectDiagParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        /// <param name="context"></param>
+        public QualcommQpstConnectDiagParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

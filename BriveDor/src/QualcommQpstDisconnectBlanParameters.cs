@@ -38,8 +38,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
         [System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.Demand, SerializationFormatter = true)]
-        public QualcommQpstDisconnectBlanParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommQpstDisconnectBlanParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

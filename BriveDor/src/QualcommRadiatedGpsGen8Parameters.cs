@@ -106,8 +106,8 @@ namespace BriveDor
         /// Deserialization path also runs CustomInitialize, so the fixed GPS signal, band and
         /// frequency override stored values.
         /// </summary>
-        public QualcommRadiatedGpsGen8Parameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommRadiatedGpsGen8Parameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -27,7 +27,7 @@ namespace BriveDor
         /// <summary>
         /// Constructor to create QualcommRadiatedRxFtmRfVerifyParameters instance.
         /// </summary>
-        public QualcommRadiatedRxFtmRfVerifyParameters(SerializationInfo info, StreamingContext text) : base(info, text) { CustomInitialize(); }
+        public QualcommRadiatedRxFtmRfVerifyParameters(SerializationInfo info, StreamingContext context) : base(info, context) { CustomInitialize(); }
 
         /// <summary>
         /// Custom initialize method where class constants can be initialized.

@@ -251,8 +251,8 @@ namespace BriveDor
         /// Runs after the base constructor has restored the serialized values, so CustomInitialize
         /// sees the loaded technology, band and channel.
         /// </summary>
-        public QualcommRadiatedTxFtmRfVerifyParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommRadiatedTxFtmRfVerifyParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             this.CustomInitialize();
         }

@@ -53,8 +53,8 @@ namespace BriveDor
         }
 
         // Used for binary serialization
-        public QualcommSendCommandParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommSendCommandParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

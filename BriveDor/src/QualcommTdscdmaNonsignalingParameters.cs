@@ -15,7 +15,7 @@ namespace BriveDor
         /// <summary>
         /// Passes deserialization data through to the base constructor.
         /// </summary>
-        public QualcommTdscdmaNonsignalingParameters(SerializationInfo info, StreamingContext text) : base (info, text) {}
+        public QualcommTdscdmaNonsignalingParameters(SerializationInfo info, StreamingContext context) : base (info, context) {}
 
         protected override void DisableParametersNotBeingUsed()
         {

@@ -59,8 +59,8 @@ namespace BriveDor
         }
 
         // Used for binary serialization
-        public QualcommUpdateXttParameterParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommUpdateXttParameterParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

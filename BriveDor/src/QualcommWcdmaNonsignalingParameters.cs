@@ -21,8 +21,8 @@ namespace BriveDor
         /// <summary>
         /// Deserialization constructor; the base class does all the restoring.
         /// </summary>
-        public QualcommWcdmaNonsignalingParameters(SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+        public QualcommWcdmaNonsignalingParameters(SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
         }
 

@@ -22,8 +22,8 @@ namespace BriveDor
 		/// <summary> 
 		/// Constructor used for deserialization. 
 		/// </summary> 
-		public QualcommWlanCwRadiatedTx8X26Parameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-			: base(info, text)
+		public QualcommWlanCwRadiatedTx8X26Parameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+			: base(info, context)
 		{
 		}
 	}

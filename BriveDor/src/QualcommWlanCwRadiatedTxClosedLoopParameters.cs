@@ -21,8 +21,8 @@ namespace BriveDor
         /// <summary>
         /// Constructor used for deserialization.
         /// </summary>
-        public QualcommWlanCwRadiatedTxClosedLoopParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+        public QualcommWlanCwRadiatedTxClosedLoopParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
         }
 

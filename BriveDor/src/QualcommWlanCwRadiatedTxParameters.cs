@@ -143,8 +143,8 @@ namespace BriveDor
         /// </summary>
         public QualcommWlanCwRadiatedTxParameters
             (System.Runtime.Serialization.SerializationInfo info,
-             System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+             System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -286,9 +286,9 @@ namespace BriveDor
         /// Deserialization constructor
         /// </summary>
         /// <param name="info">The SerializationInfo.</param>
-        /// <param name="text">The StreamingContext.</param>
-        public QualcommWlanRadiatedTxAtherosParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        /// <param name="context">The StreamingContext.</param>
+        public QualcommWlanRadiatedTxAtherosParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             // After deserialization, Signal is forced back to WLAN whatever value was stored.
             CustomInitialize();

@@ -20,7 +20,7 @@ namespace BriveDor
         /// This is the constructor used for deserialization; it runs the base constructor first,
         /// then CustomInitialize.
         /// </summary>
-        public QualcommWlanRadiatedTxAtherosV2Parameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public QualcommWlanRadiatedTxAtherosV2Parameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -30,10 +30,10 @@ namespace BriveDor
         /// Constructor to support deserialization.
         /// </summary>
         /// <param name="info">An object containing the Serialization Information</param>
-        /// <param name="text">Context info for serialization (i.e. "Remoting, Persistance, etc..")</param>
+        /// <param name="context">Context info for serialization (i.e. "Remoting, Persistance, etc..")</param>
         public QualcommWlanRadiatedTxAtherosV2_2Parameters(System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

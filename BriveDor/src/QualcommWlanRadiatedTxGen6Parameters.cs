@@ -152,8 +152,8 @@ namespace BriveDor
         /// Deserialization constructor; it must also call CustomInitialize, otherwise a loaded
         /// parameter set would not have Signal set to WLAN.
         /// </summary>
-        public QualcommWlanRadiatedTxGen6Parameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+        public QualcommWlanRadiatedTxGen6Parameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -95,8 +95,8 @@ namespace BriveDor
         /// <summary>
         /// Signal is not set here, so after deserialization it holds whatever the base restores.
         /// </summary>
-        public QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommWlanRadiatedTxOpenLoopTCMDRouteParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }

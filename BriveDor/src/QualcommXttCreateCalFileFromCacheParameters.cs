@@ -37,7 +37,7 @@ namespace BriveDor
         /// The serialization constructor lets saved parameter sets be restored through the base
         /// class.
         /// </summary>
-        public QualcommXttCreateCalFileFromCacheParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public QualcommXttCreateCalFileFromCacheParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

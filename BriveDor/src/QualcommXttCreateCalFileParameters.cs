@@ -55,7 +55,7 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public QualcommXttCreateCalFileParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public QualcommXttCreateCalFileParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -42,7 +42,7 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public QualcommXttCreateDefault5GCalFileParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        public QualcommXttCreateDefault5GCalFileParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             CustomInitialize();
         }

@@ -130,8 +130,8 @@ namespace BriveDor
         /// Deserialization constructor. It calls CustomInitialize like the default constructor so
         /// both creation paths end in the same state.
         /// </summary>
-        public QualcommXttSetupXmlFilesParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public QualcommXttSetupXmlFilesParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             this.CustomInitialize();
         }

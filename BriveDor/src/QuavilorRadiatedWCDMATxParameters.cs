@@ -136,9 +136,9 @@ namespace BriveDor
         /// Initializes a new instance of the QuavilorRadiatedWCDMATxParameters class
         /// </summary>
         /// <param name="info"></param>
-        /// <param name="text"></param>
-        public QuavilorRadiatedWCDMATxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        /// <param name="context"></param>
+        public QuavilorRadiatedWCDMATxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             this.CustomInitialize();
         }

@@ -193,8 +193,8 @@ namespace BriveDor
         /// Deserialization constructor
         /// </summary>
         /// <param name="info">The SerializationInfo.</param>
-        /// <param name="text">The StreamingContext.</param>
-        public RadiatedRxParameters(SerializationInfo info, StreamingContext text) : base(info, text)
+        /// <param name="context">The StreamingContext.</param>
+        public RadiatedRxParameters(SerializationInfo info, StreamingContext context) : base(info, context)
         {
         }
 

@@ -349,8 +349,8 @@ namespace BriveDor
         /// <summary>
         /// Constructor needed for the serializable attribute.
         /// </summary>
-        public RadiatedTxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public RadiatedTxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
 

@@ -60,8 +60,8 @@ namespace BriveDor
         /// <summary>
         /// Constructor used by .NET deserialization
         /// </summary>
-        public SamsungNonsignalingCdmaRxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public SamsungNonsignalingCdmaRxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

@@ -71,8 +71,8 @@ namespace BriveDor
         /// <summary>
         /// Constructor used by .NET deserialization
         /// </summary>
-        public SamsungNonsignalingCdmaTxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public SamsungNonsignalingCdmaTxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             // Runs CustomInitialize after deserialization too, so both construction paths match.
             CustomInitialize();

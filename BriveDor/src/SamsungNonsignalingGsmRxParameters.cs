@@ -140,7 +140,7 @@ namespace BriveDor {
         /// <summary>
         /// Constructor used by .Net serialization to deserialize this class.
         /// </summary>
-        public SamsungNonsignalingGsmRxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text) : base(info, text) {
+        public SamsungNonsignalingGsmRxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) {
             // The base constructor restores the stored values first, so CustomInitialize sees the
             // reloaded parameter values.
             CustomInitialize();

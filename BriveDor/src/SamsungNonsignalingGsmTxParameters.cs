@@ -177,7 +177,7 @@ namespace BriveDor {
         /// <summary>
         /// Constructor used by .Net serialization to deserialize this class.
         /// </summary>
-        public SamsungNonsignalingGsmTxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text) : base(info, text) {
+        public SamsungNonsignalingGsmTxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) {
             // CustomInitialize runs after the base class has restored the serialized values.
             CustomInitialize();
         }

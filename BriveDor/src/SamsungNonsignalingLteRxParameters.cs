@@ -135,10 +135,10 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungNonsignalingLteRxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public SamsungNonsignalingLteRxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         { 
-            // Runs after base(info, text), so anything CustomInitialize sets would replace the
+            // Runs after base(info, context), so anything CustomInitialize sets would replace the
             // restored value for that member.
             CustomInitialize(); 
         }

@@ -93,10 +93,10 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungNonsignalingLteTxParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public SamsungNonsignalingLteTxParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         { 
-            // Called after base(info, text); values it assigns would override restored ones.
+            // Called after base(info, context); values it assigns would override restored ones.
             CustomInitialize(); 
         }
 

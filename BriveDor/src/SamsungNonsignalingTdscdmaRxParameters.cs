@@ -125,7 +125,7 @@ namespace BriveDor {
         /// <summary>
         /// Constructor used by .Net serialization to deserialize this class.
         /// </summary>
-        public SamsungNonsignalingTdscdmaRxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text) : base(info, text) {
+        public SamsungNonsignalingTdscdmaRxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) {
             // The base constructor fills in the stored values before CustomInitialize runs.
             CustomInitialize();
         }

@@ -178,7 +178,7 @@ namespace BriveDor {
         /// <summary>
         /// Constructor used by .Net serialization to deserialize this class.
         /// </summary>
-        public SamsungNonsignalingTdscdmaTxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text) : base(info, text) {
+        public SamsungNonsignalingTdscdmaTxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) {
             // Serialized values are restored by the base constructor before CustomInitialize runs.
             CustomInitialize();
         }

@@ -146,7 +146,7 @@ namespace BriveDor {
         /// <summary>
         /// Constructor used by .Net serialization to deserialize this class.
         /// </summary>
-        public SamsungNonsignalingWcdmaRxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text) : base(info, text) {
+        public SamsungNonsignalingWcdmaRxParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) {
             // The base constructor restores the values before this call.
             CustomInitialize();
         }

@@ -135,8 +135,8 @@ namespace BriveDor
 		/// <summary>
 		/// The serialization constructor lets saved settings be rebuilt through the base class.
 		/// </summary>
-		public SamsungRadiatedCdmaRxParameters(SerializationInfo info, StreamingContext text)
-			: base(info, text)
+		public SamsungRadiatedCdmaRxParameters(SerializationInfo info, StreamingContext context)
+			: base(info, context)
 		{
 		}
 

@@ -98,10 +98,10 @@ namespace BriveDor
             CustomInitialize();
         }
 
-        public SamsungRadiatedGpsGenParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public SamsungRadiatedGpsGenParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         { 
-            // Runs after base(info, text), so the signal, band, channel, frequency, timeouts and
+            // Runs after base(info, context), so the signal, band, channel, frequency, timeouts and
             // track level restored by the base are replaced by the fixed values in
             // CustomInitialize.
             CustomInitialize(); 

@@ -103,8 +103,8 @@ namespace BriveDor
         }
 
         public SamsungRadiatedWCDMARxParameters(System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             // This constructor left intentionally blank (used by framework) //
         }

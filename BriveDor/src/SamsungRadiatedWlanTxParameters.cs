@@ -63,8 +63,8 @@ namespace BriveDor
         /// The base deserializes first, so CustomInitialize then overwrites Signal and
         /// CommandTimeout with their fixed values.
         /// </summary>
-        public SamsungRadiatedWlanTxParameters(SerializationInfo info, StreamingContext text)
-        : base(info, text)
+        public SamsungRadiatedWlanTxParameters(SerializationInfo info, StreamingContext context)
+        : base(info, context)
         {
             CustomInitialize();
         }

@@ -29,8 +29,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungRfObjectCreateParameters(SerializationInfo info, StreamingContext text)
-          : base(info, text)
+        public SamsungRfObjectCreateParameters(SerializationInfo info, StreamingContext context)
+          : base(info, context)
         {
             CustomInitialize();
         }

@@ -62,8 +62,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungRfObjectInitParameters(SerializationInfo info, StreamingContext text)
-          : base(info, text)
+        public SamsungRfObjectInitParameters(SerializationInfo info, StreamingContext context)
+          : base(info, context)
         {
             CustomInitialize();
         }

@@ -44,8 +44,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungRfParamManagerParameters(SerializationInfo info, StreamingContext text)
-          : base(info, text)
+        public SamsungRfParamManagerParameters(SerializationInfo info, StreamingContext context)
+          : base(info, context)
         {
             CustomInitialize();
         }

@@ -31,8 +31,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungRfPostSetParameters(SerializationInfo info, StreamingContext text)
-          : base(info, text)
+        public SamsungRfPostSetParameters(SerializationInfo info, StreamingContext context)
+          : base(info, context)
         {
             CustomInitialize();
         }

@@ -31,8 +31,8 @@ namespace BriveDor
             return base.AreAllParameterValuesValid(out errorMessage);
         }
 
-        public SamsungRfPreSetParameters(SerializationInfo info, StreamingContext text)
-          : base(info, text)
+        public SamsungRfPreSetParameters(SerializationInfo info, StreamingContext context)
+          : base(info, context)
         {
             CustomInitialize();
         }

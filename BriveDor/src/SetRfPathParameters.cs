@@ -126,7 +126,7 @@ namespace BriveDor
 		/// <summary>
 		/// Forwards to the base deserialization constructor and adds no state of its own.
 		/// </summary>
-		public SetRfPathParameters(SerializationInfo info, StreamingContext text) : base(info, text) 
+		public SetRfPathParameters(SerializationInfo info, StreamingContext context) : base(info, context) 
 		{ 
 		}
 

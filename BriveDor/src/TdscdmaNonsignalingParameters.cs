@@ -24,8 +24,8 @@ namespace BriveDor
         /// <summary>
         /// Serialization Constructor
         /// </summary>
-        public TdscdmaNonsignalingParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public TdscdmaNonsignalingParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
 

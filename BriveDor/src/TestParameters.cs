@@ -87,8 +87,8 @@ namespace BriveDor
         {
         }
 
-        public TestParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public TestParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
             this.passingRadios = 0;
 

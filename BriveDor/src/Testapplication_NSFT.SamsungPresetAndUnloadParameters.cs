@@ -460,8 +460,8 @@ namespace BriveDor
         }
 
         public QualcommUnloadSubSysRFCal_NETParameters(SerializationInfo info,
-                                    StreamingContext text)
-            : base(info, text)
+                                    StreamingContext context)
+            : base(info, context)
         {
             // Do not remove or modify the next line.
             CustomInitialize();

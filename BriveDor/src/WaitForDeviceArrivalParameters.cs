@@ -75,10 +75,10 @@ namespace BriveDor
         /// Serialization constructor 
         /// </summary>
         /// <param name="info">info</param>
-        /// <param name="text">text</param>
+        /// <param name="context">text</param>
         public WaitForDeviceArrivalParameters(System.Runtime.Serialization.SerializationInfo info,
-            System.Runtime.Serialization.StreamingContext text)
-            : base(info, text)
+            System.Runtime.Serialization.StreamingContext context)
+            : base(info, context)
         {
             CustomInitialize();
         }

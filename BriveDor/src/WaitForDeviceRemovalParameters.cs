@@ -30,7 +30,7 @@ namespace BriveDor
         /// <summary>
         /// Forwards saved state to the base class; deserialization needs this exact signature.
         /// </summary>
-        public WaitForDeviceRemovalParameters(SerializationInfo info, StreamingContext text) : base(info, text) { }
+        public WaitForDeviceRemovalParameters(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
     }
 }

@@ -38,7 +38,7 @@ namespace BriveDor
         /// Forwards saved state, including the interface type, to the base class; deserialization
         /// needs this exact signature.
         /// </summary>
-        public WaitForInterfaceRemovalParameters(SerializationInfo info, StreamingContext text) : base(info, text) { }
+        public WaitForInterfaceRemovalParameters(SerializationInfo info, StreamingContext context) : base(info, context) { }
 
     }
 }

@@ -243,8 +243,8 @@ namespace BriveDor
         /// Deserialization constructor. All state is restored by the base constructor, and this
         /// class reads nothing extra.
         /// </summary>
-        public WcdmaNonsignalingParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public WcdmaNonsignalingParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
         #endregion

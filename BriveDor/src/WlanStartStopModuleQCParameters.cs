@@ -107,7 +107,7 @@ namespace BriveDor
         /// Deserialization constructor. It must keep this signature and pass both arguments to the
         /// base, or restoring a serialized instance fails.
         /// </summary>
-        public WlanStartStopModuleQCParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext text) : base(info, text) { }
+        public WlanStartStopModuleQCParameters(System.Runtime.Serialization.SerializationInfo info, System.Runtime.Serialization.StreamingContext context) : base(info, context) { }
 
     }
 }

@@ -51,8 +51,8 @@ namespace BriveDor
         {
         }
 
-        public sendTestCommandParameters(SerializationInfo info, StreamingContext text)
-            : base(info, text)
+        public sendTestCommandParameters(SerializationInfo info, StreamingContext context)
+            : base(info, context)
         {
         }
     }
