@@ -99,13 +99,13 @@ namespace DalbeVan
 
         /// <summary>
         /// Expects "date time" separated by one space. For ("N123456789", "01/02/2024 10:20:30") it
-        /// gives "N123456789.rslt.01-02-2024.10.20.30". Without a space the temp[1] lookup throws.
+        /// gives "N123456789.rslt.01-02-2024.10.20.30". Without a space the dateAndTime[1] lookup throws.
         /// </summary>
         public static string MakeFileName(string trackid, string datetime)
         {
-            string[] temp = datetime.Split(' ');
-            string datepart = temp[0].Replace('/', '-');
-            string timepart = temp[1].Replace(':', '.');
+            string[] dateAndTime = datetime.Split(' ');
+            string datepart = dateAndTime[0].Replace('/', '-');
+            string timepart = dateAndTime[1].Replace(':', '.');
 
             return trackid + ".rslt." + datepart + "." + timepart;
         }
