@@ -39,9 +39,9 @@ namespace BriveDor
             parameters.Band = (RfBand)15;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            // 65535 is used for both the carrier-aggregation band and channel, and it is the
+            // 65535 (RfBand.NONE) is used for both the carrier-aggregation band and channel, and it is the
             // largest value a ushort can hold.
-            parameters.CaSccBand = (RfBand)65535;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             // The ARB file name names a 10 MHz, 50 resource block waveform, matching the uplink

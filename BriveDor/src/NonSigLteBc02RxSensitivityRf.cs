@@ -39,7 +39,7 @@ namespace BriveDor
             parameters.Band = RfBand.LTE_BC2;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = (RfBand)65535;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 0xFFFF;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

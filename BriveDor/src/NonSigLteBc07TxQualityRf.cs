@@ -37,9 +37,9 @@ namespace BriveDor
             parameters.Band = (RfBand)21;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            // 65535 is the ushort maximum, used on both carrier-aggregation fields; the secondary
+            // 65535 is the ushort maximum (RfBand.NONE for the band), used on both carrier-aggregation fields; the secondary
             // carrier is not set to any channel from this file.
-            parameters.CaSccBand = (RfBand)65535;
+            parameters.CaSccBand = RfBand.NONE;
             parameters.CaSccDownlinkChannel = 65535;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

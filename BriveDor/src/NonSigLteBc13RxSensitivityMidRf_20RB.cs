@@ -30,7 +30,7 @@ namespace BriveDor
             parms.Bler95PctConfidenceState = OnOffState.Off;
             // BLER is judged over 700 blocks with 95% confidence disabled.
             parms.BlerBlocksToMeasure = 700;
-            parms.CaSccBand = (RfBand)65535;
+            parms.CaSccBand = RfBand.NONE;
             parms.CaSccDownlinkChannel = 65535;
             parms.CellId = 0;
             parms.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

@@ -37,9 +37,9 @@ namespace BriveDor
             parameters.Band = RfBand.LTE_BC17;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            // 65535 is the largest ushort value and is used as the no-carrier-aggregation marker
+            // 65535 (RfBand.NONE) is the largest ushort value and is used as the no-carrier-aggregation marker
             // for both the band and the channel.
-            parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
+            parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
             parameters.CaSccDownlinkChannel = 65535;//UNKNOWN_CHANNEL_INDICATOR;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

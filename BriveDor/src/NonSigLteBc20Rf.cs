@@ -39,7 +39,7 @@ namespace BriveDor
             parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
+            parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
             parameters.CaSccDownlinkChannel = 65535;//UNKNOWN_CHANNEL_INDICATOR;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -100,7 +100,7 @@ namespace BriveDor
             parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
+            parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
             parameters.CaSccDownlinkChannel = 65535;//UNKNOWN_CHANNEL_INDICATOR;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";
@@ -162,7 +162,7 @@ namespace BriveDor
             parameters.Band = RfBand.LTE_BC8;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
-            parameters.CaSccBand = (RfBand)65535;//UNKNOWN_BAND_INDICATOR
+            parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
             parameters.CaSccDownlinkChannel = 65535;//UNKNOWN_CHANNEL_INDICATOR;
             parameters.CellId = 0;
             parameters.DownlinkARBFile = "LTE_downlink_QC_BLER_BW10MHz_50RB_ALLUP";

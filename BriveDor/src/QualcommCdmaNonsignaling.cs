@@ -500,7 +500,7 @@ namespace BriveDor
             bool correctChannel = false;
             bool receivedExpectedResponse = false;
             int observedChannel = -1;
-            RfBand observedBand = (RfBand)0xFFFF;
+            RfBand observedBand = RfBand.NONE;
             Stopwatch stopwatch = new Stopwatch();
 
             // With event detection off, nothing is read back. A fixed 100 ms wait stands in for
