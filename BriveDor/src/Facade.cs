@@ -1,5 +1,5 @@
 // The service facade under the names BriveDor calls it: Moto.X, Torlalio.X and MotoCfc.Moto.X are the
-// one facade ZendaZa.Moto; static members are inherited.
+// one facade of ZendaZa (ZendaZa.Moto); static members are inherited.
 namespace BriveDor
 {
     internal class Moto : ZendaZa.Moto { }

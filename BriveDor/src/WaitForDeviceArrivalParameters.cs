@@ -75,7 +75,7 @@ namespace BriveDor
         /// Serialization constructor 
         /// </summary>
         /// <param name="info">info</param>
-        /// <param name="context">text</param>
+        /// <param name="context">context</param>
         public WaitForDeviceArrivalParameters(System.Runtime.Serialization.SerializationInfo info,
             System.Runtime.Serialization.StreamingContext context)
             : base(info, context)
