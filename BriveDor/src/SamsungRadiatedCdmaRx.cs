@@ -63,7 +63,7 @@ namespace BriveDor
             testapplication.Testapplication.Logger.LogMessage(this.logEquipName, "Samsung Enable CDMA RX", "Samsung start Enable CDMA RX", TraceEventType.Information);
             // Switches the phone into CDMA test mode. Any reply without "OK" is treated as
             // failure.
-            outgoingData = string.Format("AT+CDMATMSTART",new object[0]);
+            outgoingData = string.Format("AT+CDMATMSTART");
             testapplication.Testapplication.Logger.LogMessage(this.logEquipName, "", string.Format("Sending data stream '{0}'", outgoingData), TraceEventType.Information);
             if(this.parameters.UseTorlalioUsbNetPortToCommunicateWithPhone == YesNoParameter.Yes)
             {
