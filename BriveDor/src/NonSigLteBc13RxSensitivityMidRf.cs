@@ -92,12 +92,12 @@ namespace BriveDor
             txPwrMeasProcess.Timeout = 20;
             txPwrMeasProcess.LoggingHandler = new MeasureProcessing.MeasLoggingHandler(testapplication.Testapplication.Logger.LogMessage);
 
-            TestSpec testSpec25 = new TestSpec();
+            TestSpec txPowerSpec = new TestSpec();
             // AddLimits takes the upper limit first, then the lower: 20..25 dBm here.
-            testSpec25.AddLimits(25, 20);
+            txPowerSpec.AddLimits(25, 20);
 
             lteParam.TxPowerMeasureProcess = txPwrMeasProcess;
-            lteParam.TxPowerSpec = new TestSpec[] { testSpec25 };
+            lteParam.TxPowerSpec = new TestSpec[] { txPowerSpec };
 
             // ReadingCount with one reading returns the last reading as is, so no stability delta
             // applies.

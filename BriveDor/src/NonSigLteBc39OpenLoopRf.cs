@@ -77,34 +77,34 @@ namespace BriveDor
             parameters.EnableCalibration = YesNoParameter.No;
 
 
-            MeasureProcessParameters mp;
-            mp = new MeasureProcessParameters();
-            mp.HighLimit = 40;
-            mp.LowLimit = -70;
+            MeasureProcessParameters txPowerMeasureProcess;
+            txPowerMeasureProcess = new MeasureProcessParameters();
+            txPowerMeasureProcess.HighLimit = 40;
+            txPowerMeasureProcess.LowLimit = -70;
             // StableInSpec: readings must also fall between LowLimit and HighLimit (-70 to 40
             // here) to count toward the 3 stable readings.
-            mp.MeasureCriteria = MeasureCriteria.StableInSpec;
-            mp.MeasureReturnType = MeasureReturnType.Average;
-            mp.ProcessName = "OPEN_LOOP_POWER";
-            mp.ReadingsToMeetCriteria = 3;
-            mp.Resolution = 0.1;
-            mp.StabilityMaxDeltaAllowed = 0.4;
-            mp.Timeout = 5;
+            txPowerMeasureProcess.MeasureCriteria = MeasureCriteria.StableInSpec;
+            txPowerMeasureProcess.MeasureReturnType = MeasureReturnType.Average;
+            txPowerMeasureProcess.ProcessName = "OPEN_LOOP_POWER";
+            txPowerMeasureProcess.ReadingsToMeetCriteria = 3;
+            txPowerMeasureProcess.Resolution = 0.1;
+            txPowerMeasureProcess.StabilityMaxDeltaAllowed = 0.4;
+            txPowerMeasureProcess.Timeout = 5;
 
-            MeasureProcessParameters mp2;
-            mp2 = new MeasureProcessParameters();
-            mp2.HighLimit = -10;
-            mp2.LowLimit = -110;
-            mp2.MeasureCriteria = MeasureCriteria.StableInSpec;
-            mp2.MeasureReturnType = MeasureReturnType.Average;
-            mp2.ProcessName = "RSSI";
-            mp2.ReadingsToMeetCriteria = 3;
-            mp2.Resolution = 0.1;
-            mp2.StabilityMaxDeltaAllowed = 1;
-            mp2.Timeout = 5;
+            MeasureProcessParameters rssiMeasureProcess;
+            rssiMeasureProcess = new MeasureProcessParameters();
+            rssiMeasureProcess.HighLimit = -10;
+            rssiMeasureProcess.LowLimit = -110;
+            rssiMeasureProcess.MeasureCriteria = MeasureCriteria.StableInSpec;
+            rssiMeasureProcess.MeasureReturnType = MeasureReturnType.Average;
+            rssiMeasureProcess.ProcessName = "RSSI";
+            rssiMeasureProcess.ReadingsToMeetCriteria = 3;
+            rssiMeasureProcess.Resolution = 0.1;
+            rssiMeasureProcess.StabilityMaxDeltaAllowed = 1;
+            rssiMeasureProcess.Timeout = 5;
 
-            parameters.TxPowerMeasureProcess = mp;
-            parameters.RssiMeasureProcess = mp2;
+            parameters.TxPowerMeasureProcess = txPowerMeasureProcess;
+            parameters.RssiMeasureProcess = rssiMeasureProcess;
 
             //Tx Power Multiple Levels
             int noPowerLevels = GetDefault(device, "Lte_Tdd_Number_Of_Downlink_Level_For_Rssi_Test", 4);
