@@ -619,10 +619,11 @@ namespace SoltaRa
 
 
         /// <summary>
-        /// Loads a structure of type _EEDATA_EX from the device
+        /// Loads a structure of type _EEDATA_EX from the device and copies it into E2Safe, as
+        /// LoadStructureFromDevice does
         /// </summary>
         /// <param name="hPort">Port Handle</param>
-        internal static unsafe FT_STATUS LoadExStructureFromDevice(IntPtr hPort)
+        internal unsafe FT_STATUS LoadExStructureFromDevice(IntPtr hPort)
         {
             byte[] fixBuf1 = new byte[64];
             byte[] fixBuf2 = new byte[64];
@@ -646,6 +647,8 @@ namespace SoltaRa
                             V3500StructurePtr.ManufacturerId = ManId;
                             V3500StructurePtr.Description = Desc;
                             V3500StructurePtr.SerialNumber = SerNo;
+
+                            E2Safe = ConvertProgramStructToSafe(V3500StructurePtr);
                         }
                     }
                 }
