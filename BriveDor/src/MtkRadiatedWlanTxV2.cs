@@ -198,11 +198,12 @@ namespace BriveDor
             ulong ChipID_LSB = ChipID_MSB & 0xFFFF;
             if (0x6620 == ChipID_LSB || 0x6630 == ChipID_LSB)
             {
-                nvitem.data[0] = 0x66;
-                nvitem.data[1] = 0x28;
+                System.Runtime.InteropServices.GCHandle nvdata = System.Runtime.InteropServices.GCHandle.Alloc(new byte[] { 0x66, 0x28 }, System.Runtime.InteropServices.GCHandleType.Pinned);
+                nvitem.data = nvdata.AddrOfPinnedObject();
                 nvitem.dataLen = 2;
                 nvitem.dataOffset = 0x3C;
                 result = CSharpMtkMeta.MtkMetaDriver.SP_META_WiFi_WriteNVRAM_r(Testapplication_NSFT.MtkMetaDrivers.m_hMeta, 1200, ref nvitem);
+                nvdata.Free();
                 if (result != CSharpMtkMeta.MtkMetaDriver.META_RESULT.META_SUCCESS)
                 {
                     throw new TestApplicationException(TestAppErrorCode.Mtk_RF_Setup_Error, String.Format("Error write wlan NV: {0}", result), System.Diagnostics.TraceEventType.Error);

@@ -81,6 +81,17 @@ namespace Tests.MtkMeta
         }
 
         [Fact]
+        public void WifiNvramItemIsWritten()
+        {
+            var d = Connect(5);
+            Assert.Equal(MtkMetaDriver.META_RESULT.META_SUCCESS, MtkMetaDriver.SP_META_WIFI_OPEN_r(d.m_hMeta, 15000));
+            GCHandle data = GCHandle.Alloc(new byte[] { 0x66, 0x28 }, GCHandleType.Pinned);
+            var item = new MtkMetaDriver.NVRAM_ACCESS_STRUCT { dataLen = 2, dataOffset = 0x3C, data = data.AddrOfPinnedObject() };
+            Assert.Equal(MtkMetaDriver.META_RESULT.META_SUCCESS, MtkMetaDriver.SP_META_WiFi_WriteNVRAM_r(d.m_hMeta, 1200, ref item));
+            data.Free();
+        }
+
+        [Fact]
         public void CallBeforeConnectIsRefusedWithInvalidHandle()
         {
             var d = new MtkMetaDriver(4);

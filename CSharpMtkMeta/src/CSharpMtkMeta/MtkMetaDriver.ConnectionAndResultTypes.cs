@@ -355,12 +355,11 @@ namespace CSharpMtkMeta
             public UInt32 dataLen;
             public UInt32 dataOffset;
             /// <summary>
-            /// data marshals as a pointer to the byte buffer, and dataLen gives the count the
-            /// native side uses. The two must agree, with dataOffset plus dataLen inside the
-            /// buffer.
+            /// data is the address of the byte buffer, which the caller keeps pinned for the call,
+            /// and dataLen gives the count the native side uses. The two must agree, with
+            /// dataOffset plus dataLen inside the native item.
             /// </summary>
-            [MarshalAs(UnmanagedType.LPArray)]
-            public byte[] data;
+            public IntPtr data;
         };
 
         /// <summary>
