@@ -77,14 +77,14 @@ namespace BriveDor
         public Int32 Mtkidx { get; set; }
 
         /// <summary>
-        /// Declared as UInt16, which cannot hold the -1 named in the description.
+        /// 0, the default, has the step read the DAC value from the unit (MtkRadiatedWCDMATxV2).
         /// </summary>
         [TestParameter(
             Name = "MTK_DAC",
             Units = "",
             DefaultValue = "0",
             SiteParameter = false, Configurable = true, RequiredInDataContainer = true, ValidRangeList = "",
-            DependentParameters = "", Description = "Unit's DAC value. Set -1 to get from unit.", SpecGroup = SpecGroup.Status_No_Stat_Analysis)]
+            DependentParameters = "", Description = "Unit's DAC value. Set 0 to get from unit.", SpecGroup = SpecGroup.Status_No_Stat_Analysis)]
         public UInt16 MtkDac { get; set; }
 
         [TestParameter(
