@@ -1214,6 +1214,7 @@ namespace BriveDor
         {
             FileStream fileStream = new FileStream(binaryFile, FileMode.Open);
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new ParametersSerializationBinder();
             parameters = (Parameters)formatter.Deserialize(fileStream);
             fileStream.Close();
         }
@@ -1238,6 +1239,7 @@ namespace BriveDor
         protected static void DeserializeFromBinary(ref Parameters parameters, MemoryStream memoryStream)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            formatter.Binder = new ParametersSerializationBinder();
             parameters = (Parameters)formatter.Deserialize(memoryStream);
         }
 

@@ -1003,6 +1003,7 @@ namespace BriveDor
         {
             TestParameters testParameters = null;
             BinaryFormatter deserializeFormatter = new BinaryFormatter();
+            deserializeFormatter.Binder = new ParametersSerializationBinder();
             memoryStream.Position = 0;
             try
             {

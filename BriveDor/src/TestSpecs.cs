@@ -48,6 +48,7 @@ namespace BriveDor
             if (!IsReadyForEditing && DataTableFileStream != null)
             {
                 BinaryFormatter binFormatter = new BinaryFormatter();
+                binFormatter.Binder = new ParametersSerializationBinder();
                 DataTableFileStream.Position = 0;
 
                 TestSpecsTable = (DataTable)binFormatter.Deserialize(DataTableFileStream);
@@ -519,6 +520,7 @@ namespace BriveDor
         {
             TestSpecObjects.Clear();
             BinaryFormatter binFormatter = new BinaryFormatter();
+            binFormatter.Binder = new ParametersSerializationBinder();
             byte[] lengthBytes = null;
 
             if (FileFormatVersion >= 9 && FileFormatVersion <= 10)

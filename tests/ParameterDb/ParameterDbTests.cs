@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.IO;
 using System.Reflection;
+using System.Runtime.Serialization.Formatters.Binary;
 using System.Windows.Forms;
 using BriveDor;
 using Xunit;
@@ -145,6 +146,21 @@ namespace Tests.ParameterDb
                 Assert.False(TestParameters.LoadTest("Missing", null, form, ref loaded, out errorMessage));
                 Assert.StartsWith("Error loading test Missing from local file", errorMessage);
             }
+        }
+
+        [Fact]
+        public void BinaryTestFileHoldingAnotherTypeIsRefused()
+        {
+            Parameters.DataContainerToUse = DataContainerSource.BinaryFile;
+            using (FileStream file = File.Create(dir + "Outside.par"))
+            {
+                new BinaryFormatter().Serialize(file, new SortedSet<int> { 1, 2 });
+            }
+            TestParameters loaded = null;
+            string errorMessage;
+            Assert.False(TestParameters.LoadTest("Outside", null, DataContainerSource.BinaryFile, ref loaded, out errorMessage));
+            Assert.Contains("SortedSet`1[[System.Int32", errorMessage);
+            Assert.Contains("is not allowed", errorMessage);
         }
 
         [Fact]
