@@ -1,3 +1,6 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using Pritatro.DraleBex.Conversions;
 using Xunit;
 using RfDirection = ZendaZa.RfDirection;
@@ -37,6 +40,25 @@ namespace Tests.BriveDor
         {
             Assert.True(Conversion.AssemblyVersionToValue("1.2.10.0") > Conversion.AssemblyVersionToValue("1.2.9.9"));
             Assert.Equal(Conversion.AssemblyVersionToValue("3.1"), Conversion.AssemblyVersionToValue("3.1.0.0"));
+        }
+
+        // 1 V peak at f0 plus a 0.1 V second harmonic: THD 10 %.
+        private static List<double> Tone(double f0, double sampleRate, int count)
+        {
+            return Enumerable.Range(0, count).Select(i => Math.Sin(2 * Math.PI * f0 * i / sampleRate) + 0.1 * Math.Sin(2 * Math.PI * 2 * f0 * i / sampleRate)).ToList();
+        }
+
+        [Fact]
+        public void DftThdCountsOnlyTheHarmonics()
+        {
+            Assert.Equal(10, new Calc.DiscreteFourierTransform<double>(Tone(50, 1024, 1024), 1024, Calc.WindowFunction.NONE).THD(50), 6);
+        }
+
+        [Fact]
+        public void DftThdOfAToneWhoseHarmonicsPassHalfTheSampleRate()
+        {
+            // At 1 kHz and 8 kHz the 4th and 5th harmonics reach fs/2 and read as zero.
+            Assert.Equal(10, new Calc.DiscreteFourierTransform<double>(Tone(1000, 8000, 800), 8000, Calc.WindowFunction.NONE).THD(1000), 6);
         }
     }
 }

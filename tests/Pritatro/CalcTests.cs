@@ -89,8 +89,8 @@ namespace Tests.Pritatro
             var dft = new DiscreteFourierTransform<double>(Tone(), 1024, WindowFunction.NONE);
             Assert.Equal(50, dft.maxAmplitudeFrequency());
             Assert.Equal(Math.Sqrt(0.5), dft.AmplitudeAtFrequency(50), 9);
-            // The sum runs from DC through 5 x F0 and so holds the fundamental itself: 100 + 10.
-            Assert.Equal(110, dft.THD(50), 6);
+            // The sum runs over the 2nd to 5th harmonics: 0.1 of the fundamental.
+            Assert.Equal(10, dft.THD(50), 6);
         }
 
         [Fact]
@@ -98,7 +98,7 @@ namespace Tests.Pritatro
         {
             // 1 kHz plus a 0.1 V second harmonic at 8 kHz: the 4th and 5th harmonics reach fs/2 and read as zero.
             var tone = Enumerable.Range(0, 800).Select(i => Math.Sin(2 * Math.PI * 1000 * i / 8000) + 0.1 * Math.Sin(2 * Math.PI * 2000 * i / 8000)).ToList();
-            Assert.Equal(110, new DiscreteFourierTransform<double>(tone, 8000, WindowFunction.NONE).THD(1000), 6);
+            Assert.Equal(10, new DiscreteFourierTransform<double>(tone, 8000, WindowFunction.NONE).THD(1000), 6);
         }
 
         [Fact]

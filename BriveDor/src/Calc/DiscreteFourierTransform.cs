@@ -204,8 +204,10 @@ namespace Calc
         public double AmplitudeAtFrequency(double lfFrequency)
         {
             // The frequency is truncated to a bin, so a frequency between bins maps to the lower
-            // one.
+            // one. A frequency at or above fs/2 has no bin and reads as zero.
             int nIndex = FrequencyToIndex(lfFrequency);
+            if (nIndex >= RmsAmplitudes.Count)
+                return 0.0;
             return RmsAmplitudes[nIndex];
         }
 
@@ -223,7 +225,7 @@ namespace Calc
 
         /// <summary>
         /// Computes the THD in percent.
-        /// THD = ( sum [i=0 to 5] ( Amplitude[i * lfFrequency] / 2 ) ) / 
+        /// THD = ( sum [i=2 to 5] ( Amplitude[i * lfFrequency] / 2 ) ) / 
         ///       ( Amplitude[lfFrequency] / 2 ) * 100
         /// </summary>
         /// <param name="lfFrequency">The fundamental frequency</param>
@@ -236,9 +238,9 @@ namespace Calc
             double harmonicFreq = 0;
 
             divisor = AmplitudeAtFrequency(lfFrequency) / 2;
-            // The i = 0 term adds the DC bin and the i = 1 term adds the fundamental itself, so
-            // the result includes 100% from the fundamental.
-            for (int i = 0; i <= 5; i++)
+            // The sum starts at the second harmonic, so neither the DC bin nor the fundamental
+            // itself is in the dividend.
+            for (int i = 2; i <= 5; i++)
             {
                 harmonicFreq = i * lfFrequency;
                 dividend += AmplitudeAtFrequency(harmonicFreq) / 2;

@@ -385,9 +385,9 @@ namespace Pritatro.DraleBex.Calc
             double dNextFreq = 0.0;
             // The /2 cancels in the ratio. Harmonics at or above fs/2 read as zero.
             F0 = AmplitudeAtFrequency(lfFrequency) / 2;
-            // The loop starts at i = 0, so the DC bin and the fundamental (i = 1) are also added
-            // to the total. The result therefore already includes 100% for the fundamental.
-            for (int i = 0; i <= 5; i++)
+            // The loop starts at the second harmonic, so neither the DC bin nor the fundamental is
+            // in the total.
+            for (int i = 2; i <= 5; i++)
             {
                 dNextFreq = i * lfFrequency;
                 dTotal += (AmplitudeAtFrequency(dNextFreq) / 2);
