@@ -102,6 +102,15 @@ namespace Tests.Pritatro
         }
 
         [Fact]
+        public void BlackmanHarrisNoiseBandwidthIsThatOfItsWindow()
+        {
+            // N * sum(w^2) / sum(w)^2 of a0 - a1 cos x + a2 cos 2x for large N: (a0^2 + (a1^2 + a2^2) / 2) / a0^2.
+            double bandwidth = (0.42323 * 0.42323 + (0.49755 * 0.49755 + 0.07922 * 0.07922) / 2) / (0.42323 * 0.42323);
+            Assert.Equal(bandwidth, FastFourierTransform<double>.GetEquivNoiseBandwidth(WindowFunction.BLACKMAN_HARRIS), 6);
+            Assert.Equal(bandwidth, new DiscreteFourierTransform<double>(Tone(), 1024, WindowFunction.BLACKMAN_HARRIS).EquivNoiseBandwidth, 6);
+        }
+
+        [Fact]
         public void FftFindsThePeakWithAndWithoutWindow()
         {
             var plain = new FastFourierTransform<double>(Tone(), 1024, WindowFunction.NONE);

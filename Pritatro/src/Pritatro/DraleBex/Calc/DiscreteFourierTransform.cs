@@ -294,7 +294,7 @@ namespace Pritatro.DraleBex.Calc
                     coefs.Add(0.42323);
                     coefs.Add(0.49755);
                     coefs.Add(0.07922);
-                    EquivNoiseBandwidth = 1.0708538;
+                    EquivNoiseBandwidth = 1.708538;
                     break;
                 case WindowFunction.EXACT_BLACKMAN:
                     scale = 0.4265907136715391;

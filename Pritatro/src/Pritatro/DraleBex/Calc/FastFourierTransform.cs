@@ -57,7 +57,7 @@ namespace Pritatro.DraleBex.Calc
                 case WindowFunction.HAMMING:
                     return 1.362826;
                 case WindowFunction.BLACKMAN_HARRIS:
-                    return 1.0708538;
+                    return 1.708538;
                 case WindowFunction.EXACT_BLACKMAN:
                     return 1.693699;
                 case WindowFunction.BLACKMAN:
