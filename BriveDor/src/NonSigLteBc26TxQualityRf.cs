@@ -66,9 +66,9 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.Yes;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = ZendaZa.SignalType.LTE_TDD;
-            // The subframe and TDD settings are kept as in the base configuration even though the
-            // band is LteBand26.
+            parameters.SignalType = ZendaZa.SignalType.LTE_FDD;
+            // The subframe and TDD settings are kept as in the base configuration; they go unused
+            // on this FDD band.
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             parameters.TerminateConnection = YesNoParameter.No;
             parameters.TransmitterPath = TransmitterPath.Tx0;
