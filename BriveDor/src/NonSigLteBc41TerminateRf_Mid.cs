@@ -60,7 +60,7 @@ namespace BriveDor
             parameters.MeasureTxCurrent = YesNoParameter.No;
             parameters.MeasureTxPower = YesNoParameter.No;
             parameters.ReceiverPath = ReceiverPath.Main;
-            parameters.SignalType = SignalType.LTE_FDD;
+            parameters.SignalType = SignalType.LTE_TDD;
             parameters.SpecialSubframeConfiguration = LteTddSpecialSubframeConfiguration.LTE_TDD_SPL_SUB_FRAME_CONFIG_4;
             // This is the only place in these tests where TerminateConnection is Yes. It relies on
             // a connection made by an earlier step.
