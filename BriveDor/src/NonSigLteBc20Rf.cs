@@ -36,7 +36,7 @@ namespace BriveDor
             int Lte_B20_H_ULCh  = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LTE_BC8;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
@@ -97,7 +97,7 @@ namespace BriveDor
             int Lte_B20_H_ULCh = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LTE_BC8;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
@@ -159,7 +159,7 @@ namespace BriveDor
             int Lte_B20_H_ULCh = GetDefault(device, "Lte_Bc20_High_Channel_Uplink", 24350);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.LTE_BC8;
+            parameters.Band = RfBand.LTE_BC20;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;//UNKNOWN_BAND_INDICATOR
