@@ -29,7 +29,7 @@ namespace BriveDor
             int Lte_Bc39_High_Channel_Uplink = GetDefault(device, "Lte_Bc39_High_Channel_Uplink", 38600);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.TDSCDMA_BC39;
+            parameters.Band = RfBand.LTE_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;

@@ -29,7 +29,7 @@ namespace BriveDor
             int Lte_Bc39_High_Channel_Uplink = GetDefault(device, "Lte_Bc39_High_Channel_Uplink", 38600);
 
             parameters = new QualcommLteNonsignalingParameters();
-            parameters.Band = RfBand.TDSCDMA_BC39;
+            parameters.Band = RfBand.LTE_BC39;
             parameters.Bler95PctConfidenceState = OnOffState.Off;
             parameters.BlerBlocksToMeasure = 700;
             parameters.CaSccBand = RfBand.NONE;
@@ -45,7 +45,7 @@ namespace BriveDor
             parameters.DownlinkPowersForMeasurements = new double[1];
 
             // The setting key is built from the band enum name, so renaming
-            // RfBand.TDSCDMA_BC39 changes which setting is read. The default is -95 dBm.
+            // RfBand.LTE_BC39 changes which setting is read. The default is -95 dBm.
             double Lte_Bc39_DownlinkPowerForBerMeasurements = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", -95);
             parameters.DownlinkPowersForMeasurements[0] = Lte_Bc39_DownlinkPowerForBerMeasurements;
 
