@@ -55,7 +55,7 @@ namespace BriveDor
 
             parameters.DownlinkPowerForConnection = -65.0;/*Controls only during connection*/
             // The key is built from parameters.Band, so Band must be assigned before this line.
-            // For example, LteBand02 gives "LTE_LteBand02_DownlinkPowerForBerMeasurements". One
+            // For example, LTE_BC2 gives "LTE_LTE_BC2_DownlinkPowerForBerMeasurements". One
             // power is used for all three channels.
             parameters.DownlinkPowersForMeasurements = new double[] { GetDefault(device, "LTE_" + parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", "-94.0") };/* Controls only during BER measurements */
             parameters.EnableVfs = YesNoParameter.No;

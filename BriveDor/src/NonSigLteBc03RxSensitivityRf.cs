@@ -29,8 +29,8 @@ namespace BriveDor
             var high_channel_downlink = GetDefault(device,"Lte_Bc03_High_Channel_Downlink",1900);
             var high_channel_uplink = GetDefault(device,"Lte_Bc03_High_Channel_Uplink",19900);
             this.parameters = new QualcommLteNonsignalingParameters();
-            // The band enum is Lte_17 although the keys and class name say Bc03; the key at line
-            // 34 is built from this value, so changing it changes which setting is read.
+            // The band is LTE_BC3, as the keys and class name say; the BLER power key below
+            // is built from this value, so changing it changes which setting is read.
             this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
             // BLER is judged over 700 blocks with the 95 percent confidence mode off, so the 5.0
@@ -46,7 +46,7 @@ namespace BriveDor
             // each index pairs a downlink with its matching uplink channel.
             this.parameters.DownlinkChannels = new ushort[] { Convert.ToUInt16(high_channel_downlink), Convert.ToUInt16(mid_channel_downlink), Convert.ToUInt16(low_channel_downlink) };
             this.parameters.DownlinkPowerForConnection = -65;
-            // Key reads "LTE_Lte_17_DownlinkPowerForBerMeasurements" with the current band,
+            // Key reads "LTE_LTE_BC3_DownlinkPowerForBerMeasurements" with the current band,
             // falling back to "-94.0"; only one power level is tested on all three channels.
             this.parameters.DownlinkPowersForMeasurements = new double[] { this.GetDefault(device, "LTE_" + this.parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", "-94.0") };
             this.parameters.EnableVfs = YesNoParameter.No;

@@ -24,7 +24,7 @@ namespace BriveDor
             var high_channel_downlink = GetDefault(device, "Lte_Bc03_High_Channel_Downlink", 1900);
             var high_channel_uplink = GetDefault(device, "Lte_Bc03_High_Channel_Uplink", 19900);
             this.parameters = new QualcommLteNonsignalingParameters();
-            // Band is Lte_17, matching the Bc03 receive test, so both tests address the same band
+            // Band is LTE_BC3, matching the Bc03 receive test, so both tests address the same band
             // setting.
             this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC3;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;
