@@ -99,7 +99,7 @@ namespace BriveDor
 
      
                     this.parameters = new SamsungRadiatedWCDMARxParameters();
-                    this.parameters.Band = RfBand.WCDMA_BC2;
+                    this.parameters.Band = RfBand.WCDMA_BC1;
                     // Only the downlink channels are measured here; the uplink channel list is
                     // read but not used by this step.
                     this.parameters.Channel = Convert.ToInt32(this.rxTestChannels[i]);

@@ -209,7 +209,7 @@ namespace BriveDor
             double BER = double.NaN;
             // Default -106.7, stored under the BER_Level key. The (double) cast needs a boxed
             // double.
-            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5 + "_DownlinkPowerForMeasurements", "-106.7");
+            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1 + "_DownlinkPowerForMeasurements", "-106.7");
 
             Testapplication_NSFT.WritePrivateProfileString("HSPA_BAND1_TEST_PARAM", "BER_Level", BER + "",
                         System.IO.Path.Combine(Testapplication_NSFT.ParamFilepath, @"hspa_final_param.txt"));
@@ -261,7 +261,7 @@ namespace BriveDor
                         System.IO.Path.Combine(Testapplication_NSFT.ParamFilepath, @"hspa_final_param.txt"));
 
             double BER = double.NaN;
-            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC5 + "_DownlinkPowerForMeasurements", "-106.7");
+            BER = (double)this.GetDefault(device, Pritatro.NexTestEquipment.TestSet.RfBand.WCDMA_BC1 + "_DownlinkPowerForMeasurements", "-106.7");
 
 
             Testapplication_NSFT.WritePrivateProfileString("HSPA_BAND1_TEST_PARAM", "BER_Level", BER + "",
