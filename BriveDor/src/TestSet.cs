@@ -936,7 +936,7 @@ namespace BriveDor
         /// </summary>
         protected bool DoesSignalTypeHaveLte(SignalType signalType)
         {
-            if (signalType == SignalType.LTE_FDD || signalType == SignalType.MultimodeLteCdma)
+            if (signalType == SignalType.LTE_FDD || signalType == SignalType.LTE_TDD || signalType == SignalType.MultimodeLteCdma)
             {
                 return true;
             }

@@ -33,7 +33,7 @@ namespace Tests.NonSig
         private void Tester(double power)
         {
             string p = power.ToString(System.Globalization.CultureInfo.InvariantCulture);
-            string[] waveforms = { "LTE_ProductionTest_1_v01", "WCDMA_downlink_RMC12_2_CLP_Normal_QC", "WCDMA_downlink_RMC12_2_CLP_UpArrowsCommand_QC", "RMC12_2_MultiSegment_0_9_A02",
+            string[] waveforms = { "LTE_ProductionTest_1_v01", "LTE_ProductionTest_TDD_1_OCNG_CRNTI100", "WCDMA_downlink_RMC12_2_CLP_Normal_QC", "WCDMA_downlink_RMC12_2_CLP_UpArrowsCommand_QC", "RMC12_2_MultiSegment_0_9_A02",
                 "CDMA_downlink_RC1_CLP__11_0_QC", "C2K_Ch387_RC1_L15p6_L16p3_multisegm01", "TDSCDMA_onlyDTCH_PN9_TFCI3_MultiSegmentB" };
             File.WriteAllText(ini, File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini"))
                 .Replace("FETC:GPRF:MEAS:POW:CURR? = 0,-10.2", "FETC:GPRF:MEAS:POW:CURR? = 0," + p).Replace("CONFigure:FDCorrection:USAGe? RF1C = \"\",\"\"",
@@ -128,6 +128,24 @@ namespace Tests.NonSig
                 RfTest step = Step("NonSigLteBc04RxSensitivityMidRf", cache);
                 Assert.ThrowsAny<Exception>(() => step.Run(bad, cache));
                 Assert.Equal(StepResult.Failed, step.SubResults.Single().Value);
+            }
+        }
+
+        [Fact]
+        public void LteStepsSetTheTesterToTheBandAndDuplexOfTheirName()
+        {
+            Tester(21.5);
+            using (InstrumentStandIn.Program.Start(ini))
+            {
+                ICache cache;
+                IDevice phone = Phone(NonSigFixture.Good, LteLimits, out cache);
+                TestSetCMW500 tester = (TestSetCMW500)cache.Read<ITestSet>("testSet");
+                Func<string> bandAndDuplex = () => tester.Query("CONF:LTE:MEAS:BAND?").Trim() + " " + tester.Query("CONF:LTE:MEAS:MEV:DMOD?").Trim();
+                Assert.Equal(StepResult.Passed, Run("NonSigLteBc17CalRf", phone, cache));
+                Assert.Equal("OB17 FDD", bandAndDuplex());
+                Assert.Equal(StepResult.Passed, Run("NonSigLteBc39CalRf", phone, cache));
+                Assert.Equal(StepResult.Passed, Run("NonSigLteBc39TxQualityRf", phone, cache));
+                Assert.Equal("OB39 TDD", bandAndDuplex());
             }
         }
 
