@@ -12,9 +12,10 @@ namespace RendaVio
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
 
-            // Waits up to 30 seconds for the link before forwarding; the result is not checked, so
-            // a failed wait still proceeds.
-            Moto.Thread.Wait(TimeSpan.FromSeconds(30), AdbConnected);
+            // Waits up to 30 seconds for the link before forwarding; a failed wait fails the step
+            // and stores no port.
+            if (!Moto.Thread.Wait(TimeSpan.FromSeconds(30), AdbConnected))
+                return ToTestResult(false);
 
             const int remotePort = 2631;
 
