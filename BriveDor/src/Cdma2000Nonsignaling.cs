@@ -173,11 +173,9 @@ namespace BriveDor
                 // Don't wait for TX current measurement as it is not measued by exisitng callbox (CMU)
                 if (measCode == 0)
                 {
-                    // The loop ends only when all flag bits are clear and Tx current is either
-                    // done or not requested. If current is requested but nothing ever feeds
-                    // TxCurrentMeasProcess, the loop does not exit.
-                    if (TxCurrentMeasProcess.MeasurementDone || bk.MeasureTxCurrent == YesNoParameter.No)
-                        measDone = true;
+                    // The loop ends when all flag bits are clear; nothing feeds
+                    // TxCurrentMeasProcess, so a requested Tx current is not waited on.
+                    measDone = true;
                 }
 
             } while (measDone == false);

@@ -398,15 +398,11 @@ namespace BriveDor
                     SpectrumFlatnessResults = measurements;
                     uplinkMeasurementFlags &= 0x7F & ~((int)LteSignalQualityMeasurementFlags.SpectrumFlatness);
                 }
-                // The loop ends only when no result flags remain and Tx current is either done or
-                // not requested.
+                // The loop ends when no result flags remain; nothing feeds TxCurrentMeasProcess, so
+                // a requested Tx current is not waited on (the call box does not measure it).
                 if (uplinkMeasurementFlags == 0)
                 {
-                    if (TxCurrentMeasProcess.MeasurementDone || (bm.MeasureTxCurrent == YesNoParameter.No))
-                    {
-                        completeMeas = true;
-                    }
-                 
+                    completeMeas = true;
                 }
             } while (!completeMeas);
 

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using BriveDor;
 using Xunit;
 using ZendaZa;
@@ -198,6 +199,54 @@ namespace Tests.NonSig
                 ICache cache;
                 IDevice phone = Phone(NonSigFixture.Good, CdmaLimits, out cache, "Default_RetryTimes_On_Cdma_Failure", "0");
                 Assert.Equal(StepResult.Failed, Run("NonSigCdma1900OpenLoopRf_LowCh50", phone, cache));
+            }
+        }
+
+        /// <summary>The LTE quality step with Tx current asked for, which the tester does not measure.</summary>
+        private class LteTxQualityWithTxCurrent : NonSigLteBc04TxQualityMidRf
+        {
+            protected override void Lte_Set_Parameters(IDevice device)
+            {
+                base.Lte_Set_Parameters(device);
+                parameters.MeasureTxCurrent = YesNoParameter.Yes;
+            }
+        }
+
+        [Fact]
+        public void LteTxQualityWithTxCurrentAskedForEndsOnTheTestersReadings()
+        {
+            Tester(21.5);
+            using (InstrumentStandIn.Program.Start(ini))
+            {
+                ICache cache;
+                IDevice phone = Phone(NonSigFixture.Good, LteLimits, out cache, "Limit_LTE_TX_POWER_Min", "18", "Limit_LTE_TX_POWER_Max", "25");
+                Task<StepResult> run = Task.Run(() => new LteTxQualityWithTxCurrent().Run(phone, cache));
+                Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the step waits for a Tx current reading that nothing takes");
+                Assert.Equal(StepResult.Passed, run.Result);
+            }
+        }
+
+        /// <summary>The CDMA open loop step with Tx current asked for, which the tester does not measure.</summary>
+        private class CdmaOpenLoopWithTxCurrent : NonSigCdma800_OpenLoop_Test_ChByCh
+        {
+            protected override void Cdma_Set_Unique_Parameters(IDevice device, bool isRunningCalibration)
+            {
+                base.Cdma_Set_Unique_Parameters(device, isRunningCalibration);
+                parameters.MeasureTxCurrent = YesNoParameter.Yes;
+            }
+        }
+
+        [Fact]
+        public void CdmaOpenLoopWithTxCurrentAskedForEndsOnTheTestersReadings()
+        {
+            Tester(21.5);
+            using (InstrumentStandIn.Program.Start(ini))
+            {
+                ICache cache;
+                IDevice phone = Phone(NonSigFixture.Good, CdmaLimits, out cache);
+                Task<StepResult> run = Task.Run(() => new CdmaOpenLoopWithTxCurrent().Run(phone, cache));
+                Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the step waits for a Tx current reading that nothing takes");
+                Assert.Equal(StepResult.Passed, run.Result);
             }
         }
 
