@@ -538,9 +538,9 @@ namespace BriveDor
       this.ExpectedMeasurementTime = 0;
 
       // Extended GSM under this scheme skips the first 5 downlink steps; the generator STOP index
-      // below is reduced to match. This reads Steps[0].Downlink without a null check.
+      // below is reduced to match. A first step with no downlink has no offset.
       if (this.MeasurementScheme == MeasurementSetupScheme.TransmitOnInitiateTransmit &&
-        this.Steps[0].Downlink.Signal == SignalType.GSM)
+        this.Steps[0].Downlink != null && this.Steps[0].Downlink.Signal == SignalType.GSM)
       {
         ExtendedGsmOffset = 5;
       }
