@@ -212,18 +212,24 @@ namespace Tests.NonSig
             }
         }
 
-        [Fact]
-        public void LteTxQualityWithTxCurrentAskedForEndsOnTheTestersReadings()
+        /// <summary>Runs the step on the good phone: it passes within a minute, on the tester's readings alone.</summary>
+        private void EndsOnTheTestersReadings(Func<RfTest> step, string limits, params string[] model)
         {
             Tester(21.5);
             using (InstrumentStandIn.Program.Start(ini))
             {
                 ICache cache;
-                IDevice phone = Phone(NonSigFixture.Good, LteLimits, out cache, "Limit_LTE_TX_POWER_Min", "18", "Limit_LTE_TX_POWER_Max", "25");
-                Task<StepResult> run = Task.Run(() => new LteTxQualityWithTxCurrent().Run(phone, cache));
+                IDevice phone = Phone(NonSigFixture.Good, limits, out cache, model);
+                Task<StepResult> run = Task.Run(() => step().Run(phone, cache));
                 Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the step waits for a Tx current reading that nothing takes");
                 Assert.Equal(StepResult.Passed, run.Result);
             }
+        }
+
+        [Fact]
+        public void LteTxQualityWithTxCurrentAskedForEndsOnTheTestersReadings()
+        {
+            EndsOnTheTestersReadings(() => new LteTxQualityWithTxCurrent(), LteLimits, "Limit_LTE_TX_POWER_Min", "18", "Limit_LTE_TX_POWER_Max", "25");
         }
 
         /// <summary>The CDMA open loop step with Tx current asked for, which the tester does not measure.</summary>
@@ -239,15 +245,7 @@ namespace Tests.NonSig
         [Fact]
         public void CdmaOpenLoopWithTxCurrentAskedForEndsOnTheTestersReadings()
         {
-            Tester(21.5);
-            using (InstrumentStandIn.Program.Start(ini))
-            {
-                ICache cache;
-                IDevice phone = Phone(NonSigFixture.Good, CdmaLimits, out cache);
-                Task<StepResult> run = Task.Run(() => new CdmaOpenLoopWithTxCurrent().Run(phone, cache));
-                Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the step waits for a Tx current reading that nothing takes");
-                Assert.Equal(StepResult.Passed, run.Result);
-            }
+            EndsOnTheTestersReadings(() => new CdmaOpenLoopWithTxCurrent(), CdmaLimits);
         }
 
         [Fact]
