@@ -197,7 +197,7 @@ namespace BriveDor
             this.parameters.SignalType = SignalType.LTE_FDD;
             this.parameters.UplinkExpectedPowers[0] = System.Convert.ToDouble(23.0);
             // The key is built from the enum member name. With this band it becomes
-            // "LTE_BandNum21HalfRes_DownlinkPowerForBerMeasurements", and it falls back to -94.0
+            // "LTE_LTE_BC4_DownlinkPowerForBerMeasurements", and it falls back to -94.0
             // when no default is configured.
             this.parameters.DownlinkPowersForMeasurements[0] = GetDefault(device, "LTE_" + this.parameters.Band.ToString() + "_DownlinkPowerForBerMeasurements", "-94.0");
 

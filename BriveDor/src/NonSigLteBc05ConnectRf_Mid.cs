@@ -22,7 +22,7 @@ namespace BriveDor
             var high_channel_downlink = GetDefault(device, "Lte_Bc05_High_Channel_Downlink", 2600);
             var high_channel_uplink = GetDefault(device, "Lte_Bc05_High_Channel_Uplink", 20600);
             this.parameters = new QualcommLteNonsignalingParameters();
-            // Band Lte_19 pairs with the "Lte_Bc05_" keys here, the same pairing the Bc05
+            // Band LTE_BC5 pairs with the "Lte_Bc05_" keys here, the same pairing the Bc05
             // calibration test uses.
             this.parameters.Band = Pritatro.NexTestEquipment.TestSet.RfBand.LTE_BC5;
             this.parameters.Bler95PctConfidenceState = OnOffState.Off;

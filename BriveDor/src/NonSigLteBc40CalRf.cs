@@ -96,7 +96,7 @@ namespace BriveDor
 
             double DL_Pow;
             // The setting name is built from the band enum name, for example
-            // Lte_HalfDuplex_Tdd_Band54_DownlinkPowerForRxCalibration; renaming the enum member
+            // LTE_BC40_DownlinkPowerForRxCalibration; renaming the enum member
             // silently brings back the -85 default.
             DL_Pow = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForRxCalibration", -85);
             // This overwrites the -85 placed in the array above, so the per-device receive level
