@@ -52,7 +52,7 @@ namespace BriveDor
                     wlanTxTestParameters = new QualcommWlanCwRadiatedTx8X26Parameters();
 
                     wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPowerParameters;
-                    wlanTxTestParameters.Band = RfBand.WLAN_80211_2_4G;
+                    wlanTxTestParameters.Band = RfBand.WLAN_80211_5G;
                     wlanTxTestParameters.Channel = 36;
                     wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                     // The operating mode is fixed here, so only the no-init path below is ever

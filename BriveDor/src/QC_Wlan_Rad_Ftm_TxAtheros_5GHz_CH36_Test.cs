@@ -50,7 +50,7 @@ namespace BriveDor
                 wlanTxTestParameters = new QualcommWlanRadiatedTxAtherosParameters();
 
                 wlanTxTestParameters.MeasureProcessTxPower = measureProcessTxPowerParameters;
-                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_2_4G;
+                wlanTxTestParameters.WlanBand = RfBand.WLAN_80211_5G;
                 wlanTxTestParameters.WlanChannel = 36;
                 wlanTxTestParameters.DisableModule = YesNoParameter.Yes;
                 wlanTxTestParameters.OperatingMode = RadiatedTxParameters.operatingMode.Test;

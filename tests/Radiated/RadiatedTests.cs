@@ -109,6 +109,26 @@ namespace Tests.Radiated
         }
 
         [Fact]
+        public void Wlan5GhzChannel36CalibrationsReadAndStoreTheFactorOfThe5GhzBand()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model("Limit_WLAN_5GHZ_Min", "0", "Limit_WLAN_5GHZ_Max", "30", "Limit_WLAN_5GHZ_Cal_Min", "-100", "Limit_WLAN_5GHZ_Cal_Max", "0"), out cache);
+            cache.Store("FinalUseCase", UseCase.Cal_Radiated);
+            RFCalTable table = cache.Read<RFCalTable>("rfCalTable");
+            double loss = 0;
+            // The meter reads -10 dBm less the -20 dB factor: 10 dBm. The 8X26 step targets 19 dBm: -20 - (19 - 10) = -29.
+            table.StoreCalFactor("DEFAULT,WLAN_80211_5G,Uplink,36,-20");
+            Assert.Equal(StepResult.Passed, bench.Run("QC_WlanRadiatedFtm_TxCW_8X26_5GHz_CH36_Cal_NoInit", phone, cache));
+            table.GetCalFactor("DEFAULT", "WLAN", "WLAN_80211_5G", 36, "Uplink", ref loss);
+            Assert.Equal(-29, loss, 2);
+            // The Atheros step targets 15 dBm: -20 - (15 - 10) = -25.
+            table.StoreCalFactor("DEFAULT,WLAN_80211_5G,Uplink,36,-20");
+            Assert.Equal(StepResult.Passed, bench.Run("QC_Wlan_Rad_Ftm_TxAtheros_5GHz_CH36_Cal", phone, cache));
+            table.GetCalFactor("DEFAULT", "WLAN", "WLAN_80211_5G", 36, "Uplink", ref loss);
+            Assert.Equal(-25, loss, 2);
+        }
+
+        [Fact]
         public void BluetoothTransmitterTestChecksThePowerAndCalibrationStoresTheLoss()
         {
             ICache cache;
