@@ -49,12 +49,7 @@ namespace BriveDor {
         {
             get
             {
-                if (Signal == SignalType.EVDO_REVA ||
-                    Signal == SignalType.TD_SCDMA ||
-                    Signal == SignalType.CDMA2000 ||
-                    Signal == SignalType.EVDO_REV0 ||
-                    Signal == SignalType.CDMA2000 ||
-                    Signal == SignalType.CDMA)
+                if (Signal == SignalType.TD_SCDMA)
                 {
                     return true;
                 }
