@@ -36,7 +36,7 @@ namespace BriveDor
             // channel is finally failed, so every channel starts at zero.
             int retryTestCount = 0;
 
-            //Mot_TD_SCDMA#31  Adding Band 40 specific TX measurement settings ( Scope -> tdscdma.4.24.21.21).
+            //Mot_TD_SCDMA#31  Adding Band 34 specific TX measurement settings ( Scope -> tdscdma.4.24.21.21).
             Tdscdma_Delta_Parameters_Setting(device);
             //XML Key contains test parameters of limits, number of downlink power levels, downlink powers, uplink powers.
             Tdscdma_Limit_Setting(device);

@@ -46,7 +46,7 @@ namespace BriveDor
             // step, but the remaining channels still run.
             ZendaZa.StepResult testResult = ZendaZa.StepResult.Passed;
 
-            //Mot_TD_SCDMA#31  Adding Band 40 specific TX measurement settings ( Scope -> tdscdma.4.24.21.21).
+            //Mot_TD_SCDMA#31  Adding Band 34 specific TX measurement settings ( Scope -> tdscdma.4.24.21.21).
             Tdscdma_Delta_Parameters_Setting(device);
 
             // Tdscdma_Delta_Parameters_Setting must run before this loop, because it creates

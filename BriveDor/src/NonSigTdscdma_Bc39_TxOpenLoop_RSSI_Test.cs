@@ -6,7 +6,7 @@ namespace BriveDor
 {
     /// <summary>
     /// The open-loop and RSSI test on Band 39. The level steps and their configuration keys are
-    /// shared with Band 40, because the keys carry no band name.
+    /// shared with Band 34, because the keys carry no band name.
     /// </summary>
     public class NonSigTdscdma_Bc39_TxOpenLoop_RSSI_Test : NonSigTdscdma_Bc34_TxOpenLoop_RSSI_Test
     {

@@ -19,7 +19,7 @@ namespace BriveDor
 
             parameters.Band = RfBand.TDSCDMA_BC39;
 
-            // Band39 gets its own key, so its downlink level can be set apart from Band 40; if the
+            // Band39 gets its own key, so its downlink level can be set apart from Band 34; if the
             // key is absent, -80 is used.
             double downlinkPowerForBer = GetDefault(device, parameters.Band.ToString() + "_DownlinkPowerForMeasurements", -80);
             double[] downlinkPowers = new double[1];
