@@ -92,6 +92,9 @@ namespace BriveDor
 
 
 
+                // Must be set before the GPS test object reads it: the constructor builds the
+                // timer lookup key from this unit's id.
+                testapplication.Testapplication.UnitTrackId = device.SerialNumber;
                 QualcommRadiatedGpsGen8 gpsTest = new QualcommRadiatedGpsGen8(parameters);
 
                 // The signal generator must be set before any mode runs, since InitDevice and
@@ -101,10 +104,6 @@ namespace BriveDor
                 gpsTest.SetInterfaceType(deviceInterfaceType);
 
                 testSet = cache.Read<ZendaZa.ITestSet>("testSet");
-                // Must be set before the GPS test object reads it; here it is set after
-                // construction, so the timer lookup key built in the constructor uses the previous
-                // unit's id.
-                testapplication.Testapplication.UnitTrackId = device.SerialNumber;
 
                 if (parameters.OperatingMode == RadiatedRxParameters.operatingMode.InitDevice)
                 {

@@ -161,6 +161,17 @@ namespace Tests.Radiated
         }
 
         [Fact]
+        public void GpsInitKeepsTheVerifyModeTimerUnderTheUnitItRunsOn()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model(), out cache);
+            testapplication.Testapplication.UnitTrackId = "PREVIOUS01";    // the unit tested before
+
+            Assert.Equal(StepResult.Passed, bench.Run("QC_Rad_Gps_CN0_Init", phone, cache));
+            Assert.True(testapplication.Testapplication.GlobalDataBank.ContainsKey("EnterGpsVerifyModeTimer_" + RadiatedBench.Serial));
+        }
+
+        [Fact]
         public void LteTransmitterAndNrReceiverQualityRunEachChannelAgainstTheirLimits()
         {
             ICache cache;
