@@ -157,7 +157,7 @@ namespace BriveDor
             }
             else
             {
-                result = StepResult.Retried;
+                result = StepResult.Failed;
             }
             return result;
         }

@@ -188,9 +188,9 @@ namespace BriveDor
                 }
                 else
                 {
-                    // Retried instead of Failed lets the retry loop try again; after the last
-                    // attempt this becomes the step result.
-                    result = StepResult.Retried;
+                    // The retry loop tries again on anything but Passed; after the last attempt
+                    // this becomes the step result.
+                    result = StepResult.Failed;
                 }
             }
             return result;

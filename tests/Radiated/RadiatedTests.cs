@@ -151,13 +151,15 @@ namespace Tests.Radiated
         public void GpsCarrierToNoiseIsCheckedAgainstItsLimits()
         {
             ICache cache;
-            IDevice phone = bench.Phone(Model("Default_QC_Rad_Gps_CN0_Init_And_Test_Retry_Times", "1", "Limit_GPS_CN0_Min", "38", "Limit_GPS_CN0_Max", "50", "Limit_GPS_FREQ_OFFSET_Min", "-5", "Limit_GPS_FREQ_OFFSET_Max", "5"), out cache);
+            IDevice phone = bench.Phone(Model("Default_QC_Rad_Gps_CN0_Init_And_Test_Retry_Times", "1", "Default_QC_Rad_Gps_CN0_Test_No_Init_Retry_Times", "1",
+                "Limit_GPS_CN0_Min", "38", "Limit_GPS_CN0_Max", "50", "Limit_GPS_FREQ_OFFSET_Min", "-5", "Limit_GPS_FREQ_OFFSET_Max", "5"), out cache);
             cache.Store("FinalUseCase", ZendaZa.UseCase.GPS_Wifi);
 
             Assert.Equal(StepResult.Passed, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
-            // The phone reports 41 dB-Hz: below a 42 dB-Hz limit the step ends on its retry result, not Passed.
+            // The phone reports 41 dB-Hz: below a 42 dB-Hz limit on every attempt the step fails, with or without the device init.
             phone.ModelDetails["Limit_GPS_CN0_Min"] = "42";
-            Assert.Equal(StepResult.Retried, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
+            Assert.Equal(StepResult.Failed, bench.Run("QC_Rad_Gps_CN0_Init_And_Test", phone, cache));
+            Assert.Equal(StepResult.Failed, bench.Run("QC_Rad_Gps_CN0_Test_No_Init", phone, cache));
         }
 
         [Fact]
