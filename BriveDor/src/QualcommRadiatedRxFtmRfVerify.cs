@@ -233,7 +233,7 @@ namespace BriveDor
                
                 if (this.parameters.FTM_RF_VERIFICATION_VERSION.Length > 0)
                 {
-                    rcPropertyCollection.PLLID = RecommendedRadioAllocationPrimaryRxProperties.PLLID;
+                    rcPropertyCollection.PLLID = RecommendedRadioAllocationDiversityRxProperties.PLLID;
                 }
 
                 if (parameters.DutReceiverPath == RecommendedRadioAllocation.RfChainType.ChainIndex2 || parameters.DutReceiverPath == RecommendedRadioAllocation.RfChainType.ChainIndex3)
