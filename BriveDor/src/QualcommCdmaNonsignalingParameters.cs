@@ -168,8 +168,7 @@ namespace BriveDor
 					this.ReceiverPath == BriveDor.ReceiverPath.Both)
 				{
 
-					// SimultaneousVoice and AllowModeToDecide request both chains here, the same
-					// as Both.
+					// SimultaneousVoice requests both chains here, the same as Both.
 					chain = QualcommCommands.SetRxChain.ChainType.Both;
 				}
 
