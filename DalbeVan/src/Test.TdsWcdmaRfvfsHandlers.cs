@@ -203,9 +203,7 @@ namespace DalbeVan
             // The numeric result is inverted relative to the status: 0 means PASS and 1 means
             // anything else.
             double passed = (status == "PASS") ? 0 : 1;
-            // The name is built with the WCDMA technology tag even though this is a TD-SCDMA
-            // handler, so the stored names carry WCDMA.
-            string paramName = ParamName.MakeName("WCDMA", "RFVFS",  data.Inputs, dsItemName, "");
+            string paramName = ParamName.MakeName("TDSCDMA", "RFVFS",  data.Inputs, dsItemName, "");
 
             resultItemList.Add(new ResultItem(UniqueName, paramName, 0, 0, passed, status, "", (TestItem)null, false));
 

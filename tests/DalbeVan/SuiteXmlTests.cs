@@ -227,5 +227,10 @@ namespace Tests.DalbeVan
             RunTest("cdma.xml", "CDMA2000ACPR", "CDMA2000ACPR", Ds("ACPR_Summary", Row(Di("Band", "BC0") + Di("Channel", 384) + Di("Cell Power", -80)))
                 + Ds("ACPR_Detail", Row("", Res("Lower Alternate channel power", -60) + Res("Lower Adjacent channel Power", -45)
                 + Res("Upper Adjacent Channel Power", -46) + Res("Upper Alternate channel Power", -61))), "RFVFS"));
+
+        // TD-SCDMA RFVFS uplink CLPC: the item is named with the TD-SCDMA tag (no Status item here: FAIL, 1).
+        [Fact]
+        public void TdsRfvfsUplinkClpcNamedTdscdma() => Assert.Equal(new[] { "TDSCDMA_RFVFS_34_CH10087_UPLINK_CLPC_E|0|0|1|FAIL" },
+            RunTest("tds.xml", "TDSCDMA_TxCLPC", "TDS TxCLPC", Ds("Conditions", Row(Di("Band", 34) + Di("Channel", 10087))), "RFVFS"));
     }
 }
