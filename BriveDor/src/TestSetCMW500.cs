@@ -768,12 +768,12 @@ namespace BriveDor
             if (rfDirection == RfDirection.Uplink)
             {
                 rfPortString = "TX";
-                commandString = ToCommandString((RxRfPort)rfPort);
+                commandString = ToCommandString((TxRfPort)rfPort);
             }
             else if (rfDirection == RfDirection.Downlink)
             {
                 rfPortString = "RX";
-                commandString = ToCommandString((TxRfPort)rfPort);
+                commandString = ToCommandString((RxRfPort)rfPort);
             }
 
             String rfCorrectionTableName = GetRfCorrectionsTableName(rfPort, rfDirection);
