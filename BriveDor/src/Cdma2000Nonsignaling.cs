@@ -243,7 +243,7 @@ namespace BriveDor
         }
         /// <summary>
         /// This method parses a list and gets a value for the specified index.
-        /// Index is 1 based.  For example, index of 1 would return the first item
+        /// Index is 0 based.  For example, index of 0 would return the first item
         /// in the list.
         /// </summary>
         /// <param name="valueList">Comma seperated list of values to parse</param>
