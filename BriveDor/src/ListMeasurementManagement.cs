@@ -457,7 +457,9 @@ namespace BriveDor
         {
           // stepLength may still be negative here; in that case the 150 delay is chosen and the
           // step-length check then throws.
-          if (stepLength <= 1000)
+          // Steps up to 1400 us (twice 700) take 150 too: after a 700 delay the centred window of
+          // such a step, e.g. WCDMA 1334 or CDMA 1250, would have no length.
+          if (stepLength <= 1400)
           {
             measurementDelay = 150;  // as agressive as possible, as modulation can be as early as 120us after trigger
           }
