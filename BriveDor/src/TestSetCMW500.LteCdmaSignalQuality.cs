@@ -153,9 +153,8 @@ namespace BriveDor
 
                     if ((measureFlags & 1) == 1)
                     {                        
-                        // The larger of RMS EVM (index 2) and peak EVM (index 3) is stored as
-                        // RmsEvm, so this field can hold the peak value whenever the peak reading
-                        // exceeds the RMS reading.
+                        // Indexes 2 and 3 are the RMS EVM at the low and high EVM window
+                        // positions; the larger of the two is stored as RmsEvm.
                         if (ParseValueFromList(generalMeasuermentResult, 2) > ParseValueFromList(generalMeasuermentResult, 3))
                         {
                             lteSignalQualityResults.RmsEvm = ParseValueFromList(generalMeasuermentResult, 2);
