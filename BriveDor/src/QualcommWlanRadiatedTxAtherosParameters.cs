@@ -216,9 +216,9 @@ namespace BriveDor
 
                     case QualcommCommands.WlanTlv.WlanModeType.HT20:
                     case QualcommCommands.WlanTlv.WlanModeType.HT40:
-                    case QualcommCommands.WlanTlv.WlanModeType.LEGACYOFDM:
                         return WlanStandardType.WLAN_80211_N;
 
+                    case QualcommCommands.WlanTlv.WlanModeType.LEGACYOFDM:
                     default:
                         // Any mode whose enum name contains "VHT" counts as 802.11ac, so new VHT
                         // members are picked up without changes here.
@@ -227,8 +227,8 @@ namespace BriveDor
                             return WlanStandardType.WLAN_80211_AC;
                         }
 
-                        // Non-VHT modes not listed above fall back to the band: 4.9 GHz gives a/j,
-                        // 2.4 GHz gives g, and anything else gives n.
+                        // Legacy OFDM and the other non-VHT modes not listed above fall back to the
+                        // band: 4.9 GHz gives a/j, 2.4 GHz gives g, and anything else gives a.
                         if (Band == RfBand.WLAN_80211_4_9G)
                         {
                             return WlanStandardType.WLAN_80211_A;
@@ -239,7 +239,7 @@ namespace BriveDor
                         }
 
                         // Must be 5 GHz
-                        return WlanStandardType.WLAN_80211_N;
+                        return WlanStandardType.WLAN_80211_A;
                 }
             }
             // The setter ignores any value; it is there so the value can take part in

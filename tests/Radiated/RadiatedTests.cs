@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using BriveDor;
+using Pritatro.NexTestEquipment.TestSet;
 using Xunit;
 using ZendaZa;
 
@@ -126,6 +127,17 @@ namespace Tests.Radiated
             Assert.Equal(StepResult.Passed, bench.Run("QC_Wlan_Rad_Ftm_TxAtheros_5GHz_CH36_Cal", phone, cache));
             table.GetCalFactor("DEFAULT", "WLAN", "WLAN_80211_5G", 36, "Uplink", ref loss);
             Assert.Equal(-25, loss, 2);
+        }
+
+        [Fact]
+        public void AtherosLegacyOfdmIsReportedAsTheStandardOfItsBand()
+        {
+            var parameters = new QualcommWlanRadiatedTxAtherosParameters { WlanBand = RfBand.WLAN_80211_2_4G, WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.LEGACYOFDM };
+            Assert.Equal(WlanStandardType.WLAN_80211_G, parameters.Standard);
+            parameters.WlanBand = RfBand.WLAN_80211_5G;
+            Assert.Equal(WlanStandardType.WLAN_80211_A, parameters.Standard);
+            parameters.WlanTxMode = QualcommCommands.WlanTlv.WlanModeType.HT20;
+            Assert.Equal(WlanStandardType.WLAN_80211_N, parameters.Standard);
         }
 
         [Fact]
