@@ -512,9 +512,9 @@ namespace BelreLio
             break;
           }
 
-          // With stopOnFail, the overall result is recomputed from each step, so a later pass
-          // clears an earlier non-pass. Without it, a non-pass sticks.
-          if (stopOnFail && result != StepResult.AuditFailed && result != StepResult.Canceled)
+          // With stopOnFail, a pass keeps the overall result PASSED but does not clear an earlier
+          // non-pass: a non-pass sticks.
+          if (stopOnFail && stepResult != StepResult.Failed && result != StepResult.AuditFailed && result != StepResult.Canceled)
           {
             stepResult = StepResult.Passed;
           }

@@ -25,6 +25,8 @@ namespace Tests.UseCaseRun
         const string PortsKey = "Software\\Pritatro\\NexTest\\CUsbCSequencer";
         const string First = "ZY22UCASE001", Second = "ZY22UCASE002";
         string storage, backOffice;
+        string[] dcit = { "TcmdConnect", "BatteryCapacityTcmd", "CalFileLoadRf", "WallChargerManual", "HdmiManual", "FmRadioManual" };
+        bool stopOnAbort = true;
 
         [Fact]
         public void GoRunsTheRecipeWithPromptsAnsweredPassFailQuitAndWritesTheLogs()
@@ -88,6 +90,25 @@ namespace Tests.UseCaseRun
         }
 
         [Fact]
+        public void WithStopOnFailAloneAPassAfterAQuitStepLeavesTheRunFailed()
+        {
+            Dictionary<string, string> results = null;
+            dcit = new[] { "TcmdConnect", "WallChargerManual", "CalFileLoadRf" };
+            stopOnAbort = false;
+            Run(true, Second, main =>
+            {
+                Click(main, "uxDcitLabel");
+                Click(main, "uxDeviceProcessButton1");
+                Answer(First, "battery is charging", "uxQuitButton");
+                results = Results(main, 1);
+            });
+
+            Assert.Equal(StepResult.Aborted, Parse(results["WallChargerManual"]));
+            Assert.Equal(StepResult.Passed, Parse(results["CalFileLoadRf"]));
+            Assert.Equal(StepResult.Failed, Parse(results["Dcit"]));
+        }
+
+        [Fact]
         public void ProcessAllRejectsADuplicateSerialNumber()
         {
             string caption = null;
@@ -145,7 +166,8 @@ namespace Tests.UseCaseRun
 
         /// <summary>
         /// Runs the program on a set-up station with no online login yet, with the two phones (the
-        /// second one's serial number given) and CitStopOnFail/CitStopOnAbort as given; logs in
+        /// second one's serial number given), the steps of dcit as the Dcit recipe and CitStopOnFail as
+        /// given (CitStopOnAbort with it, unless stopOnAbort is cleared); logs in
         /// online as op, driver runs on its own thread, then the window is closed.
         /// </summary>
         void Run(bool stopOnFail, string secondSerial, Action<Form> driver)
@@ -156,7 +178,7 @@ namespace Tests.UseCaseRun
             File.WriteAllText(Path.Combine(backOffice, "users.json"), "{ \"op\": { \"Password\": \"secret\", \"UseCases\": [\"Dcit\"] } }");
             File.WriteAllText(Path.Combine(backOffice, "station.json"), "{ \"RegionId\": \"R1\", \"ShopId\": \"S1\", \"StationId\": \"ST1\", \"StationName\": \"Bench\" }");
             File.WriteAllText(Path.Combine(backOffice, "profiles.json"), "[ { \"Carrier\": \"retus\", \"PhoneModel\": \"XT2201-1\", \"PhoneName\": \"standin\", \"CitRecipes\": { \"Dcit\": { \"Id\": \"D1\", \"Tests\": ["
-                + string.Join(",", new[] { "TcmdConnect", "BatteryCapacityTcmd", "CalFileLoadRf", "WallChargerManual", "HdmiManual", "FmRadioManual" }.Select(t => "{ \"Name\": \"" + t + "\", \"Backend\": true }"))
+                + string.Join(",", dcit.Select(t => "{ \"Name\": \"" + t + "\", \"Backend\": true }"))
                 + "] } } } ]");
             File.WriteAllText(Path.Combine(storage, "ModelInfo.XT2201-1.json"), "{ \"Limit_BATTERY_CAPACITY_Min\": \"2000\", \"Limit_BATTERY_CAPACITY_Max\": \"5000\" }");
             string phones = Path.Combine(storage, "phones.settings");
@@ -206,7 +228,7 @@ namespace Tests.UseCaseRun
                         StationTextLogging = true,
                         StationTextLogPath = Path.Combine(storage, "text"),
                         CitStopOnFail = stopOnFail,
-                        CitStopOnAbort = stopOnFail,
+                        CitStopOnAbort = stopOnFail && stopOnAbort,
                     }));
                     thread.Start();
                     ZendaZa.Moto.App.Run();
