@@ -1144,9 +1144,9 @@ namespace BriveDor
                 }
             }
 
-            // Shift amount is negative here. Jumps at or past deleteAtIndex move up, including
-            // jumps that pointed at the removed steps.
-            ShiftTestSequencesUp(deleteAtIndex, totalSequencesToDelete * -1);
+            // Shift amount is negative here. Steps and jumps past the removed steps move up; jumps
+            // that pointed at the removed steps are left as they are.
+            ShiftTestSequencesUp(deleteAtIndex + totalSequencesToDelete, totalSequencesToDelete * -1);
 
             TestSequences.AcceptChanges();
             IsModified = true;
@@ -1218,8 +1218,8 @@ namespace BriveDor
             {
                 int onGotoIndexVal = Convert.ToInt32(onGotoIndex);
                 // Values at or above the start are shifted and lower values are left as they are.
-                // Deleting steps 3 and 4 shifts a jump to 6 to 4, leaves a jump to 2 alone, and
-                // moves a jump to 3 to 1, which points at the wrong test.
+                // Deleting steps 3 and 4 starts at 5: a jump to 6 moves to 4, and jumps to 2 or 3
+                // are left alone.
                 if (onGotoIndexVal >= shiftStartIndex)
                 {
                     onGotoIndexVal = onGotoIndexVal + amountToShift;

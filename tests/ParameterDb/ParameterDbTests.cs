@@ -108,6 +108,26 @@ namespace Tests.ParameterDb
         }
 
         [Fact]
+        public void DeletingTheFirstStepsLeavesAJumpToADeletedStepForTheVerificationToReport()
+        {
+            TestParameters.TestRecipes.AddTestRecipe("Board", "FT", "board test", "*", "*", "*");
+            TestRecipe recipe = TestParameters.TestRecipes.Get("Board");
+            recipe.AddTestSequences(0, 3);
+            string[] names = { "Leakage", "Sensitivity", "Current" };
+            for (int i = 0; i < 3; i++)
+            {
+                recipe.TestSequences.Rows[i]["TestName"] = names[i];
+            }
+            recipe.TestSequences.Rows[2]["OnFailGoto"] = "1";
+            recipe.TestSequences.Rows[2]["OnFailGotoTestName"] = "Sensitivity";
+
+            string errors = recipe.DeleteTestSequences(0, 2);
+
+            Assert.Equal("1", recipe.TestSequences.Rows[0]["OnFailGoto"]);
+            Assert.Contains("OnFailGoto index of [1] with test name of 'Sensitivity' cannot be found in recipe.", errors);
+        }
+
+        [Fact]
         public void FillDataGridViewWithSpecs()
         {
             TestSpecs specs = TestSpecs.CreateEmptyCollection();
