@@ -51,6 +51,42 @@ namespace Tests.TokenClient
         }
 
         [Fact]
+        public void TokenInitSetsUpAgainAfterAFailedFirstSetup()
+        {
+            // A copy of the module keeps a softhsm state of its own: releasing its provider leaves SoftToken.Provider open.
+            string module = Path.Combine(SoftToken.Dir, "module-copy.so");
+            File.Copy(SoftToken.Library, module, true);
+            SoftToken.Set("CryptokiLibrary", module);
+            Token.CryptoProvider = null;
+            string certPath = Path.Combine(SoftToken.Dir, "application.cer");
+            SoftToken.Set("CertPath", certPath);
+            SoftToken.Set("ChainCertPath", Path.Combine(SoftToken.Dir, "ca.pem"));
+            try
+            {
+                X509Certificate2 unknown = SoftToken.MakeCert("CN=" + Dns.GetHostName() + "_card", 200, SoftToken.Ca);
+                SoftToken.Holds(TlsLabel, unknown, CaLabel, SoftToken.Ca);
+                File.WriteAllBytes(certPath, unknown.RawData);
+                using (var token = new Token())
+                {
+                    Assert.Equal(TokenStatus.GeneralError, token.Init());
+                }
+
+                X509Certificate2 client = SoftToken.MakeCert("CN=" + Dns.GetHostName() + "_MARKER_1", 200, SoftToken.Ca);
+                SoftToken.Holds(TlsLabel, client, CaLabel, SoftToken.Ca);
+                File.WriteAllBytes(certPath, client.RawData);
+                using (var token = new Token())
+                {
+                    Assert.Equal(TokenStatus.Success, token.Init());
+                }
+            }
+            finally
+            {
+                SoftToken.Set("CryptokiLibrary", SoftToken.Library);
+                Token.CryptoProvider = null;
+            }
+        }
+
+        [Fact]
         public void TokenRefusesSocketCallsBeforeInit()
         {
             using (var token = new Token())

@@ -122,39 +122,48 @@ namespace BELVENIA.SDK.TLSClient
             {
                 if (Token.CryptoProvider == null)
                 {
-                    Token.CryptoProvider = new CryptoServiceProvider(TokenConstants.ProviderModule, TokenConstants.ProviderSlot);
-                    tokenObjectManager = new TokenObjectManager(Token.CryptoProvider);
-
-                    // Another instance is already using the token
-                    if (tokenObjectManager.CheckObjectExists(TokenConstants.InstanceMarkerLabel))
+                    try
                     {
-                        ManagedLogger.LogError(StringTable.Get(6890));
-                        Token.ShutDownServices();
-                        Environment.Exit(0);
+                        Token.CryptoProvider = new CryptoServiceProvider(TokenConstants.ProviderModule, TokenConstants.ProviderSlot);
+                        tokenObjectManager = new TokenObjectManager(Token.CryptoProvider);
+
+                        // Another instance is already using the token
+                        if (tokenObjectManager.CheckObjectExists(TokenConstants.InstanceMarkerLabel))
+                        {
+                            ManagedLogger.LogError(StringTable.Get(6890));
+                            Token.ShutDownServices();
+                            Environment.Exit(0);
+                        }
+
+                        TokenPublicInfo tokeninfo = Token.CryptoProvider.GetTokenPublicInfo();
+                        TlsDefaults.Label = tokeninfo.SerialNumber;
+                        Token.LoadCertificates(tokeninfo.Certificates);
+
+                        Token.ParseSubjectName();
+                        // Key size in bytes. A 2048-bit certificate key gives 256.
+                        Token.KeySize = Token.Certificate.PublicKey.Key.KeySize / 8;
+                        Token.CryptoProvider.Login(GetClientIdentity());
+
+                        if (Token.IsFlagged)
+                        {
+                            Token.RsaPublicKey = Token.CryptoProvider.GetRSAPublicKey(TokenConstants.ReferenceKeyLabel);
+                        }
+                        else
+                        {
+                            Token.RsaPublicKey = null;
+                        }
+
+                        tokenObjectManager.CreateDataObject(TokenConstants.InstanceMarkerLabel, false, false, false, ProtocolHelper.GetTimestamp());
+                        // The handler is decided once per process, after login, because it needs the
+                        // private active key to decrypt the seed.
+                        TlsDefaults.Handler = DetermineHandler();
                     }
-
-                    TokenPublicInfo tokeninfo = Token.CryptoProvider.GetTokenPublicInfo();
-                    TlsDefaults.Label = tokeninfo.SerialNumber;
-                    Token.LoadCertificates(tokeninfo.Certificates);
-
-                    Token.ParseSubjectName();
-                    // Key size in bytes. A 2048-bit certificate key gives 256.
-                    Token.KeySize = Token.Certificate.PublicKey.Key.KeySize / 8;
-                    Token.CryptoProvider.Login(GetClientIdentity());
-
-                    if (Token.IsFlagged)
+                    catch
                     {
-                        Token.RsaPublicKey = Token.CryptoProvider.GetRSAPublicKey(TokenConstants.ReferenceKeyLabel);
+                        // Released, so a later Init sets the provider up again.
+                        Token.ReleaseCryptoProvider();
+                        throw;
                     }
-                    else
-                    {
-                        Token.RsaPublicKey = null;
-                    }
-
-                    tokenObjectManager.CreateDataObject(TokenConstants.InstanceMarkerLabel, false, false, false, ProtocolHelper.GetTimestamp());
-                    // The handler is decided once per process, after login, because it needs the
-                    // private active key to decrypt the seed.
-                    TlsDefaults.Handler = DetermineHandler();
                 }
                 else if (tokenObjectManager == null)
                 {

@@ -210,24 +210,32 @@ namespace BELVENIA.SDK.TLSClient
                 {
                     if (CryptoProvider == null)
                     {
-                        CryptoProvider = new CryptoServiceProvider(AppAuth.CryptokiLibrary, AppAuth.CryptokiClass);
-                        // The order matters. Certificates must be loaded before ParseSubjectName
-                        // and KeySize read Certificate, and GetClientIdentity must run before
-                        // IsFlagged is read, because it is what sets IsFlagged.
-                        LoadCertificates(CryptoProvider.GetTokenPublicInfo().Certificates);
-                        ParseSubjectName();
-                        // KeySize is stored in bytes, so a 2048-bit key gives 256.
-                        KeySize = Certificate.PublicKey.Key.KeySize / 8;
-                        // GetClientIdentity throws for an unknown subject. That exception escapes
-                        // from inside the lock and leaves CryptoProvider set but not logged in.
-                        CryptoProvider.Login(GetClientIdentity());
-                        if (IsFlagged)
+                        try
                         {
-                            RsaPublicKey = CryptoProvider.GetRSAPublicKey(AppAuth.PublicKeyId);
+                            CryptoProvider = new CryptoServiceProvider(AppAuth.CryptokiLibrary, AppAuth.CryptokiClass);
+                            // The order matters. Certificates must be loaded before ParseSubjectName
+                            // and KeySize read Certificate, and GetClientIdentity must run before
+                            // IsFlagged is read, because it is what sets IsFlagged.
+                            LoadCertificates(CryptoProvider.GetTokenPublicInfo().Certificates);
+                            ParseSubjectName();
+                            // KeySize is stored in bytes, so a 2048-bit key gives 256.
+                            KeySize = Certificate.PublicKey.Key.KeySize / 8;
+                            // GetClientIdentity throws for an unknown subject. Any exception here
+                            // releases the provider before it escapes, so a later Init sets it up again.
+                            CryptoProvider.Login(GetClientIdentity());
+                            if (IsFlagged)
+                            {
+                                RsaPublicKey = CryptoProvider.GetRSAPublicKey(AppAuth.PublicKeyId);
+                            }
+                            else
+                            {
+                                RsaPublicKey = null;
+                            }
                         }
-                        else
+                        catch
                         {
-                            RsaPublicKey = null;
+                            ReleaseCryptoProvider();
+                            throw;
                         }
                     }
                 }
@@ -1231,7 +1239,7 @@ namespace BELVENIA.SDK.TLSClient
             return clientIdentity;
         }
 
-        private static void ReleaseCryptoProvider()
+        internal static void ReleaseCryptoProvider()
         {
             if (CryptoProvider != null)
             {
