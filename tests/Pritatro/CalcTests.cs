@@ -183,6 +183,8 @@ namespace Tests.Pritatro
             Assert.Equal("900150983CD24FB0D6963F7D28E17F72", Hash.CalculateMD5Hash("abc"));
             // 0xB04FD23C98500190 ^ 0x727FE1287D3F96D6 from the two little-endian halves.
             Assert.Equal(0xC2303314E56F9746UL, Hash.CalculateMD5Hash64Bit("abc"));
+            // Hashed as UTF-8: accented letters are not folded to '?'.
+            Assert.Equal("07117FE4A1EBD544965DC19573183DA2", Hash.CalculateMD5Hash("caf\u00e9"));
         }
 
         [Fact]

@@ -28,8 +28,8 @@ namespace Pritatro.DraleBex.Calc
         /// <returns>MD5 Hash</returns>
         public static string CalculateMD5Hash(string stringToCalcHashFor)
         {
-            // Characters outside ASCII are encoded as '?' before hashing, so strings that differ
-            // only in such characters hash alike. A null string throws ArgumentNullException.
+            // The string is hashed as UTF-8, which for ASCII text is the ASCII bytes. A null
+            // string throws ArgumentNullException.
             byte[] HashBuffer = CalculateMD5Hash128Bit(stringToCalcHashFor);
 
             // Create a new Stringbuilder to collect the bytes and create a string.
@@ -76,7 +76,7 @@ namespace Pritatro.DraleBex.Calc
             MD5 Md5Hasher = MD5.Create();
 
             // Convert the input string to a byte array and compute the hash.
-            byte[] StringToCalcBuffer = Encoding.ASCII.GetBytes(stringToCalcHashFor);
+            byte[] StringToCalcBuffer = Encoding.UTF8.GetBytes(stringToCalcHashFor);
             return Md5Hasher.ComputeHash(StringToCalcBuffer);
         }
 
