@@ -488,7 +488,7 @@ namespace CSharpMtkMeta
 
             //5 band
             [MarshalAs(UnmanagedType.ByValArray, SizeConst = 5)]
-            private ERfTestTxFilterRouteInfoV3_T[] tx_filter_route_info;
+            public ERfTestTxFilterRouteInfoV3_T[] tx_filter_route_info;
         };
 
         [StructLayout(LayoutKind.Sequential)]
