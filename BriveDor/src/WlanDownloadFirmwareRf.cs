@@ -23,14 +23,13 @@ namespace BriveDor
         #region Overrides of RfTest
 
         /// <summary>
-        /// Tries the firmware download up to three times; a null status means success and stops the
-        /// loop.
+        /// Tries the firmware download up to three times; a null or empty status (a reply with no
+        /// data) means success and stops the loop.
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            // Stays UserSkip if every attempt returns a non-null status without throwing, so that
-            // case is not reported as Error.
-            StepResult stepResult = StepResult.Skipped;
+            // Stays Failed if every attempt returns a status with data without throwing.
+            StepResult stepResult = StepResult.Failed;
             string download_status = null;
 
             for(int i = 0; i < 3; i++) 
@@ -39,7 +38,7 @@ namespace BriveDor
                 {                                    
                     download_status = blan.WLAN_Download_Firmware();
                     Log.Debug(TAG, "Download status: "+ download_status);
-                    if(download_status == null)
+                    if(String.IsNullOrEmpty(download_status))
                     {
                         stepResult = StepResult.Passed;
                         break;

@@ -28,8 +28,8 @@ namespace BriveDor
         /// </summary>
         protected override StepResult TestRun(IDevice device, ICache cache)
         {
-            // Stays UserSkip when both attempts return a non-null status without throwing.
-            StepResult stepResult = StepResult.Skipped;
+            // Stays Failed when both attempts return a status with data without throwing.
+            StepResult stepResult = StepResult.Failed;
             string download_status = null;
 
             for (int i = 0; i < 2; i++ )
@@ -38,7 +38,7 @@ namespace BriveDor
                 {
                     download_status = blan.WLAN_Download_Firmware();
                     Log.Debug(TAG, "Download status: " + download_status);
-                    if (download_status == null)
+                    if (String.IsNullOrEmpty(download_status))
                     {
                         stepResult = StepResult.Passed;
                         break;

@@ -28,7 +28,7 @@ namespace Tests.Radiated
             string folder = AppDomain.CurrentDomain.BaseDirectory;
             instruments = InstrumentStandIn.Program.Start(Path.Combine(folder, "instruments.ini"));
             string settings = Path.Combine(Path.GetTempPath(), "radiated-test-phone.settings");
-            File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=3-1.4", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "ftm.gpscn0=41", "ftm.ber=0.05" });
+            File.WriteAllLines(settings, new[] { "[" + Serial + "]", "usb=3-1.4", "ro.serialno=" + Serial, "ro.product.model=XT2201-1", "ftm.gpscn0=41", "ftm.ber=0.05", "tcmd.0C1F.00010000=01" });
             TcpListener free = new TcpListener(IPAddress.Loopback, 0);
             free.Start();
             int port = ((IPEndPoint)free.LocalEndpoint).Port;

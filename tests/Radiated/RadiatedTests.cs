@@ -160,6 +160,16 @@ namespace Tests.Radiated
         }
 
         [Fact]
+        public void WlanFirmwareDownloadAnsweredWithAFailureStatusFails()
+        {
+            ICache cache;
+            IDevice phone = bench.Phone(Model(), out cache);
+
+            // The phone answers every download (0C1F 00010000) with the status 01, without a failed command.
+            Assert.Equal(StepResult.Failed, bench.Run("WlanDownloadFirmwareRf", phone, cache));
+        }
+
+        [Fact]
         public void GpsCarrierToNoiseIsCheckedAgainstItsLimits()
         {
             ICache cache;
