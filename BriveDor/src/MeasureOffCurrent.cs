@@ -224,6 +224,7 @@ namespace BriveDor
         /// Measurement Process, specifications, Power Supply Type and Measurement Ranges to be used
         /// during this test.</param>
         /// <returns>Returns the current measurement in uA, or the evaluation status when evaluateResult is set.
+        /// Without evaluateResult a failed measurement throws.
         /// </returns>
         private double MeasureCurrent_TEST(Pritatro.Parameters.Test.MeasureCurrentParameters parameters, bool evaluateResult)
         {
@@ -332,6 +333,8 @@ namespace BriveDor
             testapplication.Testapplication.Logger.LogFooter(EQUIP_NAME_FOR_LOGGING, parameters.TestName, result.ToString());
             if (evaluateResult)
                 return result;
+            else if (result != (int)Testapplication_NSFT.GlobalErrorCodes.NoError)
+                throw new Exception(errorMessage);
             else
                 return measurement;
         }

@@ -133,6 +133,17 @@ namespace Tests.Instruments
         }
 
         [Fact]
+        public void OffCurrentFailsWhenTheSupplyStopsAnsweringDuringTheMeasurement()
+        {
+            cache.Store<IPowerSupply>("powerSupply", new SupplyThatStopsAnswering());
+            device.ModelDetails["Limit_PCB_Off_Current_uA_Min"] = "0";
+            device.ModelDetails["Limit_PCB_Off_Current_uA_Max"] = "100";
+            device.ModelDetails["Default_Loop_Count_For_Current_Test"] = "1";
+
+            Assert.Equal(StepResult.Failed, Run("MeasureOffCurrent"));
+        }
+
+        [Fact]
         public void SetPSOnSetsUpTheSupplyAndTurnsTheBatteryOutputOn()
         {
             cache.Store("PowerSupplyAddress", "5");
@@ -156,5 +167,36 @@ namespace Tests.Instruments
             // *RST dropped the 5 dBm; the reset then leaves the LTE expected power at its minimum (KM500 installed).
             Assert.Equal("-47", testSet.Read("CONF:LTE:MEAS:RFS:ENP?").Trim());
         }
+    }
+
+    /// <summary>A supply that gives one current reading (0.05 mA) and then no longer answers.</summary>
+    class SupplyThatStopsAnswering : IPowerSupply
+    {
+        int readings;
+        public string psAddress { get; set; }
+        public TestSetControlInterfaceType psControlInterfaceType { get; set; }
+        public VISATYPE visaType { get; set; }
+        public int PowerSupplyChannel { get; set; }
+        public void Reset() { }
+        public void Write(string output) { }
+        public string Read(string output) { return string.Empty; }
+        public string ReadOPC() { return "1"; }
+        public void SetVoltage(double volt) { }
+        public void SetCurrent(double current) { }
+        public void SetOutputOn() { }
+        public void SetOutputOff() { }
+        public double ReadCurrent() { return MeasureCurrent(); }
+        public void SetCurrentLimit(double currentLimit) { }
+        public void SetCurrentLimitType(string currentLimiType) { }
+        public void SetOutputResponseMode(string outputResponseMode) { }
+        public void SetOutputState(string outputState) { }
+        public double MeasureCurrent()
+        {
+            if (readings++ > 0)
+                throw new IOException("The supply does not answer");
+            return 0.05;
+        }
+        public void SetCurrentMeasureRange(string currentMeasureRange) { }
+        public void SetLoadCapacitanceCompensation(string capacitanceCompensation) { }
     }
 }
