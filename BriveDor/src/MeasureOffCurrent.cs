@@ -289,7 +289,7 @@ namespace BriveDor
                                 if (pe.ErrorCode == PowerSupplyErrorCode.MeasureCurrentFailedDueToOverRangeDetected)
                                 {
                                     powerSupply.SetCurrentMeasureRange(CurrentMeasureRange.High.ToString());
-                                    measurement = powerSupply.MeasureCurrent();
+                                    measurement = (powerSupply.MeasureCurrent()) * 1000;
                                     EvalAndLogResults(parameters.TestName, parameters.CurrentSpec, measurement, out result, null, null, null);
                                 }
                                 throw pe;
@@ -404,7 +404,7 @@ namespace BriveDor
                                 if (pe.ErrorCode == PowerSupplyErrorCode.MeasureCurrentFailedDueToOverRangeDetected)
                                 {
                                     powerSupply.SetCurrentMeasureRange(CurrentMeasureRange.High.ToString());
-                                    measurement = powerSupply.MeasureCurrent();
+                                    measurement = (powerSupply.MeasureCurrent()) * 1000;
                                     EvalAndLogResults(parameters.TestName, parameters.CurrentSpec, measurement, out result, null, null, null);
                                 }
                                 throw pe;
