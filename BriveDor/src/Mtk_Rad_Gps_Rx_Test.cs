@@ -211,16 +211,15 @@ namespace BriveDor
                     // the success path and the exception path, because the limit is shared on the
                     // cal table.
                     rfCalTable.MIN_ALLOWED_CAL_FACTOR = minCalFactor - 30;
-                    CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", 
+                    result = CheckLimits(device, string.Format("Pathloss_For_{0}_{1}_{2}", 
                                                                             parameters.Band.ToString(),
                                                                             RfDirection.Downlink.ToString(),                                                                           
                                                                             parameters.Channel.ToString()),
                                    calLoss, rfCalTable.MIN_ALLOWED_CAL_FACTOR,
                                    rfCalTable.MAX_ALLOWED_CAL_FACTOR);
 
-                    // The stored entry is model, band, "Downlink", channel, loss. It is written
-                    // only when CheckLimits does not throw, because an exception skips straight to
-                    // the catch.
+                    // The stored entry is model, band, "Downlink", channel, loss. A loss out of the
+                    // range makes the store throw, so it is not written and the step fails.
                     rfCalTable.StoreCalFactor(device.Model + "," + parameters.Band + ",Downlink" + "," + parameters.Channel + "," + calLoss);
                     rfCalTable.MIN_ALLOWED_CAL_FACTOR = minCalFactor;
                 }
@@ -233,9 +232,6 @@ namespace BriveDor
                                   );
                     rfCalTable.MIN_ALLOWED_CAL_FACTOR = minCalFactor;
                 }
-                // A calibration pass always returns Ok, even when the limit check threw and
-                // nothing was stored.
-                result = StepResult.Passed;               
             }
             else
             {

@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using BriveDor;
 using Xunit;
 using ZendaZa;
@@ -40,6 +42,26 @@ namespace Tests.SamsungMtk
                 // The step left its cal factor on the meter (as a real meter keeps it until reset).
                 meter.SendString("*RST\n");
                 pm.ClosePM();
+            }
+        }
+
+        [Fact]
+        public void GpsCalibrationWithTheLossOutOfItsRangeFails()
+        {
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
+            using (InstrumentStandIn.Program.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini")))
+            {
+                ICache cache = station.NewCache();
+                cache.Store("FinalUseCase", UseCase.Cal_Radiated);
+                cache.Store("RfTestSetAddress", "127.0.0.1");
+                cache.Store("RfTestSetControlInterface", "LAN");
+                cache.Store("Use_Tcpip_Direct_Connection", true);
+                Assert.Equal(StepResult.Passed, new RfRecipeCreator().CreateStep("DetectTestEquipment", cache).Run(station.Phone, cache));
+                // The phone reports CN0 40.5 dB-Hz: loss = -64 - (78 - 40.5) = -101.5, below the step's -95.
+                cache.Read<RFCalTable>("rfCalTable").StoreCalFactor(station.Phone.Model + ",GPS,Downlink,1,-64");
+
+                Assert.Equal(StepResult.Failed, new Mtk_Rad_Gps_Rx_Test().Run(station.Phone, cache));
             }
         }
     }
