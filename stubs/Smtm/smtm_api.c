@@ -254,7 +254,7 @@ int LTestTXByParam(int band, int tx_freq, lte_tx_quality *r, int b_maxpower, int
     return ret;
 }
 
-int LTestRXByParam(int band, int rx_freq, lte_rx_quality *r, int b_RSRP, int b_RSSI, int b_Fer, int b_CINR, int b_RSRQ,
+int LTestRXByParam(int band, int tx_freq, lte_rx_quality *r, int b_RSRP, int b_RSSI, int b_Fer, int b_CINR, int b_RSRQ,
                    int b_RSRP2, int b_RSSI2, int b_Fer2, int b_CINR2, int b_RSRQ2, int b_RSRP3, int b_RSRP4, int b_RSRP5,
                    int b_RSRP6, int b_CINR3, int b_CINR4, int b_CINR5, int b_CINR6, int b_Fer3, int b_Fer4, int b_Fer5,
                    int b_Fer6, int b_looprssi, int index)
@@ -269,8 +269,8 @@ int LTestRXByParam(int band, int rx_freq, lte_rx_quality *r, int b_RSRP, int b_R
     if (!env(index)) return -1;
     snprintf(section, sizeof section, "LTE_BAND%d_TEST_PARAM", band);
     snprintf(prefix, sizeof prefix, "LTE%dNS", band);
-    snprintf(suffix, sizeof suffix, "%cCH", lte_channel(index, band, "RXFreq", rx_freq));
-    ret = run(index, LTE, section, prefix, suffix, rx_freq / 1000.0, 0, m, 2, out);
+    snprintf(suffix, sizeof suffix, "%cCH", lte_channel(index, band, "TXFreq", tx_freq));
+    ret = run(index, LTE, section, prefix, suffix, tx_freq / 1000.0, 0, m, 2, out);
     if (r) { r->rssi1 = (int)out[0]; r->fer = (float)out[1]; }
     return ret;
 }
