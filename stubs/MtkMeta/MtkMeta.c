@@ -135,7 +135,7 @@ int META_3Grf_GetRssiV3_r(int h, unsigned t, RSSI_REQ *req, RSSI_CNF *cnf)
     PHONE_OR_FAIL(h);
     if (!req || !cnf) return META_INVALID_ARGUMENTS;
     memset(cnf, 0, sizeof *cnf);
-    cnf->ok = p->ubin_mode != 0;
+    cnf->ok = !p->wcdma_tx;                 /* no reading while a Tx test runs */
     cnf->uarfcn = req->uarfcn; cnf->rx_used_gain = req->rx_gain; cnf->rxd_used_gain = req->rxd_gain;
     cnf->rx_rssi = (short)(p->rx_level_dbm * 8); cnf->rxd_rssi = (short)((p->rx_level_dbm - 2) * 8); /* Q3 dBm */
     return META_SUCCESS;

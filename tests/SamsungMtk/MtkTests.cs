@@ -46,6 +46,24 @@ namespace Tests.SamsungMtk
         }
 
         [Fact]
+        public void TheRadiatedWcdmaRxTestReadsTheRssiOnEachChannel()
+        {
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
+            using (InstrumentStandIn.Program.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini")))
+            {
+                ICache cache = station.NewCache();
+                cache.Store("RfTestSetAddress", "127.0.0.1");
+                cache.Store("RfTestSetControlInterface", "LAN");
+                cache.Store("Use_Tcpip_Direct_Connection", true);
+                Assert.Equal(StepResult.Passed, new RfRecipeCreator().CreateStep("DetectTestEquipment", cache).Run(station.Phone, cache));
+
+                // The step reads the RSSI without setting the UBIN mode up, and releases it after each channel.
+                Assert.Equal(StepResult.Passed, new Mtk_Rad_Wcdma_900_Rx_Test().Run(station.Phone, cache));
+            }
+        }
+
+        [Fact]
         public void GpsCalibrationWithTheLossOutOfItsRangeFails()
         {
             Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));

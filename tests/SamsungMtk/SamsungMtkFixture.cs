@@ -49,6 +49,7 @@ namespace Tests.SamsungMtk
             foreach (string name in new[] { "MAX_POWER", "MIN_POWER", "OPEN_LOOP_POWER", "EVM", "ACLR_P5MHZ", "FREQ_ERR" })
                 SetLimits("WCDMA_" + name, "-100", "100");
             SetLimits("WCDMA_MAX_POWER", "21", "25.7");
+            SetLimits("WCDMA_RSSI_-70", "-100", "100");
             Phone.ModelDetails["Default_Use_Pritatro_Usb_Network_Port_Communication"] = "No";
             SetLimits("LTE_TX_POWER", "15", "25");
 
