@@ -114,7 +114,7 @@ int METAAPP_ERf_StartRssiV3(int h, unsigned t, LTE_RX_REQ *req, LTE_RX_CNF *cnf)
 {
     PHONE_OR_FAIL(h);
     if (!req || !cnf || p->lte_tx) return META_FAILED;
-    cnf->main_rssi = p->rx_level_dbm; cnf->rxd_rssi = p->rx_level_dbm - 2;   /* diversity path a little weaker */
+    cnf->main_rssi = p->rx_level_dbm * 32; cnf->rxd_rssi = (p->rx_level_dbm - 2) * 32;   /* 1/32 dB; diversity path a little weaker */
     return META_SUCCESS;
 }
 
@@ -137,7 +137,7 @@ int META_3Grf_GetRssiV3_r(int h, unsigned t, RSSI_REQ *req, RSSI_CNF *cnf)
     memset(cnf, 0, sizeof *cnf);
     cnf->ok = !p->wcdma_tx;                 /* no reading while a Tx test runs */
     cnf->uarfcn = req->uarfcn; cnf->rx_used_gain = req->rx_gain; cnf->rxd_used_gain = req->rxd_gain;
-    cnf->rx_rssi = (short)(p->rx_level_dbm * 8); cnf->rxd_rssi = (short)((p->rx_level_dbm - 2) * 8); /* Q3 dBm */
+    cnf->rx_rssi = (short)(p->rx_level_dbm * 32); cnf->rxd_rssi = (short)((p->rx_level_dbm - 2) * 32); /* 1/32 dB */
     return META_SUCCESS;
 }
 int META_ERf_TpcSingleToneTx_V2_r(int h, unsigned t, void *req) { PHONE_OR_FAIL(h); if (!req) return META_INVALID_ARGUMENTS; p->lte_tx = 1; return META_SUCCESS; }

@@ -63,7 +63,7 @@ namespace Tests.MtkMeta
             Assert.Equal(MtkMetaDriver.META_RESULT.META_SUCCESS, MtkMetaDriver.META_3Grf_GetRssiV3_r(d.m_hMeta, 5000, ref req, ref cnf));
             Assert.True(cnf.ok);
             Assert.Equal(10700, cnf.uarfcn);
-            Assert.Equal(-60 * 8, cnf.rx_rssi);
+            Assert.Equal(-60 * 32, cnf.rx_rssi);
         }
 
         [Fact]
