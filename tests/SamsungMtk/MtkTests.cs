@@ -20,6 +20,30 @@ namespace Tests.SamsungMtk
             this.station = station;
         }
 
+        /// <summary>
+        /// The phone connected in META mode with the library set up, and the tester (the
+        /// instrument stand-in, until disposed) found through the cache.
+        /// </summary>
+        private IDisposable ConnectedToTheTester(ICache cache)
+        {
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));
+            Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
+            IDisposable instruments = InstrumentStandIn.Program.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini"));
+            try
+            {
+                cache.Store("RfTestSetAddress", "127.0.0.1");
+                cache.Store("RfTestSetControlInterface", "LAN");
+                cache.Store("Use_Tcpip_Direct_Connection", true);
+                Assert.Equal(StepResult.Passed, new RfRecipeCreator().CreateStep("DetectTestEquipment", cache).Run(station.Phone, cache));
+                return instruments;
+            }
+            catch
+            {
+                instruments.Dispose();
+                throw;
+            }
+        }
+
         [Fact]
         public void ConnectThenTheRadiatedLteTxTestMeasuresThePhone()
         {
@@ -48,16 +72,9 @@ namespace Tests.SamsungMtk
         [Fact]
         public void TheRadiatedWcdmaRxTestReadsTheRssiOnEachChannel()
         {
-            Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));
-            Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
-            using (InstrumentStandIn.Program.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini")))
+            ICache cache = station.NewCache();
+            using (ConnectedToTheTester(cache))
             {
-                ICache cache = station.NewCache();
-                cache.Store("RfTestSetAddress", "127.0.0.1");
-                cache.Store("RfTestSetControlInterface", "LAN");
-                cache.Store("Use_Tcpip_Direct_Connection", true);
-                Assert.Equal(StepResult.Passed, new RfRecipeCreator().CreateStep("DetectTestEquipment", cache).Run(station.Phone, cache));
-
                 // The step reads the RSSI without setting the UBIN mode up, and releases it after each channel.
                 Assert.Equal(StepResult.Passed, new Mtk_Rad_Wcdma_900_Rx_Test().Run(station.Phone, cache));
             }
@@ -66,16 +83,10 @@ namespace Tests.SamsungMtk
         [Fact]
         public void GpsCalibrationWithTheLossOutOfItsRangeFails()
         {
-            Assert.Equal(StepResult.Passed, new Mtk_Meta_Dut_Connect_ATM().Run(station.Phone, station.NewCache()));
-            Assert.Equal(StepResult.Passed, new Mtk_Meta_Share_Library_Init().Run(station.Phone, station.NewCache()));
-            using (InstrumentStandIn.Program.Start(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "instruments.ini")))
+            ICache cache = station.NewCache();
+            cache.Store("FinalUseCase", UseCase.Cal_Radiated);
+            using (ConnectedToTheTester(cache))
             {
-                ICache cache = station.NewCache();
-                cache.Store("FinalUseCase", UseCase.Cal_Radiated);
-                cache.Store("RfTestSetAddress", "127.0.0.1");
-                cache.Store("RfTestSetControlInterface", "LAN");
-                cache.Store("Use_Tcpip_Direct_Connection", true);
-                Assert.Equal(StepResult.Passed, new RfRecipeCreator().CreateStep("DetectTestEquipment", cache).Run(station.Phone, cache));
                 // The phone reports CN0 40.5 dB-Hz: loss = -64 - (78 - 40.5) = -101.5, below the step's -95.
                 cache.Read<RFCalTable>("rfCalTable").StoreCalFactor(station.Phone.Model + ",GPS,Downlink,1,-64");
 
