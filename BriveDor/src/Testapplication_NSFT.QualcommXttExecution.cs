@@ -693,10 +693,8 @@ namespace BriveDor
                     {
                         SUITE_XML_Schema schema = SUITE_XML_Schema.LoadDataFromXML(QiaInterface.outputXmlFile);
 
-                        // This reads Count before the null check below, so a null
-                        // XmlParameterDictionary throws here.
                         testapplication.Testapplication.Logger.LogMessage(testapplication.Testapplication.EQUIP_NAME_FOR_LOGGING, parameters.TestName,
-                            "parameters.XmlParameterDictionary.Count:" + parameters.XmlParameterDictionary.Count,
+                            "parameters.XmlParameterDictionary.Count:" + (parameters.XmlParameterDictionary == null ? 0 : parameters.XmlParameterDictionary.Count),
                             TraceEventType.Information);
 
                         //add any needed parameters

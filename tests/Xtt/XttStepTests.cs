@@ -73,6 +73,8 @@ namespace Tests.Xtt
                     Assert.Equal(StepResult.Passed, Run(step, phone, cache));
                 Assert.DoesNotContain("RESULT_FOLDER", File.ReadAllText(xtt));
                 Assert.True(File.Exists(Path.Combine(dir, "run_NR5G.xml")));
+                model["Default__5G_MMW_XTT_EXECUTE_XmlParameterKeyValuePair"] = " ";   // no XML parameters: the dictionary parses to null
+                Assert.Equal(StepResult.Passed, Run("_5G_MMW_XTT_EXECUTE", phone, cache));
 
                 model["Default_mmWave_TxPower_HighLimit_For_RadCal"] = "23.0";
                 Assert.Equal(StepResult.Passed, Run("_5G_MMW_UPDATE_TX_POWER_HIGH_LIMIT_TxPower_OuterFull_QPSK_1", phone, cache));
