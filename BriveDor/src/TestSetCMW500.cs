@@ -368,8 +368,8 @@ namespace BriveDor
         /// <summary>
         /// Writes the command, then checks *OPC? for exactly "1" after trimming. With a timeout it
         /// polls every 50 ms, sending *CLS after each mismatch, until "1" arrives or the timeout in
-        /// milliseconds elapses. A final mismatch is only logged; nothing is thrown, so callers
-        /// cannot see the failure. errorCode is not used.
+        /// milliseconds elapses. A final mismatch is logged and thrown as a TestSetException with
+        /// errorCode.
         /// </summary>
         protected void WriteWithOpcVerify(String initialDataToWrite, int errorCode, int timeout)
         {
@@ -412,6 +412,7 @@ namespace BriveDor
                 Write("*CLS"); //it may still in error state 
                 string strErrorMsg = string.Format("{0},{1},{2}", strOpcResponse, "*OPC? response indicates operation did not complete successfully", System.Diagnostics.TraceEventType.Error);
                 Log.Error(TAG, strErrorMsg);
+                throw new TestSetException((TestSetErrorCode)errorCode, strErrorMsg, System.Diagnostics.TraceEventType.Error);
             }
         }
 
