@@ -643,7 +643,7 @@ namespace BriveDor
                 commandStack.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:SPECtrum:ACLR 2");
                 commandStack.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:SPECtrum:SEMask 2");
                 commandStack.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:MODulation " + numStatesMeasured);
-                commandStack.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:POWer " + (numStatesMeasured / 2));
+                commandStack.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:POWer " + Math.Max(numStatesMeasured / 2, 1));
             }
             else if (DoesSignalTypeHaveCdma(rfSigAnlzStateSignalType))
             {

@@ -203,7 +203,7 @@ namespace BriveDor
                 
                 // Statistic count for modulation. Any of modulation, spectrum or flatness takes
                 // 20. Power alone takes 1. Every other combination takes 2. POWer later gets
-                // countVal / 2 by integer division, so 20 gives 10, 2 gives 1 and 1 gives 0.
+                // countVal / 2 by integer division, at least 1, so 20 gives 10, 2 and 1 give 1.
                 int countVal = -1;
                 if ((measureFlags & (int)MultiEvaluationMeasurementType.Modulation) == (int)MultiEvaluationMeasurementType.Modulation
                     || (measureFlags & (int)MultiEvaluationMeasurementType.Spectrum) == (int)MultiEvaluationMeasurementType.Spectrum
@@ -290,9 +290,9 @@ namespace BriveDor
                 measureCommands.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:SPECtrum:ACLR 2");
                 measureCommands.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:SPECtrum:SEMask 2");
                 measureCommands.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:MODulation " + countVal);
-                // Integer half of the modulation count. With countVal 1 this sends 0, so keep the
-                // two counts in step if either one changes.
-                measureCommands.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:POWer " + (countVal / 2));
+                // Integer half of the modulation count, at least 1 (the tester takes 1 to 1000), so
+                // keep the two counts in step if either one changes.
+                measureCommands.Add("CONFigure:LTE:MEAS:MEValuation:SCOunt:POWer " + Math.Max(countVal / 2, 1));
             }
             else if (DoesSignalTypeHaveCdma(rfSigAnlzStateSignalType))
             {

@@ -167,6 +167,19 @@ namespace Tests.Instruments
             // *RST dropped the 5 dBm; the reset then leaves the LTE expected power at its minimum (KM500 installed).
             Assert.Equal("-47", testSet.Read("CONF:LTE:MEAS:RFS:ENP?").Trim());
         }
+
+        [Fact]
+        public void LteChannelPowerAloneAsksTheTesterForAtLeastOnePowerStatistic()
+        {
+            Assert.Equal(StepResult.Passed, Run("DetectTestEquipment"));
+            ITestSet testSet = cache.Read<ITestSet>("testSet");
+            IPowerMeter meter = (IPowerMeter)testSet;
+            meter.PowerMeterSetSignalType("LTE_FDD");
+            meter.PowerMeterMeasureChannelPower();
+
+            // The tester takes statistic counts of 1 to 1000; 0 is refused.
+            Assert.Equal("1", testSet.Read("CONF:LTE:MEAS:MEV:SCO:POW?").Trim());
+        }
     }
 
     /// <summary>A supply that gives one current reading (0.05 mA) and then no longer answers.</summary>
