@@ -728,14 +728,14 @@ namespace BriveDor
                 }
 
             }
-            else if (rfSigAnlzStateSignalType == SignalType.GSM)
+            else if (rfSigAnlzStateSignalType == SignalType.TD_SCDMA)
             {
                 if (measureFlags == 1)
                 {
                     measSetupScheme = MeasurementSetupScheme.OtherMeasurementsFrxm;
                 }
 
-                //GSM measurement activation states are always set to one to keep pattern measurment consistency
+                //TD-SCDMA measurement activation states are always set to one to keep pattern measurment consistency
                 commandStack.Add("CONF:TDSC:MEAS:MEV:SCO:MOD 1");
                 commandStack.Add("CONF:TDSC:MEAS:MEV:SCO:SPEC 1");
                 commandStack.Add("CONF:TDSC:MEAS:MEV:SCO:PVT 1");
