@@ -876,9 +876,8 @@ namespace BriveDor
         /// </summary>
         protected bool DoesSignalTypeHaveCdma(SignalType signalType)
         {
-            // Only these two signal types count as CDMA here. Other multimode types whose names
-            // mention CDMA, such as MultimodeCdmaEvdo or MultimodeLteCdma, return false.
-            if (signalType == SignalType.CDMA2000 || signalType == SignalType.MultimodeJcdmaGsmEdge)
+            // CDMA2000 and every multimode type that carries CDMA count as CDMA here.
+            if (signalType == SignalType.CDMA2000 || signalType == SignalType.MultimodeCdmaEvdo || signalType == SignalType.MultimodeCdmaEvdoGnss || signalType == SignalType.MultimodeCdmaGnss || signalType == SignalType.N4010CdmaGnss || signalType == SignalType.MultimodeJcdmaGsmEdge || signalType == SignalType.MultimodeLteCdma)
             {
                 return true;
             }

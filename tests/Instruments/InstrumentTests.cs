@@ -180,6 +180,18 @@ namespace Tests.Instruments
             // The tester takes statistic counts of 1 to 1000; 0 is refused.
             Assert.Equal("1", testSet.Read("CONF:LTE:MEAS:MEV:SCO:POW?").Trim());
         }
+
+        [Fact]
+        public void AnAnalyzerSetToCdmaWithEvdoTakesTheCdmaSetup()
+        {
+            Assert.Equal(StepResult.Passed, Run("DetectTestEquipment"));
+            ITestSet testSet = cache.Read<ITestSet>("testSet");
+            IRfSignalAnalyzer analyzer = (IRfSignalAnalyzer)testSet;
+            analyzer.IRfSignalAnalyzerSetSignalType("MultimodeCdmaEvdo");
+            analyzer.IRfSignalAnalyzerSetExpectedPower(10);
+
+            Assert.Equal("10", testSet.Read("CONF:CDMA:MEAS:RFS:ENP?").Trim());
+        }
     }
 
     /// <summary>A supply that gives one current reading (0.05 mA) and then no longer answers.</summary>
