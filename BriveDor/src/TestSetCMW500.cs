@@ -342,6 +342,7 @@ namespace BriveDor
                     catch (System.Net.Sockets.SocketException)
                     {
                         Console.WriteLine("Unable to connect to server.");
+                        tcpSocket.Close();
                         tcpSocket = null; // so that the next Init, which CheckInit retries, connects again
                         throw new System.ApplicationException("Instrument at " + InstrumentAddress + ":" + port + " is not connected");
                     }
