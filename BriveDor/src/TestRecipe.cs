@@ -711,9 +711,9 @@ namespace BriveDor
                 if (cellValue != null && !String.IsNullOrEmpty(cellValue.ToString()))
                 {
                     testFunction = cellValue.ToString();
-                    // errorMessageRow is null when TestName is blank, so a blank async start or
-                    // wait row throws here instead of adding a message.
-                    if (testFunction.Equals(AsyncTestInfo.ASYNC_TEST_START_FUNCTION) && 
+                    // errorMessageRow is null when TestName is blank; that row is reported as
+                    // blank above, so the async name checks pass over it.
+                    if (testFunction.Equals(AsyncTestInfo.ASYNC_TEST_START_FUNCTION) && errorMessageRow != null &&
                         !errorMessageRow.EndsWith(AsyncTestInfo.ASYNC_TEST_START_TEST_NAME_SUFFIX))
                     {
                         errormessage = String.Format("{0}\r\n\r\nTest step [{1}] test name of '{2}' is not in the correct format for an async start test; the test name must end in suffix '{3}'.",
@@ -724,7 +724,7 @@ namespace BriveDor
                             locationOfError = SetLocationOfError(row["Step"].ToString(), "TestName");
                         }
                     }
-                    else if (testFunction.Equals(AsyncTestInfo.ASYNC_TEST_WAIT_FOR_COMPLETION_FUNCTION) && 
+                    else if (testFunction.Equals(AsyncTestInfo.ASYNC_TEST_WAIT_FOR_COMPLETION_FUNCTION) && errorMessageRow != null &&
                         !errorMessageRow.EndsWith(AsyncTestInfo.ASYNC_TEST_WAIT_FOR_COMPLETION_TEST_NAME_SUFFIX))
                     {
                         errormessage = String.Format("{0}\r\n\r\nTest step [{1}] test name of '{2}' is not in the correct format for an async wait for completion test; the test name must end in suffix '{3}'.",

@@ -127,6 +127,22 @@ namespace Tests.ParameterDb
             Assert.Contains("OnFailGoto index of [1] with test name of 'Sensitivity' cannot be found in recipe.", errors);
         }
 
+        // A blank step set to start an async test is reported as blank, not cut short by its missing name.
+        [Fact]
+        public void BlankAsyncStartStepIsReportedBlank()
+        {
+            TestParameters.TestRecipes.AddTestRecipe("Board", "FT", "board test", "*", "*", "*");
+            TestRecipe recipe = TestParameters.TestRecipes.Get("Board");
+            recipe.AddTestSequences(0, 1);
+            recipe.TestSequences.Rows[0]["TestFunction"] = AsyncTestInfo.ASYNC_TEST_START_FUNCTION;
+
+            List<string> location;
+            string errors = recipe.IsValidToSave(new Dictionary<string, string>(), false, out location);
+
+            Assert.Contains("Test step [0] is blank.", errors);
+            Assert.Equal(new List<string> { "Board", "0", "TestName" }, location);
+        }
+
         [Fact]
         public void FillDataGridViewWithSpecs()
         {
