@@ -353,7 +353,7 @@ namespace BriveDor
             foreach (KeyValuePair<int, string> entry in onGotoTestNames)
             {
                 // select on goto test indexes
-                DataRow[] testSequencesToRepair = TestSequences.Select(String.Format("TestName='{0}'", entry.Value));
+                DataRow[] testSequencesToRepair = TestSequences.Select(String.Format("TestName='{0}'", entry.Value.Replace("'", "''")));
                 if (testSequencesToRepair.Length > 0)
                 {
                     // Row lookup by entry.Key relies on Step equalling the row index, which
@@ -872,7 +872,7 @@ namespace BriveDor
         /// <returns></returns>
         public bool ContainsTest(string testName)
         {
-            DataRow[] searchrows = TestSequences.Select(String.Format("TestName='{0}'", testName));
+            DataRow[] searchrows = TestSequences.Select(String.Format("TestName='{0}'", (testName ?? string.Empty).Replace("'", "''")));
             if (searchrows.Length > 0)
             {
                 return true;
@@ -1162,7 +1162,7 @@ namespace BriveDor
             // rows that follow.
             do
             {
-                selectResults = TestSequences.Select(String.Format("TestName='{0}'", testName));
+                selectResults = TestSequences.Select(String.Format("TestName='{0}'", (testName ?? string.Empty).Replace("'", "''")));
                 if (selectResults.Length > 0)
                 {
                     int step;

@@ -143,6 +143,24 @@ namespace Tests.ParameterDb
             Assert.Equal(new List<string> { "Board", "0", "TestName" }, location);
         }
 
+        // A copied step whose fail jump names a test with a quote in it is pointed at that test's new step.
+        [Fact]
+        public void CopiedStepJumpsToATestNamedWithAQuote()
+        {
+            TestParameters.TestRecipes.AddTestRecipe("Board", "FT", "board test", "*", "*", "*");
+            TestRecipe recipe = TestParameters.TestRecipes.Get("Board");
+            recipe.AddTestSequences(0, 2);
+            recipe.TestSequences.Rows[0]["TestName"] = "Leakage";
+            recipe.TestSequences.Rows[1]["TestName"] = "Operator's check";
+            recipe.TestSequences.Rows[0]["OnFailGoto"] = "1";
+            recipe.TestSequences.Rows[0]["OnFailGotoTestName"] = "Operator's check";
+
+            recipe.AddTestSequence(0, recipe.TestSequences.Rows[0]);
+
+            Assert.Equal("2", recipe.TestSequences.Rows[0]["OnFailGoto"]);
+            Assert.Equal("Operator's check", recipe.TestSequences.Rows[0]["OnFailGotoTestName"]);
+        }
+
         [Fact]
         public void FillDataGridViewWithSpecs()
         {
