@@ -195,10 +195,10 @@ namespace DalbeVan
                 if (v.Status == "FAIL" && v.Result == 0)
                 {
                     Result result;
-                    // The bit count is always read from data set 0 of the BER data, whichever item
-                    // is being checked. If it cannot be read, the parse error is recorded and
+                    // The bit count is read from the BER data set of the item being checked (one
+                    // item per data set). If it cannot be read, the parse error is recorded and
                     // every item from this test is dropped, not just the one being checked.
-                    if (!TryGetOutputResult("BER", 0, "Total Bits", out result, out errorMessage))
+                    if (!TryGetOutputResult("BER", returnList.IndexOf(v), "Total Bits", out result, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return new List<ResultItem>();

@@ -120,11 +120,11 @@ namespace DalbeVan
                     // If so, then pathloss is likely bad, so don't allow measurement to be found as 
                     // a failure (because it can make system think the cal is bad)
                     DalbeVan.Result totalBitsResult;
-                    // Total Bits is read from the first record of the BER collection only,
-                    // whichever result row is being checked. If it cannot be read, the whole
+                    // Total Bits is read from the record of the BER collection that gave the
+                    // result row being checked. If it cannot be read, the whole
                     // handler gives up and returns an empty list, dropping results that were
                     // already built.
-                    if (!TryGetOutputResult("BER", 0, "Total Bits", out totalBitsResult, out errorMessage))
+                    if (!TryGetOutputResult("BER", resultItemList.IndexOf(result), "Total Bits", out totalBitsResult, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         // An early return discards every result gathered so far, not just this
@@ -441,7 +441,7 @@ namespace DalbeVan
                     // If so, then pathloss is likely bad, so don't allow measurement to be found as 
                     // a failure (because it can make system think the cal is bad)
                     DalbeVan.Result totalBitsResult;
-                    if (!TryGetOutputResult("BER", 0, "Total Bits", out totalBitsResult, out errorMessage))
+                    if (!TryGetOutputResult("BER", resultItemList.IndexOf(result), "Total Bits", out totalBitsResult, out errorMessage))
                     {
                         ParseErrorList.Add(new ParseError(ExtendedName, errorMessage));
                         return new List<ResultItem>();

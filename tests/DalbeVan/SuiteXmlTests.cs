@@ -232,5 +232,19 @@ namespace Tests.DalbeVan
         [Fact]
         public void TdsRfvfsUplinkClpcNamedTdscdma() => Assert.Equal(new[] { "TDSCDMA_RFVFS_34_CH10087_UPLINK_CLPC_E|0|0|1|FAIL" },
             RunTest("tds.xml", "TDSCDMA_TxCLPC", "TDS TxCLPC", Ds("Conditions", Row(Di("Band", 34) + Di("Channel", 10087))), "RFVFS"));
+
+        // RFVFS BER (EDGE, TD-SCDMA): a failing 0 becomes -9999 only where its own row counted no bits, whichever row that is.
+        [Fact]
+        public void BerZeroJudgedByTheBitsOfItsOwnRow()
+        {
+            string zero = $"<Result>{Di("BER", 0)}<Limits><Min>0</Min><Max>2</Max><PassFail>{Di("PassFail", "FAIL")}</PassFail></Limits></Result>";
+            string edge(int ch) => Di("Mode", "EDGE") + Di("Band", "900") + Di("Channel", ch) + Di("Coding Scheme", "MCS5") + Di("Fwd Link Power", -102);
+            Assert.Equal(new[] { "EDGE_RFVFS_900_CH62_MCS5_FWD_LINK_PWR-102_BER|0|2|0|FAIL", "EDGE_RFVFS_900_CH975_MCS5_FWD_LINK_PWR-102_BER|0|2|-9999|FAIL" },
+                RunTest("gsm.xml", "EDGEReferenceSensitivity", "EDGE RefSens", Ds("SER", Row(edge(62), zero), Row(edge(975), zero))
+                    + Ds("BER", Row("", Res("Total Bits", 500)), Row("", Res("Total Bits", 0))), "RFVFS"));
+            string tds(int ch) => Di("Band", 34) + Di("Channel", ch) + Di("DL_Mod", "QPSK") + Di("DL Pwr", -108);
+            Assert.Equal(new[] { "TDSCDMA_RFVFS_B34_CH10055_QPSK_DL_PWR-108_BER|0|2|0|FAIL", "TDSCDMA_RFVFS_B34_CH10087_QPSK_DL_PWR-108_BER|0|2|-9999|FAIL" },
+                RunTest("tds.xml", "TDSCDMA_RxSens", "TDS RxSens", Ds("BER", Row(tds(10055), zero + Res("Total Bits", 500)), Row(tds(10087), zero + Res("Total Bits", 0))), "RFVFS"));
+        }
     }
 }
