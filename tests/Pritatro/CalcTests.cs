@@ -93,6 +93,14 @@ namespace Tests.Pritatro
             Assert.Equal(10, dft.THD(50), 6);
         }
 
+        // An index in the upper half of the spectrum reads its own bin, the mirror of a lower one: 50 Hz shows at 1024 - 50 too.
+        [Fact]
+        public void AmplitudeAtAnUpperHalfIndexIsItsMirrorBin()
+        {
+            Assert.Equal(Math.Sqrt(0.5), new DiscreteFourierTransform<double>(Tone(), 1024, WindowFunction.NONE).AmplitudeAtIndex(1024 - 50), 9);
+            Assert.Equal(Math.Sqrt(0.5), new FastFourierTransform<double>(Tone(), 1024, WindowFunction.NONE).AmplitudeAtIndex(1024 - 50), 5);
+        }
+
         [Fact]
         public void ThdOfAToneWhoseHarmonicsPassHalfTheSampleRate()
         {

@@ -256,10 +256,10 @@ namespace Pritatro.DraleBex.Calc
         /// <returns>The amplitude at that index</returns>
         public double AmplitudeAtIndex(int nIndex)
         {
-            // The modulo uses DataSize, but RmsAmplitudes only has N/2 entries, so indices from
-            // N/2 upward fail.
+            // The modulo uses DataSize, so the amplitude is taken from all N magnitudes:
+            // RmsAmplitudes only has the first N/2 of them.
             nIndex %= DataSize;
-            return RmsAmplitudes[nIndex];
+            return Magnitudes[nIndex] * Math.Sqrt(2);
         }
 
         /// <summary>

@@ -34,6 +34,9 @@ namespace Pritatro.DraleBex.Calc
 
         private List<float> WindowedSampleList;
 
+        // All N bin magnitudes (/N), of which RMSAmplitude keeps the first N/2.
+        private float[] Magnitudes;
+
         /// <summary>
         /// Gets the size of the data.
         /// </summary>
@@ -228,6 +231,7 @@ namespace Pritatro.DraleBex.Calc
             RMSAmplitude = new List<float>();
             Frequencies = new List<float>();
             float[] newMag = this.realFFTmag(WindowedSampleList);
+            Magnitudes = newMag;
             for (int i = 0; i < (WindowedSampleList.Count / 2); ++i)
             {
                 // The /N magnitude times √2 gives the RMS of a sine, as in the DFT class. Only the
@@ -319,9 +323,9 @@ namespace Pritatro.DraleBex.Calc
         /// <returns>The amplitude at that index</returns>
         public double AmplitudeAtIndex(int nIndex)
         {
-            // RMSAmplitude has only N/2 entries, so a wrapped index of N/2 or more still fails.
+            // RMSAmplitude has only N/2 entries, so the wrapped index reads all N magnitudes.
             nIndex %= DataSize;
-            return RMSAmplitude[nIndex];
+            return (float)Math.Sqrt(2) * Magnitudes[nIndex];
         }
     }
 }
