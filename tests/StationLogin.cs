@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 
@@ -46,6 +47,23 @@ namespace Tests
         {
             var box = Until(() => Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm" && f.Text == title));
             box.Invoke((Action)(() => box.DialogResult = answer));
+        }
+
+        /// <summary>
+        /// Closes the main window on its thread. Mono's X11 loop can take the window's destroy event
+        /// before the quit that the close posts to the window, drop that quit and run on: if the
+        /// loop has not ended (ended unset) 5 seconds on, the quit is posted again on a window that stays.
+        /// </summary>
+        public static void Close(Form main, WaitHandle ended)
+        {
+            var stays = new Control();
+            main.Invoke((Action)(() => { stays.CreateControl(); main.Close(); }));
+            if (ended.WaitOne(TimeSpan.FromSeconds(5)))
+                return;
+            Type msg = typeof(Control).Assembly.GetType("System.Windows.Forms.Msg");
+            MethodInfo post = typeof(Control).Assembly.GetType("System.Windows.Forms.XplatUI").GetMethod("PostMessage", BindingFlags.NonPublic | BindingFlags.Static,
+                null, new[] { typeof(IntPtr), msg, typeof(IntPtr), typeof(IntPtr) }, null);
+            stays.BeginInvoke((Action)(() => post.Invoke(null, new object[] { stays.Handle, Enum.ToObject(msg, 0x12), IntPtr.Zero, IntPtr.Zero })));
         }
 
         /// <summary>

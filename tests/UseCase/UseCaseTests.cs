@@ -197,6 +197,7 @@ namespace Tests.UseCaseRun
                 ports.SetValue("TestsUseCase", "1");
 
             Exception driverError = null;
+            var ended = new ManualResetEvent(false);
             var thread = new Thread(() =>
             {
                 try
@@ -204,7 +205,7 @@ namespace Tests.UseCaseRun
                     var main = StationLogin.Online("op", "secret");
                     Text(main, "uxDeviceSerialNumberLabel2", t => t != string.Empty);
                     driver(main);
-                    On(main, () => { main.Close(); return 0; });
+                    StationLogin.Close(main, ended);
                 }
                 catch (Exception e)
                 {
@@ -232,6 +233,7 @@ namespace Tests.UseCaseRun
                     }));
                     thread.Start();
                     ZendaZa.Moto.App.Run();
+                    ended.Set();
                     ZendaZa.Moto.DeviceManager.Dispose();
                 }
                 Assert.True(thread.Join(TimeSpan.FromSeconds(10)));

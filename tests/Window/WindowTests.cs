@@ -237,6 +237,7 @@ namespace Tests.Window
                 ports.SetValue("TestsWindow", "1");
 
             Exception driverError = null;
+            var ended = new ManualResetEvent(false);
             var thread = new Thread(() =>
             {
                 try
@@ -244,7 +245,7 @@ namespace Tests.Window
                     driver();
                     var main = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f is BelreLio.MainForm);
                     if (main != null)
-                        On(main, () => { main.Close(); return 0; });
+                        StationLogin.Close(main, ended);
                 }
                 catch (Exception e)
                 {
@@ -259,6 +260,7 @@ namespace Tests.Window
                     loader.SetStatics();
                     thread.Start();
                     ZendaZa.Moto.App.Run();
+                    ended.Set();
                 }
                 Assert.True(thread.Join(TimeSpan.FromSeconds(10)));
                 Assert.Null(driverError);
